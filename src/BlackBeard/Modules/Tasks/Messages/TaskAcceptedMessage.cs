@@ -1,0 +1,14 @@
+using GalsaNia.Core.Messages;
+
+namespace GalsaNia.Quatatia.Modules.Tasks
+{
+    public class TaskAcceptedMessage : MessageBase
+    {
+        public TaskAcceptedMessage(object sender, ITask task) : base(sender)
+        {
+            Task = task;
+        }
+
+        public ITask Task { get; private set; }
+    }
+}

@@ -1,0 +1,14 @@
+using GalsaNia.Core.Messages;
+
+namespace GalsaNia.Quatatia.Modules.Tasks
+{
+    public class TaskFollowingChangedMessage : MessageBase
+    {
+        public TaskFollowingChangedMessage(object sender, ITask task) : base(sender)
+        {
+            Task = task;
+        }
+
+        public ITask Task { get; private set; }
+    }
+}

@@ -1,0 +1,11 @@
+using GalsaNia.Core.Messages;
+
+namespace GalsaNia.Quatatia.Modules.Notifications.Preview
+{
+    public class PopupPreviewsChangedMessage : MessageBase
+    {
+        public PopupPreviewsChangedMessage(object sender) : base(sender)
+        {
+        }
+    }
+}

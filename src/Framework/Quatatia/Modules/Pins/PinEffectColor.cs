@@ -1,0 +1,10 @@
+namespace GalsaNia.Quatatia.Modules.Pins
+{
+	public enum PinEffectColor
+    {
+        Default,
+        Blue,
+        Green,
+        Yellow
+    }
+}

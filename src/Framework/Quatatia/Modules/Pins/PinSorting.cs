@@ -1,0 +1,8 @@
+namespace GalsaNia.Quatatia.Modules.Pins
+{
+	public enum PinSorting
+    {
+        Normal,
+        High
+    }
+}

@@ -1,0 +1,4 @@
+namespace GalsaNia.Quatatia.Modules.Effects
+{
+	public delegate void OnMoveTargetReached ();
+}

@@ -1,0 +1,10 @@
+namespace GalsaNia.Quatatia.Modules.Construction.Entities
+{
+    public interface IConstructionTemplate
+    {
+        /// <summary>
+        /// Gets construction time in seconds
+        /// </summary>
+        int ConstructionTime { get; }
+    }
+}

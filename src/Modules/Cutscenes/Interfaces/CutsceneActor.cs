@@ -1,0 +1,8 @@
+namespace GalsaNia.Quatatia.Modules.Cutscenes
+{
+	public enum CutsceneActor
+	{
+		Player,
+		Actor1
+	}
+}

@@ -1,0 +1,29 @@
+namespace GalsaNia.Quatatia.Modules.Shop {
+    [System.Serializable]
+    public enum ShopCategory
+    {
+        Animal,
+        Enclosure,
+        Building,
+        Decoration,
+        Grass,
+        Steppe,
+        Forest,
+        Mountain,
+        Savanna,
+        Jungle,
+        Shop,
+        Feature,
+        Path,  
+        Flower,
+        Bush, 
+        Tree,
+        Border,
+        Special,
+        All,
+        Toilet,
+        Wastebin,
+        None,
+        Event
+    }
+}

@@ -1,0 +1,10 @@
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
+
+namespace GalsaNia.Quatatia.Modules.Shop {
+    [JsonConverter(typeof(StringEnumConverter))]
+    public enum ShopItemType {
+         Event,
+        Product
+    }
+}

@@ -1,0 +1,3 @@
+namespace GalsaNia.Quatatia.Modules.Tasks.Scripts {
+    public enum CharVariation { Big, Small, Happy, Medium }
+}

@@ -1,0 +1,5 @@
+namespace GalsaNia.Quatatia.Modules.Templates {
+    public interface ITemplateManager {
+        void RegisterTemplateProvider(ITemplateRequester requester);
+    }
+}

@@ -1,0 +1,5 @@
+namespace GalsaNia.Quatatia.Modules.Tips.Scripts {
+    enum TipWindowState {
+        Categories, TipDetail
+    }
+}

@@ -1,0 +1,10 @@
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
+
+namespace GalsaNia.Quatatia.Modules.Tips {
+    [JsonConverter(typeof(StringEnumConverter))]
+    public enum TipType {
+        Text,
+        Image
+    }
+}

@@ -1,0 +1,5 @@
+namespace GalsaNia.Quatatia.Modules.Trade {
+    public interface ITradable {
+        int Id { get; set; }
+    }
+}

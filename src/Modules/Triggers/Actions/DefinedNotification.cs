@@ -1,0 +1,10 @@
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
+
+namespace GalsaNia.Quatatia.Modules.Triggers.Actions {
+    [JsonConverter(typeof(StringEnumConverter))]
+    public enum DefinedNotification {
+        FacebookLike,
+        ShopRate
+    }
+}

@@ -1,0 +1,11 @@
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
+
+namespace GalsaNia.Quatatia.Modules.Triggers.Actions {
+    [JsonConverter(typeof(StringEnumConverter))]
+    public enum FeaturedType {
+        None,
+        Featured,
+        Special
+    }
+}

@@ -1,0 +1,8 @@
+namespace GalsaNia.Quatatia.Modules.Triggers.Actions {
+    public enum GlobalActionParam {
+        Mail,
+        Task,
+        Blacklist,
+        Achievement
+    }
+}

@@ -1,0 +1,5 @@
+namespace GalsaNia.Quatatia.Modules.Triggers.Actions {
+    public interface IChangeZooLevelAction {
+        int NewZooLevel { get; set; }
+    }
+}

@@ -1,0 +1,4 @@
+namespace GalsaNia.Quatatia.Modules.Triggers {
+
+    public delegate void TriggerConditionsFulfilled(VOTrigger sender);
+}

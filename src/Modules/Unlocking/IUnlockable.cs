@@ -1,0 +1,5 @@
+namespace GalsaNia.Quatatia.Modules.Unlocking {
+    public interface IUnlockable {
+        UnlockableFeature Id { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace GalsaNia.Quatatia.Modules.Upgrades
+{
+    internal interface IUpgradeBonusHandler
+    {
+        void ApplyBonus(VOUpgradeBonusTemplate bonus);
+    }
+}

@@ -1,0 +1,8 @@
+using System.Collections;
+
+namespace GalsaNia.Quatatia.Modules.Validation.Validators {
+    public interface IIconSubValidator {
+        void DrawStatus();
+        IEnumerator StartValidation();
+    }
+}

@@ -1,0 +1,9 @@
+namespace GalsaNia.Quatatia.Modules.Visitors.Mood {
+    public enum MoodReason {
+        Animal,
+        Waste,
+        Decoration,
+        Store,
+        DesireFulfilled
+    }
+}

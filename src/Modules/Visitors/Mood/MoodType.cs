@@ -1,0 +1,5 @@
+namespace GalsaNia.Quatatia.Modules.Visitors.Mood {
+    public enum MoodType {
+        Happy, Unhappy
+    }
+}

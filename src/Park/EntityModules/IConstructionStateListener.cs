@@ -1,0 +1,8 @@
+using GalsaNia.Core.Game.Entities;
+
+namespace GalsaNia.Quatatia.Park.EntityModules {
+    public interface IConstructionStateListener {
+        void OnConstructionStarted();
+        void OnConstructionFinished();
+    }
+}

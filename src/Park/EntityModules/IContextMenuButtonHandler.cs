@@ -1,0 +1,5 @@
+namespace GalsaNia.Quatatia.Park.EntityModules {
+    internal interface IContextMenuButtonHandler {
+        void OnContextMenuButtonsPrepare();
+    }
+}

@@ -1,0 +1,5 @@
+namespace GalsaNia.Quatatia.Park.EntityModules {
+    public interface IEntityDragOverHandler {
+        void HandleDragOver(object draggedObject);
+    }
+}

@@ -1,0 +1,6 @@
+namespace GalsaNia.Quatatia.Park.EntityModules {
+    public interface IRenderListenerModule {
+        void OnRendererInit();
+        void OnRendererDeInit();
+    }
+}

@@ -1,0 +1,7 @@
+namespace GalsaNia.Quatatia.Park {
+    public enum InstanceType
+    {
+        Main,
+        Friend
+    }
+}

@@ -1,0 +1,3 @@
+namespace GalsaNia.Quatatia.Park.Simulation {
+    public delegate void OnDataReceived();
+}

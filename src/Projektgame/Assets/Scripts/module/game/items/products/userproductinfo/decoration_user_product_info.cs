@@ -1,0 +1,25 @@
+using GalsaNia.Quatatia.Modules.Dna;
+using GalsaNia.Core.Game.Entities;
+using GalsaNia.Core.Game;
+
+namespace GalsaNia.Quatatia.Modules.Items.Products.UserProductInfo {
+	class DecorationUserProductInfo : BaseUserProductInfo {
+		public bool Empty { get; set; }
+
+		#region implemented abstract members of BaseUserProductInfo
+		public override uint GetModifiedSellPrice (uint price) {
+			return price;
+		}
+
+		public override bool Matches (IUserProductInfo other) {
+			if (!base.Matches (other))
+				return false;
+
+			DecorationUserProductInfo otherInfo = other as DecorationUserProductInfo;
+
+			return otherInfo.Empty == this.Empty;
+		}
+		#endregion
+
+	}
+}

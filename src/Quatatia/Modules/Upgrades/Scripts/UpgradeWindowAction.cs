@@ -1,0 +1,8 @@
+using GalsaNia.Quatatia.Modules.Windows;
+
+namespace GalsaNia.Quatatia.Modules.Upgrades.Scripts
+{
+    public class UpgradeWindowAction : BaseWindowAction
+    {
+    }
+}

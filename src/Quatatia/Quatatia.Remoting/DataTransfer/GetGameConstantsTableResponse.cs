@@ -1,0 +1,8 @@
+using Newtonsoft.Json;
+
+namespace GalsaNia.Quatatia.WebServices.DataTransfer
+{
+    public class GetGameConstantsTableRequest
+    {
+    }
+}

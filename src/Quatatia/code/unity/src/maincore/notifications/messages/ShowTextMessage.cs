@@ -1,0 +1,25 @@
+using GalsaNia.Quatatia.Modules.Notifications;
+using GalsaNia.Quatatia.Services;
+
+namespace GalsaNia.Quatatia.Modules.Notifications.Messages
+{
+    public class ShowTextMessage : ShowPopupMessage
+    {
+        public ShowTextMessage(object sender, string text, string title, string icon,
+            NotificationButton[] buttons = null, bool showInForeignPark = false, NotificationDelegate onClose = null): base(sender,
+            new NotificationConfig(typeof(StandardNotification),
+                buttons ?? new NotificationButton[]{
+                    new NotificationButton(Loca.Get("alert_button_ok"), null, NotificationButtonType.Standard)
+                }, new StandardNotificationData()
+                {
+                    Title = title,
+                    Content = text,
+                    Icon = icon,
+                    AdditionalFlags = showInForeignPark ? PopupFlag.CanBeShownInForeignPark : 0,
+                    OnClose = onClose
+                }
+            ))
+        {
+        }
+    }
+}

@@ -1,0 +1,33 @@
+using GalsaNia.Quatatia.Input.ContextMenu;
+using GalsaNia.Core.Service;
+using System;
+using System.Collections.Generic;
+using GalsaNia.Core.Messages;
+using GalsaNia.Quatatia.Input;
+using GalsaNia.Core.Game.Input;
+using GalsaNia.Quatatia.Services;
+using GalsaNia.Quatatia.Game.Entities;
+using GalsaNia.Core.Game;
+using GalsaNia.Quatatia.Modules.Input;
+using GalsaNia.Quatatia.Game;
+using GalsaNia.Core.Game.Entities;
+using GalsaNia.Quatatia.Sound.Scripts;
+using GalsaNia.Quatatia.Modules.Sound;
+using GalsaNia.Quatatia.Modules.Sound.Scripts;
+using GalsaNia.Quatatia.User;
+using GalsaNia.UInput;
+
+namespace GalsaNia.Quatatia.Modules.Triggers.Actions
+{
+
+	[Serializable]
+	public class HideContextMenuAction : VOAction
+	{
+
+		public override void Execute (Dictionary<GlobalActionParam, object> globalActionParams)
+		{
+			ServiceLocator.Instance.GetService<IMessageBus> ().Publish<HideContextMenuMessage> (new HideContextMenuMessage (this, null));
+		}
+
+    }
+}

@@ -1,0 +1,10 @@
+using GalsaNia.Core.Messages;
+
+namespace GalsaNia.Quatatia.Modules.Shop
+{
+	public class NewShopItemsMessage : MessageBase
+	{
+
+		public NewShopItemsMessage(object sender) : base(sender) { }
+	}
+}

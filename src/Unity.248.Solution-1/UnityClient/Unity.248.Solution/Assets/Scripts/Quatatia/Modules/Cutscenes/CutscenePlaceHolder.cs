@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace GalsaNia.Quatatia.Modules.Cutscenes
+{
+    public class CutscenePlaceHolder : MonoBehaviour
+    {
+        public CutsceneActor ActorType;
+    }
+}

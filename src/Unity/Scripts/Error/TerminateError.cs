@@ -1,0 +1,13 @@
+namespace GalsaNia.Quatatia.Modules.Error
+{
+    public enum TerminateError
+    {
+        UncaughtException,
+
+        CriticalCommunicationFault,
+
+        CriticalCommunicationTimeout,
+
+        ForceRestart
+    }
+}

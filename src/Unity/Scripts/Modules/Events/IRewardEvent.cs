@@ -1,0 +1,7 @@
+namespace GalsaNia.Quatatia.Modules.Events
+{
+    public interface IRewardEvent
+    {
+        VOEventRewardTemplate Rewards { get; }
+    }
+}

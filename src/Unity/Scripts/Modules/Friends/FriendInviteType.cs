@@ -1,0 +1,11 @@
+namespace GalsaNia.Quatatia.Modules.Friends
+{
+	public enum FriendInviteType
+	{
+        username,
+
+        id,
+
+        support_id
+    }
+}

@@ -1,0 +1,9 @@
+using GalsaNia.Core.Game.Entities;
+
+namespace GalsaNia.Quatatia.Modules.Hints
+{
+    public interface IHintsManager
+    {
+        GameEntity Advisor3D { get; }
+    }
+}

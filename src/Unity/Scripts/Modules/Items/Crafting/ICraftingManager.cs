@@ -1,0 +1,7 @@
+namespace GalsaNia.Quatatia.Modules.Items.Crafting
+{
+    public interface ICraftingManager
+    {
+        void MillCraftable(CraftableInfo craftable, int amount);
+    }
+}

@@ -1,0 +1,9 @@
+namespace GalsaNia.Quatatia.Modules.Notifications
+{
+	public enum NotificationButtonType
+	{
+        Standard,
+        Positive,
+        Negative
+    }
+}

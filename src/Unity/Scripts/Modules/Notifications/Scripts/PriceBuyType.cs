@@ -1,0 +1,8 @@
+namespace GalsaNia.Quatatia.Modules.Notifications.Scripts
+{
+    public enum PriceBuyType
+    {
+        Buy,
+        Sell
+    }
+}

@@ -1,0 +1,10 @@
+namespace GalsaNia.Quatatia.Modules.PathNetwork
+{
+    public enum NavDirection
+    {
+        Left,
+        Right,
+        Top,
+        Bottom
+    }
+}

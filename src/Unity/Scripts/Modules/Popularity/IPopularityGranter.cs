@@ -1,0 +1,7 @@
+namespace GalsaNia.Quatatia.Modules.Popularity
+{
+    public interface IPopularityGranter
+    {
+        int Popularity { get; }
+    }
+}

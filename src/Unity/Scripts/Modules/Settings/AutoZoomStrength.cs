@@ -1,0 +1,7 @@
+namespace GalsaNia.Quatatia.Modules.Settings
+{
+    public enum AutoZoomStrength
+    {
+        Disabled, Low, Medium, Full
+    }
+}

@@ -1,0 +1,23 @@
+using GalsaNia.Core.Game.Entities;
+using GalsaNia.Unity.AnimationSystem;
+using UnityEngine;
+
+namespace GalsaNia.Quatatia.Modules.Agents.Jobs
+{
+	public class MoveToAndSetStateJob : MoveToJob
+	{
+		private string _targetState;
+		
+		public MoveToAndSetStateJob(string targetState, Vector3 targetRotation, MoveSpeed speed) : base (targetRotation, speed)
+		{
+			_targetState = targetState;
+		}
+
+		protected override void OnTargetReached(IAgentController animator)
+		{
+			base.OnTargetReached(animator);
+			//set the visual state after the target has been reached
+			animator.SetVisualState(_targetState);
+		}
+	}
+}

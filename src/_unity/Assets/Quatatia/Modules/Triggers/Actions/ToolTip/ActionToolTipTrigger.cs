@@ -1,0 +1,35 @@
+using System;
+using GalsaNia.Core.Service;
+using GalsaNia.Core.Utils.MessageBus;
+using GalsaNia.Quatatia.Modules.Items.Inventory;
+using GalsaNia.Quatatia.Modules.Items.Products;
+using GalsaNia.Quatatia.Modules.Items.Products.Scripts;
+using GalsaNia.Quatatia.Modules.PopUps.Messages;
+using GalsaNia.Quatatia.Modules.Rewards;
+using GalsaNia.Quatatia.Modules.Scripts.LoggingEvents;
+using GalsaNia.Quatatia.Modules.ToolTips;
+using GalsaNia.Quatatia.Modules.Windows;
+using UnityEngine;
+
+namespace GalsaNia.Quatatia.Modules.Triggers.Actions.ToolTip
+{
+    public class ActionToolTipTrigger : BaseToolTipTrigger
+    {
+        public ActionViewModel Action;
+
+        public ActionToolTipTrigger()
+        {
+            HideOnMouseExit = true;
+        }
+
+        protected override bool MayTrigger()
+        {
+            return Action.Action != null;
+        }
+
+        protected override void CreateToolTip(Vector2 position)
+        {
+            ToolTipManager.Instance.ShowToolTip(Action.Action.GetToolTipConfig(this), position);
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace GalsaNia.Quatatia.Helper
+{
+	using System;
+	
+	[Serializable]
+	public struct Margin
+	{
+		public int Top;
+		public int Bottom;
+		public int Left;
+		public int Right;
+	}
+}

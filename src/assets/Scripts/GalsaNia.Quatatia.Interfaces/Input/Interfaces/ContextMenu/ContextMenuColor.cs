@@ -1,0 +1,8 @@
+namespace GalsaNia.Quatatia.Input.ContextMenu
+{
+	public enum ContextMenuButtonColor
+	{
+			Orange,
+			Blue
+	}
+}

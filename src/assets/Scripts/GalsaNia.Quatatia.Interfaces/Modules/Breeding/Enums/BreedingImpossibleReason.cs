@@ -1,0 +1,12 @@
+namespace GalsaNia.Quatatia.Modules.Breeding
+{
+	public enum BreedingImpossibleReason
+	{
+		NoBreedingBuilding, 
+		NoFreeSlots, 
+		NoAnimals, 
+		NoLair,
+		NoLairUpgrade, 
+		None
+	}
+}

@@ -1,0 +1,7 @@
+namespace GalsaNia.Quatatia.Modules.Construction
+{
+	public interface IConstructionManager
+	{
+		IConstructionPlan GetPlanForObject(string objectId);
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace GalsaNia.Scripts.Tools
+{
+	public interface IDatabaseComponent
+	{
+		IDBInfo GetDBInfo ();
+		GameObject GameObject { get; }
+	}	
+}

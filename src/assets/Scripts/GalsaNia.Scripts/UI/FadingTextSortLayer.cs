@@ -1,0 +1,8 @@
+namespace GalsaNia.Scripts.UI
+{
+	public enum FadingTextSortLayer
+	{
+		Ingame,
+		Overlay
+	}
+}

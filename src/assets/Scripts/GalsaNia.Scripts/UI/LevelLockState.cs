@@ -1,0 +1,9 @@
+namespace GalsaNia.Scripts.UI
+{
+	public enum LevelLockState
+	{
+		Locked,
+		Unlockable,
+		Unlocked
+	}
+}

@@ -1,0 +1,13 @@
+namespace Horde.Game.Tracking
+{
+	using Vectrics;
+	using Kauas;
+
+	/// <summary>
+	/// Bias maks adds a penalty, to tiles which are close to a natural obstacle/wall/
+	/// </summary>
+	public interface IBias
+	{
+		ScalarGrid Costs { get; }
+	}
+}

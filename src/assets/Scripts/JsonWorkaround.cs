@@ -1,0 +1,9 @@
+namespace JsonWorkaround
+{
+	public interface IJsonResult
+	{
+		JsonObject ToObject();
+		
+		JsonArray ToArray();
+	}
+}

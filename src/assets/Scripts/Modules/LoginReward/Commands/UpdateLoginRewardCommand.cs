@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+using GalsaNia.Quatatia.Modules.Commands;
+using GalsaNia.Quatatia.Modules.LoginReward.Messages;
+using GalsaNia.Quatatia.Services.Net;
+
+namespace GalsaNia.Quatatia.Modules.LoginReward {
+    public class UpdateLoginRewardCommand : AbstractCommand {
+        public override string CommandName => "updateLoginReward";
+
+        protected override void AddTransferData(Dictionary<string, object> data) {
+        }
+
+        protected override void ExecuteCommand() {
+        }
+    }
+}

@@ -1,0 +1,48 @@
+using GalsaNia.Scripts.UI;
+using GalsaNia.Quatatia.Helper;
+using GalsaNia.Quatatia.Input.DragDrop;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace GalsaNia.Quatatia.Modules.Minigames.Balloon
+{
+	public class BalloonProvider : MonoBehaviour, IDragObjectDataProvider
+	{
+		public Animation WobbleAnimation;
+		public Image Icon;
+
+		private EnsuredService<DragDropManager> _dragDropManager = new EnsuredService<DragDropManager>();
+		private float _deltaSinceLastDrag = 0.0f;
+		private const float WOBBLE_THRESHOLD = 5.0f;
+
+		public DragDropControle DragControle
+		{
+			get
+			{
+				return new BalloonControle(Icon);
+			}
+		}
+
+		public DragCursorType DragCursorType { get { return DragCursorType.Balloon; } }
+
+		public Transform DragObjectPosition { get { return this.transform; } }
+
+		public object DragSource { get { return this; } }
+
+		public bool MayDrag { get { return true; } }
+
+		public Sprite Sprite { get { return IconUtils.GetIcon("balloon"); } }
+
+		void Update()
+		{
+			if (!_dragDropManager.Ensured || !_dragDropManager.Service.IsDragging)
+				_deltaSinceLastDrag += Time.deltaTime;
+
+			if (_deltaSinceLastDrag > WOBBLE_THRESHOLD)
+			{
+				WobbleAnimation.Play();
+				_deltaSinceLastDrag = 0.0f;
+			}
+		}
+	}
+}

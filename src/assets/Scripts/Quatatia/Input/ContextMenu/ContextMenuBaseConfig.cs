@@ -1,0 +1,7 @@
+namespace GalsaNia.Quatatia.Input.ContextMenu
+{
+	public class ContextMenuBaseConfig : IContextMenuConfig
+	{
+		public ContextMenuClosed OnClosed { get; set; }
+	}
+}

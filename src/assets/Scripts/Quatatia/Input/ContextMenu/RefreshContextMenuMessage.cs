@@ -1,0 +1,11 @@
+using GalsaNia.Core.Messages;
+
+namespace GalsaNia.Quatatia.Input.ContextMenu
+{
+	public class RefreshContextMenuMessage : MessageBase
+	{
+		public RefreshContextMenuMessage(object sender) : base(sender)
+		{
+		}
+	}
+}

@@ -1,0 +1,11 @@
+using GalsaNia.Core.Messages;
+
+namespace GalsaNia.Quatatia.Input.DragDrop
+{
+	public class EndDragMessage : MessageBase
+	{
+		public EndDragMessage(object sender) : base(sender)
+		{
+		}
+	}
+}

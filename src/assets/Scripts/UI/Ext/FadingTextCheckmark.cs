@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace GalsaNia.Scripts.UI
+{
+    [RequireComponent(typeof(CanvasGroup))]
+    public class FadingTextCheckmark : FadingText
+    {
+    }
+}

@@ -1,0 +1,11 @@
+namespace GalsaNia.Quatatia.Modules.PhotoShare
+{
+    using GalsaNia.Core.Messages;
+
+    public class PhotoUiCloseMessage :MessageBase
+    {
+        public PhotoUiCloseMessage( object sender) : base (sender)
+        {
+        }
+    }
+}

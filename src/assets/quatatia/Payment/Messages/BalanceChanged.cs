@@ -1,0 +1,10 @@
+using GalsaNia.Core.Messages;
+
+public class BalanceChanged : MessageBase
+{
+    public BalanceChanged(object sender)
+        : base(sender)
+    {
+
+    }
+}

@@ -1,0 +1,10 @@
+using GalsaNia.Core.Messages;
+
+public class PaymentCanceledMessage : MessageBase
+{
+    public PaymentCanceledMessage(object sender)
+        : base(sender)
+    {
+
+    }
+}

@@ -1,0 +1,9 @@
+using GalsaNia.Quatatia.Modules.Notifications;
+
+namespace GalsaNia.Quatatia.Modules.Friends
+{
+    public class FriendNotificationData : StandardNotificationData
+    {
+        public IFriend Friend { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using GalsaNia.Core.Messages;
+namespace GalsaNia.Quatatia.Modules.Trade.Messages
+{
+    public class TradeOfferCanceledMessage : MessageBase
+    {
+        public TradeOfferCanceledMessage(object sender)
+            : base(sender)
+        {
+        }
+    }
+}

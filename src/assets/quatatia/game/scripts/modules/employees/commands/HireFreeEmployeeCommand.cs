@@ -1,0 +1,111 @@
+using System.Collections.Generic;
+using System.Linq;
+using GalsaNia.Core.Game.Entities;
+using GalsaNia.Core.Service;
+using GalsaNia.Quatatia.Modules.Commands;
+using GalsaNia.Quatatia.Modules.Employees.Messages;
+using GalsaNia.Quatatia.Modules.Items.Products;
+using GalsaNia.Quatatia.Modules.Mongo;
+using GalsaNia.Quatatia.Park;
+using GalsaNia.Quatatia.Payment;
+using GalsaNia.Quatatia.Payment.Requests;
+
+namespace GalsaNia.Quatatia.Modules.Employees.Commands
+{
+    public class HireFreeEmployeeCommand : AbstractCommand
+    {
+        private IUserProduct _product;
+        private VOBuilding _building;
+        private VOEmployeeSlot _employeeSlot;
+        private VOEmployeeTeamTemplate _employeeTeamTemplate;
+        private readonly IEmployeeManager _employeeManager;
+        private readonly IFactoryManager _factoryManager;
+        
+        private MongoId _forcedTeamId;
+        private List<MongoId> _forcedEmployeeIds;
+        private SpecialProductEmployee _contractInfo;
+
+        public HireFreeEmployeeCommand(VOBuilding building, VOEmployeeSlot employeeSlot, VOEmployeeTeamTemplate employeeTeamTemplate, IUserProduct product)
+        {
+            _product = product;
+            _contractInfo = product.ProductTemplate.GetExtensionData<SpecialProductEmployee>();
+            _building = building;
+            _employeeSlot = employeeSlot;
+            _employeeTeamTemplate = employeeTeamTemplate;
+            _factoryManager = ServiceLocator.Instance.GetService<IFactoryManager>();
+            _employeeManager = ServiceLocator.Instance.GetService<IEmployeeManager>();
+        }
+
+        public override string CommandName
+        {
+            get
+            {
+                return "hireFreeEmployee";
+            }
+        }
+
+        protected override void ExecuteCommand()
+        {
+            EmployeeFactory factory = _factoryManager.GetFactory<EmployeeFactory>();
+
+            if (_employeeSlot.EmployeeTeamId != null)
+            {
+                VOEmployeeTeam employeeTeam = _employeeManager.GetEmployeeTeamForSlot(_employeeSlot);
+                // Employees team there?? extend!
+                employeeTeam.Expired = false;
+                employeeTeam.ContractTime = Helper.EpochTime.FromDelta(_contractInfo.HireDuration * 86400);
+            }
+            else
+            {
+                VOEmployeeTeam employeeTeam = new VOEmployeeTeam
+                {
+                    Id = MongoId.CreateNew(),
+                    EmployeesTeamId = _employeeTeamTemplate.Id,
+                    ContractTime = Helper.EpochTime.FromDelta(_contractInfo.HireDuration * 86400),
+                    Expired = false,
+                    Employees = new List<VOEmployee>()
+                };
+                _forcedTeamId = employeeTeam.Id;
+                _forcedEmployeeIds = new List<MongoId>();
+                foreach (var employeeId in _employeeTeamTemplate.Employees)
+                {
+                    VOEmployee employee = new VOEmployee
+                    {
+                        Id = MongoId.CreateNew(),
+                        employee_id = (MongoId)employeeId,
+                        WorkLog = new List<VOEmployeeWork>()
+                    };
+                    employeeTeam.Employees.Add(employee);
+                    _forcedEmployeeIds.Add(employee.Id);
+
+                }
+
+                _building.EmployeeSlots.FirstOrDefault(each => { return each.Id == _employeeSlot.Id; }).EmployeeTeamId = employeeTeam.Id;
+
+                GameEntity employeeEntity = _employeeManager.SpawnEmployeeTeam(employeeTeam);
+
+                _messageBus.Publish(new EmployeeHiredMessage(this, employeeEntity));
+            }
+
+            _productManager.GetWarehouse().RemoveProductById(_product.Id, 1, false);
+
+            _statistics.IncrementStat("all_employees_days_hired", _contractInfo.HireDuration);
+            _messageBus.Publish(new EmployeesChangedMessage(this));
+        }
+
+        protected override void AddTransferData(Dictionary<string, object> data)
+        {
+            data.Add("building_instance_id", _building.Id.Value);
+            data.Add("slot_instance_id", _employeeSlot.Id);
+            data.Add("template_id", _employeeTeamTemplate.Id);
+            data.Add("user_product_id", _product.Id);
+
+            if (_forcedTeamId != null)
+            {
+                data.Add("forced_team_id", _forcedTeamId);
+                data.Add("forced_employee_ids", _forcedEmployeeIds);
+            }
+        }
+
+    }
+}

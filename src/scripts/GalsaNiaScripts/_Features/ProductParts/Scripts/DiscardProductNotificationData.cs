@@ -1,0 +1,32 @@
+using UnityEngine;
+using UnityEngine.Assertions;
+
+using GalsaNia.Quatatia.Modules.Notifications;
+using GalsaNia.Quatatia.Modules.Items.Products.Construction;
+
+namespace GalsaNia.Quatatia.Modules.Items.Products
+{
+    public class DiscardProductNotificationData : BaseNotificationData
+    {
+        public DiscardProductNotificationData()
+        {
+        }
+
+        public override PopupPriority Priority
+        {
+            get
+            {
+                return PopupPriority.PRIORITY_NORMAL;
+            }
+        }
+
+        public IUserProduct Product { get; set; }
+        
+        public NotificationDelegate OnConfirmed { get; set; }
+
+        public override WindowMode WindowMode
+        {
+            get { return WindowMode.ShowOverlay; }
+        }
+    }
+}

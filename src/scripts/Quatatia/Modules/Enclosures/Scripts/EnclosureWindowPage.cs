@@ -1,0 +1,8 @@
+namespace GalsaNia.Quatatia.Modules.Enclosures.Scripts
+{
+    public enum EnclosureWindowPage
+    {
+        EnclosureInfo,
+        AnimalInfo
+    }
+}

@@ -1,0 +1,10 @@
+namespace GalsaNia.Quatatia.Modules.LoginReward
+{
+    public interface ILoginRewardData
+    {
+        /// <summary>
+        /// The reward template ids
+        /// </summary>
+        int[] TemplateIds { get; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace GalsaNia.Quatatia.Modules.Rating
+{
+    public interface IRatingManager
+    {
+        void Rate(int rating = 0);
+
+        void DontShowAgain();
+
+        void Show();
+    }
+}

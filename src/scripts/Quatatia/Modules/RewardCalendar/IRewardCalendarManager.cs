@@ -1,0 +1,11 @@
+namespace GalsaNia.Quatatia.Modules.RewardCalendar
+{
+    public interface IRewardCalendarManager
+    {
+        IRewardCalendarData CalendarData { get; }
+
+        IRewardCalendarTemplate GetCurrentMonth();
+
+        void Collect();
+    }
+}

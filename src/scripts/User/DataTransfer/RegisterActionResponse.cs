@@ -1,0 +1,9 @@
+namespace GalsaNia.Quatatia.User.DataTransfer
+{ 
+	public class RegisterActionResponse
+	{
+		public string Username { get; set; }
+
+		public string Password { get; set; }
+	}
+}
