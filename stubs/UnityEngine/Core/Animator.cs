@@ -1,0 +1,81 @@
+// Part of the Unity engine stand-in: Animator: nothing is played, but parameters, the requested state and speed are kept.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public sealed class Animator : Behaviour
+    {
+        private readonly Dictionary<int, float> _floats = new Dictionary<int, float>();
+        private readonly Dictionary<int, int> _ints = new Dictionary<int, int>();
+        private readonly Dictionary<int, bool> _bools = new Dictionary<int, bool>();
+        private int _stateHash;
+
+        public float speed { get; set; } = 1f;
+
+        public static int StringToHash(string name)
+        {
+            unchecked
+            {
+                int hash = (int)2166136261;
+                foreach (char c in name ?? string.Empty)
+                {
+                    hash = (hash ^ c) * 16777619;
+                }
+                return hash;
+            }
+        }
+
+        public void SetFloat(string name, float value) => _floats[StringToHash(name)] = value;
+        public void SetFloat(int id, float value) => _floats[id] = value;
+        public float GetFloat(string name) => GetFloat(StringToHash(name));
+        public float GetFloat(int id) => _floats.TryGetValue(id, out float v) ? v : 0f;
+
+        public void SetInteger(string name, int value) => _ints[StringToHash(name)] = value;
+        public void SetInteger(int id, int value) => _ints[id] = value;
+        public int GetInteger(string name) => GetInteger(StringToHash(name));
+        public int GetInteger(int id) => _ints.TryGetValue(id, out int v) ? v : 0;
+
+        public void SetBool(string name, bool value) => _bools[StringToHash(name)] = value;
+        public void SetBool(int id, bool value) => _bools[id] = value;
+        public bool GetBool(string name) => GetBool(StringToHash(name));
+        public bool GetBool(int id) => _bools.TryGetValue(id, out bool v) && v;
+
+        /// <summary>A trigger is a bool that stays set until reset (no state machine consumes it).</summary>
+        public void SetTrigger(string name) => _bools[StringToHash(name)] = true;
+        public void SetTrigger(int id) => _bools[id] = true;
+        public void ResetTrigger(string name) => _bools[StringToHash(name)] = false;
+        public void ResetTrigger(int id) => _bools[id] = false;
+
+        public void Play(string stateName) => _stateHash = StringToHash(stateName);
+        public void Play(string stateName, int layer) => _stateHash = StringToHash(stateName);
+        public void Play(string stateName, int layer, float normalizedTime) => _stateHash = StringToHash(stateName);
+        public void Play(int stateNameHash) => _stateHash = stateNameHash;
+        public void Play(int stateNameHash, int layer) => _stateHash = stateNameHash;
+        public void Play(int stateNameHash, int layer, float normalizedTime) => _stateHash = stateNameHash;
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        {
+            return new AnimatorStateInfo(_stateHash);
+        }
+    }
+
+    public struct AnimatorStateInfo
+    {
+        private readonly int _hash;
+
+        internal AnimatorStateInfo(int hash)
+        {
+            _hash = hash;
+        }
+
+        public int fullPathHash => _hash;
+
+        public int shortNameHash => _hash;
+
+        public float normalizedTime => 0f;
+
+        public float length => 0f;
+
+        public bool IsName(string name) => Animator.StringToHash(name) == _hash;
+    }
+}

@@ -1,0 +1,105 @@
+// Part of the Unity engine stand-in: finds and calls a script's callbacks by name (public or not,
+// declared on the class or a base class), as Unity does; an exception is logged and the caller goes on.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    internal static class Callbacks
+    {
+        private const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+        private static readonly Dictionary<(Type, string, int), MethodInfo> Cache = new Dictionary<(Type, string, int), MethodInfo>();
+
+        /// <summary>The most derived method of that name; parameterCount -1: any of 0 or 1 parameter, 0 preferred.</summary>
+        internal static MethodInfo Find(Type type, string name, int parameterCount)
+        {
+            var key = (type, name, parameterCount);
+            lock (Cache)
+            {
+                if (Cache.TryGetValue(key, out MethodInfo cached))
+                {
+                    return cached;
+                }
+            }
+            MethodInfo found = null;
+            for (Type t = type; t != null && t != typeof(object) && found == null; t = t.BaseType)
+            {
+                foreach (MethodInfo m in t.GetMethods(Flags))
+                {
+                    if (m.Name != name || m.IsGenericMethodDefinition)
+                    {
+                        continue;
+                    }
+                    int count = m.GetParameters().Length;
+                    if (parameterCount == count || (parameterCount == -1 && count <= 1))
+                    {
+                        if (found == null || count < found.GetParameters().Length)
+                        {
+                            found = m;
+                        }
+                    }
+                }
+            }
+            lock (Cache)
+            {
+                Cache[key] = found;
+            }
+            return found;
+        }
+
+        /// <summary>Calls a parameterless callback; an IEnumerator result is started as a coroutine.</summary>
+        internal static void Call(MonoBehaviour target, string name)
+        {
+            MethodInfo method = Find(target.GetType(), name, 0);
+            if (method == null)
+            {
+                return;
+            }
+            Run(target, method, null);
+        }
+
+        /// <summary>SendMessage: calls the method with the value when it takes one. True when there was a receiver.</summary>
+        internal static bool InvokeMessage(MonoBehaviour target, string name, object value)
+        {
+            MethodInfo method = Find(target.GetType(), name, -1);
+            if (method == null)
+            {
+                return false;
+            }
+            object[] args = method.GetParameters().Length == 1 ? new[] { value } : null;
+            Run(target, method, args);
+            return true;
+        }
+
+        internal static void Run(MonoBehaviour target, MethodInfo method, object[] args)
+        {
+            try
+            {
+                object result = method.Invoke(target, args);
+                if (result is IEnumerator routine && target.isActiveAndEnabled)
+                {
+                    target.StartCoroutine(routine);
+                }
+            }
+            catch (TargetInvocationException e)
+            {
+                Debug.LogException(e.InnerException ?? e, target);
+            }
+        }
+
+        /// <summary>Runs any piece of player-loop work, logging an exception instead of letting it out.</summary>
+        internal static void Guard(Action action, Object context)
+        {
+            try
+            {
+                action();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e, context);
+            }
+        }
+    }
+}

@@ -1,0 +1,123 @@
+// Part of the Unity engine stand-in: Input. No device is read: nothing is pressed and there are no
+// touches; the mouse stays where it is.
+using System.Linq;
+
+namespace UnityEngine
+{
+    public static class Input
+    {
+        public static Vector3 mousePosition { get; private set; }
+
+        public static bool touchSupported
+        {
+            get { return false; }
+        }
+
+        public static bool simulateMouseWithTouches { get; set; } = true;
+
+        public static bool multiTouchEnabled { get; set; } = true;
+
+        public static Touch[] touches
+        {
+            get { return new Touch[0]; }
+        }
+
+        public static int touchCount
+        {
+            get { return touches.Length; }
+        }
+
+        public static bool anyKey
+        {
+            get { return false; }
+        }
+
+        public static bool anyKeyDown
+        {
+            get { return false; }
+        }
+
+        public static Vector2 mouseScrollDelta
+        {
+            get { return Vector2.zero; }
+        }
+
+        public static Touch GetTouch(int index)
+        {
+            return touches.ElementAt(index);
+        }
+
+        public static bool GetKey(KeyCode key)
+        {
+            return false;
+        }
+
+        public static bool GetKeyDown(KeyCode key)
+        {
+            return false;
+        }
+
+        public static bool GetKeyUp(KeyCode key)
+        {
+            return false;
+        }
+
+        public static bool GetMouseButton(int button)
+        {
+            return false;
+        }
+
+        public static bool GetMouseButtonDown(int button)
+        {
+            return false;
+        }
+
+        public static bool GetMouseButtonUp(int button)
+        {
+            return false;
+        }
+
+        public static float GetAxis(string axisName)
+        {
+            return 0f;
+        }
+
+        public static bool GetButtonDown(string buttonName)
+        {
+            return false;
+        }
+    }
+
+    public struct Touch
+    {
+        public int fingerId { get; set; }
+
+        public Vector2 position { get; set; }
+
+        public Vector2 deltaPosition { get; set; }
+
+        public float deltaTime { get; set; }
+
+        public int tapCount { get; set; }
+
+        public TouchPhase phase { get; set; }
+    }
+
+    public enum TouchPhase
+    {
+        Began,
+        Moved,
+        Stationary,
+        Ended,
+        Canceled
+    }
+
+    public enum KeyCode
+    {
+        None = 0,
+        Escape = 27,
+        C = 99,
+        JoystickButton2 = 332,
+        JoystickButton3 = 333
+    }
+}

@@ -1,0 +1,166 @@
+// Part of the Unity engine stand-in: Resources, loading text assets from the `Resources` folder next to
+// the program (a file named like the asset, with any extension); art and prefabs are not there: null.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public static class Resources
+    {
+        private static readonly Dictionary<string, TextAsset> Loaded = new Dictionary<string, TextAsset>();
+
+        /// <summary>The folder assets are read from (settable by the host; default next to the program).</summary>
+        public static string Root { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
+
+        public static Object Load(string path)
+        {
+            return Load(path, typeof(Object));
+        }
+
+        public static T Load<T>(string path) where T : Object
+        {
+            return (T)Load(path, typeof(T));
+        }
+
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            if (!systemTypeInstance.IsAssignableFrom(typeof(TextAsset)))
+            {
+                return null;
+            }
+            string file = FindFile(path);
+            return file == null ? null : TextAssetOf(file, Path.GetFileName(path));
+        }
+
+        public static Object[] LoadAll(string path)
+        {
+            return LoadAll(path, typeof(Object));
+        }
+
+        public static T[] LoadAll<T>(string path) where T : Object
+        {
+            return LoadAll(path, typeof(T)).Cast<T>().ToArray();
+        }
+
+        public static Object[] LoadAll(string path, Type systemTypeInstance)
+        {
+            List<Object> found = new List<Object>();
+            if (!systemTypeInstance.IsAssignableFrom(typeof(TextAsset)))
+            {
+                return found.ToArray();
+            }
+            string folder = Path.Combine(Root, path ?? string.Empty);
+            if (Directory.Exists(folder))
+            {
+                foreach (string file in Directory.GetFiles(folder, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal))
+                {
+                    if (!file.EndsWith(".meta", StringComparison.Ordinal))
+                    {
+                        found.Add(TextAssetOf(file, Path.GetFileNameWithoutExtension(file)));
+                    }
+                }
+            }
+            else if (FindFile(path) is string single)
+            {
+                found.Add(TextAssetOf(single, Path.GetFileName(path)));
+            }
+            return found.ToArray();
+        }
+
+        public static T[] FindObjectsOfTypeAll<T>() where T : Object
+        {
+            return Object.FindObjectsOfType<T>();
+        }
+
+        public static AsyncOperation UnloadUnusedAssets()
+        {
+            AsyncOperation operation = new AsyncOperation();
+            operation.Complete();
+            return operation;
+        }
+
+        public static void UnloadAsset(Object assetToUnload)
+        {
+            TextAsset text = assetToUnload as TextAsset;
+            if (text != null)
+            {
+                foreach (var entry in Loaded.Where(e => e.Value == (object)text).ToArray())
+                {
+                    Loaded.Remove(entry.Key);
+                }
+            }
+        }
+
+        private static string FindFile(string path)
+        {
+            if (string.IsNullOrEmpty(path))
+            {
+                return null;
+            }
+            string full = Path.Combine(Root, path);
+            string folder = Path.GetDirectoryName(full);
+            if (!Directory.Exists(folder))
+            {
+                return null;
+            }
+            if (File.Exists(full))
+            {
+                return full;
+            }
+            string stem = Path.GetFileName(full);
+            return Directory.GetFiles(folder, stem + ".*").Where(f => !f.EndsWith(".meta", StringComparison.Ordinal))
+                .OrderBy(f => f, StringComparer.Ordinal).FirstOrDefault();
+        }
+
+        private static TextAsset TextAssetOf(string file, string name)
+        {
+            if (!Loaded.TryGetValue(file, out TextAsset asset) || !asset)
+            {
+                asset = new TextAsset(File.ReadAllBytes(file));
+                asset.name = name;
+                Loaded[file] = asset;
+            }
+            return asset;
+        }
+    }
+
+    public class TextAsset : Object
+    {
+        private readonly byte[] _bytes;
+
+        public TextAsset() : this(string.Empty)
+        {
+        }
+
+        public TextAsset(string text)
+        {
+            _bytes = System.Text.Encoding.UTF8.GetBytes(text ?? string.Empty);
+        }
+
+        internal TextAsset(byte[] bytes)
+        {
+            _bytes = bytes;
+        }
+
+        public string text
+        {
+            get
+            {
+                string s = System.Text.Encoding.UTF8.GetString(_bytes);
+                return s.Length > 0 && s[0] == '\uFEFF' ? s.Substring(1) : s;
+            }
+        }
+
+        public byte[] bytes
+        {
+            get { return (byte[])_bytes.Clone(); }
+        }
+
+        public override string ToString()
+        {
+            return text;
+        }
+    }
+}

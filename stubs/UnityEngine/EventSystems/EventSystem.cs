@@ -1,0 +1,74 @@
+// Part of the Unity engine stand-in: the event system: the current one, the selected object, and the
+// base classes of input modules and raycasters (no pointer is read: nothing is hit).
+using System.Collections.Generic;
+
+namespace UnityEngine.EventSystems
+{
+    public abstract class UIBehaviour : MonoBehaviour
+    {
+        public virtual bool IsActive()
+        {
+            return isActiveAndEnabled;
+        }
+
+        public bool IsDestroyed()
+        {
+            return this == null;
+        }
+    }
+
+    public class EventSystem : UIBehaviour
+    {
+        private static EventSystem _current;
+
+        public static EventSystem current
+        {
+            get { return _current != null ? _current : FindObjectOfType<EventSystem>(); }
+            set { _current = value; }
+        }
+
+        public GameObject currentSelectedGameObject { get; private set; }
+
+        public GameObject firstSelectedGameObject { get; set; }
+
+        public bool sendNavigationEvents { get; set; } = true;
+
+        public int pixelDragThreshold { get; set; } = 10;
+
+        public bool alreadySelecting { get; private set; }
+
+        public void SetSelectedGameObject(GameObject selected)
+        {
+            currentSelectedGameObject = selected;
+        }
+
+        public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
+        {
+            currentSelectedGameObject = selected;
+        }
+
+        public bool IsPointerOverGameObject()
+        {
+            return false;
+        }
+
+        public bool IsPointerOverGameObject(int pointerId)
+        {
+            return false;
+        }
+
+        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
+        {
+            raycastResults.Clear();
+        }
+    }
+
+    public abstract class BaseInputModule : UIBehaviour
+    {
+    }
+
+    public abstract class BaseRaycaster : UIBehaviour
+    {
+        public abstract Camera eventCamera { get; }
+    }
+}

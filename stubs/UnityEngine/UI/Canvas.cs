@@ -1,0 +1,45 @@
+// Part of the Unity engine stand-in: Canvas, the root of a UI tree (its settings kept; nothing is drawn).
+namespace UnityEngine
+{
+    [RequireComponent(typeof(RectTransform))]
+    public sealed class Canvas : Behaviour
+    {
+        public RenderMode renderMode { get; set; }
+
+        public Camera worldCamera { get; set; }
+
+        public float scaleFactor { get; set; } = 1f;
+
+        public int sortingOrder { get; set; }
+
+        public bool overrideSorting { get; set; }
+
+        public Canvas rootCanvas
+        {
+            get
+            {
+                Canvas root = this;
+                for (Transform t = transform.parent; t != null; t = t.parent)
+                {
+                    Canvas c = t.GetComponent<Canvas>();
+                    if (c != null)
+                    {
+                        root = c;
+                    }
+                }
+                return root;
+            }
+        }
+
+        public static void ForceUpdateCanvases()
+        {
+        }
+    }
+
+    public enum RenderMode
+    {
+        ScreenSpaceOverlay,
+        ScreenSpaceCamera,
+        WorldSpace
+    }
+}
