@@ -60,6 +60,24 @@ namespace UnityEngine
             Run(target, method, null);
         }
 
+        /// <summary>Calls a parameterless callback of an object that is not a script (a ScriptableObject).</summary>
+        internal static void CallOn(Object target, string name)
+        {
+            MethodInfo method = Find(target.GetType(), name, 0);
+            if (method == null)
+            {
+                return;
+            }
+            try
+            {
+                method.Invoke(target, null);
+            }
+            catch (TargetInvocationException e)
+            {
+                Debug.LogException(e.InnerException ?? e, target);
+            }
+        }
+
         /// <summary>SendMessage: calls the method with the value when it takes one. True when there was a receiver.</summary>
         internal static bool InvokeMessage(MonoBehaviour target, string name, object value)
         {

@@ -8,9 +8,48 @@ namespace UnityEngine
         private readonly Dictionary<int, float> _floats = new Dictionary<int, float>();
         private readonly Dictionary<int, int> _ints = new Dictionary<int, int>();
         private readonly Dictionary<int, bool> _bools = new Dictionary<int, bool>();
+        private readonly Dictionary<int, float> _layerWeights = new Dictionary<int, float>();
         private int _stateHash;
 
         public float speed { get; set; } = 1f;
+
+        public AnimatorCullingMode cullingMode { get; set; }
+
+        /// <summary>No root motion is played: the animator never moves its object.</summary>
+        public Vector3 deltaPosition
+        {
+            get { return Vector3.zero; }
+        }
+
+        public Quaternion deltaRotation
+        {
+            get { return Quaternion.identity; }
+        }
+
+        /// <summary>Layer 0 weighs 1 unless set, the others 0, as in Unity.</summary>
+        public float GetLayerWeight(int layerIndex)
+        {
+            return _layerWeights.TryGetValue(layerIndex, out float weight) ? weight : (layerIndex == 0 ? 1f : 0f);
+        }
+
+        public void SetLayerWeight(int layerIndex, float weight)
+        {
+            _layerWeights[layerIndex] = weight;
+        }
+
+        /// <summary>Back to the start: parameters and the played state are cleared.</summary>
+        public void Rebind()
+        {
+            _floats.Clear();
+            _ints.Clear();
+            _bools.Clear();
+            _stateHash = 0;
+        }
+
+        public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
+        {
+            return new AnimatorClipInfo[0];
+        }
 
         public static int StringToHash(string name)
         {
@@ -74,8 +113,32 @@ namespace UnityEngine
 
         public float normalizedTime => 0f;
 
+        public float speed => 1f;
+
         public float length => 0f;
 
         public bool IsName(string name) => Animator.StringToHash(name) == _hash;
+    }
+
+    public struct AnimatorClipInfo
+    {
+        public AnimationClip clip { get; internal set; }
+
+        public float weight { get; internal set; }
+    }
+
+    public class AnimatorControllerParameter
+    {
+        public string name { get; set; }
+
+        public AnimatorControllerParameterType type { get; set; }
+    }
+
+    public enum AnimatorControllerParameterType
+    {
+        Float = 1,
+        Int = 3,
+        Bool = 4,
+        Trigger = 9
     }
 }

@@ -1,4 +1,4 @@
-// Part of the Unity engine stand-in: renderers and meshes: nothing is drawn; materials, sorting and bounds are kept.
+// Part of the Unity engine stand-in: renderers: nothing is drawn; materials, sorting and bounds are kept.
 namespace UnityEngine
 {
     public class Renderer : Component
@@ -15,6 +15,12 @@ namespace UnityEngine
         public Bounds bounds { get; set; }
 
         public int sortingOrder { get; set; }
+
+        public bool receiveShadows { get; set; } = true;
+
+        public bool useLightProbes { get; set; } = true;
+
+        public Rendering.ShadowCastingMode shadowCastingMode { get; set; } = Rendering.ShadowCastingMode.On;
 
         public string sortingLayerName { get; set; } = "Default";
 
@@ -49,6 +55,19 @@ namespace UnityEngine
     {
     }
 
+    public class SkinnedMeshRenderer : Renderer
+    {
+        public Mesh sharedMesh { get; set; }
+
+        public Transform[] bones { get; set; } = new Transform[0];
+
+        public Transform rootBone { get; set; }
+
+        public bool updateWhenOffscreen { get; set; }
+
+        public Bounds localBounds { get; set; }
+    }
+
     public sealed class MeshFilter : Component
     {
         public Mesh mesh { get; set; }
@@ -59,40 +78,15 @@ namespace UnityEngine
             set { mesh = value; }
         }
     }
+}
 
-    public sealed class Mesh : Object
+namespace UnityEngine.Rendering
+{
+    public enum ShadowCastingMode
     {
-        public Vector3[] vertices { get; set; } = new Vector3[0];
-
-        public int[] triangles { get; set; } = new int[0];
-
-        public Vector2[] uv { get; set; } = new Vector2[0];
-
-        public Color[] colors { get; set; } = new Color[0];
-
-        public Bounds bounds { get; set; }
-
-        public void Clear()
-        {
-            vertices = new Vector3[0];
-            triangles = new int[0];
-            uv = new Vector2[0];
-            colors = new Color[0];
-        }
-
-        public void RecalculateBounds()
-        {
-            if (vertices.Length == 0)
-            {
-                bounds = new Bounds();
-                return;
-            }
-            Bounds b = new Bounds(vertices[0], Vector3.zero);
-            foreach (Vector3 v in vertices)
-            {
-                b.Encapsulate(v);
-            }
-            bounds = b;
-        }
+        Off,
+        On,
+        TwoSided,
+        ShadowsOnly
     }
 }
