@@ -1,4 +1,3 @@
-using UnityEngine;
 
 namespace GalsaNia.Quatatia.Payment {
     public interface IPrice : IBasePrice {

@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.Serialization;
-using GalsaNia.Core.Game;
 using Newtonsoft.Json.Linq;
 
 internal sealed class JArraySerializationSurrogate : ISerializationSurrogate

@@ -1,4 +1,3 @@
-using GalsaNia.Quatatia.Localization.VO;
 using GalsaNia.Quatatia.Modules.Tips;
 using GalsaNia.Quatatia.Payment;
 

@@ -1,6 +1,4 @@
 using Newtonsoft.Json.Linq;
-using GalsaNia.Core.Messages;
-using GalsaNia.Core.Service;
 
 namespace GalsaNia.Quatatia.Modules.Templates
 {

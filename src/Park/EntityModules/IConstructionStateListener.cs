@@ -1,4 +1,3 @@
-using GalsaNia.Core.Game.Entities;
 
 namespace GalsaNia.Quatatia.Park.EntityModules {
     public interface IConstructionStateListener {

@@ -1,7 +1,6 @@
 using System;
 using Horde.Game;
 using Horde.Game.Influence.External;
-using Vectrics;
 
 namespace Horde.Game.Influence.External
 {

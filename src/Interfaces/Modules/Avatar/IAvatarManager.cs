@@ -1,7 +1,6 @@
 namespace GalsaNia.Quatatia.Modules.Avatar
 {
 	using System.Collections.Generic;
-	using UnityEngine;
 
 	public interface IAvatarManager
 	{

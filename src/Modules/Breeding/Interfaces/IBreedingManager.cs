@@ -1,13 +1,10 @@
 namespace GalsaNia.Quatatia.Modules.Breeding
 {
 	using System.Collections.Generic;
-	using GalsaNia.Core.Game.Entities;
-	using GalsaNia.Quatatia.Core.Game.Rabbit;
 	using GalsaNia.Quatatia.Modules.Animals.Park;
 	using GalsaNia.Quatatia.Modules.Enclosures;
 	using GalsaNia.Quatatia.Modules.Mongo;
 	using GalsaNia.Quatatia.Payment;
-	using GalsaNia.Quatatia.Quest;
 
 	public interface IBreedingManager
 	{

@@ -1,18 +1,12 @@
 using System;
-using GalsaNia.Core.Game;
 using GalsaNia.Quatatia.Modules.Cache;
-using GalsaNia.Quatatia.Modules.Currencies.Messages;
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.Modules.Tasks;
-using GalsaNia.Quatatia.Modules.Tasks.Conditions;
 using GalsaNia.Quatatia.Modules.Triggers.Actions;
 using GalsaNia.Quatatia.Payment;
-using GalsaNia.WonderlandEditor;
-using GalsaNia.WonderlandEditor.TranslationFile;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Linq;
-using UnityEngine;
 
 namespace GalsaNia.Quatatia.Modules.Tasks
 {

@@ -2,17 +2,11 @@ using System;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Linq;
-using GalsaNia.WonderlandEditor;
-using GalsaNia.WonderlandEditor.TranslationFile;
-using GalsaNia.Quatatia.Modules.Currencies.Messages;
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.Modules.Tasks;
 using GalsaNia.Quatatia.Modules.Triggers.Actions;
 using GalsaNia.Quatatia.Payment;
-using GalsaNia.Quatatia.Modules.Tasks.Conditions;
 using GalsaNia.Quatatia.Modules.Cache;
-using GalsaNia.Core.Game;
-using UnityEngine;
 
 namespace GalsaNia.Quatatia.Modules.Tasks
 {

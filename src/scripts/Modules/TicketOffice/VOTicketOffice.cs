@@ -1,4 +1,3 @@
-using GalsaNia.WonderlandEditor.TranslationFile;
 using Newtonsoft.Json;
 
 namespace GalsaNia.Quatatia.Modules.TicketOffice

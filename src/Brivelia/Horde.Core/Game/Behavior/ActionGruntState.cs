@@ -1,4 +1,3 @@
-using Vectrics;
 
 namespace Horde.Game.Behavior
 {

@@ -1,6 +1,4 @@
 using System;
-using Vectrics;
-using Horde.Game.Animations;
 
 namespace Horde.Game.Behavior
 {

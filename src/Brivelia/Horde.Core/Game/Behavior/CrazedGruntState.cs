@@ -1,5 +1,4 @@
 using System;
-using Vectrics;
 
 namespace Horde.Game.Behavior
 {

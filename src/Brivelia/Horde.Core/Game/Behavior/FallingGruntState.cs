@@ -1,4 +1,3 @@
-using Vectrics;
 using Horde.Simulation;
 
 namespace Horde.Game.Behavior

@@ -1,5 +1,4 @@
 using GalsaNia.Quatatia.Modules.Mongo;
-using UnityEngine;
 
 namespace GalsaNia.Quatatia.Modules.PathNetwork
 {

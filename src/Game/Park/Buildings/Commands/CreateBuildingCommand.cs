@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using GalsaNia.Quatatia.Modules.Commands;
 using GalsaNia.Quatatia.Modules.Items.Products;
-using GalsaNia.Quatatia.Modules.Items.Watchers;
 using GalsaNia.Quatatia.Park.Commands;
 
 namespace GalsaNia.Quatatia.Park.Buildings.Commands {

@@ -1,7 +1,6 @@
 namespace GalsaNia.Quatatia.Modules.Avatar.Scripts
 {
 	using System.Collections.Generic;
-	using UnityEngine;
 	
 	
 	class EquipmentGroupComparer : IEqualityComparer<IEquipmentTemplate>

@@ -1,11 +1,7 @@
-using GalsaNia.Quatatia.Event;
 using GalsaNia.Quatatia.Modules.Mongo;
-using GalsaNia.Quatatia.Modules.Notifications.Triggers;
-using GalsaNia.Quatatia.Modules.Savegame;
 using GalsaNia.Quatatia.Modules.Triggers;
 using GalsaNia.Quatatia.Services;
 using Newtonsoft.Json;
-using UnityEngine;
 
 namespace GalsaNia.Quatatia.Modules.Events
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GalsaNia.Quatatia.Modules.Upgrades.Upgrades;
 
 namespace GalsaNia.Quatatia.Modules.Upgrades.Commands {
   internal class AbortUpgradeCommand : AbstractUpgradeCommand {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using GalsaNia.Quatatia.Modules.Commands;
-using GalsaNia.Quatatia.Modules.Upgrades.Upgrades;
 
 namespace GalsaNia.Quatatia.Modules.Upgrades.Commands {
 

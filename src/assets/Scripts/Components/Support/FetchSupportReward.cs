@@ -6,7 +6,6 @@ using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Triggers.Actions;
 using GalsaNia.Quatatia.Services;
-using GalsaNia.Quatatia.Services.Persistence;
 
 namespace GalsaNia.Quatatia.Modules.Support
 {

@@ -1,5 +1,4 @@
 using GalsaNia.Quatatia.Modules.Mongo;
-using GalsaNia.Quatatia.Modules.Prebuild;
 using GalsaNia.Quatatia.Modules.Upgrades;
 using GalsaNia.Quatatia.ValueObjects;
 using Newtonsoft.Json;

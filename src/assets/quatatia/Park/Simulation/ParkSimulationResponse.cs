@@ -1,11 +1,8 @@
 using System.Collections.Generic;
-using GalsaNia.Core.Extensions;
 using GalsaNia.Quatatia.Modules.Friends.Backend;
-using GalsaNia.Quatatia.Modules.Moneys;
 using GalsaNia.Quatatia.Modules.RewardCalendar;
 using GalsaNia.Quatatia.Modules.Support;
 using GalsaNia.Quatatia.Modules.Tasks;
-using GalsaNia.Quatatia.MVCContext;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Services;
 using Newtonsoft.Json;

@@ -1,8 +1,6 @@
 using System.ComponentModel;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Triggers.Actions.Generation;
-using GalsaNia.Quatatia.Net.Messages;
-using GalsaNia.Quatatia.Net.Requests;
 using Newtonsoft.Json;
 
 namespace GalsaNia.Quatatia.Modules.Triggers.Actions

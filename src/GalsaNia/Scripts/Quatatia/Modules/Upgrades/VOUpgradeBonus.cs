@@ -1,5 +1,4 @@
 using System;
-using GalsaNia.Quatatia.Modules.Pickups;
 using GalsaNia.Quatatia.Modules.Upgrades;
  
 namespace GalsaNia.Quatatia.Modules.Upgrades {

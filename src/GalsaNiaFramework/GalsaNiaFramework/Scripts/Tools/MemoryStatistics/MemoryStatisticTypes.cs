@@ -1,4 +1,3 @@
-using UnityEngine;
 
 namespace GalsaNia.BW.Game.Unity
 {

@@ -1,6 +1,5 @@
 using GalsaNia.Quatatia.Modules.Commands;
 using GalsaNia.Quatatia.Modules.Items.Products;
-using GalsaNia.Quatatia.Modules.Stats;
 using GalsaNia.Quatatia.Park.Commands;
 
 namespace GalsaNia.Quatatia.Modules.Grounds

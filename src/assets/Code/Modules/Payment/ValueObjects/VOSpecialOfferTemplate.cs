@@ -4,7 +4,6 @@ using Alvario.Modules.Payment;
 using GalsaNia.Quatatia.Modules.Mongo;
 using System.Collections.Generic;
 using GalsaNia.Quatatia.Modules.Triggers.Actions;
-using PaymentItemCategory = Alvario.Modules.Payment.PaymentItemCategory;
 
 namespace GalsaNia.Quatatia.Payment.SpecialOffers
 {

@@ -1,10 +1,6 @@
-using GalsaNia.Quatatia.Modules.Items.Commands;
 using GalsaNia.Quatatia.Modules.Items.Products;
-using GalsaNia.Quatatia.Modules.Tutorial.Commands;
-using GalsaNia.Quatatia.Repository;
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.Modules.Employees;
-using GalsaNia.Core.Service;
 
 namespace GalsaNia.Quatatia.Modules.Employees.Notifications
 {

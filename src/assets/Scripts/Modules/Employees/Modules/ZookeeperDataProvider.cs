@@ -1,8 +1,5 @@
-using GalsaNia.Core.Game.Entities;
-using GalsaNia.Quatatia.Modules.Animals.Data;
 using GalsaNia.Quatatia.Modules.Enclosures;
 using GalsaNia.Quatatia.Park;
-using UnityEngine;
 
 namespace GalsaNia.Quatatia.Modules.Employees.Modules
 {

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using GalsaNia.Quatatia.Modules.Commands;
-using GalsaNia.Quatatia.Modules.LoginReward.Messages;
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.Modules.Triggers.Actions;
-using GalsaNia.Quatatia.Services.Net;
 
 namespace GalsaNia.Quatatia.Modules.LoginReward {
     public class FetchLoginRewardCommand : AbstractCommand {

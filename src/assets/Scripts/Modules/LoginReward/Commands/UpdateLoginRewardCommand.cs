@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using GalsaNia.Quatatia.Modules.Commands;
-using GalsaNia.Quatatia.Modules.LoginReward.Messages;
-using GalsaNia.Quatatia.Services.Net;
 
 namespace GalsaNia.Quatatia.Modules.LoginReward {
     public class UpdateLoginRewardCommand : AbstractCommand {

@@ -1,4 +1,3 @@
-using GalsaNia.Core.Game.Entities;
 using GalsaNia.Quatatia.Modules.Commands;
 using GalsaNia.Quatatia.Park.Buildings.Stores;
 using System;

@@ -4,7 +4,6 @@ namespace GalsaNia.Quatatia.Modules.EnclosureDeco
 
     using GalsaNia.Scripts.UI;
     using GalsaNia.Quatatia.Modules.Construction;
-    using GalsaNia.Quatatia.Modules.Items.Experience;
     using GalsaNia.Quatatia.Modules.Items.Products;
 
     #endregion

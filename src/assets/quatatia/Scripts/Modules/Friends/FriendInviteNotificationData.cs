@@ -1,6 +1,5 @@
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.Modules.Notifications;
-using GalsaNia.Quatatia.Russelit;
 
 namespace GalsaNia.Quatatia.Modules.Friends
 {

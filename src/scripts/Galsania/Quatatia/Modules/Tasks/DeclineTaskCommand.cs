@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using GalsaNia.Quatatia.Modules.Commands;
 using GalsaNia.Quatatia.Modules.Systemlog;
 using GalsaNia.Quatatia.Modules.Tasks.Systemlog;
-using GalsaNia.Quatatia.Modules.User.Autopilot;
 
 namespace GalsaNia.Quatatia.Modules.Tasks
 {

@@ -1,14 +1,9 @@
-using GalsaNia.Quatatia.Modules.Triggers.Persistence.Generation;
 using GalsaNia.Quatatia.Modules.Triggers.Conditions;
 using GalsaNia.Quatatia.Modules.Triggers.Conditions.Generation;
 using Newtonsoft.Json;
 using GalsaNia.Quatatia.ValueObjects;
 using GalsaNia.Quatatia.Modules.Statistics;
 using GalsaNia.Quatatia.Services;
-using GalsaNia.Quatatia.Modules.Triggers.Persistence;
-using UnityEngine;
-using GalsaNia.Quatatia.Modules.DataProvider.Scripts;
-using GalsaNia.WonderlandEditor;
 using System.ComponentModel;
 
 namespace GalsaNia.Quatatia.Modules.Triggers.Conditions

@@ -1,10 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
-using GalsaNia.Core.Game.Entities;
-using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.EnclosureObjects;
 using GalsaNia.Quatatia.Modules.Enclosures;
-using GalsaNia.Quatatia.Modules.Time;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.Commands;

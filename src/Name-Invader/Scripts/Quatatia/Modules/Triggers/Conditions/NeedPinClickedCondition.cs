@@ -1,13 +1,11 @@
 using System;
 using System.ComponentModel;
-using GalsaNia.Core.Game.Entities;
 using GalsaNia.Quatatia.Modules.Animals.Needs;
 using GalsaNia.Quatatia.Modules.Animals.Park;
 using GalsaNia.Quatatia.Modules.Enclosures;
 using GalsaNia.Quatatia.Modules.Enclosures.Messages;
 using GalsaNia.Quatatia.Services;
 using Newtonsoft.Json;
-using GalsaNia.WonderlandEditor;
 
 namespace GalsaNia.Quatatia.Modules.Triggers.Conditions
 {

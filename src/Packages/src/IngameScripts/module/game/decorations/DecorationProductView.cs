@@ -1,9 +1,6 @@
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Construction;
 using GalsaNia.Scripts.UI;
-using UnityEngine.UI;
-using GalsaNia.Core.Messages;
-using UnityEngine;
 using GalsaNia.Quatatia.Input.Scripts;
 using GalsaNia.Quatatia.Input.DragDrop;
 using GalsaNia.Quatatia.Modules.Items.Warehouse.Scripts;

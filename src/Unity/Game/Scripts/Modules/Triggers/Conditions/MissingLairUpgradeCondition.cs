@@ -1,8 +1,5 @@
 using System.ComponentModel;
 using GalsaNia.Quatatia.Modules.Breeding.Messages;
-using GalsaNia.Quatatia.Modules.Condition;
-using GalsaNia.Quatatia.Modules.Triggers.Behavior;
-using UnityEngine;
 
 namespace GalsaNia.Quatatia.Modules.Triggers.Conditions
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GalsaNia.Core.Utils.MessageBus;
 using GalsaNia.Quatatia.Modules.Commands;
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.Modules.Triggers.Messages;

@@ -1,5 +1,3 @@
-using GalsaNia.Core.Service;
-using GalsaNia.Core.Game;
 using GalsaNia.Quatatia.Modules.Employees;
 using GalsaNia.Quatatia.Modules.Employees.Commands;
 using GalsaNia.Quatatia.Modules.Sound;

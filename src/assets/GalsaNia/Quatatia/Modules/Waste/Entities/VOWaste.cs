@@ -1,4 +1,3 @@
-using GalsaNia.Quatatia.Modules.Map.Data;
 using GalsaNia.Quatatia.Modules.Mongo;
 using Newtonsoft.Json;
 

@@ -1,4 +1,3 @@
-using GalsaNia.Quatatia.Utils;
 using System;
 
 namespace GalsaNia.Quatatia.Games.Zoo2.Config

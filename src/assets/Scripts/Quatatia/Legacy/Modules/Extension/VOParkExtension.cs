@@ -5,7 +5,6 @@ using GalsaNia.Quatatia.Payment;
 using Newtonsoft.Json;
 using GalsaNia.Quatatia.Modules.Notifications.Scripts;
 using GalsaNia.Quatatia.Modules.Extension.Scripts;
-using GalsaNia.Quatatia.Modules.Environment;
 
 namespace GalsaNia.Quatatia.Modules.Extension {
 	[Serializable]

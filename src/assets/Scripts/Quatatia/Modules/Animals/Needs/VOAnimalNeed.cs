@@ -1,7 +1,5 @@
 using System;
-using GalsaNia.Quatatia.Determinism.Deserializers;
 using GalsaNia.Quatatia.Park;
-using GalsaNia.Quatatia.Park.Animals.Needs;
 using Newtonsoft.Json;
 
 namespace GalsaNia.Quatatia.Modules.Animals.Needs

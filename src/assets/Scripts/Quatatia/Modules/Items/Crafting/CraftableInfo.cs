@@ -1,7 +1,6 @@
 using System;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Payment;
-using UnityEngine;
 
 namespace GalsaNia.Quatatia.Modules.Items.Crafting
 {

@@ -1,5 +1,3 @@
-using GalsaNia.Core.Messages;
-using UnityEngine;
 
 namespace GalsaNia.Quatatia.Modules.Hints
 {

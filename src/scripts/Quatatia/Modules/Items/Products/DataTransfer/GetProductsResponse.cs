@@ -1,8 +1,6 @@
 using GalsaNia.Quatatia.Modules.Items.Products;
 using System;
 using System.Collections.Generic;
-using UnityEngine;
-using UnityEngine.Assertions;
 
 namespace GalsaNia.Quatatia.Modules.Items.Products.DataTransfer
 {

@@ -1,10 +1,7 @@
 using System.Collections.Generic;
-using ExportableData;
 using GalsaNia.Quatatia.Modules.Commands;
 using GalsaNia.Quatatia.Modules.Mongo;
-using GalsaNia.Quatatia.ValueObjects.Mongo;
 using GalsaNia.Quatatia.WebServices.DataTransfer;
-using UnityEngine;
 
 namespace GalsaNia.Quatatia.Modules.Booster
 {

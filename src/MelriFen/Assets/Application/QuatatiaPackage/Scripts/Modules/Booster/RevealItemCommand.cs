@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
-using ExportableData;
 using GalsaNia.Quatatia.Modules.Commands;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Mongo;
-using GalsaNia.Quatatia.ValueObjects.Mongo;
 using GalsaNia.Quatatia.WebServices.DataTransfer;
-using UnityEngine;
 
 namespace GalsaNia.Quatatia.Modules.Booster
 {

@@ -1,10 +1,7 @@
 using GalsaNia.Quatatia.Modules.Cache;
-using GalsaNia.Quatatia.Modules.Cache.DB;
 using GalsaNia.Quatatia.Modules.Construction;
-using GalsaNia.Quatatia.Modules.Items.Products.BluePrints;
 using GalsaNia.Quatatia.Modules.Statistics;
 using GalsaNia.Quatatia.Modules.Triggers.Conditions.Generation;
-using GalsaNia.Quatatia.Modules.Triggers.Data;
 using GalsaNia.Quatatia.Payment;
 using Newtonsoft.Json;
 

@@ -2,7 +2,6 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Conditions
 {
     using System;
     using GalsaNia.Quatatia.Modules.Dialogues.Messages;
-    using GalsaNia.Quatatia.Util;
     
 	[Serializable]
 	public class NotInDialogueCondition : VOCondition

@@ -1,4 +1,3 @@
-using GalsaNia.Quatatia.Modules.Mongo.VO;
 using System.Collections.Generic;
 
 namespace GalsaNia.Quatatia.Payment.SpecialOffers

@@ -1,6 +1,3 @@
-using GalsaNia.Quatatia.Modules.Dna;
-using GalsaNia.Core.Game.Entities;
-using GalsaNia.Core.Game;
 
 namespace GalsaNia.Quatatia.Modules.Items.Products.UserProductInfo {
 	class DecorationUserProductInfo : BaseUserProductInfo {

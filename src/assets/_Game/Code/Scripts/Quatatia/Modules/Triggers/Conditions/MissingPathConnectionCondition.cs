@@ -4,7 +4,6 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Conditions
 	using System.ComponentModel;
 	using JetBrains.Annotations;
 	using PathNetwork;
-	using UnityEngine;
 
     [UsedImplicitly]
 	[Serializable]

@@ -1,5 +1,4 @@
 using GalsaNia.Quatatia.Modules.Commands;
-using GalsaNia.Quatatia.Modules.Mongo.VO;
 using GalsaNia.Quatatia.WebServices.DataTransfer;
 using System.Collections.Generic;
 

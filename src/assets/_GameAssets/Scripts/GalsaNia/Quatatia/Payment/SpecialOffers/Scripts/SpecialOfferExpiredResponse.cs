@@ -1,4 +1,3 @@
-using GalsaNia.Quatatia.Modules.Mongo.VO;
 using GalsaNia.Quatatia.WebServices.DataTransfer;
 using System.Collections.Generic;
 
