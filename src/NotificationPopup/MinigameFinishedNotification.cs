@@ -1,6 +1,5 @@
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Service;
-using GalsaNia.Core.Util.Extensions;
 using GalsaNia.Scripts.UI;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Notifications.Scripts;

@@ -4,7 +4,6 @@ using System.Linq;
 using GalsaNia.Core.Application;
 using GalsaNia.Core.Resources;
 using GalsaNia.Core.Service;
-using GalsaNia.Core.Utilities;
 using GalsaNia.Scripts.Services;
 using GalsaNia.Unity.AnimationSystem;
 

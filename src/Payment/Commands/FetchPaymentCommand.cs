@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using GalsaNia.Core.Service;
-using GalsaNia.Core.Service.DataManager;
 using GalsaNia.Quatatia.Modules.Commands;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;

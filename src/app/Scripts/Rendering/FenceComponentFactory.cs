@@ -11,7 +11,6 @@ using GalsaNia.Core.Game.Visual;
 using GalsaNia.Core.Game;
 using GalsaNia.Core.Resources;
 using GalsaNia.Core.Service;
-using GalsaNia.Core.Util.Prefabs;
 using GalsaNia.Quatatia.Modules.Enclosures.Rendering;
 using GalsaNia.Quatatia.Modules.Enclosures.Resources;
 using GalsaNia.Quatatia.Park;

@@ -10,7 +10,6 @@ using GalsaNia.Core.Game.Entities.Util;
 using GalsaNia.Core.Game.Visual;
 using GalsaNia.Core.Game;
 using GalsaNia.Core.Resources;
-using GalsaNia.Core.Util.Prefabs;
 using GalsaNia.Core.Util;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Park.Scripts;

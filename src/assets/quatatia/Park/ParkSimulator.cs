@@ -3,7 +3,6 @@ using GalsaNia.Core.Application;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
-using GalsaNia.Core.Service.DataManager;
 using GalsaNia.Core.WebServices;
 using GalsaNia.Quatatia.Extensions;
 using GalsaNia.Quatatia.Modules.Query;

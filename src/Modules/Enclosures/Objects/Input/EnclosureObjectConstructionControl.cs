@@ -1,6 +1,6 @@
 using System.Linq;
 using GalsaNia.Core.Game.Entities;
-using GalsaNia.Core.Service.ServiceLocator;
+using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Animals;
 using GalsaNia.Quatatia.Modules.Construction.Input;
 using GalsaNia.Quatatia.Modules.Enclosures;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using GalsaNia.Core.Service;
-using GalsaNia.Core.Utility;
 using GalsaNia.Quatatia.Modules.Shop;
 using GalsaNia.Quatatia.Modules.ZooLevel;
 using Newtonsoft.Json;

@@ -10,7 +10,6 @@ using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.User.Level;
 using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia.Modules.Items.Products;
-using GalsaNia.Core.Utilities;
 using GalsaNia.Quatatia.Modules.Enclosures;
 using GalsaNia.Quatatia.Input.Scripts;
 using GalsaNia.Quatatia.Modules.PathNetwork;

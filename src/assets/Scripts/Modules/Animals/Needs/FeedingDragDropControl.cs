@@ -3,7 +3,6 @@ using GalsaNia.Core.Messages;
 using GalsaNia.Core.Permissions;
 using GalsaNia.Core.Service;
 using GalsaNia.Core.UI;
-using GalsaNia.Core.Utility;
 using GalsaNia.Quatatia.Input.DragDrop;
 using UnityEngine;
 using UnityEngine.UI;

@@ -3,7 +3,6 @@ using System.Linq;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Statistics;
 using GalsaNia.Quatatia.Modules.Windows;
-using GalsaNia.Core.Service.ServiceLocator;
 using GalsaNia.Quatatia.Services;
 using UnityEngine.UI;
 

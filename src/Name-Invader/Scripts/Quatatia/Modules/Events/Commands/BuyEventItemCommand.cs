@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using GalsaNia.Core.Service.ServiceLocator;
+using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Commands;
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.Modules.Shop.Commands;

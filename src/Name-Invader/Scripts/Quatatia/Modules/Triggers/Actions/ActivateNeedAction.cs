@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using GalsaNia.Core.Game.Entities;
-using GalsaNia.Core.Service.ServiceLocator;
+using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Animals.Needs;
 using GalsaNia.Quatatia.Modules.Animals.Park;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using GalsaNia.Core.Messages;
-using GalsaNia.Core.Service.ServiceLocator;
+using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Enclosures;
 using GalsaNia.Quatatia.Modules.Animals.Needs;
 using GalsaNia.Quatatia.Park;

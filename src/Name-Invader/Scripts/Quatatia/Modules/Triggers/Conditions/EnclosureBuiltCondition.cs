@@ -12,7 +12,6 @@ using GalsaNia.Quatatia.Modules.Items.Warehouse.Scripts;
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.Modules.Shop;
 using GalsaNia.Quatatia.Modules.Shop.Scripts;
-using GalsaNia.Core.Service.ServiceLocator;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Services;
 using Newtonsoft.Json;

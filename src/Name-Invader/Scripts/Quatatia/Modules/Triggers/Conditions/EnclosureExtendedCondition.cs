@@ -8,7 +8,6 @@ using GalsaNia.Quatatia.Modules.Statistics;
 using GalsaNia.Quatatia.Modules.Worker;
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.Setting;
-using GalsaNia.Core.Service.ServiceLocator;
 using GalsaNia.Quatatia.Modules.Shop;
 using GalsaNia.Quatatia.Modules.Shop.Scripts;
 using GalsaNia.Quatatia.Modules.Tutorial;

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Linq;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Messages;
-using GalsaNia.Core.Service.ServiceLocator;
+using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Animals.Park;
 using GalsaNia.Quatatia.Modules.Enclosures;
 using GalsaNia.Quatatia.Park;

@@ -25,7 +25,6 @@ using GalsaNia.Quatatia.Modules.Tours;
 using GalsaNia.Quatatia.Modules.Tours.Messages;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Decorations;
-using GalsaNia.Quatatia.Core.Messages;
 using GalsaNia.Quatatia.Modules.Xp;
 using GalsaNia.Quatatia.Modules.Xp.Messages;
 using GalsaNia.Quatatia.Modules.Xp.Types;

@@ -9,7 +9,6 @@ using GalsaNia.Quatatia.Modules.Windows;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Items.Products.Configs;
 using GalsaNia.Quatatia.Modules.Items.Products;
-using GalsaNia.Core.Utils.MessageBus;
 
 namespace GalsaNia.Quatatia.Modules.Triggers.Actions
 {

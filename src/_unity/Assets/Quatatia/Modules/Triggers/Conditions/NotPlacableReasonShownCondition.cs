@@ -1,4 +1,3 @@
-using GalsaNia.Core.Utils.MessageBus;
 using GalsaNia.Quatatia.Input;
 using System;
 using System.ComponentModel;

@@ -1,6 +1,5 @@
 using System;
 using GalsaNia.Core.Service;
-using GalsaNia.Core.Utils.MessageBus;
 using GalsaNia.Quatatia.Modules.Items.Inventory;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Items.Products.Scripts;

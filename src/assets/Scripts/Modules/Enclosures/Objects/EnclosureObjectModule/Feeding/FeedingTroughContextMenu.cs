@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Linq;
 using GalsaNia.Core.Game.Entities;
-using GalsaNia.Core.Service.ServiceLocator;
+using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Input.Scripts;
 using GalsaNia.Quatatia.Modules.Animals.Needs;

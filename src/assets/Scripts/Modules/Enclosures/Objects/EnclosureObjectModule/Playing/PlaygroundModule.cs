@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using GalsaNia.Core.Messages;
-using GalsaNia.Core.Service.ServiceLocator;
+using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Animals.Needs;
 using GalsaNia.Quatatia.Modules.Animals.Park;
 using GalsaNia.Quatatia.Modules.EnclosureObjects.Cleaning;

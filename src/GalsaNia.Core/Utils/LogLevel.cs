@@ -1,0 +1,10 @@
+namespace GalsaNia.Core.Utils
+{
+    public enum LogLevel
+    {
+        Debug,
+        Info,
+        Warning,
+        Error
+    }
+}
