@@ -43,7 +43,7 @@ public abstract class CrossPromotionMenu : MonoBehaviour
 
 	protected string BaseURL = "https://m.gamestudio.example/";
 
-	public string Language { get {return AlvarioLanguageHelper.GetLanguageCode(Application.systemLanguage).ToLower(); } }
+	public string Language { get {return LanguageHelper.GetLanguageCode(Application.systemLanguage).ToLower(); } }
 	public string URL { get; set;}
 	#endregion
 

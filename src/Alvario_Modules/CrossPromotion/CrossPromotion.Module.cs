@@ -9,7 +9,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using GalsaNia.Quatatia.Survey;
 using GalsaNia.Quatatia.User.Messages;
 
 using Alvario.Modules.Core;

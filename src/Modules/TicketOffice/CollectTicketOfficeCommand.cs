@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DG.Tweening;
 using GalsaNia.Core.Game;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Helper;

@@ -25,7 +25,6 @@ using GalsaNia.Quatatia.Modules.Effects;
 using GalsaNia.Quatatia.Modules.Effects.Interfaces;
 using GalsaNia.Quatatia.Modules.Effects.Messages;
 using GalsaNia.Core.Game;
-using DG.Tweening;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Quatatia.Modules.Windows;
 using GalsaNia.Quatatia.Modules.ZooLevel;

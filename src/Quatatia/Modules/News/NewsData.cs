@@ -1,6 +1,5 @@
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Park.Entity;
-using Alvario.Stonies.Loader;
 
 namespace GalsaNia.Quatatia.Modules.News
 {

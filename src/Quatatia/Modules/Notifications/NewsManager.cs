@@ -5,7 +5,6 @@ using GalsaNia.Quatatia.Resource;
 using GalsaNia.Quatatia.Modules.News;
 using GalsaNia.Quatatia.Payment.Premium;
 using GalsaNia.Quatatia.Services;
-using Alvario.Stonies.Tools;
 using Alvario.Stonies.Tracking.CrossPromotion;
 
 namespace GalsaNia.Quatatia.Modules.Notifications

@@ -19,7 +19,6 @@ using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.EntityModules;
 using GalsaNia.Quatatia.Tutorials.Highlight;
 using GalsaNia.Wonderland.Scripts;
-using DG.Tweening;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Input;
 using GalsaNia.Quatatia.Modules.Construction.Views;

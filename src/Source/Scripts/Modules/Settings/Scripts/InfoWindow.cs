@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Alvario;
 using Alvario.Crypto;
-using Alvario.Wrapper;
 using Alvario.Languages;
 
 namespace GalsaNia.Quatatia.Modules.Settings.Scripts

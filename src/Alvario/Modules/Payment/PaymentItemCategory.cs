@@ -1,0 +1,9 @@
+namespace Alvario.Modules.Payment
+{
+    public enum PaymentItemCategory
+    {
+        common,
+        package,
+        deprecated
+    }
+}
