@@ -19,7 +19,6 @@ using Alvario.Languages;
 
 using UnityEngine;
 
-using Coroutine = Coroutines.Coroutine;
 
 namespace GalsaNia.Quatatia.Services
 {

@@ -5,7 +5,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
-using Coroutine = Coroutines.Coroutine;
 
 namespace GalsaNia.Quatatia.TextPro
 {

@@ -1,4 +1,3 @@
-using UniExtensions;
 using GalsaNia.Quatatia.Helper;
 using UnityEngine;
 using UnityEngine.EventSystems;

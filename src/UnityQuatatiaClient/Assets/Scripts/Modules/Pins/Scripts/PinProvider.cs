@@ -1,4 +1,3 @@
-using UniExtensions;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Park;

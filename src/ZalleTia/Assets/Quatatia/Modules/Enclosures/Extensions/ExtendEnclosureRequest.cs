@@ -18,7 +18,6 @@ using GalsaNia.Quatatia.Reward;
 using GalsaNia.Quatatia.Events;
 using GalsaNia.Quatatia.Event;
 using GalsaNia.Quatatia.Park;
-using UniExtensions;
 using GalsaNia.Quatatia.Modules.AttractionMagnets;
 using GalsaNia.Quatatia.Modules.Extension;
 using GalsaNia.Quatatia.Modules.Tours;

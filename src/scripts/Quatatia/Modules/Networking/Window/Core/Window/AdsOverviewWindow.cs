@@ -1,4 +1,3 @@
-using Coroutines;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Effects.Messages;
 using GalsaNia.Quatatia.Modules.Windows;
@@ -6,10 +5,8 @@ using GalsaNia.Quatatia.Modules.Windows.Messages;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Services;
 using UnityEngine;
-using Timer = Coroutines.Timer;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
-using Coroutine = Coroutines.Coroutine;
 
 namespace Quatatia.Alvario.Ads
 {

@@ -8,7 +8,6 @@ using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Core.Messages;
 using UnityEngine;
-using Coroutine = Coroutines.Coroutine;
 
 namespace Quatatia.Alvario.Ads
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Coroutines;
 using GalsaNia.Core.Application;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Commands;
 using GalsaNia.Quatatia.Payment;
-using Coroutine = Coroutines.Coroutine;
 
 namespace Quatatia.Alvario.Ads
 {
