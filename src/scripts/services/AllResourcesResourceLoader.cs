@@ -30,6 +30,6 @@ public class AllResourcesResourceLoader : MonoBehaviour, IResourceLoader
 
         _progress = 100;
         _loading = false;
-        def.state = ResourceState.LOADED;
+        def.state = ResourceState.Loaded;
     }
 }

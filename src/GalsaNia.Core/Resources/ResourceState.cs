@@ -1,0 +1,12 @@
+namespace GalsaNia.Core.Resources
+{
+    public enum ResourceState
+    {
+        Pending,
+        Loading,
+        Handling,
+        Loaded,
+        Unloaded,
+        Failed
+    }
+}
