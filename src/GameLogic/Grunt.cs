@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using kime;
-using Horde.Game.Grunts;
 using Vectrics;
 using Horde.Game.Influence.Internal;
-using Horde.Game.Paths;
 
 namespace Horde.Game
 {

@@ -1,4 +1,3 @@
-using Diese;
 using Horde.Simulation;
 using System.Collections.Generic;
 using System.Linq;

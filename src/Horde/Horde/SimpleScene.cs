@@ -4,8 +4,6 @@ using System.Linq;
 
 using Vectrics;
 
-using Diese;
-using Diese.Collections;
 
 namespace Horde
 {

@@ -118,7 +118,7 @@ namespace Horde.Game.Tracking
       Profiler.Pop();
     }
 
-    protected void ChartTrails(NavGrid nav, float maxCost, bool setUnreachedToZero, float scale = 1f)
+    protected void ChartTrails(NavGrid nav, float maxCost, bool setUnreachedToZero = true, float scale = 1f)
     {
       ChartTrails(nav, (NavNode from, NavNode node) => {
         return scale * (from.Center - node.Center).Sized(CgMath.Saturate(from.TotalCost / maxCost));

@@ -610,7 +610,7 @@ namespace Horde.Game
       }
 
       if (_navGrid == null || _navGrid.Region != _heightGrid.Region)
-        _navGrid = new NavGrid (_heightGrid.Region);
+        _navGrid = new NavGrid (_heightGrid.Region, _heightGrid.Spacing);
       else
         _navGrid.Clear ();
 

@@ -2,15 +2,15 @@ namespace Horde
 {
     public class BodyDesc : CollidableDesc
     {
-        public BodyDesc( string name, float innerRadius, float outerRadius, float mass)
+        public BodyDesc( string name, float radius, float estimatedRadius, float maxMass)
         {
             Name = name;
-            Mass = mass;
-            InnerRadius = innerRadius;
-            OuterRadius = outerRadius;
+            Mass = maxMass;
+            InnerRadius = radius;
+            OuterRadius = estimatedRadius;
 
-            float radius = 0.25f * ( innerRadius + outerRadius );
-            AngularMass = radius * radius * Mass;
+            float meanRadius = 0.25f * ( radius + estimatedRadius );
+            AngularMass = meanRadius * meanRadius * Mass;
 
             Flags |= (int)StaticHordeFlags.Motive;
         }

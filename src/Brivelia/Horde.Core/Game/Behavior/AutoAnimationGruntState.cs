@@ -1,6 +1,5 @@
 using System;
 using Vectrics;
-using Horde.Game.Animations;
 
 namespace Horde.Game.Behavior
 {

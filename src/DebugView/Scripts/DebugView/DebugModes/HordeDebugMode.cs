@@ -6,7 +6,6 @@ using Assets.Scripts.Game.Games;
 using Assets.Scripts.Motion;
 using Horde;
 using Horde.Game;
-using Horde.Game.Builder;
 using Horde.Game.Influence.External;
 using Horde.Game.Tracking;
 using GalsaNia.Core.Service;

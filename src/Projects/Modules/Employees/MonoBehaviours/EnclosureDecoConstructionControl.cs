@@ -23,7 +23,6 @@ using GalsaNia.Quatatia.Park.Commands;
 using GalsaNia.Quatatia.Services;
 using Vectrics;
 using Horde.Game;
-using Horde.Game.Spatial;
 using Horde.Game.Tracking;
 using Horde.Game.Tracking.Targets;
 

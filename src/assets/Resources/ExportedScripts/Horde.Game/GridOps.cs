@@ -54,7 +54,7 @@ namespace Horde.Game
                 target.Chart(pos, source.SampleLerp(pos));
         }
 
-        public static void ResampleSmart(ScalarGrid source, ScalarGrid target, float threshold)
+        public static void ResampleSmart(ScalarGrid source, ScalarGrid target, float threshold = ScalarGrid.DefaultSmartThreshold)
         {
             foreach (Vector2D pos in target.CellsCenters)
                 target.Chart(pos, source.SampleSmart(pos, threshold));

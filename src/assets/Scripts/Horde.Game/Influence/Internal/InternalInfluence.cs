@@ -35,6 +35,8 @@ namespace Horde.Game.Influence.Internal
 
         public void Apply(IMovingObject grunt)
         {
+            grunt.Body.ApplyForce(grunt.Body.Center, Force);
+            grunt.Body.ApplyTorque(Torque);
         }
 
         public virtual void Evaluate(IMovingObject grunt)

@@ -17,13 +17,13 @@ namespace Horde.Game
 		/// <summary>
 		/// A convenience getter for the objects integrated Body.
 		/// </summary>
-		Horde.Simulation.Body Body { get; }
+		Horde.Body Body { get; }
 
 		/// <summary>
 		/// Gets the description. Controll values like max velocity and acceleration should be
 		/// acquired through this getter.
 		/// </summary>
 		/// <value>The description.</value>
-		Horde.Simulation.BodyDesc Description { get; }
+		Horde.BodyDesc Description { get; }
 	}
 }

@@ -1,7 +1,6 @@
 namespace Horde.Game.Tracking
 {
 	using Vectrics;
-	using Kauas;
 
 	/// <summary>
 	/// Bias maks adds a penalty, to tiles which are close to a natural obstacle/wall/

@@ -1,13 +1,11 @@
 using System;
 using Assets.Scripts.Motion;
 using Horde;
-using Horde.Game.Path;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Game.Stage;
 using GalsaNia.Quatatia.Modules.Agents;
 using GalsaNia.Quatatia.Modules.Animals.Modules;
 using Vectrics;
-using Vectrics.Extensions;
 
 namespace GalsaNia.Quatatia.Modules.Animals.Behaviours
 {

@@ -1,7 +1,7 @@
 using Assets.Scripts.Motion;
 using Horde;
 using Horde.Game;
-using Horde.Game.Path;
+using static Horde.Game.Path;
 using Horde.Game.Tracking;
 using Horde.Game.Tracking.Targets;
 using GalsaNia.Quatatia.Modules.NavigationSystem;
@@ -9,7 +9,6 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Vectrics;
-using Vectrics.Extensions;
 
 using GalsaNia.Quatatia.Modules.Agents;
 using GalsaNia.Core.Game.Entities;

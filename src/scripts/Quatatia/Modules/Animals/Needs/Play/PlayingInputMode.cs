@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Assets.Scripts.Motion;
 using Horde.Game;
-using Horde.Game.Nav.Scripts.Pathing;
 using Horde.Game.Tracking;
 using Horde.Game.Tracking.Targets;
 using GalsaNia.Core.Game;

@@ -1,0 +1,27 @@
+using System;
+
+namespace Vectrics.Utils
+{
+    public class RandomGenerator
+    {
+        private readonly Random _random;
+
+        public RandomGenerator()
+        {
+            _random = new Random();
+        }
+
+        public RandomGenerator(int seed)
+        {
+            _random = new Random(seed);
+        }
+
+        /// <summary>
+        /// A uniformly distributed value in [min, max).
+        /// </summary>
+        public float NextFloat(float min, float max)
+        {
+            return min + (float)_random.NextDouble() * (max - min);
+        }
+    }
+}
