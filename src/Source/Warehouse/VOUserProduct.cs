@@ -7,7 +7,6 @@ using GalsaNia.Quatatia.Assets.PickersAndEditors;
 using GalsaNia.Quatatia.Modules.Items.Products.UserProductInfo;
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.Modules.Shop;
-using GalsaNia.Core.Game.Modules;
 using GalsaNia.Quatatia.ValueObjects.ExtensionData;
 using GalsaNia.Core.WebServices.RemoteServices;
 

@@ -1,4 +1,3 @@
-using GalsaNia.Core.Game.Components;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Game.Modules.Enclosures;

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using GalsaNia.Core.Utils;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Services;
-using GalsaNia.Core.Game.Persistence;
 using GalsaNia.Quatatia.Modules.Input;
 using GalsaNia.Core.Game.Input;
 using GalsaNia.Quatatia.User.Messages;

@@ -2,12 +2,6 @@ using UnityEngine;
 
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Game.Entities.Modules;
-using GalsaNia.Core.Game.Entities.Modules.MovableState;
-using GalsaNia.Core.Game.Entities.Modules.Placement;
-using GalsaNia.Core.Game.Entities.Modules.Render;
-using GalsaNia.Core.Game.Entities.Modules.Trigger;
-using GalsaNia.Core.Game.Entities.Util;
-using GalsaNia.Core.Game.Visual;
 using GalsaNia.Core.Game;
 using GalsaNia.Core.Resources;
 using GalsaNia.Core.Util.Prefabs;

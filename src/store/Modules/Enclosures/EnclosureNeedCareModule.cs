@@ -1,4 +1,4 @@
-using GalsaNia.Core.Game.Entities.Views;
+using GalsaNia.Core.Game.Entities;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Animals.Park;
 using GalsaNia.Quatatia.Modules.Enclosures.Messages;

@@ -1,4 +1,3 @@
-using GalsaNia.Core.Game.Entities.Views;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Animals.Needs;
 using GalsaNia.Quatatia.Modules.Animals.Needs.Food;

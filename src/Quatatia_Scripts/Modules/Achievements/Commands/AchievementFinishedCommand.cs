@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using GalsaNia.Core.Game.Persistence;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Commands;
 using GalsaNia.Quatatia.Modules.Triggers.Actions;

@@ -1,5 +1,4 @@
 using GalsaNia.Core.Game;
-using GalsaNia.Core.Game.Cells;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Quatatia.Modules.Agents;
 using GalsaNia.Quatatia.Modules.Agents.Jobs;

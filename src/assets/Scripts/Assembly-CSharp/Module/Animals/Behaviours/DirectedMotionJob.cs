@@ -3,7 +3,6 @@ using Assets.Scripts.Motion;
 using Horde;
 using Horde.Game.Path;
 using GalsaNia.Core.Game.Entities;
-using GalsaNia.Core.Game.Stage;
 using GalsaNia.Quatatia.Modules.Agents;
 using GalsaNia.Quatatia.Modules.Animals.Modules;
 using Vectrics;

@@ -21,7 +21,6 @@ using GalsaNia.NG.Unity;
 using GalsaNia.Quatatia.Modules.Notifications.Campaign;
 using GalsaNia.WonderlandEditor;
 using GalsaNia.Core.Messages;
-using GalsaNia.Core.Game.Environment;
 
 namespace GalsaNia.Quatatia.Modules.Triggers.Actions {
     [Serializable]

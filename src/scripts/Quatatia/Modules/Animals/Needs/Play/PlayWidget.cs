@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Assets.Scripts.Motion;
 using GalsaNia.Core.Game.Input;
-using GalsaNia.Core.Game.Spatial.Services;
 using GalsaNia.Core.Scripts;
 using GalsaNia.Core.Service;
 using GalsaNia.Scripts.Motion;
