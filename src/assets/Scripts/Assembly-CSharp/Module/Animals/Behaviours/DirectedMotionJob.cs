@@ -2,7 +2,6 @@ using System;
 using Assets.Scripts.Motion;
 using Horde;
 using GalsaNia.Core.Game.Entities;
-using GalsaNia.Core.Game.Stage;
 using GalsaNia.Quatatia.Modules.Agents;
 using GalsaNia.Quatatia.Modules.Animals.Modules;
 using Vectrics;
