@@ -20,6 +20,7 @@ using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Payment.Requests;
 using GalsaNia.Quatatia.Scripts.Components;
 using GalsaNia.Quatatia.Services;
+using GalsaNia.Quatatia.User.Level;
 using GalsaNia.Quatatia.ValueObjects.ExtensionData;
 using UnityEngine;
 using UnityEngine.UI;

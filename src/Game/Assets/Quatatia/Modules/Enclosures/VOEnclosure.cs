@@ -1,5 +1,6 @@
 using System;
 using GalsaNia.Quatatia.Modules.Construction.Entities;
+using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.Modules.PathNetwork;
 using GalsaNia.Quatatia.ValueObjects;

@@ -20,7 +20,7 @@ class EnclosureExtensionPlacableModule : GenericEntityPlacableModule
 
     protected override bool MayPlaceEntity()
     {
-        if (_balanceProvider.HasSufficientBalance(_extensionPrice, 1u) != BalanceCheckResult.Sufficient)
+        if (_balanceProvider.HasSufficientBalance(_extensionPrice, 1u) != GalsaNia.Quatatia.Payment.Requests.PaymentFailure.None)
         {
             _reasons.Add(NotPlacableReason.BalanceNotSufficient);
             return false;

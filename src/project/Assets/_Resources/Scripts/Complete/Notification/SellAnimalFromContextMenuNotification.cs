@@ -86,7 +86,7 @@ public class SellAnimalFromContextMenuNotification : AbstractNotification<SellAn
             return;
         }
 
-        var userProductInfo = _animal.GetUserProductInfo() as UserProductInfo.AnimalUserProductInfo;
+        var userProductInfo = _animal.GetUserProductInfo() as GalsaNia.Quatatia.Modules.Items.Products.UserProductInfo.AnimalUserProductInfo;
         var price = new VOPrice
         {
             Amount = _shopInfo.SellPrice,

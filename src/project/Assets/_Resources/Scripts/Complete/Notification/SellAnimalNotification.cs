@@ -85,7 +85,7 @@ public class SellAnimalNotification : AbstractNotification<SellAnimalNotificatio
         var price = _shopManager.GetSellPrice(_shopInfo, _product.Id);
         TotalSellPrice.Price = new PriceAmount(price, (uint)AmountPagerSell.CurrentAmount);
 
-        var userProductInfo = _product.Info as UserProductInfo.AnimalUserProductInfo;
+        var userProductInfo = _product.Info as GalsaNia.Quatatia.Modules.Items.Products.UserProductInfo.AnimalUserProductInfo;
         var aniamlLevel = userProductInfo == null || userProductInfo.Level <= 0 ? 1 : userProductInfo.Level;
         var freeXp = FreeAnimalCommand.CalcFreeXp(aniamlLevel, _product.ProductTemplate.GetExtensionData<IConstructionPlan>().PlacementXp);
 

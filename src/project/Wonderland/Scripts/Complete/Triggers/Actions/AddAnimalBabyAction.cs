@@ -49,7 +49,7 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Actions
 
 		public override void Execute(Dictionary<GlobalActionParam, object> globalActionParams)
 		{
-            var userInfo = new UserProductInfo.AnimalUserProductInfo
+            var userInfo = new Items.Products.UserProductInfo.AnimalUserProductInfo
             {
                 IsBaby = true
             };

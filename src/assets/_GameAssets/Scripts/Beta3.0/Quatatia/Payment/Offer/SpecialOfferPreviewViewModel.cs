@@ -3,6 +3,7 @@ using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Mongo.VO;
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.Payment.SpecialOffers;
+using GalsaNia.Quatatia.Modules.Triggers.Actions;
 using UnityEngine.UI;
 using UnityEngine;
 using Alvario.Modules.Payment;

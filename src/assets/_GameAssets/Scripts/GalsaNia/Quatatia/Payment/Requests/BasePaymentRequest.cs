@@ -119,7 +119,7 @@ namespace GalsaNia.Quatatia.Payment.Requests
             Response = response;
             response.Request = this;
 
-            if (response.Result == PaymentFailure.None)
+            if (response.Result == PaymentResultIdent.Success)
             {
                 OnPerformPurchaseSuccess(response);
                 _messageBus.Publish(new PaymentSuccessMessage(this, this));

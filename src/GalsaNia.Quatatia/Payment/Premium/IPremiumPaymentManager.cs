@@ -1,0 +1,26 @@
+using System.Collections.Generic;
+using Alvario.Modules.Payment;
+using Assets.Quatatia.Payment.Premium;
+using GalsaNia.Core.Application;
+using UnityEngine.Purchasing;
+
+namespace GalsaNia.Quatatia.Payment.Premium
+{
+    /// <summary>
+    /// Service selling the premium currency packages through the store (PremiumPaymentManager).
+    /// </summary>
+    public interface IPremiumPaymentManager : IInitializable
+    {
+        List<VOPaymentPackage> UnlockedPackages { get; }
+        List<VOPaymentPackageTemplate> PaymentPackageTemplates { get; }
+
+        void UnlockPaymentPackage(string packageId);
+        void RemovePaymentPackage(string packageId);
+        IEnumerable<VOPaymentConfig> GetUnlockedPaymentPackageConfigs();
+        IEnumerable<VOPaymentConfig> GetPaymentConfigs(PaymentItemCategory type);
+        VOPaymentConfig GetPaymentConfig(string id);
+        Product GetProductInfo(string packageId);
+        void BuyPackage(string packageId);
+        void OpenPaymentWindow();
+    }
+}

@@ -1,0 +1,9 @@
+namespace GalsaNia.WonderlandEditor
+{
+    /// <summary>
+    /// Converts a template field holding the id of an event template.
+    /// </summary>
+    public class EventFieldConverter : TemplateIdConverter
+    {
+    }
+}

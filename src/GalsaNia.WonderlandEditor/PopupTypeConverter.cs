@@ -1,0 +1,9 @@
+namespace GalsaNia.WonderlandEditor
+{
+    /// <summary>
+    /// Converts a template field holding the id of a popup (its type name).
+    /// </summary>
+    public class PopupTypeConverter : TemplateIdConverter
+    {
+    }
+}
