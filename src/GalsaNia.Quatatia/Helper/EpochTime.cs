@@ -13,7 +13,7 @@ namespace GalsaNia.Quatatia.Helper
         private static readonly DateTime _epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
         private static long _now = -1;
 
-        private readonly long _seconds;
+        private long _seconds;
 
         public EpochTime(long seconds)
         {
@@ -64,9 +64,28 @@ namespace GalsaNia.Quatatia.Helper
             return _seconds - NOW()._seconds;
         }
 
-        public EpochTime AddSeconds(long seconds)
+        /// <summary>
+        /// True once this time has come.
+        /// </summary>
+        public bool isPast()
         {
-            return new EpochTime(_seconds + seconds);
+            return GetRemainingSeconds() <= 0;
+        }
+
+        /// <summary>
+        /// Moves this time the given number of seconds later.
+        /// </summary>
+        public void Add(long seconds)
+        {
+            _seconds += seconds;
+        }
+
+        /// <summary>
+        /// Moves this time the given span earlier.
+        /// </summary>
+        public void Subtract(TimeSpan span)
+        {
+            _seconds -= (long)span.TotalSeconds;
         }
 
         public int CompareTo(EpochTime other)

@@ -19,6 +19,7 @@ namespace GalsaNia.Quatatia.User
         int CurrentLevel { get; }
         bool TutorialFinished { get; set; }
         long PaymentId { get; }
+        string SupportId { get; }
         List<string> ExecutedTriggers { get; }
         List<VOUserEvent> Events { get; }
     }

@@ -195,7 +195,7 @@ namespace GalsaNia.Quatatia.Modules.Shop.Notifications
 					break;
 				case ShopItemLockedReason.InsufficientBalance:
 					var service = ServiceLocator.Instance.GetService<IBalanceProvider>();
-					_bus.Publish(service.ShowInsufficientAlert(_buyData.Item.Price, (uint)AmountPager.CurrentAmount, _buyData.Item.Price.Currency == Currency.Soft ? PaymentFailure.Soft : PaymentFailure.Premium));
+					_bus.Publish(service.ShowInsufficientAlert(_buyData.Item.Price, (uint)AmountPager.CurrentAmount, ((IPrice)_buyData.Item.Price).Currency == Currency.Default ? PaymentFailure.Soft : PaymentFailure.Premium));
 					break;
 				case ShopItemLockedReason.LevelToLow:
 					_bus.Publish(new ShowTextMessage(this,

@@ -25,7 +25,7 @@ namespace GalsaNia.Quatatia.Modules.Items.Products
             return ServiceLocator.Instance.GetService<IProductManager>().GetTemplate(productId).Skin;
         }
 
-        public static Sprite GetProductImageSprite(IProductTemplate product)
+        public static Sprite GetProductImageSprite(this IProductTemplate product)
         {
             return GetSprite(product);
         }

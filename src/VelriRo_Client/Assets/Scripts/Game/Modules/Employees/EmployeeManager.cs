@@ -314,7 +314,7 @@ namespace GalsaNia.Quatatia.Modules.Employees
                 Loca.Get("extend_employee_text", "templateName",
                     Loca.Get("employee_" + msg.EmployeeTeam.EmployeesTeamId + "_name")),
                 _ => { ServiceLocator.Instance.GetService<IPaymentManager>().ExecuteRequest(req); },
-                msg.Price.Currency != VOPrice.CurrencyCode.Default ? "icon_currency_premium" : "icon_currency_default");
+                msg.Price.Currency != Currency.Default ? "icon_currency_premium" : "icon_currency_default");
         }
 
         private void OnHireEmployee(HireEmployeeMessage msg)
@@ -340,7 +340,7 @@ namespace GalsaNia.Quatatia.Modules.Employees
             req.ShowConfirmationPopup(Loca.Get("hire_employee_title"), Loca.Get("hire_employee_text", "templateName", 
                 Loca.Get("employee_" + msg.EmployeeTeamTemplate.Id + "_name")),
                 _ => { ServiceLocator.Instance.GetService<IPaymentManager>().ExecuteRequest(req); },
-                msg.Price.Currency != VOPrice.CurrencyCode.Default ? "icon_currency_premium" : "icon_currency_default");
+                msg.Price.Currency != Currency.Default ? "icon_currency_premium" : "icon_currency_default");
         }
 
         /// <summary>

@@ -124,7 +124,7 @@ namespace GalsaNia.Quatatia.Modules.Animals.Needs
             {
                 var animals = _enclosure.Owner.GetModule<EnclosureContainerModule>().GetContainedObjectsByModule<AnimalDataProvider>();
                 uint feedingAmount = (uint) animals.Count();
-                VOPrice price = new VOPrice(control.Bucket.PriceDisplay.Price.Amount, control.Bucket.PriceDisplay.Price.Currency);
+                VOPrice price = new VOPrice(control.Bucket.PriceDisplay.Price.Amount, ((IPrice)control.Bucket.PriceDisplay.Price).Currency);
 
                 FeedEnclosureRequest request = new FeedEnclosureRequest(price, _enclosure, control.Bucket.FoodType);
                 ServiceLocator.Instance.GetService<IPaymentManager>().ExecuteRequest(request);

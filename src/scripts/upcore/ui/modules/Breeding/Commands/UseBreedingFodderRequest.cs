@@ -37,7 +37,7 @@ namespace GalsaNia.Quatatia.Modules.Breeding.Commands
 
 			var cost = !premium ? animal.Template.DefaultFodderPrice : (uint)(animal.Template.PremiumFodderPrice * Math.Pow(2, slot.CurrentBreeding.UsedPremiumFodderAmount));
 	
-			return new VOPrice (cost, premium ? Currency.PREMIUM : Currency.STANDARD);
+			return new VOPrice (cost, premium ? Currency.Premium : Currency.Default);
 		}
 
 		protected override void ExecuteCommand ()
