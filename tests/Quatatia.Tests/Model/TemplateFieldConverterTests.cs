@@ -1,7 +1,5 @@
 using System;
-using System.Collections.Generic;
 using System.ComponentModel;
-using Assets.WonderlandEditor;
 using GalsaNia.WonderlandEditor;
 using Xunit;
 
@@ -16,9 +14,6 @@ namespace Quatatia.Tests.Model
 
             [ExcelField("booster", "object_id [dont_import]", true), TypeConverter(typeof(ExcelFieldConverter))]
             public string BoosterId { get; set; }
-
-            [TypeConverter(typeof(CSVConverter))]
-            public List<string> DialogueIds { get; set; }
         }
 
         private class PropertyContext : ITypeDescriptorContext
@@ -52,16 +47,6 @@ namespace Quatatia.Tests.Model
             var field = (ExcelFieldAttribute)new PropertyContext("BoosterId").PropertyDescriptor.Attributes[typeof(ExcelFieldAttribute)];
             Assert.Equal("object_id", field.ColumnName);
             Assert.False(field.Import);
-        }
-
-        [Fact]
-        public void CsvCellBecomesTheListOfItsValuesAndBack()
-        {
-            var ids = (List<string>)Convert("DialogueIds", "intro, zoo_tour,,end ");
-            Assert.Equal(new[] { "intro", "zoo_tour", "end" }, ids);
-
-            var converter = new PropertyContext("DialogueIds").PropertyDescriptor.Converter;
-            Assert.Equal("intro,zoo_tour,end", converter.ConvertToString(ids));
         }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using GalsaNia.Quatatia.Modules.Construction.Entities;
-using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.Modules.PathNetwork;
 using GalsaNia.Quatatia.ValueObjects;
