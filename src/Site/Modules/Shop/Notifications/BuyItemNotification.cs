@@ -20,6 +20,7 @@ using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Payment.Requests;
 using GalsaNia.Quatatia.Scripts.Components;
 using GalsaNia.Quatatia.Services;
+using GalsaNia.Quatatia.User.Level;
 using GalsaNia.Quatatia.ValueObjects.ExtensionData;
 using UnityEngine;
 using UnityEngine.UI;
@@ -194,7 +195,7 @@ namespace GalsaNia.Quatatia.Modules.Shop.Notifications
 					break;
 				case ShopItemLockedReason.InsufficientBalance:
 					var service = ServiceLocator.Instance.GetService<IBalanceProvider>();
-					_bus.Publish(service.ShowInsufficientAlert(_buyData.Item.Price, (uint)AmountPager.CurrentAmount, _buyData.Item.Price.Currency == Currency.Soft ? PaymentFailure.Soft : PaymentFailure.Premium));
+					_bus.Publish(service.ShowInsufficientAlert(_buyData.Item.Price, (uint)AmountPager.CurrentAmount, ((IPrice)_buyData.Item.Price).Currency == Currency.Default ? PaymentFailure.Soft : PaymentFailure.Premium));
 					break;
 				case ShopItemLockedReason.LevelToLow:
 					_bus.Publish(new ShowTextMessage(this,
