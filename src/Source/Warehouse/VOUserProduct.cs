@@ -9,7 +9,7 @@ using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.Modules.Shop;
 using GalsaNia.Core.Game.Modules;
 using GalsaNia.Quatatia.ValueObjects.ExtensionData;
-using GalsaNia.Core.WebServices.RemoteServices;
+using static GalsaNia.Core.WebServices.RemoteServices;
 
 namespace GalsaNia.Quatatia.Modules.Items.Products
 {

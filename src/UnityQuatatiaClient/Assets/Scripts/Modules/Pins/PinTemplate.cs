@@ -1,6 +1,6 @@
 using GalsaNia.Quatatia.Modules.Pins;
 
-namespace GalsaNia.Quatatia.Quatatia.Modules.Pins
+namespace GalsaNia.Quatatia.Modules.Pins
 {
     public class PinTemplate
     {

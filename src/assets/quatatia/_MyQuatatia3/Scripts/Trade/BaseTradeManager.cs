@@ -13,7 +13,7 @@ namespace GalsaNia.Quatatia.Modules.Trade
     using Services;
 
     using WebServices;
-    using Core.WebServices.RemoteServices;
+    using static Core.WebServices.RemoteServices;
 
     using Messages;
 

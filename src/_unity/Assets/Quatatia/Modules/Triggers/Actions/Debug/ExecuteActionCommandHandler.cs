@@ -1,6 +1,6 @@
 using GalsaNia.Scripts.Debugging.Commands;
 using GalsaNia.Core.Service;
-using GalsaNia.Core.WebServices.RemoteServices;
+using static GalsaNia.Core.WebServices.RemoteServices;
 using GalsaNia.Quatatia.Modules.Triggers.Actions;
 using System.Collections.Generic;
 

@@ -5,7 +5,7 @@ using GalsaNia.Quatatia.Modules.Cache;
 using GalsaNia.Quatatia.Modules.Debugging;
 using GalsaNia.Quatatia.WebServices.DataTransfer;
 using UnityEngine;
-using GalsaNia.Core.WebServices.RemoteServices;
+using static GalsaNia.Core.WebServices.RemoteServices;
 using GalsaNia.Quatatia.Helper;
 using Object = System.Object;
 

@@ -1,0 +1,403 @@
+// Stand-in for the game's server: executeBatch. Each entry of a batch is a command the client has already
+// run locally ({"command_name": ..., "client_time": ..., and the command's data}, or a multi-instance entry
+// {"action": ..., "instances": [...]}); it is applied to the player's state and answered, in the same order,
+// with {"action", "success", "created_object_id"?, "data"?}. Commands the stand-in does not model are
+// answered as not done (success false) and change nothing.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+    public class Commands
+    {
+        // the park's kinds of objects: list in the park, prototype id member, list in the prototypes
+        private static readonly Dictionary<string, string[]> Kinds = new Dictionary<string, string[]>
+        {
+            { "Building", new[] { "buildings", "building_id", "Buildings" } },
+            { "Enclosure", new[] { "enclosures", "enclosure_id", "Enclosures" } },
+            { "Decoration", new[] { "decoration", "decoration_id", "Decorations" } },
+            { "Ground", new[] { "grounds", "ground_id", "Grounds" } },
+            { "Animal", new[] { "animals", "animal_id", "Animals" } },
+            { "EnclosureObject", new[] { "enclosure_objects", "enclosure_object_id", "enclosure_objects" } },
+            { "EnclosureDeco", new[] { "enclosure_decos", "enclosure_deco_id", "enclosure_decos" } }
+        };
+
+        private readonly GameState _state;
+        private readonly Dictionary<string, Func<JObject, JObject>> _handlers = new Dictionary<string, Func<JObject, JObject>>();
+
+        public Commands(GameState state)
+        {
+            _state = state;
+            foreach (var kind in Kinds)
+            {
+                var k = kind.Value;
+                _handlers["create" + kind.Key] = d => Create(k, d);
+                _handlers["update" + kind.Key] = d => Update(k, d);
+                _handlers["remove" + kind.Key] = d => Remove(k, d);
+            }
+            _handlers["collectAnimalFromEnclosure"] = d => Remove(Kinds["Animal"], d);
+            _handlers["updateParkSimulation"] = UpdateParkSimulation;
+            _handlers["collectTicketOffice"] = CollectTicketOffice;
+            _handlers["collectMoneyFromStore"] = CollectMoneyFromStore;
+            _handlers["sellItem"] = SellItem;
+            _handlers["grantXp"] = GrantXp;
+            _handlers["levelUp"] = LevelUp;
+            _handlers["saveSettings"] = SaveSettings;
+        }
+
+        public JToken ExecuteBatch(JArray batch, string batchId)
+        {
+            var results = new JArray();
+            foreach (JObject entry in batch)
+            {
+                var action = (string)entry["action"];
+                var instances = entry["instances"] as JArray;
+                if (action != null && instances != null)
+                {
+                    bool success = true;
+                    foreach (JObject instance in instances)
+                    {
+                        success &= (bool)Apply(action, instance)["success"];
+                    }
+                    results.Add(new JObject { { "action", action }, { "success", success } });
+                }
+                else
+                {
+                    results.Add(Apply((string)entry["command_name"], entry));
+                }
+            }
+            return new JObject { { "batch", results }, { "batch_id", batchId } };
+        }
+
+        private JObject Apply(string name, JObject data)
+        {
+            Func<JObject, JObject> handler;
+            JObject result;
+            if (name == null || !_handlers.TryGetValue(name, out handler))
+            {
+                result = Failed("not modelled by the stand-in");
+            }
+            else if (data["price_payed"] != null && !Pay(data))
+            {
+                result = Failed("balance too low");
+            }
+            else
+            {
+                try
+                {
+                    result = handler(data);
+                }
+                catch (Exception e) when (e is InvalidCastException || e is NullReferenceException || e is ArgumentException || e is FormatException)
+                {
+                    result = Failed("bad data: " + e.Message.Replace("exception", "error"));
+                }
+            }
+            result.AddFirst(new JProperty("action", name));
+            return result;
+        }
+
+        private static JObject Done(JObject data = null, string createdId = null)
+        {
+            var result = new JObject { { "success", true } };
+            if (createdId != null)
+            {
+                result["created_object_id"] = createdId;
+            }
+            if (data != null)
+            {
+                result["data"] = data;
+            }
+            return result;
+        }
+
+        private static JObject Failed(string reason)
+        {
+            return new JObject { { "success", false }, { "data", new JObject { { "error", reason } } } };
+        }
+
+        /// <summary>
+        /// A payment request carries what the client took from its balance ("price_payed", one amount or
+        /// one per part of a composite price); the server takes the same, in the "currency" given
+        /// (default currency otherwise), if the balance holds it.
+        /// </summary>
+        private bool Pay(JObject data)
+        {
+            var payed = data["price_payed"];
+            int amount = payed.Type == JTokenType.Array ? payed.Sum(t => (int)t) : (int)payed;
+            string currency = ((string)data["currency"] ?? "default").ToLowerInvariant();
+            if (_state.Balance(currency) < amount)
+            {
+                return false;
+            }
+            _state.ChangeBalance(currency, -amount);
+            return true;
+        }
+
+        #region park objects
+
+        private JArray List(string[] kind)
+        {
+            if (_state.Park[kind[0]] == null)
+            {
+                _state.Park[kind[0]] = new JArray();
+            }
+            return (JArray)_state.Park[kind[0]];
+        }
+
+        private JObject Prototype(string[] kind, string prototypeId)
+        {
+            var prototypes = _state.Template("park", "getGamePrototypes");
+            var list = prototypes == null ? null : prototypes[kind[2]] as JArray;
+            return list == null ? null : list.OfType<JObject>().FirstOrDefault(p => (string)p["_id"] == prototypeId);
+        }
+
+        private JObject Find(string[] kind, JObject data)
+        {
+            string id = (string)data["instance_id"];
+            return List(kind).OfType<JObject>().FirstOrDefault(o => (string)o["_id"] == id);
+        }
+
+        /// <summary>
+        /// Places a new object of a prototype; a prototype with a price ({"price", "currency"}) is paid from
+        /// the balance, one with a construction time is under construction until then.
+        /// </summary>
+        private JObject Create(string[] kind, JObject data)
+        {
+            string prototypeId = (string)data["prototype_id"];
+            var prototype = Prototype(kind, prototypeId);
+            if (prototype == null)
+            {
+                return Failed("unknown prototype " + prototypeId);
+            }
+            var price = prototype["price"];
+            if (price != null)
+            {
+                int amount = (int)price["price"];
+                string currency = ((string)price["currency"] ?? "default").ToLowerInvariant();
+                if (_state.Balance(currency) < amount)
+                {
+                    return Failed("balance too low");
+                }
+                _state.ChangeBalance(currency, -amount);
+            }
+
+            string id = (string)data["forced_id"] ?? _state.NewId();
+            if (List(kind).Any(o => (string)o["_id"] == id))
+            {
+                return Failed("id " + id + " is taken");
+            }
+            var created = new JObject
+            {
+                { "_id", id },
+                { kind[1], prototypeId },
+                { "cell_x", data["cell_x"] },
+                { "cell_y", data["cell_y"] },
+                { "cell_z", data["cell_z"] ?? 0 },
+                { "rotation", data["rotation"] ?? 0 },
+                { "scale", data["scale"] ?? 1 }
+            };
+            if (prototype["construction_time"] != null)
+            {
+                created["completion_time"] = _state.Clock() + (long)prototype["construction_time"];
+            }
+            if ((string)prototype["building_type"] == "ticket_office")
+            {
+                created["ticket_office_info"] = new JObject { { "money", 0 }, { "max_money", prototype["max_money"] ?? 0 } };
+            }
+            List(kind).Add(created);
+            return Done(null, id);
+        }
+
+        private JObject Update(string[] kind, JObject data)
+        {
+            var found = Find(kind, data);
+            if (found == null)
+            {
+                return Failed("no object " + data["instance_id"]);
+            }
+            foreach (var key in new[] { "cell_x", "cell_y", "rotation", "scale" })
+            {
+                if (data[key] != null)
+                {
+                    found[key] = data[key];
+                }
+            }
+            return Done();
+        }
+
+        /// <summary>
+        /// Takes an object out of the park and puts its product back in the warehouse.
+        /// </summary>
+        private JObject Remove(string[] kind, JObject data)
+        {
+            var found = Find(kind, data);
+            if (found == null)
+            {
+                return Failed("no object " + data["instance_id"]);
+            }
+            found.Remove();
+
+            string prototypeId = (string)found[kind[1]];
+            var prototype = Prototype(kind, prototypeId);
+            string productId = (string)(prototype == null ? null : prototype["product_id"]) ?? prototypeId;
+            AddProduct(productId, 1, (string)data["user_product_id"]);
+            return Done();
+        }
+
+        #endregion
+
+        #region warehouse and money
+
+        private JArray Warehouse
+        {
+            get { return (JArray)_state.User["Warehouse"]; }
+        }
+
+        private void AddProduct(string productId, int count, string userProductId)
+        {
+            var product = Warehouse.OfType<JObject>().FirstOrDefault(p => (string)p["product_id"] == productId);
+            if (product == null)
+            {
+                product = new JObject { { "_id", userProductId ?? _state.NewId() }, { "product_id", productId }, { "count", 0 } };
+                Warehouse.Add(product);
+            }
+            product["count"] = (int)product["count"] + count;
+            product["last_updated"] = _state.Clock();
+        }
+
+        /// <summary>
+        /// Sells products of the warehouse for their "sell_price" ({"price", "currency"}) in products.getProducts.
+        /// </summary>
+        private JObject SellItem(JObject data)
+        {
+            string productId = (string)data["id"];
+            int amount = (int)data["amount"];
+            var product = Warehouse.OfType<JObject>().FirstOrDefault(p => (string)p["product_id"] == productId);
+            if (product == null || (int)product["count"] < amount)
+            {
+                return Failed("not enough " + productId);
+            }
+            var products = _state.Template("products", "getProducts");
+            var template = products == null ? null : products.SelectTokens("$..[?(@._id == '" + productId + "')]").FirstOrDefault();
+            var sellPrice = template == null ? null : template["sell_price"];
+            int earned = sellPrice == null ? 0 : (int)sellPrice["price"] * amount;
+            string currency = sellPrice == null ? "default" : ((string)sellPrice["currency"] ?? "default").ToLowerInvariant();
+
+            product["count"] = (int)product["count"] - amount;
+            _state.ChangeBalance(currency, earned);
+            return Done(new JObject { { "earned", earned } });
+        }
+
+        private JObject CollectTicketOffice(JObject data)
+        {
+            var office = List(Kinds["Building"]).OfType<JObject>().FirstOrDefault(b => b["ticket_office_info"] != null);
+            if (office == null)
+            {
+                return Failed("no ticket office");
+            }
+            var info = office["ticket_office_info"];
+            int collected = Math.Min((int)data["collected_money"], (int)Math.Floor((double)info["money"]));
+            info["money"] = (double)info["money"] - collected;
+            _state.ChangeBalance("default", collected);
+            return Done(new JObject { { "collected_money", collected } });
+        }
+
+        private JObject CollectMoneyFromStore(JObject data)
+        {
+            var store = List(Kinds["Building"]).OfType<JObject>().FirstOrDefault(b => (string)b["_id"] == (string)data["building_instance_id"]);
+            if (store == null || store["store_info"] == null)
+            {
+                return Failed("no store " + data["building_instance_id"]);
+            }
+            int money = (int)data["money"];
+            int cap = (int?)store["store_info"]["money_cap"] ?? 0;
+            if (cap > 0)
+            {
+                money = Math.Min(money, cap);
+            }
+            store["store_info"]["Money"] = 0;
+            _state.ChangeBalance("default", money);
+            return Done(new JObject { { "collected_money", money } });
+        }
+
+        #endregion
+
+        #region simulation and user
+
+        /// <summary>
+        /// The park has been simulated by the client up to new_sim_update: the ticket office takes
+        /// office_money_per_second_per_visitor for every visitor and second (up to its max_money), the
+        /// waste the client spawned is pending, and the answer tells whether a new day has begun.
+        /// </summary>
+        private JObject UpdateParkSimulation(JObject data)
+        {
+            long previous = (long)_state.Park["last_sim_update"];
+            long next = (long)data["new_sim_update"];
+            if (next > _state.Clock() + 60 || next < previous)
+            {
+                return Failed("simulation time " + next + " is not between " + previous + " and now");
+            }
+            long seconds = Math.Min(Math.Min(next - previous, (long)data["absent_seconds"]), 24 * 60 * 60);
+            int visitors = (int)data["visitors"];
+
+            float money = visitors * seconds * _state.Constant("office_money_per_second_per_visitor");
+            foreach (var office in List(Kinds["Building"]).Where(b => b["ticket_office_info"] != null))
+            {
+                var info = office["ticket_office_info"];
+                double max = (double?)info["max_money"] ?? 0;
+                double total = (double)info["money"] + money;
+                info["money"] = max > 0 ? Math.Min(total, max) : total;
+            }
+            _state.Park["pending_waste"] = ((float?)_state.Park["pending_waste"] ?? 0) + ((float?)data["spawned_waste"] ?? 0);
+            _state.Park["last_sim_update"] = next;
+            _state.Park["last_sim_tick"] = 0;
+
+            return Done(new JObject
+            {
+                { "day_changed", previous / 86400 != next / 86400 },
+                { "calendar_advanced", false },
+                { "gifts_info", new JArray() },
+                { "pending_payments", new JArray() },
+                { "pending_support_rewards", new JArray() },
+                { "daily_tasks", new JArray() }
+            });
+        }
+
+        private JObject GrantXp(JObject data)
+        {
+            _state.User["current_xp"] = (long)_state.User["current_xp"] + (long)data["amount"];
+            return Done();
+        }
+
+        /// <summary>
+        /// The next level is reached with the xp of user.getLevels (entries {"level", "needed_xp"}).
+        /// </summary>
+        private JObject LevelUp(JObject data)
+        {
+            int level = (int)data["level"];
+            int current = (int)_state.User["current_level"];
+            if (level != current + 1)
+            {
+                return Failed("level " + level + " does not follow " + current);
+            }
+            var levels = _state.Template("user", "getLevels") as JArray;
+            var template = levels == null ? null : levels.FirstOrDefault(l => (int)l["level"] == level);
+            if (template != null && (long)_state.User["current_xp"] < (long)template["needed_xp"])
+            {
+                return Failed("not enough xp for level " + level);
+            }
+            _state.User["current_level"] = level;
+            return Done();
+        }
+
+        private JObject SaveSettings(JObject data)
+        {
+            _state.User["Settings"] = data["settings"];
+            return Done();
+        }
+
+        #endregion
+    }
+}

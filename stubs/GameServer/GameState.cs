@@ -1,0 +1,132 @@
+// Stand-in for the game's server: the one player's state, in memory. It is seeded from the data folder
+// (account, user, park, friends, trade, localization, server settings and the game's templates) and
+// changed only by the calls and batch commands the client sends.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+    public class GameState
+    {
+        private readonly string _dataDir;
+        private readonly Random _random = new Random();
+
+        private GameState(string dataDir)
+        {
+            _dataDir = dataDir;
+            Clock = () => DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        }
+
+        /// <summary>The server's time in seconds since 1970 (UTC); tests may set it.</summary>
+        public Func<long> Clock { get; set; }
+
+        /// <summary>Version salt, supported versions, recache date.</summary>
+        public JObject Settings { get; private set; }
+        /// <summary>The player's login: login, password, device_id.</summary>
+        public JObject Account { get; private set; }
+        /// <summary>The player as getUser answers it.</summary>
+        public JObject User { get; private set; }
+        /// <summary>The player's park as getCompleteParkOfUser answers it.</summary>
+        public JObject Park { get; private set; }
+        /// <summary>Other users, relations (invites and friends) and their messages.</summary>
+        public JObject Friends { get; private set; }
+        /// <summary>Trade slots, offers to the player and the insert price.</summary>
+        public JObject Trade { get; private set; }
+        /// <summary>The localization table, key to text.</summary>
+        public JObject Loca { get; private set; }
+        /// <summary>The game's templates by "service.method".</summary>
+        public Dictionary<string, JToken> Templates { get; private set; }
+
+        /// <summary>The session of the player's last login; null while nobody is logged in.</summary>
+        public string Session { get; set; }
+
+        public string UserId
+        {
+            get { return (string)User["_id"]; }
+        }
+
+        public static GameState Load(string dataDir)
+        {
+            var state = new GameState(dataDir);
+            state.Reset();
+            return state;
+        }
+
+        /// <summary>
+        /// Puts the player back to the seed of the data folder (a new game).
+        /// </summary>
+        public void Reset()
+        {
+            Settings = (JObject)Read("server.json");
+            Account = (JObject)Read("account.json");
+            User = (JObject)Read("user.json");
+            Park = (JObject)Read("park.json");
+            Friends = (JObject)Read("friends.json");
+            Trade = (JObject)Read("trade.json");
+            Loca = (JObject)Read("loca.json");
+            Templates = new Dictionary<string, JToken>(StringComparer.OrdinalIgnoreCase);
+            foreach (var file in Directory.GetFiles(Path.Combine(_dataDir, "templates"), "*.json"))
+            {
+                Templates[Path.GetFileNameWithoutExtension(file)] = Read(Path.Combine("templates", Path.GetFileName(file)));
+            }
+
+            // a fresh park has been simulated up to now
+            if (Park["last_sim_update"] == null || (long)Park["last_sim_update"] == 0)
+            {
+                Park["last_sim_update"] = Clock();
+            }
+        }
+
+        public JToken Template(string service, string method)
+        {
+            JToken template;
+            return Templates.TryGetValue(service + "." + method, out template) ? template : null;
+        }
+
+        /// <summary>
+        /// A game constant of util.getGameConstantsTable, 0 if the table does not have it.
+        /// </summary>
+        public float Constant(string name)
+        {
+            var table = Template("util", "getGameConstantsTable") as JObject;
+            var value = table == null ? null : table[name];
+            return value == null ? 0f : (float)value;
+        }
+
+        /// <summary>
+        /// A new object id in the form of the server's ids (24 hex digits, time first).
+        /// </summary>
+        public string NewId()
+        {
+            var bytes = new byte[8];
+            _random.NextBytes(bytes);
+            return Clock().ToString("x8") + BitConverter.ToString(bytes).Replace("-", string.Empty).ToLowerInvariant();
+        }
+
+        public int Balance(string currency)
+        {
+            var value = User["Balance"]["balance_" + currency];
+            return value == null ? 0 : (int)value;
+        }
+
+        public void ChangeBalance(string currency, int change)
+        {
+            User["Balance"]["balance_" + currency] = Balance(currency) + change;
+        }
+
+        private JToken Read(string name)
+        {
+            // the files begin with a comment saying what they are
+            using (var reader = new JsonTextReader(new StringReader(File.ReadAllText(Path.Combine(_dataDir, name)))))
+            {
+                while (reader.Read() && reader.TokenType == JsonToken.Comment)
+                {
+                }
+                return JToken.ReadFrom(reader, new JsonLoadSettings { CommentHandling = CommentHandling.Ignore });
+            }
+        }
+    }
+}
