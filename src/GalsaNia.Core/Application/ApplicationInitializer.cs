@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using GalsaNia.Core.Messages;
@@ -137,8 +138,15 @@ namespace GalsaNia.Core.Application
                         if (!entry.Started && DependenciesInitialized(entry.Initializable))
                         {
                             entry.Started = true;
-                            entry.Initializable.Initialize();
                             progress = true;
+                            try
+                            {
+                                entry.Initializable.Initialize();
+                            }
+                            catch (Exception e)
+                            {
+                                UnityEngine.Debug.LogException(e);
+                            }
                         }
                     }
                 }
@@ -164,7 +172,14 @@ namespace GalsaNia.Core.Application
                 if (entry.Started)
                 {
                     entry.Started = false;
-                    entry.Initializable.DeInitialize();
+                    try
+                    {
+                        entry.Initializable.DeInitialize();
+                    }
+                    catch (Exception e)
+                    {
+                        UnityEngine.Debug.LogException(e);
+                    }
                 }
             }
         }

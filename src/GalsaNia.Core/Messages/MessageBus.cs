@@ -7,7 +7,7 @@ namespace GalsaNia.Core.Messages
     /// The application's message bus. A published message reaches every handler subscribed for its type
     /// or for one of its base types, in the order of subscription. Handlers may subscribe, unsubscribe and
     /// publish while a message is being delivered: a handler unsubscribed meanwhile is not called any more,
-    /// one subscribed meanwhile gets the next messages.
+    /// one subscribed meanwhile gets the next messages. A handler that throws is logged and the others are still called.
     /// </summary>
     public class MessageBus : IMessageBus
     {
@@ -46,7 +46,14 @@ namespace GalsaNia.Core.Messages
             {
                 if (token.IsActive && token.MessageType.IsAssignableFrom(type))
                 {
-                    token.Deliver(message);
+                    try
+                    {
+                        token.Deliver(message);
+                    }
+                    catch (Exception e)
+                    {
+                        UnityEngine.Debug.LogException(e);
+                    }
                 }
             }
         }

@@ -69,5 +69,18 @@ namespace Quatatia.Tests.Core
             bus.Publish(new PingMessage(this));
             Assert.Equal(new[] { "first", "late" }, calls);
         }
+
+        [Fact]
+        public void AThrowingHandlerIsLoggedAndTheOthersStillGetTheMessage()
+        {
+            MessageBus bus = new MessageBus();
+            List<string> calls = new List<string>();
+            bus.Subscribe<PingMessage>(m => { throw new System.InvalidOperationException("broken view"); });
+            bus.Subscribe<PingMessage>(m => calls.Add("after"));
+
+            bus.Publish(new PingMessage(this));
+
+            Assert.Equal(new[] { "after" }, calls);
+        }
     }
 }
