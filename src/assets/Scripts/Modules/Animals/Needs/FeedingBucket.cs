@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
+using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Input.DragDrop;
 using GalsaNia.Quatatia.Modules.Effects;
