@@ -1,6 +1,9 @@
 // Part of the Unity engine stand-in: the art assets (textures, sprites, materials, shaders, fonts):
 // blank, but their sizes, names and settings are kept.
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
 
 namespace UnityEngine
 {
@@ -73,6 +76,89 @@ namespace UnityEngine
             this.height = height;
             _pixels = new Color[width * height];
             return true;
+        }
+
+        /// <summary>Nothing is rendered: the read area comes out blank (clear).</summary>
+        public void ReadPixels(Rect source, int destX, int destY)
+        {
+            for (int y = 0; y < (int)source.height; y++)
+            {
+                for (int x = 0; x < (int)source.width; x++)
+                {
+                    SetPixel(destX + x, destY + y, Color.clear);
+                }
+            }
+        }
+
+        /// <summary>The pixels as a PNG file (8-bit RGBA, rows from the top as PNG wants).</summary>
+        public byte[] EncodeToPNG()
+        {
+            MemoryStream raw = new MemoryStream();
+            for (int y = height - 1; y >= 0; y--)
+            {
+                raw.WriteByte(0);
+                for (int x = 0; x < width; x++)
+                {
+                    Color32 c = _pixels[y * width + x];
+                    raw.WriteByte(c.r);
+                    raw.WriteByte(c.g);
+                    raw.WriteByte(c.b);
+                    raw.WriteByte(c.a);
+                }
+            }
+            MemoryStream compressed = new MemoryStream();
+            using (ZLibStream zlib = new ZLibStream(compressed, CompressionLevel.Optimal, true))
+            {
+                raw.Position = 0;
+                raw.CopyTo(zlib);
+            }
+            MemoryStream png = new MemoryStream();
+            png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
+            byte[] header = new byte[13];
+            WriteBigEndian(header, 0, width);
+            WriteBigEndian(header, 4, height);
+            header[8] = 8;
+            header[9] = 6;
+            WriteChunk(png, "IHDR", header);
+            WriteChunk(png, "IDAT", compressed.ToArray());
+            WriteChunk(png, "IEND", new byte[0]);
+            return png.ToArray();
+        }
+
+        private static void WriteChunk(Stream stream, string type, byte[] data)
+        {
+            byte[] length = new byte[4];
+            WriteBigEndian(length, 0, data.Length);
+            stream.Write(length, 0, 4);
+            byte[] typeAndData = new byte[4 + data.Length];
+            System.Text.Encoding.ASCII.GetBytes(type, 0, 4, typeAndData, 0);
+            Array.Copy(data, 0, typeAndData, 4, data.Length);
+            stream.Write(typeAndData, 0, typeAndData.Length);
+            byte[] crc = new byte[4];
+            WriteBigEndian(crc, 0, (int)Crc32(typeAndData));
+            stream.Write(crc, 0, 4);
+        }
+
+        private static uint Crc32(byte[] data)
+        {
+            uint crc = 0xFFFFFFFF;
+            foreach (byte b in data)
+            {
+                crc ^= b;
+                for (int k = 0; k < 8; k++)
+                {
+                    crc = (crc & 1) != 0 ? 0xEDB88320 ^ (crc >> 1) : crc >> 1;
+                }
+            }
+            return crc ^ 0xFFFFFFFF;
+        }
+
+        private static void WriteBigEndian(byte[] data, int offset, int value)
+        {
+            data[offset] = (byte)(value >> 24);
+            data[offset + 1] = (byte)(value >> 16);
+            data[offset + 2] = (byte)(value >> 8);
+            data[offset + 3] = (byte)value;
         }
 
         /// <summary>Reads the size from a PNG header; the pixels stay blank.</summary>
@@ -148,6 +234,8 @@ namespace UnityEngine
 
     public class Material : Object
     {
+        private readonly Dictionary<string, Color> _colors = new Dictionary<string, Color>();
+
         public Material(Shader shader)
         {
             this.shader = shader;
@@ -158,6 +246,7 @@ namespace UnityEngine
             shader = source.shader;
             color = source.color;
             mainTexture = source.mainTexture;
+            _colors = new Dictionary<string, Color>(source._colors);
         }
 
         public Shader shader { get; set; }
@@ -165,6 +254,20 @@ namespace UnityEngine
         public Color color { get; set; } = Color.white;
 
         public Texture mainTexture { get; set; }
+
+        public void SetColor(string name, Color value)
+        {
+            _colors[name] = value;
+            if (name == "_Color")
+            {
+                color = value;
+            }
+        }
+
+        public Color GetColor(string name)
+        {
+            return name == "_Color" ? color : (_colors.TryGetValue(name, out Color value) ? value : Color.clear);
+        }
     }
 
     public sealed class Shader : Object
@@ -181,6 +284,8 @@ namespace UnityEngine
 
     public sealed class Font : Object
     {
+        /// <summary>The operating-system fonts this font stands for, in order of preference.</summary>
+        public string[] fontNames { get; set; } = new string[0];
     }
 
     public enum FontStyle

@@ -466,24 +466,44 @@ namespace UnityEngine
             return All.Where(g => g.tag == tag && g.activeInHierarchy && !g._destroyed).ToArray();
         }
 
+        /// <summary>Destroys the subtree: OnDisable for every object (parents first), then OnDestroy (parents first).</summary>
         internal override void DestroyNow()
         {
             if (_destroyed)
             {
                 return;
             }
-            foreach (Transform child in _transform.Children.ToArray())
+            List<GameObject> tree = new List<GameObject>();
+            CollectTree(tree);
+            foreach (GameObject go in tree)
             {
-                child.gameObject.DestroyNow();
+                if (go._activeInHierarchy)
+                {
+                    foreach (Component c in go.ComponentList.ToArray())
+                    {
+                        c.OnHierarchyDeactivated();
+                    }
+                }
             }
-            bool wasActive = _activeInHierarchy;
-            foreach (Component c in ComponentList.ToArray())
+            foreach (GameObject go in tree)
             {
-                c.TearDown(wasActive);
+                foreach (Component c in go.ComponentList.ToArray())
+                {
+                    c.TearDown(false);
+                }
+                go._destroyed = true;
+                All.Remove(go);
             }
             _transform.SetParentRaw(null);
-            _destroyed = true;
-            All.Remove(this);
+        }
+
+        private void CollectTree(List<GameObject> tree)
+        {
+            tree.Add(this);
+            foreach (Transform child in _transform.Children)
+            {
+                child.gameObject.CollectTree(tree);
+            }
         }
     }
 

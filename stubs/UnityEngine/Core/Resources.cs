@@ -74,6 +74,11 @@ namespace UnityEngine
             return Object.FindObjectsOfType<T>();
         }
 
+        public static Object[] FindObjectsOfTypeAll(Type type)
+        {
+            return Object.FindObjectsOfType(type);
+        }
+
         public static AsyncOperation UnloadUnusedAssets()
         {
             AsyncOperation operation = new AsyncOperation();

@@ -71,6 +71,32 @@ namespace UnityEngine
 
         public Matrix4x4 inverse => Inverse(this);
 
+        public Matrix4x4 transpose
+        {
+            get
+            {
+                Matrix4x4 t = new Matrix4x4();
+                for (int row = 0; row < 4; row++)
+                {
+                    for (int col = 0; col < 4; col++)
+                    {
+                        t[row, col] = this[col, row];
+                    }
+                }
+                return t;
+            }
+        }
+
+        public static Matrix4x4 Scale(Vector3 vector)
+        {
+            Matrix4x4 m = new Matrix4x4();
+            m.m00 = vector.x;
+            m.m11 = vector.y;
+            m.m22 = vector.z;
+            m.m33 = 1f;
+            return m;
+        }
+
         public static Matrix4x4 Inverse(Matrix4x4 m)
         {
             float[] a = new float[16];

@@ -128,7 +128,7 @@ namespace UnityEngine
             {
                 angle += 360f;
             }
-            return angle >= 359.9999f ? 0f : angle;
+            return angle >= 359.9999f || angle == 0f ? 0f : angle;
         }
 
         public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection)

@@ -8,7 +8,7 @@ namespace UnityEngine.Profiling
         public static int maxNumberOfSamplesPerFrame { get; set; }
 
         /// <summary>In bytes; the engine's own share of an object is not known here (0).</summary>
-        public static long GetRuntimeMemorySize(Object o)
+        public static int GetRuntimeMemorySize(Object o)
         {
             return 0;
         }

@@ -1,4 +1,6 @@
 // Part of the Unity engine stand-in: Text, a UI label (its text and font settings kept as state).
+using System.Collections.Generic;
+
 namespace UnityEngine.UI
 {
     public class Text : MaskableGraphic
@@ -74,6 +76,12 @@ namespace UnityEngine.UI
             set { m_VerticalOverflow = value; }
         }
 
+        /// <summary>Lines as laid out: here one per line break of the text (no wrapping, as no glyph is measured).</summary>
+        public TextGenerator cachedTextGeneratorForLayout
+        {
+            get { return new TextGenerator(m_Text); }
+        }
+
         /// <summary>No glyphs are laid out: the width is estimated from the character count.</summary>
         public virtual float preferredWidth
         {
@@ -96,5 +104,45 @@ namespace UnityEngine.UI
     {
         Truncate,
         Overflow
+    }
+
+}
+
+namespace UnityEngine
+{
+    public sealed class TextGenerator
+    {
+        private readonly List<UILineInfo> _lines = new List<UILineInfo>();
+
+        internal TextGenerator(string text)
+        {
+            int start = 0;
+            _lines.Add(new UILineInfo { startCharIdx = 0 });
+            for (int i = 0; i < text.Length; i++)
+            {
+                if (text[i] == '\n')
+                {
+                    start = i + 1;
+                    _lines.Add(new UILineInfo { startCharIdx = start });
+                }
+            }
+        }
+
+        public int lineCount
+        {
+            get { return _lines.Count; }
+        }
+
+        public IList<UILineInfo> lines
+        {
+            get { return _lines; }
+        }
+    }
+
+    public struct UILineInfo
+    {
+        public int startCharIdx;
+        public int height;
+        public float topY;
     }
 }

@@ -21,7 +21,6 @@ using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UnityEngine.Assertions;
 using UnityEngine;
 using UnityEngine.UI;
 

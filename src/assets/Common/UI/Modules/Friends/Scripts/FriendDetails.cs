@@ -13,7 +13,6 @@ using GalsaNia.Quatatia.User.Level;
 using GalsaNia.Quatatia.Util;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.MT.UI;
 using UnityEngine.UI;
 
 namespace GalsaNia.Quatatia.Modules.Friends.Scripts

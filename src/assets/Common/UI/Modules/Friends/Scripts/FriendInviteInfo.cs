@@ -8,7 +8,6 @@ using GalsaNia.Quatatia.ValueObjects;
 using GalsaNia.Quatatia.Helper;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.MT.UI;
 
 namespace GalsaNia.Quatatia.Modules.Friends.Scripts
 {

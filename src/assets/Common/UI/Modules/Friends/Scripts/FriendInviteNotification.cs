@@ -9,7 +9,6 @@ using GalsaNia.Quatatia.Modules.Hints;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.ValueObjects;
 using UnityEngine;
-using UnityEngine.MT.UI;
 using UnityEngine.UI;
 
 namespace GalsaNia.Quatatia.Modules.Friends.Scripts
