@@ -94,9 +94,21 @@ namespace UnityEngine
             Debug.Log("OpenURL: " + url);
         }
 
+        /// <summary>logMessageReceivedThreaded is raised at once, on any thread; logMessageReceived too, but a
+        /// message logged on another thread while a frame runs reaches it on the loop's thread in the next frame.</summary>
         internal static void RaiseLog(string condition, string stackTrace, LogType type)
         {
             logMessageReceivedThreaded?.Invoke(condition, stackTrace, type);
+            if (!PlayerLoop.OnLoopThread)
+            {
+                PlayerLoop.Post(() => RaiseOnLoopThread(condition, stackTrace, type));
+                return;
+            }
+            RaiseOnLoopThread(condition, stackTrace, type);
+        }
+
+        private static void RaiseOnLoopThread(string condition, string stackTrace, LogType type)
+        {
             LogCallback handlers = logMessageReceived;
             if (handlers == null)
             {

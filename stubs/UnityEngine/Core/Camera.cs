@@ -10,13 +10,13 @@ namespace UnityEngine
         {
             get
             {
-                return FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera"));
+                return FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
             }
         }
 
         public static Camera[] allCameras
         {
-            get { return FindObjectsOfType<Camera>(); }
+            get { return FindObjectsOfType<Camera>().Where(c => c.enabled).ToArray(); }
         }
 
         public bool orthographic { get; set; }

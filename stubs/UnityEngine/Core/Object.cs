@@ -204,7 +204,7 @@ namespace UnityEngine
                 }
                 foreach (Component c in go.ComponentList)
                 {
-                    if (type.IsInstanceOfType(c) && !c._destroyed && (!(c is Behaviour b) || b.enabled))
+                    if (type.IsInstanceOfType(c) && !c._destroyed)
                     {
                         found.Add(c);
                     }

@@ -43,6 +43,14 @@ namespace UnityEngine
         private static readonly ConcurrentQueue<Action> Posted = new ConcurrentQueue<Action>();
         private static readonly LoopSynchronizationContext Context = new LoopSynchronizationContext();
 
+        private static int _steppingThreadId;
+
+        /// <summary>False on a thread other than the one running a frame at this moment.</summary>
+        internal static bool OnLoopThread
+        {
+            get { return _steppingThreadId == 0 || _steppingThreadId == Environment.CurrentManagedThreadId; }
+        }
+
         /// <summary>The game time one frame lasts, before Time.timeScale (settable by the host).</summary>
         public static float FrameDeltaTime { get; set; } = 1f / 30f;
 
@@ -92,6 +100,19 @@ namespace UnityEngine
         }
 
         public static void Step()
+        {
+            _steppingThreadId = Environment.CurrentManagedThreadId;
+            try
+            {
+                RunFrame();
+            }
+            finally
+            {
+                _steppingThreadId = 0;
+            }
+        }
+
+        private static void RunFrame()
         {
             if (SynchronizationContext.Current == null)
             {

@@ -1,6 +1,7 @@
 // Part of the Unity engine stand-in: physics: colliders keep their shape, but there is no physics
 // scene: a ray hits nothing.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -99,7 +100,7 @@ namespace UnityEngine
     [Serializable]
     public struct LayerMask
     {
-        private static readonly string[] Names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI" };
+        private static readonly List<string> Names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null };
 
         private int _mask;
 
@@ -119,15 +120,26 @@ namespace UnityEngine
             return new LayerMask { _mask = intVal };
         }
 
-        /// <summary>The built-in layers are known by name; the game's own layers are not (-1), as for an undefined name in Unity.</summary>
+        /// <summary>The built-in layers by name; a name of the game's own (set up in the editor in Unity) gets
+        /// the next free user layer (8 to 31) the first time it is asked for; -1 once they are all taken.</summary>
         public static int NameToLayer(string layerName)
         {
-            return Array.IndexOf(Names, layerName);
+            if (string.IsNullOrEmpty(layerName))
+            {
+                return -1;
+            }
+            int layer = Names.IndexOf(layerName);
+            if (layer < 0 && Names.Count < 32)
+            {
+                Names.Add(layerName);
+                layer = Names.Count - 1;
+            }
+            return layer;
         }
 
         public static string LayerToName(int layer)
         {
-            return layer >= 0 && layer < Names.Length ? Names[layer] ?? string.Empty : string.Empty;
+            return layer >= 0 && layer < Names.Count ? Names[layer] ?? string.Empty : string.Empty;
         }
 
         public static int GetMask(params string[] layerNames)
