@@ -10,8 +10,6 @@ namespace UnityEngine
     {
         public float length { get; set; }
 
-        public float frameRate { get; set; } = 60f;
-
         public WrapMode wrapMode { get; set; }
 
         public bool legacy { get; set; }
@@ -80,8 +78,6 @@ namespace UnityEngine
 
         public AnimationClip clip { get; set; }
 
-        public bool playAutomatically { get; set; } = true;
-
         public WrapMode wrapMode { get; set; }
 
         public AnimatorCullingMode cullingMode { get; set; }
@@ -94,16 +90,6 @@ namespace UnityEngine
         public AnimationState this[string name]
         {
             get { return State(name); }
-        }
-
-        public int GetClipCount()
-        {
-            return _states.Count;
-        }
-
-        public AnimationClip GetClip(string name)
-        {
-            return State(name)?.clip;
         }
 
         public void AddClip(AnimationClip clip, string newName)
@@ -147,11 +133,6 @@ namespace UnityEngine
         {
             AnimationState state = State(name);
             return state != null && state.enabled && !state.Finished;
-        }
-
-        public void CrossFade(string animation)
-        {
-            Play(animation);
         }
 
         public void Stop()

@@ -68,9 +68,6 @@ namespace UnityEngine
         public void SetFloat(int id, float value) => _floats[id] = value;
         public float GetFloat(string name) => GetFloat(StringToHash(name));
         public float GetFloat(int id) => _floats.TryGetValue(id, out float v) ? v : 0f;
-
-        public void SetInteger(string name, int value) => _ints[StringToHash(name)] = value;
-        public void SetInteger(int id, int value) => _ints[id] = value;
         public int GetInteger(string name) => GetInteger(StringToHash(name));
         public int GetInteger(int id) => _ints.TryGetValue(id, out int v) ? v : 0;
 
@@ -82,9 +79,6 @@ namespace UnityEngine
         /// <summary>A trigger is a bool that stays set until reset (no state machine consumes it).</summary>
         public void SetTrigger(string name) => _bools[StringToHash(name)] = true;
         public void SetTrigger(int id) => _bools[id] = true;
-        public void ResetTrigger(string name) => _bools[StringToHash(name)] = false;
-        public void ResetTrigger(int id) => _bools[id] = false;
-
         public void Play(string stateName) => _stateHash = StringToHash(stateName);
         public void Play(string stateName, int layer) => _stateHash = StringToHash(stateName);
         public void Play(string stateName, int layer, float normalizedTime) => _stateHash = StringToHash(stateName);
@@ -107,17 +101,11 @@ namespace UnityEngine
             _hash = hash;
         }
 
-        public int fullPathHash => _hash;
-
-        public int shortNameHash => _hash;
-
         public float normalizedTime => 0f;
 
         public float speed => 1f;
 
         public float length => 0f;
-
-        public bool IsName(string name) => Animator.StringToHash(name) == _hash;
     }
 
     public struct AnimatorClipInfo

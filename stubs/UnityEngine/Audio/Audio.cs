@@ -39,14 +39,6 @@ namespace UnityEngine
 
         public bool loop { get; set; }
 
-        public bool mute { get; set; }
-
-        public bool playOnAwake { get; set; } = true;
-
-        public float spatialBlend { get; set; }
-
-        public Audio.AudioMixerGroup outputAudioMixerGroup { get; set; }
-
         /// <summary>Playing from Play until Stop, or until the clip's length has passed when not looping.</summary>
         public bool isPlaying
         {
@@ -79,14 +71,6 @@ namespace UnityEngine
         {
             _startedAt = -1f;
         }
-
-        public void PlayOneShot(AudioClip clip)
-        {
-        }
-
-        public void PlayOneShot(AudioClip clip, float volumeScale)
-        {
-        }
     }
 }
 
@@ -106,14 +90,5 @@ namespace UnityEngine.Audio
         {
             return _parameters.TryGetValue(name, out value);
         }
-
-        public AudioMixerGroup[] FindMatchingGroups(string subPath)
-        {
-            return new[] { new AudioMixerGroup { name = subPath } };
-        }
-    }
-
-    public class AudioMixerGroup : Object
-    {
     }
 }

@@ -46,8 +46,6 @@ namespace UnityEngine
 
         public static int targetFrameRate { get; set; } = -1;
 
-        public static bool runInBackground { get; set; }
-
         public static string companyName { get; set; } = "GalsaNia";
 
         public static string productName { get; set; } = "Quatatia";

@@ -13,11 +13,7 @@ namespace UnityEngine
 
         public virtual int height { get; set; }
 
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-
         public TextureWrapMode wrapMode { get; set; }
-
-        public int anisoLevel { get; set; } = 1;
     }
 
     public class Texture2D : Texture
@@ -38,11 +34,6 @@ namespace UnityEngine
         }
 
         public TextureFormat format { get; private set; }
-
-        public Color GetPixel(int x, int y)
-        {
-            return InRange(x, y) ? _pixels[y * width + x] : Color.clear;
-        }
 
         public void SetPixel(int x, int y, Color color)
         {
@@ -308,14 +299,6 @@ namespace UnityEngine
         LowerCenter,
         LowerRight
     }
-
-    public enum FilterMode
-    {
-        Point,
-        Bilinear,
-        Trilinear
-    }
-
     public enum TextureWrapMode
     {
         Repeat,

@@ -31,8 +31,6 @@ namespace UnityEngine
 
         public float depth { get; set; }
 
-        public int cullingMask { get; set; } = -1;
-
         public Color backgroundColor { get; set; }
 
         public CameraClearFlags clearFlags { get; set; }
@@ -56,14 +54,6 @@ namespace UnityEngine
             get { return pixelHeight == 0 ? 1f : (float)pixelWidth / pixelHeight; }
         }
 
-        public Vector3 WorldToViewportPoint(Vector3 position)
-        {
-            Vector3 local = transform.InverseTransformPoint(position);
-            float halfHeight = HalfHeightAt(local.z);
-            float halfWidth = halfHeight * aspect;
-            return new Vector3(0.5f + local.x / (2f * halfWidth), 0.5f + local.y / (2f * halfHeight), local.z);
-        }
-
         public Vector3 ViewportToWorldPoint(Vector3 position)
         {
             float halfHeight = HalfHeightAt(position.z);
@@ -72,19 +62,9 @@ namespace UnityEngine
             return transform.TransformPoint(local);
         }
 
-        public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            return ViewportToScreenPoint(WorldToViewportPoint(position));
-        }
-
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
             return ViewportToWorldPoint(ScreenToViewportPoint(position));
-        }
-
-        public Vector3 ViewportToScreenPoint(Vector3 position)
-        {
-            return new Vector3(position.x * pixelWidth, position.y * pixelHeight, position.z);
         }
 
         public Vector3 ScreenToViewportPoint(Vector3 position)

@@ -22,8 +22,6 @@ namespace UnityEngine
             get { return true; }
         }
 
-        public static bool developerConsoleVisible { get; set; }
-
         public static void Log(object message)
         {
             Write(LogType.Log, message, null);
@@ -54,16 +52,6 @@ namespace UnityEngine
             Write(LogType.Warning, message, null);
         }
 
-        public static void LogWarningFormat(string format, params object[] args)
-        {
-            Write(LogType.Warning, string.Format(format, args), null);
-        }
-
-        public static void LogWarningFormat(Object context, string format, params object[] args)
-        {
-            Write(LogType.Warning, string.Format(format, args), null);
-        }
-
         public static void LogError(object message)
         {
             Write(LogType.Error, message, null);
@@ -74,16 +62,6 @@ namespace UnityEngine
             Write(LogType.Error, message, null);
         }
 
-        public static void LogErrorFormat(string format, params object[] args)
-        {
-            Write(LogType.Error, string.Format(format, args), null);
-        }
-
-        public static void LogErrorFormat(Object context, string format, params object[] args)
-        {
-            Write(LogType.Error, string.Format(format, args), null);
-        }
-
         public static void LogException(Exception exception)
         {
             Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.ToString());
@@ -92,11 +70,6 @@ namespace UnityEngine
         public static void LogException(Exception exception, Object context)
         {
             LogException(exception);
-        }
-
-        public static void LogAssertion(object message)
-        {
-            Write(LogType.Assert, message, null);
         }
 
         public static void Assert(bool condition)
@@ -125,10 +98,6 @@ namespace UnityEngine
         }
 
         public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0f, bool depthTest = true)
-        {
-        }
-
-        public static void Break()
         {
         }
 

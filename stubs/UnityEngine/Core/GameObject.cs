@@ -14,7 +14,6 @@ namespace UnityEngine
         private Transform _transform;
         private bool _activeSelf = true;
         internal bool _activeInHierarchy;
-        internal bool _dontDestroyOnLoad;
         /// <summary>True while Instantiate builds the tree: components are not woken yet.</summary>
         internal bool _constructing;
 
@@ -449,21 +448,6 @@ namespace UnityEngine
                 return null;
             }
             return All.FirstOrDefault(g => g.name == name && g.activeInHierarchy && !g._destroyed);
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectWithTag(tag);
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            return All.FirstOrDefault(g => g.tag == tag && g.activeInHierarchy && !g._destroyed);
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return All.Where(g => g.tag == tag && g.activeInHierarchy && !g._destroyed).ToArray();
         }
 
         /// <summary>Destroys the subtree: OnDisable for every object (parents first), then OnDestroy (parents first).</summary>

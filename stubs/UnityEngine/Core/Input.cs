@@ -15,8 +15,6 @@ namespace UnityEngine
 
         public static bool simulateMouseWithTouches { get; set; } = true;
 
-        public static bool multiTouchEnabled { get; set; } = true;
-
         public static Touch[] touches
         {
             get { return new Touch[0]; }
@@ -47,11 +45,6 @@ namespace UnityEngine
             return touches.ElementAt(index);
         }
 
-        public static bool GetKey(KeyCode key)
-        {
-            return false;
-        }
-
         public static bool GetKeyDown(KeyCode key)
         {
             return false;
@@ -76,16 +69,6 @@ namespace UnityEngine
         {
             return false;
         }
-
-        public static float GetAxis(string axisName)
-        {
-            return 0f;
-        }
-
-        public static bool GetButtonDown(string buttonName)
-        {
-            return false;
-        }
     }
 
     public struct Touch
@@ -97,8 +80,6 @@ namespace UnityEngine
         public Vector2 deltaPosition { get; set; }
 
         public float deltaTime { get; set; }
-
-        public int tapCount { get; set; }
 
         public TouchPhase phase { get; set; }
     }

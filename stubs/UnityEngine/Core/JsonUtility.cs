@@ -9,11 +9,6 @@ namespace UnityEngine
     {
         private static readonly JsonSerializerOptions Options = new JsonSerializerOptions { IncludeFields = true };
 
-        public static string ToJson(object obj)
-        {
-            return obj == null ? string.Empty : JsonSerializer.Serialize(obj, obj.GetType(), Options);
-        }
-
         public static T FromJson<T>(string json)
         {
             return (T)FromJson(json, typeof(T));

@@ -14,8 +14,6 @@ namespace UnityEngine
         /// <summary>OnEnable was called and OnDisable not since.</summary>
         internal bool _live;
 
-        public bool useGUILayout { get; set; } = true;
-
         internal override void OnHierarchyActivated()
         {
             if (!_awoken)

@@ -20,8 +20,6 @@ namespace UnityEngine
             set { _name = value ?? string.Empty; }
         }
 
-        public HideFlags hideFlags { get; set; }
-
         public int GetInstanceID()
         {
             return _instanceId;
@@ -106,15 +104,6 @@ namespace UnityEngine
                 return;
             }
             obj.DestroyNow();
-        }
-
-        public static void DontDestroyOnLoad(Object target)
-        {
-            GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-            if (go != null)
-            {
-                go.transform.root.gameObject._dontDestroyOnLoad = true;
-            }
         }
 
         /// <summary>Tears the object down now (the end-of-frame part of Destroy).</summary>
@@ -212,19 +201,5 @@ namespace UnityEngine
             }
             return found.ToArray();
         }
-    }
-
-    [Flags]
-    public enum HideFlags
-    {
-        None = 0,
-        HideInHierarchy = 1,
-        HideInInspector = 2,
-        DontSaveInEditor = 4,
-        NotEditable = 8,
-        DontSaveInBuild = 16,
-        DontUnloadUnusedAsset = 32,
-        DontSave = 52,
-        HideAndDontSave = 61
     }
 }

@@ -48,11 +48,6 @@ namespace UnityEngine
             return Values.ContainsKey(key);
         }
 
-        public static void DeleteKey(string key)
-        {
-            _changed |= Values.Remove(key);
-        }
-
         public static void DeleteAll()
         {
             Values.Clear();

@@ -9,26 +9,7 @@ namespace UnityEngine
 
         public static float dpi { get; set; } = 96f;
 
-        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-
-        public static bool fullScreen { get; set; }
-
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-    }
-
-    public static class SleepTimeout
-    {
-        public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
-    }
-
-    public enum ScreenOrientation
-    {
-        Unknown,
-        Portrait,
-        PortraitUpsideDown,
-        LandscapeLeft,
-        LandscapeRight,
-        AutoRotation
+        /// <summary>-2: the system setting (SleepTimeout.SystemSetting in Unity).</summary>
+        public static int sleepTimeout { get; set; } = -2;
     }
 }

@@ -21,14 +21,10 @@ namespace UnityEngine
             get { return deltaTime; }
         }
 
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-
         public static float fixedTime
         {
             get { return time; }
         }
-
-        public static float maximumDeltaTime { get; set; } = 1f / 3f;
 
         public static float timeSinceLevelLoad
         {

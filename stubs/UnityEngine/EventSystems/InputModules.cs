@@ -23,7 +23,5 @@ namespace UnityEngine.EventSystems
         {
             get { return GetComponent<Camera>(); }
         }
-
-        public LayerMask eventMask { get; set; } = -1;
     }
 }

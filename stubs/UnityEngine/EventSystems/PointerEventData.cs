@@ -48,11 +48,7 @@ namespace UnityEngine.EventSystems
 
         public GameObject pointerPress { get; set; }
 
-        public GameObject rawPointerPress { get; set; }
-
         public GameObject pointerDrag { get; set; }
-
-        public GameObject lastPress { get; private set; }
 
         public List<GameObject> hovered;
 
@@ -66,13 +62,7 @@ namespace UnityEngine.EventSystems
 
         public Vector2 pressPosition { get; set; }
 
-        public float clickTime { get; set; }
-
-        public int clickCount { get; set; }
-
         public Vector2 scrollDelta { get; set; }
-
-        public bool useDragThreshold { get; set; }
 
         public bool dragging { get; set; }
 
@@ -91,16 +81,6 @@ namespace UnityEngine.EventSystems
         {
             get { return pointerPressRaycast.module == null ? null : pointerPressRaycast.module.eventCamera; }
         }
-
-        public bool IsPointerMoving()
-        {
-            return delta.sqrMagnitude > 0f;
-        }
-
-        public bool IsScrolling()
-        {
-            return scrollDelta.sqrMagnitude > 0f;
-        }
     }
 
     public struct RaycastResult
@@ -110,7 +90,6 @@ namespace UnityEngine.EventSystems
         public float distance;
         public int depth;
         public Vector3 worldPosition;
-        public Vector3 worldNormal;
         public Vector2 screenPosition;
 
         public bool isValid

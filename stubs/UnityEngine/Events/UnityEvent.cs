@@ -20,8 +20,6 @@ namespace UnityEngine.Events
             return (UnityEventBase)Activator.CreateInstance(GetType(), true);
         }
 
-        public abstract void RemoveAllListeners();
-
         /// <summary>Calls each listener; one that throws is logged and the others still run.</summary>
         protected static void Raise<TDelegate>(List<TDelegate> listeners, Action<TDelegate> call)
         {
@@ -54,11 +52,6 @@ namespace UnityEngine.Events
             _listeners.Remove(call);
         }
 
-        public override void RemoveAllListeners()
-        {
-            _listeners.Clear();
-        }
-
         public void Invoke()
         {
             Raise(_listeners, l => l());
@@ -80,11 +73,6 @@ namespace UnityEngine.Events
             _listeners.Remove(call);
         }
 
-        public override void RemoveAllListeners()
-        {
-            _listeners.Clear();
-        }
-
         public void Invoke(T0 arg0)
         {
             Raise(_listeners, l => l(arg0));
@@ -104,11 +92,6 @@ namespace UnityEngine.Events
         public void RemoveListener(UnityAction<T0, T1> call)
         {
             _listeners.Remove(call);
-        }
-
-        public override void RemoveAllListeners()
-        {
-            _listeners.Clear();
         }
 
         public void Invoke(T0 arg0, T1 arg1)

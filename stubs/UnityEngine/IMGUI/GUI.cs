@@ -8,8 +8,6 @@ namespace UnityEngine
 
         public static Color backgroundColor { get; set; } = Color.white;
 
-        public static Color contentColor { get; set; } = Color.white;
-
         public static bool enabled { get; set; } = true;
 
         public static int depth { get; set; }
@@ -25,10 +23,6 @@ namespace UnityEngine
         public static bool Button(Rect position, string text)
         {
             return false;
-        }
-
-        public static void Box(Rect position, string text)
-        {
         }
     }
 
@@ -148,11 +142,6 @@ namespace UnityEngine
         {
             return new GUILayoutOption();
         }
-
-        public static GUILayoutOption ExpandWidth(bool expand)
-        {
-            return new GUILayoutOption();
-        }
     }
 
     public sealed class GUILayoutOption
@@ -216,10 +205,6 @@ namespace UnityEngine
         }
 
         public static void DrawCube(Vector3 center, Vector3 size)
-        {
-        }
-
-        public static void DrawWireCube(Vector3 center, Vector3 size)
         {
         }
 

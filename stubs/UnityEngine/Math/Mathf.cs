@@ -27,7 +27,6 @@ namespace UnityEngine
         public static float Log(float f, float p) { return (float)Math.Log(f, p); }
         public static float Log(float f) { return (float)Math.Log(f); }
         public static float Log10(float f) { return (float)Math.Log10(f); }
-        public static float Ceil(float f) { return (float)Math.Ceiling(f); }
         public static float Floor(float f) { return (float)Math.Floor(f); }
         public static float Round(float f) { return (float)Math.Round(f); }
         public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
@@ -90,37 +89,9 @@ namespace UnityEngine
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
         public static float LerpUnclamped(float a, float b, float t) { return a + (b - a) * t; }
 
-        public static float LerpAngle(float a, float b, float t)
-        {
-            float delta = Repeat(b - a, 360f);
-            if (delta > 180f) delta -= 360f;
-            return a + delta * Clamp01(t);
-        }
-
         public static float InverseLerp(float a, float b, float value)
         {
             return a != b ? Clamp01((value - a) / (b - a)) : 0f;
-        }
-
-        public static float MoveTowards(float current, float target, float maxDelta)
-        {
-            if (Abs(target - current) <= maxDelta) return target;
-            return current + Sign(target - current) * maxDelta;
-        }
-
-        public static float MoveTowardsAngle(float current, float target, float maxDelta)
-        {
-            float delta = DeltaAngle(current, target);
-            if (-maxDelta < delta && delta < maxDelta) return target;
-            target = current + delta;
-            return MoveTowards(current, target, maxDelta);
-        }
-
-        public static float SmoothStep(float from, float to, float t)
-        {
-            t = Clamp01(t);
-            t = -2f * t * t * t + 3f * t * t;
-            return to * t + from * (1f - t);
         }
 
         public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime)
@@ -166,78 +137,9 @@ namespace UnityEngine
             return length - Abs(t - length);
         }
 
-        public static float DeltaAngle(float current, float target)
-        {
-            float delta = Repeat(target - current, 360f);
-            if (delta > 180f) delta -= 360f;
-            return delta;
-        }
-
         public static bool Approximately(float a, float b)
         {
             return Abs(b - a) < Max(1E-06f * Max(Abs(a), Abs(b)), Epsilon * 8f);
-        }
-
-        public static bool IsPowerOfTwo(int value) { return value > 0 && (value & (value - 1)) == 0; }
-
-        public static int NextPowerOfTwo(int value)
-        {
-            int p = 1;
-            while (p < value) p <<= 1;
-            return p;
-        }
-
-        public static int ClosestPowerOfTwo(int value)
-        {
-            int next = NextPowerOfTwo(value);
-            int prev = next >> 1;
-            return value - prev < next - value ? prev : next;
-        }
-
-        public static float PerlinNoise(float x, float y)
-        {
-            return Noise.Perlin(x, y);
-        }
-
-        private static class Noise
-        {
-            private static readonly int[] P = BuildPermutation();
-
-            private static int[] BuildPermutation()
-            {
-                System.Random random = new System.Random(0);
-                int[] p = new int[512];
-                int[] basePerm = new int[256];
-                for (int i = 0; i < 256; i++) basePerm[i] = i;
-                for (int i = 255; i > 0; i--)
-                {
-                    int j = random.Next(i + 1);
-                    (basePerm[i], basePerm[j]) = (basePerm[j], basePerm[i]);
-                }
-                for (int i = 0; i < 512; i++) p[i] = basePerm[i & 255];
-                return p;
-            }
-
-            private static float Fade(float t) { return t * t * t * (t * (t * 6f - 15f) + 10f); }
-
-            private static float Grad(int hash, float x, float y)
-            {
-                int h = hash & 3;
-                return ((h & 1) == 0 ? x : -x) + ((h & 2) == 0 ? y : -y);
-            }
-
-            public static float Perlin(float x, float y)
-            {
-                int xi = (int)Math.Floor(x) & 255;
-                int yi = (int)Math.Floor(y) & 255;
-                x -= (float)Math.Floor(x);
-                y -= (float)Math.Floor(y);
-                float u = Fade(x), v = Fade(y);
-                int a = P[xi] + yi, b = P[xi + 1] + yi;
-                float result = LerpUnclamped(LerpUnclamped(Grad(P[a], x, y), Grad(P[b], x - 1, y), u),
-                    LerpUnclamped(Grad(P[a + 1], x, y - 1), Grad(P[b + 1], x - 1, y - 1), u), v);
-                return Clamp01((result + 1f) * 0.5f);
-            }
         }
     }
 }

@@ -100,26 +100,6 @@ namespace UnityEngine.Networking
             get { return isDone ? (ulong)_transfer.Body.Length : 0; }
         }
 
-        public void SetRequestHeader(string name, string value)
-        {
-            _headers[name] = value;
-        }
-
-        public string GetRequestHeader(string name)
-        {
-            return _headers.TryGetValue(name, out string value) ? value : null;
-        }
-
-        public string GetResponseHeader(string name)
-        {
-            return isDone && _transfer.ResponseHeaders.TryGetValue(name, out string value) ? value : null;
-        }
-
-        public Dictionary<string, string> GetResponseHeaders()
-        {
-            return isDone ? new Dictionary<string, string>(_transfer.ResponseHeaders) : null;
-        }
-
         public UnityWebRequestAsyncOperation Send()
         {
             return SendWebRequest();

@@ -7,10 +7,6 @@ namespace UnityEngine
 {
     public static class Physics
     {
-        public const int DefaultRaycastLayers = -5;
-
-        public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
-
         public static bool Raycast(Ray ray)
         {
             return false;
@@ -39,16 +35,6 @@ namespace UnityEngine
             hitInfo = default(RaycastHit);
             return false;
         }
-
-        public static RaycastHit[] RaycastAll(Ray ray)
-        {
-            return new RaycastHit[0];
-        }
-
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask)
-        {
-            return new RaycastHit[0];
-        }
     }
 
     public struct RaycastHit
@@ -70,8 +56,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
-
-        public bool isTrigger { get; set; }
 
         public virtual Bounds bounds
         {
@@ -135,25 +119,6 @@ namespace UnityEngine
                 layer = Names.Count - 1;
             }
             return layer;
-        }
-
-        public static string LayerToName(int layer)
-        {
-            return layer >= 0 && layer < Names.Count ? Names[layer] ?? string.Empty : string.Empty;
-        }
-
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (string name in layerNames)
-            {
-                int layer = NameToLayer(name);
-                if (layer >= 0)
-                {
-                    mask |= 1 << layer;
-                }
-            }
-            return mask;
         }
     }
 

@@ -180,21 +180,11 @@ namespace UnityEngine
     {
         public Mesh mesh { get; set; }
 
-        public int subMeshIndex { get; set; }
-
         public Matrix4x4 transform { get; set; }
     }
 
     public struct BoneWeight
     {
-        public float weight0 { get; set; }
-
-        public float weight1 { get; set; }
-
-        public float weight2 { get; set; }
-
-        public float weight3 { get; set; }
-
         public int boneIndex0 { get; set; }
 
         public int boneIndex1 { get; set; }

@@ -91,10 +91,6 @@ namespace UnityEngine
         {
         }
 
-        public void Emit(int count)
-        {
-        }
-
         private ParticleSystem[] Systems(bool withChildren)
         {
             return withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };

@@ -22,10 +22,6 @@ namespace UnityEngine
 
         public Rendering.ShadowCastingMode shadowCastingMode { get; set; } = Rendering.ShadowCastingMode.On;
 
-        public string sortingLayerName { get; set; } = "Default";
-
-        public int sortingLayerID { get; set; }
-
         public Material sharedMaterial
         {
             get { return _materials.Length > 0 ? _materials[0] : null; }
@@ -64,8 +60,6 @@ namespace UnityEngine
         public Transform rootBone { get; set; }
 
         public bool updateWhenOffscreen { get; set; }
-
-        public Bounds localBounds { get; set; }
     }
 
     public sealed class MeshFilter : Component

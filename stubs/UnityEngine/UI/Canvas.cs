@@ -4,12 +4,6 @@ namespace UnityEngine
     [RequireComponent(typeof(RectTransform))]
     public sealed class Canvas : Behaviour
     {
-        public RenderMode renderMode { get; set; }
-
-        public Camera worldCamera { get; set; }
-
-        public float scaleFactor { get; set; } = 1f;
-
         public int sortingOrder { get; set; }
 
         public bool overrideSorting { get; set; }
@@ -30,16 +24,5 @@ namespace UnityEngine
                 return root;
             }
         }
-
-        public static void ForceUpdateCanvases()
-        {
-        }
-    }
-
-    public enum RenderMode
-    {
-        ScreenSpaceOverlay,
-        ScreenSpaceCamera,
-        WorldSpace
     }
 }

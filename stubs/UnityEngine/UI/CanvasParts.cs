@@ -19,8 +19,6 @@ namespace UnityEngine
     {
         private Color _color = Color.white;
 
-        public bool cull { get; set; }
-
         public void SetColor(Color color)
         {
             _color = color;
@@ -35,11 +33,6 @@ namespace UnityEngine
         {
             _color.a = alpha;
         }
-
-        public float GetAlpha()
-        {
-            return _color.a;
-        }
     }
 }
 
@@ -48,29 +41,7 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(Canvas))]
     public class CanvasScaler : UIBehaviour
     {
-        public enum ScaleMode
-        {
-            ConstantPixelSize,
-            ScaleWithScreenSize,
-            ConstantPhysicalSize
-        }
-
-        public enum ScreenMatchMode
-        {
-            MatchWidthOrHeight,
-            Expand,
-            Shrink
-        }
-
-        public ScaleMode uiScaleMode { get; set; }
-
         public Vector2 referenceResolution { get; set; } = new Vector2(800f, 600f);
-
-        public ScreenMatchMode screenMatchMode { get; set; }
-
-        public float matchWidthOrHeight { get; set; }
-
-        public float scaleFactor { get; set; } = 1f;
     }
 
     public class RawImage : MaskableGraphic

@@ -87,13 +87,5 @@ namespace UnityEngine.UI
         {
             get { return m_Sprite == null ? null : m_Sprite.texture; }
         }
-
-        public override void SetNativeSize()
-        {
-            if (m_Sprite != null && rectTransform != null)
-            {
-                rectTransform.sizeDelta = m_Sprite.rect.size;
-            }
-        }
     }
 }

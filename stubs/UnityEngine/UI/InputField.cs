@@ -39,7 +39,6 @@ namespace UnityEngine.UI
         [SerializeField] private bool m_ReadOnly;
         [SerializeField] private SubmitEvent m_OnEndEdit = new SubmitEvent();
         [SerializeField] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
-        private bool _focused;
 
         public string text
         {
@@ -106,24 +105,10 @@ namespace UnityEngine.UI
             set { m_OnValueChanged = value; }
         }
 
+        /// <summary>No keyboard reaches the field: it never has the focus.</summary>
         public bool isFocused
         {
-            get { return _focused; }
-        }
-
-        public void ActivateInputField()
-        {
-            _focused = true;
-        }
-
-        /// <summary>Leaving the field ends the edit: onEndEdit gets the text.</summary>
-        public void DeactivateInputField()
-        {
-            if (_focused)
-            {
-                _focused = false;
-                m_OnEndEdit.Invoke(m_Text);
-            }
+            get { return false; }
         }
     }
 }

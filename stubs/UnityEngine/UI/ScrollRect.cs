@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler, IScrollHandler
+    public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
         public enum MovementType
         {
@@ -129,11 +129,6 @@ namespace UnityEngine.UI
             set { SetNormalizedPosition(value, 1); }
         }
 
-        public void StopMovement()
-        {
-            velocity = Vector2.zero;
-        }
-
         public virtual void OnBeginDrag(PointerEventData eventData)
         {
         }
@@ -160,25 +155,6 @@ namespace UnityEngine.UI
         public virtual void OnEndDrag(PointerEventData eventData)
         {
         }
-
-        public virtual void OnScroll(PointerEventData data)
-        {
-            if (m_Content == null || data == null)
-            {
-                return;
-            }
-            Vector2 position = m_Content.anchoredPosition;
-            if (m_Vertical)
-            {
-                position.y -= data.scrollDelta.y * m_ScrollSensitivity;
-            }
-            else if (m_Horizontal)
-            {
-                position.x -= data.scrollDelta.y * m_ScrollSensitivity;
-            }
-            SetContentPosition(position);
-        }
-
         private float HiddenLength(int axis)
         {
             if (m_Content == null || viewRect == null)

@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
+    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler
     {
         public enum Transition
         {
@@ -33,7 +33,6 @@ namespace UnityEngine.UI
         [SerializeField] private Navigation m_Navigation = Navigation.defaultNavigation;
         private bool _pointerInside;
         private bool _pointerDown;
-        private bool _selected;
 
         public bool interactable
         {
@@ -96,10 +95,6 @@ namespace UnityEngine.UI
                 {
                     return SelectionState.Pressed;
                 }
-                if (_selected)
-                {
-                    return SelectionState.Selected;
-                }
                 return _pointerInside ? SelectionState.Highlighted : SelectionState.Normal;
             }
         }
@@ -139,7 +134,6 @@ namespace UnityEngine.UI
         {
             _pointerInside = false;
             _pointerDown = false;
-            _selected = false;
             base.OnDisable();
         }
 
@@ -229,18 +223,6 @@ namespace UnityEngine.UI
             _pointerInside = false;
             RefreshState();
         }
-
-        public virtual void OnSelect(BaseEventData eventData)
-        {
-            _selected = true;
-            RefreshState();
-        }
-
-        public virtual void OnDeselect(BaseEventData eventData)
-        {
-            _selected = false;
-            RefreshState();
-        }
     }
 
     [Serializable]
@@ -284,8 +266,6 @@ namespace UnityEngine.UI
         public Sprite highlightedSprite { get; set; }
 
         public Sprite pressedSprite { get; set; }
-
-        public Sprite selectedSprite { get; set; }
 
         public Sprite disabledSprite { get; set; }
     }

@@ -105,7 +105,6 @@ namespace UnityEngine.UI
         Truncate,
         Overflow
     }
-
 }
 
 namespace UnityEngine
@@ -143,6 +142,5 @@ namespace UnityEngine
     {
         public int startCharIdx;
         public int height;
-        public float topY;
     }
 }

@@ -56,26 +56,5 @@ namespace UnityEngine.UI
         {
             return _toggles.Any(t => t != toggle && t.isOn);
         }
-
-        public bool AnyTogglesOn()
-        {
-            return _toggles.Any(t => t.isOn);
-        }
-
-        public IEnumerable<Toggle> ActiveToggles()
-        {
-            return _toggles.Where(t => t.isOn);
-        }
-
-        public void SetAllTogglesOff()
-        {
-            bool old = m_AllowSwitchOff;
-            m_AllowSwitchOff = true;
-            foreach (Toggle toggle in _toggles.ToArray())
-            {
-                toggle.isOn = false;
-            }
-            m_AllowSwitchOff = old;
-        }
     }
 }
