@@ -1,0 +1,27 @@
+// Part of the Unity engine stand-in: the host's way to load its scene. The objects that the host's build
+// creates through the given factory are active but their scripts sleep; then every script wakes, object by
+// object in the order they were created (Awake, OnEnable), as when Unity loads a scene, so an Awake finds
+// the scene's other objects with FindObjectOfType before their own Awake has run.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.SceneManagement
+{
+    public static class SceneLoading
+    {
+        public static void Load(Action<Func<string, GameObject>> build)
+        {
+            List<GameObject> created = new List<GameObject>();
+            build(name =>
+            {
+                GameObject go = new GameObject(name, true);
+                created.Add(go);
+                return go;
+            });
+            foreach (GameObject go in created)
+            {
+                go.FinishConstruction();
+            }
+        }
+    }
+}
