@@ -80,6 +80,16 @@ namespace GameServer
             }
         }
 
+        /// <summary>
+        /// The path of a file of the data folder; null for a path leading out of it.
+        /// </summary>
+        public string DataFile(string relative)
+        {
+            var root = Path.GetFullPath(_dataDir) + Path.DirectorySeparatorChar;
+            var full = Path.GetFullPath(Path.Combine(root, relative));
+            return full.StartsWith(root, StringComparison.Ordinal) ? full : null;
+        }
+
         public JToken Template(string service, string method)
         {
             JToken template;

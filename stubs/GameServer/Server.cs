@@ -1,5 +1,5 @@
-// Stand-in for the game's server: the HTTP side. Takes JSON-RPC POSTs at any path of http://127.0.0.1:PORT/,
-// keeps the session in the PHPSESSID cookie the client sends back (as cookie or ?PHPSESSID=), and answers
+// Stand-in for the game's server: the HTTP side. Takes JSON-RPC POSTs at any path of http://127.0.0.1:PORT/
+// (GET /cdn/... serves the files of the data folder's cdn folder), keeps the session in the PHPSESSID cookie the client sends back (as cookie or ?PHPSESSID=), and answers
 // one request at a time from the game state.
 using System;
 using System.IO;
@@ -75,6 +75,11 @@ namespace GameServer
             var response = context.Response;
             try
             {
+                if (context.Request.HttpMethod == "GET")
+                {
+                    ServeFile(context.Request.Url.AbsolutePath, response);
+                    return;
+                }
                 if (context.Request.HttpMethod != "POST")
                 {
                     Write(response, 405, "text/plain", "The game server takes JSON-RPC requests by POST.");
@@ -112,6 +117,26 @@ namespace GameServer
                 {
                 }
             }
+        }
+
+        /// <summary>
+        /// GET /cdn/PATH: the downloadable resources (the config's cdn/baseurl), from the data folder's cdn folder.
+        /// </summary>
+        private void ServeFile(string path, HttpListenerResponse response)
+        {
+            string relative = Uri.UnescapeDataString(path).TrimStart('/');
+            string file = relative.StartsWith("cdn/", StringComparison.Ordinal) ? _state.DataFile(relative) : null;
+            if (file == null || !File.Exists(file))
+            {
+                Write(response, 404, "text/plain", "not found: " + path);
+                return;
+            }
+            var bytes = File.ReadAllBytes(file);
+            response.StatusCode = 200;
+            response.ContentType = "application/octet-stream";
+            response.ContentLength64 = bytes.Length;
+            response.OutputStream.Write(bytes, 0, bytes.Length);
+            response.OutputStream.Close();
         }
 
         private static string ReadBody(HttpListenerRequest request)

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Net;
 using GalsaNia.Core.Application;
@@ -113,11 +112,6 @@ namespace GalsaNia.Core.WebServices
                     message.call.Receive(message);
                 }
             }
-            return true;
-        }
-
-        public bool OnFixedUpdate(float dtime)
-        {
             return true;
         }
     }
