@@ -23,6 +23,7 @@ namespace Assets.Scripts.Motion
         public const float TimeStep = 1f / 30f;
         public const float FenceBarricadeChartNarrowness = 0.5f;
         public const float PeripheralAreaPenalty = 0.5f;
+        public const float BoundsHeight = 5f;
 
         // Pushes shorter than this are not handed to the motions.
         private const float MinPush = 0.001f;
@@ -58,6 +59,20 @@ namespace Assets.Scripts.Motion
         public bool Active { get; set; }
 
         public Rectangle2D Region { get { return _region; } }
+
+        /// <summary>
+        /// The space of the stage in the scene: its region on the ground, <see cref="BoundsHeight"/> high.
+        /// </summary>
+        public UnityEngine.Bounds Bounds
+        {
+            get
+            {
+                var center = _region.Center;
+                return new UnityEngine.Bounds(
+                    new UnityEngine.Vector3(center.X, 0.5f * BoundsHeight, center.Y),
+                    new UnityEngine.Vector3(_region.Width, BoundsHeight, _region.Height));
+            }
+        }
 
         public Scene Scene { get { return _scene; } }
 
