@@ -36,6 +36,14 @@ namespace Vectrics
             return Clamp(value, -1f, 1f);
         }
 
+        /// <summary>
+        /// Clamps each component to [-1, 1].
+        /// </summary>
+        public static Vector2D SaturateSigned(Vector2D value)
+        {
+            return new Vector2D(SaturateSigned(value.X), SaturateSigned(value.Y));
+        }
+
         public static float Lerp(float from, float to, float t)
         {
             return from + (to - from) * t;
@@ -94,6 +102,14 @@ namespace Vectrics
             if (distance <= maxDelta || distance == 0f)
                 return target;
             return value + delta * (maxDelta / distance);
+        }
+
+        /// <summary>
+        /// The component-wise maximum.
+        /// </summary>
+        public static Vector2D Max(Vector2D a, Vector2D b)
+        {
+            return new Vector2D(Math.Max(a.X, b.X), Math.Max(a.Y, b.Y));
         }
 
         public static float Max(params float[] values)
