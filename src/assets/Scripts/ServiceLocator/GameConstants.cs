@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
-using Coroutines;
 using GalsaNia.Core.Application;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Core.WebServices;
 using GalsaNia.Quatatia.Helper;
-using GalsaNia.Quatatia.Modules.Networking.Messages;
 using GalsaNia.Quatatia.Modules.Templates;
 using GalsaNia.Quatatia.WebServices.DataTransfer;
 

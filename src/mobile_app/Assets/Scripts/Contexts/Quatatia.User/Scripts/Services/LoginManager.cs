@@ -12,7 +12,6 @@ namespace GalsaNia.Quatatia.User
 	using GalsaNia.Quatatia.User.DataTransfer;
 	using GalsaNia.Quatatia.User.Messages;
 	using GalsaNia.Quatatia.Services;
-	using GalsaNia.Quatatia.Modules.UI.UiFeedback.Loading;
 
 	public class LoginManager : ILoginManager
 	{
