@@ -1,13 +1,17 @@
 // Stands in for the Google Play Games plug-in (GooglePlayGames): there is no Play Games service here, so
-// the player is never signed in: no achievement is known and every report fails.
+// the player is never signed in: Activate makes it Unity's Social platform, whose local user never gets
+// authenticated; no achievement is known and every report fails.
 using System;
 using GooglePlayGames.BasicApi;
+using UnityEngine;
+using UnityEngine.SocialPlatforms;
 
 namespace GooglePlayGames
 {
-    public class PlayGamesPlatform
+    public class PlayGamesPlatform : ISocialPlatform
     {
         private static PlayGamesPlatform _instance;
+        private readonly PlayGamesLocalUser _localUser = new PlayGamesLocalUser();
 
         private PlayGamesPlatform(PlayGamesClientConfiguration configuration)
         {
@@ -38,7 +42,25 @@ namespace GooglePlayGames
 
         public static PlayGamesPlatform Activate()
         {
+            Social.Active = Instance;
             return Instance;
+        }
+
+        public ILocalUser localUser
+        {
+            get { return _localUser; }
+        }
+
+        public void ReportProgress(string achievementID, double progress, Action<bool> callback)
+        {
+            if (callback != null)
+            {
+                callback(false);
+            }
+        }
+
+        public void ShowAchievementsUI()
+        {
         }
 
         /// <summary>The achievement as the signed-in player has it; null, as nobody is signed in.</summary>
@@ -57,6 +79,32 @@ namespace GooglePlayGames
 
         public void SetGravityForPopups(Gravity gravity)
         {
+        }
+
+        private class PlayGamesLocalUser : ILocalUser
+        {
+            public string userName
+            {
+                get { return string.Empty; }
+            }
+
+            public string id
+            {
+                get { return string.Empty; }
+            }
+
+            public bool authenticated
+            {
+                get { return false; }
+            }
+
+            public void Authenticate(Action<bool> callback)
+            {
+                if (callback != null)
+                {
+                    callback(false);
+                }
+            }
         }
     }
 }
