@@ -19,7 +19,9 @@ public class MobileNativeBehaviour : MonoBehaviour
         {
             if (_instance == null)
             {
-                _instance = new GameObject("MobileNative").AddComponent<MobileNativeBehaviour>();
+                var host = new GameObject("MobileNative");
+                Object.DontDestroyOnLoad(host);
+                _instance = host.AddComponent<MobileNativeBehaviour>();
             }
 
             return _instance;
