@@ -45,5 +45,24 @@ namespace Quatatia.Tests.Resources
             Assert.Equal(new[] { "gameobjects", "animations", "fenceparts", "scatterobjects", "avatars", "assetBundles" }, read);
             Assert.True(manager.IsPreloadDone);
         }
+
+        [Fact]
+        public void ConfigHoldsWhatConfigDataReadsAndPointsAtTheGameServerStandIn()
+        {
+            IGraphSerializer config = new XmlGraphSerializerFactory()
+                .CreateSerializer("config", UnityEngine.Resources.Load<TextAsset>("config").text);
+
+            foreach (string number in new[] { "maxRetries", "timeout", "maxTimeout" })
+            {
+                int.Parse(config.GetChildNode(number).Text);
+            }
+            foreach (string flag in new[] { "debugsession", "extended", "showlogin", "getServerLogins", "testerversion" })
+            {
+                bool.Parse(config.GetChildNode("debug/" + flag).Text);
+            }
+            Assert.Equal("http://127.0.0.1:5080/", config.GetChildNode("remote/endpoint").Text);
+            Assert.NotNull(config.GetChildNode("remote/credentials"));
+            Assert.StartsWith("http://127.0.0.1:5080/", config.GetChildNode("cdn/baseurl").Text);
+        }
     }
 }
