@@ -16,7 +16,6 @@ namespace GalsaNia.Quatatia.Park.Factories
   using GalsaNia.Quatatia.Modules.Unlocking;
   using GalsaNia.Quatatia.ValueObjects;
   using GalsaNia.Quatatia.WebServices.Batches;
-  using GalsaNia.Quatatia.WebServices.Models;
   using GalsaNia.Quatatia.Park.EntityModules;
 
   public class GenericFactory<TTemplate, TData> : IQuataTiaEntityFactory, IGameObjectDefinitionRepository where TTemplate : VOParkObjectTemplate where TData : VOParkObject, new()

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using GalsaNia.Core.Game.Entities;
-using GalsaNia.Quatatia.WebServices.Api.Requests;
 using UnityEngine;
 using UnityEngine.Profiling;
 using Random = UnityEngine.Random;

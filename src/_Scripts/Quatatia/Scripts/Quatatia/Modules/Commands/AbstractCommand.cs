@@ -2,12 +2,10 @@ namespace GalsaNia.Quatatia.Modules.Commands {
     using System;
     using System.Collections;
     using System.Collections.Generic;
-    using Core.Game.Messages;
     using Core.Messages;
     using Core.Service;
     using Quatatia.Modules.Effects;
     using Quatatia.Modules.Effects.Messages;
-    using Quatatia.Modules.Items.Messages;
     using Quatatia.Modules.Items.Products;
     using Quatatia.Modules.Statistics;
     using Quatatia.Modules.Systemlog;

@@ -16,7 +16,6 @@ using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.Modules.Friends.Backend;
 using GalsaNia.Quatatia.User.Level;
 using GalsaNia.Quatatia.ValueObjects.ExtensionData;
-using GalsaNia.Quatatia.WebServices.Messages;
 
 namespace GalsaNia.Quatatia.Modules.Friends.FriendGifts
 {
