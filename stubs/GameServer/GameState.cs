@@ -40,6 +40,9 @@ namespace GameServer
         /// <summary>The game's templates by "service.method".</summary>
         public Dictionary<string, JToken> Templates { get; private set; }
 
+        /// <summary>The errors the client has reported (logError).</summary>
+        public JArray ClientErrors { get; private set; } = new JArray();
+
         /// <summary>The session of the player's last login; null while nobody is logged in.</summary>
         public string Session { get; set; }
 

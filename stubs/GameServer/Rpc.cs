@@ -34,7 +34,7 @@ namespace GameServer
         // callable without a session
         private static readonly HashSet<string> Open = new HashSet<string>
         {
-            "validateVersion", "loginAction", "validateLogin", "getLastRecacheDate", "getLocalizationPart", "getLocalization"
+            "validateVersion", "loginAction", "validateLogin", "getLastRecacheDate", "getLocalizationPart", "getLocalization", "logError"
         };
 
         private readonly GameState _state;
@@ -77,6 +77,8 @@ namespace GameServer
             _methods["cancelOffer"] = CancelOffer;
             _methods["declineOffer"] = DeclineOffer;
             _methods["getInsertPrice"] = p => _state.Trade["insert_price"].DeepClone();
+            // errors the client reports
+            _methods["logError"] = LogError;
         }
 
         /// <summary>
@@ -546,6 +548,14 @@ namespace GameServer
         }
 
         #endregion
+
+        private JToken LogError(JArray p)
+        {
+            var error = new JObject { { "type", p[0] }, { "message", p[1] }, { "time", _state.Clock() } };
+            _state.ClientErrors.Add(error);
+            Console.WriteLine("client error (" + error["type"] + "): " + error["message"]);
+            return true;
+        }
 
         private static string Md5(string text)
         {
