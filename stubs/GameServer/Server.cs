@@ -104,7 +104,8 @@ namespace GameServer
                 {
                     response.AppendHeader("Set-Cookie", "PHPSESSID=" + newSession + "; path=/");
                 }
-                Write(response, 200, "application/json; charset=utf-8", answer);
+                var accepted = context.Request.Headers["Accept-Encoding"];
+                Write(response, 200, "application/json; charset=utf-8", answer, accepted != null && accepted.Contains("gzip"));
             }
             catch (Exception e)
             {
@@ -152,9 +153,21 @@ namespace GameServer
             }
         }
 
-        private static void Write(HttpListenerResponse response, int status, string contentType, string text)
+        private static void Write(HttpListenerResponse response, int status, string contentType, string text, bool gzip = false)
         {
             var bytes = Encoding.UTF8.GetBytes(text);
+            if (gzip)
+            {
+                using (var packed = new MemoryStream())
+                {
+                    using (var zip = new GZipStream(packed, CompressionMode.Compress))
+                    {
+                        zip.Write(bytes, 0, bytes.Length);
+                    }
+                    bytes = packed.ToArray();
+                }
+                response.AddHeader("Content-Encoding", "gzip");
+            }
             response.StatusCode = status;
             response.ContentType = contentType;
             response.ContentLength64 = bytes.Length;
