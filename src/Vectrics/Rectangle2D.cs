@@ -32,6 +32,14 @@ namespace Vectrics
         {
         }
 
+        /// <summary>
+        /// The ground covered by a box of park cells (a cell is one unit square, at its X and Y).
+        /// </summary>
+        public Rectangle2D(GalsaNia.Core.Game.Rectangle2D cells)
+            : this(cells.X, cells.Y, cells.Width, cells.Height)
+        {
+        }
+
         public static Rectangle2D Zero { get { return new Rectangle2D(Vector2D.Zero, Vector2D.Zero); } }
 
         public static Rectangle2D FromCenterRadius(Vector2D center, float radius)
