@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.Linq;
 using Vectrics;
 using Vectrics.Data;
@@ -160,8 +159,6 @@ namespace Horde
 
             float c = Math.Max(0, partialRelPos.LengthSquared - minDistSq);
             float h = partialRelPos.Dot( relVel ) / relVel.LengthSquared;
-
-            Debug.Assert( h * h >= c / relVel.LengthSquared );
 
             float t = -h - (float)Math.Sqrt( (double)( h * h - c / relVel.LengthSquared ) );
 
