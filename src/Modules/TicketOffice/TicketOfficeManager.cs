@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using GalsaNia.Core.Application;
+using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Cache;

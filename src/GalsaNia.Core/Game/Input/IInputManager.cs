@@ -13,6 +13,11 @@ namespace GalsaNia.Core.Game.Input
         /// <summary>The last cell given to the input modes.</summary>
         Cell CurrentCell { get; }
 
+        /// <summary>Where (in park coordinates) the last touch the input handled was.</summary>
+        float HandledTouchX { get; set; }
+
+        float HandledTouchY { get; set; }
+
         /// <summary>Stops the current mode (OUTER_INTERRUPT) and starts the given one.</summary>
         void StartInputMode(IInputMode mode);
 

@@ -19,7 +19,6 @@ namespace GalsaNia.Core.Game.Input
 
         public Cell CurrentCell { get; private set; }
 
-        /// <summary>Where the last touch the park handled was, on the screen.</summary>
         public float HandledTouchX { get; set; }
 
         public float HandledTouchY { get; set; }

@@ -73,7 +73,7 @@ namespace GalsaNia.Quatatia.Modules.Enclosures.Modules
 				_owner = value;
 				if(_owner != null)
 				{
-					_stage = new Stage(new Rectangle2D(_owner.Spatial.OccupiedCells.Bounds));
+					_stage = new Stage(new Vectrics.Rectangle2D(_owner.Spatial.OccupiedCells.Bounds));
 					_stageManager.RegisterStage(_owner, _stage);
 					CreateBarricades();
 				}

@@ -48,7 +48,7 @@ namespace GalsaNia.Quatatia.Modules.Enclosures.Modules
 			if (_stageModule != null) {
 				if(_barricades != null) _stageModule.Stage.RemoveBarricades(_barricades);
 				if (_barricadeDefinitions == null)
-					_barricades = _stageModule.Stage.CreateBarricadesAround(new Rectangle2D(Owner.Spatial.OccupiedCells.Bounds).Expanded(-0.3f));
+					_barricades = _stageModule.Stage.CreateBarricadesAround(new Vectrics.Rectangle2D(Owner.Spatial.OccupiedCells.Bounds).Expanded(-0.3f));
 				else {
 					int len = _barricadeDefinitions.Count;
 					_barricades = new Barricade[len];

@@ -1,0 +1,93 @@
+using System.Collections.Generic;
+using GalsaNia.Core.Game;
+using GalsaNia.Core.Game.Input;
+using GalsaNia.Core.Messages;
+using Xunit;
+
+namespace Quatatia.Tests.Game
+{
+    public class InputManagerTests
+    {
+        private class RecordingMode : InputMode
+        {
+            private readonly string _name;
+            private readonly List<string> _log;
+
+            public RecordingMode(string name, List<string> log)
+            {
+                _name = name;
+                _log = log;
+            }
+
+            public override void Start()
+            {
+                _log.Add(_name + " start");
+            }
+
+            protected override void CancelInternal()
+            {
+                _log.Add(_name + " cancel");
+            }
+
+            protected override void CommitInternal()
+            {
+                _log.Add(_name + " commit");
+            }
+
+            protected override void CleanUp()
+            {
+                _log.Add(_name + " cleanup");
+            }
+
+            protected override void OnCurrentCellSet(Cell cell, bool changed)
+            {
+                _log.Add(_name + " cell " + cell.X + "," + cell.Y + (changed ? " changed" : string.Empty));
+            }
+        }
+
+        [Fact]
+        public void StartingAModeStopsTheCurrentOneAndStoppingReturnsToTheDefault()
+        {
+            var bus = new MessageBus();
+            var manager = new InputManager(bus);
+            var log = new List<string>();
+            var stops = new List<InputModeStop>();
+            int changes = 0;
+            bus.Subscribe<InputModeStoppedMessage>(m => stops.Add(m.Reason));
+            manager.OnInputModeChanged += (sender, args) => changes++;
+            var park = new RecordingMode("park", log);
+            manager.DefaultInputMode = park;
+            var move = new RecordingMode("move", log);
+            var feed = new RecordingMode("feed", log);
+
+            manager.StartInputMode(move);
+            manager.StartInputMode(feed);
+            Assert.Same(feed, manager.GetCurrentInputMode());
+            Assert.False(manager.IsDefaultInputMode());
+
+            manager.StopInputMode(InputModeStop.Confirm);
+            manager.StopInputMode();
+
+            Assert.Same(park, manager.GetCurrentInputMode());
+            Assert.True(manager.IsDefaultInputMode());
+            Assert.Equal(new[] { "move start", "move cancel", "move cleanup", "feed start", "feed commit", "feed cleanup" }, log);
+            Assert.Equal(new[] { InputModeStop.OUTER_INTERRUPT, InputModeStop.Confirm }, stops);
+            Assert.Equal(4, changes);
+        }
+
+        [Fact]
+        public void AnInjectedCellGoesToTheNextModeStarted()
+        {
+            var manager = new InputManager(new MessageBus());
+            var log = new List<string>();
+
+            manager.InjectCurrentCell(Cell.GetCell(3, 4));
+            manager.StartInputMode(new RecordingMode("attract", log));
+            manager.StopInputMode();
+            manager.StartInputMode(new RecordingMode("pet", log));
+
+            Assert.Equal(Cell.GetCell(3, 4), manager.CurrentCell);
+            Assert.Equal(new[] { "attract start", "attract cell 3,4 changed", "attract cancel", "attract cleanup", "pet start" }, log);
+        }
+    }
+}
