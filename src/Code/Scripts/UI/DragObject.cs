@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using GalsaNia.Core.Game.Input;
 using GalsaNia.Core.Service;
 using UnityEngine;
 using UnityEngine.EventSystems;

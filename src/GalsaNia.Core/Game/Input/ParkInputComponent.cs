@@ -1,0 +1,247 @@
+using GalsaNia.Core.Game.Entities;
+using GalsaNia.Core.Service;
+using GalsaNia.Quatatia.Park.EntityModules;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+namespace GalsaNia.Core.Game.Input
+{
+    /// <summary>
+    /// The park's own input: the component on the park's scene object that gets the pointer events. It turns them
+    /// into cells and entities for the current input mode, and is itself the default input mode: a click on a scene
+    /// object (an entity, an extension point ...) clicks it, holding an entity down gives it to the entity's
+    /// IEntityHeldDownHandler modules.
+    /// </summary>
+    public class ParkInputComponent : MonoBehaviour, IInputMode, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler,
+        IBeginDragHandler, IDragHandler, IEndDragHandler
+    {
+        /// <summary>How long the pointer must stay down on an entity to hold it down.</summary>
+        public float HeldDownSeconds = 0.6f;
+
+        private IInputManager _inputManager;
+        private bool _down;
+        private bool _dragged;
+        private bool _heldDown;
+        private float _downTime;
+        private Cell _downCell;
+        private GameEntity _downEntity;
+
+        public static ParkInputComponent Instance { get; private set; }
+
+        private IInputMode Current
+        {
+            get
+            {
+                var mode = _inputManager == null ? null : _inputManager.GetCurrentInputMode();
+                return mode ?? this;
+            }
+        }
+
+        private void Awake()
+        {
+            Instance = this;
+            _inputManager = ServiceLocator.Instance == null ? null : ServiceLocator.Instance.GetService<IInputManager>();
+            var manager = _inputManager as InputManager;
+            if (manager != null && manager.DefaultInputMode == null)
+            {
+                manager.DefaultInputMode = this;
+            }
+        }
+
+        private void OnDestroy()
+        {
+            if (Instance == this)
+            {
+                Instance = null;
+            }
+            var manager = _inputManager as InputManager;
+            if (manager != null && manager.DefaultInputMode == this)
+            {
+                manager.DefaultInputMode = null;
+            }
+        }
+
+        private void Update()
+        {
+            if (_down && !_dragged && !_heldDown && _downEntity != null && Time.time - _downTime >= HeldDownSeconds)
+            {
+                _heldDown = true;
+                Current.OnEntityHeldDown(_downEntity);
+            }
+        }
+
+        public void OnPointerDown(PointerEventData eventData)
+        {
+            _down = true;
+            _dragged = false;
+            _heldDown = false;
+            _downTime = Time.time;
+            _downCell = CellAt(eventData.position);
+            _downEntity = EntityAt(eventData.position);
+            Handled(_downCell);
+            Current.SetDown(true, _downCell, _downEntity);
+        }
+
+        public void OnBeginDrag(PointerEventData eventData)
+        {
+            _dragged = true;
+        }
+
+        public void OnDrag(PointerEventData eventData)
+        {
+            _dragged = true;
+            var cell = CellAt(eventData.position);
+            if (cell != null)
+            {
+                Current.SetCurrentCell(cell);
+            }
+        }
+
+        public void OnEndDrag(PointerEventData eventData)
+        {
+        }
+
+        public void OnPointerUp(PointerEventData eventData)
+        {
+            if (!_down)
+            {
+                return;
+            }
+            _down = false;
+            var cell = CellAt(eventData.position) ?? _downCell;
+            Handled(cell);
+            Current.SetDown(false, cell, EntityAt(eventData.position));
+            _downEntity = null;
+        }
+
+        public void OnPointerClick(PointerEventData eventData)
+        {
+            if (_dragged || _heldDown)
+            {
+                return;
+            }
+            var mode = Current;
+            var entity = EntityAt(eventData.position);
+            if (entity != null)
+            {
+                mode.OnEntitySelected(entity);
+            }
+            var cell = CellAt(eventData.position);
+            if (cell != null)
+            {
+                mode.OnClicked(cell);
+            }
+            if (mode == (IInputMode)this)
+            {
+                var clickable = ObjectAt<IClickableSceneObject>(eventData.position);
+                if (clickable != null)
+                {
+                    clickable.OnClicked();
+                }
+            }
+        }
+
+        #region IInputMode, the default mode
+
+        public bool ShouldScrollAtBorder
+        {
+            get { return false; }
+        }
+
+        public bool IsHotZone(Cell cell)
+        {
+            return false;
+        }
+
+        public void Start()
+        {
+        }
+
+        public void Cancel()
+        {
+        }
+
+        public void Commit()
+        {
+        }
+
+        public void OnClicked(Cell cell)
+        {
+        }
+
+        public void SetCurrentCell(Cell cell)
+        {
+        }
+
+        public void SetDown(bool down, Cell cell, GameEntity entity)
+        {
+        }
+
+        public void OnEntitySelected(GameEntity entity)
+        {
+        }
+
+        public void OnEntityHeldDown(GameEntity entity)
+        {
+            var cell = _downCell ?? (entity.Spatial == null ? null : entity.Spatial.Cell);
+            foreach (var handler in entity.GetModules<IEntityHeldDownHandler>())
+            {
+                handler.EntityHeldDown(cell);
+            }
+        }
+
+        #endregion
+
+        private void Handled(Cell cell)
+        {
+            if (cell != null && _inputManager != null)
+            {
+                _inputManager.HandledTouchX = cell.X;
+                _inputManager.HandledTouchY = cell.Y;
+            }
+        }
+
+        /// <summary>The cell of the ground (height 0) under the screen point, null without a camera.</summary>
+        private static Cell CellAt(Vector2 screenPosition)
+        {
+            var camera = Camera.main;
+            if (camera == null)
+            {
+                return null;
+            }
+            Ray ray = camera.ScreenPointToRay(new Vector3(screenPosition.x, screenPosition.y, 0f));
+            if (ray.direction.y == 0f)
+            {
+                return null;
+            }
+            float distance = -ray.origin.y / ray.direction.y;
+            if (distance < 0f)
+            {
+                return null;
+            }
+            return ray.GetPoint(distance).FromWorldToCell();
+        }
+
+        private static GameEntity EntityAt(Vector2 screenPosition)
+        {
+            var component = ObjectAt<GameEntityComponent>(screenPosition);
+            return component == null ? null : component.GameEntity;
+        }
+
+        private static T ObjectAt<T>(Vector2 screenPosition) where T : class
+        {
+            var camera = Camera.main;
+            if (camera == null)
+            {
+                return null;
+            }
+            RaycastHit hit;
+            if (!Physics.Raycast(camera.ScreenPointToRay(new Vector3(screenPosition.x, screenPosition.y, 0f)), out hit)
+                || hit.collider == null)
+            {
+                return null;
+            }
+            return hit.collider.gameObject.GetComponentInParent<T>();
+        }
+    }
+}
