@@ -4,7 +4,6 @@ using System.Linq;
 using System.Reflection;
 
 using GalsaNia.Core.Application;
-using GalsaNia.Core.Exceptions;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Core.Utils;
