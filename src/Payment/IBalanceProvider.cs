@@ -9,7 +9,7 @@ namespace GalsaNia.Quatatia.Payment {
         void DeregisterValidator(IPriceValidator validator, PriceType type);
 
         int GetMaxPossibleBuyAmount(IBasePrice price);
-        PaymentFailure HasSufficientBalance(IBasePrice price, uint amount);
+        PaymentFailure HasSufficientBalance(IBasePrice price, uint amount = 1);
         object PayPrice(IBasePrice price, uint amount);
         ShowPopupMessage ShowInsufficientAlert(IBasePrice price, uint amount, PaymentFailure failure);
     }

@@ -16,7 +16,7 @@ namespace GalsaNia.Scripts.UI
         public Text Level;
         public PriceDisplayConfig Price;
 
-        public void Refresh(int level, LevelLockState state, IBasePrice price)
+        public void Refresh(int level, LevelLockState state, IBasePrice price = null)
         {
             Level.text = state == LevelLockState.Unlocked ? string.Empty : level.ToString();
 

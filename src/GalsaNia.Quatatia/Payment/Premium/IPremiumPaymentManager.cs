@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Alvario.Modules.Payment;
 using Assets.Quatatia.Payment.Premium;
-using GalsaNia.Core.Application;
 using UnityEngine.Purchasing;
 
 namespace GalsaNia.Quatatia.Payment.Premium
@@ -9,8 +8,9 @@ namespace GalsaNia.Quatatia.Payment.Premium
     /// <summary>
     /// Service selling the premium currency packages through the store (PremiumPaymentManager).
     /// </summary>
-    public interface IPremiumPaymentManager : IInitializable
+    public interface IPremiumPaymentManager
     {
+        bool IsInitialized { get; }
         List<VOPaymentPackage> UnlockedPackages { get; }
         List<VOPaymentPackageTemplate> PaymentPackageTemplates { get; }
 

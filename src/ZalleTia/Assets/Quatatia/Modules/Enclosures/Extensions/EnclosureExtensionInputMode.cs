@@ -196,7 +196,7 @@ namespace GalsaNia.Quatatia.Modules.Enclosures.Extensions
 		protected override void CommitInternal()
 		{
 			var balanceProvider = (IBalanceProvider) ServiceLocator.Instance.GetService(typeof(IBalanceProvider));
-			if (balanceProvider.HasSufficientBalance(Price) == Balance.Enough)
+			if (balanceProvider.HasSufficientBalance(Price) == PaymentFailure.None)
 			{
 				_bus.Publish(new ShowScrollingMessageMessage(this, "-" + Price.Amount, Color.red, _entity.Spatial.CenterCell, Vector2.zero, Price.GetIcon()));
 				var command = new ExtendEnclosureRequest(_enclosure.GetModule<EnclosureDataProvider>(), Price, _entity.Spatial.CenterCell);

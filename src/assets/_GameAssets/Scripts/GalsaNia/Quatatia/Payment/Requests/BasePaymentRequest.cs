@@ -198,7 +198,7 @@ namespace GalsaNia.Quatatia.Payment.Requests
 
         protected IEnumerable<IBasePrice> GetPrices()
         {
-            if(_selectedPrice.Type == PriceType.COMPOSITE)
+            if(_selectedPrice.Type == PriceType.Composite)
             {
                 List<IBasePrice> prices = new List<IBasePrice>();
                 foreach (IBasePrice price in ((VOCompositePrice)_selectedPrice).Prices)
