@@ -1,5 +1,3 @@
-using Newtonsoft.Json;
-
 namespace GalsaNia.Quatatia.User.DataTransfer
 {
     /// <summary>
@@ -7,13 +5,10 @@ namespace GalsaNia.Quatatia.User.DataTransfer
     /// </summary>
     public class ChangeUserNameResponse
     {
-        [JsonProperty("success")]
         public bool Success { get; set; }
 
-        [JsonProperty("state")]
         public string State { get; set; }
 
-        [JsonProperty("username")]
         public string Username { get; set; }
     }
 }

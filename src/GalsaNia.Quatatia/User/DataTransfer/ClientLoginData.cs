@@ -16,22 +16,16 @@ namespace GalsaNia.Quatatia.User.DataTransfer
             forcenew
         }
 
-        [JsonProperty("client_version")]
         public string ClientVersion { get; set; }
 
-        [JsonProperty("language")]
         public string Language { get; set; }
 
-        [JsonProperty("platform")]
         public string Platform { get; set; }
 
-        [JsonProperty("hardware")]
         public string Hardware { get; set; }
 
-        [JsonProperty("client_os")]
         public string ClientOs { get; set; }
 
-        [JsonProperty("login_type")]
         public LoginType Logintype { get; set; }
     }
 }
