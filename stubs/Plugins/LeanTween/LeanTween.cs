@@ -130,8 +130,6 @@ public static class LeanTween
         {
             Tweens.Clear();
             var host = new GameObject("~LeanTween");
-            host.hideFlags = HideFlags.HideAndDontSave;
-            UnityEngine.Object.DontDestroyOnLoad(host);
             _runner = host.AddComponent<LeanTweenRunner>();
         }
 

@@ -20,7 +20,6 @@ public class MobileNativeBehaviour : MonoBehaviour
             if (_instance == null)
             {
                 var host = new GameObject("MobileNative");
-                Object.DontDestroyOnLoad(host);
                 _instance = host.AddComponent<MobileNativeBehaviour>();
             }
 
