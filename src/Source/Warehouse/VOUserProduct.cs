@@ -2,7 +2,6 @@ using System;
 using GalsaNia.Quatatia.Helper;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using GalsaNia.Core.Util;
 using GalsaNia.Quatatia.Assets.PickersAndEditors;
 using GalsaNia.Quatatia.Modules.Items.Products.UserProductInfo;
 using GalsaNia.Quatatia.Modules.Mongo;

@@ -5,7 +5,6 @@ using System.Text;
 using GalsaNia.Core.Application;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
-using GalsaNia.Core.Util;
 using GalsaNia.Core.WebServices;
 using GalsaNia.Quatatia.Modules.Error;
 using UnityEngine;

@@ -4,7 +4,6 @@ using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia.Modules.Storage;
 using GalsaNia.Quatatia.Modules.Storage.Local;
 using System.Collections.Generic;
-using GalsaNia.Core.Utils;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.Modules.Input;

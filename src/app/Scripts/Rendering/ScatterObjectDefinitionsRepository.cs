@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 
-using GalsaNia.Core.Util;
 using GalsaNia.Core.Game;
 using GalsaNia.Core.Resources;
 

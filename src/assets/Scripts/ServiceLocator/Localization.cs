@@ -6,7 +6,6 @@ using System.Reflection;
 using GalsaNia.Core.Application;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
-using GalsaNia.Core.Utils;
 using GalsaNia.Core.WebServices;
 using GalsaNia.Quatatia.Modules.Cache;
 using GalsaNia.Quatatia.Modules.Windows.Messages;

@@ -7,7 +7,6 @@ namespace GalsaNia.Quatatia.WebServices
     using GalsaNia.Core;
     using GalsaNia.Core.Messages;
     using GalsaNia.Core.Service;
-    using GalsaNia.Core.Util;
     using GalsaNia.Core.Utils;
     using GalsaNia.Core.WebServices;
     using GalsaNia.Core.WebServices.JsonRPC;

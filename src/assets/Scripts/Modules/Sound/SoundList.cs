@@ -1,5 +1,4 @@
 using System.Linq;
-using GalsaNia.Core.Util;
 
 namespace GalsaNia.Quatatia.Modules.Sound
 {

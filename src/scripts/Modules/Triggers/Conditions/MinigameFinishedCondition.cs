@@ -1,7 +1,6 @@
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Game.Entities.Modules;
 using GalsaNia.Core.Messages;
-using GalsaNia.Core.Util;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Effects.Scripts;
 using GalsaNia.Quatatia.Modules.Friends.Scripts;

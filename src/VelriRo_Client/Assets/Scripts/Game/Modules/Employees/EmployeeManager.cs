@@ -7,7 +7,6 @@ using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Game.Input;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
-using GalsaNia.Core.Utils;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Input;
 using GalsaNia.Quatatia.Modules.Construction.Entities;

@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using GalsaNia.Core.Utils;
 using GalsaNia.Quatatia.Helper;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

@@ -1,7 +1,6 @@
 using System;
 using Assets.WonderlandEditor;
 using GalsaNia.Core.Service;
-using GalsaNia.Core.Utils;
 using GalsaNia.Quatatia.Modules.Dialogues;
 using GalsaNia.Quatatia.Modules.Dialogues.Messages;
 

@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using GalsaNia.Core.Utils;
 using GalsaNia.Quatatia.Modules.Windows.Messages;
 
 namespace GalsaNia.Quatatia.Modules.Triggers.Conditions

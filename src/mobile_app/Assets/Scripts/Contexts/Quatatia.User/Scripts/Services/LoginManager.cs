@@ -4,7 +4,6 @@ namespace GalsaNia.Quatatia.User
 	using System.Collections.Generic;
 	using UnityEngine;
 	using GalsaNia.Core.Messages;
-	using GalsaNia.Core.Utils;
 	using GalsaNia.Core.WebServices;
 	using GalsaNia.Quatatia.Helper;
 	using GalsaNia.Quatatia.Modules.Notifications;

@@ -2,7 +2,6 @@ namespace GalsaNia.Quatatia.User
 {
 	using GalsaNia.Core.Application;
 	using GalsaNia.Core.Messages;
-	using GalsaNia.Core.Utils;
 	using GalsaNia.Core.WebServices;
 	using GalsaNia.Quatatia.Modules.Settings;
 	using GalsaNia.Quatatia.User.DataTransfer;
