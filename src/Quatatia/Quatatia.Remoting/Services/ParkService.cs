@@ -1,7 +1,6 @@
 using GalsaNia.Core.WebServices;
 using GalsaNia.Core.WebServices.JsonRPC;
 using GalsaNia.Core.Service;
-using GalsaNia.Core;
 using GalsaNia.Quatatia.WebServices.DataTransfer;
 
 namespace GalsaNia.Quatatia.WebServices

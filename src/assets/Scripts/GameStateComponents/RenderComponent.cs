@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using GalsaNia.Core;
 using GalsaNia.Core.Application;
 using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia.Park;

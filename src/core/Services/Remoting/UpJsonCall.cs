@@ -4,7 +4,6 @@ namespace GalsaNia.Quatatia.WebServices
 {
     using System;
     using System.Linq;
-    using GalsaNia.Core;
     using GalsaNia.Core.Messages;
     using GalsaNia.Core.Service;
     using GalsaNia.Core.Utils;

@@ -5,7 +5,6 @@ using System.Linq;
 
 using UnityEngine;
 
-using GalsaNia.Core;
 using GalsaNia.Core.Game;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Game.Input;

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using GalsaNia.Core;
 using GalsaNia.Core.Game;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Game.Input;

@@ -1,4 +1,3 @@
-using GalsaNia.Core;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Quatatia.Input.DragDrop;
 using GalsaNia.Quatatia.Modules.Collision;

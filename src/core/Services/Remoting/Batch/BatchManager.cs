@@ -1,4 +1,3 @@
-using GalsaNia.Core;
 using Newtonsoft.Json;
 using GalsaNia.Core.Application;
 using GalsaNia.Core.Messages;

@@ -1,4 +1,3 @@
-using GalsaNia.Core;
 using GalsaNia.Core.WebServices;
 using GalsaNia.Quatatia.WebServices.DataTransfer;
 using System.Collections.Generic;

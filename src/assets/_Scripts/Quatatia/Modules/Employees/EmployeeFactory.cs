@@ -17,7 +17,6 @@ using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Stats;
 using GalsaNia.Quatatia.Modules.Visitors;
 using System.Linq;
-using GalsaNia.Core;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Game.Input;
 using GalsaNia.Core.Messages;

@@ -1,4 +1,3 @@
-using GalsaNia.Core;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Booster;
