@@ -10,7 +10,8 @@ namespace GalsaNia.Core.Service
     /// The service locator: services are registered by type (and optional name) as singletons (built once,
     /// or handed over ready), per-request services (built on every request), aliases of another registration
     /// or ready instances. Objects are built by constructor injection: the constructor with the most parameters
-    /// that can all be resolved from the registrations is called with them. <see cref="Activated"/> is raised
+    /// that can all be resolved from the registrations is called with them (a component, which has no constructor to
+    /// call, is added to a new game object). <see cref="Activated"/> is raised
     /// once for each object the locator builds or is handed.
     /// </summary>
     public class ServiceManager : IServiceLocator
@@ -224,6 +225,10 @@ namespace GalsaNia.Core.Service
             if (type.IsAbstract)
             {
                 throw new InvalidOperationException("Cannot build " + type.FullName + ": it is abstract and no implementation is registered");
+            }
+            if (typeof(UnityEngine.Component).IsAssignableFrom(type))
+            {
+                return new UnityEngine.GameObject(type.Name).AddComponent(type);
             }
             ConstructorInfo[] constructors = type.GetConstructors(BindingFlags.Public | BindingFlags.Instance)
                 .OrderByDescending(c => c.GetParameters().Length).ToArray();

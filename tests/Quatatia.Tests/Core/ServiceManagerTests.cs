@@ -40,6 +40,21 @@ namespace Quatatia.Tests.Core
             public IRepository Repository { get; }
         }
 
+        public class Marker : UnityEngine.MonoBehaviour
+        {
+        }
+
+        [Fact]
+        public void AComponentServiceIsAddedToANewGameObject()
+        {
+            ServiceManager locator = new ServiceManager();
+            locator.RegisterSingleton<Marker, Marker>();
+
+            Marker marker = locator.GetService<Marker>();
+
+            Assert.Same(marker, marker.gameObject.GetComponent<Marker>());
+        }
+
         [Fact]
         public void BuildsByConstructorInjectionWithTheConstructorItCanSatisfy()
         {
