@@ -4,6 +4,7 @@ using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Game.Entities.Modules;
 using GalsaNia.Core.Game;
 using GalsaNia.Core.Resources;
+using GalsaNia.Core.Util;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Park.Scripts;
 using GalsaNia.Quatatia.Park;

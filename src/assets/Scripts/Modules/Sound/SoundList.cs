@@ -1,4 +1,5 @@
 using System.Linq;
+using GalsaNia.Core.Util;
 
 namespace GalsaNia.Quatatia.Modules.Sound
 {

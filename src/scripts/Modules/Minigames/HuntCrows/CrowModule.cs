@@ -5,6 +5,7 @@ using GalsaNia.Core.Game;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Game.Entities.Modules;
 using GalsaNia.Core.Messages;
+using GalsaNia.Core.Util;
 using GalsaNia.Scripts.Motion;
 using GalsaNia.Scripts.Park.Enclosures;
 using GalsaNia.Quatatia.Helper;

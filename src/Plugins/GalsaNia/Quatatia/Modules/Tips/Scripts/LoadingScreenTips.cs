@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
+using GalsaNia.Core.Util;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Dialogues;
 using GalsaNia.Quatatia.Services;
