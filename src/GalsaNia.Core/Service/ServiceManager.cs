@@ -38,6 +38,7 @@ namespace GalsaNia.Core.Service
         private readonly List<Registration> _order = new List<Registration>();
         private readonly HashSet<object> _activated = new HashSet<object>(ReferenceEqualityComparer.Instance);
         private readonly List<Type> _building = new List<Type>();
+        private bool _loaded;
 
         /// <summary>
         /// Raised once for every object the locator creates or is handed, when it comes into use.
@@ -102,10 +103,12 @@ namespace GalsaNia.Core.Service
         }
 
         /// <summary>
-        /// Builds every registered singleton not built yet (and activates the handed instances).
+        /// Builds every registered singleton not built yet (and activates the handed instances); an instance handed
+        /// over later is activated at once.
         /// </summary>
         public void LoadServices()
         {
+            _loaded = true;
             for (int i = 0; i < _order.Count; i++)
             {
                 if (_order[i].Lifetime == Lifetime.Singleton)
@@ -166,6 +169,10 @@ namespace GalsaNia.Core.Service
                 _order.Add(registration);
             }
             _registrations[key] = registration;
+            if (_loaded && registration.HasInstance)
+            {
+                Activate(registration.Instance);
+            }
         }
 
         private Registration Find(Type type, string name)

@@ -100,8 +100,10 @@ namespace Quatatia.Tests.Core
             locator.LoadServices();
             locator.GetService<IRepository>();
             locator.GetService<IReader>("reader");
+            Repository late = new Repository();
+            locator.RegisterInstance<IReader>("late", late);
 
-            Assert.Equal(new object[] { handed, locator.GetService<IMessageBus>() }, activated);
+            Assert.Equal(new object[] { handed, locator.GetService<IMessageBus>(), late }, activated);
         }
     }
 }
