@@ -105,6 +105,10 @@ namespace UnityEngine
             {
                 Debug.LogException(e.InnerException ?? e, target);
             }
+            catch (Exception e)
+            {
+                Debug.LogException(e, target);
+            }
         }
 
         /// <summary>Runs any piece of player-loop work, logging an exception instead of letting it out.</summary>

@@ -98,25 +98,46 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The file of an asset path (folders/name, no extension): the name with any extension;
+        /// names are matched without regard to case when there is no exact match.</summary>
         private static string FindFile(string path)
         {
             if (string.IsNullOrEmpty(path))
             {
                 return null;
             }
-            string full = Path.Combine(Root, path);
-            string folder = Path.GetDirectoryName(full);
-            if (!Directory.Exists(folder))
+            string[] parts = path.Replace('\\', '/').Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
+            string folder = Root;
+            for (int i = 0; i < parts.Length - 1; i++)
+            {
+                folder = Match(Directory.Exists(folder) ? Directory.GetDirectories(folder) : new string[0], parts[i], false);
+                if (folder == null)
+                {
+                    return null;
+                }
+            }
+            if (!Directory.Exists(folder) || parts.Length == 0)
             {
                 return null;
             }
-            if (File.Exists(full))
+            string[] files = Directory.GetFiles(folder).Where(f => !f.EndsWith(".meta", StringComparison.Ordinal)).OrderBy(f => f, StringComparer.Ordinal).ToArray();
+            return Match(files, parts[parts.Length - 1], true);
+        }
+
+        private static string Match(string[] entries, string name, bool withoutExtension)
+        {
+            foreach (StringComparison comparison in new[] { StringComparison.Ordinal, StringComparison.OrdinalIgnoreCase })
             {
-                return full;
+                foreach (string entry in entries)
+                {
+                    string entryName = Path.GetFileName(entry);
+                    if (string.Equals(entryName, name, comparison) || (withoutExtension && string.Equals(Path.GetFileNameWithoutExtension(entry), name, comparison)))
+                    {
+                        return entry;
+                    }
+                }
             }
-            string stem = Path.GetFileName(full);
-            return Directory.GetFiles(folder, stem + ".*").Where(f => !f.EndsWith(".meta", StringComparison.Ordinal))
-                .OrderBy(f => f, StringComparer.Ordinal).FirstOrDefault();
+            return null;
         }
 
         private static TextAsset TextAssetOf(string file, string name)
