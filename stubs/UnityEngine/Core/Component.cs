@@ -74,7 +74,7 @@ namespace UnityEngine
                 return;
             }
             TearDown(_gameObject != null && _gameObject.activeInHierarchy);
-            _gameObject?.ComponentList.Remove(this);
+            _gameObject?.ComponentList.RemoveAll(c => ReferenceEquals(c, this));
         }
 
         public T GetComponent<T>()

@@ -195,7 +195,7 @@ namespace UnityEngine
             Transform old = _transform;
             replacement.Attach(this);
             replacement.CopyFrom(old);
-            int index = ComponentList.IndexOf(old);
+            int index = ComponentList.FindIndex(c => ReferenceEquals(c, old));
             ComponentList[index] = replacement;
             _transform = replacement;
             old._destroyed = true;
@@ -476,7 +476,7 @@ namespace UnityEngine
                     c.TearDown(false);
                 }
                 go._destroyed = true;
-                All.Remove(go);
+                All.RemoveAll(g => ReferenceEquals(g, go));
             }
             _transform.SetParentRaw(null);
         }

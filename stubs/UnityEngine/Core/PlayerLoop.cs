@@ -280,7 +280,7 @@ namespace UnityEngine
 
         internal static void Unregister(MonoBehaviour behaviour)
         {
-            Behaviours.Remove(behaviour);
+            Behaviours.RemoveAll(b => ReferenceEquals(b, behaviour));
         }
 
         internal static IEnumerable<MonoBehaviour> AllBehaviours

@@ -173,7 +173,7 @@ namespace UnityEngine
         /// <summary>Moves this in the tree without touching local values or activation.</summary>
         internal void SetParentRaw(Transform parent)
         {
-            _parent?.Children.Remove(this);
+            _parent?.Children.RemoveAll(c => ReferenceEquals(c, this));
             _parent = parent;
             _parent?.Children.Add(this);
             hasChanged = true;
@@ -188,7 +188,7 @@ namespace UnityEngine
             _parent = old._parent;
             if (_parent != null)
             {
-                _parent.Children[_parent.Children.IndexOf(old)] = this;
+                _parent.Children[_parent.Children.FindIndex(c => ReferenceEquals(c, old))] = this;
             }
             foreach (Transform child in old.Children)
             {
