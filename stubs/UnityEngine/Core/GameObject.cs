@@ -387,12 +387,16 @@ namespace UnityEngine
             SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
         }
 
-        public void SendMessage(string methodName, SendMessageOptions options)
+        public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
-            SendMessage(methodName, null, options);
+            if (!Deliver(methodName, value) && options == SendMessageOptions.RequireReceiver)
+            {
+                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+            }
         }
 
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        /// <summary>Calls the method on every script of this object that has it; true when one had.</summary>
+        private bool Deliver(string methodName, object value)
         {
             bool received = false;
             foreach (Component c in ComponentList.ToArray())
@@ -402,30 +406,23 @@ namespace UnityEngine
                     received |= Callbacks.InvokeMessage(mb, methodName, value);
                 }
             }
+            return received;
+        }
+
+        /// <summary>This object's scripts, then its parent's and so on up to the root (active objects only).</summary>
+        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        {
+            bool received = false;
+            for (Transform t = _transform; t != null; t = t.parent)
+            {
+                if (t.gameObject.activeInHierarchy)
+                {
+                    received |= t.gameObject.Deliver(methodName, value);
+                }
+            }
             if (!received && options == SendMessageOptions.RequireReceiver)
             {
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
-            }
-        }
-
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            for (Transform t = _transform; t != null; t = t.parent)
-            {
-                t.gameObject.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-            }
-        }
-
-        public void SendMessageUpwards(string methodName, SendMessageOptions options)
-        {
-            SendMessageUpwards(methodName, null, options);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (Component c in ComponentsInChildren(typeof(MonoBehaviour), false))
-            {
-                Callbacks.InvokeMessage((MonoBehaviour)c, methodName, parameter);
             }
         }
 
