@@ -84,10 +84,6 @@ namespace UnityEngine
             return new Ray(near, far - near);
         }
 
-        public void Render()
-        {
-        }
-
         /// <summary>Half the view's height at a distance: fixed when orthographic, widening with distance otherwise.</summary>
         private float HalfHeightAt(float distance)
         {

@@ -62,8 +62,6 @@ namespace UnityEngine.EventSystems
 
         public Vector2 pressPosition { get; set; }
 
-        public Vector2 scrollDelta { get; set; }
-
         public bool dragging { get; set; }
 
         public InputButton button { get; set; }
