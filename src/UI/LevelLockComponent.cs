@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using GalsaNia.Scripts;
-using GalsaNia.Quatatia.Input.Mouse;
-using Hedgehog;
 using GalsaNia.Quatatia.Modules.Notifications.Scripts;
 using GalsaNia.Quatatia.Payment;
 

@@ -1,20 +1,13 @@
 using System;
 using GalsaNia.Quatatia.Helper;
-using GalsaNia.Quatatia.Local;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Scripts;
 using GalsaNia.Quatatia.Modules.Agents;
 using GalsaNia.Quatatia.Modules.Commands;
-using GalsaNia.Quatatia.Modules.Messages;
-using GalsaNia.Quatatia.Modules.Purchases;
-using GalsaNia.Quatatia.Modules.World;
 using GalsaNia.Quatatia.Park.Messages;
-using GalsaNia.Quatatia.Weather.Messages;
 using GalsaNia.Scripts.UI;
 using GalsaNia.Quatatia.Resource;
-using GalsaNia.Quatatia.Modules.Particles;
 using GalsaNia.Quatatia.Park;
-using GalsaNia.Quatatia.Park.Entity;
 
 namespace GalsaNia.Quatatia.Modules.News
 {

@@ -3,7 +3,6 @@ using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Animals;
 using GalsaNia.Quatatia.Modules.Animals.Park;
 using GalsaNia.Quatatia.Modules.Construction.Input;
-using GalsaNia.Quatatia.Modules.Inventory;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Items.Products.UserProductInfo;
 using GalsaNia.Quatatia.Park;

@@ -1,13 +1,9 @@
 using System.Collections.Generic;
-using GalsaNia.Quatatia.Knime.Core.Managers.Interface;
-using GalsaNia.Quatatia.Modules.Animals.Managers;
 using GalsaNia.Quatatia.Modules.Commands;
 using GalsaNia.Quatatia.Modules.Construction;
 using GalsaNia.Quatatia.Modules.Decoration;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Items.Products.UserProductInfo;
-using GalsaNia.Quatatia.Modules.Protection;
-using GalsaNia.Quatatia.Modules.Safari;
 using GalsaNia.Quatatia.Modules.Shop;
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.User.Level;

@@ -1,4 +1,3 @@
-using Kauai;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Services;
 using UnityEngine;

@@ -1,10 +1,8 @@
 using System.Linq;
-using Kauai;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Employees.Messages;
 using GalsaNia.Quatatia.Services;
-using GalsaNia.Quatatia.Window;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,4 +1,3 @@
-using Kauai;
 using GalsaNia.Quatatia.Modules.Employees.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Scripts;
 using GalsaNia.Quatatia.Payment;

@@ -2,8 +2,6 @@ using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Mongo;
 using System.Collections.Generic;
 using Newtonsoft.Json;
-using GalsaNia.Quatatia.Services.Server;
-using GalsaNia.Quatatia.DataModules;
 
 namespace GalsaNia.Quatatia.Modules.Employees
 {

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using GalsaNia.Quatatia.Knime.Core.Managers.Interface;
-using GalsaNia.Quatatia.Modules.Monetization;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;

@@ -3,12 +3,9 @@ using Newtonsoft.Json;
 using System;
 using GalsaNia.Quatatia.Modules.Cache;
 using GalsaNia.Quatatia.Modules.Tasks;
-using GalsaNia.Quatatia.Modules.Wallet;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Modules.Triggers.Actions;
-using GalsaNia.WonderlandEditor.TranslationFile;
 using UnityEngine;
-using Mobge.Kime;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Triggers;
 

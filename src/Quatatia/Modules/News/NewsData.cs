@@ -1,5 +1,4 @@
 using GalsaNia.Quatatia.Modules.Notifications;
-using GalsaNia.Quatatia.Park.Entity;
 
 namespace GalsaNia.Quatatia.Modules.News
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using GalsaNia.Core.DataParsing.Interfaces;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Triggers.Actions;
 using GalsaNia.Quatatia.Modules.Triggers.Conditions;

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Linq;
 using Assets.WonderlandEditor;
-using GalsaNia.Core.Messaging;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Events;
 using GalsaNia.Quatatia.Modules.Mongo;

@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using GalsaNia.Core.Messaging;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Events;
 using GalsaNia.Quatatia.Modules.Events.Messages;

@@ -4,7 +4,6 @@ using GalsaNia.Quatatia.Modules.Items.Products.UserProductInfo;
 using GalsaNia.Quatatia.Park.Commands;
 using GalsaNia.Quatatia.Park.EntityModules;
 using GalsaNia.Quatatia.ValueObjects;
-using GalsaNia.Quatatia.Extensions;
 using GalsaNia.Quatatia.WebServices.Batches;
 using UnityEngine;
 using Assets.Quatatia.Park.Factories;

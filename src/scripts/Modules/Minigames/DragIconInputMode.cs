@@ -2,17 +2,10 @@ using Assets.Scripts;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Scripts;
-using GalsaNia.Quatatia.Application;
-using GalsaNia.Quatatia.Camera;
 using GalsaNia.Quatatia.Input;
 using GalsaNia.Quatatia.Input.DragDrop;
-using GalsaNia.Quatatia.Modules.Grids.Messages;
-using GalsaNia.Quatatia.Modules.Grids.Models;
-using GalsaNia.Quatatia.Modules.Inventory;
 using GalsaNia.Quatatia.Modules.Minigames;
-using GalsaNia.Quatatia.Camera.Scripts;
 using GalsaNia.Quatatia.Park;
-using GalsaNia.Quatatia.Modules.Inventory.Display;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -6,7 +6,6 @@ using GalsaNia.Core.WebServices;
 using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia.Modules.Windows.Messages;
 using GalsaNia.Core.Service;
-using GalsaNia.Quatatia.Utilities;
 
 namespace GalsaNia.Quatatia.Modules.Templates
 {

@@ -1,10 +1,6 @@
 using GalsaNia.Core.Application;
 using GalsaNia.Quatatia.Modules.Tasks;
-using GalsaNia.Quatatia.Modules.Tasks.Messages;
-using GalsaNia.Quatatia.Modules.Tutorial;
 using GalsaNia.Quatatia.Services;
-using GalsaNia.Quatatia.Services.Unity;
-using GalsaNia.Quatatia.Services.Web.Analytics.Messages;
 using GalsaNia.Quatatia.User;
 using GalsaNia.Quatatia.User.Messages;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using GalsaNia.Quatatia.Modules.Shop;
 using GalsaNia.Quatatia.Modules.Shop.Scripts;
-using GalsaNia.Quatatia.Modules.ShopScene.Buying.Messages;
 using GalsaNia.Quatatia.Payment;
 using UnityEngine;
 using UnityEngine.UI;

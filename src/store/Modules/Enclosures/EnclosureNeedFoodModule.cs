@@ -5,7 +5,6 @@ using GalsaNia.Quatatia.Modules.Animals.Park;
 using GalsaNia.Quatatia.Modules.EnclosureObjects;
 using GalsaNia.Quatatia.Modules.EnclosureObjects.Feeding;
 using GalsaNia.Quatatia.Modules.Enclosures.Messages;
-using GalsaNia.Quatatia.Modules.Enclosures.Views;
 using GalsaNia.Quatatia.Modules.Pins;
 using GalsaNia.Quatatia.Park.EntityModules;
 using System.Linq;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Quatatia.Modules.Agents;
-using GalsaNia.Quatatia.Modules.Animals.Jobs;
 using GalsaNia.Quatatia.Modules.Animals.Park;
 using GalsaNia.Quatatia.Modules.Enclosures.Modules;
 using Horde.Game.Tracking;

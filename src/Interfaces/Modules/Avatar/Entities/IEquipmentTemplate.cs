@@ -1,7 +1,6 @@
 namespace GalsaNia.Quatatia.Modules.Avatar
 {
 	using GalsaNia.Quatatia.Modules.Items.Products;
-	using GalsaNia.Quatatia.Modules.Items.Products.Inventory;
 	using GalsaNia.Quatatia.ValueObjects.ExtensionData;
 	using UnityEngine;
 

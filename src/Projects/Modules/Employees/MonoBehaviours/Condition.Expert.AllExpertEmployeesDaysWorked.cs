@@ -1,18 +1,11 @@
 using GalsaNia.Core.Service;
-using GalsaNia.Quatatia.DataModules;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Statistics.Messages;
-using GalsaNia.Quatatia.Modules.Tasks.Conditions;
-using GalsaNia.Quatatia.ServerCommunication;
 using GalsaNia.Quatatia.Services;
-using GalsaNia.Quatatia.Services.Server;
-using GalsaNia.Quatatia.Window;
 using Newtonsoft.Json;
 using System.ComponentModel;
 using System.Linq;
 using UnityEngine;
-using GalsaNia.Core.Client;
-using GalsaNia.Quatatia.DataTypes;
 using GalsaNia.Quatatia.Modules.Statistics;
 using GalsaNia.Quatatia.Modules.Employees;
 

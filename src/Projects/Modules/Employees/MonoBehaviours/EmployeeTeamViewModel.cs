@@ -1,6 +1,4 @@
 using System;
-using GalsaNia.Core.Math;
-using Kauai;
 using GalsaNia.Quatatia.Modules.Employees.Messages;
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.ValueObjects;

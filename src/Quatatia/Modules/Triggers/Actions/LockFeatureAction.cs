@@ -3,8 +3,6 @@ using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Unlocking;
 using GalsaNia.Quatatia.User;
 using Newtonsoft.Json;
-using GalsaNia.Quatatia.Modules.Logging;
-using GalsaNia.Quatatia.BuildingsConnected;
 
 namespace GalsaNia.Quatatia.Modules.Triggers.Actions {
   [System.Serializable]

@@ -6,16 +6,11 @@ using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia.Input;
 using GalsaNia.Core.Game.Input;
 using GalsaNia.Quatatia.Services;
-using GalsaNia.Quatatia.Game.Entities;
 using GalsaNia.Core.Game;
-using GalsaNia.Quatatia.Modules.Input;
-using GalsaNia.Quatatia.Game;
 using GalsaNia.Core.Game.Entities;
-using GalsaNia.Quatatia.Sound.Scripts;
 using GalsaNia.Quatatia.Modules.Sound;
 using GalsaNia.Quatatia.Modules.Sound.Scripts;
 using GalsaNia.Quatatia.User;
-using GalsaNia.UInput;
 
 namespace GalsaNia.Quatatia.Modules.Triggers.Actions
 {

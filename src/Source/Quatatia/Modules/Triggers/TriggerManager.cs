@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using GalsaNia.Core.Application;
 using GalsaNia.Core.Messages;
-using GalsaNia.Quatatia.BuildingsConnected;
 using GalsaNia.Quatatia.Modules.Templates;
 using GalsaNia.Quatatia.Modules.Triggers.Commands;
 using GalsaNia.Quatatia.Modules.Triggers.Messages;

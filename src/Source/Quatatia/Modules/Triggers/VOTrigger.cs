@@ -4,7 +4,6 @@ using GalsaNia.Quatatia.Modules.Triggers.Actions;
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.Modules.Triggers.Conditions;
 using Newtonsoft.Json;
-using GalsaNia.Quatatia.Modules.UI;
 
 namespace GalsaNia.Quatatia.Modules.Triggers {
 	 [Serializable]

@@ -7,9 +7,7 @@ using GalsaNia.Core.Game.Input;
 using GalsaNia.Core.Service;
 using GalsaNia.Core.Messages;
 
-using GalsaNia.Quatatia.Config;
 using GalsaNia.Quatatia.Modules.Hints;
-using GalsaNia.Quatatia.Modules.Messages;
 using GalsaNia.Quatatia.Modules.Settings;
 using GalsaNia.Quatatia.Park;
 

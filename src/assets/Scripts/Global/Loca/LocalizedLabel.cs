@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq.Expressions;
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.Services;
-using GalsaNia.Quatatia.UI;
 using UnityEngine;
 using UnityEngine.UI;
 

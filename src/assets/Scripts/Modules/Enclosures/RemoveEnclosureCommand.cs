@@ -3,7 +3,6 @@ using GalsaNia.Quatatia.Modules.EnclosureDeco;
 using GalsaNia.Quatatia.Modules.EnclosureObjects;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Visitors;
-using GalsaNia.Quatatia.Modules.Workers;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.Commands;
 using GalsaNia.Quatatia.Park.Messages;

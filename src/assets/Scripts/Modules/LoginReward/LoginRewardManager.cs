@@ -1,4 +1,3 @@
-using GalsaNia.Quatatia.Modules.LoginReward.Messages;
 using GalsaNia.Quatatia.Modules.PushNotifications;
 using GalsaNia.Quatatia.Modules.Templates;
 using GalsaNia.Quatatia.Modules.Triggers.Actions;
@@ -6,14 +5,11 @@ using GalsaNia.Quatatia.User.Messages;
 using System.Collections.Generic;
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Core.Messages;
-using GalsaNia.Quatatia.Services.Net;
 using System.Linq;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Helper;
-using GalsaNia.Quatatia.Modules.Sale;
 using System;
-using GalsaNia.Quatatia.Modules.PushNotifications.Messages;
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Core.Application;
 

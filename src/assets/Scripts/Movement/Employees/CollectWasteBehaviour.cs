@@ -3,7 +3,6 @@ using System.Linq;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Quatatia.Modules.Agents;
 using GalsaNia.Quatatia.Modules.Employees.Modules;
-using GalsaNia.Quatatia.Modules.Items.Commands;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.PathNetwork;
 using GalsaNia.Quatatia.Modules.Visitors;

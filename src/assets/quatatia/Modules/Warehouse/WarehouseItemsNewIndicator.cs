@@ -2,7 +2,6 @@ using GalsaNia.Core.Application;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Items.Warehouse;
-using GalsaNia.Quatatia.Scripts.UI;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SocialPlatforms;

@@ -1,6 +1,4 @@
 using GalsaNia.Quatatia.Helper;
-using GalsaNia.Quatatia.Scripts;
-using GalsaNia.Quatatia.Visualization;
 using GalsaNia.Scripts.UI;
 using GalsaNia.Quatatia.Input.DragDrop;
 using UnityEngine;

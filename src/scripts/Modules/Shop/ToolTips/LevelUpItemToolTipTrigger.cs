@@ -2,7 +2,6 @@ using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Items.Products.Shop;
 using GalsaNia.Quatatia.Modules.Items.Products.ToolTip;
 using GalsaNia.Quatatia.Modules.Shop.Scripts;
-using GalsaNia.Quatatia.Modules.ShopScene.Buying.Messages;
 using GalsaNia.Quatatia.Modules.ToolTips;
 using GalsaNia.Quatatia.User.Level;
 using UnityEngine;

@@ -10,7 +10,6 @@ using GalsaNia.Quatatia.Modules.Dialogues;
 using GalsaNia.Quatatia.Modules.Enclosures.ActionSpots;
 using GalsaNia.Quatatia.Modules.Enclosures.Modules;
 using GalsaNia.Quatatia.Modules.Extension;
-using GalsaNia.Quatatia.Modules.Items.Products.Installation;
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.Modules.PathNetwork;
 using GalsaNia.Quatatia.Modules.PushNotifications;

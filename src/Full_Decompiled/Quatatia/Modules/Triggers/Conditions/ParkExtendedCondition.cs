@@ -5,7 +5,6 @@ using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Triggers.Conditions.Generation;
 using GalsaNia.Quatatia.Services;
-using GalsaNia.Quatatia.User.Statistics;
 using Newtonsoft.Json;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using System;
 using GalsaNia.Core.Game.Entities;
-using GalsaNia.Extensions;
 using GalsaNia.Quatatia.Modules.Agents;
 using GalsaNia.Quatatia.Modules.PathNetwork;
 using GalsaNia.Quatatia.Modules.Employees;

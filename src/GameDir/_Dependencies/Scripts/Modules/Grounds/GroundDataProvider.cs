@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Game.Entities;
 
-using GalsaNia.Quatatia.Events;
 using GalsaNia.Quatatia.Modules.Events;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.EntityModules;

@@ -10,7 +10,6 @@ using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.Messages;
 using UnityEngine;
 using Assets.Quatatia.Park.Messages;
-using GalsaNia.Quatatia.User.Statistics;
 
 namespace GalsaNia.Quatatia.Modules.Extension.Scripts
 {

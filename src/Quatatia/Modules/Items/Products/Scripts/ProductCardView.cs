@@ -1,5 +1,4 @@
 using GalsaNia.Core.Service;
-using GalsaNia.Quatatia.ChannelSpecific;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Items.Products.Convertibles;
 using GalsaNia.Quatatia.Modules.Items.Products.Shop;

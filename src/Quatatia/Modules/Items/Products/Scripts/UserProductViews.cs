@@ -1,7 +1,4 @@
-using GalsaNia.Core.UI;
-using GalsaNia.Quatatia.Modules.Items.Products.Scripts.Views;
 using GalsaNia.Quatatia.Modules.Items.Products.UserProductInfo;
-using GalsaNia.Quatatia.Utils;
 using GalsaNia.Quatatia.ValueObjects.ExtensionData;
 
 namespace GalsaNia.Quatatia.Modules.Items.Products.Scripts

@@ -5,7 +5,6 @@ namespace GalsaNia.Quatatia.Modules.Cache
     using System.Collections.Generic;
     using System.Linq;
     using System.Runtime.Serialization.Formatters.Binary;
-    using Cache.DB;
 
     public class DBCacheConfig : MonoBehaviour 
     {

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using GalsaNia.Quatatia.Modules.Sound;
-using GalsaNia.Quatatia.UI;
 
 
 namespace GalsaNia.Quatatia.Modules.Pins

@@ -1,5 +1,4 @@
 using GalsaNia.Core.Game.Entities;
-using GalsaNia.Unity.AnimationSystem;
 using UnityEngine;
 
 namespace GalsaNia.Quatatia.Modules.Agents.Jobs

@@ -2,7 +2,6 @@ using System;
 using Assets.Scripts.Motion;
 using GalsaNia.Core.Game;
 using GalsaNia.Core.Game.Entities;
-using GalsaNia.Unity.AnimationSystem;
 using GalsaNia.Quatatia.Modules.Visitors;
 using UnityEngine;
 using Vectrics;

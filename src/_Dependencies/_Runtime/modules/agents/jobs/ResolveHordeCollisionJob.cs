@@ -3,7 +3,6 @@ using Assets.Scripts;
 using Assets.Scripts.Motion;
 using Horde;
 using GalsaNia.Core.Game.Entities;
-using GalsaNia.Unity.AnimationSystem;
 
 namespace GalsaNia.Quatatia.Modules.Agents.Jobs
 {

@@ -16,7 +16,6 @@ using GalsaNia.Quatatia.Modules.PathNetwork;
 using GalsaNia.Quatatia.Modules.Shop;
 using GalsaNia.Quatatia.Modules.Effects.Messages;
 using GalsaNia.Quatatia.ValueObjects.ExtensionData;
-using GalsaNia.Quatatia.Exceptions;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Modules.Effects;
 using GalsaNia.Quatatia.Modules.Extension;

@@ -8,8 +8,6 @@ using GalsaNia.Quatatia.Modules.Animals;
 using GalsaNia.Quatatia.Modules.Agents;
 using GalsaNia.Quatatia.Park.Scripts;
 using GalsaNia.Quatatia.Modules.Enclosures;
-using GalsaNia.Quatatia.Modules.Products;
-using GalsaNia.Core.Extensions;
 
 public class MeshRenderInfo
 {

@@ -1,15 +1,11 @@
 using GalsaNia.Core.Game.Input;
 using GalsaNia.Core.Messages;
-using GalsaNia.Core.Permissions;
 using GalsaNia.Core.Service;
-using GalsaNia.Core.UI;
 using GalsaNia.Quatatia.Input.DragDrop;
 using UnityEngine;
 using UnityEngine.UI;
 
-using PopupMenu = GalsaNia.Quatatia.Modules.Context.PopupMenu;
 using GalsaNia.Quatatia.Modules.Enclosures;
-using GalsaNia.Quatatia.Input.Modes;
 using GalsaNia.Quatatia.Modules.Enclosures.Modules;
 
 namespace GalsaNia.Quatatia.Modules.Animals.Needs {

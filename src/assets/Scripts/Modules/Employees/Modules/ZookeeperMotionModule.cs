@@ -1,7 +1,6 @@
 using System;
 using Assets.Scripts.Motion;
 using GalsaNia.Core.Game.Entities;
-using GalsaNia.Scripts.Audio;
 using GalsaNia.Scripts.Motion;
 using GalsaNia.Quatatia.Modules.Agents;
 using GalsaNia.Quatatia.Modules.Animals.Park;

@@ -6,11 +6,8 @@ using GalsaNia.Scripts.UI;
 using GalsaNia.Quatatia.Input.DragDrop;
 using GalsaNia.Quatatia.Modules.Construction;
 using GalsaNia.Quatatia.Modules.Construction.Input;
-using GalsaNia.Quatatia.Modules.Construction.Plan;
 using GalsaNia.Quatatia.Modules.Items;
-using GalsaNia.Quatatia.Modules.Items.Indicators.UIPanelIndicator;
 using GalsaNia.Quatatia.Modules.Items.Products.Shop;
-using GalsaNia.Quatatia.Storage;
 using GalsaNia.Quatatia.ValueObjects.ExtensionData;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Payment.Messages;
@@ -21,7 +18,6 @@ using UnityEngine.UI;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Modules.Items.Products.DragDrop;
 using System.Linq;
-using GalsaNia.Quatatia.Payment.Internal;
 using GalsaNia.Quatatia.Modules.Items.Products;
 
 namespace GalsaNia.Quatatia.Modules.Shop.Scripts

@@ -1,7 +1,6 @@
 using System.Linq;
 using GalsaNia.Core.Application;
 using GalsaNia.Quatatia.ValueObjects.ExtensionData;
-using GalsaNia.Quatatia.Msg;
 using UnityEngine;
 using UnityEngine.UI;
 

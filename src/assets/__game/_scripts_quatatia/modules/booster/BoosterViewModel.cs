@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia.Helper;
-using GalsaNia.Quatatia.Modules.Generic.MVC;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;

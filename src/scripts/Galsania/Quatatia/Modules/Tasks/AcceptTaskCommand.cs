@@ -5,7 +5,6 @@ using GalsaNia.Quatatia.Modules.Commands;
 using GalsaNia.Quatatia.Modules.Sound;
 using GalsaNia.Quatatia.Modules.Sound.Scripts;
 using GalsaNia.Quatatia.Modules.Systemlog;
-using GalsaNia.Quatatia.Modules.User.Autopilot;
 using GalsaNia.Quatatia.Modules.Tasks.Systemlog;
 using GalsaNia.Quatatia.Modules.Triggers;
 using GalsaNia.Quatatia.Modules.Triggers.Actions;

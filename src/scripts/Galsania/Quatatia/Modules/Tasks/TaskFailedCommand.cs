@@ -4,14 +4,7 @@ using GalsaNia.Quatatia.Modules.Commands;
 using GalsaNia.Quatatia.Modules.Sound;
 using GalsaNia.Quatatia.Modules.Sound.Scripts;
 using GalsaNia.Quatatia.Modules.Systemlog;
-using GalsaNia.Quatatia.Modules.Translations.Messages;
-using GalsaNia.Quatatia.Modules.Tasks.Messages;
 using GalsaNia.Quatatia.Modules.Tasks.Systemlog;
-using GalsaNia.Quatatia.Modules.User.Account.Currency.Messages;
-using GalsaNia.Quatatia.Modules.User.Account.MoodMeter;
-using GalsaNia.Quatatia.Modules.User.Autopilot;
-using GalsaNia.Quatatia.Modules.User.Events;
-using GalsaNia.Quatatia.Utils;
 
 namespace GalsaNia.Quatatia.Modules.Tasks
 {

@@ -1,10 +1,8 @@
 using Assets.Scripts.Motion;
 using Horde;
 using GalsaNia.Core.Game.Entities;
-using GalsaNia.Unity.AnimationSystem;
 using GalsaNia.Quatatia.Modules.Animals;
 using GalsaNia.Quatatia.Modules.Animals.Behaviours;
-using GalsaNia.Quatatia.Modules.Animals.Jobs;
 using GalsaNia.Quatatia.Modules.PathNetwork;
 using System;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using GalsaNia.Core.Game.Entities;
-using GalsaNia.Core.Utility.Extensions;
 using GalsaNia.Quatatia.Modules.EnclosureObjects;
 using System;
 using UnityEngine;

@@ -3,14 +3,10 @@ using System.ComponentModel;
 using GalsaNia.Quatatia;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Construction;
-using GalsaNia.Quatatia.Modules.Spatial;
 using GalsaNia.Quatatia.Modules.Statistics;
-using GalsaNia.Quatatia.Modules.Worker;
 using GalsaNia.Quatatia.Services;
-using GalsaNia.Quatatia.Setting;
 using GalsaNia.Quatatia.Modules.Shop;
 using GalsaNia.Quatatia.Modules.Shop.Scripts;
-using GalsaNia.Quatatia.Modules.Tutorial;
 using GalsaNia.Quatatia.Modules.Upgrades;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using GalsaNia.Core.Http;
 using GalsaNia.Quatatia.Modules.Commands;
 using System.Collections.Generic;
 using GalsaNia.Quatatia.Helper;

@@ -1,15 +1,12 @@
 using GalsaNia.Core.Game.Entities;
-using GalsaNia.Core.Http;
 using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia.Input.ContextMenu;
 using GalsaNia.Quatatia.Input.Scripts;
 using GalsaNia.Quatatia.Modules.Commands;
 using GalsaNia.Quatatia.Modules.Effects.Messages;
 using GalsaNia.Quatatia.Modules.Effects;
-using GalsaNia.Quatatia.Modules.Birdy.Scripts;
 using GalsaNia.Quatatia.Modules.Popularity;
 using GalsaNia.Quatatia.Modules.Shop;
-using GalsaNia.Quatatia.Modules.Sound.Messages;
 using GalsaNia.Quatatia.Modules.Unlocking;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.EntityModules;

@@ -1,7 +1,5 @@
 using System;
-using GalsaNia.Core.Logging;
 using GalsaNia.Quatatia.Park.Factories;
-using GalsaNia.Scripts.DI;
 using GalsaNia.Quatatia.WebServices.Batches;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Quatatia.Park;
@@ -16,20 +14,16 @@ using GalsaNia.Quatatia.Input.ContextMenu;
 using GalsaNia.Quatatia.Modules.Items.Warehouse.Scripts;
 using GalsaNia.Quatatia.Modules.Items;
 using GalsaNia.Quatatia.Modules.Items.Products;
-using GalsaNia.Quatatia.Modules.Info;
 using GalsaNia.Quatatia.Modules.Shop;
 using GalsaNia.Quatatia.User.Level;
 using GalsaNia.Quatatia.Modules.Construction;
-using GalsaNia.Quatatia.Modules.Storage.Scripts;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Modules.Extension;
 using GalsaNia.Quatatia.Helper;
-using GalsaNia.Quatatia.Modules.Electricity;
 using GalsaNia.Quatatia.Modules.PathNetwork;
 using GalsaNia.Quatatia.Park.EntityModules;
 using GalsaNia.Quatatia.Modules.Decoration.ActionSpots;
 using GalsaNia.Quatatia.Modules.Events;
-using GalsaNia.Quatatia.Modules.Electricity.CommandRouter;
 
 namespace GalsaNia.Quatatia.Modules.Decoration {
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
-using GalsaNia.Quatatia.Modules.Dispatcher.Messages;
 using GalsaNia.Quatatia.Modules.Tips.Messages;
 using GalsaNia.Quatatia.Modules.Triggers;
 using GalsaNia.WonderlandEditor;

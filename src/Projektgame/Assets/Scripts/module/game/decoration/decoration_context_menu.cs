@@ -1,4 +1,3 @@
-using GalsaNia.Core.DI;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Input.Scripts;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GalsaNia.Core.Application;
-using GalsaNia.Core.Commands;
 using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia.Modules.Commands;
 using GalsaNia.Quatatia.Modules.Notifications;

@@ -3,7 +3,6 @@ namespace GalsaNia.Quatatia.Modules.Effects
 	using UnityEngine;
 	using GalsaNia.Core.Service;
 	using GalsaNia.Quatatia.Helper;
-	using GalsaNia.Quatatia.Map;
 
 	internal class AnimatedEffect : AbstractPrefabVisualEffect
 	{

@@ -5,7 +5,6 @@ using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Game.Entities.Modules;
 using GalsaNia.Core.Game.Input;
 using GalsaNia.Core.Service;
-using GalsaNia.Quatatia.Game;
 using GalsaNia.Quatatia.Input;
 using GalsaNia.Quatatia.Modules.Extension;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;

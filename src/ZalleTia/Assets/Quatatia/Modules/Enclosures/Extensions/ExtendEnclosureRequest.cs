@@ -14,21 +14,10 @@ using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.Modules.Statistics;
 using UnityEngine;
 using Assets.Quatatia.Modules.Enclosures.Messages;
-using GalsaNia.Quatatia.Reward;
-using GalsaNia.Quatatia.Events;
-using GalsaNia.Quatatia.Event;
 using GalsaNia.Quatatia.Park;
-using GalsaNia.Quatatia.Modules.AttractionMagnets;
 using GalsaNia.Quatatia.Modules.Extension;
-using GalsaNia.Quatatia.Modules.Tours;
-using GalsaNia.Quatatia.Modules.Tours.Messages;
 using GalsaNia.Quatatia.Payment;
-using GalsaNia.Quatatia.Decorations;
-using GalsaNia.Quatatia.Modules.Xp;
-using GalsaNia.Quatatia.Modules.Xp.Messages;
-using GalsaNia.Quatatia.Modules.Xp.Types;
 using GalsaNia.Quatatia.ValueObjects.ExtensionData;
-using GalsaNia.Quatatia.Game.Components;
 using Vectrics;
 
 namespace GalsaNia.Quatatia.Modules.Enclosures.Extensions

@@ -2,13 +2,11 @@ using System.Collections.Generic;
 using GalsaNia.Scripts.Motion;
 using GalsaNia.Quatatia.Helper;
 using System.Linq;
-using GalsaNia.Quatatia.Game.Components;
 using Assets.Scripts.Motion;
 using GalsaNia.Core.Game;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Game.Entities.Modules;
 using GalsaNia.Core.Game.Input;
-using GalsaNia.Quatatia.Game;
 using GalsaNia.Quatatia.Park.EntityModules;
 using Vectrics;
 

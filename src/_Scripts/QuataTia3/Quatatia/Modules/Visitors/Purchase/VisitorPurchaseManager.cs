@@ -4,7 +4,6 @@ using System.Linq;
 using GalsaNia.Core.Application;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
-using GalsaNia.Quatatia.Modules.Visitors.Purchase.Commands;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.Buildings.Stores;
 using GalsaNia.Quatatia.Park.Commands;

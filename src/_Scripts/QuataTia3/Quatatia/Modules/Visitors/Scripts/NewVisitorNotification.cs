@@ -1,5 +1,4 @@
 using UnityEngine.UI;
-using GalsaNia.Rts.Quatatia;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.ToolTips;
 using GalsaNia.Quatatia.Helper;

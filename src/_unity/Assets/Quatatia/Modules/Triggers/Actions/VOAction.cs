@@ -7,7 +7,6 @@ using System;
 using System.Collections.Generic;
 using GalsaNia.Quatatia.Modules.Windows;
 using GalsaNia.Core.Service;
-using GalsaNia.Quatatia.Modules.Items.Products.Configs;
 using GalsaNia.Quatatia.Modules.Items.Products;
 
 namespace GalsaNia.Quatatia.Modules.Triggers.Actions

@@ -3,24 +3,14 @@ using UnityEngine;
 using UnityEngine.UI;
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.Modules.ToolTips;
-using GalsaNia.Quatatia.Modules.Core;
-using GalsaNia.Quatatia.DI;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.ValueObjects;
 using GalsaNia.Quatatia.Services;
-using GalsaNia.Quatatia.Util;
 using GalsaNia.Quatatia.Helper;
-using GalsaNia.Quatatia.Modules.Messages;
-using GalsaNia.Quatatia.Modules.Quests.Messages;
-using GalsaNia.Quatatia.Modules.WG.Messages;
 using GalsaNia.Quatatia.User.Level;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Settings;
 using GalsaNia.Quatatia.Modules.Achievements;
-using GalsaNia.Quatatia.Modules.TWO_D;
-using GalsaNia.Quatatia.Research.Messages;
-using GalsaNia.Quatatia.Helper.Json;
-using GalsaNia.Quatatia.Modules.WindowManagement;
 
 namespace GalsaNia.Quatatia.Modules.Friends.Scripts
 {

@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using GalsaNia.Quatatia.DI;
-using GalsaNia.Quatatia.Quests;
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.Modules.Friends.Messages;
 using GalsaNia.Quatatia.ValueObjects;

@@ -1,6 +1,5 @@
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.User;
-using GalsaNia.Quatatia.Constants;
 using GalsaNia.Scripts.UI;
 using UnityEngine;
 

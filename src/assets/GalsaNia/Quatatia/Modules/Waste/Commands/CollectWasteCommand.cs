@@ -1,5 +1,4 @@
 using GalsaNia.Core.Service;
-using GalsaNia.Quatatia.Map;
 using GalsaNia.Quatatia.Modules.Commands;
 using GalsaNia.Quatatia.Modules.Sound;
 using GalsaNia.Quatatia.Modules.Statistics;

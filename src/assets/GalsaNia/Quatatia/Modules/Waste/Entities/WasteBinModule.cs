@@ -1,7 +1,6 @@
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Input.ContextMenu;
 using GalsaNia.Quatatia.Input.Scripts;
-using GalsaNia.Quatatia.Map;
 using GalsaNia.Quatatia.Modules.PathNetwork;
 using GalsaNia.Quatatia.Modules.Pins;
 using GalsaNia.Quatatia.Modules.Sound;

@@ -4,7 +4,6 @@ using Horde.Game;
 using static Horde.Game.Path;
 using Horde.Game.Tracking;
 using Horde.Game.Tracking.Targets;
-using GalsaNia.Quatatia.Modules.NavigationSystem;
 using System;
 using System.Linq;
 using UnityEngine;

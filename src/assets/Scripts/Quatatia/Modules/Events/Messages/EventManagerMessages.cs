@@ -1,5 +1,4 @@
 using GalsaNia.Core.Messages;
-using GalsaNia.Quatatia.Modules.Chat;
 using GalsaNia.Quatatia.Modules.Mongo;
 
 namespace GalsaNia.Quatatia.Modules.Events.Messages

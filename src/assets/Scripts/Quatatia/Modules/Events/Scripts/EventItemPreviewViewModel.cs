@@ -1,12 +1,7 @@
 using GalsaNia.Core.Service;
-using GalsaNia.Quatatia.Components;
-using GalsaNia.Quatatia.Data;
-using GalsaNia.Quatatia.Modules.Loca;
 using GalsaNia.Quatatia.Input;
 using GalsaNia.Quatatia.Input.ContextMenu;
 using GalsaNia.Quatatia.Input.Scripts;
-using GalsaNia.Quatatia.Modules.Advertising;
-using GalsaNia.Quatatia.Modules.Pickups.Messages;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Services;
 using System.Collections.Generic;

@@ -8,7 +8,6 @@ using GalsaNia.Quatatia.Modules.Shop;
 using GalsaNia.Scripts.UI;
 using GalsaNia.Quatatia.Input.ContextMenu;
 using GalsaNia.Quatatia.Input.DragDrop;
-using GalsaNia.Quatatia.Modules.Construction.Effects;
 using GalsaNia.Quatatia.Modules.Items.Products.DragDrop;
 using GalsaNia.Quatatia.Modules.Items.Products.Scripts;
 using GalsaNia.Quatatia.Modules.Items.Products.ToolTip;

@@ -1,6 +1,4 @@
-using GalsaNia.Quatatia.Data.Products;
 using GalsaNia.Quatatia.Helper;
-using GalsaNia.Quatatia.Modules.Crafting;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Items.Products.Shop;
 using GalsaNia.Quatatia.Modules.Notifications;

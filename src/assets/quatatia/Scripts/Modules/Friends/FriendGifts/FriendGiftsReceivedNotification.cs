@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using GalsaNia.Quatatia.Data.Products;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Notifications;

@@ -3,21 +3,17 @@ using System.Collections.Generic;
 using System.Linq;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Service;
-using GalsaNia.Scripts.Shared;
 using GalsaNia.Quatatia.Modules.Agents;
 using GalsaNia.Quatatia.Modules.Agents.Jobs;
-using GalsaNia.Quatatia.Modules.Animals.Evaluation;
 using GalsaNia.Quatatia.Modules.Animals.Modules;
 using GalsaNia.Quatatia.Modules.Animals.Park;
 using GalsaNia.Quatatia.Modules.Commands;
 using GalsaNia.Quatatia.Modules.Enclosures;
 using GalsaNia.Quatatia.Modules.Sound;
 using GalsaNia.Quatatia.Modules.Sound.Scripts;
-using GalsaNia.Quatatia.Modules.Stats;
 using GalsaNia.Quatatia.Modules.Unlocking;
 using GalsaNia.Quatatia.User;
 using GalsaNia.Quatatia.User.Level;
-using GalsaNia.Quatatia.User.Modules;
 
 namespace GalsaNia.Quatatia.Modules.Animals.Needs.Play
 {

@@ -1,5 +1,4 @@
 using GalsaNia.Core.Messages;
-using GalsaNia.Quatatia.Modules.Animals.Animals;
 using GalsaNia.Quatatia.Modules.Animals.Park;
 
 namespace GalsaNia.Quatatia.Modules.Animals.Needs.Play

@@ -11,7 +11,6 @@ using GalsaNia.Core.Messages;
 using GalsaNia.Scripts.Motion;
 using GalsaNia.Quatatia.Modules.Agents;
 using GalsaNia.Quatatia.Modules.Agents.Jobs;
-using GalsaNia.Quatatia.Modules.Animals.Evaluation;
 using GalsaNia.Quatatia.Modules.Animals.Modules;
 using GalsaNia.Quatatia.Modules.Animals.Needs;
 using GalsaNia.Quatatia.Modules.Animals.Park;

@@ -1,5 +1,4 @@
 using GalsaNia.Core.Messages;
-using GalsaNia.Unity.AnimationSystem;
 using UnityEngine;
 
 namespace GalsaNia.Quatatia.Modules.Attachment.Messages

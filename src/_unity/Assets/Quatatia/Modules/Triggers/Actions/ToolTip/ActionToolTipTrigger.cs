@@ -1,11 +1,7 @@
 using System;
 using GalsaNia.Core.Service;
-using GalsaNia.Quatatia.Modules.Items.Inventory;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Items.Products.Scripts;
-using GalsaNia.Quatatia.Modules.PopUps.Messages;
-using GalsaNia.Quatatia.Modules.Rewards;
-using GalsaNia.Quatatia.Modules.Scripts.LoggingEvents;
 using GalsaNia.Quatatia.Modules.ToolTips;
 using GalsaNia.Quatatia.Modules.Windows;
 using UnityEngine;

@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using GalsaNia.WonderlandEditor;
-using GalsaNia.Core.Client;
-using GalsaNia.Quatatia.Modules.Quests;
 using GalsaNia.Core.Service;
-using GalsaNia.Quatatia.Modules.WorldLocations;
 using System;
 using GalsaNia.Quatatia.Modules.Triggers.Conditions;
 using GalsaNia.Quatatia.Modules.Triggers.Commands;

@@ -4,7 +4,6 @@ using GalsaNia.Core.Game.Entities;
 using GalsaNia.Quatatia.Modules.Construction.Entities;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.EntityModules;
-using GalsaNia.Quatatia.Time;
 
 namespace GalsaNia.Quatatia.Modules.PathNetwork
 {

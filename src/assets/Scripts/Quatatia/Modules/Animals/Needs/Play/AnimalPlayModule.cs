@@ -11,7 +11,6 @@ using GalsaNia.Quatatia.Park.EntityModules;
 using UnityEngine;
 using GalsaNia.Quatatia.Modules.Enclosures;
 using GalsaNia.Quatatia.Services;
-using GalsaNia.Quatatia.Motion;
 
 namespace GalsaNia.Quatatia.Modules.Animals.Needs.Play
 {

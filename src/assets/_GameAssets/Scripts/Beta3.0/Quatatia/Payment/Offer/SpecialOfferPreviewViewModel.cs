@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using GalsaNia.Core.Service;
-using GalsaNia.Quatatia.Modules.Mongo.VO;
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.Payment.SpecialOffers;
 using GalsaNia.Quatatia.Modules.Triggers.Actions;

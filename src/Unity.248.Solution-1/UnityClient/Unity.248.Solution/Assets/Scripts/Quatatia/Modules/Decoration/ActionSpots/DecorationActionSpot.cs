@@ -6,9 +6,7 @@ using GalsaNia.Quatatia.Modules.Agents.Jobs;
 using GalsaNia.Quatatia.Modules.Employees;
 using GalsaNia.Quatatia.Modules.Items.Products.UserProductInfo;
 using GalsaNia.Quatatia.Modules.PathNetwork;
-using GalsaNia.Quatatia.Modules.Vfx.BubbleEmote;
 using GalsaNia.Quatatia.Modules.Visitors.Mood;
-using GalsaNia.Quatatia.Party.Modules.CameraControl;
 using UnityEngine;
 
 namespace GalsaNia.Quatatia.Modules.Decoration.ActionSpots

@@ -5,11 +5,7 @@ using System.ComponentModel;
 using GalsaNia.WonderlandEditor;
 using GalsaNia.Core.Service;
 using GalsaNia.Core.Util;
-using GalsaNia.Quatatia.Modules.Triggers.Utils;
 using GalsaNia.Quatatia.Park;
-using GalsaNia.Quatatia.Park.Daytime;
-using GalsaNia.Quatatia.Park.Input;
-using GalsaNia.Quatatia.Park.Input.CameraControlStates;
 using Newtonsoft.Json;
 
 namespace GalsaNia.Quatatia.Modules.Triggers.Actions

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using GalsaNia.Quatatia.Modules.Cache;
-using GalsaNia.Quatatia.Modules.Debugging;
 using GalsaNia.Quatatia.WebServices.DataTransfer;
 using UnityEngine;
 using static GalsaNia.Core.WebServices.RemoteServices;
