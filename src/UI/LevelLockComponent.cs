@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using GalsaNia.Scripts;
-using GalsaNia.Quatatia.Input.Mouse;
-using Hedgehog;
 using GalsaNia.Quatatia.Modules.Notifications.Scripts;
 using GalsaNia.Quatatia.Payment;
 
@@ -16,7 +14,7 @@ namespace GalsaNia.Scripts.UI
         public Text Level;
         public PriceDisplayConfig Price;
 
-        public void Refresh(int level, LevelLockState state, IBasePrice price)
+        public void Refresh(int level, LevelLockState state, IBasePrice price = null)
         {
             Level.text = state == LevelLockState.Unlocked ? string.Empty : level.ToString();
 

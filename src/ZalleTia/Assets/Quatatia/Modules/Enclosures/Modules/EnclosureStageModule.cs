@@ -2,13 +2,11 @@ using System.Collections.Generic;
 using GalsaNia.Scripts.Motion;
 using GalsaNia.Quatatia.Helper;
 using System.Linq;
-using GalsaNia.Quatatia.Game.Components;
 using Assets.Scripts.Motion;
 using GalsaNia.Core.Game;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Game.Entities.Modules;
 using GalsaNia.Core.Game.Input;
-using GalsaNia.Quatatia.Game;
 using GalsaNia.Quatatia.Park.EntityModules;
 using Vectrics;
 
@@ -73,7 +71,7 @@ namespace GalsaNia.Quatatia.Modules.Enclosures.Modules
 				_owner = value;
 				if(_owner != null)
 				{
-					_stage = new Stage(new Rectangle2D(_owner.Spatial.OccupiedCells.Bounds));
+					_stage = new Stage(new Vectrics.Rectangle2D(_owner.Spatial.OccupiedCells.Bounds));
 					_stageManager.RegisterStage(_owner, _stage);
 					CreateBarricades();
 				}
