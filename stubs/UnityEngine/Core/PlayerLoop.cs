@@ -2,13 +2,17 @@
 //
 // Entry for the host (stubs/UnityPlayer) and tests:
 //   PlayerLoop.Step()              runs one frame;
-//   PlayerLoop.Run(n)              runs n frames;
+//   PlayerLoop.Run(n)              runs n frames (stops early once Application.Quit() was called);
 //   PlayerLoop.RunUntilQuit(max)   runs frames until Application.Quit() was called (or max frames),
-//                                  then sends OnApplicationQuit and saves PlayerPrefs;
+//                                  then Shutdown(): OnApplicationQuit to every script, PlayerPrefs saved;
+//   PlayerLoop.QuitRequested       set by Application.Quit();
 //   PlayerLoop.FrameDeltaTime      the game time a frame lasts (default 1/30 s; Time.deltaTime is it times timeScale);
-//   PlayerLoop.Reset()             destroys every object and clears all queues and the clock (for tests).
-// One frame: start pending components (Start), Update, delayed invokes, coroutines, LateUpdate,
-// end-of-frame coroutines, work posted from other threads, pending Destroy, then the clock advances.
+//   PlayerLoop.Reset()             destroys every object and clears all queues, the clock and the quit flag (for tests).
+// The host may also set Application.version, Application.platform, Application.persistentDataPath,
+// Resources.Root and Screen.width/height before the first frame.
+// One frame: start pending scripts (Start), Update, due invokes, work posted from other threads (HTTP
+// answers, await continuations), coroutines, LateUpdate, end-of-frame coroutines, pending Destroy,
+// PlayerPrefs written if changed, then the clock advances (Time.time, Time.frameCount).
 // An exception thrown by a callback, an invoke or a coroutine is logged (LogType.Exception) and the frame goes on.
 using System;
 using System.Collections;
@@ -162,7 +166,7 @@ namespace UnityEngine
             }
             Coroutines.RemoveAll(c => c.Done);
             RunDestroys();
-            PlayerPrefs.SaveIfChanged();
+            Callbacks.Guard(PlayerPrefs.SaveIfChanged, null);
             Time.EndFrame();
         }
 
