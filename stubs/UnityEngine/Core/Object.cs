@@ -34,7 +34,8 @@ namespace UnityEngine
 
         public override string ToString()
         {
-            return name + " (" + GetType().FullName + ")";
+            string shown = this is Component component ? component.name : name;
+            return shown + " (" + GetType().FullName + ")";
         }
 
         public override bool Equals(object other)
