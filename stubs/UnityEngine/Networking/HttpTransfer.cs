@@ -83,6 +83,21 @@ namespace UnityEngine.Networking
             });
         }
 
+        /// <summary>Null until done and on success; the network failure, or statusPrefix + "CODE REASON"
+        /// when the server answered with an error.</summary>
+        public string ErrorText(string statusPrefix)
+        {
+            if (!IsDone)
+            {
+                return null;
+            }
+            if (NetworkError != null)
+            {
+                return NetworkError;
+            }
+            return ResponseCode >= 400 ? statusPrefix + ResponseCode + " " + ReasonPhrase : null;
+        }
+
         private void Finish(Action onDone)
         {
             IsDone = true;

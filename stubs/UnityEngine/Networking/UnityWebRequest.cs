@@ -71,18 +71,7 @@ namespace UnityEngine.Networking
         /// <summary>Null on success; the network failure, or "HTTP/1.1 CODE REASON" on an HTTP error.</summary>
         public string error
         {
-            get
-            {
-                if (!isDone)
-                {
-                    return null;
-                }
-                if (_transfer.NetworkError != null)
-                {
-                    return _transfer.NetworkError;
-                }
-                return _transfer.ResponseCode >= 400 ? "HTTP/1.1 " + _transfer.ResponseCode + " " + _transfer.ReasonPhrase : null;
-            }
+            get { return _transfer == null ? null : _transfer.ErrorText("HTTP/1.1 "); }
         }
 
         public float downloadProgress

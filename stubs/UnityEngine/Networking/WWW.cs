@@ -64,18 +64,7 @@ namespace UnityEngine
         /// <summary>Null on success; the network failure, or "CODE REASON" when the server answered with an error.</summary>
         public string error
         {
-            get
-            {
-                if (!isDone)
-                {
-                    return null;
-                }
-                if (_transfer.NetworkError != null)
-                {
-                    return _transfer.NetworkError;
-                }
-                return _transfer.ResponseCode >= 400 ? _transfer.ResponseCode + " " + _transfer.ReasonPhrase : null;
-            }
+            get { return _transfer == null ? null : _transfer.ErrorText(string.Empty); }
         }
 
         public byte[] bytes
