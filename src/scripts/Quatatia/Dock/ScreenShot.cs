@@ -2,6 +2,7 @@ using UnityEngine;
 
 namespace GalsaNia.Quatatia.Helper
 {
+    using Input = UnityEngine.Input;
     class ScreenShot : MonoBehaviour
     {
         public int Counter;

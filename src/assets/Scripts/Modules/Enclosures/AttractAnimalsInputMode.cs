@@ -35,6 +35,7 @@ using UnityEngine;
 
 namespace GalsaNia.Quatatia.Modules.Enclosures
 {
+    using Input = UnityEngine.Input;
     public class AttractAnimalsInputMode : InputMode, IPinProvider
     {
         private EnclosureStageModule _stage;

@@ -1,5 +1,6 @@
 namespace GalsaNia.Quatatia.Modules.ToolTips
 {
+    using Input = UnityEngine.Input;
     using UnityEngine;
     using UnityEngine.EventSystems;
 
