@@ -52,7 +52,7 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Actions {
             }
         }
 
-        public override void Execute (Dictionary<GlobalActionParam, Object> globalActionParams) {
+        public override void Execute (Dictionary<GlobalActionParam, object> globalActionParams) {
             ExtensionManager.MakeExtensionAvailable (ExtensionId);
             if (GrantExtension) {
                 ServiceLocator.Instance.GetService<IStatistics>().IncrementStat ("park_extended", 1);
