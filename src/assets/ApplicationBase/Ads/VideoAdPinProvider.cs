@@ -1,4 +1,3 @@
-using GalsaNia.Core.Message;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Pins;
 using GalsaNia.Quatatia.Modules.Pins.Scripts;

@@ -5,7 +5,6 @@ using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Core.Util;
 using GalsaNia.Quatatia.Helper;
-using GalsaNia.Quatatia.Modules.Networking.Messages;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Windows.Messages;
@@ -56,12 +55,12 @@ namespace Quatatia.Alvario.Ads
 
 		private void OnClickVideoButton(UserAdInfos data)
 		{
-			_bus.Publish(new ShowPopupMessage(this, new NotificationConfig(notificationType: typeof(StandardNotification), 
+			_bus.Publish(new ShowPopupMessage(this, new NotificationConfig(type: typeof(StandardNotification), 
 				buttons: new []
 				{
 					new NotificationButton(Loca.Get("alert_button_no"), null, NotificationButtonType.Standard), 
 					new NotificationButton(Loca.Get("alert_button_yes"), (INotification _) => ShowVideoAd())
-				}, notificationData: new StandardNotificationData
+				}, data: new StandardNotificationData
 			{
 				Content = Loca.Get("popup_want_to_play_video_desc"),
 				Title = Loca.Get("popup_want_to_play_video_title")
