@@ -15,14 +15,7 @@ namespace CinemaDirector
     {
         public CutsceneItemAttribute(string category, string label, params CutsceneItemGenre[] genres)
         {
-            Category = category;
-            Label = label;
-            Genres = genres;
         }
-
-        public string Category { get; private set; }
-        public string Label { get; private set; }
-        public CutsceneItemGenre[] Genres { get; private set; }
     }
 
     /// <summary>An item that happens once, at its fire time.</summary>
