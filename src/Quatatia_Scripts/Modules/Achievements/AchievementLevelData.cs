@@ -1,7 +1,6 @@
 using GalsaNia.Quatatia.Modules.Templates;
 using GalsaNia.Core.Messages;
 using System.Collections.Generic;
-using GalsaNia.Core.Utils;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Core.Game.Input;
