@@ -45,6 +45,12 @@ namespace GameServer
             _handlers["grantXp"] = GrantXp;
             _handlers["levelUp"] = LevelUp;
             _handlers["saveSettings"] = SaveSettings;
+            _handlers["setTipRead"] = d => Remember("known_tips", (string)d["id"]);
+            _handlers["dialogueFinished"] = d => Remember("dialogues_finished", (string)d["dialogue_id"]);
+            _handlers["setTriggerExecuted"] = d => Remember("executed_triggers", (string)d["trigger_id"]);
+            _handlers["cleanEnclosure"] = d => Tend(d, "care_time");
+            _handlers["playWithAnimals"] = d => Tend(d, "play_time");
+            _handlers["collectWaste"] = CollectWaste;
         }
 
         public JToken ExecuteBatch(JArray batch, string batchId)
@@ -389,6 +395,49 @@ namespace GameServer
                 return Failed("not enough xp for level " + level);
             }
             _state.User["current_level"] = level;
+            return Done();
+        }
+
+        /// <summary>
+        /// Notes an id in one of the player's lists (tips read, dialogues finished, triggers executed).
+        /// </summary>
+        private JObject Remember(string list, string id)
+        {
+            if (_state.User[list] == null)
+            {
+                _state.User[list] = new JArray();
+            }
+            var ids = (JArray)_state.User[list];
+            if (!ids.Any(t => (string)t == id))
+            {
+                ids.Add(id);
+            }
+            return Done();
+        }
+
+        /// <summary>
+        /// The enclosure has been cleaned or played with now.
+        /// </summary>
+        private JObject Tend(JObject data, string time)
+        {
+            var enclosure = Find(Kinds["Enclosure"], data);
+            if (enclosure == null)
+            {
+                return Failed("no enclosure " + data["instance_id"]);
+            }
+            enclosure[time] = _state.Clock();
+            return Done();
+        }
+
+        private JObject CollectWaste(JObject data)
+        {
+            var waste = (JArray)_state.Park["waste"];
+            var found = waste.OfType<JObject>().FirstOrDefault(w => (string)w["_id"] == (string)data["instance_id"]);
+            if (found == null)
+            {
+                return Failed("no waste " + data["instance_id"]);
+            }
+            found.Remove();
             return Done();
         }
 
