@@ -5,7 +5,7 @@ namespace Vectrics
 {
     /// <summary>
     /// A regular grid of square cells of the given spacing covering a region, row by row from the
-    /// region's TopLeft. Positions outside the region sample the nearest border cell.
+    /// region's TopLeft. Positions outside the grid sample the nearest border cell.
     /// </summary>
     public class Grid<T>
     {
@@ -92,9 +92,14 @@ namespace Vectrics
             return index < 0 ? 0 : (index >= count ? count - 1 : index);
         }
 
+        /// <summary>
+        /// Whether the position lies on a cell (the cells may reach a little past the region's
+        /// right and bottom sides when its size is no multiple of the spacing).
+        /// </summary>
         public bool IsInside(Vector2D pos)
         {
-            return _region.Contains(pos);
+            return pos.X >= _region.Left && pos.X <= _region.Left + _columns * _spacing
+                && pos.Y >= _region.Top && pos.Y <= _region.Top + _rows * _spacing;
         }
 
         /// <summary>

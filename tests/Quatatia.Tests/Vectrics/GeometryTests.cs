@@ -109,6 +109,13 @@ namespace Quatatia.Tests.Vectrics
             Assert.Equal(0.5f, grid.SampleLerp(new Vector2D(1f, 2f)), 4);
             Assert.Equal(1.25f, grid.Sample(new Vector2D(1.75f, 0.5f), ScalarGrid.SamplingMethod.Lerp), 4);
             Assert.Equal(9, grid.SampleRegion(new Rectangle2D(0.5f, 0.5f, 2f, 2f)).Count);
+
+            // A region that is no multiple of the spacing gets a last, partly outside cell.
+            var partial = new ScalarGrid(new Rectangle2D(0, 0, 2.5f, 1), 1f);
+            Assert.Equal(3, partial.Columns);
+            partial.Chart(new Vector2D(2.5f, 0.5f), 7f);
+            Assert.Equal(7f, partial.Sample(new Vector2D(2.2f, 0.5f)));
+            Assert.Equal(0f, partial.SampleOrDefault(new Vector2D(3.5f, 0.5f)));
         }
 
         [Fact]
