@@ -301,9 +301,7 @@ namespace Assets.Scripts.Motion
                 var motion = actor.Motion;
                 if (motion.Animator == null)
                     continue;
-                actor.Body.ApplyExternalDisplacement(motion.RootPosition - actor.Body.Center);
-                actor.Body.Velocity = Vector2D.Zero;
-                actor.Body.AngularVelocity = 0;
+                actor.Body.Reposition(motion.RootPosition, motion.RootDirection);
             }
         }
 
