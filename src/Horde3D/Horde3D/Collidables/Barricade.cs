@@ -24,7 +24,7 @@ namespace Horde
             _line = line;
             _zPosition = zPosition;
             ContactSides = Sides.Both;
-            NavigationInfluenceRadius = desc.OuterRadius;
+            NavigationInfluenceRadius = desc.OuterRadius + DefaultNavigationMargin;
         }
 
         public LineSegment2D Line { get { return _line; } }
@@ -33,6 +33,12 @@ namespace Horde
         /// The sides bodies come from; navigation links leading into the barricade from there are cut.
         /// </summary>
         public Sides ContactSides;
+
+        /// <summary>
+        /// How far past the outer radius the navigation grid is cut by default: half a park cell,
+        /// so that a grid of cell spacing has nodes within reach on both sides of the line.
+        /// </summary>
+        public const float DefaultNavigationMargin = 0.5f;
 
         /// <summary>
         /// The distance from the line within which the navigation grid is cut.
