@@ -165,11 +165,6 @@ namespace Vectrics
             return new Vector2D(X * cos - Y * sin, X * sin + Y * cos);
         }
 
-        public void Rotate(float radian)
-        {
-            this = Rotated(radian);
-        }
-
         public Vector2D RotatedDegree(float degree)
         {
             return Rotated(Angle.DegToRad(degree));

@@ -13,10 +13,6 @@ namespace Vectrics.Data
         private readonly List<string> _order = new List<string>();
         private int _usedBits;
 
-        public BitField()
-        {
-        }
-
         public BitField(Type flagsEnum)
         {
             foreach (string name in Enum.GetNames(flagsEnum))

@@ -44,8 +44,6 @@ namespace Vectrics.Data
         private int _root = Null;
         private int _count;
 
-        public int Count { get { return _count; } }
-
         /// <summary>
         /// Adds an item; returns its proxy id.
         /// </summary>
@@ -85,12 +83,6 @@ namespace Vectrics.Data
         {
             CheckLeaf(proxyId);
             return _nodes[proxyId].AABB;
-        }
-
-        public T GetItem(int proxyId)
-        {
-            CheckLeaf(proxyId);
-            return _nodes[proxyId].Item;
         }
 
         /// <summary>

@@ -7,7 +7,7 @@ namespace Vectrics.Utils
 {
     /// <summary>
     /// A small hierarchical profiler: Push/Pop measure named sections (nested names joined by '/'),
-    /// StartUse/StopUse sum the time of a named use, Watch/Unwatch mark the uses being looked at.
+    /// StartUse/StopUse sum the time of a named use while it is watched (between Watch and Unwatch).
     /// Only the thread given as Filter is measured (all threads while Filter is null).
     /// </summary>
     public static class Profiler
@@ -40,17 +40,6 @@ namespace Vectrics.Utils
                 lock (_lock)
                 {
                     return new List<Sample>(_samples.Values);
-                }
-            }
-        }
-
-        public static IEnumerable<string> Watched
-        {
-            get
-            {
-                lock (_lock)
-                {
-                    return new List<string>(_watched);
                 }
             }
         }
@@ -99,7 +88,8 @@ namespace Vectrics.Utils
                 if (_uses.TryGetValue(name, out start))
                 {
                     _uses.Remove(name);
-                    Add(name, _clock.ElapsedTicks - start);
+                    if (_watched.Contains(name))
+                        Add(name, _clock.ElapsedTicks - start);
                 }
             }
         }

@@ -11,11 +11,6 @@ namespace Vectrics.Utils
             _random = new Random();
         }
 
-        public RandomGenerator(int seed)
-        {
-            _random = new Random(seed);
-        }
-
         /// <summary>
         /// A uniformly distributed value in [min, max).
         /// </summary>
