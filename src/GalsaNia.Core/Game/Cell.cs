@@ -83,27 +83,6 @@ namespace GalsaNia.Core.Game
             return DistanceSquared(other);
         }
 
-        /// <summary>Number of steps along the axes between the two cells.</summary>
-        public int ManhattanDistance(Cell other)
-        {
-            return Math.Abs(X - other.X) + Math.Abs(Y - other.Y);
-        }
-
-        public bool IsNeighbour(Cell other)
-        {
-            return other != null && ManhattanDistance(other) == 1;
-        }
-
-        public static Cell operator +(Cell a, Cell b)
-        {
-            return GetCell(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
-        }
-
-        public static Cell operator -(Cell a, Cell b)
-        {
-            return GetCell(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
-        }
-
         public static bool operator ==(Cell a, Cell b)
         {
             if (ReferenceEquals(a, b))

@@ -111,19 +111,9 @@ namespace GalsaNia.Core.Game
             }
         }
 
-        public void Clear()
-        {
-            _cells.Clear();
-        }
-
         public bool Contains(Cell cell)
         {
             return cell != null && _cells.Contains(cell);
-        }
-
-        public bool Contains(int x, int y)
-        {
-            return _cells.Contains(Cell.GetCell(x, y));
         }
 
         public bool Intersects(IEnumerable<Cell> other)
@@ -146,13 +136,6 @@ namespace GalsaNia.Core.Game
             var moved = _cells.Select(each => each.Translated(dx, dy, dz)).ToList();
             _cells.Clear();
             _cells.UnionWith(moved);
-        }
-
-        public CellSet Translated(int dx, int dy)
-        {
-            var result = Clone();
-            result.Translate(dx, dy);
-            return result;
         }
 
         /// <summary>

@@ -46,11 +46,6 @@ namespace GalsaNia.Core.Game
             get { return Width * Height; }
         }
 
-        public int Z2
-        {
-            get { return Z + Depth; }
-        }
-
         public void Reset(int x, int y, int width, int height, int z, int depth)
         {
             X = x;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using GalsaNia.Core.Game;
 using GalsaNia.Core.Game.Input;
-using GalsaNia.Core.Messages;
 using Xunit;
 
 namespace Quatatia.Tests.Game
@@ -48,12 +47,9 @@ namespace Quatatia.Tests.Game
         [Fact]
         public void StartingAModeStopsTheCurrentOneAndStoppingReturnsToTheDefault()
         {
-            var bus = new MessageBus();
-            var manager = new InputManager(bus);
+            var manager = new InputManager();
             var log = new List<string>();
-            var stops = new List<InputModeStop>();
             int changes = 0;
-            bus.Subscribe<InputModeStoppedMessage>(m => stops.Add(m.Reason));
             manager.OnInputModeChanged += (sender, args) => changes++;
             var park = new RecordingMode("park", log);
             manager.DefaultInputMode = park;
@@ -71,14 +67,13 @@ namespace Quatatia.Tests.Game
             Assert.Same(park, manager.GetCurrentInputMode());
             Assert.True(manager.IsDefaultInputMode());
             Assert.Equal(new[] { "move start", "move cancel", "move cleanup", "feed start", "feed commit", "feed cleanup" }, log);
-            Assert.Equal(new[] { InputModeStop.OUTER_INTERRUPT, InputModeStop.Confirm }, stops);
             Assert.Equal(4, changes);
         }
 
         [Fact]
         public void AnInjectedCellGoesToTheNextModeStarted()
         {
-            var manager = new InputManager(new MessageBus());
+            var manager = new InputManager();
             var log = new List<string>();
 
             manager.InjectCurrentCell(Cell.GetCell(3, 4));

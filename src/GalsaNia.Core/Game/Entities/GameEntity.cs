@@ -71,11 +71,6 @@ namespace GalsaNia.Core.Game.Entities
             }
         }
 
-        public IEnumerable<object> Modules
-        {
-            get { return _modules; }
-        }
-
         /// <summary>Adds a module; an IGameEntityModule gets this entity as its Owner.</summary>
         public void AddModule(object module)
         {
@@ -93,23 +88,6 @@ namespace GalsaNia.Core.Game.Entities
             {
                 entityModule.Owner = this;
             }
-        }
-
-        public bool RemoveModule(object module)
-        {
-            if (!_modules.Remove(module))
-            {
-                return false;
-            }
-            if (ReferenceEquals(module, _spatial))
-            {
-                _spatial = null;
-            }
-            if (ReferenceEquals(module, _renderer))
-            {
-                _renderer = null;
-            }
-            return true;
         }
 
         /// <summary>The first module that is a T (class, base class or interface), or null.</summary>
@@ -145,11 +123,6 @@ namespace GalsaNia.Core.Game.Entities
             }
             module = default(T);
             return false;
-        }
-
-        public bool HasModule(Type type)
-        {
-            return _modules.Any(type.IsInstanceOfType);
         }
 
         /// <summary>Whether the entity was disposed (it left the park).</summary>

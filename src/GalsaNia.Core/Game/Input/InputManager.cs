@@ -1,19 +1,12 @@
 using System;
-using GalsaNia.Core.Messages;
 
 namespace GalsaNia.Core.Game.Input
 {
     public class InputManager : IInputManager
     {
-        private readonly IMessageBus _bus;
         private IInputMode _defaultMode;
         private IInputMode _current;
         private Cell _injectedCell;
-
-        public InputManager(IMessageBus bus)
-        {
-            _bus = bus;
-        }
 
         public event EventHandler OnInputModeChanged;
 
@@ -65,7 +58,6 @@ namespace GalsaNia.Core.Game.Input
             {
                 mode.SetCurrentCell(cell);
             }
-            _bus.Publish(new InputModeStartedMessage(this, mode));
             RaiseChanged();
         }
 
@@ -110,7 +102,6 @@ namespace GalsaNia.Core.Game.Input
             {
                 mode.Cancel();
             }
-            _bus.Publish(new InputModeStoppedMessage(this, mode, reason));
         }
 
         private void RaiseChanged()
