@@ -1,6 +1,5 @@
 namespace GalsaNia.Core.Game.Entities.Modules
 {
-
     /// <summary>How an entity is shown: its sprite/prefab name, the render layer ("Ground", "GameObject") and its render state.</summary>
     public interface IRenderModule : IGameEntityModule
     {
