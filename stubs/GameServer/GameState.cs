@@ -40,6 +40,9 @@ namespace GameServer
         /// <summary>The game's templates by "service.method".</summary>
         public Dictionary<string, JToken> Templates { get; private set; }
 
+        /// <summary>The errors the client has reported (logError).</summary>
+        public JArray ClientErrors { get; private set; } = new JArray();
+
         /// <summary>The session of the player's last login; null while nobody is logged in.</summary>
         public string Session { get; set; }
 
@@ -78,6 +81,16 @@ namespace GameServer
             {
                 Park["last_sim_update"] = Clock();
             }
+        }
+
+        /// <summary>
+        /// The path of a file of the data folder; null for a path leading out of it.
+        /// </summary>
+        public string DataFile(string relative)
+        {
+            var root = Path.GetFullPath(_dataDir) + Path.DirectorySeparatorChar;
+            var full = Path.GetFullPath(Path.Combine(root, relative));
+            return full.StartsWith(root, StringComparison.Ordinal) ? full : null;
         }
 
         public JToken Template(string service, string method)

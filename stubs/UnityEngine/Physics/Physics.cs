@@ -1,15 +1,12 @@
 // Part of the Unity engine stand-in: physics: colliders keep their shape, but there is no physics
 // scene: a ray hits nothing.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public static class Physics
     {
-        public const int DefaultRaycastLayers = -5;
-
-        public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
-
         public static bool Raycast(Ray ray)
         {
             return false;
@@ -38,16 +35,6 @@ namespace UnityEngine
             hitInfo = default(RaycastHit);
             return false;
         }
-
-        public static RaycastHit[] RaycastAll(Ray ray)
-        {
-            return new RaycastHit[0];
-        }
-
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask)
-        {
-            return new RaycastHit[0];
-        }
     }
 
     public struct RaycastHit
@@ -69,8 +56,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
-
-        public bool isTrigger { get; set; }
 
         public virtual Bounds bounds
         {
@@ -99,7 +84,7 @@ namespace UnityEngine
     [Serializable]
     public struct LayerMask
     {
-        private static readonly string[] Names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI" };
+        private static readonly List<string> Names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null };
 
         private int _mask;
 
@@ -119,29 +104,21 @@ namespace UnityEngine
             return new LayerMask { _mask = intVal };
         }
 
-        /// <summary>The built-in layers are known by name; the game's own layers are not (-1), as for an undefined name in Unity.</summary>
+        /// <summary>The built-in layers by name; a name of the game's own (set up in the editor in Unity) gets
+        /// the next free user layer (8 to 31) the first time it is asked for; -1 once they are all taken.</summary>
         public static int NameToLayer(string layerName)
         {
-            return Array.IndexOf(Names, layerName);
-        }
-
-        public static string LayerToName(int layer)
-        {
-            return layer >= 0 && layer < Names.Length ? Names[layer] ?? string.Empty : string.Empty;
-        }
-
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (string name in layerNames)
+            if (string.IsNullOrEmpty(layerName))
             {
-                int layer = NameToLayer(name);
-                if (layer >= 0)
-                {
-                    mask |= 1 << layer;
-                }
+                return -1;
             }
-            return mask;
+            int layer = Names.IndexOf(layerName);
+            if (layer < 0 && Names.Count < 32)
+            {
+                Names.Add(layerName);
+                layer = Names.Count - 1;
+            }
+            return layer;
         }
     }
 
