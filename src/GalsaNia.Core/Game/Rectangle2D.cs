@@ -83,12 +83,6 @@ namespace GalsaNia.Core.Game
             return (xOverlap >= 0 && yOverlap > 0) || (xOverlap > 0 && yOverlap >= 0);
         }
 
-        /// <summary>The same area as a rectangle of the crowd simulation's plane.</summary>
-        public static implicit operator Vectrics.Rectangle2D(Rectangle2D rect)
-        {
-            return new Vectrics.Rectangle2D(rect.X, rect.Y, rect.Width, rect.Height);
-        }
-
         public override bool Equals(object obj)
         {
             var other = obj as Rectangle2D;

@@ -3,9 +3,10 @@ using System;
 namespace GalsaNia.Core.Game.Entities
 {
     /// <summary>
-    /// The state of an entity. The game names the same state in several ways (a placed entity is "Visible",
-    /// "Normal", "Interactable", "Idle", "Running", ...); those names share one value, the other states have a
-    /// bit of their own so that they can be combined.
+    /// The state of an entity. The game names the same state in several ways: a placed entity is "Visible",
+    /// "Interactable", "Idle", "Running" ...; one the player is moving is "Non_Interactable", "Placement", "Move",
+    /// "Normal" (the render component follows only its moves). Those names share one value, the other states have
+    /// a bit of their own so that they can be combined.
     /// </summary>
     [Flags]
     public enum GameEntityState
@@ -13,21 +14,21 @@ namespace GalsaNia.Core.Game.Entities
         Default = 0,
 
         /// <summary>Placed in the park and working.</summary>
-        Normal = 1,
-        Visible = Normal,
-        Interactable = Normal,
-        Idle = Normal,
-        Running = Normal,
-        Live = Normal,
-        Active = Normal,
-        PLACED = Normal,
-        EXISTING = Normal,
+        Visible = 1,
+        Interactable = Visible,
+        Idle = Visible,
+        Running = Visible,
+        Live = Visible,
+        Active = Visible,
+        PLACED = Visible,
+        EXISTING = Visible,
 
         /// <summary>Being placed or moved by the player.</summary>
         Placement = 1 << 1,
         Placing = Placement,
         Move = Placement,
         Non_Interactable = Placement,
+        Normal = Placement,
 
         /// <summary>Placed, waiting for its construction to start.</summary>
         Ready = 1 << 2,
