@@ -4,7 +4,6 @@ using GalsaNia.Scripts.UI;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Notifications.Scripts;
 using GalsaNia.Quatatia.Payment;
-using GalsaNia.Quatatia.Localization.Services;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Park.Loader;
 using GalsaNia.Quatatia.Services;

@@ -21,6 +21,7 @@ using GalsaNia.Quatatia.Modules.TicketOffice;
 using GalsaNia.WonderlandEditor;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.WebServices;
+using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.Modules.Effects;
 using GalsaNia.Quatatia.Modules.Effects.Interfaces;
 using GalsaNia.Quatatia.Modules.Effects.Messages;

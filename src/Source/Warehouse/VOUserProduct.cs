@@ -3,7 +3,6 @@ using GalsaNia.Quatatia.Helper;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using GalsaNia.Core.Util;
-using GalsaNia.Quatatia.Assets.PickersAndEditors;
 using GalsaNia.Quatatia.Modules.Items.Products.UserProductInfo;
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.Modules.Shop;

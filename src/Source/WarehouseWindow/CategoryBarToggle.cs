@@ -1,7 +1,5 @@
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
-using GalsaNia.Quatatia.Assets;
-using GalsaNia.Quatatia.Modules.Messages;
 using GalsaNia.Quatatia.Modules.Shop;
 using GalsaNia.Quatatia.Services;
 using UnityEngine;

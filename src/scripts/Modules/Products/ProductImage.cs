@@ -1,6 +1,5 @@
 using GalsaNia.Quatatia.Modules.Items.Products;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.UI;
 
 public class ProductImage : MonoBehaviour

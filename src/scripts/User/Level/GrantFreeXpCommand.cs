@@ -1,11 +1,8 @@
 using System.Collections.Generic;
 using JetBrains.Annotations;
-using GalsaNia.Core.Logging;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Commands;
-using GalsaNia.Quatatia.Net.Messages;
-using GalsaNia.Quatatia.Net.Requests;
 using GalsaNia.Quatatia.User.Messages;
 using UnityEngine;
 

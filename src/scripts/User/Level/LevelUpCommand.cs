@@ -11,8 +11,6 @@ using GalsaNia.Quatatia.Modules.Sound;
 using GalsaNia.Quatatia.Modules.Systemlog;
 using GalsaNia.Quatatia.Modules.Triggers.Actions;
 using GalsaNia.Quatatia.Modules.Unlocking;
-using GalsaNia.Quatatia.Net.Messages;
-using GalsaNia.Quatatia.Net.Requests;
 using GalsaNia.Quatatia.Payment.Store;
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.User.Level.Systemlog;

@@ -5,7 +5,6 @@ namespace GalsaNia.Quatatia.Modules.Construction {
     using UnityEngine;
     using Quatatia.Modules.Construction.Entities;
     using Quatatia.Modules.Items.Products;
-    using Quatatia.Modules.User;
     using Quatatia.Park;
     using Quatatia.ValueObjects.ExtensionData;
 

@@ -1,8 +1,5 @@
 using GalsaNia.Core.Application;
 using GalsaNia.Core.Messages;
-using GalsaNia.Quatatia.Park.Modules;
-using GalsaNia.Quatatia.Services.Persistence;
-using GalsaNia.Quatatia.Simulation.Server;
 using GalsaNia.Quatatia.Park.Simulation;
 using UnityEngine;
 namespace GalsaNia.Quatatia.Modules.Support

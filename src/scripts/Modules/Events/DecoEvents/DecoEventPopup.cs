@@ -10,6 +10,7 @@ using GalsaNia.Quatatia.Modules.Shop.Scripts;
 using GalsaNia.Quatatia.Modules.Triggers.Actions;
 using GalsaNia.Quatatia.Modules.Windows;
 using GalsaNia.Quatatia.Payment;
+using GalsaNia.Quatatia.Services;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -13,7 +13,6 @@ using GalsaNia.Quatatia.Modules.Items.Products.ToolTip;
 using GalsaNia.Quatatia.Modules.Items.Products.Convertibles;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.ValueObjects.ExtensionData;
-using GalsaNia.Quatatia.Modules.Products.Items;
 
 namespace GalsaNia.Quatatia.Modules.Triggers.Actions
 {

@@ -12,16 +12,12 @@ using System.Linq;
 using GalsaNia.Quatatia.Modules.Items.Products.Convertibles.Scripts;
 using GalsaNia.Quatatia.Modules.Items.ProductParts.Scripts;
 using GalsaNia.Quatatia.Modules.Items.Products.Shop;
-using GalsaNia.Quatatia.Modules.Reliability.Scripts;
 using GalsaNia.Quatatia.Modules;
 using GalsaNia.Quatatia.Modules.Sound;
 using GalsaNia.Quatatia.Modules.Effects.Messages;
 using GalsaNia.Quatatia.Modules.Effects;
 using System;
-using GalsaNia.Quatatia.Modules.Assets;
-using GalsaNia.Core.Logging;
 using GalsaNia.Quatatia.Modules.Commands;
-using GalsaNia.Quatatia.Modules.Tutorials.Scripts;
 
 namespace GalsaNia.Quatatia.Modules.Items.Products.Convertibles
 {

@@ -3,7 +3,6 @@ using GalsaNia.Quatatia.Modules.ToolTips;
 using GalsaNia.Quatatia.Modules.Notifications.Scripts;
 using UnityEngine.UI;
 using GalsaNia.Quatatia.Payment;
-using GalsaNia.Quatatia.Modules.Localization;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Payment.Premium;
 

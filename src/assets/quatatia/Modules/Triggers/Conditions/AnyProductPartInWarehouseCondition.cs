@@ -1,9 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Linq;
-using GalsaNia.Core.Extension;
 using GalsaNia.Core.Service;
-using GalsaNia.ModularVisualNovel.Execution;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Items.Products.Convertibles;
 using GalsaNia.Quatatia.Modules.Items.Warehouse;

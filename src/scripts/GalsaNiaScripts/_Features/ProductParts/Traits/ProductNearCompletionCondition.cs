@@ -1,8 +1,6 @@
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Items.Products.Convertibles;
-using GalsaNia.Quatatia.Modules.Items.Products.Crafting;
-using GalsaNia.Quatatia.Utils;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -5,7 +5,6 @@ using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.ValueObjects.ExtensionData;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Items.Products.Convertibles;
-using GalsaNia.Quatatia.Modules.Products.Items;
 using UnityEngine;
 
 namespace GalsaNia.Quatatia.Modules.Items.Products.Shop {

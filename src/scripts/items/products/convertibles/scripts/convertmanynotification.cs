@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using GalsaNia.Quatatia.Modules.Notifications;
-using GalsaNia.Quatatia.Services.Factory;
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.Modules.Items.Products.Scripts;
 using GalsaNia.Scripts.Components;

@@ -8,7 +8,6 @@ using UnityEngine;
 using GalsaNia.Quatatia;
 using UnityEngine.UI;
 using GalsaNia.Quatatia.Services;
-using GalsaNia.Quatatia.Modules.Localization;
 
 namespace GalsaNia.Quatatia.Modules.Friends.Scripts
 {

@@ -1,7 +1,6 @@
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Components;
 using GalsaNia.Quatatia.Data;
-using GalsaNia.Quatatia.Modules.Loca;
 using GalsaNia.Quatatia.Input;
 using GalsaNia.Quatatia.Input.ContextMenu;
 using GalsaNia.Quatatia.Input.Scripts;

@@ -6,13 +6,11 @@ using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Helper;
 using UnityEngine;
 using GalsaNia.WonderlandEditor;
-using GalsaNia.WonderlandEditor.Calculations;
 using GalsaNia.Core.Messages;
 
 using GalsaNia.Quatatia.Modules.Booster;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.ToolTips;
-using GalsaNia.Quatatia.Modules.Triggers.Actions.Templates;
 using GalsaNia.Quatatia.Modules.Triggers.Actions.ToolTip;
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.User.Level;

@@ -1,5 +1,4 @@
 using GalsaNia.Core.Messages;
-using GalsaNia.Quatatia.ValueObjects.Mongo;
 using UnityEngine;
 using UnityEngine.UI;
 

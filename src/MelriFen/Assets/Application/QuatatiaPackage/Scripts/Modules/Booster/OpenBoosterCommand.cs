@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using GalsaNia.Quatatia.Modules.Commands;
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.WebServices.DataTransfer;
-using GalsaNia.Quatatia.ValueObjects.Mongo;
 using GalsaNia.Quatatia.Modules.Statistics;
 
 namespace GalsaNia.Quatatia.Modules.Booster

@@ -1,5 +1,4 @@
 using GalsaNia.Quatatia.Modules.Commands;
-using GalsaNia.Quatatia.Modules.Mongo.VO;
 using GalsaNia.Quatatia.Modules.Triggers.Actions;
 using GalsaNia.Quatatia.WebServices.DataTransfer;
 using GalsaNia.Core.Service;

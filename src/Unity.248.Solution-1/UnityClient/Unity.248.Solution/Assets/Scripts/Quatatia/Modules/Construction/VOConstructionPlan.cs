@@ -2,7 +2,6 @@ using GalsaNia.Quatatia.Helper;
 using Newtonsoft.Json;
 using System;
 using GalsaNia.Quatatia.Modules.Items.Products;
-using GalsaNia.Quatatia.Modules.Items.Store;
 using GalsaNia.Quatatia.ValueObjects.ExtensionData;
 
 namespace GalsaNia.Quatatia.Modules.Construction

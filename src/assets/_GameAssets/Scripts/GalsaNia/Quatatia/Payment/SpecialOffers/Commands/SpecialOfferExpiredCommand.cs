@@ -1,6 +1,5 @@
 using GalsaNia.Quatatia.Modules.Commands;
 using GalsaNia.Quatatia.WebServices.DataTransfer;
-using GalsaNia.Quatatia.Modules.Mongo.VO;
 using System.Collections.Generic;
 using System.Linq;
 using GalsaNia.Core.Service;

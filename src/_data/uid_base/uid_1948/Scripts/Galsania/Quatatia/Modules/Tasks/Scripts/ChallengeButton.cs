@@ -1,4 +1,3 @@
-using GalsaNia.Core.Localization;
 using GalsaNia.Quatatia.Helper;
 using UnityEngine;
 using UnityEngine.UI;
