@@ -7,7 +7,7 @@ namespace GalsaNia.Quatatia.Payment
     {
         public BalanceChange() : this(0, 0) { }
 
-        public BalanceChange(int balanceDefault, int balancePremium)
+        public BalanceChange(int balanceDefault, int balancePremium = 0)
         {
             _balances = new Dictionary<Currency, int>();
             UpdateBalanceChange(Currency.Default, balanceDefault);

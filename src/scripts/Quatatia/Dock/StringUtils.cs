@@ -6,6 +6,11 @@ namespace GalsaNia.Quatatia.Helper
 {
     public static class StringUtils
     {
+        public static String FormatNumber(this int value)
+        {
+            return FormatNumber((float) value);
+        }
+
         public static String FormatNumber(float value)
         {
             String retValue = String.Empty;
@@ -42,7 +47,7 @@ namespace GalsaNia.Quatatia.Helper
             return retValue;
         }
 
-        public static String ReplaceHtmlChars(String str)
+        public static String ReplaceHtmlChars(this String str)
         {
             return str;
         }

@@ -94,7 +94,7 @@ namespace GalsaNia.Quatatia.Helper
         /// <param name="date">The date to validate</param>
         /// <param name="useUtc">Use UTC date and now instead of local time</param>
         /// <returns></returns>
-		public static bool DateEqualsToday(DateTime date, bool useUtc = false)
+		public static bool DateEqualsToday(this DateTime date, bool useUtc = false)
 		{
             if (useUtc)
             {

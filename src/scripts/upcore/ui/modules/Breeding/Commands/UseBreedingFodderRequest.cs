@@ -21,7 +21,7 @@ namespace GalsaNia.Quatatia.Modules.Breeding.Commands
 		private VOBreedingSlot _slot;
 		private bool _premium;
 
-		public UseBreedingFodderRequest (VOBreedingSlot slot, bool premium) : base (CalcPrice(slot, premium), 1)
+		public UseBreedingFodderRequest (VOBreedingSlot slot, bool premium = false) : base (CalcPrice(slot, premium), 1)
 		{ 
 			_slot = slot;
 			_premium = premium;

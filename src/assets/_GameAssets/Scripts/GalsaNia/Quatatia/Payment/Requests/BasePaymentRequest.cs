@@ -212,11 +212,11 @@ namespace GalsaNia.Quatatia.Payment.Requests
             return new[] { new PriceAmount(_selectedPrice, _amount) };
         }
 
-        public void ShowConfirmationPopup(string title, string content, NotificationButton.NotificationDelegate OnConfirmed, string icon = null, NotificationDelegate OnClose = null, string confirmationText = "alert_button_yes")
+        public void ShowConfirmationPopup(string title, string content, NotificationButton.NotificationDelegate OnConfirmed, string icon = null, NotificationDelegate OnClose = null, string buttonImage = "alert_button_yes")
         {
             if (!ValidatePrice())
                 return;
-            NotificationConfig notificationConfig = NotificationConfigBuilder.CreatePopupNotificationConfig(title, content, OnConfirmed, GetPrices(), icon, OnClose, confirmationText);
+            NotificationConfig notificationConfig = NotificationConfigBuilder.CreatePopupNotificationConfig(title, content, OnConfirmed, GetPrices(), icon, OnClose, buttonImage);
             _messageBus.Publish(new ShowPopupMessage(this, notificationConfig));
         }
     }
