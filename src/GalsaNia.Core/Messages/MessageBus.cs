@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace GalsaNia.Core.Messages
 {
@@ -11,7 +12,12 @@ namespace GalsaNia.Core.Messages
     /// </summary>
     public class MessageBus : IMessageBus
     {
-        private readonly List<MessageSubscriptionToken> _subscriptions = new List<MessageSubscriptionToken>();
+        private readonly Dictionary<Type, List<MessageSubscriptionToken>> _subscriptions = new Dictionary<Type, List<MessageSubscriptionToken>>();
+
+        // for each type of message published: the subscribed types it is delivered to
+        private readonly Dictionary<Type, Type[]> _receivingTypes = new Dictionary<Type, Type[]>();
+
+        private long _sequence;
 
         public MessageSubscriptionToken Subscribe<T>(Action<T> handler) where T : IMessage
         {
@@ -19,8 +25,15 @@ namespace GalsaNia.Core.Messages
             {
                 throw new ArgumentNullException("handler");
             }
-            MessageSubscriptionToken token = new MessageSubscriptionToken(this, typeof(T), m => handler((T)m));
-            _subscriptions.Add(token);
+            MessageSubscriptionToken token = new MessageSubscriptionToken(this, typeof(T), m => handler((T)m), _sequence++);
+            List<MessageSubscriptionToken> tokens;
+            if (!_subscriptions.TryGetValue(typeof(T), out tokens))
+            {
+                tokens = new List<MessageSubscriptionToken>();
+                _subscriptions.Add(typeof(T), tokens);
+                _receivingTypes.Clear();
+            }
+            tokens.Add(token);
             return token;
         }
 
@@ -31,7 +44,11 @@ namespace GalsaNia.Core.Messages
                 return;
             }
             token.Deactivate();
-            _subscriptions.Remove(token);
+            List<MessageSubscriptionToken> tokens;
+            if (_subscriptions.TryGetValue(token.MessageType, out tokens))
+            {
+                tokens.Remove(token);
+            }
         }
 
         public void Publish<T>(T message) where T : IMessage
@@ -40,11 +57,9 @@ namespace GalsaNia.Core.Messages
             {
                 return;
             }
-            Type type = message.GetType();
-            MessageSubscriptionToken[] current = _subscriptions.ToArray();
-            foreach (MessageSubscriptionToken token in current)
+            foreach (MessageSubscriptionToken token in Receivers(message.GetType()))
             {
-                if (token.IsActive && token.MessageType.IsAssignableFrom(type))
+                if (token.IsActive)
                 {
                     try
                     {
@@ -56,6 +71,24 @@ namespace GalsaNia.Core.Messages
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// The subscriptions a message of the type goes to, as they are now, in the order of subscription.
+        /// </summary>
+        private MessageSubscriptionToken[] Receivers(Type messageType)
+        {
+            Type[] types;
+            if (!_receivingTypes.TryGetValue(messageType, out types))
+            {
+                types = _subscriptions.Keys.Where(t => t.IsAssignableFrom(messageType)).ToArray();
+                _receivingTypes.Add(messageType, types);
+            }
+            if (types.Length == 1)
+            {
+                return _subscriptions[types[0]].ToArray();
+            }
+            return types.SelectMany(t => _subscriptions[t]).OrderBy(t => t.Sequence).ToArray();
         }
     }
 }

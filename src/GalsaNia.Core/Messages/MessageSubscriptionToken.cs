@@ -12,12 +12,18 @@ namespace GalsaNia.Core.Messages
         private readonly Action<IMessage> _deliver;
         private bool _active = true;
 
-        internal MessageSubscriptionToken(IMessageBus bus, Type messageType, Action<IMessage> deliver)
+        internal MessageSubscriptionToken(IMessageBus bus, Type messageType, Action<IMessage> deliver, long sequence)
         {
             _bus = bus;
             _messageType = messageType;
             _deliver = deliver;
+            Sequence = sequence;
         }
+
+        /// <summary>
+        /// The order of the subscription on its bus.
+        /// </summary>
+        internal long Sequence { get; private set; }
 
         public Type MessageType
         {
