@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using GalsaNia.Core.Application;
 using GalsaNia.Core.Messages;
+using GalsaNia.Core.Service;
 using Xunit;
 
 namespace Quatatia.Tests.Core
@@ -124,6 +125,47 @@ namespace Quatatia.Tests.Core
             Assert.True(second.IsInitialized);
             Assert.Equal(1, first.Pings);
             Assert.Equal(2, allInitialized);
+        }
+
+        public class Park : InitializableService
+        {
+            public Park(IMessageBus bus) : base(bus)
+            {
+            }
+
+            protected override void InitializeSelf()
+            {
+                IsInitializedSelf = true;
+            }
+
+            protected override void DeInitializeSelf()
+            {
+            }
+        }
+
+        [Fact]
+        public void ServicesTheLocatorActivatesAreBroughtUpByTheInitializer()
+        {
+            ServiceManager locator = new ServiceManager();
+            locator.Activated += o =>
+            {
+                if (o is IInitializable)
+                {
+                    locator.GetService<IInitializer>().RegisterInitializable((IInitializable)o, 0);
+                }
+            };
+            locator.RegisterSingleton<IInitializer, ApplicationInitializer>();
+            locator.RegisterSingleton<IUpdater, ApplicationUpdater>();
+            locator.RegisterSingleton<IMessageBus, MessageBus>();
+            locator.RegisterSingleton<Park, Park>();
+            locator.LoadServices();
+            int allInitialized = 0;
+            locator.GetService<IMessageBus>().Subscribe<AllInitializedMessage>(m => allInitialized++);
+
+            locator.GetService<IInitializer>().InitializeAll();
+
+            Assert.True(locator.GetService<Park>().IsInitialized);
+            Assert.Equal(1, allInitialized);
         }
     }
 }
