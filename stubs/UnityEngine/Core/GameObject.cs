@@ -165,6 +165,16 @@ namespace UnityEngine
                 }
                 return _transform;
             }
+            if (componentType.IsAbstract || !typeof(Component).IsAssignableFrom(componentType))
+            {
+                Debug.LogError("AddComponent: '" + componentType.Name + "' is not a component that can be added.");
+                return null;
+            }
+            if (componentType.IsDefined(typeof(DisallowMultipleComponent), true) && GetComponent(componentType) != null)
+            {
+                Debug.LogWarning("AddComponent: '" + name + "' already has a " + componentType.Name + ", which allows one only.");
+                return null;
+            }
             foreach (RequireComponent require in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {
                 foreach (Type needed in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
