@@ -50,6 +50,12 @@ namespace UnityEngine
             return false;
         }
 
+        /// <summary>A key by its name ("space", "a", "f12"...).</summary>
+        public static bool GetKeyDown(string name)
+        {
+            return false;
+        }
+
         public static bool GetKeyUp(KeyCode key)
         {
             return false;
