@@ -48,11 +48,37 @@ public static class Program
                     go.AddComponent(script);
                 }
             }
-            // the serialized fields of Bootstrap that the scene sets: its input modules
+            // Bootstrap's input modules
             GameObject events = GameObject.Find("EventSystem");
             Component bootstrap = GameObject.Find("Bootstrap").GetComponent(scripts[0].Last());
             bootstrap.GetType().GetField("TouchInput").SetValue(bootstrap, events.GetComponent(scripts[1][1]));
             bootstrap.GetType().GetField("MouseInput").SetValue(bootstrap, events.GetComponent(scripts[1][2]));
+            // the serialized fields the scene sets: each UI object a script names (canvases, overlays, the
+            // advisor's container) is an object of that name with that component; an overlay image has its own canvas
+            foreach (Component script in GameObject.FindObjectsOfType<Component>().Where(c => c.GetType().Assembly == game).ToArray())
+            {
+                // Unity deserializes a public list or array field as an empty one
+                foreach (FieldInfo field in script.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)
+                    .Where(f => f.GetValue(script) == null && (f.FieldType.IsArray || f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>))))
+                {
+                    field.SetValue(script, field.FieldType.IsArray ? Array.CreateInstance(field.FieldType.GetElementType(), 0) : Activator.CreateInstance(field.FieldType));
+                }
+                foreach (FieldInfo field in script.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)
+                    .Where(f => f.GetValue(script) == null && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType))))
+                {
+                    GameObject ui = GameObject.Find(field.Name) ?? create(field.Name);
+                    if (field.FieldType == typeof(GameObject))
+                    {
+                        field.SetValue(script, ui);
+                        continue;
+                    }
+                    if (field.FieldType == typeof(UnityEngine.UI.Image))
+                    {
+                        ui.AddComponent<Canvas>();
+                    }
+                    field.SetValue(script, ui.GetComponent(field.FieldType) ?? ui.AddComponent(field.FieldType));
+                }
+            }
         });
         Stopwatch clock = Stopwatch.StartNew();
         while (!PlayerLoop.QuitRequested && clock.Elapsed.TotalSeconds < seconds)
