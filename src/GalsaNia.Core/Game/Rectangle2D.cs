@@ -46,11 +46,6 @@ namespace GalsaNia.Core.Game
             get { return Width * Height; }
         }
 
-        public int Z2
-        {
-            get { return Z + Depth; }
-        }
-
         public void Reset(int x, int y, int width, int height, int z, int depth)
         {
             X = x;
@@ -86,12 +81,6 @@ namespace GalsaNia.Core.Game
             int xOverlap = Math.Min(X2, other.X2) - Math.Max(X, other.X);
             int yOverlap = Math.Min(Y2, other.Y2) - Math.Max(Y, other.Y);
             return (xOverlap >= 0 && yOverlap > 0) || (xOverlap > 0 && yOverlap >= 0);
-        }
-
-        /// <summary>The same area as a rectangle of the crowd simulation's plane.</summary>
-        public static implicit operator Vectrics.Rectangle2D(Rectangle2D rect)
-        {
-            return new Vectrics.Rectangle2D(rect.X, rect.Y, rect.Width, rect.Height);
         }
 
         public override bool Equals(object obj)

@@ -4,10 +4,8 @@ namespace GalsaNia.Quatatia.WebServices
 {
     using System;
     using System.Linq;
-    using GalsaNia.Core;
     using GalsaNia.Core.Messages;
     using GalsaNia.Core.Service;
-    using GalsaNia.Core.Util;
     using GalsaNia.Core.Utils;
     using GalsaNia.Core.WebServices;
     using GalsaNia.Core.WebServices.JsonRPC;
