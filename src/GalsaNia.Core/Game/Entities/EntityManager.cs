@@ -76,10 +76,6 @@ namespace GalsaNia.Core.Game.Entities
             foreach (var entity in removed)
             {
                 entity.Dispose();
-                if (entity.EntityManager == this)
-                {
-                    entity.EntityManager = null;
-                }
             }
         }
 

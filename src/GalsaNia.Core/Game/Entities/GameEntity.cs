@@ -38,7 +38,7 @@ namespace GalsaNia.Core.Game.Entities
             }
         }
 
-        /// <summary>The entity manager holding the entity (set when it is added, null after removal).</summary>
+        /// <summary>The entity manager the entity was added to.</summary>
         public IEntityManager EntityManager { get; set; }
 
         public ISpatialModule Spatial
