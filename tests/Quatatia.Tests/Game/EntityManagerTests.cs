@@ -47,6 +47,7 @@ namespace Quatatia.Tests.Game
             Assert.Same(animal, manager.GetEntity(animal.Id));
             Assert.Equal(new[] { animal }, manager.GetEntitiesOfType(GameEntityTypeZoo.ANIMALS));
             Assert.Equal(GameEntityTypeZoo.ENCLOSURES, manager.GetGameEntityType(enclosure));
+            Assert.Equal(GameEntityTypeZoo.UNKNOWN, manager.GetGameEntityType(new GameEntity()));
             Assert.Equal(new[] { animal, enclosure, ground }, manager.GetEntitiesAt(Cell.GetCell(5, 5)));
             Assert.Equal(new[] { ground }, manager.GetLayerEntitiesAt(Cell.GetCell(5, 5), "Ground"));
             Assert.Equal(new[] { animal, enclosure }, manager.GetNonGroundEntitiesAt(Cell.GetCell(5, 5)));

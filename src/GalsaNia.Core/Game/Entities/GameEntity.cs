@@ -28,13 +28,13 @@ namespace GalsaNia.Core.Game.Entities
         /// <summary>Unique within the running program.</summary>
         public long Id { get; private set; }
 
-        /// <summary>The kind of entity, from its ITemplateNameProviderModule (null if it has none).</summary>
+        /// <summary>The kind of entity, from its ITemplateNameProviderModule ("unknown" if it names none).</summary>
         public GameEntityType Type
         {
             get
             {
                 var provider = GetModule<ITemplateNameProviderModule>();
-                return provider == null ? null : provider.GameEntityType;
+                return provider == null || provider.GameEntityType == null ? GameEntityType.UNKNOWN : provider.GameEntityType;
             }
         }
 

@@ -6,6 +6,9 @@ namespace GalsaNia.Core.Game.Entities
     /// </summary>
     public class GameEntityType
     {
+        /// <summary>The type of an entity that does not name one (visitors ...); equal to the game's "unknown" type.</summary>
+        internal static readonly GameEntityType UNKNOWN = new GameEntityType("unknown");
+
         private readonly string _type;
 
         protected GameEntityType(string type)
