@@ -28,17 +28,17 @@ namespace GalsaNia.Core.Game.Entities
         /// <summary>Unique within the running program.</summary>
         public long Id { get; private set; }
 
-        /// <summary>The kind of entity, from its ITemplateNameProviderModule (null if it has none).</summary>
+        /// <summary>The kind of entity, from its ITemplateNameProviderModule ("unknown" if it names none).</summary>
         public GameEntityType Type
         {
             get
             {
                 var provider = GetModule<ITemplateNameProviderModule>();
-                return provider == null ? null : provider.GameEntityType;
+                return provider == null || provider.GameEntityType == null ? GameEntityType.UNKNOWN : provider.GameEntityType;
             }
         }
 
-        /// <summary>The entity manager holding the entity (set when it is added, null after removal).</summary>
+        /// <summary>The entity manager the entity was added to.</summary>
         public IEntityManager EntityManager { get; set; }
 
         public ISpatialModule Spatial
