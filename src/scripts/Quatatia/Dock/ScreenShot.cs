@@ -2,6 +2,8 @@ using UnityEngine;
 
 namespace GalsaNia.Quatatia.Helper
 {
+    using Input = UnityEngine.Input;
+
     class ScreenShot : MonoBehaviour
     {
         public int Counter;

@@ -6,6 +6,7 @@ using UnityEngine;
 
 namespace GalsaNia.Quatatia.Helper
 {
+    using Input = UnityEngine.Input;
 
     public class ReliableSwipeControl
     {
