@@ -34,13 +34,14 @@ namespace UnityEngine
 
         public override string ToString()
         {
-            return name + " (" + GetType().FullName + ")";
+            string shown = this is Component component ? component.name : name;
+            return shown + " (" + GetType().FullName + ")";
         }
 
         public override bool Equals(object other)
         {
             Object o = other as Object;
-            if (other != null && o == null)
+            if (other != null && ReferenceEquals(o, null))
             {
                 return false;
             }

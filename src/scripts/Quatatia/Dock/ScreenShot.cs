@@ -3,7 +3,6 @@ using UnityEngine;
 namespace GalsaNia.Quatatia.Helper
 {
     using Input = UnityEngine.Input;
-
     class ScreenShot : MonoBehaviour
     {
         public int Counter;
