@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using GalsaNia.Core.Application;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Util;
-using GalsaNia.Quatatia.Database;
+using GalsaNia.Core.WebServices;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
