@@ -9,6 +9,7 @@ using GalsaNia.Core.Util;
 using GalsaNia.Core.WebServices;
 using GalsaNia.Core.WebServices.JsonRPC;
 using GalsaNia.Quatatia.Helper;
+using GalsaNia.Quatatia.User.DataTransfer;
 using GalsaNia.Quatatia.WebServices.Batches;
 using GalsaNia.Quatatia.WebServices.DataTransfer;
 using Newtonsoft.Json.Linq;
@@ -143,7 +144,7 @@ namespace Quatatia.Tests.WebServices
         {
             string version = EncodingUtils.GetMd5Sum("1.0" + "LinuxPlayer" + "YOUR_GAME_VERSION_SALT");
             Assert.True((bool)Answer(new RpcCall(_user, "validateVersion"), version, string.Empty, "LinuxPlayer"));
-            Assert.Equal("1", (string)Answer(new RpcCall(_user, "loginAction"), "device-1", new Dictionary<string, object>())["Auth"]);
+            Assert.Equal("1", (string)Answer(new RpcCall(_user, "loginAction"), "device-1", new ClientLoginData { Platform = "LinuxPlayer", Logintype = ClientLoginData.LoginType.freshinstall })["Auth"]);
 
             var batch = new ExecutionBatch("batch_lazy");
             batch.AddBatchAction(new ExecutionBatchEntry { Target = new Command(), Data = new Dictionary<string, object>
