@@ -51,6 +51,7 @@ namespace GameServer
             _handlers["cleanEnclosure"] = d => Tend(d, "care_time");
             _handlers["playWithAnimals"] = d => Tend(d, "play_time");
             _handlers["collectWaste"] = CollectWaste;
+            _handlers["setLoginPassword"] = SetLogin;
         }
 
         public JToken ExecuteBatch(JArray batch, string batchId)
@@ -439,6 +440,26 @@ namespace GameServer
             }
             found.Remove();
             return Done();
+        }
+
+        /// <summary>
+        /// Renames the player's login, unless another user has the name (State "user_exists").
+        /// </summary>
+        private JObject SetLogin(JObject data)
+        {
+            string login = ((string)data["login"] ?? string.Empty).Trim();
+            bool taken = _state.Friends["users"].Any(u => string.Equals((string)u["login"], login, StringComparison.OrdinalIgnoreCase));
+            if (login.Length == 0 || taken)
+            {
+                return Done(new JObject { { "Success", false }, { "State", login.Length == 0 ? "invalid" : "user_exists" }, { "Username", login } });
+            }
+            _state.User["login"] = login;
+            _state.Account["login"] = login;
+            if (_state.User["Settings"] is JObject settings)
+            {
+                settings["username_validated"] = true;
+            }
+            return Done(new JObject { { "Success", true }, { "State", "ok" }, { "Username", login } });
         }
 
         private JObject SaveSettings(JObject data)
