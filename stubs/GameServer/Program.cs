@@ -32,7 +32,15 @@ namespace GameServer
             }
 
             var server = new Server(GameState.Load(dataDir));
-            server.Start(port);
+            try
+            {
+                server.Start(port);
+            }
+            catch (System.Net.HttpListenerException e)
+            {
+                Console.Error.WriteLine("GameServer: cannot listen on 127.0.0.1:" + port + ": " + e.Message);
+                return 1;
+            }
             Console.WriteLine("Game server stand-in listening on " + server.Url + " (data: " + dataDir + ")");
 
             var stop = new ManualResetEventSlim();
