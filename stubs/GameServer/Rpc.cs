@@ -306,14 +306,24 @@ namespace GameServer
 
         #region park, templates, localization
 
+        /// <summary>
+        /// The player's park, or the park of an accepted friend (friends.json "parks" by user id).
+        /// </summary>
         private JToken GetCompleteParkOfUser(JArray p)
         {
             var userId = p.Count > 0 ? (string)p[0] : null;
-            if (userId != null && userId != "0" && userId != _state.UserId && userId != (string)_state.User["payment_id"])
+            if (userId == null || userId == "0" || userId == _state.UserId)
             {
-                throw new RpcError(InvalidParams, "no park for user " + userId);
+                return new JObject { { "park", _state.Park.DeepClone() } };
             }
-            return new JObject { { "park", _state.Park.DeepClone() } };
+            bool friend = Relations.OfType<JObject>().Any(r => (string)Entry(r, false)["user_id"] == userId
+                && (int)Entry(r, false)["State"] == 3 && (int)Entry(r, true)["State"] == 3);
+            var park = _state.Friends["parks"] == null ? null : _state.Friends["parks"][userId];
+            if (!friend || park == null)
+            {
+                throw new RpcError(InvalidParams, "no park of user " + userId + " to visit");
+            }
+            return new JObject { { "park", park.DeepClone() } };
         }
 
         private JToken GetTemplates(JArray p)
