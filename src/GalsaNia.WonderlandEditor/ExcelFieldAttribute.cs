@@ -4,14 +4,12 @@ namespace GalsaNia.WonderlandEditor
 {
     /// <summary>
     /// Names the sheet and column of the game design tables a template field takes its values from,
-    /// e.g. [ExcelField("items", "identifier")]. A column may carry tags in brackets ("object_id [dont_import]").
+    /// e.g. [ExcelField("items", "identifier")]; a column may carry tags in brackets ("object_id [dont_import]").
     /// An optional field may stay empty (a condition on any item).
     /// </summary>
     [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field, AllowMultiple = false)]
     public class ExcelFieldAttribute : Attribute
     {
-        private const string DONT_IMPORT_TAG = "dont_import";
-
         public ExcelFieldAttribute(string sheet, string column, bool optional = false)
         {
             Sheet = sheet;
@@ -38,14 +36,6 @@ namespace GalsaNia.WonderlandEditor
                 int tagStart = Column.IndexOf('[');
                 return (tagStart < 0 ? Column : Column.Substring(0, tagStart)).Trim();
             }
-        }
-
-        /// <summary>
-        /// False when the column is tagged [dont_import]: it is read from the tables but not imported.
-        /// </summary>
-        public bool Import
-        {
-            get { return Column.IndexOf("[" + DONT_IMPORT_TAG + "]", StringComparison.Ordinal) < 0; }
         }
     }
 }

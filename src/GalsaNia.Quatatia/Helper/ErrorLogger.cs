@@ -18,11 +18,6 @@ namespace GalsaNia.Quatatia.Helper
             _service = service;
         }
 
-        public int ErrorCount
-        {
-            get { return _errorCount; }
-        }
-
         public void LogError(LogType type, string message)
         {
             _errorCount++;

@@ -46,7 +46,6 @@ namespace Quatatia.Tests.Model
 
             var field = (ExcelFieldAttribute)new PropertyContext("BoosterId").PropertyDescriptor.Attributes[typeof(ExcelFieldAttribute)];
             Assert.Equal("object_id", field.ColumnName);
-            Assert.False(field.Import);
         }
     }
 }
