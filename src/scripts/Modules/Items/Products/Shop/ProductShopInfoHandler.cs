@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using GalsaNia.Core.Application;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Util;
-using GalsaNia.Quatatia.Database;
+using GalsaNia.Core.WebServices;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
@@ -211,35 +211,35 @@ namespace GalsaNia.Quatatia.Modules.Items.Products.Shop {
                 EntityConstructionControl controle = null;
                 if(product.GetExtensionData<IConstructionPlan>().Category == ConstructionCategory.Animal)
                 {
-                    controle = new AnimalConstructionControl(product: product, buyProduct: buyItem, userProduct: userProduct );
+                    controle = new AnimalConstructionControl(product: product, buyItem, userProduct );
                 }
                 else if(product.GetExtensionData<IConstructionPlan>().Category == ConstructionCategory.EnclosureObject)
                 {
-                    controle = new EnclosureObjectConstructionControl(product: product, buyProduct: buyItem, userProduct: userProduct );
+                    controle = new EnclosureObjectConstructionControl(product: product, buyItem, userProduct );
                 }
                 else if(product.GetExtensionData<IConstructionPlan>().Category == ConstructionCategory.Building)
                 {
-                    controle = new BuildingConstructionControl(product: product, buyProduct: buyItem, userProduct: userProduct );
+                    controle = new BuildingConstructionControl(product: product, buyItem, userProduct );
                 }
                 else if(product.GetExtensionData<IConstructionPlan>().Category == ConstructionCategory.Decoration)
                 {
-                    controle = new DecorationConstructionControl(product: product, buyProduct: buyItem, userProduct: userProduct );
+                    controle = new DecorationConstructionControl(product: product, buyItem, userProduct );
                 }
                 else if(product.GetExtensionData<IConstructionPlan>().Category == ConstructionCategory.EnclosureDeco)
                 {
-                    controle = new EnclosureDecoConstructionControl(product: product, buyProduct: buyItem, userProduct: userProduct );
+                    controle = new EnclosureDecoConstructionControl(product: product, buyItem, userProduct );
                 }
                 else if(product.GetExtensionData<IConstructionPlan>().Category == ConstructionCategory.Ground)
                 {
-                    controle = new GroundConstructionControl(product: product, buyProduct: buyItem, userProduct: userProduct);
+                    controle = new GroundConstructionControl(product: product, buyItem, userProduct);
                 }
                 else if(product.GetExtensionData<IConstructionPlan>().Category == ConstructionCategory.Enclosure)
                 {
-                    controle = new EnclosureConstructionControl(product: product, buyProduct: buyItem, userProduct: userProduct);
+                    controle = new EnclosureConstructionControl(product: product, buyItem, userProduct);
                 }
                 else
                 {   
-                    controle = new EntityConstructionControl(product: product, buyProduct: buyItem, userProduct: userProduct);
+                    controle = new EntityConstructionControl(product: product, buyItem, userProduct);
                 }
                 
                 return controle;
