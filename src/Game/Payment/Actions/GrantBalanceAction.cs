@@ -113,7 +113,7 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Actions
 
         public ProductRarity GetRarity()
         {
-            return Currency == Currency.Premium ? ProductRarity.Legendary : ProductRarity.Default;
+            return Currency == Currency.Premium ? ProductRarity.legendary : ProductRarity.common;
         }
     }
 }
