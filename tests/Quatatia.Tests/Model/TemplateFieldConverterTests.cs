@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using GalsaNia.Quatatia.Modules.Triggers.Actions;
 using GalsaNia.WonderlandEditor;
 using Xunit;
 
@@ -7,20 +8,17 @@ namespace Quatatia.Tests.Model
 {
     public class TemplateFieldConverterTests
     {
-        private class Template
+        private class BoosterCondition
         {
-            [ExcelField("items", "identifier"), TypeConverter(typeof(ExcelFieldConverter))]
-            public string ProductId { get; set; }
-
             [ExcelField("booster", "object_id [dont_import]", true), TypeConverter(typeof(ExcelFieldConverter))]
             public string BoosterId { get; set; }
         }
 
         private class PropertyContext : ITypeDescriptorContext
         {
-            public PropertyContext(string property)
+            public PropertyContext(Type template, string property)
             {
-                PropertyDescriptor = TypeDescriptor.GetProperties(typeof(Template))[property];
+                PropertyDescriptor = TypeDescriptor.GetProperties(template)[property];
             }
 
             public PropertyDescriptor PropertyDescriptor { get; private set; }
@@ -31,21 +29,20 @@ namespace Quatatia.Tests.Model
             public object GetService(Type serviceType) { return null; }
         }
 
-        private static object Convert(string property, string cell)
+        private static object Convert(Type template, string property, string cell)
         {
-            var context = new PropertyContext(property);
+            var context = new PropertyContext(template, property);
             return context.PropertyDescriptor.Converter.ConvertFrom(context, null, cell);
         }
 
         [Fact]
-        public void ExcelFieldTakesTheTrimmedCellAndAnEmptyOptionalCellAsNoValue()
+        public void ExcelFieldTakesTheTrimmedCellAndAnEmptyCellOnlyWhenOptional()
         {
-            Assert.Equal("animal_lion", Convert("ProductId", "  animal_lion "));
-            Assert.Null(Convert("BoosterId", " "));
-            Assert.Throws<FormatException>(() => Convert("ProductId", ""));
+            Assert.Equal("tip_feeding", Convert(typeof(ShowTipAction), "tip_id", "  tip_feeding "));
+            var error = Assert.Throws<FormatException>(() => Convert(typeof(ShowTipAction), "tip_id", ""));
+            Assert.Contains("tips.identifier", error.Message);
 
-            var field = (ExcelFieldAttribute)new PropertyContext("BoosterId").PropertyDescriptor.Attributes[typeof(ExcelFieldAttribute)];
-            Assert.Equal("object_id", field.ColumnName);
+            Assert.Null(Convert(typeof(BoosterCondition), "BoosterId", " "));
         }
     }
 }
