@@ -1,6 +1,5 @@
 using System;
 using GalsaNia.Core.Service;
-using GalsaNia.Quatatia.Knime.Core.Managers.Interface;
 using GalsaNia.Quatatia.Modules.Decoration;
 using GalsaNia.Quatatia.Modules.Effects;
 using GalsaNia.Quatatia.Modules.Effects.Messages;
@@ -8,17 +7,14 @@ using GalsaNia.Quatatia.Modules.Extension.Commands;
 using GalsaNia.Quatatia.Modules.Hints;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Items.Products.Shop;
-using GalsaNia.Quatatia.Modules.Monetization;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Notifications.Scripts;
-using GalsaNia.Quatatia.Modules.Payment.Screens.PurchaseOfferNotification.Scripts;
 using GalsaNia.Quatatia.Modules.Shop.Scripts;
 using GalsaNia.Quatatia.Modules.Sound;
 using GalsaNia.Quatatia.Modules.Sound.Scripts;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Payment.Requests;
-using GalsaNia.Quatatia.Scripts.Components;
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.User.Level;
 using GalsaNia.Quatatia.ValueObjects.ExtensionData;
@@ -108,7 +104,7 @@ namespace GalsaNia.Quatatia.Modules.Shop.Notifications
 				case ShopItemLockedReason.InsufficientBalance:
 					BuyButtonText.text = Loca.Get("buy_locked_insufficient_balance");
 					break;
-				case ShopItemLockedReason.LevelToLow:
+				case ShopItemLockedReason.MinLevel:
 					BuyButtonText.text = Loca.Get("buy_locked_min_level");
 					break;
 			}
@@ -197,7 +193,7 @@ namespace GalsaNia.Quatatia.Modules.Shop.Notifications
 					var service = ServiceLocator.Instance.GetService<IBalanceProvider>();
 					_bus.Publish(service.ShowInsufficientAlert(_buyData.Item.Price, (uint)AmountPager.CurrentAmount, ((IPrice)_buyData.Item.Price).Currency == Currency.Default ? PaymentFailure.Soft : PaymentFailure.Premium));
 					break;
-				case ShopItemLockedReason.LevelToLow:
+				case ShopItemLockedReason.MinLevel:
 					_bus.Publish(new ShowTextMessage(this,
 						Loca.Get("shop_level_required_text", "level", _buyData.Item.MinLevel.ToString()),
 						Loca.Get("shop_level_required_title"), "icon_level"));
