@@ -50,13 +50,17 @@ namespace GalsaNia.Quatatia.User.Level
 			get { return _userLevel; }
 		}
 
-		public void GrantXp(int xp, Vector3 worldPos, bool visualize = true, bool onlyVisualize = false)
+		public void GrantXp(int xp, Vector3 worldPos, bool visualize = true, bool onlyVisualize = false, bool overrideRoutine = false)
 		{
 			if (visualize)
             {
 				var uiPosition = WorldGUIUtils.World2UIPosition(worldPos, "UI_Ingame");
 				MoveSpriteVisualEffect effect = new CollectEffect(IconUtils.GetIcon("icon_level"), (Vector3)uiPosition, LevelBar.Instance.XP_DROP_LOCATION, xp, true, "XPSparcleEffect");
-				if (!onlyVisualize)
+				if (!onlyVisualize && overrideRoutine)
+				{
+					Grant(xp);
+				}
+				else if (!onlyVisualize)
                 {
 					effect.SetOnDoneCallback(delegate ()
 					{

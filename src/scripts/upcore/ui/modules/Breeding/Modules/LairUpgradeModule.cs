@@ -47,7 +47,7 @@ namespace GalsaNia.Quatatia.Modules.Breeding.Modules
 				return;
 			}
 				
-			var notificationConfig = NotificationConfigBuilder.CreatePopupNotificationConfig (Loca.Get("confirm_upgrade_lair_title"), Loca.Get("confirm_upgrade_lair_text"), (INotification a) => StartUpgrade(nextUpgrade), nextUpgrade.Price, "icon_level_aufstieg", null, 
+			var notificationConfig = NotificationConfigBuilder.CreatePopupNotificationConfig (Loca.Get("confirm_upgrade_lair_title"), Loca.Get("confirm_upgrade_lair_text"), (INotification a) => StartUpgrade(nextUpgrade), new[] { nextUpgrade.Price }, "icon_level_aufstieg", null, 
 				"alert_button_yes");
 
 			_messageBus.Publish(new ShowPopupMessage(this, notificationConfig));
