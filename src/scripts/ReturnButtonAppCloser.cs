@@ -1,5 +1,6 @@
 using GalsaNia.Core.Game.Input;
 using GalsaNia.Core.Messages;
+using GalsaNia.Quatatia;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;

@@ -458,7 +458,7 @@ public class Bootstrap : UnityEngine.MonoBehaviour, ICoroutineStarter
 			{
 				if (!this._error && !this._attemptingRestart && this._wbPopupClosed && Time.unscaledTime - this._AbsentTime > Const.Get("absent_message_time"))
 				{
-					this._eventBus.Publish<ShowPopupMessage>(new ShowTextMessage(this, Loca.Get("welcome_back_popup_content", new string[0]), Loca.Get("welcome_back_popup_title", new string[0]), "icon_bestaetigen", null, true, new NotificationDelegate(this.OnWelcomeBackClosed)));
+					this._eventBus.Publish<ShowPopupMessage>(new ShowTextMessage(this, Loca.Get("welcome_back_popup_content", new string[0]), Loca.Get("welcome_back_popup_title", new string[0]), "icon_bestaetigen", null, true, new NotificationButton.NotificationDelegate(this.OnWelcomeBackClosed)));
 					this._wbPopupClosed = false;
 				}
 				this._eventBus.Publish<GameResumedMessage>(new GameResumedMessage(this));

@@ -2,6 +2,7 @@ using System;
 using GalsaNia.Core.Application;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
+using GalsaNia.Quatatia;
 using GalsaNia.Quatatia.Modules.Navigator.Messages;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Sound;

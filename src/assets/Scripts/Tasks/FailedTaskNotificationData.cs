@@ -17,7 +17,7 @@ namespace GalsaNia.Quatatia.Modules.Tasks.Scripts
         /// <summary>
         /// This delegate is called when the notification amount decreses.
         /// </summary>
-        public NotificationDelegate OnClose { get; set; }
+        public NotificationButton.NotificationDelegate OnClose { get; set; }
 
         public override PopupFlag DefaultPopupsFlags
         {

@@ -1,4 +1,5 @@
 using GalsaNia.Core.Messages;
+using GalsaNia.Quatatia;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Windows.Messages;
 using GalsaNia.Quatatia.Modules.Settings.Scripts;
@@ -16,6 +17,6 @@ public class SettingsButton : MonoBehaviour
 
     public void ShowSettingsWindow()
     {
-        _bus.Publish(new Navigate(this, typeof(InfoWindow), GalsaNia.Core.Game.System.Navigation.NavigateAction.Show, WindowMode.ShowOverlay));
+        _bus.Publish(new Navigate(this, typeof(InfoWindow), GalsaNia.Quatatia.NavigateAction.Show, WindowMode.ShowOverlay));
     }
 }

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Linq;
 using GalsaNia.Core.Camera;
 using GalsaNia.Core.Game.Input;
-using GalsaNia.Core.Game.System.Navigation;
+using GalsaNia.Quatatia;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Input.ContextMenu;

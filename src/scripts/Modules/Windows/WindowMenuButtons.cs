@@ -15,22 +15,22 @@ namespace GalsaNia.Quatatia.Modules.Windows.Scripts {
     {
         public void ShowInfos()
         {
-            ServiceLocator.Instance.GetService<IMessageBus>().Publish(new Navigate(this, typeof(InfoWindow), GalsaNia.Core.Game.System.Navigation.NavigateAction.Show, WindowMode.ShowOverlay, recordInBreadcrumb:false));
+            ServiceLocator.Instance.GetService<IMessageBus>().Publish(new Navigate(this, typeof(InfoWindow), GalsaNia.Quatatia.NavigateAction.Show, WindowMode.ShowOverlay, recordInBreadcrumb:false));
         }
 
         public void ShowSettings()
         {
-            ServiceLocator.Instance.GetService<IMessageBus>().Publish(new Navigate(this, typeof(SettingsWindow), GalsaNia.Core.Game.System.Navigation.NavigateAction.Show, WindowMode.ShowOverlay, recordInBreadcrumb: false));
+            ServiceLocator.Instance.GetService<IMessageBus>().Publish(new Navigate(this, typeof(SettingsWindow), GalsaNia.Quatatia.NavigateAction.Show, WindowMode.ShowOverlay, recordInBreadcrumb: false));
         }
 
         public void ShowCredits()
         {
-            ServiceLocator.Instance.GetService<IMessageBus>().Publish(new Navigate(this, typeof(CreditsWindow), GalsaNia.Core.Game.System.Navigation.NavigateAction.Show, WindowMode.ShowOverlay, recordInBreadcrumb: false));
+            ServiceLocator.Instance.GetService<IMessageBus>().Publish(new Navigate(this, typeof(CreditsWindow), GalsaNia.Quatatia.NavigateAction.Show, WindowMode.ShowOverlay, recordInBreadcrumb: false));
         }
 
         public void ShowNotifications()
         {
-            ServiceLocator.Instance.GetService<IMessageBus>().Publish(new Navigate(this, typeof(NotificationsWindow), GalsaNia.Core.Game.System.Navigation.NavigateAction.Show, WindowMode.ShowOverlay, recordInBreadcrumb: false));
+            ServiceLocator.Instance.GetService<IMessageBus>().Publish(new Navigate(this, typeof(NotificationsWindow), GalsaNia.Quatatia.NavigateAction.Show, WindowMode.ShowOverlay, recordInBreadcrumb: false));
         }
     }
 }

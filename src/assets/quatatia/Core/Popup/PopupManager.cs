@@ -4,18 +4,14 @@ using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.UIManagement;
 using GalsaNia.Quatatia.Modules.Windows;
 using GalsaNia.Quatatia.Modules.Windows.Messages;
+using GalsaNia.Quatatia;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using GalsaNia.Utils;
 using GalsaNia.Core.Messages;
-using GalsaNia.Quatatia.Communication;
 using System.Linq;
-using GalsaNia.Quatatia.Modules.Journey.Advisor;
-using GalsaNia.Poly;
 using GalsaNia.Core.Game.Input;
 using Assets.Quatatia.Modules.Notifications.Messages;
-using Assets.Quatatia.Modules.Notifications.Scripts;
 using System.Collections.Generic;
 
 public class PopupManager : MonoBehaviour, IUIProvider

@@ -9,7 +9,7 @@ namespace GalsaNia.Quatatia.Modules.Error
             get { return PopupPriority.PRIORITY_ERROR; }
         }
 
-		public NotificationDelegate OnClose {get;set;}
+		public NotificationButton.NotificationDelegate OnClose {get;set;}
 
         public string Icon { get; set; }
         public int FixedImageHeight { get; set; }

@@ -72,7 +72,7 @@ namespace GalsaNia.Quatatia.Modules.Notifications
             set;
         }
 
-        public NotificationDelegate OnClose
+        public NotificationButton.NotificationDelegate OnClose
         {
             get;
             set;

@@ -21,7 +21,7 @@ namespace GalsaNia.Quatatia.Modules.Items.Products
 
         public IUserProduct Product { get; set; }
         
-        public NotificationDelegate OnConfirmed { get; set; }
+        public NotificationButton.NotificationDelegate OnConfirmed { get; set; }
 
         public override WindowMode WindowMode
         {

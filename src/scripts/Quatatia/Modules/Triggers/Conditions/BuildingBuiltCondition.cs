@@ -70,14 +70,14 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Conditions
             if (product != null)
             {
                 WarehouseWindowAction action = new WarehouseWindowAction(product.ProductId);
-                _bus.Publish(new Core.Messages.Navigate(this, typeof(WarehouseWindow), Core.Messages.NavigateAction.Show, WindowMode.None, action, true, true, true));
+                _bus.Publish(new Navigate(this, typeof(WarehouseWindow), NavigateAction.Show, WindowMode.None, action, true, true, true));
             }
             else
             {
                 List<ShopCategory> categories = new List<ShopCategory>();
                 categories.Add(ShopCategoryUtil.GetCategory((BuildingType)SubType));
                 ShopWindowAction action = new ShopWindowAction(categories);
-                _bus.Publish(new Core.Messages.Navigate(this, typeof(ShopWindow), Core.Messages.NavigateAction.Show, WindowMode.ShowBalance | WindowMode.ShowAdvisor, action, true, true, true));
+                _bus.Publish(new Navigate(this, typeof(ShopWindow), NavigateAction.Show, WindowMode.ShowBalance | WindowMode.ShowAdvisor, action, true, true, true));
             }
         }
 

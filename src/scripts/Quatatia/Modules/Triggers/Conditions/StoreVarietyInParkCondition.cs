@@ -65,7 +65,7 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Conditions
             categories.Add(ShopCategory.Building);
             categories.Add(ShopCategory.Shop);
             ShopWindowAction action = new ShopWindowAction(categories);
-            _bus.Publish(new Core.Messages.Navigate(this, typeof(ShopWindow), Core.Messages.NavigateAction.Show, WindowMode.ShowBalance | WindowMode.ShowAdvisor, action, true, true, true));
+            _bus.Publish(new Navigate(this, typeof(ShopWindow), NavigateAction.Show, WindowMode.ShowBalance | WindowMode.ShowAdvisor, action, true, true, true));
         }
     }
 }

@@ -17,7 +17,7 @@ public abstract class AbstractNotification<T> : ViewModelBehavior, GalsaNia.Quat
 	public GameObject ButtonPrefab;
 	public GameObject GreenButtonPrefab;
     public GameObject NegativeButtonPrefab;
-	protected NotificationDelegate _onClose;
+	protected GalsaNia.Quatatia.Modules.Notifications.NotificationButton.NotificationDelegate _onClose;
 	protected List<GalsaNia.Quatatia.Modules.Notifications.NotificationButton> _buttons;
 	public int NotificationId { get; set; }
 	public MongoId Id { get; set; }

@@ -12,7 +12,7 @@ namespace GalsaNia.Quatatia.Modules.Notifications
                                                                 NotificationButton.NotificationDelegate OnConfirmed,
                                                                 IEnumerable<IBasePrice> prices,
                                                                 string icon = null,
-                                                                NotificationDelegate OnClose = null,
+                                                                NotificationButton.NotificationDelegate OnClose = null,
                                                                 string confirmationText = "alert_button_yes")
         {
             return new NotificationConfig(typeof(StandardNotification),

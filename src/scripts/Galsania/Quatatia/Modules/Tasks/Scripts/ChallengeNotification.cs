@@ -39,7 +39,7 @@ namespace GalsaNia.Quatatia.Modules.Tasks.Scripts
       get { return WindowMode.ShowOverlay; }
     }
     
-    public NotificationDelegate OnClose { get; set; }
+    public NotificationButton.NotificationDelegate OnClose { get; set; }
     public ITask Task { get; set; }
   }
 }

@@ -6,7 +6,7 @@ namespace GalsaNia.Quatatia.Modules.Notifications.Messages
     public class ShowTextMessage : ShowPopupMessage
     {
         public ShowTextMessage(object sender, string text, string title, string icon,
-            NotificationButton[] buttons = null, bool showInForeignPark = false, NotificationDelegate onClose = null): base(sender,
+            NotificationButton[] buttons = null, bool showInForeignPark = false, NotificationButton.NotificationDelegate onClose = null): base(sender,
             new NotificationConfig(typeof(StandardNotification),
                 buttons ?? new NotificationButton[]{
                     new NotificationButton(Loca.Get("alert_button_ok"), null, NotificationButtonType.Standard)

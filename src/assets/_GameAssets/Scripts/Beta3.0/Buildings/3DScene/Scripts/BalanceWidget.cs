@@ -1,5 +1,6 @@
 using System.Linq;
 using GalsaNia.Core.Messages;
+using GalsaNia.Quatatia;
 using GalsaNia.Quatatia.Messages;
 using GalsaNia.Quatatia.Modules.Mongo.VO;
 using GalsaNia.Quatatia.Modules.Notifications.Scripts;

@@ -212,7 +212,7 @@ namespace GalsaNia.Quatatia.Payment.Requests
             return new[] { new PriceAmount(_selectedPrice, _amount) };
         }
 
-        public void ShowConfirmationPopup(string title, string content, NotificationButton.NotificationDelegate OnConfirmed, string icon = null, NotificationDelegate OnClose = null, string buttonImage = "alert_button_yes")
+        public void ShowConfirmationPopup(string title, string content, NotificationButton.NotificationDelegate OnConfirmed, string icon = null, NotificationButton.NotificationDelegate OnClose = null, string buttonImage = "alert_button_yes")
         {
             if (!ValidatePrice())
                 return;

@@ -37,7 +37,7 @@ namespace GalsaNia.Quatatia.Modules.Employees.Commands
             _messageBus.Publish(new EmployeesChangedMessage(this));
         }
 
-        public void ShowConfirmationPopup(string title, string content, NotificationButton.NotificationDelegate OnConfirmed, string icon = null, NotificationDelegate OnClose = null, string confirmationText = "alert_button_yes")
+        public void ShowConfirmationPopup(string title, string content, NotificationButton.NotificationDelegate OnConfirmed, string icon = null, NotificationButton.NotificationDelegate OnClose = null, string confirmationText = "alert_button_yes")
         {
             NotificationConfig notificationConfig = NotificationConfigBuilder.CreatePopupNotificationConfig(title, content, OnConfirmed, null, icon, OnClose, confirmationText);
             _messageBus.Publish(new ShowPopupMessage(this, notificationConfig));

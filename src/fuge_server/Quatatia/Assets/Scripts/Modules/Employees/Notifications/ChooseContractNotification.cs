@@ -23,7 +23,7 @@ namespace GalsaNia.Quatatia.Modules.Employees.Notifications {
         public VOEmployeeTeamTemplate EmployeeTeamTemplate { get; set; }
         public VOEmployeeSlot EmployeeSlot { get; set; }
         public bool ExtendContract { get; set; }
-        public NotificationDelegate OnClose { get; set; }
+        public NotificationButton.NotificationDelegate OnClose { get; set; }
 
         public override WindowMode WindowMode {
             get { return WindowMode.ShowBalance; }

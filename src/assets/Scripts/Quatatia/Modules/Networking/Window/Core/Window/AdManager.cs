@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using GalsaNia.Core.Application;
 using GalsaNia.Core.Messages;
+using GalsaNia.Quatatia;
 using GalsaNia.Core.Service;
 using GalsaNia.Core.Util;
 using GalsaNia.Quatatia.Helper;

@@ -1,0 +1,4 @@
+namespace GalsaNia.Quatatia.Modules.Windows
+{
+    public delegate void WindowDelegate(BaseWindow window);
+}
