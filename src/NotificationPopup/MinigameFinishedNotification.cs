@@ -5,7 +5,6 @@ using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Notifications.Scripts;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Modules.Notifications;
-using GalsaNia.Quatatia.Park.Loader;
 using GalsaNia.Quatatia.Services;
 using System.Collections.Generic;
 using UnityEngine;

@@ -39,6 +39,14 @@ namespace GalsaNia.Quatatia.Helper
             get { return _components; }
         }
 
+        /// <summary>
+        /// The views of the items shown (as <see cref="Components"/>).
+        /// </summary>
+        public IEnumerable<TComp> DataProvider
+        {
+            get { return _components; }
+        }
+
         public void UpdateData(IEnumerable<TData> data)
         {
             List<TData> items = data != null ? data.ToList() : new List<TData>();

@@ -15,7 +15,7 @@ namespace GalsaNia.Quatatia.Helper
         /// </summary>
         public static Vector2 World2UIPosition(this Vector3 worldPosition, string canvasName = DEFAULT_CANVAS)
         {
-            Vector2 screen = WorldToScreen(worldPosition);
+            Vector2 screen = WorldToScreenPoint(worldPosition);
             float scale = CanvasScale(canvasName);
             return new Vector2(screen.x / scale, screen.y / scale);
         }
@@ -53,7 +53,10 @@ namespace GalsaNia.Quatatia.Helper
             return new Vector2(position.x, position.y);
         }
 
-        private static Vector2 WorldToScreen(Vector3 worldPosition)
+        /// <summary>
+        /// Where a world position is seen on screen, in pixels, through the main camera.
+        /// </summary>
+        public static Vector2 WorldToScreenPoint(Vector3 worldPosition)
         {
             Camera camera = Camera.main;
             if (camera == null)

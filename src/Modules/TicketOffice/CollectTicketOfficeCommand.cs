@@ -7,12 +7,9 @@ using GalsaNia.Quatatia.Modules.Commands;
 using GalsaNia.Quatatia.Modules.Effects;
 using GalsaNia.Quatatia.Modules.Effects.Interfaces;
 using GalsaNia.Quatatia.Modules.Effects.Messages;
-using GalsaNia.Quatatia.Modules.StatusMessage.Scripts.Utility;
 using GalsaNia.Quatatia.Modules.TicketOffice;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Payment;
-using GalsaNia.Quatatia.Tutorials.Params;
-using GalsaNia.WonderlandEditor.TranslationFile;
 using UnityEngine;
 
 namespace GalsaNia.Quatatia.Modules.TicketOffice

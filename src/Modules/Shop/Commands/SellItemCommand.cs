@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GalsaNia.Quatatia.Knime.Core.Managers.Interface;
 using GalsaNia.Quatatia.Modules.Effects;
 using GalsaNia.Quatatia.Modules.Effects.Interfaces;
 using GalsaNia.Quatatia.Modules.Effects.Messages;
@@ -8,11 +7,8 @@ using GalsaNia.Quatatia.Modules.Commands;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Items.Products.UserProductInfo;
 using GalsaNia.Quatatia.Modules.Mongo;
-using GalsaNia.Quatatia.Modules.Shop.Constructions;
 using GalsaNia.Quatatia.Modules.Shop.Messages;
 using GalsaNia.Quatatia.Payment;
-using GalsaNia.Quatatia.Quests.Objectives.ValueObjects;
-using GalsaNia.Quatatia.Quests.Types.ValueObjects;
 using GalsaNia.Quatatia.User.Level;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.ValueObjects.ExtensionData;

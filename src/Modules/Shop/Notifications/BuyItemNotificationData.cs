@@ -1,6 +1,5 @@
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Notifications;
-using GalsaNia.Quatatia.Modules.Payment.Screens.PurchaseOfferNotification.Scripts;
 using GalsaNia.Quatatia.Modules.Shop.Scripts;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Services;

@@ -1,6 +1,5 @@
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Notifications.Scripts;
-using GalsaNia.Quatatia.Modules.Payment.Screens.PurchaseOfferNotification.Scripts;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Services;
 using UnityEngine;

@@ -10,7 +10,6 @@ using GalsaNia.Quatatia.Modules.Windows;
 using GalsaNia.Quatatia.Modules.Windows.Messages;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Services;
-using GalsaNia.Quatatia.Services.Ui;
 using GalsaNia.Quatatia.User.Level;
 using GalsaNia.Quatatia.User.Messages;
 using Newtonsoft.Json.Linq;

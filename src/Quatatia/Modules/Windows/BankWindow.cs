@@ -5,7 +5,6 @@ using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Payment.Premium;
 using GalsaNia.Quatatia.Services;
-using GalsaNia.Quatatia.Services.Ui;
 using UnityEngine.UI;
 
 namespace GalsaNia.Quatatia.Modules.Windows

@@ -33,12 +33,12 @@ namespace GalsaNia.Quatatia.Modules.Tasks.Scripts
 
             if (NotificationTitle != null)
             {
-                NotificationTitle.text = data.Title;
+                NotificationTitle.text = _data.Title;
             }
 
             if (Text != null)
             {
-                Text.text = data.Content;
+                Text.text = _data.Content;
             }
         }
     }

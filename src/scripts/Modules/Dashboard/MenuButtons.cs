@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Linq;
-using GalsaNia.Core.Camera;
 using GalsaNia.Core.Game.Input;
 using GalsaNia.Quatatia;
 using GalsaNia.Core.Messages;
@@ -18,11 +17,9 @@ using GalsaNia.Quatatia.Modules.Settings.Scripts;
 using GalsaNia.Quatatia.Modules.Shop;
 using GalsaNia.Quatatia.Modules.Shop.Scripts;
 using GalsaNia.Quatatia.Modules.Tasks.Scripts;
-using GalsaNia.Quatatia.Modules.Tracking;
 using GalsaNia.Quatatia.Modules.Windows;
 using GalsaNia.Quatatia.Modules.Windows.Messages;
 using GalsaNia.Quatatia.Park;
-using GalsaNia.Quatatia.Park.Cell;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -3,7 +3,6 @@ using System;
 using GalsaNia.Core.Messages;
 using UnityEngine;
 using UnityEngine.UI;
-using MMGames.Core;
 
 namespace GalsaNia.Quatatia.Modules.Minigames
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 
-using GalsaNia.Quatatia.Assets.Scripts.Helper.Texture;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Notifications.Scripts;
 using GalsaNia.Quatatia.Modules.Shop;

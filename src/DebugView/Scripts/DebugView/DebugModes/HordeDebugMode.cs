@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Scripts.Game.Combat;
-using Assets.Scripts.Game.Games;
 using Assets.Scripts.Motion;
 using Horde;
 using Horde.Game;

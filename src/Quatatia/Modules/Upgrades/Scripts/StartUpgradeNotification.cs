@@ -1,7 +1,6 @@
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Items.Products.Scripts;
-using GalsaNia.Quatatia.Modules.Items.Products.Warehouses;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Scripts;
 using GalsaNia.Quatatia.Modules.Upgrades.Commands;
@@ -15,9 +14,7 @@ using GalsaNia.Quatatia.Modules.Items;
 using System.Collections.Generic;
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.Modules.Sound;
-using GalsaNia.Quatatia.Modules.ParkBoni;
 using GalsaNia.Core.Service;
-using GalsaNia.Quatatia.Modules.Task;
 
 namespace GalsaNia.Quatatia.Modules.Upgrades.Scripts
 {

@@ -5,7 +5,6 @@ using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Park;
 using UnityEngine;
 using UnityEngine.UI;
-using GalsaNia.Quatatia.Park.Extensions.Upgrade;
 using GalsaNia.Quatatia.Services;
 
 namespace GalsaNia.Quatatia.Modules.Upgrades.Scripts

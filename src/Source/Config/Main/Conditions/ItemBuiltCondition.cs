@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using GalsaNia.Core.Service;
-using GalsaNia.Quatatia.Assets;
 using GalsaNia.Quatatia.Modules.Construction;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Shop.Scripts;
@@ -9,7 +8,6 @@ using GalsaNia.Quatatia.Modules.Items.Warehouse.Scripts;
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.Modules.Triggers.Conditions.Generation;
 using GalsaNia.Quatatia.ValueObjects;
-using GalsaNia.Quatatia.Modules.Triggers.Logic;
 using Newtonsoft.Json;
 using UnityEngine;
 using GalsaNia.WonderlandEditor;

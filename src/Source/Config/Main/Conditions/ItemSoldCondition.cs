@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using GalsaNia.Core.Service;
-using GalsaNia.Quatatia.Assets;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.Modules.Shop.Scripts;

@@ -12,9 +12,7 @@ using GalsaNia.Core.Service;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Util;
 
-using GalsaNia.Quatatia.Config;
 using GalsaNia.Quatatia.Modules.Hints;
-using GalsaNia.Quatatia.Modules.Messages;
 using GalsaNia.Quatatia.Modules.Settings;
 using GalsaNia.Quatatia.Modules.Shop;
 using GalsaNia.Quatatia.Park;

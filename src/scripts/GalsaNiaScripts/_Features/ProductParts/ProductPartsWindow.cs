@@ -7,7 +7,6 @@ using GalsaNia.Quatatia.Modules.Hints;
 using GalsaNia.Quatatia.Modules.Items.Crafting;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Items.Products.Convertibles;
-using GalsaNia.Quatatia.Modules.Items.Products.Crafting;
 using GalsaNia.Quatatia.Modules.Items.Products.Scripts;
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.Modules.Items.Warehouse.Scripts;

@@ -1,13 +1,11 @@
 using System.Linq;
 using Assets.Scripts.Motion;
-using Assets.Scripts.Park.Utility;
 using GalsaNia.Core.Game;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Game.Entities.Modules;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Util;
 using GalsaNia.Scripts.Motion;
-using GalsaNia.Scripts.Park.Enclosures;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Effects;
 using GalsaNia.Quatatia.Modules.Effects.Messages;

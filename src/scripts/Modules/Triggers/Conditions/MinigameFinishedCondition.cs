@@ -2,19 +2,13 @@ using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Game.Entities.Modules;
 using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia.Helper;
-using GalsaNia.Quatatia.Modules.Effects.Scripts;
 using GalsaNia.Quatatia.Modules.Friends.Scripts;
 using GalsaNia.Quatatia.Modules.Minigames;
-using GalsaNia.Quatatia.Modules.Triggers.TaskModules;
 using GalsaNia.Quatatia.Services;
-using GalsaNia.Quatatia.Staff.Messages;
-using GalsaNia.Quatatia.Staff.Scripts;
 using GalsaNia.Quatatia.Park.EntityModules;
 using Newtonsoft.Json;
 using System.ComponentModel;
 using GalsaNia.Core.Application;
-using GalsaNia.Quatatia.Modules.Floatie.Messages;
-using GalsaNia.Quatatia.Modules.Floatie.Scripts;
 using UnityEngine;
 
 namespace GalsaNia.Quatatia.Modules.Triggers.Conditions

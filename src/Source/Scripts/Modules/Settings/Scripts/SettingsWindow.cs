@@ -8,8 +8,6 @@ using GalsaNia.Quatatia.Modules.Sound;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.User;
 using GalsaNia.Core.Service;
-using GalsaNia.Core.Cutscenes;
-using GalsaNia.Quatatia.Modules.Location.Messages;
 
 namespace GalsaNia.Quatatia.Modules.Settings.Scripts
 {

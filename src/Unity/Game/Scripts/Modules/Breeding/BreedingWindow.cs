@@ -7,7 +7,6 @@ using GalsaNia.Quatatia.Modules.Breeding.Messages;
 using GalsaNia.Quatatia.Modules.Hints;
 using GalsaNia.Quatatia.Modules.Windows;
 using GalsaNia.Quatatia.Services;
-using GalsaNia.Quatatia.UI;
 using UnityEngine.UI;
 
 namespace GalsaNia.Quatatia.Modules.Breeding.Scripts

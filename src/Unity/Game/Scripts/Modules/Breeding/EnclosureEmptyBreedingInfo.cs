@@ -6,10 +6,7 @@ using GalsaNia.Quatatia.Modules.Animals.Park;
 using GalsaNia.Quatatia.Modules.Enclosures;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Notifications.Scripts;
-using GalsaNia.Quatatia.Modules.Notifications.Visualization;
-using GalsaNia.Quatatia.Modules.PopUps;
 using GalsaNia.Quatatia.Services;
-using GalsaNia.Quatatia.UI;
 using UnityEngine;
 using UnityEngine.UI;
 

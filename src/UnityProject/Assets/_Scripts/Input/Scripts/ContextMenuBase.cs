@@ -6,7 +6,6 @@ using GalsaNia.Quatatia.Input.ContextMenu;
 
 
 using GalsaNia.Quatatia.DataBinding;
-using GalsaNia.Core.DataBinding;
 
 using GalsaNia.Core.Messages;
 

@@ -12,7 +12,6 @@ using GalsaNia.Quatatia.Modules.Notifications.Scripts;
 using GalsaNia.Quatatia.Modules.Enclosures;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.User.Level;
-using GalsaNia.Quatatia.Park.Input;
 using GalsaNia.Scripts.UI;
 
 namespace GalsaNia.Quatatia.Modules.Animals.Needs {

@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GalsaNia.Quatatia.Helper;
-using GalsaNia.Quatatia.Services.Net;
 using GalsaNia.Quatatia.Services;
 
 namespace GalsaNia.Quatatia.Modules.LoginReward {

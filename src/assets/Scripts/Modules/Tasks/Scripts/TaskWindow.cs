@@ -1,12 +1,9 @@
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Helper;
-using GalsaNia.Quatatia.Scripts.UI;
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.Modules.Windows;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
-using GalsaNia.Quatatia.Modules.ZooLevel.Scripts;
-using GalsaNia.Quatatia.Modules.Scene;
 using GalsaNia.Quatatia.Modules.Hints;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Modules.Tasks.Challenges;

@@ -1,4 +1,3 @@
-using Assets.Scripts.Input;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Construction;
 using GalsaNia.Quatatia.Modules.EnclosureObjects;

@@ -3,8 +3,6 @@ using System.Linq;
 using GalsaNia.Core.Messages;
 
 using GalsaNia.Quatatia.Helper;
-using GalsaNia.Quatatia.Modules.Inventory;
-using GalsaNia.Quatatia.Modules.Generic.MVC;
 using GalsaNia.Quatatia.Modules.Hints;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;

@@ -5,7 +5,6 @@ using Assets.Quatatia.Modules.Windows;
 using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Input.ContextMenu;
-using GalsaNia.Quatatia.Modules.Gamefield.Messages;
 using GalsaNia.Quatatia.Modules.Hints;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Mongo;

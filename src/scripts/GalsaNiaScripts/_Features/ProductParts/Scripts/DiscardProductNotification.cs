@@ -4,14 +4,10 @@ using GalsaNia.Scripts.Components;
 using System.Linq;
 using GalsaNia.Quatatia.Modules.Items.Products.Scripts;
 using GalsaNia.Quatatia.Services;
-using GalsaNia.Quatatia.Modules.Assets;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Items.Products;
-using GalsaNia.Quatatia.Modules.Constructions;
-using GalsaNia.Quatatia.Modules.Constructions.Data;
 using GalsaNia.Quatatia.Modules.Shop;
-using GalsaNia.Quatatia.Modules.Items.Products.Construction;
 
 namespace GalsaNia.Quatatia.Modules.Items.Products
 {

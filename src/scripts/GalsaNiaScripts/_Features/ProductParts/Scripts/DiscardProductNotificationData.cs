@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using GalsaNia.Quatatia.Modules.Notifications;
-using GalsaNia.Quatatia.Modules.Items.Products.Construction;
 
 namespace GalsaNia.Quatatia.Modules.Items.Products
 {

@@ -4,8 +4,6 @@ using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.Modules.Statistics;
 using GalsaNia.Quatatia.Modules.Triggers.Conditions.Generation;
 using Newtonsoft.Json;
-using GalsaNia.Quatatia.Modules.Triggers.Persistence;
-using GalsaNia.Quatatia.Modules.Triggers.Rewards;
 using GalsaNia.WonderlandEditor;
 using System.ComponentModel;
 using GalsaNia.Quatatia.Modules.Items.Products;

@@ -6,7 +6,6 @@ using GalsaNia.Quatatia;
 using GalsaNia.Quatatia.Modules.Construction;
 using GalsaNia.Quatatia.Modules.Animals;
 using GalsaNia.Quatatia.Modules.Enclosures;
-using GalsaNia.Quatatia.Modules.Fenceposts;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Items.Warehouse.Scripts;
 using GalsaNia.Quatatia.Modules.Mongo;

@@ -22,6 +22,7 @@ public abstract class AbstractNotification<T> : ViewModelBehavior, GalsaNia.Quat
 	public int NotificationId { get; set; }
 	public MongoId Id { get; set; }
 	protected GalsaNia.Quatatia.Modules.Notifications.INotificationData bnn;
+	protected T _data;
 	private Animator _animator;
 	protected bool IsOpen { get{ return _animator.GetBool("IsOpen"); } set{ _animator.SetBool("IsOpen", value); } }
 
@@ -103,6 +104,7 @@ public abstract class AbstractNotification<T> : ViewModelBehavior, GalsaNia.Quat
 	public void SetData(GalsaNia.Quatatia.Modules.Notifications.INotificationData data)
 	{
 		bnn = data;
+		_data = (T) data;
 		this.ProcessData((T) data);
 	}
 

@@ -2,7 +2,7 @@ using System;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia.Input.ContextMenu;
-using GalsaNia.Quatatia.Input.Scripts.ContextMenuButton;
+using GalsaNia.Quatatia.Input.Scripts;
 using GalsaNia.Quatatia.Modules.Pins;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.Buildings;
@@ -11,18 +11,12 @@ using GalsaNia.Quatatia.Park.Simulation;
 using GalsaNia.Quatatia.Services;
 using System.Collections.Generic;
 using System.Linq;
-using GalsaNia.Quatatia.Park.EntityModules.Interaction;
-using GalsaNia.Quatatia.Modules.Animals.Simulation;
 using GalsaNia.Quatatia.Helper;
-using GalsaNia.Quatatia.Park.EntityModules.Properties;
 using GalsaNia.Quatatia.Modules.Sound;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Enclosures;
-using GalsaNia.Quatatia.Park.Buildings.Entrances;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Commands;
-using GalsaNia.Quatatia.Modules.Construction.Commands;
-using GalsaNia.Quatatia.Modules.Skins.Messages;
 
 namespace GalsaNia.Quatatia.Modules.Breeding
 {

@@ -5,15 +5,12 @@ using UnityEngine;
 
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Helper;
-using GalsaNia.Quatatia.Modules.Inventory;
-using GalsaNia.Quatatia.Modules.Dressup;
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.Modules.Windows;
 using GalsaNia.Quatatia.Modules.ZooLevel;
 using GalsaNia.Quatatia.Modules.Hints;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
-using GalsaNia.Quatatia.Scripts.UI;
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Modules.Tasks.Challenges;

@@ -17,7 +17,6 @@ using GalsaNia.Quatatia.Modules.Employees.Modules;
 using GalsaNia.Quatatia.Modules.Employees.Notifications;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Mongo;
-using GalsaNia.Quatatia.Modules.Navigation;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.PathNetwork;

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 
 using UnityEngine.UI;
-using GalsaNia.Scripts.UI.Images;
 using GalsaNia.Scripts.UI;
 using GalsaNia.Quatatia.Modules.ToolTips;
 

@@ -1,16 +1,12 @@
 using GalsaNia.Quatatia.Modules.Achievements;
 using GalsaNia.Quatatia.Modules.Effects;
 using GalsaNia.Quatatia.Modules.Hints;
-using GalsaNia.Quatatia.Modules.Hints.Messages;
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.Modules.Notifications;
-using GalsaNia.Quatatia.Modules.TWO_D;
-using GalsaNia.Quatatia.Modules.WindowManagement;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.User;
 using GalsaNia.Quatatia.User.Level;
-using GalsaNia.Quatatia.Util;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;

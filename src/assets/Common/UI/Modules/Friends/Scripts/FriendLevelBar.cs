@@ -1,4 +1,3 @@
-using GalsaNia.Quatatia.Modules.Text;
 using UnityEngine;
 using UnityEngine.UI;
 using Text = UnityEngine.UI.Text;

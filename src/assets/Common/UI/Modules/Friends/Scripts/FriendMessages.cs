@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using GalsaNia.Quatatia.DI;
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Friends.Messages;

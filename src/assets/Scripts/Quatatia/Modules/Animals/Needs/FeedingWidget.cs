@@ -9,11 +9,8 @@ using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.Modules.Windows.Messages;
 using UnityEngine;
 using System;
-using GalsaNia.Quatatia.Motion;
 using GalsaNia.Quatatia.Modules.Hints;
 using GalsaNia.Quatatia.Modules.Notifications;
-using GalsaNia.Quatatia.Modules.Analytics;
-using GalsaNia.Quatatia.Modules.Analytics.Messages;
 using System.Linq;
 using GalsaNia.Quatatia.Modules.Animals.Needs.Food;
 

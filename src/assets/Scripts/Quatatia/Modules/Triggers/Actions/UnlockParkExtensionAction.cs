@@ -1,13 +1,9 @@
 using Newtonsoft.Json;
-using GalsaNia.Quatatia.Modules.Animal.Template;
 using GalsaNia.Quatatia.Modules.Extension;
-using GalsaNia.Quatatia.Modules.Messages;
 using GalsaNia.Quatatia.Modules.Statistics;
 using GalsaNia.Quatatia.Modules.ToolTips;
 using GalsaNia.Quatatia.Services;
-using GalsaNia.Quatatia.Modules.ToolTips.Triggers;
 using GalsaNia.Quatatia.Modules.Triggers.Actions.ToolTip;
-using GalsaNia.Quatatia.Modules.Environment;
 using GalsaNia.Core.Game;
 using GalsaNia.Core.Service;
 using System;
@@ -17,8 +13,6 @@ using UnityEngine;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Notifications;
-using GalsaNia.NG.Unity;
-using GalsaNia.Quatatia.Modules.Notifications.Campaign;
 using GalsaNia.WonderlandEditor;
 using GalsaNia.Core.Messages;
 

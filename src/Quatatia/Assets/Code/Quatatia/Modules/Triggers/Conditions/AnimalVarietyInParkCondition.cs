@@ -7,7 +7,6 @@ using GalsaNia.Quatatia.Modules.Animals.Park;
 using GalsaNia.Quatatia.Modules.Enclosures;
 using GalsaNia.Quatatia.Modules.Shop;
 using GalsaNia.Quatatia.Modules.Shop.Scripts;
-using GalsaNia.Quatatia.Modules.Triggers.Categories;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.User;

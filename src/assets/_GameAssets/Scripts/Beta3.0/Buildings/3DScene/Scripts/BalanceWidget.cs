@@ -1,8 +1,6 @@
 using System.Linq;
 using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia;
-using GalsaNia.Quatatia.Messages;
-using GalsaNia.Quatatia.Modules.Mongo.VO;
 using GalsaNia.Quatatia.Modules.Notifications.Scripts;
 using GalsaNia.Quatatia.Modules.ToolTips;
 using GalsaNia.Quatatia.Modules.Windows;
@@ -12,7 +10,6 @@ using GalsaNia.Quatatia.User.Level;
 using GalsaNia.Quatatia.Helper;
 using UnityEngine;
 using UnityEngine.UI;
-using GalsaNia.Quatatia.Game.Scripts;
 using GalsaNia.Quatatia.Payment.Messages;
 using GalsaNia.Quatatia.Payment.Premium;
 using GalsaNia.Core.Service;

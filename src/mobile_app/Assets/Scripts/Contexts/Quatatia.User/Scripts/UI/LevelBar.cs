@@ -8,7 +8,6 @@ namespace GalsaNia.Quatatia.User.Scripts
 	using GalsaNia.Quatatia.User.Level;
 	using System;
 	using GalsaNia.Quatatia.Modules.Notifications.Messages;
-	using GalsaNia.Quatatia.Modules.Tutorial;
 	using GalsaNia.Quatatia.User.Messages;
 	using GalsaNia.Quatatia.Modules.Notifications;
 	using GalsaNia.Quatatia.Modules.ToolTips;

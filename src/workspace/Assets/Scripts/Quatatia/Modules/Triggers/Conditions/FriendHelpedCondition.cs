@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using GalsaNia.Quatatia.Core.BusinessFramework;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Friends.Scripts;
 using GalsaNia.Quatatia.Modules.Triggers.Conditions.Generation;

@@ -1,6 +1,5 @@
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Achievements;
-using GalsaNia.Quatatia.Modules.Datamanager;
 using GalsaNia.Quatatia.Modules.Triggers.Conditions.Generation;
 using GalsaNia.Quatatia.Services;
 using Newtonsoft.Json;

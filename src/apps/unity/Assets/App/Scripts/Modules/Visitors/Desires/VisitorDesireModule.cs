@@ -9,7 +9,6 @@ using GalsaNia.Quatatia.Modules.Shop.Scripts;
 using GalsaNia.Quatatia.Modules.Visitors.Mood;
 using GalsaNia.Quatatia.Modules.Visitors.Movement;
 using GalsaNia.Quatatia.Park;
-using GalsaNia.Quatatia.Park.Components;
 using GalsaNia.Quatatia.Park.EntityModules;
 using GalsaNia.Quatatia.Park.Simulation;
 using GalsaNia.Quatatia.Services;

@@ -5,7 +5,6 @@ using System.ComponentModel;
 using GalsaNia.WonderlandEditor;
 using GalsaNia.Quatatia.Modules.Construction;
 using GalsaNia.Quatatia.Modules.Items.Products;
-using GalsaNia.Quatatia.Modules.Sales;
 using GalsaNia.Quatatia.Modules.Shop.Scripts;
 using GalsaNia.Quatatia.Modules.Windows;
 using GalsaNia.Quatatia.Input;
