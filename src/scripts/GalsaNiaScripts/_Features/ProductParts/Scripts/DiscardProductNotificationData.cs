@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using GalsaNia.Quatatia.Modules.Notifications;
-using GalsaNia.Quatatia.Modules.Items.Products.Construction;
 
 namespace GalsaNia.Quatatia.Modules.Items.Products
 {
@@ -21,7 +20,7 @@ namespace GalsaNia.Quatatia.Modules.Items.Products
 
         public IUserProduct Product { get; set; }
         
-        public NotificationDelegate OnConfirmed { get; set; }
+        public NotificationButton.NotificationDelegate OnConfirmed { get; set; }
 
         public override WindowMode WindowMode
         {

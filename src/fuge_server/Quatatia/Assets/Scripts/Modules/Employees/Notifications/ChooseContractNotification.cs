@@ -7,7 +7,6 @@ using GalsaNia.Quatatia.Modules.Employees.Messages;
 using GalsaNia.Quatatia.Modules.Employees.Scripts;
 using GalsaNia.Quatatia.Modules.Items;
 using GalsaNia.Quatatia.Modules.Items.Products;
-using GalsaNia.Quatatia.Modules.Items.Products.Messages;
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Payment;
@@ -23,7 +22,7 @@ namespace GalsaNia.Quatatia.Modules.Employees.Notifications {
         public VOEmployeeTeamTemplate EmployeeTeamTemplate { get; set; }
         public VOEmployeeSlot EmployeeSlot { get; set; }
         public bool ExtendContract { get; set; }
-        public NotificationDelegate OnClose { get; set; }
+        public NotificationButton.NotificationDelegate OnClose { get; set; }
 
         public override WindowMode WindowMode {
             get { return WindowMode.ShowBalance; }
