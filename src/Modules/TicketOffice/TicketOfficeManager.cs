@@ -73,7 +73,7 @@ namespace GalsaNia.Quatatia.Modules.TicketOffice
 
         private void OnParkReceived(ParkMessage msg)
         {
-            if (msg.Park.ParkType != ParkType.News)
+            if (msg.Park.ParkType != ParkType.Main)
                 return;
 
             if (_ticketOffice == null)

@@ -2,6 +2,7 @@ using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Game;
 using GalsaNia.Scripts.Motion;
 using GalsaNia.Quatatia.Park.EntityModules;
+using GalsaNia.Quatatia.Modules.Enclosures;
 using System;
 using System.Linq;
 using UnityEngine;

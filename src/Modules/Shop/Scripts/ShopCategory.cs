@@ -7,7 +7,7 @@ using GalsaNia.Quatatia.Park;
 namespace GalsaNia.Quatatia.Modules.Shop
 {
     public static class ShopCategoryUtil {
-		public static ShopCategory GetCategory(EnclosureType enclosureType)
+		public static ShopCategory GetCategory(this EnclosureType enclosureType)
 		{
 			switch (enclosureType)
 			{
@@ -53,23 +53,23 @@ namespace GalsaNia.Quatatia.Modules.Shop
 		{
 			switch (buildingType)
 			{
-				case (BuildingType.BREEDING):
+				case BuildingType t when t == BuildingType.BREEDING:
 					return ShopCategory.Feature;
 				
-				case (BuildingType.EMPLOYEE):
+				case BuildingType t when t == BuildingType.EMPLOYEE:
 					return ShopCategory.Feature;
 
-				case (BuildingType.STORE):
+				case BuildingType t when t == BuildingType.STORE:
 					return ShopCategory.Shop;
 
-				case (BuildingType.TICKET_OFFICE):
+				case BuildingType t when t == BuildingType.TICKET_OFFICE:
 					// currently there is no category for that
 					return ShopCategory.None;
 
-				case (BuildingType.TRADE):
+				case BuildingType t when t == BuildingType.TRADE:
 					return ShopCategory.Feature;
 
-				case (BuildingType.WASTE_BIN):
+				case BuildingType t when t == BuildingType.WASTE_BIN:
 					return ShopCategory.Wastebin;
 
 				default:

@@ -9,6 +9,7 @@ namespace GalsaNia.Quatatia.Park {
         Drinking,
         Feeding,
         Toy,
-        Lair
+        Lair,
+        Cleaning
     }
 }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using GalsaNia.Quatatia.Modules.Agents;
 using GalsaNia.Quatatia.Modules.Animals.Modules;
+using GalsaNia.Quatatia.Modules.Enclosures;
 using GalsaNia.Quatatia.Modules.Enclosures.Modules;
 using GalsaNia.Core.Game.Entities;
 using UnityEngine;

@@ -126,7 +126,7 @@ namespace GalsaNia.Quatatia.Modules.Breeding
 
         private void OnParkReceived(ParkMessage msg)
         {
-            if (msg.Park.ParkType != ParkType.Current)
+            if (msg.Park.ParkType != ParkType.Main)
             {
                 return;
             }

@@ -10,7 +10,7 @@ namespace GalsaNia.Quatatia.Modules.Visitors.Purchase
         }
         
         public StoreType PurchaseType { get; private set; }
-        public Park.VisitorData Visitor { get; set; }
+        public VisitorData Visitor { get; set; }
         public int Steps { get; set; }
         public bool Dispose { get; set; }
         public bool Purchased { get; set; }

@@ -3,6 +3,7 @@ using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Upgrades;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Services;
+using GalsaNia.Quatatia.ValueObjects;
 using GalsaNia.WonderlandEditor;
 using Newtonsoft.Json;
 using System.ComponentModel;
