@@ -7,7 +7,6 @@ using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Shop;
 using GalsaNia.Quatatia.Modules.Shop.Scripts;
 using GalsaNia.Quatatia.Services;
-using GalsaNia.Quatatia.Window.Windows;
 using Newtonsoft.Json;
 
 namespace GalsaNia.Quatatia.Modules.Employees

@@ -6,7 +6,6 @@ using GalsaNia.Core.Game;
 using GalsaNia.Core.Resources;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Enclosures.Rendering;
-using GalsaNia.Quatatia.Modules.Enclosures.Resources;
 using GalsaNia.Quatatia.Park;
 using System.Linq;
 

@@ -2,7 +2,6 @@ namespace GalsaNia.Assets.Scripts.Actors
 {
 	using System;
 	using GalsaNia.Unity.AnimationSystem;
-	using Path = Assets.Scripts.PathSystem.Path;
 	using UnityEngine;
 
 	public enum MotionState

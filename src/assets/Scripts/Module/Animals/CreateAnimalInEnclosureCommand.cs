@@ -16,7 +16,6 @@ using GalsaNia.Quatatia.Modules.Enclosures;
 using GalsaNia.Quatatia.Modules.Construction;
 using GalsaNia.Quatatia.Modules.Enclosures.Modules;
 using GalsaNia.Quatatia.Modules.Statistics;
-using GalsaNia.Quatatia.Modules.Inventory;
 using GalsaNia.Quatatia.Modules.Commands;
 using Assets.Scripts.Motion;
 using GalsaNia.Quatatia.Modules.Items.Products.UserProductInfo;

@@ -8,7 +8,6 @@ using GalsaNia.Core.Game.Input;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Core.Util;
-using GalsaNia.Quatatia.Modules.Analytics.Scripts;
 using GalsaNia.Quatatia.Modules.Animals;
 using GalsaNia.Quatatia.Modules.Enclosures.Commands;
 using GalsaNia.Quatatia.Modules.Enclosures.Modules;
@@ -17,14 +16,10 @@ using GalsaNia.Quatatia.Modules.Effects.Messages;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Items.Products.UserProductInfo;
 using GalsaNia.Quatatia.Modules.Items.Warehouse.Scripts;
-using GalsaNia.Quatatia.Modules.Items.Warehouse.Scripts.UserProductActionStrategies;
 using GalsaNia.Quatatia.Modules.Mongo;
-using GalsaNia.Quatatia.Modules.Offer;
-using GalsaNia.Quatatia.Modules.Offer.VO;
 using GalsaNia.Quatatia.Modules.Pins;
 using GalsaNia.Quatatia.Modules.Shop;
 using GalsaNia.Quatatia.Modules.Shop.Scripts;
-using GalsaNia.Quatatia.Params;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.Commands;
 using GalsaNia.Quatatia.Services;
@@ -35,7 +30,6 @@ using UnityEngine;
 
 namespace GalsaNia.Quatatia.Modules.Enclosures
 {
-    using Input = UnityEngine.Input;
     public class AttractAnimalsInputMode : InputMode, IPinProvider
     {
         private EnclosureStageModule _stage;
@@ -227,7 +221,7 @@ namespace GalsaNia.Quatatia.Modules.Enclosures
 
         public Vector3 GetPinPosition()
         {
-            var pos = Input.mousePosition;
+            var pos = UnityEngine.Input.mousePosition;
             pos.z = 2;
             pos = Camera.main.ScreenToWorldPoint(pos);
             return pos;

@@ -4,8 +4,6 @@ using GalsaNia.Core.Game.Entities;
 using GalsaNia.Scripts.Motion;
 using UnityEngine;
 using Vectrics;
-using GalsaNia.Quatatia.Entities;
-using GalsaNia.Quatatia.Modules.Animals.Vo;
 using GalsaNia.Quatatia.Park.EntityModules;
 using GalsaNia.Quatatia.Services;
 

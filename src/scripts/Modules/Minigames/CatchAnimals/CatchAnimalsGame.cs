@@ -16,7 +16,6 @@ using GalsaNia.Quatatia.Modules.Visitors;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.EntityModules;
 using GalsaNia.Quatatia.Park.Factories;
-using GalsaNia.Quatatia.Staff.StaffModules.JobModules;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

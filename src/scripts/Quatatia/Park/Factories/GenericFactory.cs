@@ -3,7 +3,6 @@ namespace GalsaNia.Quatatia.Park.Factories
   using System;
   using System.Collections.Generic;
   using System.Linq;
-  using Assets.Quatatia.Park.Factories;
   using GalsaNia.Core.Game.Entities;
   using GalsaNia.Core.Game.Entities.Modules;
   using GalsaNia.Core.Messages;

@@ -26,7 +26,7 @@ namespace GalsaNia.Quatatia.Park.Factories
       return _gameObjectDefinitions[id];
     }
 
-    public GameEntity CreateEntity(string id, string layerName)
+    public GameEntity CreateEntity(string id, string layerName = "GameObject")
     {
       var entity = new GameEntity();
       entity.Renderer = new MeshRenderModule(_messageBus);

@@ -16,7 +16,6 @@ using GalsaNia.Quatatia.Modules.Enclosures.Extensions;
 using GalsaNia.Quatatia.Modules.Enclosures.Scripts;
 using GalsaNia.Quatatia.Modules.EnclosureObjects;
 using GalsaNia.Quatatia.Modules.Items.Products.UserProductInfo;
-using GalsaNia.Quatatia.Modules.Items.Products.Instances;
 using GalsaNia.Quatatia.Modules.Items.Products.Shop;
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.Modules.Notifications;

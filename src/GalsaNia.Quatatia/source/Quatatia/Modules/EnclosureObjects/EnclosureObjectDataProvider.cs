@@ -4,7 +4,6 @@ using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Input.ContextMenu;
 using GalsaNia.Quatatia.Input.Scripts;
-using GalsaNia.Quatatia.Modules.Analytics;
 using GalsaNia.Quatatia.Modules.Animals.Needs.Care;
 using GalsaNia.Quatatia.Modules.EnclosureObjects.Commands;
 using GalsaNia.Quatatia.Modules.Enclosures;

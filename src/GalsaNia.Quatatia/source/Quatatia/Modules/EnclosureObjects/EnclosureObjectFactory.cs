@@ -25,7 +25,6 @@ using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.User.Level;
 using GalsaNia.Quatatia.WebServices.Batches;
 using GalsaNia.Quatatia.Modules.Agents;
-using GalsaNia.Extensions;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Animals.Needs;
 using GalsaNia.Quatatia.Modules.Animals.Park;
@@ -77,7 +76,7 @@ namespace GalsaNia.Quatatia.Modules.EnclosureObjects
             base.AddModules(entity, template, data, gameObjectDefinition);
 
             entity.AddModule(new EnclosureObjectPlacableModule(entity, _messageBus, _breedingManager, _balanceProvider));
-            entity.AddModule(new EntityPlacementModule(_inputManager, showPlacementArea: true, messageBus: _messageBus, cellMargin: 1));
+            entity.AddModule(new EntityPlacementModule(_inputManager, true, _messageBus, 1));
             PinModule pinModule = new PinModule(_messageBus, _instanceManager, PinPosition.Default);
             entity.AddModule(pinModule);
             var dataProvider = new EnclosureObjectDataProvider(entity, template, data, _executionBatchManager, _messageBus, _unlockManger);

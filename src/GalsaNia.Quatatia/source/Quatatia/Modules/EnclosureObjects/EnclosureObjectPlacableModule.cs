@@ -6,7 +6,6 @@ using GalsaNia.Quatatia.Modules.Agents;
 using GalsaNia.Quatatia.Modules.Animals.Needs;
 using GalsaNia.Quatatia.Modules.Animals.Park;
 using GalsaNia.Quatatia.Modules.Animals.Modules;
-using GalsaNia.Quatatia.Modules.Animals.View;
 using GalsaNia.Quatatia.Modules.Breeding;
 using GalsaNia.Quatatia.Modules.Enclosures;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
@@ -17,7 +16,6 @@ using Horde;
 using Assets.Scripts.Motion;
 using UnityEngine;
 using Horde.Game.Influence.External;
-using GalsaNia.Extensions;
 using GalsaNia.Quatatia.Modules.Enclosures.Modules;
 
 namespace GalsaNia.Quatatia.Modules.EnclosureObjects

@@ -1,7 +1,6 @@
 using GalsaNia.Core.Game.Entities;
 using System;
 using GalsaNia.Quatatia.Modules.Agents;
-using GalsaNia.Quatatia.Modules.PathNetwork.Animations;
 using UnityEngine;
 using GalsaNia.Unity.AnimationSystem;
 

@@ -19,7 +19,6 @@ using GalsaNia.Core.Debugging;
 using UnityEngine;
 using GalsaNia.Quatatia.Park.Messages;
 using GalsaNia.Quatatia.Park;
-using GalsaNia.Quatatia.Modules.Staff.Gardeners;
 
 namespace GalsaNia.Quatatia.Modules.Visitors
 {

@@ -3,8 +3,6 @@ using Horde;
 using GalsaNia.Core.Game;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Game.Entities.Modules;
-using GalsaNia.Quatatia.Game.Components;
-using GalsaNia.Quatatia.Modules.Animals.Components;
 using Vectrics;
 
 namespace GalsaNia.Quatatia.Modules.Enclosures.Modules

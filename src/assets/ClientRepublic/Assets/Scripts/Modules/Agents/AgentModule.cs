@@ -52,6 +52,10 @@ namespace GalsaNia.Quatatia.Modules.Agents
 
         #region Constructors and Destructors
 
+        public AgentModule(params IAgentBehaviour[] behaviours) : this((IEnumerable<IAgentBehaviour>)behaviours)
+        {
+        }
+
         public AgentModule(IEnumerable<IAgentBehaviour> behaviours)
         {
             this._behaviours = new Dictionary<string, List<IAgentBehaviour>> { { STATE_DEFAULT, new List<IAgentBehaviour>(behaviours) } };
@@ -264,7 +268,7 @@ namespace GalsaNia.Quatatia.Modules.Agents
             }
         }
 
-        public void WaitForInteraction(bool waiting)
+        public void WaitForInteraction(bool waiting = true)
         {
             this._waitingForInteraction = waiting;
             if (waiting)

@@ -11,7 +11,6 @@ using GalsaNia.Quatatia.Modules.Waste.Entities;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.Messages;
 using GalsaNia.Quatatia.User;
-using GalsaNia.Quatatia.Utils;
 using GalsaNia.Quatatia.ValueObjects;
 using GalsaNia.Quatatia.WebServices;
 using GalsaNia.Quatatia.WebServices.DataTransfer;

@@ -6,7 +6,6 @@ using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Payment.Requests;
 using GalsaNia.Quatatia.Modules.Animals.Park;
-using GalsaNia.Extensions;
 using GalsaNia.Quatatia.User.Level;
 
 namespace GalsaNia.Quatatia.Modules.Animals.Needs.Food

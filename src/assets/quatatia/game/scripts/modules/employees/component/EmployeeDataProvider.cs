@@ -1,16 +1,12 @@
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
-using GalsaNia.Quatatia.Analytics;
-using GalsaNia.Quatatia.Animations;
 using GalsaNia.Quatatia.Input;
-using GalsaNia.Quatatia.Modules.Analytics.Commands;
 using GalsaNia.Quatatia.Modules.Employees.Commands;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Pins;
 using GalsaNia.Quatatia.Modules.Sound;
 using GalsaNia.Quatatia.Park;
-using GalsaNia.Quatatia.Park.Automation.Modules;
 using GalsaNia.Quatatia.Park.Buildings;
 using GalsaNia.Quatatia.Park.EntityModules;
 using GalsaNia.Quatatia.Park.Simulation;
@@ -25,12 +21,6 @@ using GalsaNia.Core.Tween.Tweens;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Animals.Scripts;
 using GalsaNia.Quatatia.Modules.Enclosures;
-using GalsaNia.Quatatia.Modules.Search;
-using GalsaNia.Quatatia.Modules.Search.Messages;
-using GalsaNia.Quatatia.Modules.SmartPhone.Commands;
-using GalsaNia.Quatatia.Modules.SmartPhone.Messages;
-using GalsaNia.Quatatia.Modules.Tutorials;
-using GalsaNia.Quatatia.Scripts.Modules.Attention;
 
 namespace GalsaNia.Quatatia.Modules.Employees
 {

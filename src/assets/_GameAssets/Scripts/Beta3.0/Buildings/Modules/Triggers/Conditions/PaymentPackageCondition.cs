@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Linq;
 using GalsaNia.Quatatia.Payment.Premium;
-using GalsaNia.Quatatia.Messages;
 using GalsaNia.Quatatia.Payment;
 using Newtonsoft.Json;
 using GalsaNia.Core.Service;
