@@ -3,6 +3,7 @@ namespace GalsaNia.Quatatia.Modules.Avatar
     using GalsaNia.Core.Game.Entities;
     using GalsaNia.Core.Service;
     using GalsaNia.Scripts.Rendering;
+    using GalsaNia.Quatatia.Modules.Animals.Park;
     using GalsaNia.Quatatia.Park;
     using GalsaNia.Quatatia.Resource;
     using UnityEngine;

@@ -12,7 +12,6 @@ using GalsaNia.Quatatia.Park.Scripts;
 using GalsaNia.Unity.AnimationSystem;
 using GalsaNia.Quatatia.Park.EntityModules;
 using Assets.Quatatia.Park.Messages;
-using Quatatia.Park.EntityFactory;
 
 internal class EntityRenderComponent : MonoBehaviour, IUpdatable
 {

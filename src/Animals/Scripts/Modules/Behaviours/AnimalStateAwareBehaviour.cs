@@ -19,7 +19,7 @@ namespace GalsaNia.Quatatia.Modules.Animals.Behaviours
 
         public void FillQueue(Queue<IBehaviourJob> AnimationJobs, GameEntity Owner, float dtime, IAgentController ctrl)
         {
-            if (_animalData.AnimalMood == AnimalDataProvider.MoodState.Dead && _animationModule.Controller.CurrentStateName != "sad")
+            if (_animalData.AnimalMood == AnimalDataProvider.MoodState.Sad && _animationModule.Controller.CurrentStateName != "sad")
             {
                 AnimationJobs.Enqueue(new ChangeStateJob("sad"));
             }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Messages;
 using GalsaNia.Unity.AnimationSystem;
-using GalsaNia.Quatatia.Module;
 using GalsaNia.Quatatia.Modules.Attachment.Messages;
 using GalsaNia.Quatatia.Resource;
 using UnityEngine;

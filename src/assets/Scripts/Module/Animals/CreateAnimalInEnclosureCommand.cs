@@ -108,7 +108,7 @@ namespace GalsaNia.Quatatia.Modules.Animals
             {
                 foreach (GameEntity animal in existingAnimals)
                 {
-                    animal.GetModule<AgentModule>().AddBehaviourJob(new SpecialAnimationJob("default_happy", null), true);
+                    animal.GetModule<AgentModule>().AddBehaviourJob(new SpecialAnimationJob("default_happy"), true);
                 }
             }
             else

@@ -59,7 +59,7 @@ namespace GalsaNia.Quatatia.Modules.Shop
         /// <param name="draggedItem">The dragged item.</param>
         /// <param name="buyItem">if set to <c>true</c> [buy item].</param>
         /// <returns>The constructionControle or null, if the item is not a construction item</returns>
-        EntityConstructionControl GetConstructionControle(IShopItem item, object draggedItem, bool buyItem);
+        EntityConstructionControl GetConstructionControle(IShopItem item, object draggedItem = null, bool buyItem = true);
 
         /// <summary>
         /// Gets the item.

@@ -63,7 +63,7 @@ namespace GalsaNia.Quatatia.Modules.Visitors.Mood
         {
             bool showingPin;
             switch (newValue) {
-                case MoodType.SingleHi:
+                case MoodType.Happy:
                     showingPin = ShowMoodPin(reason, newValue, true);
                     Owner.GetModule<AgentModule>().AddBehaviourJob(new SpecialAnimationJob("default_happy"), false);
                     break;

@@ -15,7 +15,7 @@ namespace GalsaNia.Quatatia.Modules.Animals.Needs.Food
         private EnclosureNeedFoodModule _module;
 
         public AccelerateFeedingRequest(EnclosureNeedFoodModule module)
-            : base(CalcPrice(), value: 1)
+            : base(CalcPrice(), 1)
         {
             _module = module;
         }

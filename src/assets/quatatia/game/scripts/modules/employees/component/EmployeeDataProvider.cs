@@ -16,8 +16,6 @@ using GalsaNia.Quatatia.WebServices;
 using GalsaNia.Quatatia.WebServices.Batches;
 using UnityEngine;
 using System.Linq;
-using GalsaNia.Core.Tween;
-using GalsaNia.Core.Tween.Tweens;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Animals.Scripts;
 using GalsaNia.Quatatia.Modules.Enclosures;
@@ -123,7 +121,7 @@ namespace GalsaNia.Quatatia.Modules.Employees
 
         }
 
-        private void OnExpiredPopupClose(Notifications.INotification notification)
+        private void OnExpiredPopupClose(GalsaNia.Quatatia.Modules.Notifications.INotification notification)
         {
             _popupOpen = false;
         }
