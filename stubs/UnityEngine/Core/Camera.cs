@@ -99,13 +99,33 @@ namespace UnityEngine
         Nothing = 4
     }
 
+    /// <summary>A texture a camera renders into: nothing is rendered, its size and format are kept.</summary>
     public class RenderTexture : Texture
     {
-        public RenderTexture(int width, int height, int depth)
+        public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
         {
             this.width = width;
             this.height = height;
+            this.depth = depth;
+            this.format = format;
         }
+
+        public int depth { get; private set; }
+
+        public RenderTextureFormat format { get; private set; }
+
+        /// <summary>Creates the texture; as no graphics device is behind it, that always succeeds.</summary>
+        public bool Create()
+        {
+            return true;
+        }
+    }
+
+    public enum RenderTextureFormat
+    {
+        ARGB32 = 0,
+        Depth = 1,
+        Default = 7
     }
 
     public struct Ray

@@ -59,6 +59,16 @@ namespace UnityEngine.EventSystems
 
     public abstract class BaseInputModule : UIBehaviour
     {
+        /// <summary>Called when the module becomes the event system's active one; the module then
+        /// selects what was selected before (with no device read, there is nothing else to set up).</summary>
+        public virtual void ActivateModule()
+        {
+            EventSystem system = EventSystem.current;
+            if (system != null)
+            {
+                system.SetSelectedGameObject(system.currentSelectedGameObject);
+            }
+        }
     }
 
     public abstract class BaseRaycaster : UIBehaviour
