@@ -68,6 +68,19 @@ namespace GalsaNia.Quatatia
         public bool Cancellable { get; private set; }
 
         /// <summary>
+        /// Whether the window is shown with the advisor.
+        /// </summary>
+        public bool ShowAdvisor
+        {
+            get { return (Mode & WindowMode.ShowAdvisor) != 0; }
+        }
+
+        /// <summary>
+        /// Whether an open context menu is closed by this navigation.
+        /// </summary>
+        public bool HideContextMenu { get; set; } = true;
+
+        /// <summary>
         /// The window shown for this navigation, set by the navigator.
         /// </summary>
         public BaseWindow WindowInstance { get; set; }

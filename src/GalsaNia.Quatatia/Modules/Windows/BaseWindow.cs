@@ -36,6 +36,14 @@ namespace GalsaNia.Quatatia.Modules.Windows
         /// </summary>
         public virtual void OnCloseClicked()
         {
+            OnClosed();
+        }
+
+        /// <summary>
+        /// Closes this window (the navigator closes it if it may close).
+        /// </summary>
+        protected void OnClosed()
+        {
             _bus.Publish(new Navigate(this, GetType(), NavigateAction.Close));
         }
 

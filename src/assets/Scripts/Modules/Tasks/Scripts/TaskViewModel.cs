@@ -6,36 +6,19 @@ using UnityEngine.UI;
 
 using GalsaNia;
 using GalsaNia.Core.Service;
-using GalsaNia.Core.Context;
-using GalsaNia.Core.Bus;
-using GalsaNia.Core.UI;
-using GalsaNia.Core.Asset;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Scripts.UI;
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.Modules;
 using GalsaNia.Quatatia.Modules.Sound;
-using GalsaNia.Quatatia.Modules.Scene;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
-using GalsaNia.Quatatia.Scripts.UI.Interface.Basics;
-using GalsaNia.Quatatia.Modules.DynamicScene.Basics;
-using GalsaNia.Quatatia.Modules.DynamicScene.Basics.Events;
-using GalsaNia.Quatatia.Modules.Dressup;
-using GalsaNia.Quatatia.Modules.Analytics;
-using GalsaNia.Quatatia.Modules.Player;
-using GalsaNia.Quatatia.Modules.Payment;
 using GalsaNia.Quatatia.Modules.Windows;
-using GalsaNia.Quatatia.Modules.Inventory;
-using GalsaNia.Quatatia.Modules.Inspect;
-using GalsaNia.Quatatia.Modules.DynamicScene;
 using GalsaNia.Quatatia.Modules.Triggers.Actions;
 using GalsaNia.Quatatia.Modules.Triggers.Conditions;
 using GalsaNia.Quatatia.Modules.ZooLevel;
-using GalsaNia.Quatatia.Modules.Windows.Update;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Modules.Tasks.Challenges;
-using GalsaNia.Quatatia.Modules.Steam;
 using GalsaNia.Quatatia.Modules.Mongo;
 
 

@@ -1,6 +1,5 @@
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Helper;
-using GalsaNia.Quatatia.Modules.Messages;
 using GalsaNia.Quatatia.Modules.Sound;
 using GalsaNia.Quatatia.Modules.Windows.Messages;
 using System;
@@ -34,7 +33,7 @@ namespace GalsaNia.Quatatia.Modules.Hints
         }
 
         private void OnNavigate(Navigate msg) {
-            if (msg.Action == NavigationTransitionType.HUD && !msg.ShowAdvisor) {
+            if (msg.Action == NavigateAction.Show && !msg.ShowAdvisor) {
                 Hide();
             } else {
                 Show();

@@ -6,7 +6,6 @@ using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Pins;
 using GalsaNia.Quatatia.Modules.Upgrades;
 using GalsaNia.Quatatia.Modules.Visitors.Mood;
-using GalsaNia.Quatatia.Modules.Visitors.Purchase.Commands;
 using GalsaNia.Quatatia.Modules.Visitors.Scripts;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.Commands;

@@ -1,7 +1,5 @@
 using System;
 using GalsaNia.Core.Application;
-using GalsaNia.Core.Config;
-using GalsaNia.Core.Events;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Input.ContextMenu;
@@ -158,7 +156,7 @@ namespace GalsaNia.Quatatia.Input.Scripts
 
         private void OnNavigate(Navigate navigate)
         {
-            if(navigate.Action == NavigationAction.Zoomed && navigate.HideContextMenu)
+            if(navigate.Action == NavigateAction.Show && navigate.HideContextMenu)
             {
                 Hide(null, true);
             }

@@ -2,7 +2,6 @@ using GalsaNia.Core.Service;
 using GalsaNia.Core.Messages;
 using UnityEngine;
 using UnityEngine.UI;
-using Navigate = Messages.Navigate;
 using GalsaNia.Quatatia.Payment.Messages;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Modules.Events;
