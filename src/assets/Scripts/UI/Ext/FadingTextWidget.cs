@@ -1,4 +1,3 @@
-using GalsaNia.Quatatia.Modules.Messages;
 using System;
 using UnityEngine;
 
@@ -36,7 +35,7 @@ namespace GalsaNia.Scripts.UI
 
 	        GameObject go = (GameObject)Instantiate(
                                     prefab,
-                                    layer == FadingTextSortLayer.Default ? Container : OverlayContainer,
+                                    layer == FadingTextSortLayer.Ingame ? Container : OverlayContainer,
                                     false);
 
             FadingText fadingText = go.GetComponentInChildren<FadingText>();

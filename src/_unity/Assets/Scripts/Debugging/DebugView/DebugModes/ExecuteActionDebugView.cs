@@ -109,7 +109,7 @@ namespace Assets.Scripts.Debugging.DebugView.DebugModes
                 GUILayout.EndVertical();
             }
             
-           if (GUILayout.Button("Execute Action", BUTTON_STYLE) && _selectedIndex > -1)
+           if (GUILayout.Button("Execute Action", GalsaNia.Code.Scripts.DebugView.DebugView.BUTTON_STYLE) && _selectedIndex > -1)
            {
                var commandHandler = new ExecuteActionCommandHandler(_selectedAction);
                var command = new DebugCommand(commandHandler);
