@@ -5,13 +5,11 @@ namespace GalsaNia.Quatatia.Modules.Windows.Scripts
 {
     /// <summary>
     /// The story shown on the loading screen to a new player: its pages one after another, each for
-    /// <see cref="PageDuration"/> seconds; at the end the loading screen is told (<see cref="LoadingScreen.OnIntroFinished"/>).
+    /// <see cref="PageDuration"/> seconds; at the end the loading screen it sits in is told (its OnIntroFinished).
     /// Finishing it early (the player skips) hides it without telling.
     /// </summary>
     public class LoadingIntro : MonoBehaviour
     {
-        public LoadingScreen LoadingScreen;
-
         public GameObject[] Pages = new GameObject[0];
 
         public float PageDuration = 4f;
@@ -46,11 +44,8 @@ namespace GalsaNia.Quatatia.Modules.Windows.Scripts
             }
             _running = null;
             ShowPage(-1);
+            SendMessageUpwards("OnIntroFinished", null, SendMessageOptions.DontRequireReceiver);
             gameObject.SetActive(false);
-            if (LoadingScreen != null)
-            {
-                LoadingScreen.OnIntroFinished();
-            }
         }
 
         private void ShowPage(int index)
