@@ -5,29 +5,17 @@ using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Cache;
-using GalsaNia.Quatatia.Modules.Focus;
 using GalsaNia.Quatatia.Modules.Commands;
 using GalsaNia.Quatatia.Modules.Construction;
 using GalsaNia.Quatatia.Modules.Items.Products;
-using GalsaNia.Quatatia.Modules.Loading;
 using GalsaNia.Quatatia.Modules.Notifications;
-using GalsaNia.Quatatia.Modules.Shops;
-using GalsaNia.Quatatia.Modules.Storage;
-using GalsaNia.Quatatia.Modules.Worlds;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Services;
-using GalsaNia.Quatatia.Utilities;
-using GalsaNia.WonderlandEditor.TranslationFile;
 using UnityEngine;
-using GalsaNia.Quatatia.Effects;
-using GalsaNia.Quatatia.Park.Tamagotchi;
 using GalsaNia.Quatatia.Modules.Visitors;
-using GalsaNia.Quatatia.Modules.VisitorsSimulation.EventTypes;
 using GalsaNia.Core.DataStructures;
-using GalsaNia.Quatatia.Modules.Tracking;
 using System.Runtime.Remoting.Messaging;
-using GalsaNia.Quatatia.Modules.StatusMessage.Scripts.Utility;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.TicketOffice;
 using GalsaNia.Quatatia.Park.Messages;
@@ -73,7 +61,7 @@ namespace GalsaNia.Quatatia.Modules.TicketOffice
 
         private void OnParkReceived(ParkMessage msg)
         {
-            if (msg.Park.ParkType != ParkType.News)
+            if (msg.Park.ParkType != ParkType.Main)
                 return;
 
             if (_ticketOffice == null)

@@ -14,12 +14,9 @@ using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
-using GalsaNia.Quatatia.Modules.Player;
 using GalsaNia.Quatatia.Modules.PushNotifications;
 using GalsaNia.Quatatia.Modules.Settings;
 using GalsaNia.Quatatia.Modules.Shop;
-using GalsaNia.Quatatia.Modules.Skins;
-using GalsaNia.Quatatia.Modules.Skins.Breeding.Scripts;
 using GalsaNia.Quatatia.Modules.Statistics;
 using GalsaNia.Quatatia.Modules.Templates;
 using GalsaNia.Quatatia.Park;
@@ -126,7 +123,7 @@ namespace GalsaNia.Quatatia.Modules.Breeding
 
         private void OnParkReceived(ParkMessage msg)
         {
-            if (msg.Park.ParkType != ParkType.Current)
+            if (msg.Park.ParkType != ParkType.Main)
             {
                 return;
             }
