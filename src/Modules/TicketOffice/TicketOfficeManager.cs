@@ -14,8 +14,6 @@ using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Services;
 using UnityEngine;
 using GalsaNia.Quatatia.Modules.Visitors;
-using GalsaNia.Core.DataStructures;
-using System.Runtime.Remoting.Messaging;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.TicketOffice;
 using GalsaNia.Quatatia.Park.Messages;

@@ -8,7 +8,6 @@ using GalsaNia.Quatatia.Modules.Effects.Messages;
 using GalsaNia.Quatatia.Modules.Events;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.ToolTips;
-using GalsaNia.Quatatia.Modules.ToolTips.Help;
 using GalsaNia.Quatatia.Modules.Triggers.Actions;
 using GalsaNia.Quatatia.Modules.Triggers.Actions.Generation;
 using GalsaNia.Quatatia.Modules.Triggers.Actions.ToolTip;

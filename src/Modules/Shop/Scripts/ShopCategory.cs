@@ -1,7 +1,6 @@
 using System;
 using GalsaNia.Quatatia.Modules.Decoration;
 using GalsaNia.Quatatia.Modules.Enclosures;
-using GalsaNia.Quatatia.Modules.Feature;
 using GalsaNia.Quatatia.Park;
 
 namespace GalsaNia.Quatatia.Modules.Shop

@@ -5,7 +5,6 @@ using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Core.Util;
 using GalsaNia.Scripts.Motion;
-using GalsaNia.Scripts.Park.Enclosures;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Effects;
 using GalsaNia.Quatatia.Modules.Effects.Messages;

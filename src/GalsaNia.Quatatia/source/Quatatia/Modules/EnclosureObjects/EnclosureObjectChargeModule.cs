@@ -2,7 +2,6 @@ using System;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
-using GalsaNia.Core.Singleton.DI;
 using GalsaNia.Quatatia.Input.ContextMenu;
 using GalsaNia.Quatatia.Modules.Animals.Needs;
 using GalsaNia.Quatatia.Modules.EnclosureObjects.Commands;

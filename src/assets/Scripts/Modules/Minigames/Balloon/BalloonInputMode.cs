@@ -2,7 +2,6 @@ using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Input.DragDrop;
-using GalsaNia.Quatatia.Visualization;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -15,7 +15,6 @@ using GalsaNia.Quatatia.Modules.Visitors;
 using GalsaNia.Quatatia.Modules.Visitors.Desires;
 using GalsaNia.Quatatia.Modules.Visitors.Movement;
 using GalsaNia.Quatatia.Modules.PathNetwork;
-using GalsaNia.Core.Debugging;
 using UnityEngine;
 using GalsaNia.Quatatia.Park.Messages;
 using GalsaNia.Quatatia.Park;

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
-using GalsaNia.Unity.AnimationSystem;
-using GalsaNia.Quatatia.Module;
 using GalsaNia.Quatatia.Modules.Attachment.Messages;
 using GalsaNia.Quatatia.Resource;
 using UnityEngine;
