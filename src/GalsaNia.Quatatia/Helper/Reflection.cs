@@ -10,7 +10,7 @@ namespace GalsaNia.Quatatia.Helper
     /// </summary>
     public static class Reflection
     {
-        /// <summary>Copies every public property the target can write from the source onto the target.</summary>
+        /// <summary>Copies the value of every public property of the source onto the target's property of that name, its setter private or not.</summary>
         public static void CopyProperties(object source, object target)
         {
             if (source == null || target == null)
@@ -25,12 +25,12 @@ namespace GalsaNia.Quatatia.Helper
                     continue;
                 }
                 var targetProperty = targetType.GetProperty(property.Name, BindingFlags.Public | BindingFlags.Instance);
-                if (targetProperty == null || !targetProperty.CanWrite || targetProperty.GetSetMethod() == null
+                if (targetProperty == null || targetProperty.GetSetMethod(true) == null
                     || !targetProperty.PropertyType.IsAssignableFrom(property.PropertyType))
                 {
                     continue;
                 }
-                targetProperty.SetValue(target, property.GetValue(source, null), null);
+                targetProperty.GetSetMethod(true).Invoke(target, new[] { property.GetValue(source, null) });
             }
         }
 
