@@ -48,7 +48,7 @@ namespace Assets.Scripts.Motion
                 if (_animStateSrc == null)
                 {
                 
-                _animStateSrc = GetComponentInParent<Assets.Scripts.GameEntityComponent>().GameEntity.GetModule<IAnimalAnimatorStateProvider>();
+                _animStateSrc = GetComponentInParent<GameEntityComponent>().GameEntity.GetModule<IAnimalAnimatorStateProvider>();
                 }
                 return _animStateSrc;
             }

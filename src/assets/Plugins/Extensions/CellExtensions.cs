@@ -3,7 +3,7 @@ using UnityEngine;
 
 public static class CellExtensions
 {
-    public static void DrawGizmo(this Cell @this, Color color, bool xed)
+    public static void DrawGizmo(this Cell @this, Color color, bool xed = false)
     {
         Gizmos.color = color;
         Vector3 start = @this.ToWorldPos();

@@ -95,7 +95,7 @@ namespace GalsaNia.Quatatia.Modules.Enclosures.Scripts
 
             list.Add(new EnclosureAnimalListData()
                 {
-                    Type = _animals.Count > 0 ? EnclosureAnimalListType.Breed : EnclosureAnimalListType.BuyAnimal
+                    Type = _animals.Count > 0 ? EnclosureAnimalListType.Place : EnclosureAnimalListType.Shop
                 }
             );
             list.Add(new EnclosureAnimalListData()
