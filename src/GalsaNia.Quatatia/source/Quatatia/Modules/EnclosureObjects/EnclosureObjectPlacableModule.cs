@@ -125,7 +125,7 @@ namespace GalsaNia.Quatatia.Modules.EnclosureObjects
                 }
                 else
                 {
-                    animalAgent.Controller.AbortCurrentAnimation(finalOrientation: 0f);
+                    animalAgent.Controller.AbortCurrentAnimation(0f);
                 }
                 if (animal.Spatial.OccupiedCells.Intersects(_entity.Spatial.OccupiedCells))
                 {

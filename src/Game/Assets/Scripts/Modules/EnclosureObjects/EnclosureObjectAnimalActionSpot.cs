@@ -117,7 +117,7 @@ namespace GalsaNia.Quatatia.Modules.EnclosureObjects
             if (AnimationController != null && AnimationController.HasAnimation(config.Properties.GetProperty<int>("MasterAnimation", 0)))
             {
                 masterConfig = AnimationController.GetAnimationConfigById(config.Properties.GetProperty<int>("MasterAnimation", 0));
-                _entity.GetModule<AgentModule>().AddBehaviourJob(new SlaveAnimationJob(masterConfig.Name, AnimationController, _onDone, autoReplacePlayback: false, targetPosition: this.transform.position + this.transform.forward, allowTransition: true));
+                _entity.GetModule<AgentModule>().AddBehaviourJob(new SlaveAnimationJob(masterConfig.Name, AnimationController, _onDone, false, this.transform.position + this.transform.forward, true));
             }
             else
             {
