@@ -91,6 +91,7 @@ public static class Program
             }
         }
         Console.WriteLine(PlayerLoop.QuitRequested ? "Application.Quit called" : "Ran for " + args[0] + " s");
+        PlayerLoop.Shutdown();
         return 0;
     }
 }
