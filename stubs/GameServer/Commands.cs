@@ -1,8 +1,9 @@
 // Stand-in for the game's server: executeBatch. Each entry of a batch is a command the client has already
 // run locally ({"command_name": ..., "client_time": ..., and the command's data}, or a multi-instance entry
 // {"action": ..., "instances": [...]}); it is applied to the player's state and answered, in the same order,
-// with {"action", "success", "created_object_id"?, "data"?}. Commands the stand-in does not model are
-// answered as not done (success false) and change nothing.
+// with {"action", "success", "created_object_id"?, "data"?}. A payment request (one carrying "price_payed")
+// pays its price; other commands the stand-in does not model are answered as not done (success false) and
+// change nothing.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -84,17 +85,14 @@ namespace GameServer
             JObject result;
             if (name == null || !_handlers.TryGetValue(name, out handler))
             {
-                result = Failed("not modelled by the stand-in");
-            }
-            else if (data["price_payed"] != null && !Pay(data))
-            {
-                result = Failed("balance too low");
+                // a payment request the stand-in does not model further still pays its price
+                result = data["price_payed"] != null ? Purchase(data) : Failed("not modelled by the stand-in");
             }
             else
             {
                 try
                 {
-                    result = handler(data);
+                    result = data["price_payed"] != null && !Pay(data) ? Failed("balance too low") : handler(data);
                 }
                 catch (Exception e) when (e is InvalidCastException || e is NullReferenceException || e is ArgumentException || e is FormatException)
                 {
@@ -140,6 +138,22 @@ namespace GameServer
             }
             _state.ChangeBalance(currency, -amount);
             return true;
+        }
+
+        /// <summary>
+        /// The answer of a payment request (PaymentResponse): paid, or refused for the balance.
+        /// </summary>
+        private JObject Purchase(JObject data)
+        {
+            try
+            {
+                bool paid = Pay(data);
+                return Done(new JObject { { "Result", paid ? "Success" : "Failure" }, { "error_reason", paid ? "None" : "Balance" } });
+            }
+            catch (Exception e) when (e is InvalidCastException || e is ArgumentException || e is FormatException)
+            {
+                return Failed("bad price_payed: " + e.Message.Replace("exception", "error"));
+            }
         }
 
         #region park objects
