@@ -119,7 +119,7 @@ namespace Quatatia.Tests.Vectrics
         }
 
         [Fact]
-        public void SmartSamplingDoesNotBlendAcrossASteps()
+        public void SmartSamplingDoesNotBlendAcrossAStep()
         {
             var grid = new ScalarGrid(new Rectangle2D(0, 0, 4, 1), 1f);
             grid.Chart(new Vector2D(0.5f, 0.5f), 0f);
