@@ -50,5 +50,14 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Conditions
         {
             return null;
         }
+
+        public override string GetTooltip()
+        {
+            return string.Empty;
+        }
+
+        public override void OnClick()
+        {
+        }
     }
 }

@@ -14,7 +14,7 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Actions
         {
         }
 
-        [JsonProperty("package_id"), TypeConverter(typeof(Assets.WonderlandEditor.PaymentPackagesFieldConverter))]
+        [JsonProperty("package_id"), TypeConverter(typeof(global::Assets.WonderlandEditor.PaymentPackagesFieldConverter))]
         public string PackageId { get; set; }
 
         public override void Execute(Dictionary<GlobalActionParam, object> globalActionParams)

@@ -18,7 +18,7 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Conditions
         {
         }
 
-        [JsonProperty("package_id"), TypeConverter(typeof(Assets.WonderlandEditor.PaymentPackagesFieldConverter))]
+        [JsonProperty("package_id"), TypeConverter(typeof(global::Assets.WonderlandEditor.PaymentPackagesFieldConverter))]
         public string PackageId { get; set; }
 
         protected override int CalcProgress()
