@@ -100,6 +100,14 @@ namespace GalsaNia.Quatatia
         }
 
         /// <summary>
+        /// Shows the amounts as they are now.
+        /// </summary>
+        public void UpdateBar()
+        {
+            Refresh();
+        }
+
+        /// <summary>
         /// Lets the refill effect emit (rate above zero) or stops it.
         /// </summary>
         public void UpdateStaticEffectEmission(float rate)

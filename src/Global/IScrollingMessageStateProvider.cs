@@ -1,4 +1,5 @@
 using System;
+using GalsaNia.Core.Game;
 using UnityEngine;
 
 /// <summary>
@@ -7,6 +8,11 @@ using UnityEngine;
 public interface IScrollingMessageStateProvider
 {
     string Text { get; }
+
+    /// <summary>
+    /// The cell the text rises from; texts of one cell are shown one after another.
+    /// </summary>
+    Cell Cell { get; }
 
     Vector3 WorldPosition { get; }
 

@@ -5,7 +5,7 @@ namespace GalsaNia.Quatatia.Modules.PhotoShare
     using System.Collections.Generic;
     using GalsaNia.Core.Messages;
     using GalsaNia.Quatatia.Input.ContextMenu;
-    using GalsaNia.Quatatia.Input.Scripts.ContextMenuButton;
+    using GalsaNia.Quatatia.Input.Scripts;
     using GalsaNia.Quatatia.Modules.Unlocking;
     using GalsaNia.Quatatia.Park.EntityModules;
     using GalsaNia.Quatatia.Services;

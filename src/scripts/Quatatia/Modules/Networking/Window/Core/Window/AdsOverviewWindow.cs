@@ -1,4 +1,5 @@
 using GalsaNia.Core.Service;
+using GalsaNia.Quatatia;
 using GalsaNia.Quatatia.Modules.Effects.Messages;
 using GalsaNia.Quatatia.Modules.Windows;
 using GalsaNia.Quatatia.Modules.Windows.Messages;
