@@ -37,7 +37,10 @@ namespace GalsaNia.Quatatia
         /// </summary>
         public Type ScreenType { get; private set; }
 
-        public NavigateAction Action { get; private set; }
+        /// <summary>
+        /// What to do with the window; the back button turns the current navigation into a close.
+        /// </summary>
+        public NavigateAction Action { get; set; }
 
         public WindowMode Mode { get; private set; }
 

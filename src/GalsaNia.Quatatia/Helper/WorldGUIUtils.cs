@@ -33,7 +33,7 @@ namespace GalsaNia.Quatatia.Helper
         /// <summary>
         /// A position in the named canvas' units, in screen pixels.
         /// </summary>
-        public static Vector2 ScaledToScreen(Vector2 position, string canvasName)
+        public static Vector2 ScaledToScreen(this Vector2 position, string canvasName)
         {
             float scale = CanvasScale(canvasName);
             return new Vector2(position.x * scale, position.y * scale);

@@ -23,6 +23,7 @@ public abstract class AbstractNotification<T> : ViewModelBehavior, GalsaNia.Quat
 	public MongoId Id { get; set; }
 	protected GalsaNia.Quatatia.Modules.Notifications.INotificationData bnn;
 	protected T _data;
+	protected T Data { get { return _data; } }
 	private Animator _animator;
 	protected bool IsOpen { get{ return _animator.GetBool("IsOpen"); } set{ _animator.SetBool("IsOpen", value); } }
 

@@ -5,7 +5,7 @@ namespace GalsaNia.Quatatia.Modules.Notifications.Messages
 {
     public class ShowTextMessage : ShowPopupMessage
     {
-        public ShowTextMessage(object sender, string text, string title, string icon,
+        public ShowTextMessage(object sender, string text, string title, string icon = null,
             NotificationButton[] buttons = null, bool showInForeignPark = false, NotificationButton.NotificationDelegate onClose = null): base(sender,
             new NotificationConfig(typeof(StandardNotification),
                 buttons ?? new NotificationButton[]{

@@ -35,7 +35,7 @@ namespace GalsaNia.Quatatia.Modules.Achievements.Notifications
 				};
 			}
 
-			AchievementUnlockedNotificationData data = ND as AchievementUnlockedNotificationData;
+			AchievementUnlockedNotificationData data = GetData() as AchievementUnlockedNotificationData;
 			_actionListProvider.UpdateData(data.Achievement.Template.AchievementLevels[data.Level].Actions
 					.Where(e => e is IVisualizableAction)
 					.Cast<IVisualizableAction>()
