@@ -6,17 +6,16 @@ using GalsaNia.Quatatia.Modules.Agents;
 using GalsaNia.Quatatia.Modules.Animals.Needs;
 using GalsaNia.Quatatia.Modules.Animals.Park;
 using GalsaNia.Quatatia.Modules.Animals.Modules;
-using GalsaNia.Quatatia.Modules.Animals.View;
 using GalsaNia.Quatatia.Modules.Breeding;
 using GalsaNia.Quatatia.Modules.Enclosures;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
+using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Services;
 using Horde;
 using Assets.Scripts.Motion;
 using UnityEngine;
 using Horde.Game.Influence.External;
-using GalsaNia.Extensions;
 using GalsaNia.Quatatia.Modules.Enclosures.Modules;
 
 namespace GalsaNia.Quatatia.Modules.EnclosureObjects
