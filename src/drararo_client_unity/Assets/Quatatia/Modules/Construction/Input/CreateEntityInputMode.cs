@@ -114,9 +114,9 @@ namespace GalsaNia.Quatatia.Modules.Construction.Input
                 return;
             }
 
-            if(_lastNavigate.WindowAction is Assets.Quatatia.Modules.Windows.IItemQueryAction)
+            if(_lastNavigate.WindowAction is global::Assets.Quatatia.Modules.Windows.IItemQueryAction)
             {
-                (_lastNavigate.WindowAction as Assets.Quatatia.Modules.Windows.IItemQueryAction).SearchId = _control.Product.Id;
+                (_lastNavigate.WindowAction as global::Assets.Quatatia.Modules.Windows.IItemQueryAction).SearchId = _control.Product.Id;
             }
 
             IWarehouseManager warehouse = ServiceLocator.Instance.GetService<IProductManager>().GetWarehouse();

@@ -21,5 +21,10 @@ namespace GalsaNia.Quatatia.Modules.Notifications.Messages
             ))
         {
         }
+
+        public ShowTextMessage(object sender, string text, string title, string icon, params NotificationButton[] buttons)
+            : this(sender, text, title, icon, buttons, false, null)
+        {
+        }
     }
 }
