@@ -2,7 +2,7 @@ namespace GalsaNia.Quatatia.Modules.Achievements.ViewModels
 {
     using System.Collections.Generic;
 
-    using GalsaNia.Core.Event;
+    using GalsaNia.Quatatia.Modules.Triggers.Conditions;
     using GalsaNia.Quatatia.Helper;
     using GalsaNia.Quatatia.Services;
 
