@@ -103,7 +103,7 @@ namespace GalsaNia.Code.Scripts.DebugView
                 {
                     if (type.GetConstructor(new[] { typeof(DebugView) }) != null)
                     {
-                        mode = (AbstractDebugMode)Activator.CreateInstance(type, this);
+                        mode = (AbstractDebugMode)Activator.CreateInstance(type, new object[] { this });
                     }
                     else if (type.GetConstructor(Type.EmptyTypes) != null)
                     {
