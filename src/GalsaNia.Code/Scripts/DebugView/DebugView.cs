@@ -10,7 +10,7 @@ namespace GalsaNia.Code.Scripts.DebugView
     /// The in-game debug overlay (added by Bootstrap in debug and tester builds): it lists every debug mode of the
     /// program (each <see cref="AbstractDebugMode"/> with a constructor taking nothing or the view), highest
     /// <see cref="AbstractDebugMode.Priority"/> first, starts on the index mode, and drives the selected mode:
-    /// Update every frame, its content on the GUI pass, its gizmos.
+    /// Update every frame, its content on the GUI pass, its gizmos. Closed, it shows a small "Debug" button that opens it.
     /// </summary>
     public class DebugView : MonoBehaviour
     {
@@ -64,7 +64,15 @@ namespace GalsaNia.Code.Scripts.DebugView
 
         private void OnGUI()
         {
-            if (!ViewEnabled || CurrentMode == null)
+            if (!ViewEnabled)
+            {
+                if (GUI.Button(new Rect(0f, 0f, 80f, 40f), "Debug"))
+                {
+                    ViewEnabled = true;
+                }
+                return;
+            }
+            if (CurrentMode == null)
             {
                 return;
             }
