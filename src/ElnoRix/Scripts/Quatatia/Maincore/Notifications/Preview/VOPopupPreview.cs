@@ -11,10 +11,11 @@ namespace GalsaNia.Quatatia.Modules.Notifications.Preview
             ShowEffect = showEffect;
         }
 
-        public VOPopupPreview(string icon, NotificationConfig config, EpochTime deltaTime, bool showEffect = false, string timeIcon = null) : this(icon, config, showEffect)
+        public VOPopupPreview(string icon, NotificationConfig config, EpochTime deltaTime, bool showEffect = false, string timeIcon = null, bool autoClose = false) : this(icon, config, showEffect)
         {
             DeltaTime = deltaTime;
             TimeIcon = timeIcon;
+            AutoClose = autoClose;
         }
 
         public VOPopupPreview(string icon, NotificationConfig config, string subIcon, bool showEffect = false) : this(icon, config, showEffect)
@@ -28,5 +29,6 @@ namespace GalsaNia.Quatatia.Modules.Notifications.Preview
         public bool ShowEffect { get; private set; }
         public string SubIcon { get; private set; }
         public string TimeIcon { get; private set; }
+        public bool AutoClose { get; private set; }
     }
 }

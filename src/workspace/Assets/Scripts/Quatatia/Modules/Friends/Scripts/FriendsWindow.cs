@@ -3,28 +3,21 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using GalsaNia.Quatatia.Core.UI.Scripts;
-using GalsaNia.Quatatia.Modules.Navigation.Windows;
-using GalsaNia.Quatatia.Modules.ToolTips.Messages;
 using GalsaNia.Quatatia.Modules.Windows;
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.User;
 using GalsaNia.Quatatia.Modules.Friends.Messages;
 using GalsaNia.Quatatia.Modules.Settings;
-using GalsaNia.Quatatia.Modules.Payment.Scripts;
 using GalsaNia.Quatatia.Modules.Items.Products;
-using GalsaNia.Quatatia.Modules.Requests;
 using GalsaNia.Quatatia.Modules.Shop.Messages;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Shop.Scripts;
-using GalsaNia.Quatatia.Modules.GameOptions;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.Input.DragDrop;
 using GalsaNia.Quatatia.Modules.Friends.Payment;
-using GalsaNia.Quatatia.Modules.Farm.Scripts;
 
 namespace GalsaNia.Quatatia.Modules.Friends.Scripts
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Reflection;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Helper;
-using GalsaNia.Quatatia.Modules.Debugging;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Notifications;
 using UnityEngine;
