@@ -16,6 +16,7 @@ namespace GalsaNia.Quatatia.Park.Factories
   using GalsaNia.Quatatia.ValueObjects;
   using GalsaNia.Quatatia.WebServices.Batches;
   using GalsaNia.Quatatia.Park.EntityModules;
+  using global::Assets.Quatatia.Park.Factories;
 
   public class GenericFactory<TTemplate, TData> : IQuataTiaEntityFactory, IGameObjectDefinitionRepository where TTemplate : VOParkObjectTemplate where TData : VOParkObject, new()
   {

@@ -4,6 +4,7 @@ namespace GalsaNia.Quatatia.Modules.Effects
 	using UnityEngine.UI;
 	using GalsaNia.Core.Service;
 	using GalsaNia.Quatatia.Modules.Sound;
+	using GalsaNia.Quatatia.Modules.Effects.Interfaces;
 
 	internal class CollectEffect : MoveSpriteVisualEffect
 	{
