@@ -31,7 +31,7 @@ namespace GalsaNia.Quatatia.Services
 
 		private float _friendsWindowDelay;
 		
-		public SwitchToOwnParkMessage(object sender, Action callback, float friendsWindowDelay)
+		public SwitchToOwnParkMessage(object sender, Action callback, float friendsWindowDelay = 0f)
 		{
 			_sender = sender;
 			_callback = callback;

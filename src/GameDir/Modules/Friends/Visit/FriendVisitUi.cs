@@ -7,7 +7,6 @@ using GalsaNia.Quatatia.Modules.Windows.Messages;
 
 using GalsaNia.Quatatia.Modules.Friends.Scripts;
 using GalsaNia.Quatatia.Modules.Agents;
-using GalsaNia.Quatatia.Modules.Stats;
 using GalsaNia.Quatatia.Modules.Notifications.Scripts;
 using GalsaNia.Quatatia.Modules.Minigames;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;

@@ -1,5 +1,4 @@
 using System.Linq;
-using GalsaNia.Quatatia.Modules.Animals.Helpers;
 using GalsaNia.Quatatia.Modules.Avatar;
 using GalsaNia.Quatatia.Modules.Friends.Backend;
 using GalsaNia.Quatatia.Modules.Friends.Visit;
@@ -11,33 +10,15 @@ using GalsaNia.Quatatia.Modules.Popularity;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Friends.Payment.Commands;
-using GalsaNia.Quatatia.Modules.Minigames.Blind;
-using GalsaNia.Quatatia.Modules.Minigames.Bug;
-using GalsaNia.Quatatia.Modules.Minigames.Popup;
-using GalsaNia.Quatatia.Modules.Minigames.Wakemole;
-using GalsaNia.Quatatia.Modules.Productivity;
-using GalsaNia.Quatatia.Modules.Productivity.Messages;
-using GalsaNia.Quatatia.Modules.Puzzle;
-using GalsaNia.Quatatia.Modules.ScreenNavigation.NavParams;
-using GalsaNia.Quatatia.Modules.SwipeCards.Minigames;
-using GalsaNia.Quatatia.Modules.Whack.Minigames.Whack;
 using GalsaNia.Quatatia.Park;
-using GalsaNia.Quatatia.Payment.GooglePlay;
 using GalsaNia.Quatatia.Services;
-using GalsaNia.Quatatia.Side;
 using GalsaNia.Quatatia.User;
 using GalsaNia.Quatatia.User.Level;
-using GalsaNia.Quatatia.UI;
-using GalsaNia.Quatatia.Common.Decorator;
 using GalsaNia.Quatatia.Modules.Friends.Messages;
 using GalsaNia.Quatatia.Modules.Friends.Points;
-using GalsaNia.Quatatia.Modules.Side;
-using GalsaNia.Quatatia.Modules.Time;
-using GalsaNia.Quatatia.Modules.Time.Messages;
 using GalsaNia.Quatatia.Modules.Friends.Scripts;
 using UnityEngine;
 using GalsaNia.Quatatia.Modules.Friends.Payment;
-using GalsaNia.Quatatia.Modules.Productivity.TaskPopups;
 
 
 namespace GalsaNia.Quatatia.Modules.Friends.ManagerHelper {

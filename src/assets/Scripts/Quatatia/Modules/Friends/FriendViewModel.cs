@@ -1,6 +1,5 @@
 using System;
 using GalsaNia.Scripts.UI;
-using GalsaNia.Quatatia.Bootstrap.Messages;
 using GalsaNia.Quatatia.Input.DragDrop;
 using GalsaNia.Quatatia.Modules.Friends.Scripts;
 using GalsaNia.Quatatia.Modules.Notifications;

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using GalsaNia.Quatatia.DI;
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Friends.ManagerHelper;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using GalsaNia.Core.Messages;
 
-using GalsaNia.Quatatia.Data.Products;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Mongo;

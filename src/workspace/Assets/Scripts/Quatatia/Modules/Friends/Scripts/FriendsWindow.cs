@@ -3,28 +3,21 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using GalsaNia.Quatatia.Core.UI.Scripts;
-using GalsaNia.Quatatia.Modules.Navigation.Windows;
-using GalsaNia.Quatatia.Modules.ToolTips.Messages;
 using GalsaNia.Quatatia.Modules.Windows;
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.User;
 using GalsaNia.Quatatia.Modules.Friends.Messages;
 using GalsaNia.Quatatia.Modules.Settings;
-using GalsaNia.Quatatia.Modules.Payment.Scripts;
 using GalsaNia.Quatatia.Modules.Items.Products;
-using GalsaNia.Quatatia.Modules.Requests;
 using GalsaNia.Quatatia.Modules.Shop.Messages;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Shop.Scripts;
-using GalsaNia.Quatatia.Modules.GameOptions;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Mongo;
 using GalsaNia.Quatatia.Input.DragDrop;
 using GalsaNia.Quatatia.Modules.Friends.Payment;
-using GalsaNia.Quatatia.Modules.Farm.Scripts;
 
 namespace GalsaNia.Quatatia.Modules.Friends.Scripts
 {
@@ -224,7 +217,7 @@ namespace GalsaNia.Quatatia.Modules.Friends.Scripts
                 title = _loca.GetString("friend_delete_friend_notification_title");
                 text = _loca.GetString("friend_delete_friend_notification_text", "user", vm.FriendSlot.Friend.Name.ReplaceHtmlChars());
             }
-            else if (vm.FriendSlot.Friend.State == FriendState.Requested)
+            else if (vm.FriendSlot.Friend.State == FriendState.UserInvited)
             {
                 title = _loca.GetString("friend_delete_friend_invite_notification_title");
                 text = _loca.GetString("friend_delete_friend_invite_notification_text", "user", vm.FriendSlot.Friend.Name.ReplaceHtmlChars());
