@@ -217,7 +217,7 @@ namespace GalsaNia.Quatatia.Modules.Friends.Scripts
                 title = _loca.GetString("friend_delete_friend_notification_title");
                 text = _loca.GetString("friend_delete_friend_notification_text", "user", vm.FriendSlot.Friend.Name.ReplaceHtmlChars());
             }
-            else if (vm.FriendSlot.Friend.State == FriendState.Requested)
+            else if (vm.FriendSlot.Friend.State == FriendState.UserInvited)
             {
                 title = _loca.GetString("friend_delete_friend_invite_notification_title");
                 text = _loca.GetString("friend_delete_friend_invite_notification_text", "user", vm.FriendSlot.Friend.Name.ReplaceHtmlChars());
