@@ -79,7 +79,8 @@ namespace UnityEngine
 
         public Dictionary<string, string> responseHeaders
         {
-            get { return isDone ? new Dictionary<string, string>(_transfer.ResponseHeaders) : new Dictionary<string, string>(); }
+            // as in Unity, the header names are upper case ("SET-COOKIE")
+            get { return isDone ? _transfer.ResponseHeaders.ToDictionary(h => h.Key.ToUpperInvariant(), h => h.Value) : new Dictionary<string, string>(); }
         }
 
         public Texture2D texture
