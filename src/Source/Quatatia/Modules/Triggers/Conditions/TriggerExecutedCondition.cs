@@ -2,7 +2,6 @@ using System;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Helper;
-using GalsaNia.Quatatia.Modules.Achievements.Triggers;
 using GalsaNia.Quatatia.Modules.Triggers.Messages;
 
 namespace GalsaNia.Quatatia.Modules.Triggers.Conditions {

@@ -1,4 +1,3 @@
-using GalsaNia.Quatatia.Modules.Achievements.Triggers;
 using GalsaNia.Quatatia.User.Level;
 using GalsaNia.Quatatia.User.Messages;
 using GalsaNia.Quatatia.Services;
