@@ -46,6 +46,9 @@ namespace GalsaNia.Unity.AnimationSystem
         /// <summary>Raised when this controller starts an animation (slaves follow it).</summary>
         public event Action<AutoAnimationController, AutoAnimationAnimConfig> AnimationStarted;
 
+        /// <summary>True once Initialize handed the controller its player, clips and filter.</summary>
+        public bool IsInitialized { get; private set; }
+
         public string CurrentStateName
         {
             get { return _currentStateName ?? defaultStateName; }
@@ -78,6 +81,7 @@ namespace GalsaNia.Unity.AnimationSystem
             _player = player;
             _resources = resources;
             _filter = filter ?? new AnimationFilter();
+            IsInitialized = true;
             if (_current == null)
             {
                 PlayStateAnimation();
