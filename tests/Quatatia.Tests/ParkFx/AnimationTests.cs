@@ -1,8 +1,12 @@
 using System;
 using System.Collections.Generic;
+using Assets.Quatatia.Modules.Animation;
+using GalsaNia.Core.Messages;
 using GalsaNia.Core.Resources;
+using GalsaNia.Scripts.Animations;
 using GalsaNia.Unity.AnimationSystem;
 using GalsaNia.Unity.AnimationSystem.Config;
+using GalsaNia.Unity.AnimationSystem.Events;
 using UnityEngine;
 using Xunit;
 
@@ -29,6 +33,16 @@ namespace Quatatia.Tests.ParkFx
             public void LoadAnimationAsync(AutoAnimationAnimConfig animation, AnimationLoadedCallback onComplete)
             {
                 onComplete(GetAnimation(animation));
+            }
+        }
+
+        private class Listener : IAnimationEventListener
+        {
+            public readonly List<AnimationEventConfig> Events = new List<AnimationEventConfig>();
+
+            public void OnAnimationEvent(AnimationEventConfig animationEvent)
+            {
+                Events.Add(animationEvent);
             }
         }
 
@@ -84,6 +98,34 @@ namespace Quatatia.Tests.ParkFx
             Assert.Equal(new[] { AnimationResult.Success }, sleep);
             Assert.Equal("sleep", _controller.CurrentStateName);
             Assert.Equal("sleep_loop", _player.CurrentAnimation.Name);
+        }
+
+        [Fact]
+        public void AnAnimationsEventReachesTheListenersOfItsObjectAtItsTime()
+        {
+            var hit = new AnimationEventConfig { Type = "hit", Time = 0.3f };
+            _controller.GetAnimationConfig("roar").Events.Add(hit);
+            _controller.gameObject.AddComponent<AnimationEventProvider>();
+            var listener = new Listener();
+            _controller.gameObject.AddComponent<AnimationEventHandler>().Register(listener);
+
+            _controller.PlayAnimation("roar", null);
+            PlayerLoop.Run(5);
+            Assert.Empty(listener.Events);
+            PlayerLoop.Run(6);
+            Assert.Equal(new[] { hit }, listener.Events);
+        }
+
+        [Fact]
+        public void TheAnimationEntitiesReadFromXmlAreFoundByTheirId()
+        {
+            var database = new AnimationEntityDatabase(new MessageBus());
+            database.ParseXML("<entities><entity id=\"7\" systemname=\"lion\" type=\"actor\"><property key=\"speed\" value=\"2\" type=\"float\"/></entity></entities>");
+
+            var lion = database.GetEntityById(7);
+            Assert.Equal("lion", lion.SystemName);
+            Assert.Equal("2", lion.Properties[0].Value);
+            Assert.Null(database.GetEntityById(8));
         }
     }
 }
