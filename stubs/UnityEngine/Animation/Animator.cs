@@ -15,6 +15,8 @@ namespace UnityEngine
 
         public AnimatorCullingMode cullingMode { get; set; }
 
+        public bool applyRootMotion { get; set; }
+
         /// <summary>No root motion is played: the animator never moves its object.</summary>
         public Vector3 deltaPosition
         {

@@ -53,6 +53,22 @@ namespace UnityEngine
             Array.Copy(colors, _pixels, Math.Min(colors.Length, _pixels.Length));
         }
 
+        /// <summary>Sets a block of pixels, row by row from its lower left corner.</summary>
+        public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
+        {
+            for (int row = 0; row < blockHeight; row++)
+            {
+                for (int column = 0; column < blockWidth; column++)
+                {
+                    int index = row * blockWidth + column;
+                    if (index < colors.Length)
+                    {
+                        SetPixel(x + column, y + row, colors[index]);
+                    }
+                }
+            }
+        }
+
         public void Apply()
         {
         }
@@ -79,6 +95,11 @@ namespace UnityEngine
                     SetPixel(destX + x, destY + y, Color.clear);
                 }
             }
+        }
+
+        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
+        {
+            ReadPixels(source, destX, destY);
         }
 
         /// <summary>The pixels as a PNG file (8-bit RGBA, rows from the top as PNG wants).</summary>

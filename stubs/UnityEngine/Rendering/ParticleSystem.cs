@@ -7,6 +7,7 @@ namespace UnityEngine
         private float _duration = 5f;
         private float _startDelay;
         private bool _loop = true;
+        private MinMaxGradient _startColor = new MinMaxGradient(Color.white);
         private float _shapeRadius = 1f;
         private bool _emissionEnabled = true;
         private bool _playing;
@@ -87,7 +88,12 @@ namespace UnityEngine
             _paused = true;
         }
 
+        /// <summary>No particles are ever emitted here, so there are none to clear.</summary>
         public void Clear()
+        {
+        }
+
+        public void Clear(bool withChildren)
         {
         }
 
@@ -121,6 +127,28 @@ namespace UnityEngine
             {
                 get { return _system._startDelay; }
                 set { _system._startDelay = value; }
+            }
+
+            public MinMaxGradient startColor
+            {
+                get { return _system._startColor; }
+                set { _system._startColor = value; }
+            }
+        }
+
+        /// <summary>A particle colour: here only the single-colour form.</summary>
+        public struct MinMaxGradient
+        {
+            public MinMaxGradient(Color color)
+            {
+                this.color = color;
+            }
+
+            public Color color { get; set; }
+
+            public static implicit operator MinMaxGradient(Color color)
+            {
+                return new MinMaxGradient(color);
             }
         }
 

@@ -30,7 +30,7 @@ namespace GalsaNia.Quatatia.Modules.RewardCalendar
 
 		IVisualizableAction IRewardCalendarTemplate.DefaultReward {
 			get {
-				return DefaultReward;
+				return (IVisualizableAction)DefaultReward;
 			}
 		}
 

@@ -43,7 +43,7 @@ namespace GalsaNia.Quatatia.Modules.Tasks.Scripts
 
         protected void RefreshCounter()
         {
-            int num = _taskManager.GetTasks().Count(t => (t.State == TaskState.Started && t.TaskType == TaskType.Quest) && t.MayFulfill());
+            int num = _taskManager.GetTasks().Count(t => (t.State == TaskState.Started && t.TaskType == TaskType.Task) && t.MayFulfill());
             bool tasksFinished = num > 0;
 
             if (Effect != null)

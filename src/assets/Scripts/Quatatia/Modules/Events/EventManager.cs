@@ -119,7 +119,7 @@ namespace GalsaNia.Quatatia.Modules.Events
                     invent.Template = GetEventTemplate(invent.EventId);
                 }
             _currentEvents = obj.UserData.Events == null ? new List<IUserEvent>() : obj.UserData.Events.Cast<IUserEvent>().ToList();
-            _bus.Publish(new Assets.Quatatia.Modules.Events.Messages.EventsChangedMessage(this));
+            _bus.Publish(new global::Assets.Quatatia.Modules.Events.Messages.EventsChangedMessage(this));
             UpdateEventSkin();
             EventShop = obj.UserData.EventShop ?? new List<VOEventReward>();
         }
@@ -149,7 +149,7 @@ namespace GalsaNia.Quatatia.Modules.Events
             {
                 _currentEvents.RemoveAll(e => _toRemove.Contains(e));
                 _toRemove.Clear();
-                _bus.Publish(new Assets.Quatatia.Modules.Events.Messages.EventsChangedMessage(this));
+                _bus.Publish(new global::Assets.Quatatia.Modules.Events.Messages.EventsChangedMessage(this));
             }
         }
 

@@ -76,7 +76,7 @@ namespace GalsaNia.Quatatia.Modules.Dialogues.Scripts
 
 		private void OnSpeakerChanged(IDialogueSpeaker speaker, SpeakerPosition position)
 		{
-			if (position == SpeakerPosition.LEFT)
+			if (position == SpeakerPosition.left)
 			{
 				LeftDialogueBubble.UpdateSpeaker(speaker);
 			}
@@ -120,7 +120,7 @@ namespace GalsaNia.Quatatia.Modules.Dialogues.Scripts
 		{
 			SetBubbleEnabled(true);
 
-			if (dialogueText.position == SpeakerPosition.LEFT)
+			if (dialogueText.position == SpeakerPosition.left)
 			{
 				RightDialogueBubble.gameObject.SetActive(false);
 				LeftDialogueBubble.gameObject.SetActive(true);

@@ -82,7 +82,7 @@ namespace GalsaNia.Quatatia.Modules.Achievements
 
         private void OnAchievementLevelFinished(AchievementLevelNewsMessage msg)
         {
-            if (msg.Achievement != null && msg.Achievement.HasNextLevel && msg.Type == AchievementNewsType.Fulfilled
+            if (msg.Achievement != null && msg.Achievement.HasNextLevel && msg.Type == AchievementLevelNewsMessage.NewsType.Unlocked
                 && !msg.GoogleOnly)
             {
                 var condition = msg.Achievement.ConditionsByLevel[msg.Achievement.NextAchievementLevel + 1][0];

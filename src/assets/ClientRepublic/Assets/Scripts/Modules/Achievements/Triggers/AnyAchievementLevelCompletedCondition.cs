@@ -4,7 +4,6 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Conditions
     using System.ComponentModel;
 
     using GalsaNia.Core.Service;
-    using GalsaNia.Quatatia.Common.Windows;
     using GalsaNia.Quatatia.Modules.Achievements;
     using GalsaNia.Quatatia.Modules.Achievements.Scripts;
     using GalsaNia.Quatatia.Modules.Triggers.Actions;
@@ -44,7 +43,7 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Conditions
 
         private void OnAchievementUnlocked(AchievementLevelNewsMessage msg)
         {
-            if (msg.Type == AchievementNewsType.Fulfilled && msg.GoogleOnly == false)
+            if (msg.Type == AchievementLevelNewsMessage.NewsType.Unlocked && msg.GoogleOnly == false)
             {
                 this.Progress++;
             }
