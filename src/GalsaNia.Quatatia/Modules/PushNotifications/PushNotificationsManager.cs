@@ -1,32 +1,79 @@
 using System;
-using System.Collections.Generic;
 using GalsaNia.Quatatia.Modules.Mongo;
-using UnityEngine;
+using GalsaNia.Quatatia.Modules.Settings;
 
 namespace GalsaNia.Quatatia.Modules.PushNotifications
 {
     /// <summary>
-    /// Schedules the game's notifications to the OS. This platform has no notification centre, so the
-    /// scheduled notifications are kept (one per type and id: a later one replaces an earlier one) and logged.
+    /// Schedules the game's notifications on the device: one per type and id (a new one replaces the old),
+    /// none in the past, and none of a kind the player switched off in the settings.
     /// </summary>
     public class PushNotificationsManager : IPushNotificationsManager
     {
-        private readonly Dictionary<string, DateTime> _scheduled = new Dictionary<string, DateTime>();
+        private readonly ISettingsManager _settings;
+        private readonly IDevicePushNotifications _device;
+
+        public PushNotificationsManager(ISettingsManager settings) : this(settings, new DevicePushNotifications())
+        {
+        }
+
+        public PushNotificationsManager(ISettingsManager settings, IDevicePushNotifications device)
+        {
+            _settings = settings;
+            _device = device;
+        }
 
         public void SendNotification(PushNotificationType type, string title, string message, DateTime time, MongoId id = null, string icon = "")
         {
-            _scheduled[Key(type, id)] = time;
-            Debug.Log("Push notification " + type + " scheduled for " + time.ToString("u") + ": " + title);
+            int key = Key(type, id);
+            _device.Cancel(key);
+            if (!IsEnabled(type) || time.ToUniversalTime() <= DateTime.UtcNow)
+            {
+                return;
+            }
+            _device.Schedule(key, title, message, time, icon);
         }
 
         public void CancelNotification(PushNotificationType type, MongoId uniqueId = null)
         {
-            _scheduled.Remove(Key(type, uniqueId));
+            _device.Cancel(Key(type, uniqueId));
         }
 
-        private static string Key(PushNotificationType type, MongoId id)
+        private bool IsEnabled(PushNotificationType type)
         {
-            return type + "/" + (id == null ? string.Empty : id.ToString());
+            var settings = _settings == null ? null : _settings.Settings;
+            if (settings == null)
+            {
+                return true;
+            }
+            switch (type)
+            {
+                case PushNotificationType.ConstructionFinished:
+                    return settings.NotificationBuildingFinishedEnabled;
+                case PushNotificationType.BreedingFinished:
+                    return settings.NotificationBreedingCompleteEnabled;
+                case PushNotificationType.UpgradeFinished:
+                    return settings.NotificationUpgradeFinishedEnabled;
+                case PushNotificationType.TaskExpired:
+                    return settings.NotificationTaskExpiredEnabled;
+                default:
+                    return true;
+            }
+        }
+
+        // the same type and id give the same device id, so a notification sent again replaces the first
+        private static int Key(PushNotificationType type, MongoId id)
+        {
+            string value = id == null ? string.Empty : id.Value ?? string.Empty;
+            unchecked
+            {
+                int hash = 17 * 31 + (int)type;
+                foreach (char c in value)
+                {
+                    hash = hash * 31 + c;
+                }
+                return hash;
+            }
         }
     }
 }
