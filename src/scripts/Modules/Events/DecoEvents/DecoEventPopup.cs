@@ -100,14 +100,14 @@ namespace GalsaNia.Quatatia.Modules.Events {
 			VOEventReward eventReward = _eventManager.EventShop.FirstOrDefault(e => (MongoId)e.RewardId == reward.Reward.Id);
 			if (eventReward != null) {
 			    if ((long)eventReward.BuyAmount < reward.Reward.BuyLimit) {
-			        _shop.BuyItem(reward.Reward, 1, onBuyDone: (bool bought) => {
+			        _shop.BuyItem(reward.Reward, 1, onBuyHandled: (bool bought) => {
 			            if (bought) {
 			                foreach (IVisualizableAction action in reward.Reward.Actions) {
 			                    action.PlayExecuteEffect(WorldGUIUtils.ScaledToScreen(reward.transform.position, "UI_Ingame"));
 			                }
 			                Refresh();
 			            }
-			        }, useAdvisorHint: true);
+			        });
 			    } else {
 			        _bus.Publish((ShowPopupMessage)new ShowTextMessage(this, Loca.Get("popup_event_buy_limit_reached_text"), Loca.Get("popup_buy_limit_reached_title"), "icon_attention"));
 			    }
