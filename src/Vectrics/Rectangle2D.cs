@@ -120,10 +120,23 @@ namespace Vectrics
             this = Expanded(margin);
         }
 
+        /// <summary>
+        /// Grows the rectangle by x on its left and right sides and by y on its top and bottom.
+        /// </summary>
+        public void Expand(float x, float y)
+        {
+            this = Expanded(x, y);
+        }
+
         public Rectangle2D Expanded(float margin)
         {
-            float width = Math.Max(0f, Size.X + 2f * margin);
-            float height = Math.Max(0f, Size.Y + 2f * margin);
+            return Expanded(margin, margin);
+        }
+
+        private Rectangle2D Expanded(float x, float y)
+        {
+            float width = Math.Max(0f, Size.X + 2f * x);
+            float height = Math.Max(0f, Size.Y + 2f * y);
             Vector2D center = Center;
             return new Rectangle2D(new Vector2D(center.X - 0.5f * width, center.Y - 0.5f * height), new Vector2D(width, height));
         }

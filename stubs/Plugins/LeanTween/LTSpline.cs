@@ -17,7 +17,7 @@ public class LTSpline
         this.pts = (Vector3[])pts.Clone();
     }
 
-    internal Vector3 Point(float ratio)
+    internal virtual Vector3 Point(float ratio)
     {
         int sections = pts.Length - 3;
         float position = Math.Max(0f, Math.Min(1f, ratio)) * sections;

@@ -42,6 +42,13 @@ public static class LeanTween
         return Add(gameObject, LTDescr.Kind.Move, to, time);
     }
 
+    public static LTDescr move(GameObject gameObject, Vector3[] to, float time)
+    {
+        var tween = Add(gameObject, LTDescr.Kind.Spline, Vector3.zero, time);
+        tween.Spline = new LTBezierPath(to);
+        return tween;
+    }
+
     public static LTDescr moveX(RectTransform rectTransform, float to, float time)
     {
         return Add(rectTransform.gameObject, LTDescr.Kind.AnchoredX, new Vector3(to, 0f, 0f), time);

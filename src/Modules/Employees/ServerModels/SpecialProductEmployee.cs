@@ -51,18 +51,18 @@ namespace GalsaNia.Quatatia.Modules.Employees
                         shop.OpenShop(new ShopWindowAction(null, items => items.Where(item => item.Id.Value.Equals("product_building_employees"))));
                     },
                     NotificationButtonType.Standard)
-                }, autoClose: false));
+                }));
             }
             else
             {
                 bus.Publish(new ShowTextMessage(this, Loca.Get("no_free_employee_slot_text"), Loca.Get("no_free_employee_slot_title"), "icon_attention", new[]
                 {
-                    new NotificationButton(Loca.Get("alert_button_ok"), buttonType:NotificationButtonType.Standard),
+                    new NotificationButton(Loca.Get("alert_button_ok"), type: NotificationButtonType.Standard),
                     new NotificationButton(Loca.Get("goto_employee_window"), btn =>
                     {
                         manager.ShowEmployeeWindow();
                     }, NotificationButtonType.Standard)
-                }, autoClose: false));
+                }));
             }
         }
     }

@@ -51,7 +51,7 @@ namespace GalsaNia.Quatatia.Park.Buildings.Stores {
                 IconUtils.GetIcon("icon_currency_default"),
                 screenPos + Vector2.up * _dropOffsetY,
                 BalanceWidget.Instance.DEFAULT_DROP_LOCATION,
-                _collectMoney, hasTimer: true);
+                _collectMoney, playDrop: true);
             effect.SetOnDoneCallback(new OnEffectDone(() => {
                 _balanceProvider.UpdateBalance(new BalanceChange(_collectMoney, 0));
             }));

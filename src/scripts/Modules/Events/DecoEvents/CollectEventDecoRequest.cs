@@ -45,8 +45,8 @@ namespace GalsaNia.Quatatia.Modules.Events {
 				screenPos + Vector2.up,
 				EventButton.Instance.EVENT_DROP_LOCATION,
 				dropAmount,
-				startOffscreen: true,
-				type: "DroppedResourceEffect");
+				playDrop: true,
+				effectPrefab: "DroppedResourceEffect");
 			effect.SetOnDoneCallback(() => {
 				BalanceChange change = new BalanceChange();
 				change.UpdateBalanceChange(Currency.Event, dropAmount);

@@ -137,7 +137,7 @@ namespace GalsaNia.Quatatia.Modules.EnclosureObjects
                 float baryX, baryZ;
                 _entity.Spatial.OccupiedCells.CalcBarycenter(out baryX, out baryZ);
                 Vector3 exactPosition = new Vector3(baryX, 0.0f, baryZ);
-                enclosure.GetModule<EnclosureStageModule>().Stage.AddInfluence(new RadialShockWave(new StaticPosition(exactPosition.V2()), 20000f, health: 2f, strength: 2f));
+                enclosure.GetModule<EnclosureStageModule>().Stage.AddInfluence(new RadialShockWave(new StaticPosition(exactPosition.V2()), 20000f, 2f, 2f));
             }
         }
     }

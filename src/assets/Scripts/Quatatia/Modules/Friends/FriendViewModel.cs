@@ -76,7 +76,7 @@ namespace GalsaNia.Quatatia.Modules.Friends
 
 		public void OnDeletedFriendClicked()
 		{
-			_bus.Publish<ShowPopupMessage>(new ShowTextMessage(this, Loca.Get("popup_friend_deleted_content", "unlockTime", Helper.DateUtils.timeSpanString(Helper.DateUtils.GetRemainingSeconds(_friendSlot.Friend.Relation.Deleted.DateTime.AddSeconds(86400.0))), false), Loca.Get("popup_friend_deleted_title"), "icon_info", new NotificationButton[0]));
+			_bus.Publish<ShowPopupMessage>(new ShowTextMessage(this, Loca.Get("popup_friend_deleted_content", "unlockTime", Helper.DateUtils.timeSpanString(Helper.DateUtils.GetRemainingSeconds(_friendSlot.Friend.Relation.Deleted.DateTime.AddSeconds(86400.0)))), Loca.Get("popup_friend_deleted_title"), "icon_info", new NotificationButton[0]));
 		}
 
 		protected virtual void Refresh()

@@ -59,7 +59,7 @@ namespace GalsaNia.Quatatia.Modules.Friends.FriendGifts
                         var userProductId = friendGift.UserProductIds[j];
                         var productId = friendGift.ProductIds[j];
 
-                        _productManager.GetWarehouse().AddProduct(productId, userProductInstanceId: userProductId);
+                        _productManager.GetWarehouse().AddProduct(productId, userProductId: userProductId);
                     }
                 }
                 _receivedGifts.AddRange(result.ReceivedGifts);
@@ -150,8 +150,8 @@ namespace GalsaNia.Quatatia.Modules.Friends.FriendGifts
                     var productId = friendGift.ProductIds[j];
 
                     //The gifts are already added to the warehouse when we receive them
-                    _productManager.GetWarehouse().AddProduct(productId, amount: 1, backendCommit: true,
-                        userProductInstanceId: userProductId);
+                    _productManager.GetWarehouse().AddProduct(productId, amount: 1,
+                        userProductId: userProductId);
                 }
             }
 

@@ -85,7 +85,7 @@ namespace GalsaNia.Quatatia.Modules.Achievements.ViewModels
 
             if (this.ConditionProgress != null)
             {
-                this.ConditionProgress.SetData(condition, showProgressAmount: false, showCompletedState: false, showCheckMarks: this._achievement.HasNextLevel);
+                this.ConditionProgress.SetData(condition);
             }
 
             if (this._achievementLevels == null)
