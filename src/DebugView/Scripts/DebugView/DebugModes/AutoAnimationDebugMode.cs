@@ -125,7 +125,7 @@ namespace GalsaNia.Code.Scripts.DebugView.DebugModes
 
         private void PrintState(string stateName)
         {
-            if (GUILayout.Button(stateName, CreateFontStyle(14, FontStyle.Bold, _selectedDebugInfo.CurrentStateName == stateName ? FontColor.Highlighted : FontColor.Normal, TextAnchor.MiddleLeft)))
+            if (GUILayout.Button(stateName, CreateFontStyle(14, FontStyle.Bold, _selectedDebugInfo.CurrentStateName == stateName ? FontColor.Yellow : FontColor.Normal, TextAnchor.MiddleLeft)))
             {
                 _selectedController.SetVisualState(stateName, OnVisualStateComplete, false);
             }
@@ -138,7 +138,7 @@ namespace GalsaNia.Code.Scripts.DebugView.DebugModes
 
         private void PrintAnimation(AutoAnimationAnimConfig animation)
         {
-            if (GUILayout.Button(animation.Name, CreateFontStyle(12, FontStyle.Normal, _selectedDebugInfo.CurrentAnimation == animation ? FontColor.Highlighted : FontColor.Normal, TextAnchor.MiddleLeft)))
+            if (GUILayout.Button(animation.Name, CreateFontStyle(12, FontStyle.Normal, _selectedDebugInfo.CurrentAnimation == animation ? FontColor.Yellow : FontColor.Normal, TextAnchor.MiddleLeft)))
             {
                 _selectedController.PlayAnimation(animation.Name, OnAnimationComplete, false, false);
             }
