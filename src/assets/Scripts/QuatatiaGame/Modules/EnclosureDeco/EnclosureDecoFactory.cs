@@ -28,7 +28,6 @@ namespace GalsaNia.Quatatia.Modules.EnclosureDeco
 
         public EnclosureDecoFactory(
             IMessageBus messageBus,
-            string resourcePrefix,
             IBatchManager executionBatchManager,
             ISoundManager soundManager,
             IDialogueManager dialogueManager,
@@ -43,7 +42,7 @@ namespace GalsaNia.Quatatia.Modules.EnclosureDeco
         ) :
         base(
             messageBus,
-            resourcePrefix,
+            "enclosuredeco",
             executionBatchManager,
             soundManager,
             dialogueManager,
