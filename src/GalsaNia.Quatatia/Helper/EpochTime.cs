@@ -9,6 +9,7 @@ namespace GalsaNia.Quatatia.Helper
     /// Add and Subtract move this point in time.
     /// </summary>
     [Serializable]
+    [Newtonsoft.Json.JsonConverter(typeof(CompletionTimeConverter))]
     public class EpochTime : IComparable<EpochTime>
     {
         private static readonly DateTime Epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
