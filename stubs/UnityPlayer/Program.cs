@@ -17,6 +17,8 @@ public static class Program
     private static readonly string[][] Scene =
     {
         new[] { "Bootstrap", "UniWebMessageQueue", "WWWResourceLoader", "ResourcesResourceLoader", "AllResourcesResourceLoader", "Bootstrap" },
+        new[] { "Main Camera", "UnityEngine.Camera" },
+        new[] { "DBCache", "DBCache", "DBCacheConfig" },
         new[] { "EventSystem", "UnityEngine.EventSystems.EventSystem", "UnityEngine.EventSystems.TouchInputModule", "UnityEngine.EventSystems.StandaloneInputModule" },
         new[] { "Navigator", "Navigator" },
         new[] { "DragDropManager", "DragDropManager" },
@@ -48,11 +50,13 @@ public static class Program
                     go.AddComponent(script);
                 }
             }
+            // the scene's camera, tagged as Unity's new scenes tag it
+            GameObject.Find("Main Camera").tag = "MainCamera";
             // Bootstrap's input modules
             GameObject events = GameObject.Find("EventSystem");
             Component bootstrap = GameObject.Find("Bootstrap").GetComponent(scripts[0].Last());
-            bootstrap.GetType().GetField("TouchInput").SetValue(bootstrap, events.GetComponent(scripts[1][1]));
-            bootstrap.GetType().GetField("MouseInput").SetValue(bootstrap, events.GetComponent(scripts[1][2]));
+            bootstrap.GetType().GetField("TouchInput").SetValue(bootstrap, events.GetComponent(scripts[3][1]));
+            bootstrap.GetType().GetField("MouseInput").SetValue(bootstrap, events.GetComponent(scripts[3][2]));
             // the serialized fields the scene sets: each UI object a script names (canvases, overlays, the
             // advisor's container) is an object of that name with that component; an overlay image has its own canvas
             foreach (Component script in GameObject.FindObjectsOfType<Component>().Where(c => c.GetType().Assembly == game).ToArray())
