@@ -21,6 +21,7 @@ public static class Program
         new[] { "DBCache", "DBCache", "DBCacheConfig" },
         new[] { "EventSystem", "UnityEngine.EventSystems.EventSystem", "UnityEngine.EventSystems.TouchInputModule", "UnityEngine.EventSystems.StandaloneInputModule" },
         new[] { "Navigator", "Navigator" },
+        new[] { "PaymentModule", "Alvario.Modules.Payment.PaymentModule" },
         new[] { "DragDropManager", "DragDropManager" },
         new[] { "Cutscenes", "CutsceneComponent" },
         new[] { "Popups", "PopupManager" },
