@@ -9,6 +9,7 @@ namespace GalsaNia.Quatatia.WebServices.DataTransfer
 
         }
 
+        [Newtonsoft.Json.JsonConverter(typeof(VOParkConverter))]
         public VOPark park { get; set; }
     }
 }

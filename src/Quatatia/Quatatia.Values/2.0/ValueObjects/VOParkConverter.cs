@@ -159,7 +159,7 @@ namespace GalsaNia.Quatatia.ValueObjects
                     list.Add(reader.Value.ToString());
                 }
 
-                if (reader.Depth < depth)
+                if (reader.Depth <= depth)
                 {
                     break;
                 }
@@ -183,7 +183,7 @@ namespace GalsaNia.Quatatia.ValueObjects
                     list.Add(obj);
                 }
 
-                if (reader.Depth < depth)
+                if (reader.Depth <= depth)
                 {
                     break;
                 }
@@ -205,7 +205,7 @@ namespace GalsaNia.Quatatia.ValueObjects
                     list.Add((T) converter.ReadJson(reader, null, null, null));
                 }
 
-                if (reader.Depth < depth)
+                if (reader.Depth <= depth)
                 {
                     break;
                 }
@@ -222,7 +222,7 @@ namespace GalsaNia.Quatatia.ValueObjects
 
             while (reader.Read())
             {
-                if (reader.Depth < depth)
+                if (reader.Depth <= depth)
                 {
                     break;
                 }
