@@ -26,6 +26,7 @@ public static class Program
         new[] { "Cutscenes", "CutsceneComponent" },
         new[] { "Popups", "PopupManager" },
         new[] { "ToolTips", "ToolTipManager" },
+        new[] { "Pins", "PinUIRenderManager" },
     };
 
     public static int Main(string[] args)
