@@ -382,8 +382,28 @@ namespace GameServer
                 { "gifts_info", new JArray() },
                 { "pending_payments", new JArray() },
                 { "pending_support_rewards", new JArray() },
-                { "daily_tasks", new JArray() }
+                { "daily_tasks", new JArray() },
+                { "friend_news", FriendNews() }
             });
+        }
+
+        /// <summary>
+        /// The friends' news of a simulation: the invites waiting for the player's answer and the relations
+        /// holding messages of the friend the player has not read; the stand-in keeps no friend points or
+        /// gifts to hand over.
+        /// </summary>
+        private JObject FriendNews()
+        {
+            var relations = _state.Friends["relations"].OfType<JObject>().Where(r => r["Deleted"] == null || r["Deleted"].Type == JTokenType.Null).ToList();
+            var messages = _state.Friends["messages"];
+            return new JObject
+            {
+                { "Points", new JArray() },
+                { "current_invites", relations.Count(r => r["Friends"].Any(e => (string)e["user_id"] != _state.UserId && (int)e["State"] == 2)) },
+                { "friends_with_messages", new JArray(relations.Where(r => messages[(string)r["_id"]] != null
+                    && messages[(string)r["_id"]].Any(m => (string)m["Sender"] != _state.UserId && m["read"] == null)).Select(r => r["_id"])) },
+                { "received_gifts", new JArray() }
+            };
         }
 
         private JObject GrantXp(JObject data)

@@ -523,7 +523,17 @@ namespace GameServer
         private JToken GetMessages(JArray p)
         {
             var messages = _state.Friends["messages"][(string)p[0]];
-            return messages == null ? new JArray() : messages.DeepClone();
+            if (messages == null)
+            {
+                return new JArray();
+            }
+            var answer = messages.DeepClone();
+            // the player has read them now
+            foreach (JObject message in messages)
+            {
+                message["read"] = true;
+            }
+            return answer;
         }
 
         #endregion
