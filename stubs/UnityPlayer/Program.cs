@@ -27,20 +27,84 @@ public static class Program
         new[] { "Popups", "PopupManager" },
         new[] { "ToolTips", "ToolTipManager" },
         new[] { "Pins", "PinUIRenderManager" },
+        new[] { "ParkRender", "ParkRenderComponent" },
+        new[] { "AgentRender", "AgentRenderComponent" },
+    };
+
+    // The prefabs (engine assets) the scene's scripts and the park's resource pack "prefabs_park" name, each with
+    // the scripts the game's code reaches on it; a child as "name@x,y,z:script": the ticket office's queue for
+    // the visitors who arrive, in front of it on the lane into the park (manifest_park). A visitor walks by its
+    // animator's root motion (WalkCycle stands in for the walk clips).
+    private static readonly string[][] Prefabs =
+    {
+        new[] { "ParkRenderComponent.GameObjectBasePrefab", "GameEntityComponent" },
+        new[] { "AgentRenderComponent.GameObjectBasePrefab", "AgentEntityComponent" },
+        new[] { "prefabs/park/ticket_office", "queue@-1,0,0:OrderedQueuedActionSpot" },
+        new[] { "prefabs/park/visitor_woman", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle" },
+        new[] { "prefabs/park/visitor_man", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle" },
+        new[] { "prefabs/park/visitor_boy", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle" },
+        new[] { "prefabs/park/visitor_girl", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle" },
     };
 
     public static int Main(string[] args)
     {
         double seconds = args.Length > 0 ? double.Parse(args[0], System.Globalization.CultureInfo.InvariantCulture) : double.MaxValue;
+        if (!LoadScene())
+        {
+            return 1;
+        }
+        Stopwatch clock = Stopwatch.StartNew();
+        while (!PlayerLoop.QuitRequested && clock.Elapsed.TotalSeconds < seconds)
+        {
+            PlayerLoop.Step();
+            double ahead = PlayerLoop.FrameDeltaTime * (Time.frameCount) - clock.Elapsed.TotalSeconds;
+            if (ahead > 0)
+            {
+                Thread.Sleep(TimeSpan.FromSeconds(ahead));
+            }
+        }
+        Console.WriteLine(PlayerLoop.QuitRequested ? "Application.Quit called" : "Ran for " + args[0] + " s");
+        PlayerLoop.Shutdown();
+        return 0;
+    }
+
+    /// <summary>Creates the scene's objects and wakes them (Awake, OnEnable), as Unity does when it loads the scene.</summary>
+    public static bool LoadScene()
+    {
         Assembly game = Assembly.Load("Quatatia");
-        Assembly[] assemblies = { game, typeof(GameObject).Assembly, Assembly.Load("Plugins") };
+        Assembly[] assemblies = { game, typeof(GameObject).Assembly, Assembly.Load("Plugins"), typeof(Program).Assembly };
         Type[] all = assemblies.SelectMany(a => a.GetTypes()).Where(t => typeof(Component).IsAssignableFrom(t)).ToArray();
         Type[][] scripts = Scene.Select(o => o.Skip(1).Select(n => all.FirstOrDefault(t => t.FullName == n || t.Name == n)).ToArray()).ToArray();
         string missing = string.Join(", ", Scene.SelectMany(o => o.Skip(1)).Where(n => !all.Any(t => t.FullName == n || t.Name == n)));
         if (missing.Length > 0)
         {
             Console.Error.WriteLine("The scene's scripts are not in the build: " + missing);
-            return 1;
+            return false;
+        }
+        foreach (string[] prefab in Prefabs)
+        {
+            GameObject root = SceneLoading.CreatePrefab(prefab[0].Split('/', '.').Last());
+            foreach (string part in prefab.Skip(1))
+            {
+                GameObject holder = root;
+                string script = part;
+                if (part.Contains('@'))
+                {
+                    string[] child = part.Split('@', ':');
+                    float[] at = child[1].Split(',').Select(n => float.Parse(n, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+                    holder = SceneLoading.CreatePrefab(child[0]);
+                    holder.transform.SetParent(root.transform, false);
+                    holder.transform.localPosition = new Vector3(at[0], at[1], at[2]);
+                    script = child[2];
+                }
+                Component added = holder.AddComponent(all.First(t => t.FullName == script || t.Name == script));
+                // an action spot's owner is the object it belongs to
+                foreach (FieldInfo field in added.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance).Where(f => f.FieldType == typeof(Transform)))
+                {
+                    field.SetValue(added, root.transform);
+                }
+            }
+            Resources.Provide(prefab[0], root);
         }
         SceneLoading.Load(create =>
         {
@@ -72,7 +136,7 @@ public static class Program
                 foreach (FieldInfo field in script.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)
                     .Where(f => f.GetValue(script) == null && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType))))
                 {
-                    GameObject ui = GameObject.Find(field.Name) ?? create(field.Name);
+                    GameObject ui = Resources.Load<GameObject>(script.GetType().Name + "." + field.Name) ?? GameObject.Find(field.Name) ?? create(field.Name);
                     if (field.FieldType == typeof(GameObject))
                     {
                         field.SetValue(script, ui);
@@ -86,18 +150,6 @@ public static class Program
                 }
             }
         });
-        Stopwatch clock = Stopwatch.StartNew();
-        while (!PlayerLoop.QuitRequested && clock.Elapsed.TotalSeconds < seconds)
-        {
-            PlayerLoop.Step();
-            double ahead = PlayerLoop.FrameDeltaTime * (Time.frameCount) - clock.Elapsed.TotalSeconds;
-            if (ahead > 0)
-            {
-                Thread.Sleep(TimeSpan.FromSeconds(ahead));
-            }
-        }
-        Console.WriteLine(PlayerLoop.QuitRequested ? "Application.Quit called" : "Ran for " + args[0] + " s");
-        PlayerLoop.Shutdown();
-        return 0;
+        return true;
     }
 }

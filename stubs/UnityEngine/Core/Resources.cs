@@ -1,5 +1,6 @@
 // Part of the Unity engine stand-in: Resources, loading text assets from the `Resources` folder next to
-// the program (a file named like the asset, with any extension); art and prefabs are not there: null.
+// the program (a file named like the asset, with any extension); art is not there: null. Prefabs are engine
+// assets the host makes (as it makes the scene) and hands in with Resources.Provide.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -10,6 +11,7 @@ namespace UnityEngine
     public static class Resources
     {
         private static readonly Dictionary<string, TextAsset> Loaded = new Dictionary<string, TextAsset>();
+        private static readonly Dictionary<string, Object> Provided = new Dictionary<string, Object>();
 
         /// <summary>The folder assets are read from (settable by the host; default next to the program).</summary>
         public static string Root { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
@@ -24,8 +26,18 @@ namespace UnityEngine
             return (T)Load(path, typeof(T));
         }
 
+        /// <summary>For the host: an asset it made (a prefab), found under its path ("folder/name").</summary>
+        public static void Provide(string path, Object asset)
+        {
+            Provided[path] = asset;
+        }
+
         public static Object Load(string path, Type systemTypeInstance)
         {
+            if (path != null && Provided.TryGetValue(path, out Object provided) && systemTypeInstance.IsInstanceOfType(provided))
+            {
+                return provided;
+            }
             if (!systemTypeInstance.IsAssignableFrom(typeof(TextAsset)))
             {
                 return null;
@@ -46,7 +58,8 @@ namespace UnityEngine
 
         public static Object[] LoadAll(string path, Type systemTypeInstance)
         {
-            List<Object> found = new List<Object>();
+            List<Object> found = Provided.Where(p => p.Key.StartsWith((path ?? string.Empty) + "/", StringComparison.Ordinal) && systemTypeInstance.IsInstanceOfType(p.Value))
+                .OrderBy(p => p.Key, StringComparer.Ordinal).Select(p => p.Value).ToList();
             if (!systemTypeInstance.IsAssignableFrom(typeof(TextAsset)))
             {
                 return found.ToArray();
