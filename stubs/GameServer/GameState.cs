@@ -76,10 +76,10 @@ namespace GameServer
                 Templates[Path.GetFileNameWithoutExtension(file)] = Read(Path.Combine("templates", Path.GetFileName(file)));
             }
 
-            // a fresh park has been simulated up to now
-            if (Park["last_sim_update"] == null || (long)Park["last_sim_update"] == 0)
+            // a fresh park has been simulated up to now; a negative time is that many seconds before now
+            if (Park["last_sim_update"] == null || (long)Park["last_sim_update"] <= 0)
             {
-                Park["last_sim_update"] = Clock();
+                Park["last_sim_update"] = Clock() + ((long?)Park["last_sim_update"] ?? 0);
             }
         }
 
