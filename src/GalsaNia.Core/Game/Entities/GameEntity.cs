@@ -128,7 +128,8 @@ namespace GalsaNia.Core.Game.Entities
         /// <summary>Whether the entity was disposed (it left the park).</summary>
         public bool Disposed { get; private set; }
 
-        /// <summary>Disposes the modules that are IDisposable; done when the entity leaves the park.</summary>
+        /// <summary>Disposes the modules that are IDisposable, then takes the entity from its modules (Owner null);
+        /// done when the entity leaves the park.</summary>
         public void Dispose()
         {
             if (Disposed)
@@ -139,6 +140,10 @@ namespace GalsaNia.Core.Game.Entities
             foreach (var module in _modules.OfType<IDisposable>().ToList())
             {
                 module.Dispose();
+            }
+            foreach (var module in _modules.OfType<IGameEntityModule>().ToList())
+            {
+                module.Owner = null;
             }
         }
 

@@ -3,13 +3,15 @@ using GalsaNia.Core.Application;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia.Park;
+using GalsaNia.Quatatia.Park.Messages;
 
 namespace GalsaNia.Quatatia.Modules.Popularity
 {
     /// <summary>
     /// The popularity of a park is the sum of what its entities grant (animals, decorations ...);
     /// every POPULARITY_PER_LEVEL points make one level, i.e. one more visitor. A change of the
-    /// current park's popularity is told with a <see cref="PopularityChangedMessage"/>.
+    /// current park's popularity is told with a <see cref="PopularityChangedMessage"/>, once the park is complete
+    /// (its paths too, where the visitors it brings are placed) and on every change after.
     /// </summary>
     public class PopularityManager : InitializableService, IPopularityManager
     {
@@ -33,6 +35,7 @@ namespace GalsaNia.Quatatia.Modules.Popularity
             AddSubscribtionForCleanup(_bus.Subscribe<EntitiesAddedMessage>(msg => Refresh()));
             AddSubscribtionForCleanup(_bus.Subscribe<EntitiesRemovedMessage>(msg => Refresh()));
             AddSubscribtionForCleanup(_bus.Subscribe<EntityPopularityChangedMessage>(msg => Refresh()));
+            AddSubscribtionForCleanup(_bus.Subscribe<CompleteParkHandledMessage>(msg => Refresh()));
             IsInitializedSelf = true;
         }
 
@@ -66,7 +69,7 @@ namespace GalsaNia.Quatatia.Modules.Popularity
         private void Refresh()
         {
             var current = _instanceManager.Current;
-            if (current == null)
+            if (current == null || !current.PathManager.Initialized)
             {
                 return;
             }
