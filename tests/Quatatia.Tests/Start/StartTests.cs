@@ -1,0 +1,96 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using GalsaNia.Core.Application;
+using GalsaNia.Core.Game.Entities;
+using GalsaNia.Core.Messages;
+using GalsaNia.Core.Service;
+using GalsaNia.Quatatia.Modules.Agents;
+using GalsaNia.Quatatia.Modules.Animals.Needs;
+using GalsaNia.Quatatia.Modules.Animals.Park;
+using GalsaNia.Quatatia.Modules.TicketOffice;
+using GalsaNia.Quatatia.Modules.Visitors.Desires;
+using GalsaNia.Quatatia.Park;
+using GalsaNia.Quatatia.Services;
+using Quatatia.Tests.Park;
+using UnityEngine;
+using Xunit;
+
+namespace Quatatia.Tests.Start
+{
+    /// <summary>
+    /// The program's start as the README runs it: the game-server stand-in on the port the shipped config names,
+    /// the host's scene (Bootstrap wakes), then the player loop in real time. The game logs in, loads its park,
+    /// brings every service up, and runs the park: visitors walk, the animals' needs come due, the ticket office
+    /// takes what the park earned while the player was away, and the simulation goes back to the server.
+    /// </summary>
+    [Collection("Engine loop")]
+    public class StartTests : IDisposable
+    {
+        // the game constants are taken once for all (static), as the commands' services are: the start's own
+        private static readonly FieldInfo Constants = typeof(Const).GetField("_gameConstants", BindingFlags.NonPublic | BindingFlags.Static);
+
+        private readonly GameServer.Server _server = new GameServer.Server(GameServer.GameState.Load(Path.Combine(AppContext.BaseDirectory, "data")));
+        private readonly object _constants = Constants.GetValue(null);
+
+        public StartTests()
+        {
+            PlayerLoop.Reset();
+            CommandServices.Keep();
+            Constants.SetValue(null, null);
+            _server.Start(GameServer.Program.DefaultPort);
+        }
+
+        public void Dispose()
+        {
+            PlayerLoop.Reset();
+            _server.Stop();
+            ServiceLocator.Instance = null;
+            CommandServices.GiveBack();
+            Constants.SetValue(null, _constants);
+        }
+
+        [Fact]
+        public void TheGameStartsAndRunsItsPark()
+        {
+            long simulatedUntil = (long)_server.State.Park["last_sim_update"];
+            Assert.True(Program.LoadScene());
+            bool initialized = false;
+            ServiceLocator.Instance.GetService<IMessageBus>().Subscribe<AllInitializedMessage>(m => initialized = true);
+            Instance park = null;
+            Func<GameEntity[]> visitors = () => park.EntityManager.GetEntities().Where(e => e.HasModule<VisitorDesireModule>() && e.GetModule<AgentModule>().Controller != null).ToArray();
+
+            RunUntil(() => initialized && (park = ServiceLocator.Instance.GetService<IInstanceManager>().Main) != null && visitors().Length > 0);
+            GameEntity visitor = visitors()[0];
+            Vector3 from = visitor.GetModule<AgentModule>().Controller.AAC.transform.position;
+            var animals = park.EntityManager.GetEntities().Select(e => e.GetModule<AnimalDataProvider>()).Where(a => a != null).ToArray();
+            RunUntil(() => animals.All(a => a.Data.ActiveNeeds[NeedType.Food]) && (long)_server.State.Park["last_sim_update"] > simulatedUntil);
+
+            Assert.Equal(3, animals.Length);
+            Assert.True(Vector3.Distance(from, visitor.GetModule<AgentModule>().Controller.AAC.transform.position) > 1);
+            var office = ServiceLocator.Instance.GetService<ITicketOfficeManager>().TicketOffice.GetModule<BuildingDataProvider>();
+            Assert.True(office.Data.TicketOfficeInfo.Money > 0);
+            Assert.True((double)_server.State.Park["buildings"][0]["ticket_office_info"]["money"] > 0);
+        }
+
+        /// <summary>Runs frames in real time, as the host does, until the condition holds (at most 30 s).</summary>
+        private static void RunUntil(Func<bool> condition)
+        {
+            var clock = Stopwatch.StartNew();
+            int first = Time.frameCount;
+            while (!condition())
+            {
+                Assert.True(clock.Elapsed.TotalSeconds < 30, "timed out");
+                PlayerLoop.Step();
+                double ahead = PlayerLoop.FrameDeltaTime * (Time.frameCount - first) - clock.Elapsed.TotalSeconds;
+                if (ahead > 0)
+                {
+                    Thread.Sleep(TimeSpan.FromSeconds(ahead));
+                }
+            }
+        }
+    }
+}
