@@ -108,6 +108,8 @@ namespace GameServer
 
             var method = (string)request["method"];
             var parameters = request["params"] as JArray ?? new JArray();
+            var batch = method == "executeBatch" ? parameters.FirstOrDefault() as JArray : null;
+            Console.WriteLine("server: " + method + (batch == null ? string.Empty : " " + string.Join(", ", batch.Select(e => (string)e["command_name"] ?? (string)e["action"]))));
             try
             {
                 CheckSession(method, session);

@@ -13,11 +13,12 @@ using UnityEngine.SceneManagement;
 
 public static class Program
 {
-    // The scene: each object with the scripts on it, in the order Unity wakes them (Bootstrap first).
+    // The scene: each object ("parent/name") with the scripts on it, in the order Unity wakes them (Bootstrap first).
     private static readonly string[][] Scene =
     {
         new[] { "Bootstrap", "UniWebMessageQueue", "WWWResourceLoader", "ResourcesResourceLoader", "AllResourcesResourceLoader", "Bootstrap" },
-        new[] { "Main Camera", "UnityEngine.Camera" },
+        new[] { "Camera Rig" },
+        new[] { "Camera Rig/Main Camera", "UnityEngine.Camera", "CameraComponent" },
         new[] { "DBCache", "DBCache", "DBCacheConfig" },
         new[] { "EventSystem", "UnityEngine.EventSystems.EventSystem", "UnityEngine.EventSystems.TouchInputModule", "UnityEngine.EventSystems.StandaloneInputModule" },
         new[] { "Navigator", "Navigator" },
@@ -34,7 +35,9 @@ public static class Program
     // The prefabs (engine assets) the scene's scripts and the park's resource pack "prefabs_park" name, each with
     // the scripts the game's code reaches on it; a child as "name@x,y,z:script": the ticket office's queue for
     // the visitors who arrive, in front of it on the lane into the park (manifest_park). A visitor walks by its
-    // animator's root motion (WalkCycle stands in for the walk clips).
+    // animator's root motion (WalkCycle stands in for the walk clips). The UI objects a prefab's script names are
+    // children of it (as the scene's are objects of the scene), and a list of a scene script's is filled with
+    // the prefabs named after it ("Script.Field/<enum value>").
     private static readonly string[][] Prefabs =
     {
         new[] { "ParkRenderComponent.GameObjectBasePrefab", "GameEntityComponent" },
@@ -44,6 +47,23 @@ public static class Program
         new[] { "prefabs/park/visitor_man", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle" },
         new[] { "prefabs/park/visitor_boy", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle" },
         new[] { "prefabs/park/visitor_girl", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle" },
+        // the pin of each pin type over the park, following its object (PinUIRenderManager's list of them)
+        new[] { "PinUIRenderManager.Prefabs/StandardPin", "EntityInfoComponent", "pin@0,0,0:Pin" },
+        new[] { "PinUIRenderManager.Prefabs/WaterPlantPin", "EntityInfoComponent", "pin@0,0,0:WaterPlantPin" },
+        new[] { "PinUIRenderManager.Prefabs/RedPin", "EntityInfoComponent", "pin@0,0,0:Pin" },
+        new[] { "PinUIRenderManager.Prefabs/AccelerationPin", "EntityInfoComponent", "pin@0,0,0:AccelerationPin" },
+        new[] { "PinUIRenderManager.Prefabs/MoodPin", "EntityInfoComponent", "pin@0,0,0:MoodPin" },
+        new[] { "PinUIRenderManager.Prefabs/WastePin", "EntityInfoComponent", "pin@0,0,0:CollectWastePin" },
+        new[] { "PinUIRenderManager.Prefabs/GreenPin", "EntityInfoComponent", "pin@0,0,0:Pin" },
+        new[] { "PinUIRenderManager.Prefabs/OrangePin", "EntityInfoComponent", "pin@0,0,0:Pin" },
+        new[] { "PinUIRenderManager.Prefabs/SpeechBubble", "EntityInfoComponent", "pin@0,0,0:Pin" },
+        new[] { "PinUIRenderManager.Prefabs/SpeechBubbleGreen", "EntityInfoComponent", "pin@0,0,0:Pin" },
+        new[] { "PinUIRenderManager.Prefabs/ThoughtBubble", "EntityInfoComponent", "pin@0,0,0:Pin" },
+        new[] { "PinUIRenderManager.Prefabs/NoPinBase", "EntityInfoComponent", "pin@0,0,0:Pin" },
+        new[] { "PinUIRenderManager.Prefabs/ProgressPin", "EntityInfoComponent", "pin@0,0,0:ProgressPin" },
+        new[] { "PinUIRenderManager.Prefabs/RaisingPin", "EntityInfoComponent", "pin@0,0,0:Pin" },
+        new[] { "PinUIRenderManager.Prefabs/TimerPin", "EntityInfoComponent", "pin@0,0,0:AccelerationPin" },
+        new[] { "PinUIRenderManager.Prefabs/ColletEventDecoPin", "EntityInfoComponent", "pin@0,0,0:CollectEventDecoPin" },
     };
 
     public static int Main(string[] args)
@@ -103,6 +123,13 @@ public static class Program
                 {
                     field.SetValue(added, root.transform);
                 }
+                foreach (FieldInfo field in added.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)
+                    .Where(f => f.GetValue(added) == null && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract)))
+                {
+                    GameObject ui = SceneLoading.CreatePrefab(field.Name);
+                    ui.transform.SetParent(holder.transform, false);
+                    field.SetValue(added, field.FieldType == typeof(GameObject) ? ui : ui.AddComponent(field.FieldType));
+                }
             }
             Resources.Provide(prefab[0], root);
         }
@@ -110,7 +137,12 @@ public static class Program
         {
             for (int i = 0; i < Scene.Length; i++)
             {
-                GameObject go = create(Scene[i][0]);
+                string[] path = Scene[i][0].Split('/');
+                GameObject go = create(path.Last());
+                if (path.Length > 1)
+                {
+                    go.transform.SetParent(GameObject.Find(path[0]).transform, false);
+                }
                 foreach (Type script in scripts[i])
                 {
                     go.AddComponent(script);
@@ -121,8 +153,8 @@ public static class Program
             // Bootstrap's input modules
             GameObject events = GameObject.Find("EventSystem");
             Component bootstrap = GameObject.Find("Bootstrap").GetComponent(scripts[0].Last());
-            bootstrap.GetType().GetField("TouchInput").SetValue(bootstrap, events.GetComponent(scripts[3][1]));
-            bootstrap.GetType().GetField("MouseInput").SetValue(bootstrap, events.GetComponent(scripts[3][2]));
+            bootstrap.GetType().GetField("TouchInput").SetValue(bootstrap, events.GetComponent<UnityEngine.EventSystems.TouchInputModule>());
+            bootstrap.GetType().GetField("MouseInput").SetValue(bootstrap, events.GetComponent<UnityEngine.EventSystems.StandaloneInputModule>());
             // the serialized fields the scene sets: each UI object a script names (canvases, overlays, the
             // advisor's container) is an object of that name with that component; an overlay image has its own canvas
             foreach (Component script in GameObject.FindObjectsOfType<Component>().Where(c => c.GetType().Assembly == game).ToArray())
@@ -132,10 +164,24 @@ public static class Program
                     .Where(f => f.GetValue(script) == null && (f.FieldType.IsArray || f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>))))
                 {
                     field.SetValue(script, field.FieldType.IsArray ? Array.CreateInstance(field.FieldType.GetElementType(), 0) : Activator.CreateInstance(field.FieldType));
+                    foreach (GameObject prefab in Resources.LoadAll<GameObject>(script.GetType().Name + "." + field.Name).Where(p => !field.FieldType.IsArray))
+                    {
+                        Type type = field.FieldType.GetGenericArguments()[0];
+                        object pair = Activator.CreateInstance(type);
+                        type.GetFields().First(f => f.FieldType == typeof(GameObject)).SetValue(pair, prefab);
+                        FieldInfo kind = type.GetFields().First(f => f.FieldType.IsEnum);
+                        kind.SetValue(pair, Enum.Parse(kind.FieldType, prefab.name));
+                        ((System.Collections.IList)field.GetValue(script)).Add(pair);
+                    }
                 }
                 foreach (FieldInfo field in script.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)
                     .Where(f => f.GetValue(script) == null && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType))))
                 {
+                    if (field.FieldType != typeof(GameObject) && script.GetComponent(field.FieldType) is Component own)
+                    {
+                        field.SetValue(script, own);
+                        continue;
+                    }
                     GameObject ui = Resources.Load<GameObject>(script.GetType().Name + "." + field.Name) ?? GameObject.Find(field.Name) ?? create(field.Name);
                     if (field.FieldType == typeof(GameObject))
                     {

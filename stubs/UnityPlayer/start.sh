@@ -3,7 +3,7 @@
 # then the player (the host's part, waking Bootstrap) against it for the given seconds (default 60).
 set -euo pipefail
 cd "$(dirname "$0")/../.."
-dotnet build Quatatia.slnx -v q -nologo
+dotnet build Quatatia.slnx -v q -nologo -clp:ErrorsOnly
 dotnet stubs/GameServer/bin/Debug/net10.0/GameServer.dll 5080 &
 server=$!
 trap 'kill $server 2>/dev/null' EXIT
