@@ -4,8 +4,11 @@ using GalsaNia.Core.Game;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Game.Entities.Modules;
 using GalsaNia.Core.Messages;
+using GalsaNia.Quatatia.Modules.Agents;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Scripts.UI;
+using GalsaNia.Unity.AnimationSystem;
+using UnityEngine;
 using Xunit;
 
 namespace Quatatia.Tests.Game
@@ -21,6 +24,68 @@ namespace Quatatia.Tests.Game
             public string Layer { get; set; }
 
             public string State { get; set; }
+        }
+
+        private class Controller : IAgentController
+        {
+            public GameEntity Entity { get; set; }
+
+            public bool Initialized
+            {
+                get { return true; }
+            }
+
+            public AutoAnimationController AAC
+            {
+                get { return null; }
+            }
+
+            public void PlaySpecialAnimation(string animationName, AnimationCompleteCallback callback = null, bool immediately = false, bool crossFade = false)
+            {
+            }
+
+            public void SetVisualState(string visualState, AnimationCompleteCallback callback = null)
+            {
+            }
+
+            public void AbortCurrentAnimation(float fadeTime = 0.0f)
+            {
+            }
+
+            public void LookAt(Vector3 target)
+            {
+            }
+
+            public void LookAt(Vector3 target, System.Action callback)
+            {
+            }
+        }
+
+        // a visitor's last job: it leaves the park (as LeaveParkJob does on reaching the exit)
+        private class LeaveJob : IBehaviourJob
+        {
+            public bool DoneForced { get; set; }
+
+            public bool JobStarted { get; set; }
+
+            public void Start(GameEntity entity, IAgentController controller)
+            {
+                JobStarted = true;
+            }
+
+            public void Stop(GameEntity entity, IAgentController controller)
+            {
+            }
+
+            public bool IsDone(GameEntity entity, IAgentController controller)
+            {
+                return DoneForced;
+            }
+
+            public void Update(GameEntity entity, IAgentController controller, float dtime)
+            {
+                entity.EntityManager.RemoveEntity(entity);
+            }
         }
 
         private readonly MessageBus _bus = new MessageBus();
@@ -96,6 +161,25 @@ namespace Quatatia.Tests.Game
             manager.RemoveEntity(entity);
 
             Assert.Empty(messages);
+            Assert.Empty(manager.GetEntities());
+        }
+
+        [Fact]
+        public void AnAgentWhoseJobTakesItOutOfTheParkIsDisposedAndAdvancesNoMore()
+        {
+            var manager = new EntityManager(_bus);
+            var visitor = CreateEntity(GameEntityTypeZoo.UNKNOWN, 1, 1, 1, 1, "Agent");
+            var agent = new AgentModule() { Controller = new Controller() };
+            visitor.AddModule(agent);
+            manager.AddEntity(visitor);
+            agent.AddBehaviourJob(new LeaveJob());
+
+            agent.Advance(0.1f);
+            agent.Advance(0.1f);
+            agent.Advance(0.1f);
+
+            Assert.True(visitor.Disposed);
+            Assert.Null(agent.Owner);
             Assert.Empty(manager.GetEntities());
         }
 
