@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -80,6 +81,17 @@ namespace GameServer
             if (Park["last_sim_update"] == null || (long)Park["last_sim_update"] <= 0)
             {
                 Park["last_sim_update"] = Clock() + ((long?)Park["last_sim_update"] ?? 0);
+            }
+            // an enclosure's need times count from now (seconds): its animals need food, care, play then
+            foreach (var enclosure in ((JArray)Park["enclosures"] ?? new JArray()).OfType<JObject>())
+            {
+                foreach (var need in new[] { "food_time", "care_time", "play_time" })
+                {
+                    if (enclosure[need] != null && enclosure[need].Type == JTokenType.Integer)
+                    {
+                        enclosure[need] = Clock() + (long)enclosure[need];
+                    }
+                }
             }
         }
 

@@ -47,6 +47,8 @@ public static class Program
         new[] { "prefabs/park/visitor_man", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle" },
         new[] { "prefabs/park/visitor_boy", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle" },
         new[] { "prefabs/park/visitor_girl", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle" },
+        new[] { "prefabs/park/lion", "AutoAnimationController", "UnityEngine.Animator", "AnimalAnimatorController", "AnimalMotion", "NPCController", "WalkCycle" },
+        new[] { "prefabs/park/rabbit", "AutoAnimationController", "UnityEngine.Animator", "AnimalAnimatorController", "AnimalMotion", "NPCController", "WalkCycle" },
         // the pin of each pin type over the park, following its object (PinUIRenderManager's list of them)
         new[] { "PinUIRenderManager.Prefabs/StandardPin", "EntityInfoComponent", "pin@0,0,0:Pin" },
         new[] { "PinUIRenderManager.Prefabs/WaterPlantPin", "EntityInfoComponent", "pin@0,0,0:WaterPlantPin" },
@@ -148,8 +150,11 @@ public static class Program
                     go.AddComponent(script);
                 }
             }
-            // the scene's camera, tagged as Unity's new scenes tag it
+            // the scene's camera, tagged as Unity's new scenes tag it; its rig above the entrance, looking down on
+            // the park (what the camera does not see, the game leaves alone: animals off screen stand still)
             GameObject.Find("Main Camera").tag = "MainCamera";
+            GameObject.Find("Camera Rig").transform.position = new Vector3(38, 20, 5);
+            GameObject.Find("Camera Rig").transform.rotation = Quaternion.Euler(45, 0, 0);
             // Bootstrap's input modules
             GameObject events = GameObject.Find("EventSystem");
             Component bootstrap = GameObject.Find("Bootstrap").GetComponent(scripts[0].Last());

@@ -13,7 +13,7 @@ using GalsaNia.Core.Game.Entities.Modules;
 
 namespace Assets.Scripts.Motion
 {
-    public abstract class AbstractMotionModule : IRenderListenerModule, IEnclosureObjectModule, IGameEntityStateListener, ISpatialStateListener, IMovingObject
+    public abstract class AbstractMotionModule : IGameEntityModule, IRenderListenerModule, IEnclosureObjectModule, IGameEntityStateListener, ISpatialStateListener, IMovingObject
     {
 
         #region overrideable constants

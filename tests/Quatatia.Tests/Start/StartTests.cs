@@ -24,8 +24,9 @@ namespace Quatatia.Tests.Start
     /// <summary>
     /// The program's start as the README runs it: the game-server stand-in on the port the shipped config names,
     /// the host's scene (Bootstrap wakes), then the player loop in real time. The game logs in, loads its park,
-    /// brings every service up, and runs the park: visitors walk, the animals' needs come due, the ticket office
-    /// takes what the park earned while the player was away, and the simulation goes back to the server.
+    /// brings every service up, and runs the park: visitors walk, the lions' needs come due (the rabbit's come in an
+    /// hour), the ticket office takes what the park earned while the player was away, and the simulation goes back
+    /// to the server.
     /// </summary>
     [Collection("Engine loop")]
     public class StartTests : IDisposable
@@ -66,10 +67,12 @@ namespace Quatatia.Tests.Start
             RunUntil(() => initialized && (park = ServiceLocator.Instance.GetService<IInstanceManager>().Main) != null && visitors().Length > 0);
             GameEntity visitor = visitors()[0];
             Vector3 from = visitor.GetModule<AgentModule>().Controller.AAC.transform.position;
-            var animals = park.EntityManager.GetEntities().Select(e => e.GetModule<AnimalDataProvider>()).Where(a => a != null).ToArray();
-            RunUntil(() => animals.All(a => a.Data.ActiveNeeds[NeedType.Food]) && (long)_server.State.Park["last_sim_update"] > simulatedUntil);
+            var animals = park.EntityManager.GetEntities().Where(e => e.HasModule<AnimalDataProvider>()).ToArray();
+            Func<string[]> hungry = () => animals.Where(a => a.GetModule<AnimalDataProvider>().Data.ActiveNeeds[NeedType.Food]).Select(a => a.GetModule<ITemplateNameProviderModule>().TemplateName).ToArray();
+            RunUntil(() => hungry().Length > 0 && (long)_server.State.Park["last_sim_update"] > simulatedUntil);
 
             Assert.Equal(3, animals.Length);
+            Assert.Equal(new[] { "lion", "lion" }, hungry());
             Assert.True(Vector3.Distance(from, visitor.GetModule<AgentModule>().Controller.AAC.transform.position) > 1);
             var office = ServiceLocator.Instance.GetService<ITicketOfficeManager>().TicketOffice.GetModule<BuildingDataProvider>();
             Assert.True(office.Data.TicketOfficeInfo.Money > 0);
