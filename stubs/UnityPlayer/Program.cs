@@ -1,5 +1,6 @@
 // The host's part, standing in for the Unity player (not the game): it loads the game's scene (the objects
-// and scripts the scene holds, named as a scene file names them), then runs the engine stand-in's player loop
+// and scripts the scene holds, named as a scene file names them) and the prefabs the park's objects are shown
+// with (engine assets, made here as the scene is), then runs the engine stand-in's player loop
 // frame after frame in real time, until Application.Quit is called or the seconds given on the command line
 // have passed. The game's log (Debug.Log*) goes to the console.
 //   dotnet run --project stubs/UnityPlayer -- [seconds]
