@@ -65,15 +65,15 @@ namespace Quatatia.Tests.Start
             Func<GameEntity[]> visitors = () => park.EntityManager.GetEntities().Where(e => e.HasModule<VisitorDesireModule>() && e.GetModule<AgentModule>().Controller != null).ToArray();
 
             RunUntil(() => initialized && (park = ServiceLocator.Instance.GetService<IInstanceManager>().Main) != null && visitors().Length > 0);
-            GameEntity visitor = visitors()[0];
-            Vector3 from = visitor.GetModule<AgentModule>().Controller.AAC.transform.position;
+            var walked = visitors().ToDictionary(v => v, v => v.GetModule<AgentModule>().Controller.AAC.transform.position);
             var animals = park.EntityManager.GetEntities().Where(e => e.HasModule<AnimalDataProvider>()).ToArray();
             Func<string[]> hungry = () => animals.Where(a => a.GetModule<AnimalDataProvider>().Data.ActiveNeeds[NeedType.Food]).Select(a => a.GetModule<ITemplateNameProviderModule>().TemplateName).ToArray();
-            RunUntil(() => hungry().Length > 0 && (long)_server.State.Park["last_sim_update"] > simulatedUntil);
+            // a visitor may stand watching an enclosure for a while: one of them walks on
+            RunUntil(() => hungry().Length > 0 && (long)_server.State.Park["last_sim_update"] > simulatedUntil
+                && walked.Any(v => !v.Key.Disposed && Vector3.Distance(v.Value, v.Key.GetModule<AgentModule>().Controller.AAC.transform.position) > 1));
 
             Assert.Equal(3, animals.Length);
             Assert.Equal(new[] { "lion", "lion" }, hungry());
-            Assert.True(Vector3.Distance(from, visitor.GetModule<AgentModule>().Controller.AAC.transform.position) > 1);
             var office = ServiceLocator.Instance.GetService<ITicketOfficeManager>().TicketOffice.GetModule<BuildingDataProvider>();
             Assert.True(office.Data.TicketOfficeInfo.Money > 0);
             Assert.True((double)_server.State.Park["buildings"][0]["ticket_office_info"]["money"] > 0);
