@@ -76,19 +76,40 @@ public static class Program
         {
             return 1;
         }
+        RunRealTime(elapsed => PlayerLoop.QuitRequested || elapsed >= seconds);
+        Console.WriteLine(PlayerLoop.QuitRequested ? "Application.Quit called" : "Ran for " + args[0] + " s");
+        PlayerLoop.Shutdown();
+        return 0;
+    }
+
+    /// <summary>Runs frames in real time (a frame lasts PlayerLoop.FrameDeltaTime) until stop, given the seconds
+    /// run so far, holds.</summary>
+    public static void RunRealTime(Func<double, bool> stop)
+    {
         Stopwatch clock = Stopwatch.StartNew();
-        while (!PlayerLoop.QuitRequested && clock.Elapsed.TotalSeconds < seconds)
+        int first = Time.frameCount;
+        while (!stop(clock.Elapsed.TotalSeconds))
         {
             PlayerLoop.Step();
-            double ahead = PlayerLoop.FrameDeltaTime * (Time.frameCount) - clock.Elapsed.TotalSeconds;
+            double ahead = PlayerLoop.FrameDeltaTime * (Time.frameCount - first) - clock.Elapsed.TotalSeconds;
             if (ahead > 0)
             {
                 Thread.Sleep(TimeSpan.FromSeconds(ahead));
             }
         }
-        Console.WriteLine(PlayerLoop.QuitRequested ? "Application.Quit called" : "Ran for " + args[0] + " s");
-        PlayerLoop.Shutdown();
-        return 0;
+    }
+
+    /// <summary>Sets the script's public object fields left empty: each to the object objectFor gives for it, or
+    /// to that object's component of the field's type.</summary>
+    private static void SetObjectFields(Component script, Func<FieldInfo, GameObject> objectFor)
+    {
+        foreach (FieldInfo field in script.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)
+            .Where(f => f.GetValue(script) == null && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType))))
+        {
+            GameObject holder = objectFor(field);
+            field.SetValue(script, field.FieldType == typeof(GameObject) ? holder
+                : holder.GetComponent(field.FieldType) ?? (field.FieldType.IsAbstract ? null : holder.AddComponent(field.FieldType)));
+        }
     }
 
     /// <summary>Creates the scene's objects and wakes them (Awake, OnEnable), as Unity does when it loads the scene.</summary>
@@ -97,11 +118,12 @@ public static class Program
         Assembly game = Assembly.Load("Quatatia");
         Assembly[] assemblies = { game, typeof(GameObject).Assembly, Assembly.Load("Plugins"), typeof(Program).Assembly };
         Type[] all = assemblies.SelectMany(a => a.GetTypes()).Where(t => typeof(Component).IsAssignableFrom(t)).ToArray();
-        Type[][] scripts = Scene.Select(o => o.Skip(1).Select(n => all.FirstOrDefault(t => t.FullName == n || t.Name == n)).ToArray()).ToArray();
-        string missing = string.Join(", ", Scene.SelectMany(o => o.Skip(1)).Where(n => !all.Any(t => t.FullName == n || t.Name == n)));
+        Func<string, Type> named = n => all.FirstOrDefault(t => t.FullName == n || t.Name == n);
+        Type[][] scripts = Scene.Select(o => o.Skip(1).Select(named).ToArray()).ToArray();
+        string missing = string.Join(", ", Scene.SelectMany(o => o.Skip(1)).Concat(Prefabs.SelectMany(o => o.Skip(1)).Select(n => n.Split(':').Last())).Where(n => named(n) == null));
         if (missing.Length > 0)
         {
-            Console.Error.WriteLine("The scene's scripts are not in the build: " + missing);
+            Console.Error.WriteLine("The scene's and prefabs' scripts are not in the build: " + missing);
             return false;
         }
         foreach (string[] prefab in Prefabs)
@@ -120,19 +142,17 @@ public static class Program
                     holder.transform.localPosition = new Vector3(at[0], at[1], at[2]);
                     script = child[2];
                 }
-                Component added = holder.AddComponent(all.First(t => t.FullName == script || t.Name == script));
-                // an action spot's owner is the object it belongs to
-                foreach (FieldInfo field in added.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance).Where(f => f.FieldType == typeof(Transform)))
+                // an action spot's owner is the object it belongs to; the other objects a script names are children
+                SetObjectFields(holder.AddComponent(named(script)), field =>
                 {
-                    field.SetValue(added, root.transform);
-                }
-                foreach (FieldInfo field in added.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)
-                    .Where(f => f.GetValue(added) == null && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract)))
-                {
+                    if (field.FieldType == typeof(Transform))
+                    {
+                        return root;
+                    }
                     GameObject ui = SceneLoading.CreatePrefab(field.Name);
                     ui.transform.SetParent(holder.transform, false);
-                    field.SetValue(added, field.FieldType == typeof(GameObject) ? ui : ui.AddComponent(field.FieldType));
-                }
+                    return ui;
+                });
             }
             Resources.Provide(prefab[0], root);
         }
@@ -180,26 +200,20 @@ public static class Program
                         ((System.Collections.IList)field.GetValue(script)).Add(pair);
                     }
                 }
-                foreach (FieldInfo field in script.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)
-                    .Where(f => f.GetValue(script) == null && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType))))
+                // a component on the script's own object is that one; a prefab named after the field is that prefab
+                SetObjectFields(script, field =>
                 {
-                    if (field.FieldType != typeof(GameObject) && script.GetComponent(field.FieldType) is Component own)
+                    if (field.FieldType != typeof(GameObject) && script.GetComponent(field.FieldType) != null)
                     {
-                        field.SetValue(script, own);
-                        continue;
+                        return script.gameObject;
                     }
                     GameObject ui = Resources.Load<GameObject>(script.GetType().Name + "." + field.Name) ?? GameObject.Find(field.Name) ?? create(field.Name);
-                    if (field.FieldType == typeof(GameObject))
-                    {
-                        field.SetValue(script, ui);
-                        continue;
-                    }
                     if (field.FieldType == typeof(UnityEngine.UI.Image))
                     {
                         ui.AddComponent<Canvas>();
                     }
-                    field.SetValue(script, ui.GetComponent(field.FieldType) ?? ui.AddComponent(field.FieldType));
-                }
+                    return ui;
+                });
             }
         });
         return true;

@@ -1,9 +1,7 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using GalsaNia.Core.Application;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Messages;
@@ -82,18 +80,15 @@ namespace Quatatia.Tests.Start
         /// <summary>Runs frames in real time, as the host does, until the condition holds (at most 30 s).</summary>
         private static void RunUntil(Func<bool> condition)
         {
-            var clock = Stopwatch.StartNew();
-            int first = Time.frameCount;
-            while (!condition())
+            Program.RunRealTime(elapsed =>
             {
-                Assert.True(clock.Elapsed.TotalSeconds < 30, "timed out");
-                PlayerLoop.Step();
-                double ahead = PlayerLoop.FrameDeltaTime * (Time.frameCount - first) - clock.Elapsed.TotalSeconds;
-                if (ahead > 0)
+                if (condition())
                 {
-                    Thread.Sleep(TimeSpan.FromSeconds(ahead));
+                    return true;
                 }
-            }
+                Assert.True(elapsed < 30, "timed out");
+                return false;
+            });
         }
     }
 }
