@@ -11,7 +11,7 @@ using Newtonsoft.Json.Linq;
 
 namespace GameServer
 {
-    public class Commands
+    public partial class Commands
     {
         // the park's kinds of objects: list in the park, prototype id member, list in the prototypes
         private static readonly Dictionary<string, string[]> Kinds = new Dictionary<string, string[]>
@@ -27,6 +27,9 @@ namespace GameServer
 
         private readonly GameState _state;
         private readonly Dictionary<string, Func<JObject, JObject>> _handlers = new Dictionary<string, Func<JObject, JObject>>();
+        // what a paid command costs in the stand-in's templates: {"price", "currency"}, or a list of them for a
+        // composite price (one part per amount of price_payed)
+        private readonly Dictionary<string, Func<JObject, JToken>> _prices = new Dictionary<string, Func<JObject, JToken>>();
 
         public Commands(GameState state)
         {
@@ -53,7 +56,25 @@ namespace GameServer
             _handlers["playWithAnimals"] = d => Tend(d, "play_time");
             _handlers["collectWaste"] = CollectWaste;
             _handlers["setLoginPassword"] = SetLogin;
+            // the commands of each area of the game, in Commands.<Area>.cs
+            RegisterBuilding();
+            RegisterShop();
+            RegisterAnimals();
+            RegisterEmployees();
+            RegisterTasks();
+            RegisterEvents();
+            RegisterFriends();
+            RegisterProfile();
         }
+
+        partial void RegisterBuilding();
+        partial void RegisterShop();
+        partial void RegisterAnimals();
+        partial void RegisterEmployees();
+        partial void RegisterTasks();
+        partial void RegisterEvents();
+        partial void RegisterFriends();
+        partial void RegisterProfile();
 
         public JToken ExecuteBatch(JArray batch, string batchId)
         {

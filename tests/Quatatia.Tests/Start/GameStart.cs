@@ -1,0 +1,80 @@
+using System;
+using System.IO;
+using System.Reflection;
+using GalsaNia.Core.Application;
+using GalsaNia.Core.Messages;
+using GalsaNia.Core.Service;
+using GalsaNia.Quatatia.Park;
+using GalsaNia.Quatatia.Services;
+using Quatatia.Tests.Park;
+using UnityEngine;
+using Xunit;
+
+namespace Quatatia.Tests.Start
+{
+    /// <summary>
+    /// The program's start as the README runs it, for the tests of the jobs: the game-server stand-in on the port
+    /// the shipped config names, the host's scene (Bootstrap wakes), the player loop in real time until every
+    /// service is up and the park is in. A test class of one area takes it as its fixture (one start for the area);
+    /// the classes share the collection "Engine loop" (the engine's state is static).
+    /// </summary>
+    public class GameStart : IDisposable
+    {
+        // the game constants are taken once for all (static), as the commands' services are: the start's own
+        private static readonly FieldInfo Constants = typeof(Const).GetField("_gameConstants", BindingFlags.NonPublic | BindingFlags.Static);
+
+        private readonly object _constants = Constants.GetValue(null);
+        private bool _initialized;
+
+        public GameStart()
+        {
+            PlayerLoop.Reset();
+            CommandServices.Keep();
+            Constants.SetValue(null, null);
+            Server = new GameServer.Server(GameServer.GameState.Load(Path.Combine(AppContext.BaseDirectory, "data")));
+            Server.Start(GameServer.Program.DefaultPort);
+            Assert.True(Program.LoadScene());
+            ServiceLocator.Instance.GetService<IMessageBus>().Subscribe<AllInitializedMessage>(m => _initialized = true);
+            RunUntil(() => _initialized && (Park = Service<IInstanceManager>().Main) != null);
+        }
+
+        public GameServer.Server Server { get; private set; }
+
+        /// <summary>The player's own park.</summary>
+        public Instance Park { get; private set; }
+
+        public T Service<T>()
+        {
+            return ServiceLocator.Instance.GetService<T>();
+        }
+
+        /// <summary>Runs frames in real time, as the host does, until the condition holds (at most the seconds given).</summary>
+        public void RunUntil(Func<bool> condition, double seconds = 30)
+        {
+            Program.RunRealTime(elapsed =>
+            {
+                if (condition())
+                {
+                    return true;
+                }
+                Assert.True(elapsed < seconds, "timed out");
+                return false;
+            });
+        }
+
+        /// <summary>Runs frames in real time for the seconds given.</summary>
+        public void RunFor(double seconds)
+        {
+            Program.RunRealTime(elapsed => elapsed >= seconds);
+        }
+
+        public void Dispose()
+        {
+            PlayerLoop.Reset();
+            Server.Stop();
+            ServiceLocator.Instance = null;
+            CommandServices.GiveBack();
+            Constants.SetValue(null, _constants);
+        }
+    }
+}
