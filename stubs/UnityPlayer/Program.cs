@@ -31,6 +31,38 @@ public static class Program
         new[] { "Pins", "PinUIRenderManager" },
         new[] { "ParkRender", "ParkRenderComponent" },
         new[] { "AgentRender", "AgentRenderComponent" },
+        // the sound's sources (their objects wake before the loading screen sets its music)
+        new[] { "SoundConfig", "SoundConfig" },
+        new[] { "SoundConfig/DefaultAudioSource", "SimpleAudioSource" },
+        new[] { "SoundConfig/DefaultAudioSource", "SimpleAudioSource" },
+        new[] { "SoundConfig/DefaultAudioSource", "SimpleAudioSource" },
+        new[] { "SoundConfig/MusicAudioSource", "FadingAudioSource" },
+        new[] { "SoundConfig/AmbientLoopAudioSource", "FadingAudioSource" },
+        new[] { "LoadingScreen", "LoadingScreen" },
+        new[] { "ScreenFader", "ScreenFader" },
+        new[] { "LoadingScreenTips", "LoadingScreenTips" },
+        // the HUD
+        new[] { "MenuButtons", "UnityEngine.Animator", "MenuButtons" },
+        new[] { "BalanceWidget", "BalanceWidget" },
+        new[] { "EventBalanceWidget", "EventBalanceWidget" },
+        new[] { "EventButton", "EventButton" },
+        new[] { "LevelBar", "LevelBar" },
+        new[] { "PopularityWidget", "PopularityWidget" },
+        new[] { "TaskPreviewWidget", "TaskPreviewWidget" },
+        new[] { "ChallengeButtons", "ChallengeButtons" },
+        new[] { "SpecialOffersButton", "SpecialOffersButton" },
+        new[] { "SettingsButton", "SettingsButton" },
+        new[] { "ReturnButtonAppCloser", "ReturnButtonAppCloser" },
+        // the park's input and UI
+        new[] { "ParkInput", "ParkInputComponent" },
+        new[] { "ContextMenus", "ContextMenuManager" },
+        new[] { "PlacementButtons", "PlacementButtonProvider" },
+        new[] { "GroundRender", "GroundRenderComponent" },
+        new[] { "CellOverlayRender", "CellOverlayRenderComponent" },
+        new[] { "EntityHighlightRender", "EntityHighlightRenderComponent" },
+        new[] { "Hints", "HintsRenderer" },
+        new[] { "RemoveGrounds", "RemoveGroundsUI" },
+        new[] { "Effects", "EffectManager" },
     };
 
     // The prefabs (engine assets) the scene's scripts and the park's resource pack "prefabs_park" name, each with
@@ -67,6 +99,10 @@ public static class Program
         new[] { "PinUIRenderManager.Prefabs/RaisingPin", "EntityInfoComponent", "pin@0,0,0:Pin" },
         new[] { "PinUIRenderManager.Prefabs/TimerPin", "EntityInfoComponent", "pin@0,0,0:AccelerationPin" },
         new[] { "PinUIRenderManager.Prefabs/ColletEventDecoPin", "EntityInfoComponent", "pin@0,0,0:CollectEventDecoPin" },
+        // the move arrows over an object being placed
+        new[] { "CellOverlayRenderComponent.ArrowPrefab", "UnityEngine.UI.Button" },
+        // assets the scene's scripts name: blank ones
+        new[] { "SoundConfig.MasterMixer", "UnityEngine.Audio.AudioMixer" },
     };
 
     public static int Main(string[] args)
@@ -100,7 +136,7 @@ public static class Program
     }
 
     /// <summary>Sets the script's public object fields left empty: each to the object objectFor gives for it, or
-    /// to that object's component of the field's type.</summary>
+    /// to that object's component of the field's type (an animation with a blank clip).</summary>
     private static void SetObjectFields(Component script, Func<FieldInfo, GameObject> objectFor)
     {
         foreach (FieldInfo field in script.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)
@@ -109,6 +145,61 @@ public static class Program
             GameObject holder = objectFor(field);
             field.SetValue(script, field.FieldType == typeof(GameObject) ? holder
                 : holder.GetComponent(field.FieldType) ?? (field.FieldType.IsAbstract ? null : holder.AddComponent(field.FieldType)));
+            // a legacy animation plays its clip: a blank one (art)
+            Animation animation = field.GetValue(script) as Animation;
+            if (animation != null && animation.clip == null)
+            {
+                animation.clip = new AnimationClip { name = field.Name };
+            }
+        }
+    }
+
+    /// <summary>Sets the public fields Unity deserializes whatever the scene holds, left empty: a list or array is
+    /// empty, or holds the prefabs named after it ("Type.Field/<enum value>") or the script's children with its
+    /// component; an object of a serializable class is a blank one (its fields set in turn); an asset (a mixer, a
+    /// font) is the blank one the host makes under "Type.Field", other art stays empty.</summary>
+    private static void SetValueFields(object owner, Component script, int depth = 0)
+    {
+        foreach (FieldInfo field in owner.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance).Where(f => f.GetValue(owner) == null))
+        {
+            Type type = field.FieldType;
+            if (type.IsArray || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>))
+            {
+                Type element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+                Component[] children = typeof(Component).IsAssignableFrom(element)
+                    ? script.transform.Cast<Transform>().Select(c => c.GetComponent(element)).Where(c => c != null).ToArray() : new Component[0];
+                System.Collections.IList list = type.IsArray ? Array.CreateInstance(element, children.Length) : (System.Collections.IList)Activator.CreateInstance(type);
+                for (int i = 0; i < children.Length; i++)
+                {
+                    if (type.IsArray)
+                    {
+                        list[i] = children[i];
+                    }
+                    else
+                    {
+                        list.Add(children[i]);
+                    }
+                }
+                field.SetValue(owner, list);
+                foreach (GameObject prefab in Resources.LoadAll<GameObject>(owner.GetType().Name + "." + field.Name).Where(p => !type.IsArray))
+                {
+                    object pair = Activator.CreateInstance(element);
+                    element.GetFields().First(f => f.FieldType == typeof(GameObject)).SetValue(pair, prefab);
+                    FieldInfo kind = element.GetFields().First(f => f.FieldType.IsEnum);
+                    kind.SetValue(pair, Enum.Parse(kind.FieldType, prefab.name));
+                    list.Add(pair);
+                }
+            }
+            else if (typeof(UnityEngine.Object).IsAssignableFrom(type) && type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type))
+            {
+                field.SetValue(owner, Resources.Load(owner.GetType().Name + "." + field.Name, type));
+            }
+            else if (type.IsClass && type != typeof(string) && type.IsDefined(typeof(SerializableAttribute), false) && type.GetConstructor(Type.EmptyTypes) != null && depth < 4)
+            {
+                object value = Activator.CreateInstance(type);
+                SetValueFields(value, script, depth + 1);
+                field.SetValue(owner, value);
+            }
         }
     }
 
@@ -117,7 +208,7 @@ public static class Program
     {
         Assembly game = Assembly.Load("Quatatia");
         Assembly[] assemblies = { game, typeof(GameObject).Assembly, Assembly.Load("Plugins"), typeof(Program).Assembly };
-        Type[] all = assemblies.SelectMany(a => a.GetTypes()).Where(t => typeof(Component).IsAssignableFrom(t)).ToArray();
+        Type[] all = assemblies.SelectMany(a => a.GetTypes()).Where(t => typeof(UnityEngine.Object).IsAssignableFrom(t)).ToArray();
         Func<string, Type> named = n => all.FirstOrDefault(t => t.FullName == n || t.Name == n);
         Type[][] scripts = Scene.Select(o => o.Skip(1).Select(named).ToArray()).ToArray();
         string missing = string.Join(", ", Scene.SelectMany(o => o.Skip(1)).Concat(Prefabs.SelectMany(o => o.Skip(1)).Select(n => n.Split(':').Last())).Where(n => named(n) == null));
@@ -128,6 +219,14 @@ public static class Program
         }
         foreach (string[] prefab in Prefabs)
         {
+            if (named(prefab[1]) != null && !typeof(Component).IsAssignableFrom(named(prefab[1])))
+            {
+                // an asset: a blank one of its type
+                UnityEngine.Object asset = (UnityEngine.Object)Activator.CreateInstance(named(prefab[1]));
+                asset.name = prefab[0].Split('/', '.').Last();
+                Resources.Provide(prefab[0], asset);
+                continue;
+            }
             GameObject root = SceneLoading.CreatePrefab(prefab[0].Split('/', '.').Last());
             foreach (string part in prefab.Skip(1))
             {
@@ -182,38 +281,30 @@ public static class Program
             bootstrap.GetType().GetField("TouchInput").SetValue(bootstrap, events.GetComponent<UnityEngine.EventSystems.TouchInputModule>());
             bootstrap.GetType().GetField("MouseInput").SetValue(bootstrap, events.GetComponent<UnityEngine.EventSystems.StandaloneInputModule>());
             // the serialized fields the scene sets: each UI object a script names (canvases, overlays, the
-            // advisor's container) is an object of that name with that component; an overlay image has its own canvas
-            foreach (Component script in GameObject.FindObjectsOfType<Component>().Where(c => c.GetType().Assembly == game).ToArray())
+            // advisor's container) is an object of that name with that component; an overlay image has its own
+            // canvas; the scripts on those objects get theirs in turn
+            System.Collections.Generic.HashSet<Component> set = new System.Collections.Generic.HashSet<Component>();
+            Component[] unset;
+            while ((unset = GameObject.FindObjectsOfType<Component>().Where(c => c.GetType().Assembly == game && set.Add(c)).ToArray()).Length > 0)
             {
-                // Unity deserializes a public list or array field as an empty one
-                foreach (FieldInfo field in script.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)
-                    .Where(f => f.GetValue(script) == null && (f.FieldType.IsArray || f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>))))
+                foreach (Component script in unset)
                 {
-                    field.SetValue(script, field.FieldType.IsArray ? Array.CreateInstance(field.FieldType.GetElementType(), 0) : Activator.CreateInstance(field.FieldType));
-                    foreach (GameObject prefab in Resources.LoadAll<GameObject>(script.GetType().Name + "." + field.Name).Where(p => !field.FieldType.IsArray))
+                    SetValueFields(script, script);
+                    // a component on the script's own object is that one; a prefab named after the field is that prefab
+                    SetObjectFields(script, field =>
                     {
-                        Type type = field.FieldType.GetGenericArguments()[0];
-                        object pair = Activator.CreateInstance(type);
-                        type.GetFields().First(f => f.FieldType == typeof(GameObject)).SetValue(pair, prefab);
-                        FieldInfo kind = type.GetFields().First(f => f.FieldType.IsEnum);
-                        kind.SetValue(pair, Enum.Parse(kind.FieldType, prefab.name));
-                        ((System.Collections.IList)field.GetValue(script)).Add(pair);
-                    }
+                        if (field.FieldType != typeof(GameObject) && script.GetComponent(field.FieldType) != null)
+                        {
+                            return script.gameObject;
+                        }
+                        GameObject ui = Resources.Load<GameObject>(script.GetType().Name + "." + field.Name) ?? GameObject.Find(field.Name) ?? create(field.Name);
+                        if (field.FieldType == typeof(UnityEngine.UI.Image))
+                        {
+                            ui.AddComponent<Canvas>();
+                        }
+                        return ui;
+                    });
                 }
-                // a component on the script's own object is that one; a prefab named after the field is that prefab
-                SetObjectFields(script, field =>
-                {
-                    if (field.FieldType != typeof(GameObject) && script.GetComponent(field.FieldType) != null)
-                    {
-                        return script.gameObject;
-                    }
-                    GameObject ui = Resources.Load<GameObject>(script.GetType().Name + "." + field.Name) ?? GameObject.Find(field.Name) ?? create(field.Name);
-                    if (field.FieldType == typeof(UnityEngine.UI.Image))
-                    {
-                        ui.AddComponent<Canvas>();
-                    }
-                    return ui;
-                });
             }
         });
         return true;

@@ -4,6 +4,8 @@ using System.Reflection;
 using GalsaNia.Core.Application;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
+using GalsaNia.Quatatia.Modules.Windows.Messages;
+using GalsaNia.Quatatia.Modules.Windows.Scripts;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Services;
 using Quatatia.Tests.Park;
@@ -16,7 +18,8 @@ namespace Quatatia.Tests.Start
     /// The program's start as the README runs it, for the tests of the jobs: the game-server stand-in on the port
     /// the shipped config names, the host's scene (Bootstrap wakes), the player loop in real time until every
     /// service is up and the park is in. A test class of one area takes it as its fixture (one start for the area);
-    /// the classes share the collection "Engine loop" (the engine's state is static).
+    /// the classes share the collection "Engine loop" (the engine's state is static). Then the loading screen offers
+    /// its start button and the player taps it (StartGame): the loading screen hides, and the popups it held show.
     /// </summary>
     public class GameStart : IDisposable
     {
@@ -26,7 +29,12 @@ namespace Quatatia.Tests.Start
         private readonly object _constants = Constants.GetValue(null);
         private bool _initialized;
 
-        public GameStart()
+        public GameStart() : this(true)
+        {
+        }
+
+        /// <summary>The start; the player taps the loading screen's start button if tapStart.</summary>
+        protected GameStart(bool tapStart)
         {
             PlayerLoop.Reset();
             CommandServices.Keep();
@@ -35,8 +43,21 @@ namespace Quatatia.Tests.Start
             Server.Start(GameServer.Program.DefaultPort);
             Assert.True(Program.LoadScene());
             ServiceLocator.Instance.GetService<IMessageBus>().Subscribe<AllInitializedMessage>(m => _initialized = true);
+            ServiceLocator.Instance.GetService<IMessageBus>().Subscribe<LoadingScreenHiddenMessage>(m => LoadingScreenHidden = true);
             RunUntil(() => _initialized && (Park = Service<IInstanceManager>().Main) != null);
+            LoadingScreen = UnityEngine.Object.FindObjectOfType<LoadingScreen>();
+            RunUntil(() => LoadingScreen.SkipButton.activeSelf);
+            if (tapStart)
+            {
+                TapStart();
+            }
         }
+
+        /// <summary>The scene's loading screen.</summary>
+        public LoadingScreen LoadingScreen { get; private set; }
+
+        /// <summary>The loading screen has hidden (LoadingScreenHiddenMessage).</summary>
+        public bool LoadingScreenHidden { get; private set; }
 
         public GameServer.Server Server { get; private set; }
 
@@ -46,6 +67,13 @@ namespace Quatatia.Tests.Start
         public T Service<T>()
         {
             return ServiceLocator.Instance.GetService<T>();
+        }
+
+        /// <summary>The player taps the loading screen's start button; runs until the loading screen has hidden.</summary>
+        public void TapStart()
+        {
+            LoadingScreen.StartGame();
+            RunUntil(() => LoadingScreenHidden);
         }
 
         /// <summary>Runs frames in real time, as the host does, until the condition holds (at most the seconds given).</summary>

@@ -24,14 +24,14 @@ namespace Quatatia.Tests.Start
     /// the host's scene (Bootstrap wakes), then the player loop in real time. The game logs in, loads its park,
     /// brings every service up, and runs the park: visitors walk, the lions' needs come due (the rabbit's come in an
     /// hour), the ticket office takes what the park earned while the player was away, and the simulation goes back
-    /// to the server.
+    /// to the server. The loading screen stands with its start button until the player taps it.
     /// </summary>
     [Collection("Engine loop")]
-    public class StartTests : IClassFixture<GameStart>
+    public class StartTests : IClassFixture<GameStartAtStartButton>
     {
         private readonly GameStart _game;
 
-        public StartTests(GameStart game)
+        public StartTests(GameStartAtStartButton game)
         {
             _game = game;
         }
@@ -57,6 +57,26 @@ namespace Quatatia.Tests.Start
             var office = _game.Service<ITicketOfficeManager>().TicketOffice.GetModule<BuildingDataProvider>();
             Assert.True(office.Data.TicketOfficeInfo.Money > 0);
             Assert.True((double)state.Park["buildings"][0]["ticket_office_info"]["money"] > 0);
+        }
+
+        [Fact]
+        public void TheStartButtonHidesTheLoadingScreen()
+        {
+            Assert.True(_game.LoadingScreen.gameObject.activeInHierarchy);
+            Assert.False(_game.LoadingScreenHidden);
+
+            _game.TapStart();
+
+            Assert.True(_game.LoadingScreenHidden);
+            Assert.False(_game.LoadingScreen.gameObject.activeInHierarchy);
+        }
+    }
+
+    /// <summary>The start up to the loading screen's start button, not tapped.</summary>
+    public class GameStartAtStartButton : GameStart
+    {
+        public GameStartAtStartButton() : base(false)
+        {
         }
     }
 }
