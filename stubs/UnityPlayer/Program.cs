@@ -1,6 +1,7 @@
 // The host's part, standing in for the Unity player (not the game): it loads the game's scene (the objects
-// and scripts the scene holds, named as a scene file names them) and the prefabs the park's objects are shown
-// with (engine assets, made here as the scene is), then runs the engine stand-in's player loop
+// and scripts the scene holds, named as a scene file names them) and the prefabs the park's objects, the effects
+// and the scene's scripts are shown with, and the assets they name (engine assets, made blank here as the scene
+// is), then runs the engine stand-in's player loop
 // frame after frame in real time, until Application.Quit is called or the seconds given on the command line
 // have passed. The game's log (Debug.Log*) goes to the console.
 //   dotnet run --project stubs/UnityPlayer -- [seconds]
@@ -19,7 +20,7 @@ public static class Program
     {
         new[] { "Bootstrap", "UniWebMessageQueue", "WWWResourceLoader", "ResourcesResourceLoader", "AllResourcesResourceLoader", "Bootstrap" },
         new[] { "Camera Rig" },
-        new[] { "Camera Rig/Main Camera", "UnityEngine.Camera", "CameraComponent" },
+        new[] { "Camera Rig/Main Camera", "UnityEngine.Camera", "CameraComponent", "UnityEngine.EventSystems.PhysicsRaycaster" },
         new[] { "DBCache", "DBCache", "DBCacheConfig" },
         new[] { "EventSystem", "UnityEngine.EventSystems.EventSystem", "UnityEngine.EventSystems.TouchInputModule", "UnityEngine.EventSystems.StandaloneInputModule" },
         new[] { "Navigator", "Navigator" },
@@ -63,6 +64,17 @@ public static class Program
         new[] { "Hints", "HintsRenderer" },
         new[] { "RemoveGrounds", "RemoveGroundsUI" },
         new[] { "Effects", "EffectManager" },
+        // the scene's other scripts
+        new[] { "DialogueUI", "DialogueUI" },
+        new[] { "MinigameUI", "MinigameUI" },
+        new[] { "FriendVisitUi", "FriendVisitUi" },
+        new[] { "PhotoShareUi", "PhotoShareUi" },
+        new[] { "ScrollingTexts", "ScrollingTextManager" },
+        new[] { "TextureLoader", "TextureLoader" },
+        new[] { "TextProFontManager", "TextProFontManager" },
+        new[] { "FontManager", "FontManager" },
+        new[] { "CrossPromotion", "TextureCache", "CrossPromotionModule" },
+        new[] { "MobileAppTracking", "MobileAppTrackingManager" },
     };
 
     // The prefabs (engine assets) the scene's scripts and the park's resource pack "prefabs_park" name, each with
@@ -101,8 +113,27 @@ public static class Program
         new[] { "PinUIRenderManager.Prefabs/ColletEventDecoPin", "EntityInfoComponent", "pin@0,0,0:CollectEventDecoPin" },
         // the move arrows over an object being placed
         new[] { "CellOverlayRenderComponent.ArrowPrefab", "UnityEngine.UI.Button" },
+        new[] { "prefabs/park/advisor", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle" },
+        // a scrolling text over the park (ScrollingTextManager's), with its icon
+        new[] { "ScrollingTextManager.TextPrefab", "UnityEngine.UI.Text", "ScrollingTextBehavior" },
+        // the effects the game's pool takes (the resource pack "prefabs_effects" of manifest_all): a sprite that
+        // flies to the HUD with its amount, or particles
+        new[] { "Prefabs/Effects/DroppedResourceEffect", "UnityEngine.RectTransform", "RandomMoveTo", "image@0,0,0:UnityEngine.UI.Image", "amount@0,0,0:UnityEngine.UI.Text" },
+        new[] { "Prefabs/Effects/XPSparcleEffect", "UnityEngine.RectTransform", "RandomMoveTo", "image@0,0,0:UnityEngine.UI.Image", "amount@0,0,0:UnityEngine.UI.Text" },
+        new[] { "Prefabs/Effects/FriendPointCollectEffect", "UnityEngine.RectTransform", "RandomMoveTo", "image@0,0,0:UnityEngine.UI.Image", "amount@0,0,0:UnityEngine.UI.Text" },
+        new[] { "Prefabs/Effects/BalloonDroppedEffect", "UnityEngine.RectTransform", "RandomMoveTo", "image@0,0,0:UnityEngine.UI.Image", "amount@0,0,0:UnityEngine.UI.Text" },
+        new[] { "Prefabs/Effects/XPSparcleEffect_Explosion", "UnityEngine.ParticleSystem", "ParticleSystemAutoDestroy" },
+        new[] { "Prefabs/Effects/XPSparcleEffect_Explosion_Small", "UnityEngine.ParticleSystem", "ParticleSystemAutoDestroy" },
+        new[] { "Prefabs/Effects/CleanDust", "UnityEngine.ParticleSystem", "ParticleSystemAutoDestroy" },
+        new[] { "Prefabs/Effects/DustBurst", "UnityEngine.ParticleSystem", "ParticleSystemAutoDestroy" },
+        new[] { "Prefabs/Effects/RepairSmoke", "UnityEngine.ParticleSystem", "ParticleSystemAutoDestroy" },
+        new[] { "Prefabs/Effects/WaterDrop", "UnityEngine.ParticleSystem", "ParticleSystemAutoDestroy" },
         // assets the scene's scripts name: blank ones
         new[] { "SoundConfig.MasterMixer", "UnityEngine.Audio.AudioMixer" },
+        new[] { "FontManager.Fonts.PrimaryFont", "UnityEngine.Font" },
+        new[] { "FontManager.Fonts.SecondaryFont", "UnityEngine.Font" },
+        new[] { "TextProFontManager.Fonts.PrimaryFont", "TMPro.TMP_FontAsset" },
+        new[] { "TextProFontManager.Fonts.SecondaryFont", "TMPro.TMP_FontAsset" },
     };
 
     public static int Main(string[] args)
@@ -181,7 +212,7 @@ public static class Program
                     }
                 }
                 field.SetValue(owner, list);
-                foreach (GameObject prefab in Resources.LoadAll<GameObject>(owner.GetType().Name + "." + field.Name).Where(p => !type.IsArray))
+                foreach (GameObject prefab in Resources.LoadAll<GameObject>(Key(owner.GetType()) + "." + field.Name).Where(p => !type.IsArray))
                 {
                     object pair = Activator.CreateInstance(element);
                     element.GetFields().First(f => f.FieldType == typeof(GameObject)).SetValue(pair, prefab);
@@ -192,7 +223,7 @@ public static class Program
             }
             else if (typeof(UnityEngine.Object).IsAssignableFrom(type) && type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type))
             {
-                field.SetValue(owner, Resources.Load(owner.GetType().Name + "." + field.Name, type));
+                field.SetValue(owner, Resources.Load(Key(owner.GetType()) + "." + field.Name, type));
             }
             else if (type.IsClass && type != typeof(string) && type.IsDefined(typeof(SerializableAttribute), false) && type.GetConstructor(Type.EmptyTypes) != null && depth < 4)
             {
@@ -201,6 +232,12 @@ public static class Program
                 field.SetValue(owner, value);
             }
         }
+    }
+
+    /// <summary>A type's name as the host's lists name it: a nested type after the one it is in ("FontManager.Fonts").</summary>
+    private static string Key(Type type)
+    {
+        return type.DeclaringType == null ? type.Name : Key(type.DeclaringType) + "." + type.Name;
     }
 
     /// <summary>Creates the scene's objects and wakes them (Awake, OnEnable), as Unity does when it loads the scene.</summary>

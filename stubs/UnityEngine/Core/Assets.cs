@@ -296,8 +296,14 @@ namespace UnityEngine
 
     public sealed class Font : Object
     {
-        /// <summary>The operating-system fonts this font stands for, in order of preference.</summary>
-        public string[] fontNames { get; set; } = new string[0];
+        private string[] _fontNames;
+
+        /// <summary>The operating-system fonts this font stands for, in order of preference (an imported font: its own).</summary>
+        public string[] fontNames
+        {
+            get { return _fontNames ?? new[] { name }; }
+            set { _fontNames = value; }
+        }
     }
 
     public enum FontStyle
