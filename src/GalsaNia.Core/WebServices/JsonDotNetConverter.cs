@@ -1,13 +1,23 @@
+using System.Collections.Generic;
+using GalsaNia.Quatatia.Modules.Shop;
+using GalsaNia.Quatatia.Park;
+using GalsaNia.Quatatia.Payment;
 using Newtonsoft.Json;
 
 namespace GalsaNia.Core.WebServices
 {
     /// <summary>
     /// The JSON converter of the web services, over Json.NET. Members the server leaves out or sends as null
-    /// keep their values.
+    /// keep their values. The game's own converters read its prices (a shop price by its type, a balance price)
+    /// and building types wherever they stand in the data.
     /// </summary>
     public class JsonDotNetConverter : IJsonConverter
     {
+        private static readonly IList<JsonConverter> Converters = new List<JsonConverter>
+        {
+            new ShopPriceConverter(), new PriceConverter(), new BuildingTypeConverter()
+        };
+
         private readonly JsonSerializerSettings _settings;
 
         public JsonDotNetConverter()
@@ -15,7 +25,8 @@ namespace GalsaNia.Core.WebServices
             _settings = new JsonSerializerSettings
             {
                 NullValueHandling = NullValueHandling.Ignore,
-                MissingMemberHandling = MissingMemberHandling.Ignore
+                MissingMemberHandling = MissingMemberHandling.Ignore,
+                Converters = Converters
             };
         }
 
@@ -35,7 +46,8 @@ namespace GalsaNia.Core.WebServices
             {
                 NullValueHandling = _settings.NullValueHandling,
                 MissingMemberHandling = _settings.MissingMemberHandling,
-                ObjectCreationHandling = replaceCollections ? ObjectCreationHandling.Replace : ObjectCreationHandling.Auto
+                ObjectCreationHandling = replaceCollections ? ObjectCreationHandling.Replace : ObjectCreationHandling.Auto,
+                Converters = Converters
             };
             JsonConvert.PopulateObject(json, target, settings);
         }
