@@ -402,7 +402,7 @@ namespace GameServer
                 { "calendar_advanced", false },
                 { "gifts_info", new JArray() },
                 { "pending_payments", new JArray() },
-                { "pending_support_rewards", new JArray() },
+                { "pending_support_rewards", PendingSupportRewards() },
                 { "daily_tasks", new JArray() },
                 { "friend_news", FriendNews() }
             });

@@ -11,7 +11,7 @@
 // The host may also set Application.version, Application.platform, Application.persistentDataPath,
 // Resources.Root and Screen.width/height before the first frame.
 // One frame: start pending scripts (Start), Update, due invokes, work posted from other threads (HTTP
-// answers, await continuations), coroutines, LateUpdate, end-of-frame coroutines, pending Destroy,
+// answers, await continuations), coroutines, LateUpdate, the GUI pass (OnGUI), end-of-frame coroutines, pending Destroy,
 // PlayerPrefs written if changed, then the clock advances (Time.time, Time.frameCount).
 // An exception thrown by a callback, an invoke or a coroutine is logged (LogType.Exception) and the frame goes on.
 using System;
@@ -149,6 +149,14 @@ namespace UnityEngine
                     Callbacks.Call(behaviour, "LateUpdate");
                 }
             }
+            // the GUI pass
+            foreach (MonoBehaviour behaviour in Behaviours.ToArray())
+            {
+                if (behaviour._started && behaviour.isActiveAndEnabled)
+                {
+                    Callbacks.Call(behaviour, "OnGUI");
+                }
+            }
             InEndOfFrame = true;
             try
             {
@@ -268,6 +276,7 @@ namespace UnityEngine
             {
             }
             QuitRequested = false;
+            GUIInput.Reset();
             Time.ResetClock();
         }
 

@@ -1,7 +1,71 @@
-// Part of the Unity engine stand-in: the immediate-mode GUI (GUI, GUILayout, GUIStyle) and Gizmos:
-// nothing is drawn and no input reaches them: a button is never pressed, a field keeps its text.
+// Part of the Unity engine stand-in: the immediate-mode GUI (GUI, GUILayout, GUIStyle) and Gizmos: nothing is
+// drawn; the player loop runs the GUI pass (OnGUI) every frame, and the player's input reaches its controls
+// through GUIInput (the host's and the tests' entry): a click on a control of the text given (a button, or an
+// entry of a selection grid), text typed into the field after the label given. Otherwise a button is not
+// pressed, a field keeps its text.
+using System;
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
+    public static class GUIInput
+    {
+        private static readonly List<string> Clicks = new List<string>();
+        private static readonly Dictionary<string, string> Typed = new Dictionary<string, string>();
+        private static string _lastLabel;
+
+        /// <summary>The player clicks the control showing this text in the next GUI pass that shows it.</summary>
+        public static void Click(string text)
+        {
+            Clicks.Add(text);
+        }
+
+        /// <summary>The player types this text into the field that follows the label.</summary>
+        public static void Type(string label, string text)
+        {
+            Typed[label] = text;
+        }
+
+        public static void Reset()
+        {
+            Clicks.Clear();
+            Typed.Clear();
+            _lastLabel = null;
+        }
+
+        internal static bool Clicked(string text)
+        {
+            return Clicks.Remove(text);
+        }
+
+        internal static int Selected(int selected, string[] texts)
+        {
+            int index = Array.FindIndex(texts, t => Clicks.Contains(t));
+            if (index < 0)
+            {
+                return selected;
+            }
+            Clicks.Remove(texts[index]);
+            return index;
+        }
+
+        internal static void Labelled(string text)
+        {
+            _lastLabel = text;
+        }
+
+        internal static string Field(string text)
+        {
+            string typed;
+            if (_lastLabel != null && Typed.TryGetValue(_lastLabel, out typed))
+            {
+                Typed.Remove(_lastLabel);
+                return typed;
+            }
+            return text;
+        }
+    }
+
     public static class GUI
     {
         public static Color color { get; set; } = Color.white;
@@ -22,7 +86,7 @@ namespace UnityEngine
 
         public static bool Button(Rect position, string text)
         {
-            return false;
+            return GUIInput.Clicked(text);
         }
     }
 
@@ -30,10 +94,12 @@ namespace UnityEngine
     {
         public static void Label(string text, params GUILayoutOption[] options)
         {
+            GUIInput.Labelled(text);
         }
 
         public static void Label(string text, GUIStyle style, params GUILayoutOption[] options)
         {
+            GUIInput.Labelled(text);
         }
 
         public static void Label(Texture image, params GUILayoutOption[] options)
@@ -42,12 +108,12 @@ namespace UnityEngine
 
         public static bool Button(string text, params GUILayoutOption[] options)
         {
-            return false;
+            return GUIInput.Clicked(text);
         }
 
         public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options)
         {
-            return false;
+            return GUIInput.Clicked(text);
         }
 
         public static bool Toggle(bool value, string text, params GUILayoutOption[] options)
@@ -57,22 +123,22 @@ namespace UnityEngine
 
         public static string TextField(string text, params GUILayoutOption[] options)
         {
-            return text;
+            return GUIInput.Field(text);
         }
 
         public static string TextField(string text, GUIStyle style, params GUILayoutOption[] options)
         {
-            return text;
+            return GUIInput.Field(text);
         }
 
         public static int SelectionGrid(int selected, string[] texts, int xCount, params GUILayoutOption[] options)
         {
-            return selected;
+            return GUIInput.Selected(selected, texts);
         }
 
         public static int SelectionGrid(int selected, string[] texts, int xCount, GUIStyle style, params GUILayoutOption[] options)
         {
-            return selected;
+            return GUIInput.Selected(selected, texts);
         }
 
         public static void BeginHorizontal(params GUILayoutOption[] options)

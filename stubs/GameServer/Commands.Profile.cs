@@ -1,0 +1,78 @@
+// Stand-in for the game's server: the player's profile (avatar), the rewards the support grants, and the
+// debug build's commands (an action executed).
+using System;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+    public partial class Commands
+    {
+        partial void RegisterProfile()
+        {
+            _handlers["changeAvatar"] = ChangeAvatar;
+            _handlers["fetchSupportReward"] = FetchSupportReward;
+            _handlers["executeAction"] = d => Done(Grant(new JArray(d)));
+        }
+
+        private JObject ChangeAvatar(JObject data)
+        {
+            var avatar = new JObject { { "Gender", data["gender"] } };
+            foreach (var part in new[] { "hair_id", "headdress_id", "upper_cloth_id", "lower_cloth_id", "shoe_id", "skin_id" })
+            {
+                avatar[part] = data[part];
+            }
+            _state.User["Avatar"] = avatar;
+            return Done();
+        }
+
+        /// <summary>
+        /// The support rewards the player has not fetched yet (a simulation hands them to the client).
+        /// </summary>
+        private JArray PendingSupportRewards()
+        {
+            var rewards = (JArray)_state.User["support_rewards"] ?? new JArray();
+            return new JArray(rewards.Where(r => r["fetched"] == null).Select(r => r.DeepClone()));
+        }
+
+        /// <summary>
+        /// The player takes a support reward: it is marked fetched (granted once) and its balances are credited.
+        /// </summary>
+        private JObject FetchSupportReward(JObject data)
+        {
+            var rewards = (JArray)_state.User["support_rewards"] ?? new JArray();
+            var reward = rewards.FirstOrDefault(r => (string)r["_id"] == (string)data["support_reward_id"]);
+            if (reward == null || reward["fetched"] != null)
+            {
+                return Failed("no support reward " + data["support_reward_id"] + " to fetch");
+            }
+            reward["fetched"] = _state.Clock();
+            return Done(Grant((JArray)reward["actions"]));
+        }
+
+        /// <summary>
+        /// Credits the balances that actions grant (GrantBalanceAction: amount, currency as its name or number);
+        /// the other actions change only what the client keeps.
+        /// </summary>
+        private JObject Grant(JArray actions)
+        {
+            foreach (var action in actions.Where(a => (string)a["type"] == "GrantBalanceAction"))
+            {
+                var currency = action["currency"];
+                string name = currency.Type == JTokenType.Integer ? Enum.GetName(typeof(Currencies), (int)currency) : (string)currency;
+                _state.ChangeBalance(name.ToLowerInvariant(), (int)action["amount"]);
+            }
+            return null;
+        }
+
+        // the game's currencies in their order (the client sends a currency as its number)
+        private enum Currencies
+        {
+            Default,
+            Premium,
+            Dust,
+            Friend_point,
+            Event
+        }
+    }
+}
