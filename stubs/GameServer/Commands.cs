@@ -202,8 +202,9 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Places a new object of a prototype; a prototype with a price ({"price", "currency"}) is paid from
-        /// the balance, one with a construction time is under construction until then.
+        /// Places a new object of a prototype: built from the warehouse's product (user_product_id), else a
+        /// prototype with a price ({"price", "currency"}) is paid from the balance; one with a construction time is
+        /// under construction until then.
         /// </summary>
         private JObject Create(string[] kind, JObject data)
         {
@@ -214,7 +215,14 @@ namespace GameServer
                 return Failed("unknown prototype " + prototypeId);
             }
             var price = prototype["price"];
-            if (price != null)
+            if (data["user_product_id"] != null)
+            {
+                if (!TakeProduct(prototypeId, (string)data["user_product_id"]))
+                {
+                    return Failed("no " + prototypeId + " in the warehouse");
+                }
+            }
+            else if (price != null)
             {
                 int amount = (int)price["price"];
                 string currency = ((string)price["currency"] ?? "default").ToLowerInvariant();
