@@ -93,6 +93,17 @@ namespace GameServer
                     }
                 }
             }
+            // so do a plant's water time and an employee team's contract
+            FromNow((JArray)Park["decoration"], "water_time");
+            FromNow((JArray)Park["employee_teams"], "contract_time");
+        }
+
+        private void FromNow(JArray objects, string time)
+        {
+            foreach (var item in (objects ?? new JArray()).OfType<JObject>().Where(o => o[time] != null && o[time].Type == JTokenType.Integer))
+            {
+                item[time] = Clock() + (long)item[time];
+            }
         }
 
         /// <summary>

@@ -61,6 +61,10 @@ namespace GalsaNia.Quatatia.Modules.Decoration
                 {
                     deco.decoration_id = item.Value.ToString();
                 }
+                else if (item.Name == "water_time")
+                {
+                    deco.WaterTime = item.Value.ToObject<EpochTime>();
+                }
             }
 
 			return deco;

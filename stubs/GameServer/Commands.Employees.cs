@@ -1,0 +1,367 @@
+// Stand-in for the game's server: the staff building's commands (hiring, contracts, slots, firing, assigning a
+// zookeeper) and the employees' work in the park, with the upkeep of the park they share with the player (waste
+// on the paths and in the bins, plants to water, visitors' waste). A team is hired into a free unlocked slot of
+// the staff building for a number of days at its template's price per day (park.getEmployeeTeams); a locked
+// slot is bought for employee_slot_base_cost premium plus employee_slot_level_difference_factor per level the
+// player lacks of its min_level. The paid commands answer as a payment does (PaymentResponse).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+    public partial class Commands
+    {
+        partial void RegisterEmployees()
+        {
+            _handlers["hireEmployee"] = HireEmployee;
+            _prices["hireEmployee"] = d => ContractPrice((string)d["template_id"], (int)d["days"]);
+            _handlers["extendEmployeeContract"] = ExtendEmployeeContract;
+            _prices["extendEmployeeContract"] = d => ContractPrice((string)Team((string)d["employee_team_instance_id"])?["employee_team_id"], (int)d["days"]);
+            _handlers["buyEmployeeSlot"] = BuyEmployeeSlot;
+            _prices["buyEmployeeSlot"] = SlotPrice;
+            _handlers["fireEmployee"] = FireEmployee;
+            _handlers["expireEmployee"] = ExpireEmployee;
+            _handlers["assignEnclosure"] = d => AssignEnclosure(d, (string)d["enclosure_id"]);
+            _handlers["dismissEnclosure"] = d => AssignEnclosure(d, null);
+            _handlers["employeeWaterPlant"] = d => EmployeeWork(d, WaterPlant(d), WaterXp(d));
+            _handlers["employeeCollectWaste"] = d => EmployeeWork(d, CollectWaste(d), (int)_state.Constant("xp_per_collected_waste"));
+            _handlers["employeeCollectWasteBin"] = d => EmployeeWork(d, EmptyWasteBin(d, false), 0);
+            _handlers["employeeSatisfyAnimalNeed"] = d => EmployeeWork(d, SatisfyAnimalNeed(d), 0);
+            _handlers["grantEmployeeXP"] = GrantEmployeeXp;
+            _handlers["waterPlant"] = WaterPlant;
+            _handlers["dropWaste"] = DropWaste;
+            _handlers["addWasteToBin"] = AddWasteToBin;
+            _handlers["collectWasteBin"] = d => EmptyWasteBin(d, true);
+        }
+
+        private static JObject Paid()
+        {
+            return Done(new JObject { { "Result", "Success" }, { "error_reason", "None" } });
+        }
+
+        private JArray Teams
+        {
+            get
+            {
+                if (_state.Park["employee_teams"] == null)
+                {
+                    _state.Park["employee_teams"] = new JArray();
+                }
+                return (JArray)_state.Park["employee_teams"];
+            }
+        }
+
+        private JObject Team(string id)
+        {
+            return Teams.OfType<JObject>().FirstOrDefault(t => (string)t["_id"] == id);
+        }
+
+        private JObject TeamTemplate(string id)
+        {
+            var teams = _state.Template("park", "getEmployeeTeams") as JArray;
+            return teams == null ? null : teams.OfType<JObject>().FirstOrDefault(t => (string)t["_id"] == id);
+        }
+
+        private JObject Slot(JObject data, out JObject building)
+        {
+            string slotId = (string)data["slot_instance_id"];
+            building = List(Kinds["Building"]).OfType<JObject>().FirstOrDefault(b => (string)b["_id"] == (string)data["building_instance_id"]);
+            return building == null || building["employee_slots"] == null ? null
+                : building["employee_slots"].OfType<JObject>().FirstOrDefault(s => (string)s["_id"] == slotId);
+        }
+
+        /// <summary>A team's contract of some days: its price per day times the days.</summary>
+        private JToken ContractPrice(string teamTemplateId, int days)
+        {
+            var template = TeamTemplate(teamTemplateId);
+            var price = template == null ? null : template["price_per_day"];
+            if (price == null)
+            {
+                return null;
+            }
+            return new JObject { { "price", (int)price["price"] * days }, { "currency", price["currency"] ?? "Default" } };
+        }
+
+        private JToken SlotPrice(JObject data)
+        {
+            JObject building;
+            var slot = Slot(data, out building);
+            var prototype = building == null ? null : Prototype(Kinds["Building"], (string)building["building_id"]);
+            var template = prototype == null || prototype["employee_slots"] == null ? null
+                : prototype["employee_slots"].FirstOrDefault(t => (string)t["slot_id"] == (string)slot?["template_id"]);
+            int missing = Math.Max(0, ((int?)template?["min_level"] ?? 0) - (int)_state.User["current_level"]);
+            int price = (int)(_state.Constant("employee_slot_base_cost") + _state.Constant("employee_slot_level_difference_factor") * missing);
+            return new JObject { { "price", price }, { "currency", "Premium" } };
+        }
+
+        /// <summary>
+        /// Hires a team into a free unlocked slot (with the ids the client gave it), or rehires the expired team
+        /// of the slot, for the days given.
+        /// </summary>
+        private JObject HireEmployee(JObject data)
+        {
+            JObject building;
+            var slot = Slot(data, out building);
+            var template = TeamTemplate((string)data["template_id"]);
+            if (slot == null || template == null || !(bool)slot["unlocked"])
+            {
+                return Failed("no unlocked slot " + data["slot_instance_id"] + " for " + data["template_id"]);
+            }
+            long contract = _state.Clock() + (int)data["days"] * 86400L;
+            var occupant = Team((string)slot["employee_team_id"]);
+            if (occupant != null)
+            {
+                if (!(bool)occupant["expired"])
+                {
+                    return Failed("slot " + slot["_id"] + " is taken");
+                }
+                occupant["expired"] = false;
+                occupant["contract_time"] = contract;
+                return Paid();
+            }
+            string teamId = (string)data["forced_team_id"] ?? _state.NewId();
+            var ids = (data["forced_employee_ids"] as JArray ?? new JArray()).Select(t => (string)t).ToList();
+            var employees = new JArray();
+            int i = 0;
+            foreach (var employeeId in template["employees"])
+            {
+                employees.Add(new JObject { { "_id", i < ids.Count ? ids[i] : _state.NewId() }, { "employee_id", employeeId }, { "work_log", new JArray() } });
+                i++;
+            }
+            Teams.Add(new JObject
+            {
+                { "_id", teamId }, { "employee_team_id", template["_id"] }, { "contract_time", contract }, { "expired", false }, { "employees", employees }
+            });
+            slot["employee_team_id"] = teamId;
+            return Paid();
+        }
+
+        private JObject ExtendEmployeeContract(JObject data)
+        {
+            var team = Team((string)data["employee_team_instance_id"]);
+            if (team == null)
+            {
+                return Failed("no team " + data["employee_team_instance_id"]);
+            }
+            long contract = Math.Max((long)team["contract_time"], _state.Clock());
+            team["contract_time"] = contract + (int)data["days"] * 86400L;
+            team["expired"] = false;
+            return Paid();
+        }
+
+        private JObject BuyEmployeeSlot(JObject data)
+        {
+            JObject building;
+            var slot = Slot(data, out building);
+            if (slot == null || (bool)slot["unlocked"])
+            {
+                return Failed("no locked slot " + data["slot_instance_id"]);
+            }
+            slot["unlocked"] = true;
+            return Paid();
+        }
+
+        /// <summary>The team leaves the park and its slot is free.</summary>
+        private JObject FireEmployee(JObject data)
+        {
+            var team = Team((string)data["instance_id"]);
+            if (team == null)
+            {
+                return Failed("no team " + data["instance_id"]);
+            }
+            team.Remove();
+            foreach (var slot in List(Kinds["Building"]).Where(b => b["employee_slots"] != null).SelectMany(b => b["employee_slots"])
+                .Where(s => (string)s["employee_team_id"] == (string)team["_id"]))
+            {
+                slot["employee_team_id"] = null;
+            }
+            return Done();
+        }
+
+        private JObject ExpireEmployee(JObject data)
+        {
+            foreach (var expired in (data["employee_teams"] as JArray ?? new JArray()).Select(t => Team((string)t["_id"])).Where(t => t != null))
+            {
+                if ((long)expired["contract_time"] <= _state.Clock() + 60)
+                {
+                    expired["expired"] = true;
+                }
+            }
+            return Done();
+        }
+
+        private JObject Employee(string id, out JObject team)
+        {
+            foreach (JObject each in Teams.OfType<JObject>())
+            {
+                var found = each["employees"].OfType<JObject>().FirstOrDefault(e => (string)e["_id"] == id);
+                if (found != null)
+                {
+                    team = each;
+                    return found;
+                }
+            }
+            team = null;
+            return null;
+        }
+
+        /// <summary>A zookeeper looks after an enclosure (or none).</summary>
+        private JObject AssignEnclosure(JObject data, string enclosureId)
+        {
+            JObject team;
+            var employee = Employee((string)data["empoyee_instance_id"], out team);
+            if (employee == null)
+            {
+                return Failed("no employee " + data["empoyee_instance_id"]);
+            }
+            if (enclosureId != null && Find(Kinds["Enclosure"], new JObject { { "instance_id", enclosureId } }) == null)
+            {
+                return Failed("no enclosure " + enclosureId);
+            }
+            employee["enclosure_id"] = enclosureId;
+            return Done();
+        }
+
+        /// <summary>
+        /// An employee's work is noted in its work log (the xp it collects for the player, granted by
+        /// grantEmployeeXP) once the work itself is done.
+        /// </summary>
+        private JObject EmployeeWork(JObject data, JObject work, int xp)
+        {
+            JObject team;
+            var employee = Employee((string)data["employee_instance_id"], out team);
+            if (employee == null || !(bool)work["success"])
+            {
+                return employee == null ? Failed("no employee " + data["employee_instance_id"]) : work;
+            }
+            var type = data["work_type"];
+            var log = (JArray)(employee["work_log"] ?? (employee["work_log"] = new JArray()));
+            var entry = log.OfType<JObject>().FirstOrDefault(w => JToken.DeepEquals(w["work_type"], type));
+            if (entry == null)
+            {
+                entry = new JObject { { "work_type", type }, { "xp_collected", 0 }, { "amount", 0 } };
+                log.Add(entry);
+            }
+            entry["xp_collected"] = (int)entry["xp_collected"] + xp;
+            entry["amount"] = (int)entry["amount"] + 1;
+            return work;
+        }
+
+        private JObject GrantEmployeeXp(JObject data)
+        {
+            JObject team;
+            var employee = Employee((string)data["instance_id"], out team);
+            if (employee == null)
+            {
+                return Failed("no employee " + data["instance_id"]);
+            }
+            int xp = 0;
+            foreach (JObject work in (employee["work_log"] as JArray ?? new JArray()).OfType<JObject>())
+            {
+                xp += (int)work["xp_collected"];
+                work["xp_collected"] = 0;
+                work["amount"] = 0;
+            }
+            _state.User["current_xp"] = (long)_state.User["current_xp"] + xp;
+            return Done();
+        }
+
+        private JObject Plant(JObject data, out JObject prototype)
+        {
+            var plant = Find(Kinds["Decoration"], data);
+            prototype = plant == null ? null : Prototype(Kinds["Decoration"], (string)plant["decoration_id"]);
+            return prototype == null || prototype["water_duration"] == null ? null : plant;
+        }
+
+        private int WaterXp(JObject data)
+        {
+            JObject prototype;
+            return Plant(data, out prototype) == null ? 0 : (int?)prototype["water_xp"] ?? 0;
+        }
+
+        /// <summary>A plant is watered now: it needs water again after its template's water_duration.</summary>
+        private JObject WaterPlant(JObject data)
+        {
+            JObject prototype;
+            var plant = Plant(data, out prototype);
+            if (plant == null)
+            {
+                return Failed("no plant " + data["instance_id"]);
+            }
+            plant["water_time"] = _state.Clock() + (long)prototype["water_duration"];
+            if (data["employee_instance_id"] == null)
+            {
+                _state.User["current_xp"] = (long)_state.User["current_xp"] + ((int?)prototype["water_xp"] ?? 0);
+            }
+            return Done();
+        }
+
+        /// <summary>Visitors dropped waste on the paths (pieces with the ids the client gave them).</summary>
+        private JObject DropWaste(JObject data)
+        {
+            var waste = (JArray)(_state.Park["waste"] ?? (_state.Park["waste"] = new JArray()));
+            foreach (JObject piece in (data["spawned_waste"] as JArray ?? new JArray()).OfType<JObject>())
+            {
+                waste.Add(new JObject { { "_id", piece["_id"] }, { "cell_x", piece["cell_x"] }, { "cell_y", piece["cell_y"] }, { "cell_z", piece["cell_z"] ?? 0 } });
+            }
+            return Done();
+        }
+
+        private JObject WasteBin(JObject data)
+        {
+            var bin = Find(Kinds["Building"], data);
+            var prototype = bin == null ? null : Prototype(Kinds["Building"], (string)bin["building_id"]);
+            return prototype == null || (string)prototype["building_type"] != "waste_bin" ? null : bin;
+        }
+
+        private JObject AddWasteToBin(JObject data)
+        {
+            var bin = WasteBin(data);
+            if (bin == null)
+            {
+                return Failed("no waste bin " + data["instance_id"]);
+            }
+            int cap = (int)Prototype(Kinds["Building"], (string)bin["building_id"])["waste_cap"];
+            int current = (int?)bin["current_waste"] ?? 0;
+            if (current >= cap)
+            {
+                return Failed("waste bin " + data["instance_id"] + " is full");
+            }
+            bin["current_waste"] = current + 1;
+            return Done();
+        }
+
+        /// <summary>A waste bin is emptied: by the player, who gets xp_per_collected_waste for each piece, or by a garbageman.</summary>
+        private JObject EmptyWasteBin(JObject data, bool byPlayer)
+        {
+            var bin = WasteBin(data);
+            if (bin == null)
+            {
+                return Failed("no waste bin " + data["instance_id"]);
+            }
+            int pieces = (int?)bin["current_waste"] ?? 0;
+            bin["current_waste"] = 0;
+            if (byPlayer)
+            {
+                _state.User["current_xp"] = (long)_state.User["current_xp"] + pieces * (long)_state.Constant("xp_per_collected_waste");
+            }
+            return Done();
+        }
+
+        /// <summary>A zookeeper fed, cleaned or played with the animals of its enclosure.</summary>
+        private JObject SatisfyAnimalNeed(JObject data)
+        {
+            string need = (string)data["need_type"];
+            var times = new Dictionary<string, string> { { "food", "food_time" }, { "care", "care_time" }, { "play", "play_time" } };
+            var enclosure = Find(Kinds["Enclosure"], data);
+            if (enclosure == null || need == null || !times.ContainsKey(need))
+            {
+                return Failed("no need " + need + " of enclosure " + data["instance_id"]);
+            }
+            enclosure[times[need]] = _state.Clock();
+            return Done();
+        }
+    }
+}
