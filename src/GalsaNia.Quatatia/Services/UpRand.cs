@@ -18,7 +18,8 @@ namespace GalsaNia.Quatatia.Services
         }
 
         /// <summary>
-        /// The next number of the stream, from 0 to max - 1 (0 when max is not positive).
+        /// The next number of the stream, from 0 to max - 1 (0 when max is not positive), from the high bits of the
+        /// state (the low bits of this generator only cycle: the lowest one alternates).
         /// </summary>
         public static int Get(int max)
         {
@@ -28,7 +29,7 @@ namespace GalsaNia.Quatatia.Services
                 return 0;
             }
 
-            return (int)(_state % max);
+            return (int)((_state * max) >> 31);
         }
     }
 }
