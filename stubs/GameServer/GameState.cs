@@ -14,6 +14,7 @@ namespace GameServer
     {
         private readonly string _dataDir;
         private readonly Random _random = new Random();
+        private long _randomState;
 
         private GameState(string dataDir)
         {
@@ -82,6 +83,22 @@ namespace GameServer
             {
                 Park["last_sim_update"] = Clock() + ((long?)Park["last_sim_update"] ?? 0);
             }
+            // the events' dates count from now (seconds), and a calendar month 0 is this month
+            foreach (var template in (Template("events", "getEventTemplates") ?? new JArray()).OfType<JObject>())
+            {
+                foreach (var date in new[] { "start_date", "end_date", "remove_date" })
+                {
+                    if (template[date] != null && template[date].Type == JTokenType.Integer)
+                    {
+                        template[date] = Clock() + (long)template[date];
+                    }
+                }
+            }
+            if (User["calendar"] is JObject calendar && (int?)calendar["Month"] == 0)
+            {
+                calendar["Month"] = DateTimeOffset.FromUnixTimeSeconds(Clock()).Month;
+            }
+            SeedRandom();
             // an enclosure's need times count from now (seconds): its animals need food, care, play then
             foreach (var enclosure in ((JArray)Park["enclosures"] ?? new JArray()).OfType<JObject>())
             {
@@ -131,6 +148,24 @@ namespace GameServer
             return Clock().ToString("x8") + BitConverter.ToString(bytes).Replace("-", string.Empty).ToLowerInvariant();
         }
 
+        /// <summary>
+        /// Starts the player's stream of random numbers again from the user's "random_seed", as the client does
+        /// when it reads the user (UpRand), so both draw the same numbers.
+        /// </summary>
+        public void SeedRandom()
+        {
+            _randomState = ((long?)User["random_seed"] ?? 0) & 0x7fffffff;
+        }
+
+        /// <summary>
+        /// The next number of the player's stream, 0 to max - 1, as the client's UpRand.Get draws it.
+        /// </summary>
+        public int Draw(int max)
+        {
+            _randomState = (_randomState * 1103515245 + 12345) % 0x80000000;
+            return max <= 0 ? 0 : (int)((_randomState * max) >> 31);
+        }
+
         public int Balance(string currency)
         {
             var value = User["Balance"]["balance_" + currency];
@@ -140,6 +175,11 @@ namespace GameServer
         public void ChangeBalance(string currency, int change)
         {
             User["Balance"]["balance_" + currency] = Balance(currency) + change;
+            // the premium spent counts for a cashback event (the client's statistic of the same name)
+            if (currency == "premium" && change < 0 && User["Statistics"] is JObject statistics)
+            {
+                statistics["cashback_premium_count"] = ((int?)statistics["cashback_premium_count"] ?? 0) - change;
+            }
         }
 
         private JToken Read(string name)

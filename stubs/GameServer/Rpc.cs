@@ -53,7 +53,7 @@ namespace GameServer
             _methods["validateVersion"] = ValidateVersion;
             _methods["loginAction"] = LoginAction;
             _methods["validateLogin"] = ValidateLogin;
-            _methods["getUser"] = p => _state.User.DeepClone();
+            _methods["getUser"] = GetUser;
             _methods["deleteUser"] = DeleteUser;
             _methods["getAllUsers"] = GetAllUsers;
             // park, templates, util, batches
@@ -190,6 +190,15 @@ namespace GameServer
         }
 
         #region user
+
+        /// <summary>
+        /// The player; the client seeds its random numbers with the user's seed, and so does the server.
+        /// </summary>
+        private JToken GetUser(JArray p)
+        {
+            _state.SeedRandom();
+            return _state.User.DeepClone();
+        }
 
         private JToken ValidateVersion(JArray p)
         {
