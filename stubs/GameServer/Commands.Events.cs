@@ -473,14 +473,6 @@ namespace GameServer
         #region rewards
 
         /// <summary>
-        /// The answer of a paid command (PaymentResponse): paid.
-        /// </summary>
-        private static JObject Paid()
-        {
-            return Done(new JObject { { "Result", "Success" }, { "error_reason", "None" } });
-        }
-
-        /// <summary>
         /// Applies a reward's actions, each with its parameters from the client (the ids of what it created).
         /// </summary>
         private void GrantRewards(JToken actions, JToken parameters)
@@ -493,7 +485,8 @@ namespace GameServer
                 switch ((string)action["type"])
                 {
                     case "GrantBalanceAction":
-                        _state.ChangeBalance(((string)action["currency"] ?? "default").ToLowerInvariant(), (int)action["amount"]);
+                        var currency = action["currency"];
+                        _state.ChangeBalance((currency != null && currency.Type == JTokenType.Integer ? Enum.GetName(typeof(Currencies), (int)currency) : (string)currency ?? "default").ToLowerInvariant(), (int)action["amount"]);
                         break;
                     case "AddProductAction":
                         AddProduct((string)action["product_id"], (int?)action["amount"] ?? 1, actionParams == null ? null : (string)actionParams["user_product_id"]);

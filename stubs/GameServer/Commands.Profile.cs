@@ -12,7 +12,7 @@ namespace GameServer
         {
             _handlers["changeAvatar"] = ChangeAvatar;
             _handlers["fetchSupportReward"] = FetchSupportReward;
-            _handlers["executeAction"] = d => Done(Grant(new JArray(d)));
+            _handlers["executeAction"] = d => Reward(new JArray(d), d["client_params"]);
         }
 
         private JObject ChangeAvatar(JObject data)
@@ -47,22 +47,13 @@ namespace GameServer
                 return Failed("no support reward " + data["support_reward_id"] + " to fetch");
             }
             reward["fetched"] = _state.Clock();
-            return Done(Grant((JArray)reward["actions"]));
+            return Reward(reward["actions"], data["action_params"]);
         }
 
-        /// <summary>
-        /// Credits the balances that actions grant (GrantBalanceAction: amount, currency as its name or number);
-        /// the other actions change only what the client keeps.
-        /// </summary>
-        private JObject Grant(JArray actions)
+        private JObject Reward(JToken actions, JToken parameters)
         {
-            foreach (var action in actions.Where(a => (string)a["type"] == "GrantBalanceAction"))
-            {
-                var currency = action["currency"];
-                string name = currency.Type == JTokenType.Integer ? Enum.GetName(typeof(Currencies), (int)currency) : (string)currency;
-                _state.ChangeBalance(name.ToLowerInvariant(), (int)action["amount"]);
-            }
-            return null;
+            GrantRewards(actions, parameters);
+            return Done();
         }
 
         // the game's currencies in their order (the client sends a currency as its number)
