@@ -57,14 +57,13 @@ namespace GameServer
         /// </summary>
         private JToken PerHourBegun(string option, long? until)
         {
-            var options = _state.Template("Payment", "getBuyOptions") as JArray;
-            var found = options == null ? null : options.FirstOrDefault(o => (string)o["_id"] == option);
-            if (found == null || until == null)
+            var price = BuyOptionPrice(option);
+            if (price == null || until == null)
             {
                 return null;
             }
             long hours = Math.Max(0, (long)Math.Ceiling((until.Value - _state.Clock()) / 3600.0));
-            return new JObject { { "price", (long)found["price"]["price"] * hours }, { "currency", found["price"]["currency"] } };
+            return new JObject { { "price", (long)price["price"] * hours }, { "currency", price["currency"] } };
         }
 
         private static bool Due(JToken time, long now)

@@ -146,6 +146,16 @@ namespace GameServer
             return Done(new JObject { { "Result", "Success" }, { "error_reason", "None" } });
         }
 
+        /// <summary>
+        /// The price of a buy option of Payment.getBuyOptions ({"type", "price", "currency"}); null for an unknown one.
+        /// </summary>
+        private JToken BuyOptionPrice(string option)
+        {
+            var options = _state.Template("Payment", "getBuyOptions") as JArray;
+            var found = options == null ? null : options.FirstOrDefault(o => (string)o["_id"] == option);
+            return found == null ? null : found["price"];
+        }
+
         private static JObject Failed(string reason)
         {
             return new JObject { { "success", false }, { "data", new JObject { { "error", reason } } } };
