@@ -2,8 +2,9 @@
 // run locally ({"command_name": ..., "client_time": ..., and the command's data}, or a multi-instance entry
 // {"action": ..., "instances": [...]}); it is applied to the player's state and answered, in the same order,
 // with {"action", "success", "created_object_id"?, "data"?}. A payment request (one carrying "price_payed")
-// pays its price; other commands the stand-in does not model are answered as not done (success false) and
-// change nothing.
+// pays the price the stand-in's own templates give its command (_prices), each part in its own currency, and
+// is answered as the client reads a payment (PaymentResponse); other commands the stand-in does not model are
+// answered as not done (success false) and change nothing.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -27,8 +28,14 @@ namespace GameServer
 
         private readonly GameState _state;
         private readonly Dictionary<string, Func<JObject, JObject>> _handlers = new Dictionary<string, Func<JObject, JObject>>();
-        // what a paid command costs in the stand-in's templates: {"price", "currency"}, or a list of them for a
-        // composite price (one part per amount of price_payed)
+        // What a paid command (a payment request: it carries "price_payed") costs, by command name, from the
+        // stand-in's own templates for the thing the command names: a price as the templates write it
+        // ({"price", "currency"}, a shop price {"type": "Balance" | "Product" | "Composite", ...}, or a list of
+        // prices for a composite one), for the whole command (Times(price, count) for an amount bought); null
+        // where the templates do not tell. Each area registers the prices of its commands in its
+        // Commands.<Area>.cs, beside their handlers:
+        //     _prices["buyBooster"] = d => Times(BoosterTemplate((string)d["booster_id"])["price"], 1);
+        // A payment request whose price the stand-in cannot tell is recorded without charging.
         private readonly Dictionary<string, Func<JObject, JToken>> _prices = new Dictionary<string, Func<JObject, JToken>>();
 
         public Commands(GameState state)
@@ -107,18 +114,15 @@ namespace GameServer
             if (name == null || !_handlers.TryGetValue(name, out handler))
             {
                 // a payment request the stand-in does not model further still pays its price
-                result = data["price_payed"] != null ? Purchase(data) : Failed("not modelled by the stand-in");
+                handler = d => d["price_payed"] != null ? Done() : Failed("not modelled by the stand-in");
             }
-            else
+            try
             {
-                try
-                {
-                    result = data["price_payed"] != null && !Pay(data) ? Failed("balance too low") : handler(data);
-                }
-                catch (Exception e) when (e is InvalidCastException || e is NullReferenceException || e is ArgumentException || e is FormatException)
-                {
-                    result = Failed("bad data: " + e.Message.Replace("exception", "error"));
-                }
+                result = data["price_payed"] != null ? Purchase(name, data, handler) : handler(data);
+            }
+            catch (Exception e) when (e is InvalidCastException || e is NullReferenceException || e is ArgumentException || e is FormatException)
+            {
+                result = Failed("bad data: " + e.Message.Replace("exception", "error"));
             }
             result.AddFirst(new JProperty("action", name));
             return result;
@@ -144,37 +148,86 @@ namespace GameServer
         }
 
         /// <summary>
-        /// A payment request carries what the client took from its balance ("price_payed", one amount or
-        /// one per part of a composite price); the server takes the same, in the "currency" given
-        /// (default currency otherwise), if the balance holds it.
+        /// A price of the templates as the list of its parts, each {"price", "currency"} (a balance, the currency
+        /// in lower case) or {"product_id", "amount"} (products of the warehouse), times the count given; null for
+        /// none, or for a part whose currency or product is not given.
         /// </summary>
-        private bool Pay(JObject data)
+        private static JArray Times(JToken price, int count)
         {
-            var payed = data["price_payed"];
-            int amount = payed.Type == JTokenType.Array ? payed.Sum(t => (int)t) : (int)payed;
-            string currency = ((string)data["currency"] ?? "default").ToLowerInvariant();
-            if (_state.Balance(currency) < amount)
+            var parts = new JArray();
+            var prices = price is JObject && price["prices"] != null ? price["prices"] : price;
+            foreach (var part in prices is JArray ? prices.Children().ToArray() : new[] { prices })
             {
-                return false;
+                if (part is JObject && part["product_id"] != null)
+                {
+                    parts.Add(new JObject { { "product_id", part["product_id"] }, { "amount", (int)part["amount"] * count } });
+                }
+                else if (part is JObject && part["price"] != null && part["currency"] != null)
+                {
+                    parts.Add(new JObject { { "price", (int)part["price"] * count }, { "currency", ((string)part["currency"]).ToLowerInvariant() } });
+                }
+                else
+                {
+                    return null;
+                }
             }
-            _state.ChangeBalance(currency, -amount);
+            return parts.Count > 0 ? parts : null;
+        }
+
+        /// <summary>
+        /// Pays what the command costs (_prices), every part or none, if the balances and the warehouse hold it;
+        /// a command whose price the stand-in cannot tell is recorded without charging.
+        /// </summary>
+        private bool Pay(string name, JObject data)
+        {
+            Func<JObject, JToken> price;
+            var parts = _prices.TryGetValue(name ?? string.Empty, out price) ? Times(price(data), 1) : null;
+            if (parts == null)
+            {
+                return true;
+            }
+            foreach (var part in parts)
+            {
+                bool product = part["product_id"] != null;
+                int held = product ? ProductCount((string)part["product_id"]) : _state.Balance((string)part["currency"]);
+                if (held < (int)(product ? part["amount"] : part["price"]))
+                {
+                    return false;
+                }
+            }
+            foreach (var part in parts)
+            {
+                if (part["product_id"] != null)
+                {
+                    AddProduct((string)part["product_id"], -(int)part["amount"], null);
+                }
+                else
+                {
+                    _state.ChangeBalance((string)part["currency"], -(int)part["price"]);
+                }
+            }
             return true;
         }
 
         /// <summary>
-        /// The answer of a payment request (PaymentResponse): paid, or refused for the balance.
+        /// The answer of a payment request (PaymentResponse): refused for the balance, or paid and the command
+        /// done (its own answer, marked paid).
         /// </summary>
-        private JObject Purchase(JObject data)
+        private JObject Purchase(string name, JObject data, Func<JObject, JObject> handler)
         {
-            try
+            if (!Pay(name, data))
             {
-                bool paid = Pay(data);
-                return Done(new JObject { { "Result", paid ? "Success" : "Failure" }, { "error_reason", paid ? "None" : "Balance" } });
+                return Done(new JObject { { "Result", "Failure" }, { "error_reason", "Balance" } });
             }
-            catch (Exception e) when (e is InvalidCastException || e is ArgumentException || e is FormatException)
+            var result = handler(data);
+            if ((bool)result["success"])
             {
-                return Failed("bad price_payed: " + e.Message.Replace("exception", "error"));
+                var answer = result["data"] as JObject ?? new JObject();
+                answer["Result"] = "Success";
+                answer["error_reason"] = "None";
+                result["data"] = answer;
             }
+            return result;
         }
 
         #region park objects
@@ -295,6 +348,12 @@ namespace GameServer
         private JArray Warehouse
         {
             get { return (JArray)_state.User["Warehouse"]; }
+        }
+
+        private int ProductCount(string productId)
+        {
+            var product = Warehouse.OfType<JObject>().FirstOrDefault(p => (string)p["product_id"] == productId);
+            return product == null ? 0 : (int)product["count"];
         }
 
         private void AddProduct(string productId, int count, string userProductId)

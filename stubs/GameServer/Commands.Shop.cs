@@ -1,0 +1,154 @@
+// Stand-in for the game's server: the commands of the shop, the warehouse's products and the currencies
+// (buying and unlocking products, buy limits, product parts, diamonds, special offers). Each paid command's
+// price comes from the stand-in's templates: a product's "shop_info" (products.getProducts), the game
+// constants, a special offer's template (payment.getSpecialOffers).
+using System;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+    public partial class Commands
+    {
+        partial void RegisterShop()
+        {
+            _handlers["buyItem"] = BuyItem;
+            _prices["buyItem"] = d => Times(ShopInfo((string)d["id"])?["price"], (int)d["amount"]);
+            _handlers["extendBuyLimit"] = ExtendBuyLimit;
+            _prices["extendBuyLimit"] = d => new JObject
+            {
+                { "price", (int)(_state.Constant("extend_buy_limit_base_price") + ((int?)UserProduct((string)d["product_id"])?["extended_buy_count"] ?? 0) * _state.Constant("extend_buy_limit_increase_factor")) },
+                { "currency", "premium" }
+            };
+            _handlers["unlockProduct"] = UnlockProduct;
+            _prices["unlockProduct"] = d => ShopInfo((string)d["product_id"])?["unlock_price"];
+            _handlers["exchangeDiamonds"] = ExchangeDiamonds;
+            _prices["exchangeDiamonds"] = d => new JObject { { "price", (int)d["diamond_amount"] }, { "currency", "premium" } };
+            _handlers["completeParts"] = CompleteParts;
+            _prices["completeParts"] = CompletePartsPrice;
+            _prices["buySpecialOffer"] = d => SpecialOfferTemplate((string)d["id"])?["price"];
+        }
+
+        private JToken ProductTemplate(string productId)
+        {
+            var products = _state.Template("products", "getProducts");
+            return products == null ? null : products["Templates"].FirstOrDefault(p => (string)p["_id"] == productId);
+        }
+
+        private JToken ShopInfo(string productId)
+        {
+            return ProductTemplate(productId)?["shop_info"];
+        }
+
+        private JObject UserProduct(string productId)
+        {
+            return Warehouse.OfType<JObject>().FirstOrDefault(p => (string)p["product_id"] == productId);
+        }
+
+        private JToken SpecialOfferTemplate(string offerId)
+        {
+            var offers = _state.Template("payment", "getSpecialOffers") as JArray;
+            return offers == null ? null : offers.FirstOrDefault(o => (string)o["_id"] == offerId);
+        }
+
+        /// <summary>
+        /// A product bought from the shop goes into the warehouse and counts against its buy limit.
+        /// </summary>
+        private JObject BuyItem(JObject data)
+        {
+            string productId = (string)data["id"];
+            if (ShopInfo(productId) == null)
+            {
+                return Failed("the shop does not sell " + productId);
+            }
+            int amount = (int)data["amount"];
+            AddProduct(productId, amount, (string)data["user_product_id"]);
+            var product = UserProduct(productId);
+            product["buy_count"] = ((int?)product["buy_count"] ?? 0) + amount;
+            return Done();
+        }
+
+        /// <summary>
+        /// The product's buy limit grows by its shop_info's buy_limit_increase_amount.
+        /// </summary>
+        private JObject ExtendBuyLimit(JObject data)
+        {
+            string productId = (string)data["product_id"];
+            var product = UserProduct(productId);
+            var shopInfo = ShopInfo(productId);
+            if (product == null || shopInfo == null)
+            {
+                return Failed("no buy limit of " + productId);
+            }
+            product["extended_buy_count"] = ((int?)product["extended_buy_count"] ?? 0) + (int)(float)shopInfo["buy_limit_increase_amount"];
+            return Done();
+        }
+
+        /// <summary>
+        /// The product can be bought before its level.
+        /// </summary>
+        private JObject UnlockProduct(JObject data)
+        {
+            string productId = (string)data["product_id"];
+            if (UserProduct(productId) == null)
+            {
+                AddProduct(productId, 0, (string)data["user_product_id"]);
+            }
+            UserProduct(productId)["manually_unlocked"] = true;
+            return Done();
+        }
+
+        /// <summary>
+        /// Diamonds (premium) become coins at the game constant default_to_premium_factor.
+        /// </summary>
+        private JObject ExchangeDiamonds(JObject data)
+        {
+            _state.ChangeBalance("default", (int)((int)data["diamond_amount"] * _state.Constant("default_to_premium_factor")));
+            return Done();
+        }
+
+        /// <summary>
+        /// What completing a product's parts costs (CompleteConvertibleRequest.CalcPrice): the dust of its
+        /// crafting_info for each missing part, or with premium its share of the shop price.
+        /// </summary>
+        private JToken CompletePartsPrice(JObject data)
+        {
+            var template = ProductTemplate((string)data["product_id"]);
+            var convertible = template?["convertible_info"];
+            if (convertible == null)
+            {
+                return null;
+            }
+            int required = (int)convertible["required_amount"];
+            int missing = required - ProductCount((string)data["product_id"]);
+            if (!(bool)data["use_premium"])
+            {
+                return template["crafting_info"] == null ? null : new JObject { { "price", (int)template["crafting_info"]["required_dust"] * missing }, { "currency", "dust" } };
+            }
+            var price = template["shop_info"]?["price"];
+            if (price == null || price["price"] == null)
+            {
+                return null;
+            }
+            float full = ((string)price["currency"]).ToLowerInvariant() == "premium" ? (int)price["price"] : (float)Math.Ceiling((int)price["price"] / 250f);
+            int premium = (int)Math.Ceiling(full / required * (int)_state.Constant("complete_product_premium_factor"));
+            return new JObject { { "price", premium * missing }, { "currency", "premium" } };
+        }
+
+        /// <summary>
+        /// The product's parts make its result: every part is used, the result goes into the warehouse.
+        /// </summary>
+        private JObject CompleteParts(JObject data)
+        {
+            string productId = (string)data["product_id"];
+            var convertible = ProductTemplate(productId)?["convertible_info"];
+            if (convertible == null)
+            {
+                return Failed(productId + " has no parts to complete");
+            }
+            AddProduct(productId, -ProductCount(productId), null);
+            AddProduct((string)convertible["result"], 1, (string)data["result_user_product_id"]);
+            return Done();
+        }
+    }
+}
