@@ -36,11 +36,6 @@ namespace GameServer
             _handlers["collectWasteBin"] = d => EmptyWasteBin(d, true);
         }
 
-        private static JObject Paid()
-        {
-            return Done(new JObject { { "Result", "Success" }, { "error_reason", "None" } });
-        }
-
         private JArray Teams
         {
             get

@@ -473,14 +473,6 @@ namespace GameServer
         #region rewards
 
         /// <summary>
-        /// The answer of a paid command (PaymentResponse): paid.
-        /// </summary>
-        private static JObject Paid()
-        {
-            return Done(new JObject { { "Result", "Success" }, { "error_reason", "None" } });
-        }
-
-        /// <summary>
         /// Applies a reward's actions, each with its parameters from the client (the ids of what it created).
         /// </summary>
         private void GrantRewards(JToken actions, JToken parameters)

@@ -142,6 +142,14 @@ namespace GameServer
             return result;
         }
 
+        /// <summary>
+        /// The answer of a paid command (PaymentResponse): paid.
+        /// </summary>
+        private static JObject Paid()
+        {
+            return Done(new JObject { { "Result", "Success" }, { "error_reason", "None" } });
+        }
+
         private static JObject Failed(string reason)
         {
             return new JObject { { "success", false }, { "data", new JObject { { "error", reason } } } };
