@@ -26,7 +26,11 @@ namespace GameServer
             _prices["exchangeDiamonds"] = d => new JObject { { "price", (int)d["diamond_amount"] }, { "currency", "premium" } };
             _handlers["completeParts"] = CompleteParts;
             _prices["completeParts"] = CompletePartsPrice;
+            _handlers["convertProduct"] = ConvertProduct;
+            _handlers["millCraftable"] = MillCraftable;
+            _handlers["buySpecialOffer"] = BuySpecialOffer;
             _prices["buySpecialOffer"] = d => SpecialOfferTemplate((string)d["id"])?["price"];
+            _handlers["getCurrentOffers"] = d => Done(new JObject { { "new_offers", CurrentOffers() } });
         }
 
         private JToken ProductTemplate(string productId)
@@ -149,6 +153,84 @@ namespace GameServer
             AddProduct(productId, -ProductCount(productId), null);
             AddProduct((string)convertible["result"], 1, (string)data["result_user_product_id"]);
             return Done();
+        }
+
+        /// <summary>
+        /// Parts become their result: factor times required_amount parts make factor times result_amount.
+        /// </summary>
+        private JObject ConvertProduct(JObject data)
+        {
+            string productId = (string)data["product_id"];
+            var convertible = ProductTemplate(productId)?["convertible_info"];
+            int factor = (int)data["factor"];
+            int parts = factor * (convertible == null ? 0 : (int)convertible["required_amount"]);
+            if (convertible == null || factor < 1 || ProductCount(productId) < parts)
+            {
+                return Failed("not enough parts of " + productId);
+            }
+            AddProduct(productId, -parts, null);
+            AddProduct((string)convertible["result"], factor * (int)convertible["result_amount"], (string)data["result_user_product_id"]);
+            return Done();
+        }
+
+        /// <summary>
+        /// Products are milled into dust, their crafting_info's dust_gain each.
+        /// </summary>
+        private JObject MillCraftable(JObject data)
+        {
+            string productId = (string)data["product_id"];
+            var crafting = ProductTemplate(productId)?["crafting_info"];
+            int amount = (int)data["amount"];
+            if (crafting == null || amount < 1 || ProductCount(productId) < amount)
+            {
+                return Failed("cannot mill " + amount + " " + productId);
+            }
+            AddProduct(productId, -amount, null);
+            _state.ChangeBalance("dust", amount * (int)crafting["dust_gain"]);
+            return Done();
+        }
+
+        /// <summary>
+        /// The player's special offers that have not expired.
+        /// </summary>
+        private JArray CurrentOffers()
+        {
+            var offers = (JArray)_state.User["special_offers"];
+            foreach (var expired in offers.Where(o => (long)o["offer_expiration_time"] <= _state.Clock()).ToList())
+            {
+                expired.Remove();
+            }
+            return offers;
+        }
+
+        /// <summary>
+        /// A special offer of the player's grants its template's rewards (balances, products); a unique one is
+        /// gone once bought. The answer holds the payment's and the offers left (BuySpecialOfferResponse).
+        /// </summary>
+        private JObject BuySpecialOffer(JObject data)
+        {
+            string offerId = (string)data["id"];
+            var offer = CurrentOffers().FirstOrDefault(o => (string)o["_id"] == offerId);
+            var template = SpecialOfferTemplate(offerId);
+            if (offer == null || template == null)
+            {
+                return Failed("no special offer " + offerId);
+            }
+            var rewards = (JArray)template["rewards"];
+            Grant(rewards);
+            foreach (var product in rewards.Where(a => (string)a["type"] == "AddProductAction"))
+            {
+                AddProduct((string)product["product_id"], (int)product["amount"], null);
+            }
+            if ((bool?)template["unique"] ?? false)
+            {
+                offer.Remove();
+            }
+            return Done(new JObject
+            {
+                { "payment_response", new JObject { { "Result", "Success" }, { "error_reason", "None" } } },
+                { "new_offers", CurrentOffers() }
+            });
         }
     }
 }

@@ -403,6 +403,7 @@ namespace GameServer
             string currency = sellPrice == null ? "default" : ((string)sellPrice["currency"] ?? "default").ToLowerInvariant();
 
             product["count"] = (int)product["count"] - amount;
+            product["buy_count"] = Math.Max(((int?)product["buy_count"] ?? 0) - amount, 0);
             _state.ChangeBalance(currency, earned);
             return Done(new JObject { { "earned", earned } });
         }
