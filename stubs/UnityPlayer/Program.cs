@@ -32,6 +32,10 @@ public static class Program
         new[] { "Pins", "PinUIRenderManager" },
         new[] { "ParkRender", "ParkRenderComponent" },
         new[] { "AgentRender", "AgentRenderComponent" },
+        // the canvases and the overlay the windows, popups, pins and effects share
+        new[] { "BalanceCanvas", "UnityEngine.Canvas" },
+        new[] { "ModalOverlay", "UnityEngine.UI.Image", "UnityEngine.Canvas" },
+        new[] { "RootCanvasRect", "UnityEngine.RectTransform" },
         // the sound's sources (their objects wake before the loading screen sets its music)
         new[] { "SoundConfig", "SoundConfig" },
         new[] { "SoundConfig/DefaultAudioSource", "SimpleAudioSource" },
@@ -322,9 +326,9 @@ public static class Program
             Component bootstrap = GameObject.Find("Bootstrap").GetComponent(scripts[0].Last());
             bootstrap.GetType().GetField("TouchInput").SetValue(bootstrap, events.GetComponent<UnityEngine.EventSystems.TouchInputModule>());
             bootstrap.GetType().GetField("MouseInput").SetValue(bootstrap, events.GetComponent<UnityEngine.EventSystems.StandaloneInputModule>());
-            // the serialized fields the scene sets: each UI object a script names (canvases, overlays, the
-            // advisor's container) is an object of that name with that component; an overlay image has its own
-            // canvas; the scripts on those objects get theirs in turn
+            // the serialized fields the scene sets: each UI object a script names is the scene's object of that
+            // name (the canvases and overlays scripts share) or else its own object of that name, with that
+            // component; an overlay image has its own canvas; the scripts on those objects get theirs in turn
             System.Collections.Generic.HashSet<Component> set = new System.Collections.Generic.HashSet<Component>();
             Component[] unset;
             while ((unset = GameObject.FindObjectsOfType<Component>().Where(c => c.GetType().Assembly == game && set.Add(c)).ToArray()).Length > 0)
@@ -332,14 +336,20 @@ public static class Program
                 foreach (Component script in unset)
                 {
                     SetValueFields(script, script);
-                    // a component on the script's own object is that one; a prefab named after the field is that prefab
+                    // a component on the script's own object is that one, a script the scene lists is the scene's;
+                    // a prefab named after the field is that prefab
                     SetObjectFields(script, field =>
                     {
                         if (field.FieldType != typeof(GameObject) && script.GetComponent(field.FieldType) != null)
                         {
                             return script.gameObject;
                         }
-                        GameObject ui = Resources.Load<GameObject>(script.GetType().Name + "." + field.Name) ?? GameObject.Find(field.Name) ?? create(field.Name);
+                        if (field.FieldType.Assembly == game && scripts.Any(o => o.Contains(field.FieldType)))
+                        {
+                            return ((Component)GameObject.FindObjectOfType(field.FieldType)).gameObject;
+                        }
+                        GameObject ui = Resources.Load<GameObject>(script.GetType().Name + "." + field.Name)
+                            ?? (Scene.Any(o => o[0].Split('/').Last() == field.Name) ? GameObject.Find(field.Name) : create(field.Name));
                         if (field.FieldType == typeof(UnityEngine.UI.Image))
                         {
                             ui.AddComponent<Canvas>();
