@@ -217,7 +217,7 @@ namespace GameServer
                 return Failed("no special offer " + offerId);
             }
             var rewards = (JArray)template["rewards"];
-            GrantRewards(rewards, null);
+            GrantRewards(rewards, data["action_params"]);
             if ((bool?)template["unique"] ?? false)
             {
                 offer.Remove();
