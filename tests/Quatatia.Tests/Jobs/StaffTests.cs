@@ -82,6 +82,7 @@ namespace Quatatia.Tests.Jobs
 
             // the locked slot (EmployeeSlotViewModel.OnClick), confirmed
             var locked = building.Data.EmployeeSlots.Single(s => !s.Unlocked);
+            int premium = _game.Server.State.Balance("premium");
             var buy = new BuyEmployeeSlotRequest(building.Data, locked, new VOPrice(12, Currency.Premium));
             buy.ShowConfirmationPopup("buy_employee_slot_title", "buy_employee_slot_text", ok => _game.Service<IPaymentManager>().ExecuteRequest(buy), "icon_currency_premium", null, "alert_button_yes");
             TapPopupButton();
@@ -93,6 +94,8 @@ namespace Quatatia.Tests.Jobs
             TapPopupButton();
             Assert.Equal(contract + 7 * 86400, hired.ContractTime.ToLong());
             _game.RunUntil(() => (bool)ServerSlot(locked.Id)["unlocked"] && (long)ServerTeam(hired.Id)["contract_time"] > _game.Server.State.Clock() + 13 * 86400);
+            Assert.Equal(premium - 12, _game.Server.State.Balance("premium"));
+            Assert.Equal(serverMoney - 840, _game.Server.State.Balance("default"));
 
             var fire = new FireEmployeeCommand(hired);
             fire.ShowConfirmationPopup("fire_employee_title", "fire_employee_text", _ => fire.Execute());
