@@ -52,8 +52,6 @@ namespace GameServer
             _handlers["setTipRead"] = d => Remember("known_tips", (string)d["id"]);
             _handlers["dialogueFinished"] = d => Remember("dialogues_finished", (string)d["dialogue_id"]);
             _handlers["setTriggerExecuted"] = d => Remember("executed_triggers", (string)d["trigger_id"]);
-            _handlers["cleanEnclosure"] = d => Tend(d, "care_time");
-            _handlers["playWithAnimals"] = d => Tend(d, "play_time");
             _handlers["collectWaste"] = CollectWaste;
             _handlers["setLoginPassword"] = SetLogin;
             // the commands of each area of the game, in Commands.<Area>.cs
@@ -468,20 +466,6 @@ namespace GameServer
             {
                 ids.Add(id);
             }
-            return Done();
-        }
-
-        /// <summary>
-        /// The enclosure has been cleaned or played with now.
-        /// </summary>
-        private JObject Tend(JObject data, string time)
-        {
-            var enclosure = Find(Kinds["Enclosure"], data);
-            if (enclosure == null)
-            {
-                return Failed("no enclosure " + data["instance_id"]);
-            }
-            enclosure[time] = _state.Clock();
             return Done();
         }
 

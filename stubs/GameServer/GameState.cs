@@ -93,6 +93,14 @@ namespace GameServer
                     }
                 }
             }
+            // a young animal grows up that many seconds from now
+            foreach (var animal in ((JArray)Park["animals"] ?? new JArray()).OfType<JObject>())
+            {
+                if (animal["adult_time"] != null && animal["adult_time"].Type == JTokenType.Integer)
+                {
+                    animal["adult_time"] = Clock() + (long)animal["adult_time"];
+                }
+            }
         }
 
         /// <summary>

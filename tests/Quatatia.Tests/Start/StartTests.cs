@@ -52,7 +52,7 @@ namespace Quatatia.Tests.Start
             _game.RunUntil(() => hungry().Length > 0 && (long)state.Park["last_sim_update"] > state.Clock() - 300
                 && walked.Any(v => !v.Key.Disposed && Vector3.Distance(v.Value, v.Key.GetModule<AgentModule>().Controller.AAC.transform.position) > 1));
 
-            Assert.Equal(3, animals.Length);
+            Assert.Equal(5, animals.Length);
             Assert.Equal(new[] { "lion", "lion" }, hungry());
             var office = _game.Service<ITicketOfficeManager>().TicketOffice.GetModule<BuildingDataProvider>();
             Assert.True(office.Data.TicketOfficeInfo.Money > 0);

@@ -4,7 +4,7 @@ namespace GalsaNia.Core.Game.Entities
 {
     /// <summary>
     /// The state of an entity. The game names the same state in several ways: a placed entity is "Visible",
-    /// "Interactable", "Idle", "Running" ...; one the player is moving is "Non_Interactable", "Placement", "Move",
+    /// "Interactable", "Idle", "Running", "Whole", "Completed" ...; one the player is moving is "Non_Interactable", "Placement", "Move",
     /// "Normal" (the render component follows only its moves). Those names share one value, the other states have
     /// a bit of their own so that they can be combined.
     /// </summary>
@@ -22,6 +22,8 @@ namespace GalsaNia.Core.Game.Entities
         Active = Visible,
         PLACED = Visible,
         EXISTING = Visible,
+        Whole = Visible,
+        Completed = Visible,
 
         /// <summary>Being placed or moved by the player.</summary>
         Placement = 1 << 1,
@@ -37,8 +39,6 @@ namespace GalsaNia.Core.Game.Entities
         UnderConstruction = Constructing,
         BUILDING = Constructing,
 
-        Completed = 1 << 4,
-        Whole = 1 << 5,
         Shape = 1 << 6,
         Reserved = 1 << 7,
         Passive = 1 << 8,

@@ -1,0 +1,463 @@
+// Stand-in for the game's server: the commands of the animals and their breeding. An enclosure's needs (food,
+// care, play) are met by the player (feeding, cleaning, playing) or accelerated for the buy option's price;
+// either moves the need's time on by the animals' need duration and grants the need's XP for each animal. An
+// animal is placed into an enclosure of its type with room for it, grows up at its adult_time, changes gender,
+// and is freed from the warehouse for XP. Breeding runs in the player's breeding slots (user "breeding_slots").
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+    public partial class Commands
+    {
+        // the XP of a need fed with each food type (VOAnimalNeed.GetXpGain): free once, normal twice, premium three times
+        private static readonly Dictionary<string, int> FoodXpFactor = new Dictionary<string, int>
+        {
+            { "Free", 1 }, { "Normal", 2 }, { "Premium", 3 }
+        };
+
+        partial void RegisterAnimals()
+        {
+            _handlers["feedEnclosure"] = Paid(d => MeetNeed(d, "Food", FoodXpFactor[(string)d["food_type"] ?? "Free"]));
+            _handlers["cleanEnclosure"] = d => MeetNeed(d, "Care", 1);
+            _handlers["playWithAnimals"] = d => MeetNeed(d, "Play", 1);
+            _handlers["accelerateFeeding"] = Paid(d => MeetNeed(d, "Food", FoodXpFactor["Premium"]));
+            _handlers["accelerateCleaning"] = Paid(d => MeetNeed(d, "Care", 1));
+            _handlers["acceleratePlaying"] = Paid(d => MeetNeed(d, "Play", 1));
+            _prices["feedEnclosure"] = FeedingPrice;
+            _prices["accelerateFeeding"] = d => BuyOption("accelerate_feeding_base");
+            _prices["accelerateCleaning"] = d => BuyOption("accelerate_cleaning_base");
+            _prices["acceleratePlaying"] = d => BuyOption("accelerate_playing_base");
+
+            _handlers["createAnimalInEnclosure"] = CreateAnimalInEnclosure;
+            _handlers["changeAnimalGender"] = ChangeAnimalGender;
+            _handlers["growAnimal"] = GrowAnimal;
+            _handlers["collectAnimalGrownReward"] = CollectAnimalGrownReward;
+            _handlers["freeAnimal"] = FreeAnimal;
+
+            _handlers["unlockBreedingSlot"] = Paid(UnlockBreedingSlot);
+            _handlers["startBreeding"] = Paid(StartBreeding);
+            _handlers["useBreedingFodder"] = Paid(UseBreedingFodder);
+            _handlers["accelerateBreeding"] = Paid(d => WithBreeding(d, (slot, breeding) => breeding["breeding_time"] = _state.Clock()));
+            _handlers["breedingSucceeded"] = BreedingSucceeded;
+            _handlers["breedingFailed"] = BreedingFailed;
+            _prices["unlockBreedingSlot"] = d => SlotTemplate((string)d["template_id"])?["unlock_price"];
+            _prices["startBreeding"] = d => AnimalTemplate(Animal((string)d["male_id"]))?["breeding_price"];
+            _prices["useBreedingFodder"] = FodderPrice;
+            _prices["accelerateBreeding"] = BreedingAccelerationPrice;
+        }
+
+        /// <summary>
+        /// A paid command's answer is the payment's (PaymentResponse): paid, once the command is done.
+        /// </summary>
+        private static Func<JObject, JObject> Paid(Func<JObject, JObject> handler)
+        {
+            return data =>
+            {
+                var result = handler(data);
+                if ((bool)result["success"])
+                {
+                    result["data"] = new JObject { { "Result", "Success" }, { "error_reason", "None" } };
+                }
+                return result;
+            };
+        }
+
+        #region needs
+
+        private IEnumerable<JObject> AnimalsIn(string enclosureId)
+        {
+            return List(Kinds["Animal"]).OfType<JObject>().Where(a => (string)a["enclosure_instance_id"] == enclosureId);
+        }
+
+        private JObject Animal(string id)
+        {
+            return List(Kinds["Animal"]).OfType<JObject>().FirstOrDefault(a => (string)a["_id"] == id);
+        }
+
+        private JObject AnimalTemplate(JObject animal)
+        {
+            return animal == null ? null : Prototype(Kinds["Animal"], (string)animal["animal_id"]);
+        }
+
+        private static JObject Need(JObject animalTemplate, string needType)
+        {
+            var needs = animalTemplate == null ? null : animalTemplate["needs_info"] as JArray;
+            return needs == null ? null : needs.OfType<JObject>().FirstOrDefault(n => (string)n["need_type"] == needType);
+        }
+
+        private JObject BuyOption(string id)
+        {
+            var options = _state.Template("Payment", "getBuyOptions") as JArray;
+            var option = options == null ? null : options.OfType<JObject>().FirstOrDefault(o => (string)o["_id"] == id);
+            return option == null ? null : (JObject)option["Price"];
+        }
+
+        /// <summary>
+        /// The enclosure's animals have had what they need: the need comes again after its duration, and the
+        /// player gets the need's XP for each animal (times the factor of the food given).
+        /// </summary>
+        private JObject MeetNeed(JObject data, string needType, int xpFactor)
+        {
+            var enclosure = Find(Kinds["Enclosure"], data);
+            if (enclosure == null)
+            {
+                return Failed("no enclosure " + data["instance_id"]);
+            }
+            var animals = AnimalsIn((string)enclosure["_id"]).ToList();
+            var need = Need(AnimalTemplate(animals.FirstOrDefault()), needType);
+            if (need == null)
+            {
+                return Failed("no animal needs " + needType + " in " + enclosure["_id"]);
+            }
+            enclosure[needType.ToLowerInvariant() + "_time"] = _state.Clock() + (long)need["Duration"];
+            _state.User["current_xp"] = (long)_state.User["current_xp"] + animals.Count * (int)need["xp"] * xpFactor;
+            return Done();
+        }
+
+        /// <summary>
+        /// Feeding with free food costs nothing, normal food the need's base price for each animal, premium food
+        /// a premium for each 250 of the base price (FeedingWidget).
+        /// </summary>
+        private JToken FeedingPrice(JObject data)
+        {
+            var enclosure = Find(Kinds["Enclosure"], data);
+            var animals = enclosure == null ? new List<JObject>() : AnimalsIn((string)enclosure["_id"]).ToList();
+            var need = Need(AnimalTemplate(animals.FirstOrDefault()), "Food");
+            int basePrice = need == null ? 0 : (int)need["base_price"];
+            switch ((string)data["food_type"])
+            {
+                case "Normal":
+                    return new JObject { { "price", basePrice * animals.Count }, { "currency", "Default" } };
+                case "Premium":
+                    return new JObject { { "price", (int)Math.Ceiling(basePrice / 250f) * animals.Count }, { "currency", "Premium" } };
+                default:
+                    return new JObject { { "price", 0 }, { "currency", "Default" } };
+            }
+        }
+
+        #endregion
+
+        #region animals
+
+        /// <summary>
+        /// Places an animal of the warehouse (bought or bred) into an enclosure of its type, if the enclosure holds
+        /// only its kind and has room (space and mates) for it; a young one grows up after its time left.
+        /// </summary>
+        private JObject CreateAnimalInEnclosure(JObject data)
+        {
+            var template = Prototype(Kinds["Animal"], (string)data["prototype_id"]);
+            var enclosure = List(Kinds["Enclosure"]).OfType<JObject>().FirstOrDefault(e => (string)e["_id"] == (string)data["enclosure_instance_id"]);
+            if (template == null || enclosure == null)
+            {
+                return Failed("no animal " + data["prototype_id"] + " or enclosure " + data["enclosure_instance_id"]);
+            }
+            var enclosureTemplate = Prototype(Kinds["Enclosure"], (string)enclosure["enclosure_id"]);
+            var mates = AnimalsIn((string)enclosure["_id"]).ToList();
+            if ((string)enclosureTemplate["Type"] != (string)template["allowed_enclosure_type"] || mates.Any(a => (string)a["animal_id"] != (string)template["_id"]))
+            {
+                return Failed("a " + template["_id"] + " does not live in " + enclosure["enclosure_id"] + " with " + string.Join(", ", mates.Select(a => a["animal_id"])));
+            }
+            if (mates.Count >= (int)template["max_mates"] || (int)enclosure["Space"] - mates.Count * (int)template["needed_space"] < (int)template["needed_space"])
+            {
+                return Failed("enclosure " + enclosure["_id"] + " is full");
+            }
+
+            var product = Warehouse.OfType<JObject>().FirstOrDefault(p => (string)p["_id"] == (string)data["user_product_id"] && (int)p["count"] > 0);
+            var info = product == null ? null : product["info"];
+            string id = (string)data["forced_id"] ?? _state.NewId();
+            var animal = new JObject
+            {
+                { "_id", id },
+                { "animal_id", template["_id"] },
+                { "cell_x", data["cell_x"] },
+                { "cell_y", data["cell_y"] },
+                { "cell_z", data["cell_z"] ?? 0 },
+                { "rotation", data["rotation"] ?? 0 },
+                { "scale", data["scale"] ?? 1 },
+                { "enclosure_instance_id", enclosure["_id"] },
+                { "Gender", data["gender"] ?? "Male" },
+                { "Level", info == null || (int?)info["Level"] > 0 != true ? 1 : (int)info["Level"] },
+                { "adult_reward_granted", info == null || (bool?)info["is_baby"] != true }
+            };
+            if (info != null && (bool?)info["is_baby"] == true)
+            {
+                long left = (long?)info["adult_time_left"] ?? 0;
+                animal["adult_time"] = _state.Clock() + (left > 0 ? left : (long)template["grow_duration"]);
+            }
+            if (product != null)
+            {
+                product["count"] = (int)product["count"] - 1;
+            }
+            List(Kinds["Animal"]).Add(animal);
+            return Done(null, id);
+        }
+
+        private JObject ChangeAnimalGender(JObject data)
+        {
+            var animal = Animal((string)data["id"]);
+            if (animal == null)
+            {
+                return Failed("no animal " + data["id"]);
+            }
+            animal["Gender"] = (string)animal["Gender"] == "Male" ? "Female" : "Male";
+            return Done();
+        }
+
+        private JObject GrowAnimal(JObject data)
+        {
+            var animal = Animal((string)data["id"]);
+            if (animal == null || animal["adult_time"] == null || animal["adult_time"].Type == JTokenType.Null)
+            {
+                return Failed("no young animal " + data["id"]);
+            }
+            if ((long)animal["adult_time"] > _state.Clock() + 60)
+            {
+                return Failed("animal " + data["id"] + " grows up at " + animal["adult_time"]);
+            }
+            animal.Remove("adult_time");
+            return Done();
+        }
+
+        /// <summary>
+        /// The reward of an animal grown up: its popularity and level in XP (CollectAnimalGrownRewardCommand).
+        /// </summary>
+        private JObject CollectAnimalGrownReward(JObject data)
+        {
+            var animal = Animal((string)data["id"]);
+            if (animal == null || (bool?)animal["adult_reward_granted"] == true || animal["adult_time"] != null)
+            {
+                return Failed("no reward for animal " + data["id"]);
+            }
+            var template = AnimalTemplate(animal);
+            int reward = (int)Math.Floor((int)template["Popularity"] * _state.Constant("animal_growth_popularity_xp_factor")
+                + (int)animal["Level"] * _state.Constant("animal_growth_level_xp_factor"));
+            _state.User["current_xp"] = (long)_state.User["current_xp"] + reward;
+            animal["adult_reward_granted"] = true;
+            return Done();
+        }
+
+        /// <summary>
+        /// Animals of the warehouse are set free for XP: the placement XP of their product, more for a higher
+        /// level (FreeAnimalCommand.CalcFreeXp).
+        /// </summary>
+        private JObject FreeAnimal(JObject data)
+        {
+            int amount = (int)data["amount"];
+            var product = Warehouse.OfType<JObject>().FirstOrDefault(p => (string)p["_id"] == (string)data["user_product_id"])
+                ?? Warehouse.OfType<JObject>().FirstOrDefault(p => (string)p["product_id"] == (string)data["id"]);
+            if (product == null || (int)product["count"] < amount)
+            {
+                return Failed("not " + amount + " of " + data["id"] + " in the warehouse");
+            }
+            var products = _state.Template("products", "getProducts");
+            var template = products == null ? null : products.SelectTokens("$..[?(@._id == '" + (string)product["product_id"] + "')]").FirstOrDefault();
+            int placementXp = template == null || template["construction_info"] == null ? 0 : (int?)template["construction_info"]["placement_xp"] ?? 0;
+            var info = product["info"];
+            int level = info == null || (int?)info["Level"] > 0 != true ? 1 : (int)info["Level"];
+            int baseXp = (int)Math.Floor(placementXp * _state.Constant("animal_free_xp_factor"));
+            int xp = (int)Math.Round(baseXp + baseXp * ((level - 1) * _state.Constant("animal_level_free_xp_factor") / 100), MidpointRounding.ToEven);
+
+            product["count"] = (int)product["count"] - amount;
+            _state.User["current_xp"] = (long)_state.User["current_xp"] + xp * amount;
+            return Done();
+        }
+
+        #endregion
+
+        #region breeding
+
+        private JArray BreedingSlots
+        {
+            get
+            {
+                if (_state.User["breeding_slots"] == null)
+                {
+                    _state.User["breeding_slots"] = new JArray();
+                }
+                return (JArray)_state.User["breeding_slots"];
+            }
+        }
+
+        private JObject Slot(JObject data)
+        {
+            return BreedingSlots.OfType<JObject>().FirstOrDefault(s => (string)s["_id"] == (string)data["slot_id"]);
+        }
+
+        private JObject SlotTemplate(string id)
+        {
+            var templates = _state.Template("breeding", "getSlots") as JArray;
+            return templates == null ? null : templates.OfType<JObject>().FirstOrDefault(t => (string)t["_id"] == id);
+        }
+
+        private JObject WithBreeding(JObject data, Action<JObject, JObject> change)
+        {
+            var slot = Slot(data);
+            var breeding = slot == null ? null : slot["current_breeding"] as JObject;
+            if (breeding == null)
+            {
+                return Failed("no breeding in slot " + data["slot_id"]);
+            }
+            change(slot, breeding);
+            return Done();
+        }
+
+        /// <summary>
+        /// A slot of the slot templates the player has not yet is unlocked (the client names its id).
+        /// </summary>
+        private JObject UnlockBreedingSlot(JObject data)
+        {
+            string templateId = (string)data["template_id"];
+            if (SlotTemplate(templateId) == null || BreedingSlots.Any(s => (string)s["template_id"] == templateId))
+            {
+                return Failed("no locked breeding slot " + templateId);
+            }
+            BreedingSlots.Add(new JObject { { "_id", data["slot_id"] }, { "template_id", templateId }, { "Locked", false } });
+            return Done();
+        }
+
+        /// <summary>
+        /// A free slot breeds an adult male and female of one enclosure until the male's breeding duration has passed.
+        /// </summary>
+        private JObject StartBreeding(JObject data)
+        {
+            var slot = Slot(data);
+            var male = Animal((string)data["male_id"]);
+            var female = Animal((string)data["female_id"]);
+            if (slot == null || (bool?)slot["Locked"] == true || (slot["current_breeding"] != null && slot["current_breeding"].Type != JTokenType.Null)
+                || (slot["cleaning_time"] != null && (long)slot["cleaning_time"] > _state.Clock()))
+            {
+                return Failed("breeding slot " + data["slot_id"] + " is not free");
+            }
+            Func<JObject, string, bool> adult = (a, gender) => a != null && (string)a["Gender"] == gender && a["adult_time"] == null
+                && (string)a["enclosure_instance_id"] == (string)data["enclosure_id"];
+            if (!adult(male, "Male") || !adult(female, "Female") || (string)male["animal_id"] != (string)female["animal_id"])
+            {
+                return Failed("no adult pair " + data["male_id"] + ", " + data["female_id"] + " in " + data["enclosure_id"]);
+            }
+            slot["current_breeding"] = new JObject
+            {
+                { "breeding_time", _state.Clock() + (long)AnimalTemplate(male)["breeding_duration"] },
+                { "enclosure_id", data["enclosure_id"] },
+                { "male_id", male["_id"] },
+                { "female_id", female["_id"] },
+                { "breeding_info", new Random().Next(101) },
+                { "default_fodder_used", false },
+                { "used_premium_fodder_amount", 0 }
+            };
+            return Done();
+        }
+
+        private JObject UseBreedingFodder(JObject data)
+        {
+            return WithBreeding(data, (slot, breeding) =>
+            {
+                if ((bool?)data["premium"] == true)
+                {
+                    breeding["used_premium_fodder_amount"] = (int)breeding["used_premium_fodder_amount"] + 1;
+                }
+                else
+                {
+                    breeding["default_fodder_used"] = true;
+                }
+            });
+        }
+
+        /// <summary>
+        /// Fodder costs the animal's default fodder price, or its premium fodder price doubled for each premium
+        /// fodder already given (UseBreedingFodderRequest).
+        /// </summary>
+        private JToken FodderPrice(JObject data)
+        {
+            var slot = Slot(data);
+            var template = slot == null || slot["current_breeding"] == null ? null : AnimalTemplate(Animal((string)slot["current_breeding"]["male_id"]));
+            if (template == null)
+            {
+                return null;
+            }
+            if ((bool?)data["premium"] != true)
+            {
+                return new JObject { { "price", template["default_fodder_price"] }, { "currency", "Default" } };
+            }
+            int given = (int)slot["current_breeding"]["used_premium_fodder_amount"];
+            return new JObject { { "price", (int)template["premium_fodder_price"] * (int)Math.Pow(2, given) }, { "currency", "Premium" } };
+        }
+
+        /// <summary>
+        /// Accelerating costs the buy option accelerate_breeding_base for each hour (begun) left.
+        /// </summary>
+        private JToken BreedingAccelerationPrice(JObject data)
+        {
+            var slot = Slot(data);
+            var option = BuyOption("accelerate_breeding_base");
+            if (slot == null || slot["current_breeding"] == null || option == null)
+            {
+                return null;
+            }
+            long left = (long)slot["current_breeding"]["breeding_time"] - _state.Clock();
+            int hours = (int)Math.Ceiling(Math.Max(0, left) / 3600f);
+            return new JObject { { "price", (int)option["price"] * hours }, { "currency", option["currency"] } };
+        }
+
+        /// <summary>
+        /// The breeding is over: the parents rest for their breeding cooldown, and so does the slot.
+        /// </summary>
+        private void EndBreeding(JObject slot, JObject breeding, JObject template)
+        {
+            long cooldown = _state.Clock() + (long)template["breeding_cooldown"];
+            foreach (var parent in new[] { Animal((string)breeding["male_id"]), Animal((string)breeding["female_id"]) }.Where(a => a != null))
+            {
+                parent["breeding_cooldown"] = cooldown;
+            }
+            slot["cleaning_time"] = cooldown;
+            slot["current_breeding"] = null;
+        }
+
+        /// <summary>
+        /// A young animal of the pair's kind is born into the warehouse (the client names its product's id), a
+        /// level above its parents' mean; the client then places it into the enclosure.
+        /// </summary>
+        private JObject BreedingSucceeded(JObject data)
+        {
+            var slot = Slot(data);
+            var breeding = slot == null ? null : slot["current_breeding"] as JObject;
+            if (breeding == null || (long)breeding["breeding_time"] > _state.Clock() + 60)
+            {
+                return Failed("no finished breeding in slot " + data["slot_id"]);
+            }
+            var male = Animal((string)breeding["male_id"]);
+            var female = Animal((string)breeding["female_id"]);
+            var template = AnimalTemplate(male);
+            int level = Math.Min((int)Math.Floor(((int)male["Level"] + (int)female["Level"]) / 2f) + 1, (int)_state.Constant("max_animal_level"));
+            var products = _state.Template("products", "getProducts");
+            var product = products == null ? null : products.SelectTokens("$..[?(@.construction_info.object_id == '" + (string)template["_id"] + "')]").FirstOrDefault();
+            Warehouse.Add(new JObject
+            {
+                { "_id", data["user_product_id"] ?? _state.NewId() },
+                { "product_id", product == null ? template["_id"] : product["_id"] },
+                { "count", 1 },
+                { "last_updated", _state.Clock() },
+                { "info", new JObject { { "type", "AnimalUserProductInfo" }, { "is_baby", true }, { "Level", level } } }
+            });
+            EndBreeding(slot, breeding, template);
+            return Done();
+        }
+
+        private JObject BreedingFailed(JObject data)
+        {
+            var slot = Slot(data);
+            var breeding = slot == null ? null : slot["current_breeding"] as JObject;
+            if (breeding == null)
+            {
+                return Failed("no breeding in slot " + data["slot_id"]);
+            }
+            EndBreeding(slot, breeding, AnimalTemplate(Animal((string)breeding["male_id"])));
+            _state.User["current_xp"] = (long)_state.User["current_xp"] + 100;
+            return Done();
+        }
+
+        #endregion
+    }
+}
