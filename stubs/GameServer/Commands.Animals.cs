@@ -92,7 +92,7 @@ namespace GameServer
         {
             var options = _state.Template("Payment", "getBuyOptions") as JArray;
             var option = options == null ? null : options.OfType<JObject>().FirstOrDefault(o => (string)o["_id"] == id);
-            return option == null ? null : (JObject)option["Price"];
+            return option == null ? null : (JObject)(option["price"] ?? option["Price"]);
         }
 
         /// <summary>
