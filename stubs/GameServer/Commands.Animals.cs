@@ -20,12 +20,12 @@ namespace GameServer
 
         partial void RegisterAnimals()
         {
-            _handlers["feedEnclosure"] = Paid(d => MeetNeed(d, "Food", FoodXpFactor[(string)d["food_type"] ?? "Free"]));
+            _handlers["feedEnclosure"] = PaidWhenDone(d => MeetNeed(d, "Food", FoodXpFactor[(string)d["food_type"] ?? "Free"]));
             _handlers["cleanEnclosure"] = d => MeetNeed(d, "Care", 1);
             _handlers["playWithAnimals"] = d => MeetNeed(d, "Play", 1);
-            _handlers["accelerateFeeding"] = Paid(d => MeetNeed(d, "Food", FoodXpFactor["Premium"]));
-            _handlers["accelerateCleaning"] = Paid(d => MeetNeed(d, "Care", 1));
-            _handlers["acceleratePlaying"] = Paid(d => MeetNeed(d, "Play", 1));
+            _handlers["accelerateFeeding"] = PaidWhenDone(d => MeetNeed(d, "Food", FoodXpFactor["Premium"]));
+            _handlers["accelerateCleaning"] = PaidWhenDone(d => MeetNeed(d, "Care", 1));
+            _handlers["acceleratePlaying"] = PaidWhenDone(d => MeetNeed(d, "Play", 1));
             _prices["feedEnclosure"] = FeedingPrice;
             _prices["accelerateFeeding"] = d => BuyOption("accelerate_feeding_base");
             _prices["accelerateCleaning"] = d => BuyOption("accelerate_cleaning_base");
@@ -37,10 +37,10 @@ namespace GameServer
             _handlers["collectAnimalGrownReward"] = CollectAnimalGrownReward;
             _handlers["freeAnimal"] = FreeAnimal;
 
-            _handlers["unlockBreedingSlot"] = Paid(UnlockBreedingSlot);
-            _handlers["startBreeding"] = Paid(StartBreeding);
-            _handlers["useBreedingFodder"] = Paid(UseBreedingFodder);
-            _handlers["accelerateBreeding"] = Paid(d => WithBreeding(d, (slot, breeding) => breeding["breeding_time"] = _state.Clock()));
+            _handlers["unlockBreedingSlot"] = PaidWhenDone(UnlockBreedingSlot);
+            _handlers["startBreeding"] = PaidWhenDone(StartBreeding);
+            _handlers["useBreedingFodder"] = PaidWhenDone(UseBreedingFodder);
+            _handlers["accelerateBreeding"] = PaidWhenDone(d => WithBreeding(d, (slot, breeding) => breeding["breeding_time"] = _state.Clock()));
             _handlers["breedingSucceeded"] = BreedingSucceeded;
             _handlers["breedingFailed"] = BreedingFailed;
             _prices["unlockBreedingSlot"] = d => SlotTemplate((string)d["template_id"])?["unlock_price"];
@@ -50,18 +50,14 @@ namespace GameServer
         }
 
         /// <summary>
-        /// A paid command's answer is the payment's (PaymentResponse): paid, once the command is done.
+        /// A paid command's answer is the payment's (PaymentResponse), once the command is done.
         /// </summary>
-        private static Func<JObject, JObject> Paid(Func<JObject, JObject> handler)
+        private static Func<JObject, JObject> PaidWhenDone(Func<JObject, JObject> handler)
         {
             return data =>
             {
                 var result = handler(data);
-                if ((bool)result["success"])
-                {
-                    result["data"] = new JObject { { "Result", "Success" }, { "error_reason", "None" } };
-                }
-                return result;
+                return (bool)result["success"] ? Paid() : result;
             };
         }
 
