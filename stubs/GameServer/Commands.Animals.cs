@@ -139,8 +139,9 @@ namespace GameServer
         #region animals
 
         /// <summary>
-        /// Places an animal of the warehouse (bought or bred) into an enclosure of its type, if the enclosure holds
-        /// only its kind and has room (space and mates) for it; a young one grows up after its time left.
+        /// Places an animal of the warehouse (bred, or bought from the shop just before) into an enclosure of its
+        /// type, if the enclosure holds only its kind and has room (space and mates) for it; a young one grows up
+        /// after its time left.
         /// </summary>
         private JObject CreateAnimalInEnclosure(JObject data)
         {
@@ -161,7 +162,10 @@ namespace GameServer
                 return Failed("enclosure " + enclosure["_id"] + " is full");
             }
 
-            var product = Warehouse.OfType<JObject>().FirstOrDefault(p => (string)p["_id"] == (string)data["user_product_id"] && (int)p["count"] > 0);
+            var products = _state.Template("products", "getProducts");
+            var builds = products == null ? Enumerable.Empty<string>() : products.SelectTokens("$..[?(@.construction_info.object_id == '" + (string)template["_id"] + "')]").Select(p => (string)p["_id"]);
+            var stock = Warehouse.OfType<JObject>().Where(p => (int)p["count"] > 0).ToList();
+            var product = stock.FirstOrDefault(p => (string)p["_id"] == (string)data["user_product_id"]) ?? stock.FirstOrDefault(p => builds.Contains((string)p["product_id"]));
             var info = product == null ? null : product["info"];
             string id = (string)data["forced_id"] ?? _state.NewId();
             var animal = new JObject
