@@ -27,9 +27,9 @@ namespace GameServer
             _handlers["accelerateCleaning"] = PaidWhenDone(d => MeetNeed(d, "Care", 1));
             _handlers["acceleratePlaying"] = PaidWhenDone(d => MeetNeed(d, "Play", 1));
             _prices["feedEnclosure"] = FeedingPrice;
-            _prices["accelerateFeeding"] = d => BuyOption("accelerate_feeding_base");
-            _prices["accelerateCleaning"] = d => BuyOption("accelerate_cleaning_base");
-            _prices["acceleratePlaying"] = d => BuyOption("accelerate_playing_base");
+            _prices["accelerateFeeding"] = d => BuyOptionPrice("accelerate_feeding_base");
+            _prices["accelerateCleaning"] = d => BuyOptionPrice("accelerate_cleaning_base");
+            _prices["acceleratePlaying"] = d => BuyOptionPrice("accelerate_playing_base");
 
             _handlers["createAnimalInEnclosure"] = CreateAnimalInEnclosure;
             _handlers["changeAnimalGender"] = ChangeAnimalGender;
@@ -82,13 +82,6 @@ namespace GameServer
         {
             var needs = animalTemplate == null ? null : animalTemplate["needs_info"] as JArray;
             return needs == null ? null : needs.OfType<JObject>().FirstOrDefault(n => (string)n["need_type"] == needType);
-        }
-
-        private JObject BuyOption(string id)
-        {
-            var options = _state.Template("Payment", "getBuyOptions") as JArray;
-            var option = options == null ? null : options.OfType<JObject>().FirstOrDefault(o => (string)o["_id"] == id);
-            return option == null ? null : (JObject)(option["price"] ?? option["Price"]);
         }
 
         /// <summary>
@@ -372,7 +365,8 @@ namespace GameServer
         private JToken FodderPrice(JObject data)
         {
             var slot = Slot(data);
-            var template = slot == null || slot["current_breeding"] == null ? null : AnimalTemplate(Animal((string)slot["current_breeding"]["male_id"]));
+            var breeding = slot == null ? null : slot["current_breeding"] as JObject;
+            var template = breeding == null ? null : AnimalTemplate(Animal((string)breeding["male_id"]));
             if (template == null)
             {
                 return null;
@@ -381,7 +375,7 @@ namespace GameServer
             {
                 return new JObject { { "price", template["default_fodder_price"] }, { "currency", "Default" } };
             }
-            int given = (int)slot["current_breeding"]["used_premium_fodder_amount"];
+            int given = (int)breeding["used_premium_fodder_amount"];
             return new JObject { { "price", (int)template["premium_fodder_price"] * (int)Math.Pow(2, given) }, { "currency", "Premium" } };
         }
 
@@ -391,12 +385,13 @@ namespace GameServer
         private JToken BreedingAccelerationPrice(JObject data)
         {
             var slot = Slot(data);
-            var option = BuyOption("accelerate_breeding_base");
-            if (slot == null || slot["current_breeding"] == null || option == null)
+            var breeding = slot == null ? null : slot["current_breeding"] as JObject;
+            var option = BuyOptionPrice("accelerate_breeding_base");
+            if (breeding == null || option == null)
             {
                 return null;
             }
-            long left = (long)slot["current_breeding"]["breeding_time"] - _state.Clock();
+            long left = (long)breeding["breeding_time"] - _state.Clock();
             int hours = (int)Math.Ceiling(Math.Max(0, left) / 3600f);
             return new JObject { { "price", (int)option["price"] * hours }, { "currency", option["currency"] } };
         }
