@@ -20,12 +20,12 @@ namespace GameServer
 
         partial void RegisterAnimals()
         {
-            _handlers["feedEnclosure"] = PaidWhenDone(d => MeetNeed(d, "Food", FoodXpFactor[(string)d["food_type"] ?? "Free"]));
+            _handlers["feedEnclosure"] = d => MeetNeed(d, "Food", FoodXpFactor[(string)d["food_type"] ?? "Free"]);
             _handlers["cleanEnclosure"] = d => MeetNeed(d, "Care", 1);
             _handlers["playWithAnimals"] = d => MeetNeed(d, "Play", 1);
-            _handlers["accelerateFeeding"] = PaidWhenDone(d => MeetNeed(d, "Food", FoodXpFactor["Premium"]));
-            _handlers["accelerateCleaning"] = PaidWhenDone(d => MeetNeed(d, "Care", 1));
-            _handlers["acceleratePlaying"] = PaidWhenDone(d => MeetNeed(d, "Play", 1));
+            _handlers["accelerateFeeding"] = d => MeetNeed(d, "Food", FoodXpFactor["Premium"]);
+            _handlers["accelerateCleaning"] = d => MeetNeed(d, "Care", 1);
+            _handlers["acceleratePlaying"] = d => MeetNeed(d, "Play", 1);
             _prices["feedEnclosure"] = FeedingPrice;
             _prices["accelerateFeeding"] = d => BuyOptionPrice("accelerate_feeding_base");
             _prices["accelerateCleaning"] = d => BuyOptionPrice("accelerate_cleaning_base");
@@ -37,28 +37,16 @@ namespace GameServer
             _handlers["collectAnimalGrownReward"] = CollectAnimalGrownReward;
             _handlers["freeAnimal"] = FreeAnimal;
 
-            _handlers["unlockBreedingSlot"] = PaidWhenDone(UnlockBreedingSlot);
-            _handlers["startBreeding"] = PaidWhenDone(StartBreeding);
-            _handlers["useBreedingFodder"] = PaidWhenDone(UseBreedingFodder);
-            _handlers["accelerateBreeding"] = PaidWhenDone(d => WithBreeding(d, (slot, breeding) => breeding["breeding_time"] = _state.Clock()));
+            _handlers["unlockBreedingSlot"] = UnlockBreedingSlot;
+            _handlers["startBreeding"] = StartBreeding;
+            _handlers["useBreedingFodder"] = UseBreedingFodder;
+            _handlers["accelerateBreeding"] = d => WithBreeding(d, (slot, breeding) => breeding["breeding_time"] = _state.Clock());
             _handlers["breedingSucceeded"] = BreedingSucceeded;
             _handlers["breedingFailed"] = BreedingFailed;
             _prices["unlockBreedingSlot"] = d => SlotTemplate((string)d["template_id"])?["unlock_price"];
             _prices["startBreeding"] = d => AnimalTemplate(Animal((string)d["male_id"]))?["breeding_price"];
             _prices["useBreedingFodder"] = FodderPrice;
             _prices["accelerateBreeding"] = BreedingAccelerationPrice;
-        }
-
-        /// <summary>
-        /// A paid command's answer is the payment's (PaymentResponse), once the command is done.
-        /// </summary>
-        private static Func<JObject, JObject> PaidWhenDone(Func<JObject, JObject> handler)
-        {
-            return data =>
-            {
-                var result = handler(data);
-                return (bool)result["success"] ? Paid() : result;
-            };
         }
 
         #region needs
