@@ -113,6 +113,8 @@ namespace GameServer
             // so do a plant's water time and an employee team's contract
             FromNow((JArray)Park["decoration"], "water_time");
             FromNow((JArray)Park["employee_teams"], "contract_time");
+            // and a young animal's time to grow up
+            FromNow((JArray)Park["animals"], "adult_time");
         }
 
         private void FromNow(JArray objects, string time)
