@@ -31,6 +31,7 @@ public static class Program
         new[] { "Pins", "PinUIRenderManager" },
         new[] { "ParkRender", "ParkRenderComponent" },
         new[] { "AgentRender", "AgentRenderComponent" },
+        new[] { "ExtensionPoints", "ExtensionPointSpawner" },
     };
 
     // The prefabs (engine assets) the scene's scripts and the park's resource pack "prefabs_park" name, each with
@@ -67,6 +68,8 @@ public static class Program
         new[] { "PinUIRenderManager.Prefabs/RaisingPin", "EntityInfoComponent", "pin@0,0,0:Pin" },
         new[] { "PinUIRenderManager.Prefabs/TimerPin", "EntityInfoComponent", "pin@0,0,0:AccelerationPin" },
         new[] { "PinUIRenderManager.Prefabs/ColletEventDecoPin", "EntityInfoComponent", "pin@0,0,0:CollectEventDecoPin" },
+        // the point of a park area to buy, over its middle (ExtensionPointSpawner makes one for each area not unlocked)
+        new[] { "ExtensionPointSpawner.ExtensionPointPrefab", "ExtensionPoint" },
     };
 
     public static int Main(string[] args)
