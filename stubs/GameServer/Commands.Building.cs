@@ -35,20 +35,27 @@ namespace GameServer
 
         /// <summary>
         /// Takes the product an object is built from out of the warehouse: the user product named, else the product
-        /// whose construction_info builds the prototype; false if the warehouse holds none.
+        /// whose construction_info builds the prototype; false if the warehouse holds none. One bought and not yet
+        /// placed (its xp_count) grants its construction_info's placement_xp.
         /// </summary>
         private bool TakeProduct(string prototypeId, string userProductId)
         {
             var products = _state.Template("products", "getProducts");
-            var builds = products == null ? Enumerable.Empty<string>() : products.SelectTokens("$..[?(@.construction_info.object_id == '" + prototypeId + "')]").Select(p => (string)p["_id"]);
+            var builds = products == null ? new JToken[0] : products.SelectTokens("$..[?(@.construction_info.object_id == '" + prototypeId + "')]").ToArray();
             var product = Warehouse.OfType<JObject>().Where(p => (int)p["count"] > 0)
-                .FirstOrDefault(p => (string)p["_id"] == userProductId || builds.Contains((string)p["product_id"]));
+                .FirstOrDefault(p => (string)p["_id"] == userProductId || builds.Any(b => (string)b["_id"] == (string)p["product_id"]));
             if (product == null)
             {
                 return false;
             }
             product["count"] = (int)product["count"] - 1;
             product["last_updated"] = _state.Clock();
+            if (((int?)product["xp_count"] ?? 0) > 0)
+            {
+                product["xp_count"] = (int)product["xp_count"] - 1;
+                var template = builds.FirstOrDefault(b => (string)b["_id"] == (string)product["product_id"]);
+                _state.User["current_xp"] = (long)_state.User["current_xp"] + ((long?)template?["construction_info"]?["placement_xp"] ?? 0);
+            }
             return true;
         }
 
@@ -98,7 +105,7 @@ namespace GameServer
                 return Failed("no object " + data["instance_id"]);
             }
             found.Remove("completion_time");
-            return Done();
+            return Paid();
         }
 
         #endregion
@@ -156,7 +163,7 @@ namespace GameServer
                 { "completion_time", _state.Clock() + (long)template["upgrade_duration"] },
                 { "Finished", false }
             });
-            return Done();
+            return Paid();
         }
 
         private JObject AccelerateUpgrade(JObject data)
@@ -167,7 +174,7 @@ namespace GameServer
                 return Failed("no upgrade " + data["upgrade_id"] + " runs");
             }
             upgrade["completion_time"] = _state.Clock();
-            return Done();
+            return Paid();
         }
 
         private JObject FinishUpgrade(JObject data)
@@ -226,7 +233,7 @@ namespace GameServer
             {
                 listed.Remove();
             }
-            return Done();
+            return Paid();
         }
 
         #endregion
