@@ -79,6 +79,7 @@ public static class Program
         new[] { "FontManager", "FontManager" },
         new[] { "CrossPromotion", "TextureCache", "CrossPromotionModule" },
         new[] { "MobileAppTracking", "MobileAppTrackingManager" },
+        new[] { "ExtensionPoints", "ExtensionPointSpawner" },
     };
 
     // The prefabs (engine assets) the scene's scripts and the park's resource pack "prefabs_park" name, each with
@@ -143,6 +144,8 @@ public static class Program
         new[] { "FontManager.Fonts.SecondaryFont", "UnityEngine.Font" },
         new[] { "TextProFontManager.Fonts.PrimaryFont", "TMPro.TMP_FontAsset" },
         new[] { "TextProFontManager.Fonts.SecondaryFont", "TMPro.TMP_FontAsset" },
+        // the point of a park area to buy, over its middle (ExtensionPointSpawner makes one for each area not unlocked)
+        new[] { "ExtensionPointSpawner.ExtensionPointPrefab", "ExtensionPoint" },
     };
 
     public static int Main(string[] args)
