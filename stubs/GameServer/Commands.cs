@@ -403,7 +403,7 @@ namespace GameServer
                 { "gifts_info", new JArray() },
                 { "pending_payments", new JArray() },
                 { "pending_support_rewards", new JArray() },
-                { "daily_tasks", new JArray() },
+                { "daily_tasks", DailyTasks(previous, next) },
                 { "friend_news", FriendNews() }
             });
         }

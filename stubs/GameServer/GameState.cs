@@ -93,6 +93,11 @@ namespace GameServer
                     }
                 }
             }
+            // a task's expiration time counts from now (seconds; negative: it ran out before)
+            foreach (var task in ((JArray)User["Tasks"] ?? new JArray()).OfType<JObject>().Where(t => t["expiration_time"] != null))
+            {
+                task["expiration_time"] = Clock() + (long)task["expiration_time"];
+            }
         }
 
         /// <summary>

@@ -19,7 +19,7 @@ public static class Program
     {
         new[] { "Bootstrap", "UniWebMessageQueue", "WWWResourceLoader", "ResourcesResourceLoader", "AllResourcesResourceLoader", "Bootstrap" },
         new[] { "Camera Rig" },
-        new[] { "Camera Rig/Main Camera", "UnityEngine.Camera", "CameraComponent" },
+        new[] { "Camera Rig/Main Camera", "UnityEngine.Camera", "CameraComponent", "UnityEngine.EventSystems.PhysicsRaycaster" },
         new[] { "DBCache", "DBCache", "DBCacheConfig" },
         new[] { "EventSystem", "UnityEngine.EventSystems.EventSystem", "UnityEngine.EventSystems.TouchInputModule", "UnityEngine.EventSystems.StandaloneInputModule" },
         new[] { "Navigator", "Navigator" },
@@ -67,6 +67,8 @@ public static class Program
         new[] { "PinUIRenderManager.Prefabs/RaisingPin", "EntityInfoComponent", "pin@0,0,0:Pin" },
         new[] { "PinUIRenderManager.Prefabs/TimerPin", "EntityInfoComponent", "pin@0,0,0:AccelerationPin" },
         new[] { "PinUIRenderManager.Prefabs/ColletEventDecoPin", "EntityInfoComponent", "pin@0,0,0:CollectEventDecoPin" },
+        // the cutscenes the triggers start (CutsceneComponent loads them by name)
+        new[] { "Prefabs/Cutscenes/park_tour", "CinemaDirector.Cutscene" },
     };
 
     public static int Main(string[] args)
