@@ -245,26 +245,19 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Applies the actions that change the player's state, each with its parameters from the client.
+        /// Applies the actions that change the player's state, each with its parameters from the client: the rewards
+        /// (GrantRewards), a new task, the zoo level.
         /// </summary>
         private void Execute(JToken actions, JToken parameters)
         {
-            int i = 0;
+            GrantRewards(actions, parameters);
+            int index = 0;
             foreach (JObject action in actions ?? new JArray())
             {
-                var p = parameters != null && parameters.Type == JTokenType.Array && i < parameters.Count() ? parameters[i] as JObject : null;
-                i++;
+                var actionParams = parameters is JArray list && index < list.Count ? list[index] as JObject : null;
+                index++;
                 switch ((string)action["type"])
                 {
-                    case "GrantBalanceAction":
-                        _state.ChangeBalance(((string)action["currency"] ?? "default").ToLowerInvariant(), (int)action["amount"]);
-                        break;
-                    case "GrantXpAction":
-                        _state.User["current_xp"] = (long)_state.User["current_xp"] + (long)action["amount"];
-                        break;
-                    case "AddProductAction":
-                        AddProduct((string)action["product_id"], (int)action["amount"], p == null ? null : (string)p["user_product_id"]);
-                        break;
                     case "CreateTaskAction":
                     case "CreateTaskAndAcceptAction":
                         var template = TaskTemplate("Templates", (string)action["task_template_id"]);
@@ -272,7 +265,10 @@ namespace GameServer
                         {
                             throw new ArgumentException("unknown task template " + action["task_template_id"]);
                         }
-                        NewTask(template, p == null ? null : (string)p["instance_id"], false);
+                        NewTask(template, actionParams == null ? null : (string)actionParams["instance_id"], false);
+                        break;
+                    case "IncreaseZooLevelAction":
+                        _state.User["zoo_level"] = action["new_zoo_level"];
                         break;
                 }
             }
