@@ -485,7 +485,8 @@ namespace GameServer
                 switch ((string)action["type"])
                 {
                     case "GrantBalanceAction":
-                        _state.ChangeBalance(((string)action["currency"] ?? "default").ToLowerInvariant(), (int)action["amount"]);
+                        var currency = action["currency"];
+                        _state.ChangeBalance((currency != null && currency.Type == JTokenType.Integer ? Enum.GetName(typeof(Currencies), (int)currency) : (string)currency ?? "default").ToLowerInvariant(), (int)action["amount"]);
                         break;
                     case "AddProductAction":
                         AddProduct((string)action["product_id"], (int?)action["amount"] ?? 1, actionParams == null ? null : (string)actionParams["user_product_id"]);
