@@ -487,7 +487,7 @@ namespace GameServer
                 { "gifts_info", new JArray() },
                 { "pending_payments", new JArray() },
                 { "pending_support_rewards", PendingSupportRewards() },
-                { "daily_tasks", new JArray() },
+                { "daily_tasks", DailyTasks(previous, next) },
                 { "friend_news", FriendNews() }
             });
         }
