@@ -27,11 +27,11 @@ namespace Quatatia.Tests.Start
     /// to the server. The loading screen stands with its start button until the player taps it.
     /// </summary>
     [Collection("Engine loop")]
-    public class StartTests : IClassFixture<GameStartAtStartButton>
+    public class StartTests : IClassFixture<GameStart>
     {
         private readonly GameStart _game;
 
-        public StartTests(GameStartAtStartButton game)
+        public StartTests(GameStart game)
         {
             _game = game;
         }
@@ -62,21 +62,16 @@ namespace Quatatia.Tests.Start
         [Fact]
         public void TheStartButtonHidesTheLoadingScreen()
         {
+            var popups = UnityEngine.Object.FindObjectOfType<PopupManager>();
+            // the reward calendar's and the login reward's popups come while the loading screen stands: held
+            _game.RunUntil(() => popups.HasNext());
             Assert.True(_game.LoadingScreen.gameObject.activeInHierarchy);
-            Assert.False(_game.LoadingScreenHidden);
+            Assert.Null(popups.GetActiveNotification());
 
             _game.TapStart();
 
             Assert.True(_game.LoadingScreenHidden);
             Assert.False(_game.LoadingScreen.gameObject.activeInHierarchy);
-        }
-    }
-
-    /// <summary>The start up to the loading screen's start button, not tapped.</summary>
-    public class GameStartAtStartButton : GameStart
-    {
-        public GameStartAtStartButton() : base(false)
-        {
         }
     }
 }
