@@ -1,6 +1,7 @@
 // The host's part, standing in for the Unity player (not the game): it loads the game's scene (the objects
 // and scripts the scene holds, named as a scene file names them) and the prefabs the park's objects are shown
-// with (engine assets, made here as the scene is), then runs the engine stand-in's player loop
+// with (engine assets, made here as the scene is), and, when the game first loads one, a blank placeholder of each
+// prefab it loads by path (its windows, popups, context menus ...), then runs the engine stand-in's player loop
 // frame after frame in real time, until Application.Quit is called or the seconds given on the command line
 // have passed. The game's log (Debug.Log*) goes to the console.
 //   dotnet run --project stubs/UnityPlayer -- [seconds]
@@ -69,6 +70,33 @@ public static class Program
         new[] { "PinUIRenderManager.Prefabs/ColletEventDecoPin", "EntityInfoComponent", "pin@0,0,0:CollectEventDecoPin" },
     };
 
+    // The folders of the prefabs the game loads by path, each named after the script it carries (a window, popup,
+    // context menu, tooltip, drag icon, fading text; effects and cutscenes are named in data), with the script a
+    // name that names none of the game's gets there (an effect none). Their placeholders are made when first asked
+    // for, by one rule (MakePlaceholder).
+    private static readonly string[][] Folders =
+    {
+        new[] { "Prefabs/UI/Windows/" },
+        new[] { "Prefabs/UI/Notifications/" },
+        new[] { "Prefabs/UI/ContextMenus/" },
+        new[] { "Prefabs/UI/ToolTips/", "ToolTipView" },
+        new[] { "Prefabs/UI/DragIcons/", "DragDropCursor" },
+        new[] { "Prefabs/UI/FadingText/", "FadingText" },
+        new[] { "Prefabs/Effects/" },
+        new[] { "Prefabs/Cutscenes/", "CinemaDirector.Cutscene" },
+    };
+
+    // The component types of the game, the engine and the plug-ins.
+    private static Type[] _components;
+
+    // The folders whose placeholders are stored inactive: the code shows them (SetActive) once it has handed them
+    // their data (a window's Init needs its action); the others wake as they are instantiated (a popup's Awake
+    // makes the list its buttons are added to, before it is shown).
+    private static readonly string[] StoredInactive = { "Prefabs/UI/Windows/", "Prefabs/UI/ToolTips/" };
+
+    // How deep the game's view scripts inside a placeholder get their object fields filled.
+    private const int PlaceholderDepth = 4;
+
     public static int Main(string[] args)
     {
         double seconds = args.Length > 0 ? double.Parse(args[0], System.Globalization.CultureInfo.InvariantCulture) : double.MaxValue;
@@ -112,13 +140,118 @@ public static class Program
         }
     }
 
+    /// <summary>The placeholder of a prefab path of the Folders, or null: an object named after the path with the
+    /// script its name (or else its folder) names; a UI one has a RectTransform and a CanvasGroup; a window or a
+    /// tooltip is stored inactive (StoredInactive). Its object fields are filled (FillFields);
+    /// its Animator (a popup's) has a blank controller whose close clip, played when IsOpen turns false, ends by
+    /// calling OnClosed.</summary>
+    private static GameObject MakePlaceholder(string path, Func<string, Type> named, Func<string, Type> script)
+    {
+        string[] folder = Folders.FirstOrDefault(f => path.StartsWith(f[0], StringComparison.Ordinal));
+        if (folder == null)
+        {
+            return null;
+        }
+        string name = path.Substring(folder[0].Length);
+        Type type = script(name) ?? (folder.Length > 1 ? named(folder[1]) : null);
+        GameObject root = SceneLoading.CreatePrefab(name);
+        if (path.StartsWith("Prefabs/UI/", StringComparison.Ordinal))
+        {
+            root.AddComponent<RectTransform>();
+            root.AddComponent<CanvasGroup>();
+        }
+        root.SetActive(!StoredInactive.Contains(folder[0]));
+        if (type != null)
+        {
+            FillFields(root.AddComponent(type), 1);
+        }
+        Animator animator = root.GetComponent<Animator>();
+        if (animator != null)
+        {
+            AnimationClip close = new AnimationClip { name = "Close" };
+            close.AddEvent(new AnimationEvent { functionName = "OnClosed", time = close.length });
+            animator.runtimeAnimatorController = new RuntimeAnimatorController { name = name };
+            animator.runtimeAnimatorController.AddTransition("IsOpen", false, close);
+        }
+        return root;
+    }
+
+    /// <summary>A placeholder script's fields as Unity deserializes a blank prefab's: lists and arrays empty; each
+    /// public object field left empty is, unless the script's object (or for a game script, one above it) has its
+    /// component, a child named after the field with the field's component (of an abstract type, the nearest
+    /// concrete one; a button prefab's object has a Button; a button or toggle has its label, a Text child, as
+    /// Unity's own have); a "...Prefab" field's object is an asset of its own,
+    /// not a child. The game's scripts so placed are filled the same way, down to PlaceholderDepth.</summary>
+    private static void FillFields(Component script, int depth)
+    {
+        Assembly game = script.GetType().Assembly;
+        foreach (FieldInfo field in script.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)
+            .Where(f => f.GetValue(script) == null && (f.FieldType.IsArray || f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>))))
+        {
+            field.SetValue(script, field.FieldType.IsArray ? Array.CreateInstance(field.FieldType.GetElementType(), 0) : Activator.CreateInstance(field.FieldType));
+        }
+        SetObjectFields(script, field =>
+        {
+            Type type = field.FieldType;
+            bool transform = typeof(Transform).IsAssignableFrom(type) || type == typeof(GameObject);
+            Component found = transform ? null : script.GetComponent(type) ?? (type.Assembly == game ? script.gameObject.GetComponentsInParent(type, true).FirstOrDefault() : null);
+            if (found != null)
+            {
+                return found.gameObject;
+            }
+            GameObject child = SceneLoading.CreatePrefab(field.Name);
+            child.AddComponent<RectTransform>();
+            if (!field.Name.EndsWith("Prefab", StringComparison.Ordinal))
+            {
+                child.transform.SetParent(script.transform, false);
+            }
+            Type component = type == typeof(GameObject) ? (field.Name.Contains("Button") ? typeof(UnityEngine.UI.Button) : null)
+                : typeof(Transform).IsAssignableFrom(type) ? null : Concrete(type);
+            Component added = component == null ? null : child.AddComponent(component);
+            if (added != null && component.Assembly == game && depth < PlaceholderDepth)
+            {
+                FillFields(added, depth + 1);
+            }
+            if (added is UnityEngine.UI.Button || added is UnityEngine.UI.Toggle)
+            {
+                GameObject label = SceneLoading.CreatePrefab("Text");
+                label.AddComponent<UnityEngine.UI.Text>();
+                label.transform.SetParent(child.transform, false);
+            }
+            return child;
+        });
+    }
+
+    /// <summary>The type itself, or for an abstract one the concrete component type nearest below it (by name
+    /// among those as near).</summary>
+    private static Type Concrete(Type type)
+    {
+        if (!type.IsAbstract)
+        {
+            return type;
+        }
+        Func<Type, int> distance = t =>
+        {
+            int steps = 0;
+            for (; t != null && t != type; t = t.BaseType)
+            {
+                steps++;
+            }
+            return t == null ? int.MaxValue : steps;
+        };
+        return _components.Where(t => !t.IsAbstract && !t.ContainsGenericParameters && type.IsAssignableFrom(t))
+            .OrderBy(distance).ThenBy(t => t.Name, StringComparer.Ordinal).FirstOrDefault();
+    }
+
     /// <summary>Creates the scene's objects and wakes them (Awake, OnEnable), as Unity does when it loads the scene.</summary>
     public static bool LoadScene()
     {
         Assembly game = Assembly.Load("Quatatia");
         Assembly[] assemblies = { game, typeof(GameObject).Assembly, Assembly.Load("Plugins"), typeof(Program).Assembly };
         Type[] all = assemblies.SelectMany(a => a.GetTypes()).Where(t => typeof(Component).IsAssignableFrom(t)).ToArray();
+        _components = all;
         Func<string, Type> named = n => all.FirstOrDefault(t => t.FullName == n || t.Name == n);
+        Resources.Maker = path => MakePlaceholder(path, named, n => all.FirstOrDefault(t => t.Assembly == game && t.Name == n && !t.IsAbstract));
         Type[][] scripts = Scene.Select(o => o.Skip(1).Select(named).ToArray()).ToArray();
         string missing = string.Join(", ", Scene.SelectMany(o => o.Skip(1)).Concat(Prefabs.SelectMany(o => o.Skip(1)).Select(n => n.Split(':').Last())).Where(n => named(n) == null));
         if (missing.Length > 0)

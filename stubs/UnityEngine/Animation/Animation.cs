@@ -1,5 +1,5 @@
 // Part of the Unity engine stand-in: the legacy Animation component and AnimationClip: nothing moves,
-// but clips, the playing clip and its play time (in game time) are kept.
+// but clips, the playing clip and its play time (in game time) are kept; a clip keeps its events.
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,15 +8,40 @@ namespace UnityEngine
 {
     public sealed class AnimationClip : Object
     {
+        private readonly List<AnimationEvent> _events = new List<AnimationEvent>();
+
         public float length { get; set; }
 
         public WrapMode wrapMode { get; set; }
 
         public bool legacy { get; set; }
 
+        public AnimationEvent[] events
+        {
+            get { return _events.ToArray(); }
+            set
+            {
+                _events.Clear();
+                _events.AddRange(value);
+            }
+        }
+
+        public void AddEvent(AnimationEvent evt)
+        {
+            _events.Add(evt);
+        }
+
         public void SampleAnimation(GameObject go, float time)
         {
         }
+    }
+
+    /// <summary>A clip's event: at its time, the method named is called on the scripts of the object playing it.</summary>
+    public sealed class AnimationEvent
+    {
+        public string functionName { get; set; }
+
+        public float time { get; set; }
     }
 
     public sealed class AnimationState

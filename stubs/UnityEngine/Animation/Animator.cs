@@ -1,5 +1,8 @@
 // Part of the Unity engine stand-in: Animator: nothing is played, but parameters, the requested state and speed are kept.
+// Its controller (an asset the host makes) holds the clips that a bool parameter's change plays; a clip ends the
+// frame after (its length is nothing drawn) and its events call their methods on the animator's object's scripts.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -12,6 +15,8 @@ namespace UnityEngine
         private int _stateHash;
 
         public float speed { get; set; } = 1f;
+
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
         public AnimatorCullingMode cullingMode { get; set; }
 
@@ -73,8 +78,25 @@ namespace UnityEngine
         public int GetInteger(string name) => GetInteger(StringToHash(name));
         public int GetInteger(int id) => _ints.TryGetValue(id, out int v) ? v : 0;
 
-        public void SetBool(string name, bool value) => _bools[StringToHash(name)] = value;
-        public void SetBool(int id, bool value) => _bools[id] = value;
+        public void SetBool(string name, bool value) => SetBool(StringToHash(name), value);
+
+        public void SetBool(int id, bool value)
+        {
+            bool changed = GetBool(id) != value;
+            _bools[id] = value;
+            AnimationClip clip = changed && runtimeAnimatorController != null ? runtimeAnimatorController.ClipOn(id, value) : null;
+            if (clip != null && gameObject.activeInHierarchy)
+            {
+                PlayerLoop.Post(() =>
+                {
+                    foreach (AnimationEvent animationEvent in clip.events.Where(e => IsAlive(this) && isActiveAndEnabled))
+                    {
+                        gameObject.SendMessage(animationEvent.functionName, null, SendMessageOptions.DontRequireReceiver);
+                    }
+                });
+            }
+        }
+
         public bool GetBool(string name) => GetBool(StringToHash(name));
         public bool GetBool(int id) => _bools.TryGetValue(id, out bool v) && v;
 
@@ -91,6 +113,29 @@ namespace UnityEngine
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             return new AnimatorStateInfo(_stateHash);
+        }
+    }
+
+    /// <summary>An animator's controller: its clips and, standing in for its state machine as the host builds it,
+    /// the clip a bool parameter's turning to a value plays.</summary>
+    public class RuntimeAnimatorController : Object
+    {
+        private readonly Dictionary<(int, bool), AnimationClip> _onBool = new Dictionary<(int, bool), AnimationClip>();
+
+        public AnimationClip[] animationClips
+        {
+            get { return _onBool.Values.ToArray(); }
+        }
+
+        /// <summary>For the host: when the bool parameter turns to the value, the clip plays.</summary>
+        public void AddTransition(string parameter, bool value, AnimationClip clip)
+        {
+            _onBool[(Animator.StringToHash(parameter), value)] = clip;
+        }
+
+        internal AnimationClip ClipOn(int parameter, bool value)
+        {
+            return _onBool.TryGetValue((parameter, value), out AnimationClip clip) ? clip : null;
         }
     }
 

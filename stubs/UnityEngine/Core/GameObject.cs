@@ -97,39 +97,48 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Recomputes activeInHierarchy of this subtree and runs OnEnable/OnDisable (and the
-        /// first Awake) where it changed.</summary>
+        /// <summary>Recomputes activeInHierarchy of this subtree, then runs OnEnable/OnDisable (and the first Awake)
+        /// where it changed, object by object from the top: as in Unity, a script woken finds the objects below it
+        /// already active.</summary>
         internal void RefreshActive()
         {
             if (_destroyed)
             {
                 return;
             }
+            List<GameObject> changed = new List<GameObject>();
+            UpdateActive(changed);
+            foreach (GameObject go in changed)
+            {
+                if (go._constructing || go._destroyed)
+                {
+                    continue;
+                }
+                foreach (Component c in go.ComponentList.ToArray())
+                {
+                    if (go._activeInHierarchy)
+                    {
+                        c.OnHierarchyActivated();
+                    }
+                    else
+                    {
+                        c.OnHierarchyDeactivated();
+                    }
+                }
+            }
+        }
+
+        private void UpdateActive(List<GameObject> changed)
+        {
             bool now = _activeSelf && ParentActive;
             if (now != _activeInHierarchy)
             {
                 _activeInHierarchy = now;
-                if (!_constructing)
-                {
-                    if (now)
-                    {
-                        foreach (Component c in ComponentList.ToArray())
-                        {
-                            c.OnHierarchyActivated();
-                        }
-                    }
-                    else
-                    {
-                        foreach (Component c in ComponentList.ToArray())
-                        {
-                            c.OnHierarchyDeactivated();
-                        }
-                    }
-                }
+                changed.Add(this);
             }
             foreach (Transform child in _transform.Children.ToArray())
             {
-                child.gameObject.RefreshActive();
+                child.gameObject.UpdateActive(changed);
             }
         }
 

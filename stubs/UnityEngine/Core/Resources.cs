@@ -1,6 +1,7 @@
 // Part of the Unity engine stand-in: Resources, loading text assets from the `Resources` folder next to
 // the program (a file named like the asset, with any extension); art is not there: null. Prefabs are engine
-// assets the host makes (as it makes the scene) and hands in with Resources.Provide.
+// assets the host makes (as it makes the scene) and hands in with Resources.Provide, or makes when a path is
+// first asked for (Resources.Maker: the placeholders it makes by rule).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -26,6 +27,10 @@ namespace UnityEngine
             return (T)Load(path, typeof(T));
         }
 
+        /// <summary>For the host: makes the asset of a path it has not provided (a prefab it makes by rule), or gives
+        /// null; what it makes is kept under that path.</summary>
+        public static Func<string, Object> Maker { get; set; }
+
         /// <summary>For the host: an asset it made (a prefab), found under its path ("folder/name").</summary>
         public static void Provide(string path, Object asset)
         {
@@ -38,12 +43,18 @@ namespace UnityEngine
             {
                 return provided;
             }
-            if (!systemTypeInstance.IsAssignableFrom(typeof(TextAsset)))
+            string file = systemTypeInstance.IsAssignableFrom(typeof(TextAsset)) ? FindFile(path) : null;
+            if (file != null)
             {
-                return null;
+                return TextAssetOf(file, Path.GetFileName(path));
             }
-            string file = FindFile(path);
-            return file == null ? null : TextAssetOf(file, Path.GetFileName(path));
+            Object made = path != null && Maker != null && !Provided.ContainsKey(path) ? Maker(path) : null;
+            if (made != null)
+            {
+                Provided[path] = made;
+                return systemTypeInstance.IsInstanceOfType(made) ? made : null;
+            }
+            return null;
         }
 
         public static Object[] LoadAll(string path)
