@@ -1,14 +1,9 @@
-using System;
 using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia;
+using GalsaNia.Quatatia.Modules.Error;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
-using GalsaNia.Quatatia.Modules.Shop;
-using GalsaNia.Quatatia.Modules.Shop.Scripts;
-using GalsaNia.Quatatia.Modules.Windows.Messages;
-using GalsaNia.Quatatia.Modules.Windows.Scripts;
-using GalsaNia.Quatatia.Services;
-using UnityEngine;
+using GalsaNia.Quatatia.Modules.Settings.Scripts;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
@@ -16,9 +11,9 @@ using Xunit;
 namespace Quatatia.Tests.Start
 {
     /// <summary>
-    /// The host's placeholders of the game's UI prefabs, from the start: the shop window opens on the shop button
-    /// (Navigator loads Prefabs/UI/Windows/ShopWindow), a popup opens once the loading screen is gone (PopupManager
-    /// loads Prefabs/UI/Notifications/StandardNotification) and closes on its button (its close clip calls OnClosed).
+    /// The host's placeholders of the game's UI prefabs, from the start: the info window opens on the settings button
+    /// (Navigator loads Prefabs/UI/Windows/InfoWindow), a popup opens (PopupManager loads
+    /// Prefabs/UI/Notifications/ErrorNotification) and closes on its button (its close clip calls OnClosed).
     /// </summary>
     [Collection("Engine loop")]
     public class UIPlaceholderTests : IClassFixture<GameStart>
@@ -31,18 +26,18 @@ namespace Quatatia.Tests.Start
         }
 
         [Fact]
-        public void TheShopWindowOpensOnItsButton()
+        public void TheInfoWindowOpensOnItsButton()
         {
             Navigator navigator = UnityEngine.Object.FindObjectOfType<Navigator>();
 
-            // what MenuButtons.ShowShop does
-            _game.Service<IShopManager>().OpenShop();
-            _game.RunUntil(() => navigator.CurrentNavigate != null);
+            // what MenuButtons.ShowSettings does
+            _game.Service<IMessageBus>().Publish(new Navigate(this, typeof(InfoWindow), NavigateAction.Show, WindowMode.ShowOverlay));
+            _game.RunUntil(() => navigator.CurrentNavigate != null && navigator.CurrentNavigate.ScreenType == typeof(InfoWindow));
 
-            ShopWindow window = navigator.GetComponentInChildren<ShopWindow>();
+            InfoWindow window = navigator.GetComponentInChildren<InfoWindow>();
             Assert.Same(window, navigator.CurrentNavigate.WindowInstance);
             Assert.True(window.gameObject.activeInHierarchy);
-            Assert.Equal(Loca.Get("shop_window_title"), window.Title.text);
+            Assert.Contains((string)_game.Server.State.User["support_id"], window.UserId.text);
         }
 
         [Fact]
@@ -53,17 +48,13 @@ namespace Quatatia.Tests.Start
             bool tapped = false;
             bool closed = false;
             bus.Subscribe<PopupClosedMessage>(m => closed = true);
-            if (UnityEngine.Object.FindObjectOfType<LoadingScreen>() == null)
-            {
-                bus.Publish(new LoadingScreenHiddenMessage(this));
-            }
-
-            bus.Publish(new ShowPopupMessage(this, typeof(StandardNotification), new[] { new NotificationButton("OK", n => tapped = true) },
-                new StandardNotificationData { Title = "Title", Content = "Content" }));
+            // an error popup (what Bootstrap shows when the server cannot be reached) is shown first, loading screen or not
+            bus.Publish(new ShowPopupMessage(this, typeof(ErrorNotification), new[] { new NotificationButton("OK", n => tapped = true) },
+                new ErrorNotificationData { Title = "Title", Content = "Content" }));
             _game.RunUntil(() => popups.GetActiveNotification() != null);
-            StandardNotification popup = (StandardNotification)popups.GetActiveNotification();
+            ErrorNotification popup = (ErrorNotification)popups.GetActiveNotification();
             Assert.True(popup.gameObject.activeInHierarchy);
-            Assert.Equal("Content", popup.TextLabel.text);
+            Assert.Equal("Content", popup.Content.text);
 
             Button button = popup.ButtonGroup.GetComponentInChildren<Button>();
             button.OnPointerClick(new PointerEventData(EventSystem.current));
