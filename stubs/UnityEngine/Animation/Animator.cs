@@ -89,7 +89,11 @@ namespace UnityEngine
             {
                 PlayerLoop.Post(() =>
                 {
-                    foreach (AnimationEvent animationEvent in clip.events.Where(e => IsAlive(this) && isActiveAndEnabled))
+                    if (!IsAlive(this) || !isActiveAndEnabled)
+                    {
+                        return;
+                    }
+                    foreach (AnimationEvent animationEvent in clip.events)
                     {
                         gameObject.SendMessage(animationEvent.functionName, null, SendMessageOptions.DontRequireReceiver);
                     }
