@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia;
 using GalsaNia.Quatatia.Modules.Error;
@@ -30,8 +31,7 @@ namespace Quatatia.Tests.Start
         {
             Navigator navigator = UnityEngine.Object.FindObjectOfType<Navigator>();
 
-            // what MenuButtons.ShowSettings does
-            _game.Service<IMessageBus>().Publish(new Navigate(this, typeof(InfoWindow), NavigateAction.Show, WindowMode.ShowOverlay));
+            UnityEngine.Object.FindObjectOfType<MenuButtons>().ShowSettings();
             _game.RunUntil(() => navigator.CurrentNavigate != null && navigator.CurrentNavigate.ScreenType == typeof(InfoWindow));
 
             InfoWindow window = navigator.GetComponentInChildren<InfoWindow>();
@@ -47,11 +47,21 @@ namespace Quatatia.Tests.Start
             PopupManager popups = UnityEngine.Object.FindObjectOfType<PopupManager>();
             bool tapped = false;
             bool closed = false;
-            bus.Subscribe<PopupClosedMessage>(m => closed = true);
-            // an error popup (what Bootstrap shows when the server cannot be reached) is shown first, loading screen or not
+            bus.Subscribe<PopupClosedMessage>(m => closed |= m.PopupType == typeof(ErrorNotification));
+            // an error popup (what Bootstrap shows when the server cannot be reached)
             bus.Publish(new ShowPopupMessage(this, typeof(ErrorNotification), new[] { new NotificationButton("OK", n => tapped = true) },
                 new ErrorNotificationData { Title = "Title", Content = "Content" }));
-            _game.RunUntil(() => popups.GetActiveNotification() != null);
+            // the popups the start shows once the loading screen has gone (the reward calendar ...) are tapped away
+            var tappedAway = new HashSet<INotification>();
+            _game.RunUntil(() =>
+            {
+                INotification active = popups.GetActiveNotification();
+                if (active != null && !(active is ErrorNotification) && tappedAway.Add(active))
+                {
+                    active.Close();
+                }
+                return active is ErrorNotification;
+            });
             ErrorNotification popup = (ErrorNotification)popups.GetActiveNotification();
             Assert.True(popup.gameObject.activeInHierarchy);
             Assert.Equal("Content", popup.Content.text);
@@ -61,7 +71,7 @@ namespace Quatatia.Tests.Start
             _game.RunUntil(() => closed);
 
             Assert.True(tapped);
-            Assert.Null(popups.GetActiveNotification());
+            Assert.NotSame(popup, popups.GetActiveNotification());
             Assert.False(popup.gameObject.activeSelf);
         }
     }
