@@ -152,9 +152,10 @@ public static class Program
     };
 
     // The folders of the prefabs the game loads by path, each named after the script it carries (a window, popup,
-    // context menu, tooltip, drag icon, fading text; effects and cutscenes are named in data), with the script a
-    // name that names none of the game's gets there (an effect none). Their placeholders are made when first asked
-    // for, by one rule (MakePlaceholder).
+    // context menu, tooltip, drag icon, fading text; cutscenes are named in data), with the script a name that names
+    // none of the game's gets there. Their placeholders are made when first asked for, by one rule (MakePlaceholder).
+    // (Effects are not: the game takes them from its pool, the resource pack "prefabs_effects" of the Prefabs above,
+    // and looks one up by path only to know it is there.)
     private static readonly string[][] Folders =
     {
         new[] { "Prefabs/UI/Windows/" },
@@ -163,7 +164,6 @@ public static class Program
         new[] { "Prefabs/UI/ToolTips/", "ToolTipView" },
         new[] { "Prefabs/UI/DragIcons/", "DragDropCursor" },
         new[] { "Prefabs/UI/FadingText/", "FadingText" },
-        new[] { "Prefabs/Effects/" },
         new[] { "Prefabs/Cutscenes/", "CinemaDirector.Cutscene" },
     };
 
