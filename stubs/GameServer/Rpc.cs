@@ -513,22 +513,32 @@ namespace GameServer
             return true;
         }
 
+        // the answers to sendMessage the client knows (FriendMessageResult)
+        private const int MessageSent = 1;
+        private const int MessageDouble = 7;
+
+        /// <summary>
+        /// Stores the player's message to a friend; the same text again as the player's last one is refused.
+        /// </summary>
         private JToken SendMessage(JArray p)
         {
             string inviteId = (string)p[0];
-            var relation = Relation(inviteId);
-            if (relation == null)
+            if (Relation(inviteId) == null)
             {
-                return new JObject { { "Success", false } };
+                throw new RpcError(InvalidParams, "no relation " + inviteId);
             }
-            var message = new JObject { { "Sender", _state.UserId }, { "Created", _state.Clock() }, { "Message", (string)p[1] } };
             var messages = (JObject)_state.Friends["messages"];
             if (messages[inviteId] == null)
             {
                 messages[inviteId] = new JArray();
             }
-            ((JArray)messages[inviteId]).Add(message);
-            return new JObject { { "Success", true }, { "Message", message.DeepClone() } };
+            var last = messages[inviteId].LastOrDefault(m => (string)m["Sender"] == _state.UserId);
+            if (last != null && (string)last["Message"] == (string)p[1])
+            {
+                return MessageDouble;
+            }
+            ((JArray)messages[inviteId]).Add(new JObject { { "Sender", _state.UserId }, { "Created", _state.Clock() }, { "Message", (string)p[1] } });
+            return MessageSent;
         }
 
         private JToken GetMessages(JArray p)
