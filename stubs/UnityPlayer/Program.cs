@@ -50,6 +50,9 @@ public static class Program
         new[] { "prefabs/park/visitor_girl", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle" },
         new[] { "prefabs/park/lion", "AutoAnimationController", "UnityEngine.Animator", "AnimalAnimatorController", "AnimalMotion", "NPCController", "WalkCycle" },
         new[] { "prefabs/park/rabbit", "AutoAnimationController", "UnityEngine.Animator", "AnimalAnimatorController", "AnimalMotion", "NPCController", "WalkCycle" },
+        new[] { "prefabs/park/minigame_crow" },
+        new[] { "prefabs/park/minigame_goat", "AutoAnimationController", "UnityEngine.Animator", "AnimalAnimatorController", "AnimalMotion", "NPCController", "WalkCycle" },
+        new[] { "prefabs/park/minigame_rabbit", "AutoAnimationController", "UnityEngine.Animator", "AnimalAnimatorController", "AnimalMotion", "NPCController", "WalkCycle" },
         // the staff building's employees walk as the visitors do; the visitors buy at the store's counter beside the path
         new[] { "prefabs/park/employee_zookeeper", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle" },
         new[] { "prefabs/park/employee_gardener", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle" },
