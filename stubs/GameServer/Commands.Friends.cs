@@ -22,6 +22,7 @@ namespace GameServer
             // every friend whose job is not done today, each paid for
             _handlers["completeAllFriendJobs"] = d => FriendJobsDone(FriendRelations(), int.MaxValue);
             _prices["completeAllFriendJobs"] = d => Times(BuyOptionPrice("complete_all_friend_jobs"), FriendRelations().Count(r => !JobDoneToday(r)));
+            _handlers["fetchCollectedPoints"] = FetchCollectedPoints;
             _handlers["chooseFriendGift"] = ChooseFriendGift;
             _handlers["rerollFriendGifts"] = d => Paid();
             _prices["rerollFriendGifts"] = d => BuyOptionPrice("reroll_friend_gifts");
@@ -65,11 +66,27 @@ namespace GameServer
             foreach (var relation in done)
             {
                 MyEntry(relation)["job_done_date"] = _state.Clock();
+                MyEntry(relation)["collected_points"] = ((int?)MyEntry(relation)["collected_points"] ?? 0) + 1;
             }
             int xp = (int)Math.Floor(_state.Constant("friend_help_xp_base") + _state.Constant("friend_help_xp_increase") * ((int)_state.User["current_level"] - 1));
             _state.User["current_xp"] = (long)_state.User["current_xp"] + xp * done.Count;
             _state.ChangeBalance("friend_point", done.Count);
             return Paid();
+        }
+
+        /// <summary>
+        /// The player fetches the points collected in a friend's park (noted there when the job was done).
+        /// </summary>
+        private JObject FetchCollectedPoints(JObject data)
+        {
+            var relation = FriendRelations().FirstOrDefault(r => (string)r["_id"] == (string)data["invite_id"]);
+            int collected = relation == null ? 0 : (int?)MyEntry(relation)["collected_points"] ?? 0;
+            if (collected < (int)data["amount"])
+            {
+                return Failed("no points collected with " + data["invite_id"]);
+            }
+            MyEntry(relation)["collected_points"] = collected - (int)data["amount"];
+            return Done();
         }
 
         /// <summary>

@@ -99,6 +99,11 @@ public static class Program
         new[] { "prefabs/park/visitor_girl", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle" },
         new[] { "prefabs/park/lion", "AutoAnimationController", "UnityEngine.Animator", "AnimalAnimatorController", "AnimalMotion", "NPCController", "WalkCycle" },
         new[] { "prefabs/park/rabbit", "AutoAnimationController", "UnityEngine.Animator", "AnimalAnimatorController", "AnimalMotion", "NPCController", "WalkCycle" },
+        // the camera that shows an entity in the UI (an avatar, an animal)
+        new[] { "UIGameEntityView.CameraPrefab", "UnityEngine.Camera" },
+        // a friend's avatar, its body coloured by its equipment, its name over it
+        new[] { "prefabs/park/friend_visitor_female", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle", "body@0,0,0:UnityEngine.SkinnedMeshRenderer", "name@0,0,2:UnityEngine.UI.Text" },
+        new[] { "prefabs/park/friend_visitor_male", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle", "body@0,0,0:UnityEngine.SkinnedMeshRenderer", "name@0,0,2:UnityEngine.UI.Text" },
         new[] { "prefabs/park/minigame_crow" },
         new[] { "prefabs/park/minigame_goat", "AutoAnimationController", "UnityEngine.Animator", "AnimalAnimatorController", "AnimalMotion", "NPCController", "WalkCycle" },
         new[] { "prefabs/park/minigame_rabbit", "AutoAnimationController", "UnityEngine.Animator", "AnimalAnimatorController", "AnimalMotion", "NPCController", "WalkCycle" },
@@ -273,7 +278,7 @@ public static class Program
         }
         foreach (string[] prefab in Prefabs)
         {
-            if (named(prefab[1]) != null && !typeof(Component).IsAssignableFrom(named(prefab[1])))
+            if (prefab.Length > 1 && named(prefab[1]) != null && !typeof(Component).IsAssignableFrom(named(prefab[1])))
             {
                 // an asset: a blank one of its type
                 UnityEngine.Object asset = (UnityEngine.Object)Activator.CreateInstance(named(prefab[1]));
@@ -295,8 +300,14 @@ public static class Program
                     holder.transform.localPosition = new Vector3(at[0], at[1], at[2]);
                     script = child[2];
                 }
+                Component added = holder.AddComponent(named(script));
+                if (added is Renderer)
+                {
+                    // a renderer's material is art: a blank one
+                    ((Renderer)added).sharedMaterial = new Material((Shader)null);
+                }
                 // an action spot's owner is the object it belongs to; the other objects a script names are children
-                SetObjectFields(holder.AddComponent(named(script)), field =>
+                SetObjectFields(added, field =>
                 {
                     if (field.FieldType == typeof(Transform))
                     {
