@@ -100,6 +100,14 @@ public static class Program
         new[] { "prefabs/park/visitor_girl", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle" },
         new[] { "prefabs/park/lion", "AutoAnimationController", "UnityEngine.Animator", "AnimalAnimatorController", "AnimalMotion", "NPCController", "WalkCycle" },
         new[] { "prefabs/park/rabbit", "AutoAnimationController", "UnityEngine.Animator", "AnimalAnimatorController", "AnimalMotion", "NPCController", "WalkCycle" },
+        // the camera that shows an entity in the UI (an avatar, an animal)
+        new[] { "UIGameEntityView.CameraPrefab", "UnityEngine.Camera" },
+        // a friend's avatar, its body coloured by its equipment, its name over it
+        new[] { "prefabs/park/friend_visitor_female", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle", "body@0,0,0:UnityEngine.SkinnedMeshRenderer", "name@0,0,2:UnityEngine.UI.Text" },
+        new[] { "prefabs/park/friend_visitor_male", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle", "body@0,0,0:UnityEngine.SkinnedMeshRenderer", "name@0,0,2:UnityEngine.UI.Text" },
+        new[] { "prefabs/park/minigame_crow" },
+        new[] { "prefabs/park/minigame_goat", "AutoAnimationController", "UnityEngine.Animator", "AnimalAnimatorController", "AnimalMotion", "NPCController", "WalkCycle" },
+        new[] { "prefabs/park/minigame_rabbit", "AutoAnimationController", "UnityEngine.Animator", "AnimalAnimatorController", "AnimalMotion", "NPCController", "WalkCycle" },
         // the staff building's employees walk as the visitors do; the visitors buy at the store's counter beside the path
         new[] { "prefabs/park/employee_zookeeper", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle" },
         new[] { "prefabs/park/employee_gardener", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle" },
@@ -382,6 +390,15 @@ public static class Program
         return type.DeclaringType == null ? type.Name : Key(type.DeclaringType) + "." + type.Name;
     }
 
+    /// <summary>A script's own UI object sits in a blank container of its own (as a label or a button sits in its
+    /// panel), under the script's object.</summary>
+    private static GameObject OwnObject(GameObject ui, GameObject container, Component script)
+    {
+        container.transform.SetParent(script.transform, false);
+        ui.transform.SetParent(container.transform, false);
+        return ui;
+    }
+
     /// <summary>Creates the scene's objects and wakes them (Awake, OnEnable), as Unity does when it loads the scene.</summary>
     public static bool LoadScene()
     {
@@ -400,7 +417,7 @@ public static class Program
         }
         foreach (string[] prefab in Prefabs)
         {
-            if (named(prefab[1]) != null && !typeof(Component).IsAssignableFrom(named(prefab[1])))
+            if (prefab.Length > 1 && named(prefab[1]) != null && !typeof(Component).IsAssignableFrom(named(prefab[1])))
             {
                 // an asset: a blank one of its type
                 UnityEngine.Object asset = (UnityEngine.Object)Activator.CreateInstance(named(prefab[1]));
@@ -422,8 +439,14 @@ public static class Program
                     holder.transform.localPosition = new Vector3(at[0], at[1], at[2]);
                     script = child[2];
                 }
+                Component added = holder.AddComponent(named(script));
+                if (added is Renderer)
+                {
+                    // a renderer's material is art: a blank one
+                    ((Renderer)added).sharedMaterial = new Material((Shader)null);
+                }
                 // an action spot's owner is the object it belongs to; the other objects a script names are children
-                SetObjectFields(holder.AddComponent(named(script)), field =>
+                SetObjectFields(added, field =>
                 {
                     if (field.FieldType == typeof(Transform))
                     {
@@ -462,7 +485,7 @@ public static class Program
             bootstrap.GetType().GetField("TouchInput").SetValue(bootstrap, events.GetComponent<UnityEngine.EventSystems.TouchInputModule>());
             bootstrap.GetType().GetField("MouseInput").SetValue(bootstrap, events.GetComponent<UnityEngine.EventSystems.StandaloneInputModule>());
             // the serialized fields the scene sets: each UI object a script names is the scene's object of that
-            // name (the canvases and overlays scripts share) or else its own object of that name, with that
+            // name (the canvases and overlays scripts share) or else its own object of that name, in a container under it, with that
             // component; an overlay image has its own canvas; the scripts on those objects get theirs in turn
             System.Collections.Generic.HashSet<Component> set = new System.Collections.Generic.HashSet<Component>();
             Component[] unset;
@@ -484,7 +507,7 @@ public static class Program
                             return ((Component)GameObject.FindObjectOfType(field.FieldType)).gameObject;
                         }
                         GameObject ui = Resources.Load<GameObject>(script.GetType().Name + "." + field.Name)
-                            ?? (Scene.Any(o => o[0].Split('/').Last() == field.Name) ? GameObject.Find(field.Name) : create(field.Name));
+                            ?? (Scene.Any(o => o[0].Split('/').Last() == field.Name) ? GameObject.Find(field.Name) : OwnObject(create(field.Name), create(field.Name + "Base"), script));
                         if (field.FieldType == typeof(UnityEngine.UI.Image))
                         {
                             ui.AddComponent<Canvas>();
