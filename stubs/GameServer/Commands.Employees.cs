@@ -1,9 +1,9 @@
 // Stand-in for the game's server: the staff building's commands (hiring, contracts, slots, firing, assigning a
 // zookeeper) and the employees' work in the park, with the upkeep of the park they share with the player (waste
-// on the paths and in the bins, plants to water, visitors' waste). A team is hired into a free unlocked slot of
-// the staff building for a number of days at its template's price per day (park.getEmployeeTeams); a locked
-// slot is bought for employee_slot_base_cost premium plus employee_slot_level_difference_factor per level the
-// player lacks of its min_level. The paid commands answer as a payment does (PaymentResponse).
+// on the paths and in the bins, plants to water, visitors' waste and purchases at the stores). A team is hired
+// into a free unlocked slot of the staff building for a number of days at its template's price per day
+// (park.getEmployeeTeams); a locked slot is bought for employee_slot_base_cost premium plus
+// employee_slot_level_difference_factor per level the player lacks of its min_level.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -34,6 +34,8 @@ namespace GameServer
             _handlers["dropWaste"] = DropWaste;
             _handlers["addWasteToBin"] = AddWasteToBin;
             _handlers["collectWasteBin"] = d => EmptyWasteBin(d, true);
+            _handlers["performPurchase"] = PerformPurchase;
+            _handlers["purchaseExpired"] = d => PurchaseDone(d);
         }
 
         private JArray Teams
@@ -343,6 +345,38 @@ namespace GameServer
                 _state.User["current_xp"] = (long)_state.User["current_xp"] + pieces * (long)_state.Constant("xp_per_collected_waste");
             }
             return Done();
+        }
+
+        /// <summary>
+        /// A visitor's wish of a purchase type (StoreType: Drink, Ice, Snack, Souvenir) is done, bought or expired:
+        /// the park's value of the type is the client's, less the 100 of one wish.
+        /// </summary>
+        private JObject PurchaseDone(JObject data)
+        {
+            var types = new[] { "Drink", "Ice", "Snack", "Souvenir" };
+            var type = data["purchase_type"];
+            string name = type.Type == JTokenType.Integer ? types[(int)type] : (string)type;
+            var purchase = _state.Park["purchase_info"]?["purchase_types"]?.FirstOrDefault(t => (string)t["type"] == name);
+            if (purchase == null)
+            {
+                return Failed("no purchase type " + name);
+            }
+            purchase["value"] = Math.Max(0f, (float)data["purchase_value"] - 100f);
+            return Done();
+        }
+
+        /// <summary>A visitor bought at a store: the store takes its template's money_increase, up to its money_cap.</summary>
+        private JObject PerformPurchase(JObject data)
+        {
+            var store = Find(Kinds["Building"], new JObject { { "instance_id", data["building_instance_id"] } });
+            var template = store == null ? null : Prototype(Kinds["Building"], (string)store["building_id"])?["store_info"];
+            if (template == null || store["store_info"] == null)
+            {
+                return Failed("no store " + data["building_instance_id"]);
+            }
+            var info = store["store_info"];
+            info["Money"] = Math.Min((float?)info["money_cap"] ?? 0f, ((float?)info["Money"] ?? 0f) + (float)template["money_increase"]);
+            return PurchaseDone(data);
         }
 
         /// <summary>A zookeeper fed, cleaned or played with the animals of its enclosure.</summary>

@@ -54,7 +54,7 @@ public static class Program
         new[] { "prefabs/park/employee_zookeeper", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle" },
         new[] { "prefabs/park/employee_gardener", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle" },
         new[] { "prefabs/park/employee_garbageman", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle" },
-        new[] { "prefabs/park/store_drinks", "counter@-1,0,0:StoreActionSpot" },
+        new[] { "prefabs/park/store_kiosk", "counter@-1,0,0:StoreActionSpot" },
         // the pin of each pin type over the park, following its object (PinUIRenderManager's list of them)
         new[] { "PinUIRenderManager.Prefabs/StandardPin", "EntityInfoComponent", "pin@0,0,0:Pin" },
         new[] { "PinUIRenderManager.Prefabs/WaterPlantPin", "EntityInfoComponent", "pin@0,0,0:WaterPlantPin" },
