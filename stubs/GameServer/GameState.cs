@@ -110,9 +110,13 @@ namespace GameServer
                     }
                 }
             }
-            // so do a plant's water time and an employee team's contract
+            // so do a plant's water time and an employee team's contract, and a task's expiration time (negative: it
+            // ran out before)
             FromNow((JArray)Park["decoration"], "water_time");
             FromNow((JArray)Park["employee_teams"], "contract_time");
+            // and a young animal's time to grow up
+            FromNow((JArray)Park["animals"], "adult_time");
+            FromNow((JArray)User["Tasks"], "expiration_time");
         }
 
         private void FromNow(JArray objects, string time)

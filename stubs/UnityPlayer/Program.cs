@@ -1,6 +1,7 @@
 // The host's part, standing in for the Unity player (not the game): it loads the game's scene (the objects
-// and scripts the scene holds, named as a scene file names them) and the prefabs the park's objects are shown
-// with (engine assets, made here as the scene is), then runs the engine stand-in's player loop
+// and scripts the scene holds, named as a scene file names them) and the prefabs the park's objects, the effects
+// and the scene's scripts are shown with, and the assets they name (engine assets, made blank here as the scene
+// is), then runs the engine stand-in's player loop
 // frame after frame in real time, until Application.Quit is called or the seconds given on the command line
 // have passed. The game's log (Debug.Log*) goes to the console.
 //   dotnet run --project stubs/UnityPlayer -- [seconds]
@@ -19,7 +20,7 @@ public static class Program
     {
         new[] { "Bootstrap", "UniWebMessageQueue", "WWWResourceLoader", "ResourcesResourceLoader", "AllResourcesResourceLoader", "Bootstrap" },
         new[] { "Camera Rig" },
-        new[] { "Camera Rig/Main Camera", "UnityEngine.Camera", "CameraComponent" },
+        new[] { "Camera Rig/Main Camera", "UnityEngine.Camera", "CameraComponent", "UnityEngine.EventSystems.PhysicsRaycaster" },
         new[] { "DBCache", "DBCache", "DBCacheConfig" },
         new[] { "EventSystem", "UnityEngine.EventSystems.EventSystem", "UnityEngine.EventSystems.TouchInputModule", "UnityEngine.EventSystems.StandaloneInputModule" },
         new[] { "Navigator", "Navigator" },
@@ -31,6 +32,54 @@ public static class Program
         new[] { "Pins", "PinUIRenderManager" },
         new[] { "ParkRender", "ParkRenderComponent" },
         new[] { "AgentRender", "AgentRenderComponent" },
+        // the canvases and the overlay the windows, popups, pins and effects share
+        new[] { "BalanceCanvas", "UnityEngine.Canvas" },
+        new[] { "ModalOverlay", "UnityEngine.UI.Image", "UnityEngine.Canvas" },
+        new[] { "RootCanvasRect", "UnityEngine.RectTransform" },
+        // the sound's sources (their objects wake before the loading screen sets its music)
+        new[] { "SoundConfig", "SoundConfig" },
+        new[] { "SoundConfig/DefaultAudioSource", "SimpleAudioSource" },
+        new[] { "SoundConfig/DefaultAudioSource", "SimpleAudioSource" },
+        new[] { "SoundConfig/DefaultAudioSource", "SimpleAudioSource" },
+        new[] { "SoundConfig/MusicAudioSource", "FadingAudioSource" },
+        new[] { "SoundConfig/AmbientLoopAudioSource", "FadingAudioSource" },
+        new[] { "LoadingScreen", "LoadingScreen" },
+        new[] { "ScreenFader", "ScreenFader" },
+        new[] { "LoadingScreenTips", "LoadingScreenTips" },
+        // the HUD
+        new[] { "MenuButtons", "UnityEngine.Animator", "MenuButtons" },
+        new[] { "BalanceWidget", "BalanceWidget" },
+        new[] { "EventBalanceWidget", "EventBalanceWidget" },
+        new[] { "EventButton", "EventButton" },
+        new[] { "LevelBar", "LevelBar" },
+        new[] { "PopularityWidget", "PopularityWidget" },
+        new[] { "TaskPreviewWidget", "TaskPreviewWidget" },
+        new[] { "ChallengeButtons", "ChallengeButtons" },
+        new[] { "SpecialOffersButton", "SpecialOffersButton" },
+        new[] { "SettingsButton", "SettingsButton" },
+        new[] { "ReturnButtonAppCloser", "ReturnButtonAppCloser" },
+        // the park's input and UI
+        new[] { "ParkInput", "ParkInputComponent" },
+        new[] { "ContextMenus", "ContextMenuManager" },
+        new[] { "PlacementButtons", "PlacementButtonProvider" },
+        new[] { "GroundRender", "GroundRenderComponent" },
+        new[] { "CellOverlayRender", "CellOverlayRenderComponent" },
+        new[] { "EntityHighlightRender", "EntityHighlightRenderComponent" },
+        new[] { "Hints", "HintsRenderer" },
+        new[] { "RemoveGrounds", "RemoveGroundsUI" },
+        new[] { "Effects", "EffectManager" },
+        // the scene's other scripts
+        new[] { "DialogueUI", "DialogueUI" },
+        new[] { "MinigameUI", "MinigameUI" },
+        new[] { "FriendVisitUi", "FriendVisitUi" },
+        new[] { "PhotoShareUi", "PhotoShareUi" },
+        new[] { "ScrollingTexts", "ScrollingTextManager" },
+        new[] { "TextureLoader", "TextureLoader" },
+        new[] { "TextProFontManager", "TextProFontManager" },
+        new[] { "FontManager", "FontManager" },
+        new[] { "CrossPromotion", "TextureCache", "CrossPromotionModule" },
+        new[] { "MobileAppTracking", "MobileAppTrackingManager" },
+        new[] { "ExtensionPoints", "ExtensionPointSpawner" },
     };
 
     // The prefabs (engine assets) the scene's scripts and the park's resource pack "prefabs_park" name, each with
@@ -50,6 +99,14 @@ public static class Program
         new[] { "prefabs/park/visitor_girl", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle" },
         new[] { "prefabs/park/lion", "AutoAnimationController", "UnityEngine.Animator", "AnimalAnimatorController", "AnimalMotion", "NPCController", "WalkCycle" },
         new[] { "prefabs/park/rabbit", "AutoAnimationController", "UnityEngine.Animator", "AnimalAnimatorController", "AnimalMotion", "NPCController", "WalkCycle" },
+        // the camera that shows an entity in the UI (an avatar, an animal)
+        new[] { "UIGameEntityView.CameraPrefab", "UnityEngine.Camera" },
+        // a friend's avatar, its body coloured by its equipment, its name over it
+        new[] { "prefabs/park/friend_visitor_female", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle", "body@0,0,0:UnityEngine.SkinnedMeshRenderer", "name@0,0,2:UnityEngine.UI.Text" },
+        new[] { "prefabs/park/friend_visitor_male", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle", "body@0,0,0:UnityEngine.SkinnedMeshRenderer", "name@0,0,2:UnityEngine.UI.Text" },
+        new[] { "prefabs/park/minigame_crow" },
+        new[] { "prefabs/park/minigame_goat", "AutoAnimationController", "UnityEngine.Animator", "AnimalAnimatorController", "AnimalMotion", "NPCController", "WalkCycle" },
+        new[] { "prefabs/park/minigame_rabbit", "AutoAnimationController", "UnityEngine.Animator", "AnimalAnimatorController", "AnimalMotion", "NPCController", "WalkCycle" },
         // the staff building's employees walk as the visitors do; the visitors buy at the store's counter beside the path
         new[] { "prefabs/park/employee_zookeeper", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle" },
         new[] { "prefabs/park/employee_gardener", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle" },
@@ -72,6 +129,33 @@ public static class Program
         new[] { "PinUIRenderManager.Prefabs/RaisingPin", "EntityInfoComponent", "pin@0,0,0:Pin" },
         new[] { "PinUIRenderManager.Prefabs/TimerPin", "EntityInfoComponent", "pin@0,0,0:AccelerationPin" },
         new[] { "PinUIRenderManager.Prefabs/ColletEventDecoPin", "EntityInfoComponent", "pin@0,0,0:CollectEventDecoPin" },
+        // the move arrows over an object being placed
+        new[] { "CellOverlayRenderComponent.ArrowPrefab", "UnityEngine.UI.Button" },
+        new[] { "prefabs/park/advisor", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle" },
+        // a scrolling text over the park (ScrollingTextManager's), with its icon
+        new[] { "ScrollingTextManager.TextPrefab", "UnityEngine.UI.Text", "ScrollingTextBehavior" },
+        // the effects the game's pool takes (the resource pack "prefabs_effects" of manifest_all): a sprite that
+        // flies to the HUD with its amount, or particles
+        new[] { "Prefabs/Effects/DroppedResourceEffect", "UnityEngine.RectTransform", "RandomMoveTo", "image@0,0,0:UnityEngine.UI.Image", "amount@0,0,0:UnityEngine.UI.Text" },
+        new[] { "Prefabs/Effects/XPSparcleEffect", "UnityEngine.RectTransform", "RandomMoveTo", "image@0,0,0:UnityEngine.UI.Image", "amount@0,0,0:UnityEngine.UI.Text" },
+        new[] { "Prefabs/Effects/FriendPointCollectEffect", "UnityEngine.RectTransform", "RandomMoveTo", "image@0,0,0:UnityEngine.UI.Image", "amount@0,0,0:UnityEngine.UI.Text" },
+        new[] { "Prefabs/Effects/BalloonDroppedEffect", "UnityEngine.RectTransform", "RandomMoveTo", "image@0,0,0:UnityEngine.UI.Image", "amount@0,0,0:UnityEngine.UI.Text" },
+        new[] { "Prefabs/Effects/XPSparcleEffect_Explosion", "UnityEngine.ParticleSystem", "ParticleSystemAutoDestroy" },
+        new[] { "Prefabs/Effects/XPSparcleEffect_Explosion_Small", "UnityEngine.ParticleSystem", "ParticleSystemAutoDestroy" },
+        new[] { "Prefabs/Effects/CleanDust", "UnityEngine.ParticleSystem", "ParticleSystemAutoDestroy" },
+        new[] { "Prefabs/Effects/DustBurst", "UnityEngine.ParticleSystem", "ParticleSystemAutoDestroy" },
+        new[] { "Prefabs/Effects/RepairSmoke", "UnityEngine.ParticleSystem", "ParticleSystemAutoDestroy" },
+        new[] { "Prefabs/Effects/WaterDrop", "UnityEngine.ParticleSystem", "ParticleSystemAutoDestroy" },
+        // assets the scene's scripts name: blank ones
+        new[] { "SoundConfig.MasterMixer", "UnityEngine.Audio.AudioMixer" },
+        new[] { "FontManager.Fonts.PrimaryFont", "UnityEngine.Font" },
+        new[] { "FontManager.Fonts.SecondaryFont", "UnityEngine.Font" },
+        new[] { "TextProFontManager.Fonts.PrimaryFont", "TMPro.TMP_FontAsset" },
+        new[] { "TextProFontManager.Fonts.SecondaryFont", "TMPro.TMP_FontAsset" },
+        // the point of a park area to buy, over its middle (ExtensionPointSpawner makes one for each area not unlocked)
+        new[] { "ExtensionPointSpawner.ExtensionPointPrefab", "ExtensionPoint" },
+        // the cutscenes the triggers start (CutsceneComponent loads them by name)
+        new[] { "Prefabs/Cutscenes/park_tour", "CinemaDirector.Cutscene" },
     };
 
     public static int Main(string[] args)
@@ -105,7 +189,7 @@ public static class Program
     }
 
     /// <summary>Sets the script's public object fields left empty: each to the object objectFor gives for it, or
-    /// to that object's component of the field's type.</summary>
+    /// to that object's component of the field's type (an animation with a blank clip).</summary>
     private static void SetObjectFields(Component script, Func<FieldInfo, GameObject> objectFor)
     {
         foreach (FieldInfo field in script.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)
@@ -114,7 +198,77 @@ public static class Program
             GameObject holder = objectFor(field);
             field.SetValue(script, field.FieldType == typeof(GameObject) ? holder
                 : holder.GetComponent(field.FieldType) ?? (field.FieldType.IsAbstract ? null : holder.AddComponent(field.FieldType)));
+            // a legacy animation plays its clip: a blank one (art)
+            Animation animation = field.GetValue(script) as Animation;
+            if (animation != null && animation.clip == null)
+            {
+                animation.clip = new AnimationClip { name = field.Name };
+            }
         }
+    }
+
+    /// <summary>Sets the public fields Unity deserializes whatever the scene holds, left empty: a list or array is
+    /// empty, or holds the prefabs named after it ("Type.Field/<enum value>") or the script's children with its
+    /// component; an object of a serializable class is a blank one (its fields set in turn); an asset (a mixer, a
+    /// font) is the blank one the host makes under "Type.Field", other art stays empty.</summary>
+    private static void SetValueFields(object owner, Component script, int depth = 0)
+    {
+        foreach (FieldInfo field in owner.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance).Where(f => f.GetValue(owner) == null))
+        {
+            Type type = field.FieldType;
+            if (type.IsArray || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>))
+            {
+                Type element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+                Component[] children = typeof(Component).IsAssignableFrom(element)
+                    ? script.transform.Cast<Transform>().Select(c => c.GetComponent(element)).Where(c => c != null).ToArray() : new Component[0];
+                System.Collections.IList list = type.IsArray ? Array.CreateInstance(element, children.Length) : (System.Collections.IList)Activator.CreateInstance(type);
+                for (int i = 0; i < children.Length; i++)
+                {
+                    if (type.IsArray)
+                    {
+                        list[i] = children[i];
+                    }
+                    else
+                    {
+                        list.Add(children[i]);
+                    }
+                }
+                field.SetValue(owner, list);
+                foreach (GameObject prefab in Resources.LoadAll<GameObject>(Key(owner.GetType()) + "." + field.Name).Where(p => !type.IsArray))
+                {
+                    object pair = Activator.CreateInstance(element);
+                    element.GetFields().First(f => f.FieldType == typeof(GameObject)).SetValue(pair, prefab);
+                    FieldInfo kind = element.GetFields().First(f => f.FieldType.IsEnum);
+                    kind.SetValue(pair, Enum.Parse(kind.FieldType, prefab.name));
+                    list.Add(pair);
+                }
+            }
+            else if (typeof(UnityEngine.Object).IsAssignableFrom(type) && type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type))
+            {
+                field.SetValue(owner, Resources.Load(Key(owner.GetType()) + "." + field.Name, type));
+            }
+            else if (type.IsClass && type != typeof(string) && type.IsDefined(typeof(SerializableAttribute), false) && type.GetConstructor(Type.EmptyTypes) != null && depth < 4)
+            {
+                object value = Activator.CreateInstance(type);
+                SetValueFields(value, script, depth + 1);
+                field.SetValue(owner, value);
+            }
+        }
+    }
+
+    /// <summary>A type's name as the host's lists name it: a nested type after the one it is in ("FontManager.Fonts").</summary>
+    private static string Key(Type type)
+    {
+        return type.DeclaringType == null ? type.Name : Key(type.DeclaringType) + "." + type.Name;
+    }
+
+    /// <summary>A script's own UI object sits in a blank container of its own (as a label or a button sits in its
+    /// panel), under the script's object.</summary>
+    private static GameObject OwnObject(GameObject ui, GameObject container, Component script)
+    {
+        container.transform.SetParent(script.transform, false);
+        ui.transform.SetParent(container.transform, false);
+        return ui;
     }
 
     /// <summary>Creates the scene's objects and wakes them (Awake, OnEnable), as Unity does when it loads the scene.</summary>
@@ -122,7 +276,7 @@ public static class Program
     {
         Assembly game = Assembly.Load("Quatatia");
         Assembly[] assemblies = { game, typeof(GameObject).Assembly, Assembly.Load("Plugins"), typeof(Program).Assembly };
-        Type[] all = assemblies.SelectMany(a => a.GetTypes()).Where(t => typeof(Component).IsAssignableFrom(t)).ToArray();
+        Type[] all = assemblies.SelectMany(a => a.GetTypes()).Where(t => typeof(UnityEngine.Object).IsAssignableFrom(t)).ToArray();
         Func<string, Type> named = n => all.FirstOrDefault(t => t.FullName == n || t.Name == n);
         Type[][] scripts = Scene.Select(o => o.Skip(1).Select(named).ToArray()).ToArray();
         string missing = string.Join(", ", Scene.SelectMany(o => o.Skip(1)).Concat(Prefabs.SelectMany(o => o.Skip(1)).Select(n => n.Split(':').Last())).Where(n => named(n) == null));
@@ -133,6 +287,14 @@ public static class Program
         }
         foreach (string[] prefab in Prefabs)
         {
+            if (prefab.Length > 1 && named(prefab[1]) != null && !typeof(Component).IsAssignableFrom(named(prefab[1])))
+            {
+                // an asset: a blank one of its type
+                UnityEngine.Object asset = (UnityEngine.Object)Activator.CreateInstance(named(prefab[1]));
+                asset.name = prefab[0].Split('/', '.').Last();
+                Resources.Provide(prefab[0], asset);
+                continue;
+            }
             GameObject root = SceneLoading.CreatePrefab(prefab[0].Split('/', '.').Last());
             foreach (string part in prefab.Skip(1))
             {
@@ -147,8 +309,14 @@ public static class Program
                     holder.transform.localPosition = new Vector3(at[0], at[1], at[2]);
                     script = child[2];
                 }
+                Component added = holder.AddComponent(named(script));
+                if (added is Renderer)
+                {
+                    // a renderer's material is art: a blank one
+                    ((Renderer)added).sharedMaterial = new Material((Shader)null);
+                }
                 // an action spot's owner is the object it belongs to; the other objects a script names are children
-                SetObjectFields(holder.AddComponent(named(script)), field =>
+                SetObjectFields(added, field =>
                 {
                     if (field.FieldType == typeof(Transform))
                     {
@@ -186,39 +354,37 @@ public static class Program
             Component bootstrap = GameObject.Find("Bootstrap").GetComponent(scripts[0].Last());
             bootstrap.GetType().GetField("TouchInput").SetValue(bootstrap, events.GetComponent<UnityEngine.EventSystems.TouchInputModule>());
             bootstrap.GetType().GetField("MouseInput").SetValue(bootstrap, events.GetComponent<UnityEngine.EventSystems.StandaloneInputModule>());
-            // the serialized fields the scene sets: each UI object a script names (canvases, overlays, the
-            // advisor's container) is an object of that name with that component; an overlay image has its own canvas
-            foreach (Component script in GameObject.FindObjectsOfType<Component>().Where(c => c.GetType().Assembly == game).ToArray())
+            // the serialized fields the scene sets: each UI object a script names is the scene's object of that
+            // name (the canvases and overlays scripts share) or else its own object of that name, in a container under it, with that
+            // component; an overlay image has its own canvas; the scripts on those objects get theirs in turn
+            System.Collections.Generic.HashSet<Component> set = new System.Collections.Generic.HashSet<Component>();
+            Component[] unset;
+            while ((unset = GameObject.FindObjectsOfType<Component>().Where(c => c.GetType().Assembly == game && set.Add(c)).ToArray()).Length > 0)
             {
-                // Unity deserializes a public list or array field as an empty one
-                foreach (FieldInfo field in script.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)
-                    .Where(f => f.GetValue(script) == null && (f.FieldType.IsArray || f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>))))
+                foreach (Component script in unset)
                 {
-                    field.SetValue(script, field.FieldType.IsArray ? Array.CreateInstance(field.FieldType.GetElementType(), 0) : Activator.CreateInstance(field.FieldType));
-                    foreach (GameObject prefab in Resources.LoadAll<GameObject>(script.GetType().Name + "." + field.Name).Where(p => !field.FieldType.IsArray))
+                    SetValueFields(script, script);
+                    // a component on the script's own object is that one, a script the scene lists is the scene's;
+                    // a prefab named after the field is that prefab
+                    SetObjectFields(script, field =>
                     {
-                        Type type = field.FieldType.GetGenericArguments()[0];
-                        object pair = Activator.CreateInstance(type);
-                        type.GetFields().First(f => f.FieldType == typeof(GameObject)).SetValue(pair, prefab);
-                        FieldInfo kind = type.GetFields().First(f => f.FieldType.IsEnum);
-                        kind.SetValue(pair, Enum.Parse(kind.FieldType, prefab.name));
-                        ((System.Collections.IList)field.GetValue(script)).Add(pair);
-                    }
+                        if (field.FieldType != typeof(GameObject) && script.GetComponent(field.FieldType) != null)
+                        {
+                            return script.gameObject;
+                        }
+                        if (field.FieldType.Assembly == game && scripts.Any(o => o.Contains(field.FieldType)))
+                        {
+                            return ((Component)GameObject.FindObjectOfType(field.FieldType)).gameObject;
+                        }
+                        GameObject ui = Resources.Load<GameObject>(script.GetType().Name + "." + field.Name)
+                            ?? (Scene.Any(o => o[0].Split('/').Last() == field.Name) ? GameObject.Find(field.Name) : OwnObject(create(field.Name), create(field.Name + "Base"), script));
+                        if (field.FieldType == typeof(UnityEngine.UI.Image))
+                        {
+                            ui.AddComponent<Canvas>();
+                        }
+                        return ui;
+                    });
                 }
-                // a component on the script's own object is that one; a prefab named after the field is that prefab
-                SetObjectFields(script, field =>
-                {
-                    if (field.FieldType != typeof(GameObject) && script.GetComponent(field.FieldType) != null)
-                    {
-                        return script.gameObject;
-                    }
-                    GameObject ui = Resources.Load<GameObject>(script.GetType().Name + "." + field.Name) ?? GameObject.Find(field.Name) ?? create(field.Name);
-                    if (field.FieldType == typeof(UnityEngine.UI.Image))
-                    {
-                        ui.AddComponent<Canvas>();
-                    }
-                    return ui;
-                });
             }
         });
         return true;
