@@ -1,9 +1,13 @@
 using System;
 using System.Linq;
 using GalsaNia.Core.Game.Entities;
+using GalsaNia.Core.Messages;
+using GalsaNia.Quatatia.Modules.Animals.Needs.Care;
 using GalsaNia.Quatatia.Modules.Friends;
 using GalsaNia.Quatatia.Modules.Interaction;
 using GalsaNia.Quatatia.Modules.Minigames.Balloon;
+using GalsaNia.Quatatia.Modules.Pins;
+using GalsaNia.Quatatia.Modules.Pins.Messages;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.EntityModules;
 using GalsaNia.Quatatia.Payment;
@@ -75,6 +79,27 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal(1u, balance.GetBalance(Currency.Friend_point));
             Assert.True((long)_game.Server.State.User["current_xp"] > xp);
             Assert.True(friend.Relation.HelpedFriend(friend.Id));
+        }
+
+        [Fact]
+        public void TheLionsCarePinIsTappedAndOpensTheirCare()
+        {
+            // the lions need care from the start: a pin stands over their enclosure
+            Func<Pin> carePin = () => UnityEngine.Object.FindObjectsOfType<Pin>().FirstOrDefault(p => p.gameObject.activeInHierarchy && p.PinType == "enclosure_needcare_pin");
+            _game.RunUntil(() => carePin() != null);
+            var lions = _game.Park.EntityManager.GetEntities().Single(e => e.GetModule<ITemplateNameProviderModule>() != null
+                && e.GetModule<ITemplateNameProviderModule>().TemplateName == "enclosure_savanna");
+            var clicked = new System.Collections.Generic.List<string>();
+            ToggleCareUIMessage care = null;
+            _game.Service<IMessageBus>().Subscribe<PinClickedMessage>(m => clicked.Add(m.PinType));
+            _game.Service<IMessageBus>().Subscribe<ToggleCareUIMessage>(m => care = m);
+
+            carePin().OnPointerClick(null);
+            _game.RunFor(0.5);
+
+            Assert.Equal(new[] { "enclosure_needcare_pin" }, clicked);
+            Assert.True(care.Show);
+            Assert.Same(lions, care.Enclosure.Owner);
         }
     }
 }
