@@ -59,7 +59,8 @@ namespace UnityEngine
             get { return _localRotation; }
             set
             {
-                _localRotation = value;
+                // kept a unit rotation, as Unity keeps it (a zero quaternion is none)
+                _localRotation = Quaternion.Normalize(value);
                 hasChanged = true;
             }
         }

@@ -11,6 +11,7 @@ using GalsaNia.Quatatia.Modules.Animals.Needs;
 using GalsaNia.Quatatia.Modules.Animals.Park;
 using GalsaNia.Quatatia.Modules.TicketOffice;
 using GalsaNia.Quatatia.Modules.Visitors.Desires;
+using GalsaNia.Quatatia.Modules.RewardCalendar;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Services;
 using Quatatia.Tests.Park;
@@ -41,7 +42,7 @@ namespace Quatatia.Tests.Start
         {
             var state = _game.Server.State;
             Instance park = _game.Park;
-            Func<GameEntity[]> visitors = () => park.EntityManager.GetEntities().Where(e => e.HasModule<VisitorDesireModule>() && e.GetModule<AgentModule>().Controller != null).ToArray();
+            Func<GameEntity[]> visitors = () => park.EntityManager.GetEntities().Where(e => e.HasModule<VisitorDesireModule>() && e.GetModule<AgentModule>().Controller != null && e.GetModule<AgentModule>().Controller.AAC != null).ToArray();
 
             _game.RunUntil(() => visitors().Length > 0);
             var walked = visitors().ToDictionary(v => v, v => v.GetModule<AgentModule>().Controller.AAC.transform.position);
@@ -60,7 +61,7 @@ namespace Quatatia.Tests.Start
         }
 
         [Fact]
-        public void TheStartButtonHidesTheLoadingScreen()
+        public void TheStartButtonHidesTheLoadingScreenAndItsHeldPopupsShow()
         {
             var popups = UnityEngine.Object.FindObjectOfType<PopupManager>();
             // the reward calendar's and the login reward's popups come while the loading screen stands: held
@@ -72,6 +73,8 @@ namespace Quatatia.Tests.Start
 
             Assert.True(_game.LoadingScreenHidden);
             Assert.False(_game.LoadingScreen.gameObject.activeInHierarchy);
+            Assert.IsType<RewardCalendarNotification>(popups.GetActiveNotification());
+            Assert.True(((Component)popups.GetActiveNotification()).gameObject.activeInHierarchy);
         }
     }
 }
