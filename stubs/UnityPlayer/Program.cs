@@ -391,10 +391,10 @@ public static class Program
     }
 
     /// <summary>A script's own UI object sits in a blank container of its own (as a label or a button sits in its
-    /// panel), under the script's object.</summary>
+    /// panel); the container is not among the script's children, which some scripts take for their pages or items
+    /// (SwipeListConfig).</summary>
     private static GameObject OwnObject(GameObject ui, GameObject container, Component script)
     {
-        container.transform.SetParent(script.transform, false);
         ui.transform.SetParent(container.transform, false);
         return ui;
     }
@@ -485,7 +485,7 @@ public static class Program
             bootstrap.GetType().GetField("TouchInput").SetValue(bootstrap, events.GetComponent<UnityEngine.EventSystems.TouchInputModule>());
             bootstrap.GetType().GetField("MouseInput").SetValue(bootstrap, events.GetComponent<UnityEngine.EventSystems.StandaloneInputModule>());
             // the serialized fields the scene sets: each UI object a script names is the scene's object of that
-            // name (the canvases and overlays scripts share) or else its own object of that name, in a container under it, with that
+            // name (the canvases and overlays scripts share) or else its own object of that name, in a container, with that
             // component; an overlay image has its own canvas; the scripts on those objects get theirs in turn
             System.Collections.Generic.HashSet<Component> set = new System.Collections.Generic.HashSet<Component>();
             Component[] unset;
