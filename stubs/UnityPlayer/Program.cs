@@ -37,6 +37,7 @@ public static class Program
         new[] { "BalanceCanvas", "UnityEngine.Canvas" },
         new[] { "ModalOverlay", "UnityEngine.UI.Image", "UnityEngine.Canvas" },
         new[] { "RootCanvasRect", "UnityEngine.RectTransform" },
+        new[] { "OverlayParent", "UnityEngine.RectTransform" },
         // the sound's sources (their objects wake before the loading screen sets its music)
         new[] { "SoundConfig", "SoundConfig" },
         new[] { "SoundConfig/DefaultAudioSource", "SimpleAudioSource" },
@@ -494,11 +495,12 @@ public static class Program
                 foreach (Component script in unset)
                 {
                     SetValueFields(script, script);
-                    // a component on the script's own object is that one, a script the scene lists is the scene's;
+                    // a component on the script's own object is that one (a transform a script names is another
+                    // object's, as EffectManager's OverlayParent, the effects' UI parent), a script the scene lists is the scene's;
                     // a prefab named after the field is that prefab
                     SetObjectFields(script, field =>
                     {
-                        if (field.FieldType != typeof(GameObject) && script.GetComponent(field.FieldType) != null)
+                        if (field.FieldType != typeof(GameObject) && field.FieldType != typeof(Transform) && script.GetComponent(field.FieldType) != null)
                         {
                             return script.gameObject;
                         }
