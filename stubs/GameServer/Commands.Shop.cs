@@ -31,6 +31,7 @@ namespace GameServer
             _handlers["buySpecialOffer"] = BuySpecialOffer;
             _prices["buySpecialOffer"] = d => SpecialOfferTemplate((string)d["id"])?["price"];
             _handlers["getCurrentOffers"] = d => Done(new JObject { { "new_offers", CurrentOffers() } });
+            _handlers["redeemVideoPoints"] = RedeemVideoPoints;
         }
 
         private JToken ProductTemplate(string productId)
@@ -229,6 +230,22 @@ namespace GameServer
                 { "payment_response", new JObject { { "Result", "Success" }, { "error_reason", "None" } } },
                 { "new_offers", CurrentOffers() }
             });
+        }
+
+        /// <summary>
+        /// The video points the player has collected become premium, one for every videos_per_premium of them.
+        /// </summary>
+        private JObject RedeemVideoPoints(JObject data)
+        {
+            int required = (int)_state.Constant("videos_per_premium");
+            int points = (int?)_state.User["video_ad_points"] ?? 0;
+            if (required < 1 || points < required)
+            {
+                return Failed("not enough video points");
+            }
+            _state.ChangeBalance("premium", points / required);
+            _state.User["video_ad_points"] = points % required;
+            return Done();
         }
     }
 }

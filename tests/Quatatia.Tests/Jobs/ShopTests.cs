@@ -1,0 +1,344 @@
+using System;
+using System.Linq;
+using Alvario.Modules.Core;
+using Alvario.Modules.Payment;
+using GalsaNia.Quatatia;
+using GalsaNia.Quatatia.Modules.Items.Products;
+using GalsaNia.Quatatia.Modules.Items.Products.Convertibles.Scripts;
+using GalsaNia.Quatatia.Modules.Items.Products.Shop;
+using GalsaNia.Quatatia.Modules.Items.Warehouse;
+using GalsaNia.Quatatia.Modules.Items.Warehouse.Scripts;
+using GalsaNia.Quatatia.Modules.Items.ProductParts.Scripts;
+using GalsaNia.Quatatia.Modules.Notifications;
+using GalsaNia.Quatatia.Modules.Shop;
+using GalsaNia.Quatatia.Modules.Shop.Notifications;
+using GalsaNia.Quatatia.Modules.Shop.Scripts;
+using GalsaNia.Quatatia.Modules.Windows;
+using GalsaNia.Quatatia.Modules.Windows.Scripts;
+using GalsaNia.Quatatia.Payment;
+using GalsaNia.Quatatia.Payment.Premium;
+using GalsaNia.Quatatia.Payment.SpecialOffers;
+using GalsaNia.Quatatia.Services;
+using GalsaNia.Quatatia.WebServices.Batches;
+using Newtonsoft.Json.Linq;
+using Quatatia.Alvario.Ads;
+using Quatatia.Tests.Start;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Quatatia.Tests.Jobs
+{
+    /// <summary>
+    /// Jobs 4 and 13 from the start: the shop, the warehouse and its items, the currencies and payments. What the
+    /// client pays, the server stand-in takes in the same currency from its own templates.
+    /// </summary>
+    [Collection("Engine loop")]
+    public class ShopTests : IClassFixture<GameStart>
+    {
+        private readonly GameStart _game;
+        private readonly PopupManager _popups;
+
+        public ShopTests(GameStart game)
+        {
+            _game = game;
+            _popups = UnityEngine.Object.FindObjectOfType<PopupManager>();
+            // the popups the start brings (login reward, calendar ...) are closed unanswered
+            _game.RunUntil(() =>
+            {
+                if (_popups.GetActiveNotification() != null)
+                {
+                    _popups.GetActiveNotification().Close();
+                }
+                return _popups.GetActiveNotification() == null && !_popups.HasNext();
+            });
+        }
+
+        private IBalanceProvider Balance
+        {
+            get { return _game.Service<IBalanceProvider>(); }
+        }
+
+        private IWarehouseCounts Warehouse
+        {
+            get { return new IWarehouseCounts(_game); }
+        }
+
+        private int ServerBalance(Currency currency)
+        {
+            return _game.Server.State.Balance(currency.ToString().ToLowerInvariant());
+        }
+
+        private void AssertBalancesEqual()
+        {
+            foreach (Currency currency in new[] { Currency.Default, Currency.Premium, Currency.Dust })
+            {
+                Assert.Equal((int)Balance.GetBalance(currency), ServerBalance(currency));
+            }
+        }
+
+        /// <summary>Sends the player's batch as soon as the one before is answered (as the batch timer does every
+        /// 15 s), until the condition holds.</summary>
+        private void Send(Func<bool> done)
+        {
+            ExecutionBatch batch = _game.Service<IBatchManager>().LazyBatch;
+            _game.RunUntil(() =>
+            {
+                batch.Execute();
+                return done() && batch.QueuedBatch == null && batch.ExecutingBatch == null;
+            }, 15);
+        }
+
+        /// <summary>Runs until a popup of the type is shown.</summary>
+        private T Popup<T>() where T : Component
+        {
+            _game.RunUntil(() => _popups.GetActiveNotification() is T, 5);
+            return (T)_popups.GetActiveNotification();
+        }
+
+        /// <summary>Taps the first button of the popup shown (a confirmation's "Yes").</summary>
+        private void TapPopupButton()
+        {
+            StandardNotification popup = Popup<StandardNotification>();
+            popup.ButtonGroup.GetComponentInChildren<Button>().OnPointerClick(new PointerEventData(EventSystem.current));
+            _game.RunUntil(() => _popups.GetActiveNotification() != (INotification)popup, 5);
+        }
+
+        private T Window<T>(Action open) where T : Component
+        {
+            Navigator navigator = UnityEngine.Object.FindObjectOfType<Navigator>();
+            open();
+            _game.RunUntil(() => navigator.GetComponentInChildren<T>() != null && navigator.GetComponentInChildren<T>().gameObject.activeInHierarchy, 5);
+            return navigator.GetComponentInChildren<T>();
+        }
+
+        private ShopWindow OpenShopDecorations()
+        {
+            ShopWindow shop = Window<ShopWindow>(() => UnityEngine.Object.FindObjectOfType<MenuButtons>().ShowShop());
+            // the category button's tap (its data is the shop prefab's)
+            shop.OnCategoryClicked(new ShopCategoryButton { Category = ShopCategory.Decoration });
+            return shop;
+        }
+
+        private void BuyFromShop(ShopWindow shop, string productId)
+        {
+            shop.OnBuyItemClicked(_game.Service<IShopManager>().GetItem(productId));
+            BuyItemNotification popup = Popup<BuyItemNotification>();
+            popup.Buy();
+            _game.RunUntil(() => _popups.GetActiveNotification() != (INotification)popup, 5);
+        }
+
+        [Fact]
+        public void ABenchAndAPalmAreBoughtEachOffItsOwnBalanceIntoTheWarehouse()
+        {
+            uint coins = Balance.GetBalance(Currency.Default);
+            uint premium = Balance.GetBalance(Currency.Premium);
+            int benches = Warehouse.Client("bench");
+            int palms = Warehouse.Client("tree_palm");
+
+            ShopWindow shop = OpenShopDecorations();
+            var listed = _game.Service<IShopManager>().GetItems().Where(i => i.Categories.Contains(ShopCategory.Decoration)).Select(i => i.Id.Value).ToArray();
+            Assert.Contains("bench", listed);
+            Assert.Contains("tree_palm", listed);
+            BuyFromShop(shop, "bench");
+            BuyFromShop(shop, "tree_palm");
+            Send(() => Warehouse.Server("tree_palm") == palms + 1);
+
+            Assert.Equal(coins - 50, Balance.GetBalance(Currency.Default));
+            Assert.Equal(premium - 2, Balance.GetBalance(Currency.Premium));
+            AssertBalancesEqual();
+            Assert.Equal(benches + 1, Warehouse.Client("bench"));
+            Assert.Equal(benches + 1, Warehouse.Server("bench"));
+            Assert.Equal(palms + 1, Warehouse.Client("tree_palm"));
+        }
+
+        [Fact]
+        public void BuyingWithTooLittleMoneyShowsTheAlertAndChangesNothing()
+        {
+            uint coins = Balance.GetBalance(Currency.Default);
+            Assert.True(coins < 9000);
+
+            ShopWindow shop = OpenShopDecorations();
+            BuyFromShop(shop, "statue_gold");
+            StandardNotification alert = Popup<StandardNotification>();
+            Send(() => true);
+
+            Assert.Equal(Loca.Get("purchase_error_balance_default_title"), ((StandardNotificationData)alert.GetData()).Title);
+            Assert.Equal(coins, Balance.GetBalance(Currency.Default));
+            Assert.Equal(0, Warehouse.Client("statue_gold"));
+            Assert.Equal(0, Warehouse.Server("statue_gold"));
+            AssertBalancesEqual();
+        }
+
+        [Fact]
+        public void AnOakSoldFromTheWarehouseCreditsItsSellPrice()
+        {
+            uint coins = Balance.GetBalance(Currency.Default);
+            int oaks = Warehouse.Client("tree_oak");
+
+            // the warehouse window's items are its list prefab's (blank here): the sell popup's "Yes" is the shop's SellItem
+            Window<WarehouseWindow>(() => UnityEngine.Object.FindObjectOfType<MenuButtons>().ShowWarehouse());
+            IShopManager shop = _game.Service<IShopManager>();
+            shop.SellItem(shop.GetItem("tree_oak"), 1, _game.Service<IProductManager>().GetWarehouse().GetProduct("tree_oak").Id);
+            Assert.Equal(coins, Balance.GetBalance(Currency.Default));
+            // the coins are credited when their effect has flown to the balance
+            _game.RunUntil(() => Balance.GetBalance(Currency.Default) == coins + 30, 10);
+            Send(() => Warehouse.Server("tree_oak") == oaks - 1);
+
+            Assert.Equal(oaks - 1, Warehouse.Client("tree_oak"));
+            AssertBalancesEqual();
+        }
+
+        [Fact]
+        public void APalmsBuyLimitIsExtendedForPremium()
+        {
+            ShopWindow shop = OpenShopDecorations();
+            var palm = (ProductShopInfo)_game.Service<IShopManager>().GetItem("tree_palm");
+            int level = _game.Service<GalsaNia.Quatatia.User.Level.IUserLevelProvider>().Level.Level;
+            while (Warehouse.Client("tree_palm") == 0 || _game.Service<IProductManager>().GetWarehouse().GetProduct("tree_palm").BuyCount < palm.GetCurrentBuyLimit(level))
+            {
+                BuyFromShop(shop, "tree_palm");
+            }
+            int limit = palm.GetCurrentBuyLimit(level);
+            uint premium = Balance.GetBalance(Currency.Premium);
+
+            shop.OnBuyItemClicked(palm);
+            TapPopupButton();
+            Send(() => (int?)((JArray)_game.Server.State.User["Warehouse"]).First(p => (string)p["product_id"] == "tree_palm")["extended_buy_count"] == 1);
+
+            Assert.Equal(limit + 1, palm.GetCurrentBuyLimit(level));
+            Assert.Equal(premium - 10, Balance.GetBalance(Currency.Premium));
+            AssertBalancesEqual();
+        }
+
+        [Fact]
+        public void PartsAreConvertedMilledAndCompleted()
+        {
+            ProductPartsWindow window = Window<ProductPartsWindow>(() => UnityEngine.Object.FindObjectOfType<MenuButtons>().ShowTradeWindow());
+            IWarehouseManager products = _game.Service<IProductManager>().GetWarehouse();
+            int fountains = Warehouse.Client("fountain");
+
+            // four of the five fountain parts make a fountain
+            window.PartSelected(products.GetProduct("fountain_part"));
+            Popup<ConvertibleDetailNotification>().Redeem();
+            TapPopupButton();
+            Assert.Equal(1, Warehouse.Client("fountain_part"));
+            // the palm seed milled into dust
+            window.PartSelected(products.GetProduct("palm_seed"));
+            Popup<ConvertibleDetailNotification>().Mill();
+            TapPopupButton();
+            Assert.Equal(40u, Balance.GetBalance(Currency.Dust));
+            // the missing three fountain parts completed with dust
+            window.PartSelected(products.GetProduct("fountain_part"));
+            Popup<ConvertibleDetailNotification>().Redeem();
+            TapPopupButton();
+            Send(() => Warehouse.Server("fountain") == fountains + 2);
+
+            Assert.Equal(fountains + 2, Warehouse.Client("fountain"));
+            Assert.Equal(0, Warehouse.Client("fountain_part"));
+            Assert.Equal(0, Warehouse.Server("fountain_part"));
+            Assert.Equal(0, Warehouse.Server("palm_seed"));
+            Assert.Equal(10u, Balance.GetBalance(Currency.Dust));
+            AssertBalancesEqual();
+        }
+
+        [Fact]
+        public void DiamondsAreExchangedForCoinsInTheBank()
+        {
+            uint coins = Balance.GetBalance(Currency.Default);
+            uint premium = Balance.GetBalance(Currency.Premium);
+
+            BankWindow bank = Window<BankWindow>(() => UnityEngine.Object.FindObjectOfType<BalanceWidget>().ShowBankWindow());
+            bank.DiamondValue.text = "3";
+            bank.OnDiamondValueChanged();
+            bank.OnExchangeButtonClicked();
+            TapPopupButton();
+            Send(() => ServerBalance(Currency.Premium) == premium - 3);
+
+            Assert.Equal(premium - 3, Balance.GetBalance(Currency.Premium));
+            Assert.Equal(coins + 300, Balance.GetBalance(Currency.Default));
+            AssertBalancesEqual();
+        }
+
+        [Fact]
+        public void TheStarterOfferIsBoughtAndTheServerCallsGoOn()
+        {
+            uint coins = Balance.GetBalance(Currency.Default);
+            uint premium = Balance.GetBalance(Currency.Premium);
+            int benches = Warehouse.Client("bench");
+            ISpecialOffersManager offers = _game.Service<ISpecialOffersManager>();
+            VOSpecialOffer offer = offers.GetActiveSpecialOffers().Single();
+
+            UnityEngine.Object.FindObjectOfType<SpecialOffersButton>().ShowSpecialOffers();
+            Popup<SpecialOffersNotification>().BuySpecialOffer(offer);
+            TapPopupButton();
+            Send(() => ((JArray)_game.Server.State.User["special_offers"]).Count == 0);
+            // a later call is sent and answered
+            _game.Service<IShopManager>().BuyItem(_game.Service<IShopManager>().GetItem("bench"), 1);
+            Send(() => Warehouse.Server("bench") == benches + 3);
+
+            Assert.Empty(offers.GetActiveSpecialOffers());
+            Assert.Equal(premium - 5, Balance.GetBalance(Currency.Premium));
+            Assert.Equal(coins + 1000 - 50, Balance.GetBalance(Currency.Default));
+            Assert.Equal(benches + 3, Warehouse.Client("bench"));
+            AssertBalancesEqual();
+        }
+
+        [Fact]
+        public void ABankPackageBoughtThroughTheBillingStandInFailsAndGrantsNothing()
+        {
+            uint premium = Balance.GetBalance(Currency.Premium);
+            BankWindow bank = Window<BankWindow>(() => UnityEngine.Object.FindObjectOfType<BalanceWidget>().ShowBankWindow());
+            Window<PremiumShopWindow>(bank.OnDiamondShopButtonClicked);
+            PaymentModule payment = ModuleManager.GetModule<PaymentModule>();
+            Assert.Equal(new[] { "premium_small", "premium_large" }, payment.GetPaymentItems(PaymentItemCategory.common).Select(c => c.PackageId));
+
+            // a package's buy button (its list item is the window's list prefab's, blank here)
+            payment.Purchase("premium_small");
+            Send(() => true);
+
+            Assert.False(payment.RequestIsPending);
+            Assert.Equal(premium, Balance.GetBalance(Currency.Premium));
+            AssertBalancesEqual();
+        }
+
+        [Fact]
+        public void VideoPointsAreRedeemedForPremium()
+        {
+            uint premium = Balance.GetBalance(Currency.Premium);
+            IAdsManager ads = _game.Service<IAdsManager>();
+            Assert.Equal(7, ads.AdInfos.VideoPoints);
+
+            Window<AdsOverviewWindow>(ads.ShowAdsOverview).RedeemWatches();
+            Send(() => (int)_game.Server.State.User["video_ad_points"] == 1);
+
+            Assert.Equal(1, ads.AdInfos.VideoPoints);
+            Assert.Equal(premium + 2, Balance.GetBalance(Currency.Premium));
+            AssertBalancesEqual();
+        }
+
+        /// <summary>The warehouse's product counts, the client's and the server's.</summary>
+        private class IWarehouseCounts
+        {
+            private readonly GameStart _game;
+
+            public IWarehouseCounts(GameStart game)
+            {
+                _game = game;
+            }
+
+            public int Client(string productId)
+            {
+                IUserProduct product = _game.Service<IProductManager>().GetWarehouse().GetProduct(productId, null, false);
+                return product == null ? 0 : product.Count;
+            }
+
+            public int Server(string productId)
+            {
+                JToken product = ((JArray)_game.Server.State.User["Warehouse"]).FirstOrDefault(p => (string)p["product_id"] == productId);
+                return product == null ? 0 : (int)product["count"];
+            }
+        }
+    }
+}
