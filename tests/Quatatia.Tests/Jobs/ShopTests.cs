@@ -60,9 +60,9 @@ namespace Quatatia.Tests.Jobs
             get { return _game.Service<IBalanceProvider>(); }
         }
 
-        private IWarehouseCounts Warehouse
+        private WarehouseCounts Warehouse
         {
-            get { return new IWarehouseCounts(_game); }
+            get { return new WarehouseCounts(_game); }
         }
 
         private int ServerBalance(Currency currency)
@@ -319,11 +319,11 @@ namespace Quatatia.Tests.Jobs
         }
 
         /// <summary>The warehouse's product counts, the client's and the server's.</summary>
-        private class IWarehouseCounts
+        private class WarehouseCounts
         {
             private readonly GameStart _game;
 
-            public IWarehouseCounts(GameStart game)
+            public WarehouseCounts(GameStart game)
             {
                 _game = game;
             }
