@@ -276,7 +276,7 @@ public static class Program
     /// (SetValueFields: lists and arrays empty, blank objects of serializable classes); each
     /// public object field left empty is, unless the script's object (or for a game script, one above it) has its
     /// component, a child named after the field with the field's component (of an abstract type, the nearest
-    /// concrete one; a button prefab's object has a Button; a button or toggle has its label, a Text child, as
+    /// concrete one; a button (camera) prefab's object has a Button (Camera); a button or toggle has its label, a Text child, as
     /// Unity's own have); a "...Prefab" field's object is an asset of its own,
     /// not a child. The game's scripts so placed are filled the same way, down to PlaceholderDepth.</summary>
     private static void FillFields(Component script, int depth)
@@ -298,7 +298,7 @@ public static class Program
             {
                 child.transform.SetParent(script.transform, false);
             }
-            Type component = type == typeof(GameObject) ? (field.Name.Contains("Button") ? typeof(UnityEngine.UI.Button) : null)
+            Type component = type == typeof(GameObject) ? (field.Name.Contains("Button") ? typeof(UnityEngine.UI.Button) : field.Name.Contains("Camera") ? typeof(Camera) : null)
                 : typeof(Transform).IsAssignableFrom(type) ? null : Concrete(type);
             Component added = component == null ? null : child.AddComponent(component);
             if (added != null && component.Assembly == game && depth < PlaceholderDepth)

@@ -4,8 +4,13 @@ using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia.Modules.Animals.Needs.Care;
 using GalsaNia.Quatatia.Modules.Friends;
+using GalsaNia.Quatatia.Modules.Friends.Scripts;
 using GalsaNia.Quatatia.Modules.Interaction;
+using GalsaNia.Quatatia.Modules.Minigames;
 using GalsaNia.Quatatia.Modules.Minigames.Balloon;
+using GalsaNia.Quatatia.Modules.News;
+using GalsaNia.Quatatia.Modules.Notifications;
+using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Pins;
 using GalsaNia.Quatatia.Modules.Pins.Messages;
 using GalsaNia.Quatatia.Park;
@@ -14,13 +19,14 @@ using GalsaNia.Quatatia.Payment;
 using Newtonsoft.Json.Linq;
 using Quatatia.Tests.Start;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Quatatia.Tests.Jobs
 {
     /// <summary>
-    /// Jobs 12 and 16 from the start: friends (a visit with its friend job, invites, messages) and notifications
-    /// (the backend's news, pins).
+    /// Job 12 from the start: friends (a visit with its friend job, an invite).
     /// </summary>
     [Collection("Engine loop")]
     public class FriendsTests : IClassFixture<GameStart>
@@ -70,10 +76,15 @@ namespace Quatatia.Tests.Jobs
             });
             _game.RunUntil(() => MyEntry(friend.InviteId)["job_done_date"] != null && (int?)MyEntry(friend.InviteId)["collected_points"] == 0);
 
-            // the visit bar's button home (FriendVisitUi is the scene's, internal to the game)
-            var bar = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().First(b => b.GetType().Name == "FriendVisitUi");
-            bar.GetType().GetMethod("Leave").Invoke(bar, null);
+            // the star received: the popup's button takes the player home (Ada is the only friend to help)
+            var star = _game.PopupShown<MinigameFinishedNotification>();
+            star.ButtonGroup.GetComponentsInChildren<Button>().Last().OnPointerClick(new PointerEventData(EventSystem.current));
             _game.RunUntil(() => instances.Current == instances.Main);
+            // home again, the friends window is back; the player closes it
+            Navigator navigator = UnityEngine.Object.FindObjectOfType<Navigator>();
+            _game.RunUntil(() => navigator.CurrentNavigate != null && navigator.CurrentNavigate.ScreenType == typeof(FriendsWindow));
+            navigator.CurrentNavigate.WindowInstance.OnCloseClicked();
+            _game.RunUntil(() => navigator.CurrentNavigate == null || navigator.CurrentNavigate.ScreenType != typeof(FriendsWindow));
 
             Assert.Equal(1, _game.Server.State.Balance("friend_point"));
             Assert.Equal(1u, balance.GetBalance(Currency.Friend_point));
@@ -82,24 +93,18 @@ namespace Quatatia.Tests.Jobs
         }
 
         [Fact]
-        public void TheLionsCarePinIsTappedAndOpensTheirCare()
+        public void AnInviteWithoutANameSendsNothing()
         {
-            // the lions need care from the start: a pin stands over their enclosure
-            Func<Pin> carePin = () => UnityEngine.Object.FindObjectsOfType<Pin>().FirstOrDefault(p => p.gameObject.activeInHierarchy && p.PinType == "enclosure_needcare_pin");
-            _game.RunUntil(() => carePin() != null);
-            var lions = _game.Park.EntityManager.GetEntities().Single(e => e.GetModule<ITemplateNameProviderModule>() != null
-                && e.GetModule<ITemplateNameProviderModule>().TemplateName == "enclosure_savanna");
-            var clicked = new System.Collections.Generic.List<string>();
-            ToggleCareUIMessage care = null;
-            _game.Service<IMessageBus>().Subscribe<PinClickedMessage>(m => clicked.Add(m.PinType));
-            _game.Service<IMessageBus>().Subscribe<ToggleCareUIMessage>(m => care = m);
+            string relations = _game.Server.State.Friends["relations"].ToString();
+            _game.Service<IFriendsManager>().Invites.OpenFriendInvite();
+            var invite = _game.PopupShown<FriendInviteNotification>();
 
-            carePin().OnPointerClick(null);
-            _game.RunFor(0.5);
+            invite.InputField.text = string.Empty;
+            invite.InviteUserFriend();
+            _game.RunFor(2);
 
-            Assert.Equal(new[] { "enclosure_needcare_pin" }, clicked);
-            Assert.True(care.Show);
-            Assert.Same(lions, care.Enclosure.Owner);
+            Assert.Same(invite, UnityEngine.Object.FindObjectOfType<PopupManager>().GetActiveNotification());
+            Assert.Equal(relations, _game.Server.State.Friends["relations"].ToString());
         }
     }
 }

@@ -4,6 +4,7 @@ using System.Reflection;
 using GalsaNia.Core.Application;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
+using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Windows.Messages;
 using GalsaNia.Quatatia.Modules.Windows.Scripts;
 using GalsaNia.Quatatia.Park;
@@ -88,6 +89,23 @@ namespace Quatatia.Tests.Start
                 Assert.True(elapsed < seconds, "timed out");
                 return false;
             });
+        }
+
+        /// <summary>Runs until a popup of type T shows, the player tapping away the others before it (the start's
+        /// rewards and the like).</summary>
+        public T PopupShown<T>() where T : class, INotification
+        {
+            PopupManager popups = UnityEngine.Object.FindObjectOfType<PopupManager>();
+            RunUntil(() =>
+            {
+                INotification active = popups.GetActiveNotification();
+                if (active != null && !(active is T))
+                {
+                    active.Close();
+                }
+                return active is T;
+            });
+            return (T)popups.GetActiveNotification();
         }
 
         /// <summary>Runs frames in real time for the seconds given.</summary>
