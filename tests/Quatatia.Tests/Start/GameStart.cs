@@ -19,9 +19,8 @@ namespace Quatatia.Tests.Start
     /// The program's start as the README runs it, for the tests of the jobs: the game-server stand-in on the port
     /// the shipped config names, the host's scene (Bootstrap wakes), the player loop in real time until every
     /// service is up and the park is in. A test class of one area takes it as its fixture (one start for the area);
-    /// the classes share the collection "Engine loop" (the engine's state is static). The start ends with the loading
-    /// screen offering its start button; popups that may show over it do (confirmations, errors), the others (the
-    /// login reward's, the reward calendar's) wait until the player taps it (TapStart).
+    /// the classes share the collection "Engine loop" (the engine's state is static). Then the loading screen offers
+    /// its start button and the player taps it (StartGame): the loading screen hides, and the popups it held show.
     /// </summary>
     public class GameStart : IDisposable
     {
@@ -31,7 +30,12 @@ namespace Quatatia.Tests.Start
         private readonly object _constants = Constants.GetValue(null);
         private bool _initialized;
 
-        public GameStart()
+        public GameStart() : this(true)
+        {
+        }
+
+        /// <summary>The start; the player taps the loading screen's start button if tapStart.</summary>
+        protected GameStart(bool tapStart)
         {
             PlayerLoop.Reset();
             CommandServices.Keep();
@@ -44,6 +48,10 @@ namespace Quatatia.Tests.Start
             RunUntil(() => _initialized && (Park = Service<IInstanceManager>().Main) != null);
             LoadingScreen = UnityEngine.Object.FindObjectOfType<LoadingScreen>();
             RunUntil(() => LoadingScreen.SkipButton.activeSelf);
+            if (tapStart)
+            {
+                TapStart();
+            }
         }
 
         /// <summary>The scene's loading screen.</summary>
@@ -62,8 +70,7 @@ namespace Quatatia.Tests.Start
             return ServiceLocator.Instance.GetService<T>();
         }
 
-        /// <summary>The player taps the loading screen's start button; runs until the loading screen has hidden (the
-        /// popups it held then show, one after another, before any later one).</summary>
+        /// <summary>The player taps the loading screen's start button; runs until the loading screen has hidden.</summary>
         public void TapStart()
         {
             LoadingScreen.StartGame();

@@ -28,11 +28,11 @@ namespace Quatatia.Tests.Start
     /// to the server. The loading screen stands with its start button until the player taps it.
     /// </summary>
     [Collection("Engine loop")]
-    public class StartTests : IClassFixture<GameStart>
+    public class StartTests : IClassFixture<GameStartAtStartButton>
     {
         private readonly GameStart _game;
 
-        public StartTests(GameStart game)
+        public StartTests(GameStartAtStartButton game)
         {
             _game = game;
         }
@@ -75,6 +75,14 @@ namespace Quatatia.Tests.Start
             Assert.False(_game.LoadingScreen.gameObject.activeInHierarchy);
             Assert.IsType<RewardCalendarNotification>(popups.GetActiveNotification());
             Assert.True(((Component)popups.GetActiveNotification()).gameObject.activeInHierarchy);
+        }
+    }
+
+    /// <summary>The start up to the loading screen's start button, not tapped.</summary>
+    public class GameStartAtStartButton : GameStart
+    {
+        public GameStartAtStartButton() : base(false)
+        {
         }
     }
 }
