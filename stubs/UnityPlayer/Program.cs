@@ -73,6 +73,9 @@ public static class Program
         // the scene's other scripts
         new[] { "DialogueUI", "DialogueUI" },
         new[] { "MinigameUI", "MinigameUI" },
+        // what the player drags in a minigame: the net over the animals to catch, a balloon onto a child
+        new[] { "AnimalCatcher", "AnimalCatcher" },
+        new[] { "BalloonProvider", "BalloonProvider" },
         new[] { "FriendVisitUi", "FriendVisitUi" },
         new[] { "PhotoShareUi", "PhotoShareUi" },
         new[] { "ScrollingTexts", "ScrollingTextManager" },

@@ -8,6 +8,7 @@ using GalsaNia.Quatatia.Modules.Friends.Scripts;
 using GalsaNia.Quatatia.Modules.Interaction;
 using GalsaNia.Quatatia.Modules.Minigames;
 using GalsaNia.Quatatia.Modules.Minigames.Balloon;
+using GalsaNia.Quatatia.Modules.Minigames.CatchAnimals;
 using GalsaNia.Quatatia.Modules.News;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
@@ -59,18 +60,30 @@ namespace Quatatia.Tests.Jobs
             _game.RunUntil(() => instances.Current != instances.Main && friends.Visits.GetVisitingFriend().ActiveMinigame != null);
             var visit = friends.Visits.GetVisitingFriend();
 
-            // the player plays the friend's minigame: taps the crows or animals, gives the children their balloons
+            // the player plays the friend's minigame: taps the crows, drags the net over the animals, a balloon onto
+            // each child
+            // (tapping away the popups of the start that come up meanwhile)
+            PopupManager popups = UnityEngine.Object.FindObjectOfType<PopupManager>();
             _game.RunUntil(() =>
             {
+                INotification popup = popups.GetActiveNotification();
+                if (popup != null && !(popup is MinigameFinishedNotification))
+                {
+                    popup.Close();
+                }
                 foreach (GameEntity target in instances.Current.EntityManager.GetEntities()
                     .Where(e => e.GetModules<IEntityClickedModule>().Any(m => m.GetType().Namespace.Contains("Minigames"))).ToArray())
                 {
                     target.GetModule<EntityInteractionModule>().Interact(InteractionType.Click);
                 }
+                foreach (AnimalCatchModule animal in instances.Current.EntityManager.GetEntities().Select(e => e.GetModule<AnimalCatchModule>()).Where(m => m != null).ToArray())
+                {
+                    animal.HandleDragOver(UnityEngine.Object.FindObjectOfType<AnimalCatcher>());
+                }
                 foreach (VisitorBalloonModule child in instances.Current.EntityManager.GetEntities().Select(e => e.GetModule<VisitorBalloonModule>())
                     .Where(m => m != null && !m.BalloonReceived).ToArray())
                 {
-                    child.HandleDrop(null);
+                    child.HandleDrop(UnityEngine.Object.FindObjectOfType<BalloonProvider>());
                 }
                 return visit.JobDone;
             });
