@@ -73,6 +73,22 @@ namespace GameServer
             return new JObject { { "price", (long)price["price"] * hours }, { "currency", price["currency"] } };
         }
 
+        /// <summary>
+        /// When the client ran the command: its client_time (the server's clock as the client reckons it), if that
+        /// lies within the last day and not ahead of now; else now. A batch reaches the server up to 15 s later.
+        /// </summary>
+        private long CommandTime(JObject data)
+        {
+            long now = _state.Clock();
+            var time = data["client_time"];
+            if (time == null || time.Type != JTokenType.Date)
+            {
+                return now;
+            }
+            long at = new DateTimeOffset(DateTime.SpecifyKind((DateTime)time, DateTimeKind.Utc)).ToUnixTimeSeconds();
+            return at <= now + 5 && at > now - 86400 ? Math.Min(at, now) : now;
+        }
+
         private static bool Due(JToken time, long now)
         {
             return time == null || time.Type == JTokenType.Null || (long)time <= now;
@@ -87,8 +103,7 @@ namespace GameServer
             {
                 return Failed("no object " + data["instance_id"]);
             }
-            // the client's clock may run a little ahead of the server's
-            if (!Due(found["completion_time"], _state.Clock() + 5))
+            if (!Due(found["completion_time"], CommandTime(data) + 5))
             {
                 return Failed("under construction until " + found["completion_time"]);
             }
@@ -159,7 +174,7 @@ namespace GameServer
             upgrades.Add(new JObject
             {
                 { "upgrade_id", template["id"] },
-                { "completion_time", _state.Clock() + (long)template["upgrade_duration"] },
+                { "completion_time", CommandTime(data) + (long)template["upgrade_duration"] },
                 { "Finished", false }
             });
             return Paid();
@@ -172,7 +187,7 @@ namespace GameServer
             {
                 return Failed("no upgrade " + data["upgrade_id"] + " runs");
             }
-            upgrade["completion_time"] = _state.Clock();
+            upgrade["completion_time"] = CommandTime(data);
             return Paid();
         }
 
@@ -183,7 +198,7 @@ namespace GameServer
             {
                 return Failed("no upgrade " + data["upgrade_id"] + " runs");
             }
-            if (!Due(upgrade["completion_time"], _state.Clock() + 5))
+            if (!Due(upgrade["completion_time"], CommandTime(data) + 5))
             {
                 return Failed("upgrading until " + upgrade["completion_time"]);
             }

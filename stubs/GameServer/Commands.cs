@@ -319,7 +319,7 @@ namespace GameServer
             };
             if (prototype["construction_time"] != null)
             {
-                created["completion_time"] = _state.Clock() + (long)prototype["construction_time"];
+                created["completion_time"] = CommandTime(data) + (long)prototype["construction_time"];
             }
             if ((string)prototype["building_type"] == "ticket_office")
             {
