@@ -390,11 +390,10 @@ public static class Program
         return type.DeclaringType == null ? type.Name : Key(type.DeclaringType) + "." + type.Name;
     }
 
-    /// <summary>A script's own UI object sits in a blank container of its own (as a label or a button sits in its
-    /// panel), under the script's object.</summary>
-    private static GameObject OwnObject(GameObject ui, GameObject container, Component script)
+    /// <summary>A script's own UI object sits in a blank container of its own, as a label or a button sits in its
+    /// panel (the script's own children are left as they are: a navigator's are its windows).</summary>
+    private static GameObject OwnObject(GameObject ui, GameObject container)
     {
-        container.transform.SetParent(script.transform, false);
         ui.transform.SetParent(container.transform, false);
         return ui;
     }
@@ -485,7 +484,7 @@ public static class Program
             bootstrap.GetType().GetField("TouchInput").SetValue(bootstrap, events.GetComponent<UnityEngine.EventSystems.TouchInputModule>());
             bootstrap.GetType().GetField("MouseInput").SetValue(bootstrap, events.GetComponent<UnityEngine.EventSystems.StandaloneInputModule>());
             // the serialized fields the scene sets: each UI object a script names is the scene's object of that
-            // name (the canvases and overlays scripts share) or else its own object of that name, in a container under it, with that
+            // name (the canvases and overlays scripts share) or else its own object of that name, in a container, with that
             // component; an overlay image has its own canvas; the scripts on those objects get theirs in turn
             System.Collections.Generic.HashSet<Component> set = new System.Collections.Generic.HashSet<Component>();
             Component[] unset;
@@ -507,7 +506,7 @@ public static class Program
                             return ((Component)GameObject.FindObjectOfType(field.FieldType)).gameObject;
                         }
                         GameObject ui = Resources.Load<GameObject>(script.GetType().Name + "." + field.Name)
-                            ?? (Scene.Any(o => o[0].Split('/').Last() == field.Name) ? GameObject.Find(field.Name) : OwnObject(create(field.Name), create(field.Name + "Base"), script));
+                            ?? (Scene.Any(o => o[0].Split('/').Last() == field.Name) ? GameObject.Find(field.Name) : OwnObject(create(field.Name), create(field.Name + "Base")));
                         if (field.FieldType == typeof(UnityEngine.UI.Image))
                         {
                             ui.AddComponent<Canvas>();
