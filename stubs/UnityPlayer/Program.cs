@@ -63,12 +63,15 @@ public static class Program
         new[] { "ParkInput", "ParkInputComponent" },
         new[] { "ContextMenus", "ContextMenuManager" },
         new[] { "PlacementButtons", "PlacementButtonProvider" },
+        // the placement's buy limit display, in the box the provider shows or hides
+        new[] { "LimitDisplayBase" },
+        new[] { "LimitDisplayBase/LimitDisplay" },
         new[] { "GroundRender", "GroundRenderComponent" },
         new[] { "CellOverlayRender", "CellOverlayRenderComponent" },
         new[] { "EntityHighlightRender", "EntityHighlightRenderComponent" },
         new[] { "Hints", "HintsRenderer" },
         new[] { "RemoveGrounds", "RemoveGroundsUI" },
-        new[] { "Effects", "UnityEngine.RectTransform", "EffectManager" },
+        new[] { "Effects", "EffectManager" },
         // the scene's other scripts
         new[] { "DialogueUI", "DialogueUI" },
         new[] { "MinigameUI", "MinigameUI" },
@@ -390,14 +393,6 @@ public static class Program
         return type.DeclaringType == null ? type.Name : Key(type.DeclaringType) + "." + type.Name;
     }
 
-    /// <summary>A script's own UI object sits in a blank container of its own, as a label or a button sits in its
-    /// panel (the script's own children are left as they are: a navigator's are its windows).</summary>
-    private static GameObject OwnObject(GameObject ui, GameObject container)
-    {
-        ui.transform.SetParent(container.transform, false);
-        return ui;
-    }
-
     /// <summary>Creates the scene's objects and wakes them (Awake, OnEnable), as Unity does when it loads the scene.</summary>
     public static bool LoadScene()
     {
@@ -484,7 +479,7 @@ public static class Program
             bootstrap.GetType().GetField("TouchInput").SetValue(bootstrap, events.GetComponent<UnityEngine.EventSystems.TouchInputModule>());
             bootstrap.GetType().GetField("MouseInput").SetValue(bootstrap, events.GetComponent<UnityEngine.EventSystems.StandaloneInputModule>());
             // the serialized fields the scene sets: each UI object a script names is the scene's object of that
-            // name (the canvases and overlays scripts share) or else its own object of that name, in a container, with that
+            // name (the canvases and overlays scripts share) or else its own object of that name, with that
             // component; an overlay image has its own canvas; the scripts on those objects get theirs in turn
             System.Collections.Generic.HashSet<Component> set = new System.Collections.Generic.HashSet<Component>();
             Component[] unset;
@@ -506,7 +501,7 @@ public static class Program
                             return ((Component)GameObject.FindObjectOfType(field.FieldType)).gameObject;
                         }
                         GameObject ui = Resources.Load<GameObject>(script.GetType().Name + "." + field.Name)
-                            ?? (Scene.Any(o => o[0].Split('/').Last() == field.Name) ? GameObject.Find(field.Name) : OwnObject(create(field.Name), create(field.Name + "Base")));
+                            ?? (Scene.Any(o => o[0].Split('/').Last() == field.Name) ? GameObject.Find(field.Name) : create(field.Name));
                         if (field.FieldType == typeof(UnityEngine.UI.Image))
                         {
                             ui.AddComponent<Canvas>();
