@@ -156,8 +156,6 @@ public static class Program
         new[] { "TextProFontManager.Fonts.SecondaryFont", "TMPro.TMP_FontAsset" },
         // the point of a park area to buy, over its middle (ExtensionPointSpawner makes one for each area not unlocked)
         new[] { "ExtensionPointSpawner.ExtensionPointPrefab", "ExtensionPoint" },
-        // the cutscenes the triggers start (CutsceneComponent loads them by name)
-        new[] { "Prefabs/Cutscenes/park_tour", "CinemaDirector.Cutscene" },
     };
 
     // The folders of the prefabs the game loads by path, each named after the script it carries (a window, popup,
