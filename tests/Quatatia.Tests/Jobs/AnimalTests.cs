@@ -86,20 +86,67 @@ namespace Quatatia.Tests.Jobs
             popup.Buttons.First()._onClick(null);
         }
 
-        /// <summary>Drags a product of the shop onto a cell and taps the placement's confirm button: placed or not.</summary>
-        private bool Place(string productId, int x, int y)
+        [Fact]
+        public void AnimalsAreTendedGrownAndFreed()
         {
-            var shop = _game.Service<IShopManager>();
-            var input = _game.Service<IInputManager>();
-            var mode = shop.GetConstructionControle(shop.GetItem(productId)).CreateConstructionInputMode(_game.Service<IMessageBus>(), Cell.GetCell(x, y));
-            input.StartInputMode(mode);
-            bool placed = false;
-            mode.ConfirmPlacement(confirmed =>
-            {
-                placed = confirmed;
-                input.StopInputMode(confirmed ? InputModeStop.Confirm : InputModeStop.Cancel);
-            });
-            return placed;
+            var state = _game.Server.State;
+            var level = _game.Service<IUserLevelProvider>();
+            var grass = Enclosure("enclosure_grass");
+            var savanna = Enclosure("enclosure_savanna");
+            var lions = Animals(savanna);
+
+            // the lions need care, food and play: the enclosure shows one need's pin at a time (care first), the
+            // player taps it and cleans (CleanEnclosureInputMode), feeds a bucket of normal food (FeedingInputMode)
+            // and plays (PlayingInputMode)
+            var enclosure = savanna.GetModule<EnclosureDataProvider>();
+            Func<NeedType, Pin> pin = need => UnityEngine.Object.FindObjectsOfType<Pin>()
+                .FirstOrDefault(p => p.Config.PinProvider == savanna.GetModule<PinModule>() && p.Config.IconName == VOAnimalNeed.GetIcon(need));
+            long xp = (long)state.User["current_xp"];
+            _game.RunUntil(() => pin(NeedType.Care) != null);
+            pin(NeedType.Care).OnClick();
+            new CleanEnclosureCommand(enclosure).Execute();
+            _game.RunUntil(() => pin(NeedType.Food) != null);
+            pin(NeedType.Food).OnClick();
+            var food = lions[0].Template.Needs.First(n => n.NeedType == NeedType.Food);
+            Assert.True(_game.Service<IPaymentManager>().ExecuteRequest(new FeedEnclosureRequest(new VOPrice((uint)(food.BasePrice * lions.Length), Currency.Default), enclosure, FoodType.Normal)));
+            _game.RunUntil(() => pin(NeedType.Play) != null);
+            pin(NeedType.Play).OnClick();
+            new PlayWithAnimalsCommand(enclosure).Execute();
+            Assert.False(lions.Any(l => l.Data.AnyNeedActive()));
+            // a need accelerated for premium (the feeding widget's fast forward button, the popup's "yes")
+            var accelerate = new AccelerateFeedingRequest(savanna.GetModule<EnclosureNeedFoodModule>());
+            accelerate.ShowConfirmationPopup("", "", n => _game.Service<IPaymentManager>().ExecuteRequest(accelerate));
+            Confirm();
+            // on the server too, with the XP of each need for each lion (normal food twice, premium three times)
+            var times = state.Park["enclosures"][0];
+            _game.RunUntil(() => accelerate.Response != null && new[] { "food_time", "care_time", "play_time" }.All(t => (long)times[t] > state.Clock() + 3000), 20);
+            Assert.Equal(PaymentResultIdent.Success, accelerate.Response.Result);
+            Assert.True((long)state.User["current_xp"] >= xp + 2 * (3 + 4 * 2 + 3 + 4 * 3));
+
+            // the young rabbit grows up (a popup shows it), the popup's button collects its reward; its gender is changed
+            var young = Animals(grass).First(a => a.Id == "5f1a00000000000000000505");
+            _game.RunUntil(() => !young.Owner.GetModule<AnimalGrowthModule>().IsBaby, 40);
+            new CollectAnimalGrownRewardCommand(young).Execute();
+            Gender gender = young.Data.Gender;
+            Tap(young.Owner, icon => icon.EndsWith("_small"));
+            Assert.NotEqual(gender, young.Data.Gender);
+            _game.RunUntil(() => ServerAnimal(young.Id)["adult_time"] == null && (bool)ServerAnimal(young.Id)["adult_reward_granted"]
+                && (string)ServerAnimal(young.Id)["Gender"] == young.Data.Gender.ToString(), 20);
+
+            // the grown rabbit is freed: its context menu's button, the popup's "free" (the animal to the warehouse),
+            // then "yes"
+            _popups.Clear();
+            var removed = new List<GameEntityRemovedMessage>();
+            _game.Service<IMessageBus>().Subscribe<GameEntityRemovedMessage>(m => removed.Add(m));
+            Tap(young.Owner, icon => icon == "icon_free_animal");
+            Assert.Equal(typeof(SellAnimalFromContextMenuNotification), _popups.Single().PopupType);
+            young.CommitEntityRemoval();
+            var product = removed.Single().UserProduct;
+            new FreeAnimalCommand(product.ProductTemplate.GetExtensionData<ProductShopInfo>(), product.ProductTemplate.GetExtensionData<IConstructionPlan>(), 1, product).Execute();
+            Assert.DoesNotContain(young, Animals(grass));
+            Assert.Equal(0, _game.Service<IProductManager>().GetWarehouse().GetProductCount(product.ProductId));
+            _game.RunUntil(() => ServerAnimal(young.Id) == null
+                && _game.Server.State.User["Warehouse"].All(p => (string)p["product_id"] != "product_rabbit" || (int)p["count"] == 0), 20);
         }
 
         [Fact]
