@@ -68,7 +68,7 @@ public static class Program
         new[] { "EntityHighlightRender", "EntityHighlightRenderComponent" },
         new[] { "Hints", "HintsRenderer" },
         new[] { "RemoveGrounds", "RemoveGroundsUI" },
-        new[] { "Effects", "EffectManager" },
+        new[] { "Effects", "UnityEngine.RectTransform", "EffectManager" },
         // the scene's other scripts
         new[] { "DialogueUI", "DialogueUI" },
         new[] { "MinigameUI", "MinigameUI" },

@@ -14,7 +14,6 @@ using GalsaNia.Quatatia.Modules.Animals.Needs.Care;
 using GalsaNia.Quatatia.Modules.Animals.Needs.Food;
 using GalsaNia.Quatatia.Modules.Animals.Needs.Play;
 using GalsaNia.Quatatia.Modules.Animals.Park;
-using GalsaNia.Quatatia.Modules.Animals.Scripts;
 using GalsaNia.Quatatia.Modules.Breeding;
 using GalsaNia.Quatatia.Modules.Breeding.Scripts;
 using GalsaNia.Quatatia.Modules.Construction;
@@ -29,7 +28,6 @@ using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.EntityModules;
 using GalsaNia.Quatatia.Park.Messages;
 using GalsaNia.Quatatia.Payment;
-using GalsaNia.Quatatia.User.Level;
 using Newtonsoft.Json.Linq;
 using Quatatia.Tests.Start;
 using Xunit;
@@ -86,14 +84,35 @@ namespace Quatatia.Tests.Jobs
             popup.Buttons.First()._onClick(null);
         }
 
+        /// <summary>Drags a product of the shop onto a cell and taps the placement's confirm button: placed or not.</summary>
+        private bool Place(string productId, int x, int y)
+        {
+            var shop = _game.Service<IShopManager>();
+            var input = _game.Service<IInputManager>();
+            var mode = shop.GetConstructionControle(shop.GetItem(productId)).CreateConstructionInputMode(_game.Service<IMessageBus>(), Cell.GetCell(x, y));
+            input.StartInputMode(mode);
+            bool placed = false;
+            mode.ConfirmPlacement(confirmed =>
+            {
+                placed = confirmed;
+                input.StopInputMode(confirmed ? InputModeStop.Confirm : InputModeStop.Cancel);
+            });
+            return placed;
+        }
+
         [Fact]
-        public void AnimalsAreTendedGrownAndFreed()
+        public void AnimalsAreBoughtTendedGrownAndFreed()
         {
             var state = _game.Server.State;
-            var level = _game.Service<IUserLevelProvider>();
             var grass = Enclosure("enclosure_grass");
             var savanna = Enclosure("enclosure_savanna");
             var lions = Animals(savanna);
+
+            // a rabbit bought from the shop into the grass enclosure
+            var before = Animals(grass);
+            Assert.True(Place("product_rabbit", 42, 23));
+            var bought = Animals(grass).Except(before).Single();
+            _game.RunUntil(() => ServerAnimal(bought.Id) != null);
 
             // the lions need care, food and play: the enclosure shows one need's pin at a time (care first), the
             // player taps it and cleans (CleanEnclosureInputMode), feeds a bucket of normal food (FeedingInputMode)
@@ -188,6 +207,21 @@ namespace Quatatia.Tests.Jobs
             var serverSlot = state.User["breeding_slots"].First(s => (string)s["_id"] == slot.Id);
             Assert.Equal(JTokenType.Null, serverSlot["current_breeding"].Type);
             Assert.Equal(2, state.User["breeding_slots"].Count());
+        }
+
+        [Fact]
+        public void ALionIsNotPlacedIntoAFullOrAWrongEnclosure()
+        {
+            var state = _game.Server.State;
+            int lions = Animals(Enclosure("enclosure_savanna")).Length;
+
+            Assert.False(Place("product_lion", 34, 22));
+            Assert.False(Place("product_lion", 42, 23));
+
+            Assert.Equal(lions, Animals(Enclosure("enclosure_savanna")).Length);
+            Assert.DoesNotContain(Animals(Enclosure("enclosure_grass")), a => a.Template.Id == "lion");
+            _game.RunFor(1);
+            Assert.Equal(lions, state.Park["animals"].Count(a => (string)a["animal_id"] == "lion"));
         }
     }
 }
