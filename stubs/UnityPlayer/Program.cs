@@ -69,7 +69,7 @@ public static class Program
         new[] { "EntityHighlightRender", "EntityHighlightRenderComponent" },
         new[] { "Hints", "HintsRenderer" },
         new[] { "RemoveGrounds", "RemoveGroundsUI" },
-        new[] { "Effects", "UnityEngine.RectTransform", "EffectManager" },
+        new[] { "Effects", "EffectManager" },
         // the scene's other scripts
         new[] { "DialogueUI", "DialogueUI" },
         new[] { "MinigameUI", "MinigameUI" },
