@@ -112,7 +112,6 @@ namespace Quatatia.Tests.Jobs
             var before = Animals(grass);
             Assert.True(Place("product_rabbit", 42, 23));
             var bought = Animals(grass).Except(before).Single();
-            _game.RunUntil(() => ServerAnimal(bought.Id) != null);
 
             // the lions need care, food and play: the enclosure shows one need's pin at a time (care first), the
             // player taps it and cleans (CleanEnclosureInputMode), feeds a bucket of normal food (FeedingInputMode)
@@ -136,11 +135,6 @@ namespace Quatatia.Tests.Jobs
             var accelerate = new AccelerateFeedingRequest(savanna.GetModule<EnclosureNeedFoodModule>());
             accelerate.ShowConfirmationPopup("", "", n => _game.Service<IPaymentManager>().ExecuteRequest(accelerate));
             Confirm();
-            // on the server too, with the XP of each need for each lion (normal food twice, premium three times)
-            var times = state.Park["enclosures"][0];
-            _game.RunUntil(() => accelerate.Response != null && new[] { "food_time", "care_time", "play_time" }.All(t => (long)times[t] > state.Clock() + 3000), 20);
-            Assert.Equal(PaymentResultIdent.Success, accelerate.Response.Result);
-            Assert.True((long)state.User["current_xp"] >= xp + 2 * (3 + 4 * 2 + 3 + 4 * 3));
 
             // the young rabbit grows up (a popup shows it), the popup's button collects its reward; its gender is changed
             var young = Animals(grass).First(a => a.Id == "5f1a00000000000000000505");
@@ -149,8 +143,9 @@ namespace Quatatia.Tests.Jobs
             Gender gender = young.Data.Gender;
             Tap(young.Owner, icon => icon.EndsWith("_small"));
             Assert.NotEqual(gender, young.Data.Gender);
-            _game.RunUntil(() => ServerAnimal(young.Id)["adult_time"] == null && (bool)ServerAnimal(young.Id)["adult_reward_granted"]
-                && (string)ServerAnimal(young.Id)["Gender"] == young.Data.Gender.ToString(), 20);
+            Func<bool> grownOnServer = () => ServerAnimal(young.Id)["adult_time"] == null && (bool)ServerAnimal(young.Id)["adult_reward_granted"]
+                && (string)ServerAnimal(young.Id)["Gender"] == young.Data.Gender.ToString();
+            _game.RunUntil(grownOnServer, 20);
 
             // the grown rabbit is freed: its context menu's button, the popup's "free" (the animal to the warehouse),
             // then "yes"
@@ -164,8 +159,15 @@ namespace Quatatia.Tests.Jobs
             new FreeAnimalCommand(product.ProductTemplate.GetExtensionData<ProductShopInfo>(), product.ProductTemplate.GetExtensionData<IConstructionPlan>(), 1, product).Execute();
             Assert.DoesNotContain(young, Animals(grass));
             Assert.Equal(0, _game.Service<IProductManager>().GetWarehouse().GetProductCount(product.ProductId));
-            _game.RunUntil(() => ServerAnimal(young.Id) == null
-                && _game.Server.State.User["Warehouse"].All(p => (string)p["product_id"] != "product_rabbit" || (int)p["count"] == 0), 20);
+
+            // on the server: the bought rabbit, the lions' needs met (with the XP of each need for each lion: normal
+            // food twice, premium three times) and paid for, the freed rabbit gone
+            var times = state.Park["enclosures"][0];
+            _game.RunUntil(() => ServerAnimal(bought.Id) != null && ServerAnimal(young.Id) == null && accelerate.Response != null
+                && new[] { "food_time", "care_time", "play_time" }.All(t => (long)times[t] > state.Clock() + 3000)
+                && state.User["Warehouse"].All(p => (string)p["product_id"] != "product_rabbit" || (int)p["count"] == 0), 20);
+            Assert.Equal(PaymentResultIdent.Success, accelerate.Response.Result);
+            Assert.True((long)state.User["current_xp"] >= xp + 2 * (3 + 4 * 2 + 3 + 4 * 3));
         }
 
         [Fact]
