@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using GalsaNia.Core.Messages;
-using GalsaNia.Quatatia;
 using GalsaNia.Quatatia.Modules.Error;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
