@@ -28,9 +28,10 @@ namespace GameServer
             _handlers["employeeWaterPlant"] = d => EmployeeWork(d, WaterPlant(d), WaterXp(d));
             _handlers["employeeCollectWaste"] = d => EmployeeWork(d, CollectWaste(d), (int)_state.Constant("xp_per_collected_waste"));
             _handlers["employeeCollectWasteBin"] = d => EmployeeWork(d, EmptyWasteBin(d, false), 0);
-            _handlers["employeeSatisfyAnimalNeed"] = d => EmployeeWork(d, SatisfyAnimalNeed(d), 0);
+            _handlers["employeeSatisfyAnimalNeed"] = d => EmployeeWork(d, SatisfyAnimalNeed(d), NeedXp(d));
             _handlers["grantEmployeeXP"] = GrantEmployeeXp;
             _handlers["waterPlant"] = WaterPlant;
+            _handlers["collectWaste"] = CollectWasteByPlayer;
             _handlers["dropWaste"] = DropWaste;
             _handlers["addWasteToBin"] = AddWasteToBin;
             _handlers["collectWasteBin"] = d => EmptyWasteBin(d, true);
@@ -295,6 +296,17 @@ namespace GameServer
             return Done();
         }
 
+        /// <summary>The player picks up a piece of waste: xp_per_collected_waste.</summary>
+        private JObject CollectWasteByPlayer(JObject data)
+        {
+            var result = CollectWaste(data);
+            if ((bool)result["success"])
+            {
+                _state.User["current_xp"] = (long)_state.User["current_xp"] + (long)_state.Constant("xp_per_collected_waste");
+            }
+            return result;
+        }
+
         /// <summary>Visitors dropped waste on the paths (pieces with the ids the client gave them).</summary>
         private JObject DropWaste(JObject data)
         {
@@ -338,11 +350,14 @@ namespace GameServer
             {
                 return Failed("no waste bin " + data["instance_id"]);
             }
-            int pieces = (int?)bin["current_waste"] ?? 0;
             bin["current_waste"] = 0;
             if (byPlayer)
             {
-                _state.User["current_xp"] = (long)_state.User["current_xp"] + pieces * (long)_state.Constant("xp_per_collected_waste");
+                // the bin also holds the waste the client's simulation of an absence put in: its xp as the client
+                // grants it, up to a full bin's
+                int cap = (int)Prototype(Kinds["Building"], (string)bin["building_id"])["waste_cap"];
+                long xp = Math.Min((long?)data["granted_xp"] ?? 0, cap * (long)_state.Constant("xp_per_collected_waste"));
+                _state.User["current_xp"] = (long)_state.User["current_xp"] + xp;
             }
             return Done();
         }
@@ -379,17 +394,38 @@ namespace GameServer
             return PurchaseDone(data);
         }
 
-        /// <summary>A zookeeper fed, cleaned or played with the animals of its enclosure.</summary>
+        /// <summary>The need (need_type "food", "care" or "play") of the animals of an enclosure, and how many they are.</summary>
+        private JObject EnclosureNeed(JObject data, out JObject enclosure, out int animals)
+        {
+            string need = (string)data["need_type"] ?? string.Empty;
+            enclosure = Find(Kinds["Enclosure"], data);
+            var contained = enclosure == null ? new List<JObject>() : AnimalsIn((string)enclosure["_id"]).ToList();
+            animals = contained.Count;
+            return need.Length == 0 ? null : Need(AnimalTemplate(contained.FirstOrDefault()), char.ToUpperInvariant(need[0]) + need.Substring(1));
+        }
+
+        private int NeedXp(JObject data)
+        {
+            JObject enclosure;
+            int animals;
+            var need = EnclosureNeed(data, out enclosure, out animals);
+            return need == null ? 0 : animals * (int)need["xp"];
+        }
+
+        /// <summary>
+        /// A zookeeper fed, cleaned or played with the animals of its enclosure: the need comes again after its
+        /// duration (the need's XP goes to the zookeeper's work log, for the player to collect).
+        /// </summary>
         private JObject SatisfyAnimalNeed(JObject data)
         {
-            string need = (string)data["need_type"];
-            var times = new Dictionary<string, string> { { "food", "food_time" }, { "care", "care_time" }, { "play", "play_time" } };
-            var enclosure = Find(Kinds["Enclosure"], data);
-            if (enclosure == null || need == null || !times.ContainsKey(need))
+            JObject enclosure;
+            int animals;
+            var need = EnclosureNeed(data, out enclosure, out animals);
+            if (need == null)
             {
-                return Failed("no need " + need + " of enclosure " + data["instance_id"]);
+                return Failed("no need " + data["need_type"] + " of enclosure " + data["instance_id"]);
             }
-            enclosure[times[need]] = _state.Clock();
+            enclosure[((string)data["need_type"]).ToLowerInvariant() + "_time"] = _state.Clock() + (long)need["Duration"];
             return Done();
         }
     }

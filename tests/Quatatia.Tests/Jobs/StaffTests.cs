@@ -4,16 +4,20 @@ using System.Linq;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia.Input.ContextMenu;
+using GalsaNia.Quatatia.Modules.Animals.Park;
 using GalsaNia.Quatatia.Modules.Decoration;
 using GalsaNia.Quatatia.Modules.Employees;
 using GalsaNia.Quatatia.Modules.Employees.Commands;
 using GalsaNia.Quatatia.Modules.Employees.Messages;
+using GalsaNia.Quatatia.Modules.Enclosures;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
+using GalsaNia.Quatatia.Modules.Pins;
 using GalsaNia.Quatatia.Modules.Waste.Entities;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.Buildings.Stores;
 using GalsaNia.Quatatia.Park.EntityModules;
 using GalsaNia.Quatatia.Payment;
+using GalsaNia.Quatatia.User.Level;
 using Newtonsoft.Json.Linq;
 using Quatatia.Tests.Start;
 using Xunit;
@@ -80,6 +84,19 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal((string)hired.Id, (string)ServerSlot(slot.Id)["employee_team_id"]);
             Assert.Equal(serverMoney - 420, _game.Server.State.Balance("default"));
 
+            // the zookeeper is assigned to the lions' enclosure (its context menu button) and sees to their needs
+            var lions = _game.Park.EntityManager.GetEntitiesOfType(GameEntityTypeZoo.ENCLOSURES).Single(e => e.GetModule<EnclosureDataProvider>().Data.TemplateId == "enclosure_savanna");
+            var zookeeper = hired.Employees.Single();
+            Func<JToken> serverZookeeper = () => ServerTeam(hired.Id)["employees"][0];
+            Func<JObject> serverLions = () => _game.Server.State.Park["enclosures"].OfType<JObject>().Single(e => (string)e["_id"] == lions.GetModule<EnclosureDataProvider>().Data.Id);
+            TapContextMenuButton(lions, "tierpflegerin_zuweisen");
+            Assert.Equal(lions.GetModule<EnclosureDataProvider>().Data.Id, zookeeper.EnclosureId);
+            var animals = _game.Park.EntityManager.GetEntities().Where(e => e.HasModule<AnimalDataProvider>() && (string)e.GetModule<AnimalDataProvider>().Data.animal_id == "lion").ToArray();
+            _game.RunUntil(() => animals.All(a => !a.GetModule<AnimalDataProvider>().Data.ActiveNeeds.Values.Any(n => n))
+                && (string)serverZookeeper()["enclosure_id"] == (string)zookeeper.EnclosureId
+                && new[] { "food_time", "care_time", "play_time" }.All(t => (long)serverLions()[t] > _game.Server.State.Clock() + 600));
+            Assert.True(zookeeper.WorkLog.Sum(w => w.XPCollected) > 0);
+
             // the locked slot (EmployeeSlotViewModel.OnClick), confirmed
             var locked = building.Data.EmployeeSlots.Single(s => !s.Unlocked);
             int premium = _game.Server.State.Balance("premium");
@@ -97,6 +114,9 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal(premium - 12, _game.Server.State.Balance("premium"));
             Assert.Equal(serverMoney - 840, _game.Server.State.Balance("default"));
 
+            // the zookeeper leaves the lions (their context menu button) and is fired (the slot's button)
+            TapContextMenuButton(lions, "icon_dismiss_zookeeper");
+            Assert.Null(zookeeper.EnclosureId);
             var fire = new FireEmployeeCommand(hired);
             fire.ShowConfirmationPopup("fire_employee_title", "fire_employee_text", _ => fire.Execute());
             TapPopupButton();
@@ -135,24 +155,40 @@ namespace Quatatia.Tests.Jobs
             var plant = park.GetEntitiesOfType(GameEntityTypeZoo.DECORATIONS).Select(e => e.GetModule<DecorationDataProvider>()).Single(d => d.Data.TemplateId == "flower_bed");
             var store = park.GetEntities().Select(e => e.GetModule<StoreModule>()).Single(s => s != null);
             var bin = park.GetEntities().Select(e => e.GetModule<WasteBinModule>()).Single(b => b != null);
-            Func<JObject, bool> pathWasteLies = w => (string)w["_id"] == "5f1a00000000000000000901";
 
             // while the player was away visitors bought drinks and filled the bin; the flower bed needs water soon
             Assert.True(store.StoreData.Money > 0);
             Assert.Equal(bin.WasteCap, bin.CurrentWaste);
             Assert.True(plant.Data.WaterTime.GetRemainingSeconds() < 60);
 
-            // the player takes the store's money (its context menu button)
-            int money = state.Balance("default");
+            // the player empties the bin and takes the store's money (their context menu buttons) and picks up a
+            // piece of waste (its pin); the XP and the coins are credited once their effects have flown
+            var level = _game.Service<IUserLevelProvider>().Level;
+            var balance = _game.Service<IBalanceProvider>();
+            long xp = level.Xp;
+            long serverXp = (long)state.User["current_xp"];
+            uint coins = balance.GetBalance(Currency.Default);
+            int serverCoins = state.Balance("default");
             int earned = (int)store.StoreData.Money;
+            TapContextMenuButton(bin.Owner, "icon_mood_reason_waste");
             TapContextMenuButton(store.Owner, "icon_currency_default");
+            Pin pin = null;
+            _game.RunUntil(() => (pin = UnityEngine.Object.FindObjectsOfType<Pin>().FirstOrDefault(p => p.Config != null && p.Config.PinBaseType == PinBaseType.WastePin
+                && ((PinModule)p.Config.PinProvider).Owner.HasModule<WasteDataProvider>())) != null);
+            var waste = ((PinModule)pin.Config.PinProvider).Owner;
+            string wasteId = waste.GetModule<WasteDataProvider>().Data.Id;
+            pin.OnClick();
+            Assert.Equal(0, bin.CurrentWaste);
             Assert.Equal(0, (int)store.StoreData.Money);
-            _game.RunUntil(() => state.Balance("default") >= money + earned);
+            Assert.True(waste.Disposed || !park.GetEntities().Contains(waste));
+            _game.RunUntil(() => level.Xp >= xp + 4 && balance.GetBalance(Currency.Default) >= coins + earned);
+            _game.RunUntil(() => (long)state.User["current_xp"] >= serverXp + 4 && state.Balance("default") >= serverCoins + earned
+                && !state.Park["waste"].Any(w => (string)w["_id"] == wasteId));
 
-            // the gardener waters the flower bed once it is due, the garbageman takes the waste off the path
+            // the gardener waters the flower bed once it is due, the garbageman takes waste off the path
             Func<long> waterTime = () => (long)state.Park["decoration"].Single(d => (string)d["decoration_id"] == "flower_bed")["water_time"];
-            _game.RunUntil(() => plant.Data.WaterTime.GetRemainingSeconds() > 60 && waterTime() > state.Clock() + 60 && !state.Park["waste"].OfType<JObject>().Any(pathWasteLies), 60);
-            Assert.DoesNotContain(park.GetEntitiesOfType(GameEntityTypeZoo.WASTE), w => (string)w.GetModule<WasteDataProvider>().Data.Id == "5f1a00000000000000000901");
+            Func<JToken> garbagemanWork = () => ServerTeam("5f1a00000000000000000802")["employees"][0]["work_log"];
+            _game.RunUntil(() => plant.Data.WaterTime.GetRemainingSeconds() > 60 && waterTime() > state.Clock() + 60 && garbagemanWork().Any(w => (int)w["amount"] > 0), 60);
         }
     }
 }
