@@ -173,8 +173,10 @@ namespace Quatatia.Tests.Jobs
             TapContextMenuButton(bin.Owner, "icon_mood_reason_waste");
             TapContextMenuButton(store.Owner, "icon_currency_default");
             Pin pin = null;
+            // (a piece the visitors dropped: the one lying on the path from the start is left to the garbageman)
             _game.RunUntil(() => (pin = UnityEngine.Object.FindObjectsOfType<Pin>().FirstOrDefault(p => p.Config != null && p.Config.PinBaseType == PinBaseType.WastePin
-                && ((PinModule)p.Config.PinProvider).Owner.HasModule<WasteDataProvider>())) != null);
+                && ((PinModule)p.Config.PinProvider).Owner.HasModule<WasteDataProvider>()
+                && (string)((PinModule)p.Config.PinProvider).Owner.GetModule<WasteDataProvider>().Data.Id != "5f1a00000000000000000901")) != null);
             var waste = ((PinModule)pin.Config.PinProvider).Owner;
             string wasteId = waste.GetModule<WasteDataProvider>().Data.Id;
             pin.OnClick();
@@ -189,6 +191,16 @@ namespace Quatatia.Tests.Jobs
             Func<long> waterTime = () => (long)state.Park["decoration"].Single(d => (string)d["decoration_id"] == "flower_bed")["water_time"];
             Func<JToken> garbagemanWork = () => ServerTeam("5f1a00000000000000000802")["employees"][0]["work_log"];
             _game.RunUntil(() => plant.Data.WaterTime.GetRemainingSeconds() > 60 && waterTime() > state.Clock() + 60 && garbagemanWork().Any(w => (int)w["amount"] > 0), 60);
+
+            // the gardener's XP of the watering (its pin) goes to the player once the effect has flown
+            var gardener = _game.Service<IEmployeeManager>().GetEmployees().Single(e => e.TemplateId == "employee_gardener");
+            var gardenerPins = _game.Service<IEmployeeManager>().GetEmployeeEntity(gardener.Id).GetModule<PinModule>();
+            xp = level.Xp;
+            serverXp = (long)state.User["current_xp"];
+            _game.RunUntil(() => (pin = UnityEngine.Object.FindObjectsOfType<Pin>().FirstOrDefault(p => p.Config != null && p.Config.PinProvider == gardenerPins)) != null);
+            pin.OnClick();
+            Assert.Equal(0, gardener.WorkLog.Sum(w => w.XPCollected));
+            _game.RunUntil(() => level.Xp >= xp + 10 && (long)state.User["current_xp"] >= serverXp + 10);
         }
     }
 }
