@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Messages;
+using GalsaNia.Quatatia;
 using GalsaNia.Quatatia.Input.ContextMenu;
 using GalsaNia.Quatatia.Modules.Animals.Park;
 using GalsaNia.Quatatia.Modules.Decoration;
@@ -71,6 +72,13 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal("employee_building", building.Data.building_id);
             uint money = balance.GetBalance(Currency.Default);
             int serverMoney = _game.Server.State.Balance("default");
+
+            // the staff building's button opens the employees' window (its slot list is the prefab's art; closed again)
+            TapContextMenuButton(manager.EmployeeBuildingInstance, "mitarbeiter_einstellen");
+            Navigator navigator = UnityEngine.Object.FindObjectOfType<Navigator>();
+            _game.RunUntil(() => navigator.CurrentNavigate != null && navigator.CurrentNavigate.ScreenType == typeof(EmployeesWindow));
+            ((EmployeesWindow)navigator.CurrentNavigate.WindowInstance).OnCloseClicked();
+            _game.RunUntil(() => navigator.CurrentNavigate == null || navigator.CurrentNavigate.ScreenType != typeof(EmployeesWindow));
 
             // the free slot's contract of 7 days (ChooseContractNotification's button), confirmed
             var slot = manager.GetFreeEmployeeSlot();
