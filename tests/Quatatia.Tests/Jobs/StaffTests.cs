@@ -198,7 +198,8 @@ namespace Quatatia.Tests.Jobs
             // the gardener waters the flower bed once it is due, the garbageman takes waste off the path
             Func<long> waterTime = () => (long)state.Park["decoration"].Single(d => (string)d["decoration_id"] == "flower_bed")["water_time"];
             Func<JToken> garbagemanWork = () => ServerTeam("5f1a00000000000000000802")["employees"][0]["work_log"];
-            _game.RunUntil(() => plant.Data.WaterTime.GetRemainingSeconds() > 60 && waterTime() > state.Clock() + 60 && garbagemanWork().Any(w => (int)w["amount"] > 0), 120);
+            _game.RunUntil(() => plant.Data.WaterTime.GetRemainingSeconds() > 60 && waterTime() > state.Clock() + 60, 120);
+            _game.RunUntil(() => garbagemanWork().Any(w => (int)w["amount"] > 0), 120);
 
             // the gardener's XP of the watering (its pin) goes to the player once the effect has flown
             var gardener = _game.Service<IEmployeeManager>().GetEmployees().Single(e => e.TemplateId == "employee_gardener");
