@@ -112,6 +112,8 @@ public static class Program
         new[] { "prefabs/park/employee_gardener", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle" },
         new[] { "prefabs/park/employee_garbageman", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle" },
         new[] { "prefabs/park/store_drinks", "counter@-1,0,0:StoreActionSpot" },
+        // the summer event's shell lamp (its context menu lays its overlay over the object's renderers)
+        new[] { "prefabs/park/shell_lamp" },
         // the pin of each pin type over the park, following its object (PinUIRenderManager's list of them)
         new[] { "PinUIRenderManager.Prefabs/StandardPin", "EntityInfoComponent", "pin@0,0,0:Pin" },
         new[] { "PinUIRenderManager.Prefabs/WaterPlantPin", "EntityInfoComponent", "pin@0,0,0:WaterPlantPin" },
