@@ -1,7 +1,8 @@
 // The host's part, standing in for the Unity player (not the game): it loads the game's scene (the objects
 // and scripts the scene holds, named as a scene file names them) and the prefabs the park's objects, the effects
 // and the scene's scripts are shown with, and the assets they name (engine assets, made blank here as the scene
-// is), then runs the engine stand-in's player loop
+// is), and, when the game first loads one, a blank placeholder of each prefab it loads by path (its windows,
+// popups, context menus ...), then runs the engine stand-in's player loop
 // frame after frame in real time, until Application.Quit is called or the seconds given on the command line
 // have passed. The game's log (Debug.Log*) goes to the console.
 //   dotnet run --project stubs/UnityPlayer -- [seconds]
@@ -36,6 +37,7 @@ public static class Program
         new[] { "BalanceCanvas", "UnityEngine.Canvas" },
         new[] { "ModalOverlay", "UnityEngine.UI.Image", "UnityEngine.Canvas" },
         new[] { "RootCanvasRect", "UnityEngine.RectTransform" },
+        new[] { "OverlayParent", "UnityEngine.RectTransform" },
         // the sound's sources (their objects wake before the loading screen sets its music)
         new[] { "SoundConfig", "SoundConfig" },
         new[] { "SoundConfig/DefaultAudioSource", "SimpleAudioSource" },
@@ -111,7 +113,7 @@ public static class Program
         new[] { "prefabs/park/employee_zookeeper", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle" },
         new[] { "prefabs/park/employee_gardener", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle" },
         new[] { "prefabs/park/employee_garbageman", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle" },
-        new[] { "prefabs/park/store_drinks", "counter@-1,0,0:StoreActionSpot" },
+        new[] { "prefabs/park/store_kiosk", "counter@-1,0,0:StoreActionSpot" },
         // the summer event's shell lamp (its context menu lays its overlay over the object's renderers)
         new[] { "prefabs/park/shell_lamp" },
         // the pin of each pin type over the park, following its object (PinUIRenderManager's list of them)
@@ -160,6 +162,33 @@ public static class Program
         new[] { "Prefabs/Cutscenes/park_tour", "CinemaDirector.Cutscene" },
     };
 
+    // The folders of the prefabs the game loads by path, each named after the script it carries (a window, popup,
+    // context menu, tooltip, drag icon, fading text; cutscenes are named in data), with the script a name that names
+    // none of the game's gets there. Their placeholders are made when first asked for, by one rule (MakePlaceholder).
+    // (Effects are not: the game takes them from its pool, the resource pack "prefabs_effects" of the Prefabs above,
+    // and looks one up by path only to know it is there.)
+    private static readonly string[][] Folders =
+    {
+        new[] { "Prefabs/UI/Windows/" },
+        new[] { "Prefabs/UI/Notifications/" },
+        new[] { "Prefabs/UI/ContextMenus/" },
+        new[] { "Prefabs/UI/ToolTips/", "ToolTipView" },
+        new[] { "Prefabs/UI/DragIcons/", "DragDropCursor" },
+        new[] { "Prefabs/UI/FadingText/", "FadingText" },
+        new[] { "Prefabs/Cutscenes/", "CinemaDirector.Cutscene" },
+    };
+
+    // The component types of the game, the engine and the plug-ins.
+    private static Type[] _components;
+
+    // The folders whose placeholders are stored inactive: the code shows them (SetActive) once it has handed them
+    // their data (a window's Init needs its action); the others wake as they are instantiated (a popup's Awake
+    // makes the list its buttons are added to, before it is shown).
+    private static readonly string[] StoredInactive = { "Prefabs/UI/Windows/", "Prefabs/UI/ToolTips/" };
+
+    // How deep the game's view scripts inside a placeholder get their object fields filled.
+    private const int PlaceholderDepth = 4;
+
     public static int Main(string[] args)
     {
         double seconds = args.Length > 0 ? double.Parse(args[0], System.Globalization.CultureInfo.InvariantCulture) : double.MaxValue;
@@ -207,6 +236,106 @@ public static class Program
                 animation.clip = new AnimationClip { name = field.Name };
             }
         }
+    }
+
+    /// <summary>The placeholder of a prefab path of the Folders, or null: an object named after the path with the
+    /// script its name (or else its folder) names; a UI one has a RectTransform and a CanvasGroup; a window or a
+    /// tooltip is stored inactive (StoredInactive). Its object fields are filled (FillFields);
+    /// its Animator (a popup's) has a blank controller whose close clip, played when IsOpen turns false, ends by
+    /// calling OnClosed.</summary>
+    private static GameObject MakePlaceholder(string path, Func<string, Type> named, Func<string, Type> script)
+    {
+        string[] folder = Folders.FirstOrDefault(f => path.StartsWith(f[0], StringComparison.Ordinal));
+        if (folder == null)
+        {
+            return null;
+        }
+        string name = path.Substring(folder[0].Length);
+        Type type = script(name) ?? (folder.Length > 1 ? named(folder[1]) : null);
+        GameObject root = SceneLoading.CreatePrefab(name);
+        if (path.StartsWith("Prefabs/UI/", StringComparison.Ordinal))
+        {
+            root.AddComponent<RectTransform>();
+            root.AddComponent<CanvasGroup>();
+        }
+        root.SetActive(!StoredInactive.Contains(folder[0]));
+        if (type != null)
+        {
+            FillFields(root.AddComponent(type), 1);
+        }
+        Animator animator = root.GetComponent<Animator>();
+        if (animator != null)
+        {
+            AnimationClip close = new AnimationClip { name = "Close" };
+            close.AddEvent(new AnimationEvent { functionName = "OnClosed", time = close.length });
+            animator.runtimeAnimatorController = new RuntimeAnimatorController { name = name };
+            animator.runtimeAnimatorController.AddTransition("IsOpen", false, close);
+        }
+        return root;
+    }
+
+    /// <summary>A placeholder script's fields as Unity deserializes a blank prefab's: its value fields as the scene's
+    /// (SetValueFields: lists and arrays empty, blank objects of serializable classes); each
+    /// public object field left empty is, unless the script's object (or for a game script, one above it) has its
+    /// component, a child named after the field with the field's component (of an abstract type, the nearest
+    /// concrete one; a button prefab's object has a Button; a button or toggle has its label, a Text child, as
+    /// Unity's own have); a "...Prefab" field's object is an asset of its own,
+    /// not a child. The game's scripts so placed are filled the same way, down to PlaceholderDepth.</summary>
+    private static void FillFields(Component script, int depth)
+    {
+        Assembly game = script.GetType().Assembly;
+        SetValueFields(script, script);
+        SetObjectFields(script, field =>
+        {
+            Type type = field.FieldType;
+            bool transform = typeof(Transform).IsAssignableFrom(type) || type == typeof(GameObject);
+            Component found = transform ? null : script.GetComponent(type) ?? (type.Assembly == game ? script.gameObject.GetComponentsInParent(type, true).FirstOrDefault() : null);
+            if (found != null)
+            {
+                return found.gameObject;
+            }
+            GameObject child = SceneLoading.CreatePrefab(field.Name);
+            child.AddComponent<RectTransform>();
+            if (!field.Name.EndsWith("Prefab", StringComparison.Ordinal))
+            {
+                child.transform.SetParent(script.transform, false);
+            }
+            Type component = type == typeof(GameObject) ? (field.Name.Contains("Button") ? typeof(UnityEngine.UI.Button) : null)
+                : typeof(Transform).IsAssignableFrom(type) ? null : Concrete(type);
+            Component added = component == null ? null : child.AddComponent(component);
+            if (added != null && component.Assembly == game && depth < PlaceholderDepth)
+            {
+                FillFields(added, depth + 1);
+            }
+            if (added is UnityEngine.UI.Button || added is UnityEngine.UI.Toggle)
+            {
+                GameObject label = SceneLoading.CreatePrefab("Text");
+                label.AddComponent<UnityEngine.UI.Text>();
+                label.transform.SetParent(child.transform, false);
+            }
+            return child;
+        });
+    }
+
+    /// <summary>The type itself, or for an abstract one the concrete component type nearest below it (by name
+    /// among those as near).</summary>
+    private static Type Concrete(Type type)
+    {
+        if (!type.IsAbstract)
+        {
+            return type;
+        }
+        Func<Type, int> distance = t =>
+        {
+            int steps = 0;
+            for (; t != null && t != type; t = t.BaseType)
+            {
+                steps++;
+            }
+            return t == null ? int.MaxValue : steps;
+        };
+        return _components.Where(t => !t.IsAbstract && !t.ContainsGenericParameters && type.IsAssignableFrom(t))
+            .OrderBy(distance).ThenBy(t => t.Name, StringComparer.Ordinal).FirstOrDefault();
     }
 
     /// <summary>Sets the public fields Unity deserializes whatever the scene holds, left empty: a list or array is
@@ -279,7 +408,9 @@ public static class Program
         Assembly game = Assembly.Load("Quatatia");
         Assembly[] assemblies = { game, typeof(GameObject).Assembly, Assembly.Load("Plugins"), typeof(Program).Assembly };
         Type[] all = assemblies.SelectMany(a => a.GetTypes()).Where(t => typeof(UnityEngine.Object).IsAssignableFrom(t)).ToArray();
+        _components = all.Where(t => typeof(Component).IsAssignableFrom(t)).ToArray();
         Func<string, Type> named = n => all.FirstOrDefault(t => t.FullName == n || t.Name == n);
+        Resources.Maker = path => MakePlaceholder(path, named, n => _components.FirstOrDefault(t => t.Assembly == game && t.Name == n && !t.IsAbstract));
         Type[][] scripts = Scene.Select(o => o.Skip(1).Select(named).ToArray()).ToArray();
         string missing = string.Join(", ", Scene.SelectMany(o => o.Skip(1)).Concat(Prefabs.SelectMany(o => o.Skip(1)).Select(n => n.Split(':').Last())).Where(n => named(n) == null));
         if (missing.Length > 0)
@@ -366,11 +497,12 @@ public static class Program
                 foreach (Component script in unset)
                 {
                     SetValueFields(script, script);
-                    // a component on the script's own object is that one, a script the scene lists is the scene's;
+                    // a component on the script's own object is that one (a transform a script names is another
+                    // object's, as EffectManager's OverlayParent, the effects' UI parent), a script the scene lists is the scene's;
                     // a prefab named after the field is that prefab
                     SetObjectFields(script, field =>
                     {
-                        if (field.FieldType != typeof(GameObject) && script.GetComponent(field.FieldType) != null)
+                        if (field.FieldType != typeof(GameObject) && field.FieldType != typeof(Transform) && script.GetComponent(field.FieldType) != null)
                         {
                             return script.gameObject;
                         }
