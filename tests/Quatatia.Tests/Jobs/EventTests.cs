@@ -1,0 +1,305 @@
+using System;
+using System.Linq;
+using GalsaNia.Core.Game.Entities;
+using GalsaNia.Core.Messages;
+using GalsaNia.Quatatia;
+using GalsaNia.Quatatia.Helper;
+using GalsaNia.Quatatia.Park.EntityModules;
+using GalsaNia.Quatatia.Modules.Booster;
+using GalsaNia.Quatatia.Modules.Decoration;
+using GalsaNia.Quatatia.Modules.Events;
+using GalsaNia.Quatatia.Modules.Events.Scripts;
+using GalsaNia.Quatatia.Modules.Friends;
+using GalsaNia.Quatatia.Modules.Interaction;
+using GalsaNia.Quatatia.Modules.Items.Products;
+using GalsaNia.Quatatia.Modules.LoginReward;
+using GalsaNia.Quatatia.Modules.Minigames.Balloon;
+using GalsaNia.Quatatia.Modules.Notifications;
+using GalsaNia.Quatatia.Modules.RewardCalendar;
+using GalsaNia.Quatatia.Park;
+using GalsaNia.Quatatia.Park.Messages;
+using GalsaNia.Quatatia.Payment;
+using GalsaNia.Quatatia.Payment.SpecialOffers;
+using GalsaNia.Quatatia.Services;
+using Newtonsoft.Json.Linq;
+using Quatatia.Tests.Start;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Quatatia.Tests.Jobs
+{
+    /// <summary>
+    /// Job 11, events, from the start: the first simulation begins the summer event and the cashback event (their
+    /// windows open); from the event button the event's window and its shop, shells bought with premium, a reward
+    /// bought with shells; the shell lamp charged and its shells collected; the cashback paid back as it ends.
+    /// </summary>
+    [Collection("Engine loop")]
+    public class EventTests : IClassFixture<GameStart>
+    {
+        private readonly GameStart _game;
+
+        public EventTests(GameStart game)
+        {
+            _game = game;
+        }
+
+        [Fact]
+        public void AnEventRunsItsShopItsDecorationAndItsCashback()
+        {
+            var state = _game.Server.State;
+            var balance = _game.Service<IBalanceProvider>();
+            var navigator = UnityEngine.Object.FindObjectOfType<Navigator>();
+            var summer = (DecoEvent)BeginEvents(_game).GetEventTemplate("event_summer");
+            Assert.Equal(2, _game.Server.State.User["Events"].Count());
+            Assert.NotNull(navigator.GetComponentInChildren<CashbackEventWindow>());
+            TapAwayStartPopups(_game);
+            int premium = (int)balance.GetBalance(Currency.Premium);
+
+            // the event button opens the event's window, from there its shop: shells for premium
+            EventButton.Instance.ShowEventInfo();
+            Open<DecoEventWindow>(_game, navigator).ShowCurrencyShop();
+            Open<EventShopWindow>(_game, navigator).BuyEventShopItem(summer.EventShopItems[0]);
+            TapPopup(_game);
+            Assert.Equal(10u, balance.GetBalance(Currency.Event));
+            Assert.Equal(premium - 2, (int)balance.GetBalance(Currency.Premium));
+
+            // a reward for shells
+            EventButton.Instance.ShowEventInfo();
+            Open<DecoEventWindow>(_game, navigator).RewardClicked(Card(summer.Rewards[0]));
+            Assert.Equal(5u, balance.GetBalance(Currency.Event));
+            Assert.Equal(1u, _game.Service<IEventManager>().EventShop.First(r => r.RewardId == "event_summer_coins").BuyAmount);
+
+            // the shell lamp is charged from its context menu (and the confirmation), and drops its shells later
+            GameEntity lamp = _game.Park.EntityManager.GetEntities().First(e => e.HasModule<EventDecoModule>());
+            var drop = lamp.GetModule<DecorationDataProvider>().Data;
+            TapContextMenuButton(_game, lamp, "icon_fast_forward");
+            TapPopup(_game);
+            Assert.NotNull(drop.EventCurrencyDropTime);
+            _game.RunUntil(() => drop.EventCurrencyDropTime.isPast());
+            TapContextMenuButton(_game, lamp, summer.CurrencyIcon);
+            // the shells fly to the event button, then they are the player's
+            Assert.Equal(5u, balance.GetBalance(Currency.Event));
+            _game.RunUntil(() => balance.GetBalance(Currency.Event) == 15);
+
+            // the cashback event ends (the game resumed: the next simulation comes soon) and pays back half the premium spent
+            var cashback = _game.Service<IEventManager>().GetEventTemplate("event_cashback");
+            _game.RunUntil(() => cashback.RemoveDate.isPast(), 40);
+            var bootstrap = UnityEngine.Object.FindObjectOfType<Bootstrap>();
+            bootstrap.SendMessage("OnApplicationPause", true);
+            bootstrap.SendMessage("OnApplicationPause", false);
+            Assert.Equal("Cashback-Aktion beendet", TapPopup(_game).TitleLabel.text);
+            Assert.Equal(premium - 1, (int)balance.GetBalance(Currency.Premium));
+            Assert.Equal(new[] { "event_summer" }, _game.Service<IEventManager>().CurrentEvents.Select(e => e.EventId));
+
+            // the server has done the same
+            _game.RunUntil(() => state.User["Events"].Count() == 1 && state.Balance("event") == 15);
+            Assert.Equal(premium - 1, state.Balance("premium"));
+            Assert.Equal(1, (int)state.User["event_shop"].First(r => (string)r["reward_id"] == "event_summer_coins")["buy_amount"]);
+            Assert.NotNull(state.Park["decoration"].First(d => (string)d["decoration_id"] == "shell_lamp")["event_currency_drop_time"]);
+        }
+
+        [Fact]
+        public void TooFewShellsShowTheirAlertAndBuyNothing()
+        {
+            var state = _game.Server.State;
+            var balance = _game.Service<IBalanceProvider>();
+            var navigator = UnityEngine.Object.FindObjectOfType<Navigator>();
+            var summer = (DecoEvent)BeginEvents(_game).GetEventTemplate("event_summer");
+            TapAwayStartPopups(_game);
+            uint shells = balance.GetBalance(Currency.Event);
+            int serverShells = state.Balance("event");
+
+            // the lion statue costs 40 shells
+            EventButton.Instance.ShowEventInfo();
+            Open<DecoEventWindow>(_game, navigator).RewardClicked(Card(summer.Rewards[1]));
+            var alert = TapPopup(_game);
+
+            Assert.Equal(Loca.Get("purchase_error_balance_event_title"), alert.TitleLabel.text);
+            _game.RunFor(1);
+            Assert.Equal(shells, balance.GetBalance(Currency.Event));
+            Assert.Equal(serverShells, state.Balance("event"));
+            Assert.Equal(0, (int)state.User["event_shop"].First(r => (string)r["reward_id"] == "event_summer_statue")["buy_amount"]);
+            Assert.Null(_game.Service<IProductManager>().GetWarehouse().GetProduct("statue_lion"));
+        }
+
+        /// <summary>The first simulation has begun the summer event, here and on the server.</summary>
+        private static IEventManager BeginEvents(GameStart game)
+        {
+            var events = game.Service<IEventManager>();
+            game.RunUntil(() => events.CurrentEvents != null && events.GetUserEvent("event_summer") != null
+                && game.Server.State.User["Events"].Any(e => (string)e["event_id"] == "event_summer"));
+            return events;
+        }
+
+        internal static T Open<T>(GameStart game, Navigator navigator) where T : MonoBehaviour
+        {
+            game.RunUntil(() => navigator.CurrentNavigate != null && navigator.CurrentNavigate.ScreenType == typeof(T) && navigator.GetComponentInChildren<T>() != null);
+            return navigator.GetComponentInChildren<T>();
+        }
+
+        /// <summary>A reward's card in the event's window.</summary>
+        private static EventRewardViewModel Card(VOEventRewardTemplate reward)
+        {
+            var card = new GameObject("reward").AddComponent<EventRewardViewModel>();
+            card.Reward = reward;
+            return card;
+        }
+
+        /// <summary>The popups the start shows (the reward calendar, the login reward) are tapped away, once.</summary>
+        private static void TapAwayStartPopups(GameStart game)
+        {
+            if (game.Server.State.User["login_reward"]["ids"].Type != JTokenType.Null)
+            {
+                WaitForPopup<LoginRewardNotification>(game).Close();
+                game.RunUntil(() => game.Server.State.User["login_reward"]["ids"].Type == JTokenType.Null);
+            }
+        }
+
+        /// <summary>Waits for the popup of the type given, tapping away those shown before it, and gives it.</summary>
+        internal static T WaitForPopup<T>(GameStart game) where T : class, INotification
+        {
+            var popups = UnityEngine.Object.FindObjectOfType<PopupManager>();
+            game.RunUntil(() =>
+            {
+                INotification active = popups.GetActiveNotification();
+                if (active != null && !(active is T))
+                {
+                    active.Close();
+                }
+                return active is T;
+            });
+            return (T)popups.GetActiveNotification();
+        }
+
+        /// <summary>Taps the popup that shows (its first button) and gives it.</summary>
+        internal static StandardNotification TapPopup(GameStart game)
+        {
+            var popups = UnityEngine.Object.FindObjectOfType<PopupManager>();
+            var popup = WaitForPopup<StandardNotification>(game);
+            popup.ButtonGroup.GetComponentInChildren<Button>().OnPointerClick(new PointerEventData(EventSystem.current));
+            game.RunUntil(() => popups.GetActiveNotification() != popup);
+            return popup;
+        }
+
+        /// <summary>Taps an object in the park, then the button of its context menu with the icon given (the buttons
+        /// the menu shows are its modules' button configs).</summary>
+        private static void TapContextMenuButton(GameStart game, GameEntity entity, string icon)
+        {
+            entity.GetModule<EntityInteractionModule>().Interact(InteractionType.Click);
+            game.RunFor(0.2);
+            var button = entity.GetModules<IContextMenuButtonProvider>().SelectMany(p => p.GetButtonConfig()).First(c => c.Icon == icon);
+            button.ClickDelegate(null);
+        }
+    }
+}
+
+namespace Quatatia.Tests.Jobs
+{
+    /// <summary>
+    /// Job 14, rewards, from the start: once the loading screen is gone the login reward and the reward calendar's
+    /// day show, each collected once; a booster bought in the booster window, opened, two of its cards revealed (the
+    /// second with a key) and redeemed into the warehouse; the balloon game played in a friend's park.
+    /// </summary>
+    [Collection("Engine loop")]
+    public class RewardTests : IClassFixture<GameStart>
+    {
+        private readonly GameStart _game;
+
+        public RewardTests(GameStart game)
+        {
+            _game = game;
+        }
+
+        [Fact]
+        public void TheLoginCalendarBoosterAndMinigameRewardThePlayer()
+        {
+            var state = _game.Server.State;
+            var balance = _game.Service<IBalanceProvider>();
+            var warehouse = _game.Service<IProductManager>().GetWarehouse();
+            var navigator = UnityEngine.Object.FindObjectOfType<Navigator>();
+
+            // the calendar's third day: a flower bed, once (the second tap changes nothing)
+            var calendar = EventTests.WaitForPopup<RewardCalendarNotification>(_game);
+            int flowerBeds = warehouse.GetProductCount("flower_bed");
+            calendar.CollectReward();
+            calendar.CollectReward();
+            Assert.Equal(flowerBeds + 1, warehouse.GetProductCount("flower_bed"));
+            Assert.False(_game.Service<IRewardCalendarManager>().CalendarData.RewardCollectible);
+
+            // then the login reward: 100 coins
+            var loginReward = EventTests.WaitForPopup<LoginRewardNotification>(_game);
+            uint coins = balance.GetBalance(Currency.Default);
+            loginReward.Close();
+            Assert.Equal(coins + 100, balance.GetBalance(Currency.Default));
+
+            // a booster from the booster window: bought, opened, a free card and a card for a key revealed, redeemed
+            var boosters = _game.Service<IBoosterManager>();
+            VOBooster booster = null;
+            _game.Service<IMessageBus>().Subscribe<OpenBoosterValidatedMessage>(m => booster = (VOBooster)m.Booster);
+            // the cards of the booster game are made from its card prefab (a card script and its reveal effect)
+            var cardPrefab = UnityEngine.Resources.Load<GameObject>("Prefabs/UI/Windows/BoosterGameWindow").GetComponent<BoosterGameWindow>().ItemList.Prefab;
+            cardPrefab.AddComponent<BoosterItemViewModel>().RevealEffect = new GameObject("reveal").AddComponent<ParticleSystem>();
+            cardPrefab.GetComponent<BoosterItemViewModel>().RevealEffect.transform.SetParent(cardPrefab.transform, false);
+            MenuButtons.Instance.ShowBooster();
+            EventTests.Open<BoosterWindow>(_game, navigator).OnBuyBooster(boosters.GetTemplate("booster_deco"));
+            EventTests.TapPopup(_game);
+            var chest = EventTests.Open<BoosterGameWindow>(_game, navigator);
+            chest.OpenChest();
+            // the server answers the opening (the window waits for it)
+            _game.RunUntil(() => booster != null);
+            var first = booster.Items[0];
+            var second = booster.Items.First(i => i.ProductId != first.ProductId);
+            int firstCount = warehouse.GetProductCount(first.ProductId);
+            int secondCount = warehouse.GetProductCount(second.ProductId);
+            Func<IBoosterItem, BoosterItemViewModel> card = item => chest.GetComponentsInChildren<BoosterItemViewModel>(true).First(c => c.Item == item);
+            chest.OnItemClicked(card(first));
+            chest.OnItemClicked(card(second));
+            // the key flies to the second card, then it turns
+            _game.RunUntil(() => second.Opened);
+            chest.RedeemItems();
+            Assert.Equal(new[] { first.ProductId.Value, second.ProductId.Value }, booster.Items.Where(i => i.Opened).Select(i => i.ProductId.Value));
+            Assert.Equal(firstCount + 1, warehouse.GetProductCount(first.ProductId));
+            Assert.Equal(secondCount + 1, warehouse.GetProductCount(second.ProductId));
+            Assert.Equal(1, warehouse.GetProductCount("product_booster_key"));
+
+            // the balloon game in a friend's park (the engine's random numbers seeded so that it is the balloon game):
+            // a balloon dropped on each child
+            var friends = _game.Service<IFriendsManager>();
+            int seed = Enumerable.Range(0, 100).First(n => { UnityEngine.Random.InitState(n); return UnityEngine.Random.Range(0, 3) == 1; });
+            _game.Service<IMessageBus>().Subscribe<ParkMessage>(m => UnityEngine.Random.InitState(seed));
+            friends.Visits.VisitFriend(friends.Friends.First(f => f.State == FriendState.Accepted));
+            _game.RunUntil(() => friends.Visits.GetVisitingFriend() != null && friends.Visits.GetVisitingFriend().ActiveMinigame != null);
+            var minigame = friends.Visits.GetVisitingFriend().ActiveMinigame;
+            Assert.IsType<BalloonGame>(minigame);
+            var balloon = new GameObject("balloon");
+            balloon.SetActive(false);
+            var provider = balloon.AddComponent<BalloonProvider>();
+            foreach (var child in _game.Service<IInstanceManager>().Current.EntityManager.GetEntities().Where(e => e.HasModule<VisitorBalloonModule>()).ToList())
+            {
+                var drop = child.GetModule<VisitorBalloonModule>();
+                Assert.True(drop.MayDrop(provider));
+                drop.HandleDrop(provider);
+            }
+            Assert.True(minigame.TotalJobs > 0);
+            Assert.Equal(minigame.TotalJobs, minigame.JobsDone);
+
+            // the server has done the same: the calendar's and the login reward's gifts given once, the booster's cards
+            // in the warehouse (a key used), the booster gone
+            _game.RunUntil(() => !state.User["Boosters"].Any() && !(bool)state.User["calendar"]["reward_collectible"]
+                && state.User["login_reward"]["ids"].Type == JTokenType.Null);
+            Assert.Equal(flowerBeds + 1, ServerCount("flower_bed"));
+            Assert.Equal(firstCount + 1, ServerCount(first.ProductId));
+            Assert.Equal(secondCount + 1, ServerCount(second.ProductId));
+            Assert.Equal(1, ServerCount("product_booster_key"));
+        }
+
+        private int ServerCount(string productId)
+        {
+            var product = _game.Server.State.User["Warehouse"].FirstOrDefault(p => (string)p["product_id"] == productId);
+            return product == null ? 0 : (int)product["count"];
+        }
+
+    }
+}
