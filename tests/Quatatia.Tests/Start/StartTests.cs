@@ -11,6 +11,7 @@ using GalsaNia.Quatatia.Modules.Animals.Needs;
 using GalsaNia.Quatatia.Modules.Animals.Park;
 using GalsaNia.Quatatia.Modules.TicketOffice;
 using GalsaNia.Quatatia.Modules.Visitors.Desires;
+using GalsaNia.Quatatia.Modules.RewardCalendar;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Services;
 using Quatatia.Tests.Park;
@@ -27,11 +28,11 @@ namespace Quatatia.Tests.Start
     /// to the server. The loading screen stands with its start button until the player taps it.
     /// </summary>
     [Collection("Engine loop")]
-    public class StartTests : IClassFixture<GameStartAtStartButton>
+    public class StartTests : IClassFixture<GameStart>
     {
         private readonly GameStart _game;
 
-        public StartTests(GameStartAtStartButton game)
+        public StartTests(GameStart game)
         {
             _game = game;
         }
@@ -41,7 +42,7 @@ namespace Quatatia.Tests.Start
         {
             var state = _game.Server.State;
             Instance park = _game.Park;
-            Func<GameEntity[]> visitors = () => park.EntityManager.GetEntities().Where(e => e.HasModule<VisitorDesireModule>() && e.GetModule<AgentModule>().Controller != null).ToArray();
+            Func<GameEntity[]> visitors = () => park.EntityManager.GetEntities().Where(e => e.HasModule<VisitorDesireModule>() && e.GetModule<AgentModule>().Controller != null && e.GetModule<AgentModule>().Controller.AAC != null).ToArray();
 
             _game.RunUntil(() => visitors().Length > 0);
             var walked = visitors().ToDictionary(v => v, v => v.GetModule<AgentModule>().Controller.AAC.transform.position);
@@ -60,23 +61,20 @@ namespace Quatatia.Tests.Start
         }
 
         [Fact]
-        public void TheStartButtonHidesTheLoadingScreen()
+        public void TheStartButtonHidesTheLoadingScreenAndItsHeldPopupsShow()
         {
+            var popups = UnityEngine.Object.FindObjectOfType<PopupManager>();
+            // the reward calendar's and the login reward's popups come while the loading screen stands: held
+            _game.RunUntil(() => popups.HasNext());
             Assert.True(_game.LoadingScreen.gameObject.activeInHierarchy);
-            Assert.False(_game.LoadingScreenHidden);
+            Assert.Null(popups.GetActiveNotification());
 
             _game.TapStart();
 
             Assert.True(_game.LoadingScreenHidden);
             Assert.False(_game.LoadingScreen.gameObject.activeInHierarchy);
-        }
-    }
-
-    /// <summary>The start up to the loading screen's start button, not tapped.</summary>
-    public class GameStartAtStartButton : GameStart
-    {
-        public GameStartAtStartButton() : base(false)
-        {
+            Assert.IsType<RewardCalendarNotification>(popups.GetActiveNotification());
+            Assert.True(((Component)popups.GetActiveNotification()).gameObject.activeInHierarchy);
         }
     }
 }
