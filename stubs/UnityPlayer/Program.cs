@@ -64,6 +64,9 @@ public static class Program
         new[] { "ParkInput", "ParkInputComponent" },
         new[] { "ContextMenus", "ContextMenuManager" },
         new[] { "PlacementButtons", "PlacementButtonProvider" },
+        // the placement's buy limit display, in the box the provider shows or hides
+        new[] { "LimitDisplayBase" },
+        new[] { "LimitDisplayBase/LimitDisplay" },
         new[] { "GroundRender", "GroundRenderComponent" },
         new[] { "CellOverlayRender", "CellOverlayRenderComponent" },
         new[] { "EntityHighlightRender", "EntityHighlightRenderComponent" },
@@ -73,6 +76,9 @@ public static class Program
         // the scene's other scripts
         new[] { "DialogueUI", "DialogueUI" },
         new[] { "MinigameUI", "MinigameUI" },
+        // what the player drags in a minigame: the net over the animals to catch, a balloon onto a child
+        new[] { "AnimalCatcher", "AnimalCatcher" },
+        new[] { "BalloonProvider", "BalloonProvider" },
         new[] { "FriendVisitUi", "FriendVisitUi" },
         new[] { "PhotoShareUi", "PhotoShareUi" },
         new[] { "ScrollingTexts", "ScrollingTextManager" },
@@ -114,6 +120,8 @@ public static class Program
         new[] { "prefabs/park/employee_gardener", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle" },
         new[] { "prefabs/park/employee_garbageman", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle" },
         new[] { "prefabs/park/store_kiosk", "counter@-1,0,0:StoreActionSpot" },
+        // the summer event's shell lamp (its context menu lays its overlay over the object's renderers)
+        new[] { "prefabs/park/shell_lamp" },
         // the pin of each pin type over the park, following its object (PinUIRenderManager's list of them)
         new[] { "PinUIRenderManager.Prefabs/StandardPin", "EntityInfoComponent", "pin@0,0,0:Pin" },
         new[] { "PinUIRenderManager.Prefabs/WaterPlantPin", "EntityInfoComponent", "pin@0,0,0:WaterPlantPin" },
@@ -156,8 +164,6 @@ public static class Program
         new[] { "TextProFontManager.Fonts.SecondaryFont", "TMPro.TMP_FontAsset" },
         // the point of a park area to buy, over its middle (ExtensionPointSpawner makes one for each area not unlocked)
         new[] { "ExtensionPointSpawner.ExtensionPointPrefab", "ExtensionPoint" },
-        // the cutscenes the triggers start (CutsceneComponent loads them by name)
-        new[] { "Prefabs/Cutscenes/park_tour", "CinemaDirector.Cutscene" },
     };
 
     // The folders of the prefabs the game loads by path, each named after the script it carries (a window, popup,
@@ -391,15 +397,6 @@ public static class Program
         return type.DeclaringType == null ? type.Name : Key(type.DeclaringType) + "." + type.Name;
     }
 
-    /// <summary>A script's own UI object sits in a blank container of its own (as a label or a button sits in its
-    /// panel); the container is not among the script's children, which some scripts take for their pages or items
-    /// (SwipeListConfig).</summary>
-    private static GameObject OwnObject(GameObject ui, GameObject container, Component script)
-    {
-        ui.transform.SetParent(container.transform, false);
-        return ui;
-    }
-
     /// <summary>Creates the scene's objects and wakes them (Awake, OnEnable), as Unity does when it loads the scene.</summary>
     public static bool LoadScene()
     {
@@ -486,7 +483,7 @@ public static class Program
             bootstrap.GetType().GetField("TouchInput").SetValue(bootstrap, events.GetComponent<UnityEngine.EventSystems.TouchInputModule>());
             bootstrap.GetType().GetField("MouseInput").SetValue(bootstrap, events.GetComponent<UnityEngine.EventSystems.StandaloneInputModule>());
             // the serialized fields the scene sets: each UI object a script names is the scene's object of that
-            // name (the canvases and overlays scripts share) or else its own object of that name, in a container, with that
+            // name (the canvases and overlays scripts share) or else its own object of that name, with that
             // component; an overlay image has its own canvas; the scripts on those objects get theirs in turn
             System.Collections.Generic.HashSet<Component> set = new System.Collections.Generic.HashSet<Component>();
             Component[] unset;
@@ -509,7 +506,7 @@ public static class Program
                             return ((Component)GameObject.FindObjectOfType(field.FieldType)).gameObject;
                         }
                         GameObject ui = Resources.Load<GameObject>(script.GetType().Name + "." + field.Name)
-                            ?? (Scene.Any(o => o[0].Split('/').Last() == field.Name) ? GameObject.Find(field.Name) : OwnObject(create(field.Name), create(field.Name + "Base"), script));
+                            ?? (Scene.Any(o => o[0].Split('/').Last() == field.Name) ? GameObject.Find(field.Name) : create(field.Name));
                         if (field.FieldType == typeof(UnityEngine.UI.Image))
                         {
                             ui.AddComponent<Canvas>();

@@ -14,7 +14,6 @@ using GalsaNia.Quatatia.Modules.Animals.Needs.Care;
 using GalsaNia.Quatatia.Modules.Animals.Needs.Food;
 using GalsaNia.Quatatia.Modules.Animals.Needs.Play;
 using GalsaNia.Quatatia.Modules.Animals.Park;
-using GalsaNia.Quatatia.Modules.Animals.Scripts;
 using GalsaNia.Quatatia.Modules.Breeding;
 using GalsaNia.Quatatia.Modules.Breeding.Scripts;
 using GalsaNia.Quatatia.Modules.Construction;
@@ -29,7 +28,6 @@ using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.EntityModules;
 using GalsaNia.Quatatia.Park.Messages;
 using GalsaNia.Quatatia.Payment;
-using GalsaNia.Quatatia.User.Level;
 using Newtonsoft.Json.Linq;
 using Quatatia.Tests.Start;
 using Xunit;
@@ -103,6 +101,76 @@ namespace Quatatia.Tests.Jobs
         }
 
         [Fact]
+        public void AnimalsAreBoughtTendedGrownAndFreed()
+        {
+            var state = _game.Server.State;
+            var grass = Enclosure("enclosure_grass");
+            var savanna = Enclosure("enclosure_savanna");
+            var lions = Animals(savanna);
+
+            // a rabbit bought from the shop into the grass enclosure
+            var before = Animals(grass);
+            Assert.True(Place("product_rabbit", 42, 23));
+            var bought = Animals(grass).Except(before).Single();
+
+            // the lions need care, food and play: the enclosure shows one need's pin at a time (care first), the
+            // player taps it and cleans (CleanEnclosureInputMode), feeds a bucket of normal food (FeedingInputMode)
+            // and plays (PlayingInputMode)
+            var enclosure = savanna.GetModule<EnclosureDataProvider>();
+            Func<NeedType, Pin> pin = need => UnityEngine.Object.FindObjectsOfType<Pin>()
+                .FirstOrDefault(p => p.Config.PinProvider == savanna.GetModule<PinModule>() && p.Config.IconName == VOAnimalNeed.GetIcon(need));
+            long xp = (long)state.User["current_xp"];
+            _game.RunUntil(() => pin(NeedType.Care) != null);
+            pin(NeedType.Care).OnClick();
+            new CleanEnclosureCommand(enclosure).Execute();
+            _game.RunUntil(() => pin(NeedType.Food) != null);
+            pin(NeedType.Food).OnClick();
+            var food = lions[0].Template.Needs.First(n => n.NeedType == NeedType.Food);
+            Assert.True(_game.Service<IPaymentManager>().ExecuteRequest(new FeedEnclosureRequest(new VOPrice((uint)(food.BasePrice * lions.Length), Currency.Default), enclosure, FoodType.Normal)));
+            _game.RunUntil(() => pin(NeedType.Play) != null);
+            pin(NeedType.Play).OnClick();
+            new PlayWithAnimalsCommand(enclosure).Execute();
+            Assert.False(lions.Any(l => l.Data.AnyNeedActive()));
+            // a need accelerated for premium (the feeding widget's fast forward button, the popup's "yes")
+            var accelerate = new AccelerateFeedingRequest(savanna.GetModule<EnclosureNeedFoodModule>());
+            accelerate.ShowConfirmationPopup("", "", n => _game.Service<IPaymentManager>().ExecuteRequest(accelerate));
+            Confirm();
+
+            // the young rabbit grows up (a popup shows it), the popup's button collects its reward; its gender is changed
+            var young = Animals(grass).First(a => a.Id == "5f1a00000000000000000505");
+            _game.RunUntil(() => !young.Owner.GetModule<AnimalGrowthModule>().IsBaby, 40);
+            new CollectAnimalGrownRewardCommand(young).Execute();
+            Gender gender = young.Data.Gender;
+            Tap(young.Owner, icon => icon.EndsWith("_small"));
+            Assert.NotEqual(gender, young.Data.Gender);
+            Func<bool> grownOnServer = () => ServerAnimal(young.Id)["adult_time"] == null && (bool)ServerAnimal(young.Id)["adult_reward_granted"]
+                && (string)ServerAnimal(young.Id)["Gender"] == young.Data.Gender.ToString();
+            _game.RunUntil(grownOnServer, 20);
+
+            // the grown rabbit is freed: its context menu's button, the popup's "free" (the animal to the warehouse),
+            // then "yes"
+            _popups.Clear();
+            var removed = new List<GameEntityRemovedMessage>();
+            _game.Service<IMessageBus>().Subscribe<GameEntityRemovedMessage>(m => removed.Add(m));
+            Tap(young.Owner, icon => icon == "icon_free_animal");
+            Assert.Equal(typeof(SellAnimalFromContextMenuNotification), _popups.Single().PopupType);
+            young.CommitEntityRemoval();
+            var product = removed.Single().UserProduct;
+            new FreeAnimalCommand(product.ProductTemplate.GetExtensionData<ProductShopInfo>(), product.ProductTemplate.GetExtensionData<IConstructionPlan>(), 1, product).Execute();
+            Assert.DoesNotContain(young, Animals(grass));
+            Assert.Equal(0, _game.Service<IProductManager>().GetWarehouse().GetProductCount(product.ProductId));
+
+            // on the server: the bought rabbit, the lions' needs met (with the XP of each need for each lion: normal
+            // food twice, premium three times) and paid for, the freed rabbit gone
+            var times = state.Park["enclosures"][0];
+            _game.RunUntil(() => ServerAnimal(bought.Id) != null && ServerAnimal(young.Id) == null && accelerate.Response != null
+                && new[] { "food_time", "care_time", "play_time" }.All(t => (long)times[t] > state.Clock() + 3000)
+                && state.User["Warehouse"].All(p => (string)p["product_id"] != "product_rabbit" || (int)p["count"] == 0), 20);
+            Assert.Equal(PaymentResultIdent.Success, accelerate.Response.Result);
+            Assert.True((long)state.User["current_xp"] >= xp + 2 * (3 + 4 * 2 + 3 + 4 * 3));
+        }
+
+        [Fact]
         public void APairIsBredWithFodderAndAccelerated()
         {
             var state = _game.Server.State;
@@ -141,6 +209,21 @@ namespace Quatatia.Tests.Jobs
             var serverSlot = state.User["breeding_slots"].First(s => (string)s["_id"] == slot.Id);
             Assert.Equal(JTokenType.Null, serverSlot["current_breeding"].Type);
             Assert.Equal(2, state.User["breeding_slots"].Count());
+        }
+
+        [Fact]
+        public void ALionIsNotPlacedIntoAFullOrAWrongEnclosure()
+        {
+            var state = _game.Server.State;
+            int lions = Animals(Enclosure("enclosure_savanna")).Length;
+
+            Assert.False(Place("product_lion", 34, 22));
+            Assert.False(Place("product_lion", 42, 23));
+
+            Assert.Equal(lions, Animals(Enclosure("enclosure_savanna")).Length);
+            Assert.DoesNotContain(Animals(Enclosure("enclosure_grass")), a => a.Template.Id == "lion");
+            _game.RunFor(1);
+            Assert.Equal(lions, state.Park["animals"].Count(a => (string)a["animal_id"] == "lion"));
         }
     }
 }
