@@ -1,5 +1,5 @@
 // Stand-in for the game's server: the player's profile (avatar), the rewards the support grants, and the
-// debug build's commands (an action executed).
+// debug build's commands (an action executed), the photos shared.
 using System;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -13,6 +13,7 @@ namespace GameServer
             _handlers["changeAvatar"] = ChangeAvatar;
             _handlers["fetchSupportReward"] = FetchSupportReward;
             _handlers["executeAction"] = d => Reward(new JArray(d), d["client_params"]);
+            _handlers["photoShared"] = PhotoShared;
         }
 
         private JObject ChangeAvatar(JObject data)
@@ -23,6 +24,16 @@ namespace GameServer
                 avatar[part] = data[part];
             }
             _state.User["Avatar"] = avatar;
+            return Done();
+        }
+
+        /// <summary>
+        /// The player shared a photo of the park: the statistic the client counts too (photos_shared) goes up.
+        /// </summary>
+        private JObject PhotoShared(JObject data)
+        {
+            var statistics = (JObject)_state.User["Statistics"];
+            statistics["photos_shared"] = ((int?)statistics["photos_shared"] ?? 0) + 1;
             return Done();
         }
 

@@ -275,7 +275,7 @@ public static class Program
     /// <summary>A placeholder script's fields as Unity deserializes a blank prefab's: its value fields as the scene's
     /// (SetValueFields: lists and arrays empty, blank objects of serializable classes); each
     /// public object field left empty is, unless the script's object (or for a game script, one above it) has its
-    /// component, a child named after the field with the field's component (of an abstract type, the nearest
+    /// component or the host has a prefab named after the field ("Type.Field"), a child named after the field with the field's component (of an abstract type, the nearest
     /// concrete one; a button prefab's object has a Button; a button or toggle has its label, a Text child, as
     /// Unity's own have); a "...Prefab" field's object is an asset of its own,
     /// not a child. The game's scripts so placed are filled the same way, down to PlaceholderDepth.</summary>
@@ -291,6 +291,12 @@ public static class Program
             if (found != null)
             {
                 return found.gameObject;
+            }
+            // a prefab named after the field is that prefab (as the scene's: UIGameEntityView.CameraPrefab)
+            GameObject prefab = Resources.Load<GameObject>(Key(script.GetType()) + "." + field.Name);
+            if (prefab != null)
+            {
+                return prefab;
             }
             GameObject child = SceneLoading.CreatePrefab(field.Name);
             child.AddComponent<RectTransform>();
