@@ -275,8 +275,8 @@ public static class Program
     /// <summary>A placeholder script's fields as Unity deserializes a blank prefab's: its value fields as the scene's
     /// (SetValueFields: lists and arrays empty, blank objects of serializable classes); each
     /// public object field left empty is, unless the script's object (or for a game script, one above it) has its
-    /// component or the host has a prefab named after the field ("Type.Field"), a child named after the field with the field's component (of an abstract type, the nearest
-    /// concrete one; a button prefab's object has a Button; a button or toggle has its label, a Text child, as
+    /// component, a child named after the field with the field's component (of an abstract type, the nearest
+    /// concrete one; a button (camera) prefab's object has a Button (Camera); a button or toggle has its label, a Text child, as
     /// Unity's own have); a "...Prefab" field's object is an asset of its own,
     /// not a child. The game's scripts so placed are filled the same way, down to PlaceholderDepth.</summary>
     private static void FillFields(Component script, int depth)
@@ -292,19 +292,13 @@ public static class Program
             {
                 return found.gameObject;
             }
-            // a prefab named after the field is that prefab (as the scene's: UIGameEntityView.CameraPrefab)
-            GameObject prefab = Resources.Load<GameObject>(Key(script.GetType()) + "." + field.Name);
-            if (prefab != null)
-            {
-                return prefab;
-            }
             GameObject child = SceneLoading.CreatePrefab(field.Name);
             child.AddComponent<RectTransform>();
             if (!field.Name.EndsWith("Prefab", StringComparison.Ordinal))
             {
                 child.transform.SetParent(script.transform, false);
             }
-            Type component = type == typeof(GameObject) ? (field.Name.Contains("Button") ? typeof(UnityEngine.UI.Button) : null)
+            Type component = type == typeof(GameObject) ? (field.Name.Contains("Button") ? typeof(UnityEngine.UI.Button) : field.Name.Contains("Camera") ? typeof(Camera) : null)
                 : typeof(Transform).IsAssignableFrom(type) ? null : Concrete(type);
             Component added = component == null ? null : child.AddComponent(component);
             if (added != null && component.Assembly == game && depth < PlaceholderDepth)
