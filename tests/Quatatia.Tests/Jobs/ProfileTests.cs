@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using GalsaNia.Code.Scripts.DebugView;
 using GalsaNia.Core.Messages;
@@ -17,6 +16,7 @@ using GalsaNia.Quatatia.Modules.Windows.Messages;
 using GalsaNia.Quatatia.Modules.Windows.Scripts;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.User;
+using GalsaNia.Quatatia.WebServices.Batches;
 using Newtonsoft.Json.Linq;
 using Quatatia.Tests.Start;
 using UnityEngine;
@@ -101,21 +101,16 @@ namespace Quatatia.Tests.Jobs
             return Navigator.GetComponentInChildren<T>();
         }
 
-        /// <summary>The popup of the type once it shows; the start's popups before it are tapped away.</summary>
-        private T Popup<T>() where T : class, INotification
+        /// <summary>Sends the player's batch each frame (the batch timer sends it every 15 s) until the condition
+        /// holds.</summary>
+        private void Sent(System.Func<bool> done)
         {
-            PopupManager popups = Object.FindObjectOfType<PopupManager>();
-            var tappedAway = new HashSet<INotification>();
+            ExecutionBatch batch = _game.Service<IBatchManager>().LazyBatch;
             _game.RunUntil(() =>
             {
-                INotification active = popups.GetActiveNotification();
-                if (active != null && !(active is T) && tappedAway.Add(active))
-                {
-                    active.Close();
-                }
-                return active is T;
+                batch.Execute();
+                return done();
             });
-            return (T)popups.GetActiveNotification();
         }
 
         [Fact]
@@ -148,16 +143,16 @@ namespace Quatatia.Tests.Jobs
             Assert.NotNull(avatar.AvatarView.GameEntity);
             avatar.OnGenderToggleValueChange();
             avatar.OnCloseClicked();
-            _game.RunUntil(() => (string)_game.Server.State.User["Avatar"]["Gender"] == "Female");
+            Sent(() => (string)_game.Server.State.User["Avatar"]["Gender"] == "Female");
             Assert.Equal(Gender.Female, _game.Service<IAvatarManager>().Avatar.Gender);
 
             // a photo from the advisor's context menu, taken and shared
             _game.Service<IMessageBus>().Publish(new PhotoModeMessage(this));
             var photoUi = Object.FindObjectsOfType<MonoBehaviour>().First(b => b.GetType().Name == "PhotoShareUi");
             photoUi.GetType().GetMethod("OnPhotoButtonClicked").Invoke(photoUi, null);
-            PhotoShareNotification photo = Popup<PhotoShareNotification>();
+            PhotoShareNotification photo = _game.PopupShown<PhotoShareNotification>();
             photo.GetComponentsInChildren<Button>().Last().OnPointerClick(new PointerEventData(EventSystem.current));
-            _game.RunUntil(() => (int?)_game.Server.State.User["Statistics"]["photos_shared"] == 1);
+            Sent(() => (int?)_game.Server.State.User["Statistics"]["photos_shared"] == 1);
             Assert.Equal(1f, _game.Service<GalsaNia.Quatatia.Modules.Statistics.IStatistics>().Stats["photos_shared"]);
         }
 
@@ -169,7 +164,11 @@ namespace Quatatia.Tests.Jobs
             _game.Service<ISettingsManager>().Settings.UsernameValidated = false;
             // the friends window asks a player whose name is not validated yet for one
             Object.FindObjectOfType<MenuButtons>().ShowFriends();
-            ChangeUserNameNotification popup = Popup<ChangeUserNameNotification>();
+            ChangeUserNameNotification popup = _game.PopupShown<ChangeUserNameNotification>();
+            // an empty name cannot be sent, a taken one is refused
+            popup.InputLabel.text = " ";
+            popup.OnInputChanged();
+            Assert.False(popup.Button.interactable);
             popup.InputLabel.text = (string)_game.Server.State.Friends["users"][0]["login"];
             popup.OnInputChanged();
             popup.ChangeUserName();
