@@ -307,6 +307,26 @@ namespace GameServer
             return Done();
         }
 
+        /// <summary>
+        /// The first simulation of a day after the calendar's last advance ("advanced") counts a login day: the
+        /// next day of the month's template (the first of a new month), its reward to collect. Whether it advanced.
+        /// </summary>
+        private bool AdvanceCalendar(long now)
+        {
+            var calendar = _state.User["calendar"];
+            int month = DateTimeOffset.FromUnixTimeSeconds(now).Month;
+            if (calendar == null || (long?)calendar["advanced"] / 86400 >= now / 86400
+                || !_state.Template("user", "getCalendarRewardTemplates")["Templates"].Any(t => (int)t["_id"] == month))
+            {
+                return false;
+            }
+            calendar["login_days"] = (int)calendar["Month"] == month ? (int)calendar["login_days"] + 1 : 1;
+            calendar["Month"] = month;
+            calendar["reward_collectible"] = true;
+            calendar["advanced"] = now;
+            return true;
+        }
+
         #endregion
 
         #region boosters

@@ -483,7 +483,8 @@ namespace GameServer
             return Done(new JObject
             {
                 { "day_changed", previous / 86400 != next / 86400 },
-                { "calendar_advanced", false },
+                { "calendar_advanced", AdvanceCalendar(next) },
+                { "calendar_data", _state.User["calendar"] },
                 { "gifts_info", new JArray() },
                 { "pending_payments", new JArray() },
                 { "pending_support_rewards", PendingSupportRewards() },

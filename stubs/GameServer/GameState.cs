@@ -83,7 +83,7 @@ namespace GameServer
             {
                 Park["last_sim_update"] = Clock() + ((long?)Park["last_sim_update"] ?? 0);
             }
-            // the events' dates count from now (seconds), and a calendar month 0 is this month
+            // the events' dates count from now (seconds), and a calendar month 0 is this month (its last advance from now)
             foreach (var template in (Template("events", "getEventTemplates") ?? new JArray()).OfType<JObject>())
             {
                 foreach (var date in new[] { "start_date", "end_date", "remove_date" })
@@ -97,6 +97,10 @@ namespace GameServer
             if (User["calendar"] is JObject calendar && (int?)calendar["Month"] == 0)
             {
                 calendar["Month"] = DateTimeOffset.FromUnixTimeSeconds(Clock()).Month;
+            }
+            if (User["calendar"] is JObject calendarAdvanced && calendarAdvanced["advanced"] != null && calendarAdvanced["advanced"].Type == JTokenType.Integer)
+            {
+                calendarAdvanced["advanced"] = Clock() + (long)calendarAdvanced["advanced"];
             }
             SeedRandom();
             // an enclosure's need times count from now (seconds): its animals need food, care, play then

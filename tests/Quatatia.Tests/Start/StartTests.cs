@@ -11,7 +11,7 @@ using GalsaNia.Quatatia.Modules.Animals.Needs;
 using GalsaNia.Quatatia.Modules.Animals.Park;
 using GalsaNia.Quatatia.Modules.TicketOffice;
 using GalsaNia.Quatatia.Modules.Visitors.Desires;
-using GalsaNia.Quatatia.Modules.RewardCalendar;
+using GalsaNia.Quatatia.Modules.LoginReward;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Services;
 using Quatatia.Tests.Park;
@@ -64,7 +64,7 @@ namespace Quatatia.Tests.Start
         public void TheStartButtonHidesTheLoadingScreenAndItsHeldPopupsShow()
         {
             var popups = UnityEngine.Object.FindObjectOfType<PopupManager>();
-            // the reward calendar's and the login reward's popups come while the loading screen stands: held
+            // the login reward's and the reward calendar's popups come while the loading screen stands: held
             _game.RunUntil(() => popups.HasNext());
             Assert.True(_game.LoadingScreen.gameObject.activeInHierarchy);
             Assert.Null(popups.GetActiveNotification());
@@ -73,7 +73,7 @@ namespace Quatatia.Tests.Start
 
             Assert.True(_game.LoadingScreenHidden);
             Assert.False(_game.LoadingScreen.gameObject.activeInHierarchy);
-            Assert.IsType<RewardCalendarNotification>(popups.GetActiveNotification());
+            Assert.IsType<LoginRewardNotification>(popups.GetActiveNotification());
             Assert.True(((Component)popups.GetActiveNotification()).gameObject.activeInHierarchy);
         }
     }
