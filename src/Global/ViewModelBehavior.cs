@@ -7,7 +7,8 @@ using UnityEngine;
 /// <summary>
 /// Base of the game's views. On Awake it takes its services (<see cref="registerServices"/>: the locator and the
 /// message bus) and calls <see cref="OnAwake"/>; each time it is enabled it is initialized (<see cref="Init"/>), and
-/// on Start <see cref="LateInit"/> follows; each time it is disabled it is de-initialized (<see cref="DeInit"/>:
+/// on Start (on a later enabling, the next frame) <see cref="LateInit"/> follows (a cached window shown again with a
+/// new window action takes it there); each time it is disabled it is de-initialized (<see cref="DeInit"/>:
 /// the timer stops and the subscriptions registered with <see cref="AddSubscribtionForCleanup"/> are dropped);
 /// when destroyed, <see cref="Dipose"/>. <see cref="StartTimer"/> calls <see cref="OnTimerTick"/> at once and then
 /// every interval while the view is enabled.
@@ -22,6 +23,8 @@ public abstract class ViewModelBehavior : MonoBehaviour
 
     private Coroutine _timer;
 
+    private bool _started;
+
     private void Awake()
     {
         registerServices();
@@ -31,10 +34,21 @@ public abstract class ViewModelBehavior : MonoBehaviour
     private void OnEnable()
     {
         Init();
+        if (_started && isActiveAndEnabled)
+        {
+            StartCoroutine(LateInitNextFrame());
+        }
     }
 
     private void Start()
     {
+        _started = true;
+        LateInit();
+    }
+
+    private IEnumerator LateInitNextFrame()
+    {
+        yield return null;
         LateInit();
     }
 
