@@ -216,6 +216,11 @@ namespace UnityEngine
         {
             _gameObject.SendMessageUpwards(methodName, value, options);
         }
+
+        public void SendMessageUpwards(string methodName, SendMessageOptions options)
+        {
+            _gameObject.SendMessageUpwards(methodName, null, options);
+        }
     }
 
     public class Behaviour : Component
