@@ -56,6 +56,8 @@ public static class Program
         new[] { "LevelBar", "LevelBar" },
         new[] { "PopularityWidget", "PopularityWidget" },
         new[] { "TaskPreviewWidget", "TaskPreviewWidget" },
+        // the bookmarks of the popups waiting for the player (tasks not yet accepted ...)
+        new[] { "PopupPreviewWidget", "PopupPreviewWidget" },
         new[] { "ChallengeButtons", "ChallengeButtons" },
         new[] { "SpecialOffersButton", "SpecialOffersButton" },
         new[] { "SettingsButton", "SettingsButton" },
@@ -182,6 +184,14 @@ public static class Program
         new[] { "Prefabs/Cutscenes/", "CinemaDirector.Cutscene" },
     };
 
+    // The parts of a placeholder that its script names in no field, each a child ("name:script") filled as its
+    // fields' are: the star popup of a friend's minigame holds the friends-helped bar and its claim button (a claim
+    // tells the popup OnBoosterClaimed, which closes it; the booster game, once closed, shows the popup again).
+    private static readonly string[][] Parts =
+    {
+        new[] { "MinigameFinishedNotification", "FriendBooster:FriendBoosterViewModel" },
+    };
+
     // The component types of the game, the engine and the plug-ins.
     private static Type[] _components;
 
@@ -266,6 +276,13 @@ public static class Program
         if (type != null)
         {
             FillFields(root.AddComponent(type), 1);
+        }
+        foreach (string[] part in Parts.Where(p => p[0] == name).SelectMany(p => p.Skip(1)).Select(p => p.Split(':')))
+        {
+            GameObject child = SceneLoading.CreatePrefab(part[0]);
+            child.AddComponent<RectTransform>();
+            child.transform.SetParent(root.transform, false);
+            FillFields(child.AddComponent(named(part[1])), 2);
         }
         Animator animator = root.GetComponent<Animator>();
         if (animator != null)

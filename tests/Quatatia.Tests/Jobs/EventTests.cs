@@ -10,9 +10,11 @@ using GalsaNia.Quatatia.Modules.Decoration;
 using GalsaNia.Quatatia.Modules.Events;
 using GalsaNia.Quatatia.Modules.Events.Scripts;
 using GalsaNia.Quatatia.Modules.Friends;
+using GalsaNia.Quatatia.Modules.Friends.Scripts;
 using GalsaNia.Quatatia.Modules.Interaction;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.LoginReward;
+using GalsaNia.Quatatia.Modules.Minigames;
 using GalsaNia.Quatatia.Modules.Minigames.Balloon;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.RewardCalendar;
@@ -199,8 +201,9 @@ namespace Quatatia.Tests.Jobs
 {
     /// <summary>
     /// Job 14, rewards, from the start: once the loading screen is gone the login reward and the reward calendar's
-    /// day show, each collected once; a booster bought in the booster window, opened, two of its cards revealed (the
-    /// second with a key) and redeemed into the warehouse; the balloon game played in a friend's park.
+    /// day (the first simulation advances it) show, each collected once; a booster bought in the booster window,
+    /// opened, two of its cards revealed (the second with a key) and redeemed into the warehouse; the balloon game
+    /// played in a friend's park, which fills the star popup's friends-helped bar: the friend booster claimed, opened, redeemed.
     /// </summary>
     [Collection("Engine loop")]
     public class RewardTests : IClassFixture<GameStart>
@@ -220,62 +223,46 @@ namespace Quatatia.Tests.Jobs
             var warehouse = _game.Service<IProductManager>().GetWarehouse();
             var navigator = UnityEngine.Object.FindObjectOfType<Navigator>();
 
-            // the calendar's third day: a flower bed, once (the second tap changes nothing)
+            // the login reward: 100 coins
+            var loginReward = EventTests.WaitForPopup<LoginRewardNotification>(_game);
+            uint coins = balance.GetBalance(Currency.Default);
+            loginReward.Close();
+            Assert.Equal(coins + 100, balance.GetBalance(Currency.Default));
+            var popups = UnityEngine.Object.FindObjectOfType<PopupManager>();
+            _game.RunUntil(() => popups.GetActiveNotification() != loginReward);
+
+            // the first simulation advances the calendar to its third day: a flower bed, once (the second tap
+            // changes nothing)
             var calendar = EventTests.WaitForPopup<RewardCalendarNotification>(_game);
             int flowerBeds = warehouse.GetProductCount("flower_bed");
+            Assert.Equal(3, _game.Service<IRewardCalendarManager>().CalendarData.LoginDays);
             calendar.CollectReward();
             calendar.CollectReward();
             Assert.Equal(flowerBeds + 1, warehouse.GetProductCount("flower_bed"));
             Assert.False(_game.Service<IRewardCalendarManager>().CalendarData.RewardCollectible);
 
-            // then the login reward: 100 coins
-            var loginReward = EventTests.WaitForPopup<LoginRewardNotification>(_game);
-            uint coins = balance.GetBalance(Currency.Default);
-            loginReward.Close();
-            Assert.Equal(coins + 100, balance.GetBalance(Currency.Default));
-
             // a booster from the booster window: bought, opened, a free card and a card for a key revealed, redeemed
-            var boosters = _game.Service<IBoosterManager>();
-            VOBooster booster = null;
-            _game.Service<IMessageBus>().Subscribe<OpenBoosterValidatedMessage>(m => booster = (VOBooster)m.Booster);
             // the cards of the booster game are made from its card prefab (a card script and its reveal effect)
             var cardPrefab = UnityEngine.Resources.Load<GameObject>("Prefabs/UI/Windows/BoosterGameWindow").GetComponent<BoosterGameWindow>().ItemList.Prefab;
             cardPrefab.AddComponent<BoosterItemViewModel>().RevealEffect = new GameObject("reveal").AddComponent<ParticleSystem>();
             cardPrefab.GetComponent<BoosterItemViewModel>().RevealEffect.transform.SetParent(cardPrefab.transform, false);
             MenuButtons.Instance.ShowBooster();
-            EventTests.Open<BoosterWindow>(_game, navigator).OnBuyBooster(boosters.GetTemplate("booster_deco"));
+            EventTests.Open<BoosterWindow>(_game, navigator).OnBuyBooster(_game.Service<IBoosterManager>().GetTemplate("booster_deco"));
             EventTests.TapPopup(_game);
-            var chest = EventTests.Open<BoosterGameWindow>(_game, navigator);
-            chest.OpenChest();
-            // the server answers the opening (the window waits for it)
-            _game.RunUntil(() => booster != null);
-            var first = booster.Items[0];
-            var second = booster.Items.First(i => i.ProductId != first.ProductId);
-            int firstCount = warehouse.GetProductCount(first.ProductId);
-            int secondCount = warehouse.GetProductCount(second.ProductId);
-            Func<IBoosterItem, BoosterItemViewModel> card = item => chest.GetComponentsInChildren<BoosterItemViewModel>(true).First(c => c.Item == item);
-            chest.OnItemClicked(card(first));
-            chest.OnItemClicked(card(second));
-            // the key flies to the second card, then it turns
-            _game.RunUntil(() => second.Opened);
-            chest.RedeemItems();
-            Assert.Equal(new[] { first.ProductId.Value, second.ProductId.Value }, booster.Items.Where(i => i.Opened).Select(i => i.ProductId.Value));
-            Assert.Equal(firstCount + 1, warehouse.GetProductCount(first.ProductId));
-            Assert.Equal(secondCount + 1, warehouse.GetProductCount(second.ProductId));
+            var deco = PlayBooster(navigator, 2, out int[] decoCounts);
             Assert.Equal(1, warehouse.GetProductCount("product_booster_key"));
 
             // the balloon game in a friend's park (the engine's random numbers seeded so that it is the balloon game):
-            // a balloon dropped on each child
+            // a balloon dropped on each child; the friend helped, the player goes home
             var friends = _game.Service<IFriendsManager>();
             int seed = Enumerable.Range(0, 100).First(n => { UnityEngine.Random.InitState(n); return UnityEngine.Random.Range(0, 3) == 1; });
-            _game.Service<IMessageBus>().Subscribe<ParkMessage>(m => UnityEngine.Random.InitState(seed));
+            var seeding = _game.Service<IMessageBus>().Subscribe<ParkMessage>(m => UnityEngine.Random.InitState(seed));
             friends.Visits.VisitFriend(friends.Friends.First(f => f.State == FriendState.Accepted));
             _game.RunUntil(() => friends.Visits.GetVisitingFriend() != null && friends.Visits.GetVisitingFriend().ActiveMinigame != null);
+            seeding.Dispose();
             var minigame = friends.Visits.GetVisitingFriend().ActiveMinigame;
             Assert.IsType<BalloonGame>(minigame);
-            var balloon = new GameObject("balloon");
-            balloon.SetActive(false);
-            var provider = balloon.AddComponent<BalloonProvider>();
+            var provider = UnityEngine.Object.FindObjectOfType<BalloonProvider>();
             foreach (var child in _game.Service<IInstanceManager>().Current.EntityManager.GetEntities().Where(e => e.HasModule<VisitorBalloonModule>()).ToList())
             {
                 var drop = child.GetModule<VisitorBalloonModule>();
@@ -284,15 +271,63 @@ namespace Quatatia.Tests.Jobs
             }
             Assert.True(minigame.TotalJobs > 0);
             Assert.Equal(minigame.TotalJobs, minigame.JobsDone);
+            // the star popup: its friends-helped bar is full, its button claims the friend booster for the friend point
+            // (the popup closes), which is opened and its free card redeemed
+            var star = _game.PopupShown<MinigameFinishedNotification>();
+            var friendBooster = star.GetComponentInChildren<FriendBoosterViewModel>();
+            Assert.Equal(friendBooster.FriendsHelpedBar.MaxAmount, friendBooster.FriendsHelpedBar.CurrentAmount);
+            Assert.True(friendBooster.ClaimBoosterButton.interactable);
+            friendBooster.OnClaimBooster();
+            var friend = PlayBooster(navigator, 1, out int[] friendCounts);
+            Assert.Equal(0u, balance.GetBalance(Currency.Friend_point));
 
-            // the server has done the same: the calendar's and the login reward's gifts given once, the booster's cards
-            // in the warehouse (a key used), the booster gone
+            // the booster game closed, the star popup is back, its bar empty: its button takes the player home
+            _game.RunUntil(() => popups.GetActiveNotification() == star);
+            Assert.False(star.GetComponentInChildren<FriendBoosterViewModel>().ClaimBoosterButton.interactable);
+            star.ButtonGroup.GetComponentsInChildren<Button>().Last().OnPointerClick(new PointerEventData(EventSystem.current));
+            _game.RunUntil(() => _game.Service<IInstanceManager>().Current == _game.Park);
+
+            // the server has done the same: the calendar's and the login reward's gifts given once, the boosters' cards
+            // in the warehouse (a key used), the boosters gone, the friend point spent
             _game.RunUntil(() => !state.User["Boosters"].Any() && !(bool)state.User["calendar"]["reward_collectible"]
-                && state.User["login_reward"]["ids"].Type == JTokenType.Null);
+                && state.User["login_reward"]["ids"].Type == JTokenType.Null && state.Balance("friend_point") == 0);
+            Assert.Equal(3, (int)state.User["calendar"]["login_days"]);
             Assert.Equal(flowerBeds + 1, ServerCount("flower_bed"));
-            Assert.Equal(firstCount + 1, ServerCount(first.ProductId));
-            Assert.Equal(secondCount + 1, ServerCount(second.ProductId));
+            foreach (var item in deco.Items.Concat(friend.Items).Select(i => i.ProductId.Value).Distinct())
+            {
+                Assert.Equal(warehouse.GetProductCount(item), ServerCount(item));
+            }
             Assert.Equal(1, ServerCount("product_booster_key"));
+            Assert.Equal(balance.GetBalance(Currency.Default), (uint)state.Balance("default"));
+        }
+
+        /// <summary>The booster game's window, shown: the chest opened, the first cards (the server's answer
+        /// awaited) revealed (past the free ones for a key), then redeemed into the warehouse; the window closes.
+        /// The booster, and the warehouse counts of its revealed cards before.</summary>
+        private VOBooster PlayBooster(Navigator navigator, int cards, out int[] counts)
+        {
+            var warehouse = _game.Service<IProductManager>().GetWarehouse();
+            VOBooster booster = null;
+            var token = _game.Service<IMessageBus>().Subscribe<OpenBoosterValidatedMessage>(m => booster = (VOBooster)m.Booster);
+            // the window shows the chest, its cards hidden; the player opens it
+            var chest = EventTests.Open<BoosterGameWindow>(_game, navigator);
+            _game.RunUntil(() => chest.ChestView.gameObject.activeSelf && !chest.ItemList.gameObject.activeSelf);
+            chest.OpenChest();
+            _game.RunUntil(() => booster != null);
+            token.Dispose();
+            var revealed = booster.Items.GroupBy(i => i.ProductId.Value).Select(g => g.First()).Take(cards).ToList();
+            counts = revealed.Select(i => warehouse.GetProductCount(i.ProductId)).ToArray();
+            foreach (var item in revealed)
+            {
+                chest.OnItemClicked(chest.GetComponentsInChildren<BoosterItemViewModel>(true).First(c => c.Item == item));
+                // a key flies to a card past the free ones, then it turns
+                _game.RunUntil(() => item.Opened);
+            }
+            chest.RedeemItems();
+            _game.RunUntil(() => navigator.CurrentNavigate == null || navigator.CurrentNavigate.ScreenType != typeof(BoosterGameWindow));
+            Assert.Equal(revealed.Select(i => i.ProductId.Value), booster.Items.Where(i => i.Opened).Select(i => i.ProductId.Value));
+            Assert.Equal(counts.Select(c => c + 1), revealed.Select(i => warehouse.GetProductCount(i.ProductId)));
+            return booster;
         }
 
         private int ServerCount(string productId)
