@@ -146,6 +146,10 @@ namespace GalsaNia.Quatatia.Payment
 		}
 
 		public PaymentFailure HasSufficientBalance(IBasePrice price, uint amount) {
+			if (price is PriceAmount) {
+				var priceAmount = (PriceAmount) price;
+				return HasSufficientBalance(priceAmount.Price, priceAmount.Count * amount);
+			}
 			if (price.Type == PriceType.Composite) {
 				VOCompositePrice compositePrice = (VOCompositePrice) price;
 				PaymentFailure result = PaymentFailure.None;
@@ -163,10 +167,6 @@ namespace GalsaNia.Quatatia.Payment
 				return result;
 			}
 
-			if (price is PriceAmount) {
-				var priceAmount = (PriceAmount) price;
-				return _validators[price.Type].HasSufficientBalance(priceAmount.Price, priceAmount.Count * amount);
-			}
 			return _validators[price.Type].HasSufficientBalance(price, amount);
 		}
 
