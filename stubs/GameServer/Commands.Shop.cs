@@ -1,7 +1,7 @@
 // Stand-in for the game's server: the commands of the shop, the warehouse's products and the currencies
-// (buying and unlocking products, buy limits, product parts, diamonds, special offers). Each paid command's
-// price comes from the stand-in's templates: a product's "shop_info" (products.getProducts), the game
-// constants, a special offer's template (payment.getSpecialOffers).
+// (buying and unlocking products, buy limits, product parts, diamonds, special offers, videos watched and their
+// points). Each paid command's price comes from the stand-in's templates: a product's "shop_info"
+// (products.getProducts), the game constants, a special offer's template (payment.getSpecialOffers).
 using System;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -31,6 +31,7 @@ namespace GameServer
             _handlers["buySpecialOffer"] = BuySpecialOffer;
             _prices["buySpecialOffer"] = d => SpecialOfferTemplate((string)d["id"])?["price"];
             _handlers["getCurrentOffers"] = d => Done(new JObject { { "new_offers", CurrentOffers() } });
+            _handlers["receiveVideoRewards"] = ReceiveVideoRewards;
             _handlers["redeemVideoPoints"] = RedeemVideoPoints;
         }
 
@@ -230,6 +231,16 @@ namespace GameServer
                 { "payment_response", new JObject { { "Result", "Success" }, { "error_reason", "None" } } },
                 { "new_offers", CurrentOffers() }
             });
+        }
+
+        /// <summary>
+        /// A video watched (UserAdInfos.VideoWatched): it is tracked at its time and brings a video point.
+        /// </summary>
+        private JObject ReceiveVideoRewards(JObject data)
+        {
+            ((JArray)_state.User["video_ads"]).Add(_state.Clock());
+            _state.User["video_ad_points"] = ((int?)_state.User["video_ad_points"] ?? 0) + 1;
+            return Done();
         }
 
         /// <summary>

@@ -74,6 +74,8 @@ namespace Quatatia.Alvario.Ads
 		
 		public void ShowVideoAd()
 		{
+			// the ad network is a service outside this client: the video counts as watched at once
+			new ReceiveAdVideoRewardsCommand(this).Execute();
 		}
 
 		public void ShowAdsOverview()
