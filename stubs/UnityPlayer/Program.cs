@@ -88,6 +88,8 @@ public static class Program
         new[] { "CrossPromotion", "TextureCache", "CrossPromotionModule" },
         new[] { "MobileAppTracking", "MobileAppTrackingManager" },
         new[] { "ExtensionPoints", "ExtensionPointSpawner" },
+        // the pin that offers the video ads (opens the ads window)
+        new[] { "VideoAdPin", "VideoAdPinProvider" },
     };
 
     // The prefabs (engine assets) the scene's scripts and the park's resource pack "prefabs_park" name, each with
@@ -182,6 +184,13 @@ public static class Program
         new[] { "Prefabs/Cutscenes/", "CinemaDirector.Cutscene" },
     };
 
+    // The pagers (AmountPager) of the placeholders, wired as their prefabs are: the pager's field ("Script.Field"),
+    // the script's text field that is the pager's label, the script's method the pager's OnValueChanged calls.
+    private static readonly string[][] Pagers =
+    {
+        new[] { "BankWindow.AmountPager", "DiamondValue", "OnDiamondValueChanged" },
+    };
+
     // The component types of the game, the engine and the plug-ins.
     private static Type[] _components;
 
@@ -266,6 +275,7 @@ public static class Program
         if (type != null)
         {
             FillFields(root.AddComponent(type), 1);
+            WirePagers(root.GetComponent(type));
         }
         Animator animator = root.GetComponent<Animator>();
         if (animator != null)
@@ -276,6 +286,23 @@ public static class Program
             animator.runtimeAnimatorController.AddTransition("IsOpen", false, close);
         }
         return root;
+    }
+
+    /// <summary>Wires the script's pagers the Pagers table names: the pager's label is the script's text field (in
+    /// place of the blank one), and a PagerCall on the pager calls the script's method when its value changes.</summary>
+    private static void WirePagers(Component script)
+    {
+        foreach (string[] entry in Pagers.Where(p => p[0].StartsWith(script.GetType().Name + ".", StringComparison.Ordinal)))
+        {
+            GalsaNia.Scripts.Components.AmountPager pager = (GalsaNia.Scripts.Components.AmountPager)script.GetType().GetField(entry[0].Split('.')[1]).GetValue(script);
+            FieldInfo label = script.GetType().GetField(entry[1]);
+            UnityEngine.Object.DestroyImmediate(((Component)label.GetValue(script)).gameObject);
+            label.SetValue(script, pager.AmountLabel);
+            PagerCall call = pager.gameObject.AddComponent<PagerCall>();
+            call.Pager = pager;
+            call.Target = script;
+            call.Method = entry[2];
+        }
     }
 
     /// <summary>A placeholder script's fields as Unity deserializes a blank prefab's: its value fields as the scene's
@@ -517,5 +544,19 @@ public static class Program
             }
         });
         return true;
+    }
+}
+
+/// <summary>Part of the host's prefabs: the call a pager's OnValueChanged makes to its script, which the prefab holds
+/// as a persistent call of the event (Instantiate copies it with the prefab, pointed at the clones).</summary>
+public class PagerCall : MonoBehaviour
+{
+    public GalsaNia.Scripts.Components.AmountPager Pager;
+    public Component Target;
+    public string Method;
+
+    private void Awake()
+    {
+        Pager.OnValueChanged.AddListener(() => Target.SendMessage(Method));
     }
 }
