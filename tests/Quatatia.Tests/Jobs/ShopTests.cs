@@ -10,6 +10,7 @@ using GalsaNia.Quatatia.Modules.Items.Warehouse;
 using GalsaNia.Quatatia.Modules.Items.Warehouse.Scripts;
 using GalsaNia.Quatatia.Modules.Items.ProductParts.Scripts;
 using GalsaNia.Quatatia.Modules.Notifications;
+using GalsaNia.Quatatia.Modules.Pins;
 using GalsaNia.Quatatia.Modules.Shop;
 using GalsaNia.Quatatia.Modules.Shop.Notifications;
 using GalsaNia.Quatatia.Modules.Shop.Scripts;
@@ -130,26 +131,32 @@ namespace Quatatia.Tests.Jobs
         }
 
         [Fact]
-        public void ABenchAndAPalmAreBoughtEachOffItsOwnBalanceIntoTheWarehouse()
+        public void ABenchAFountainAndAPalmAreBoughtEachOffItsOwnPriceIntoTheWarehouse()
         {
             uint coins = Balance.GetBalance(Currency.Default);
             uint premium = Balance.GetBalance(Currency.Premium);
             int benches = Warehouse.Client("bench");
+            int fountains = Warehouse.Client("fountain");
             int palms = Warehouse.Client("tree_palm");
 
             ShopWindow shop = OpenShopDecorations();
             var listed = _game.Service<IShopManager>().GetItems().Where(i => i.Categories.Contains(ShopCategory.Decoration)).Select(i => i.Id.Value).ToArray();
             Assert.Contains("bench", listed);
+            Assert.Contains("fountain", listed);
             Assert.Contains("tree_palm", listed);
             BuyFromShop(shop, "bench");
+            // the fountain costs coins and premium (a composite price); the palm's popup still shows after it
+            BuyFromShop(shop, "fountain");
             BuyFromShop(shop, "tree_palm");
             Send(() => Warehouse.Server("tree_palm") == palms + 1);
 
-            Assert.Equal(coins - 50, Balance.GetBalance(Currency.Default));
-            Assert.Equal(premium - 2, Balance.GetBalance(Currency.Premium));
+            Assert.Equal(coins - 50 - 300, Balance.GetBalance(Currency.Default));
+            Assert.Equal(premium - 3 - 2, Balance.GetBalance(Currency.Premium));
             AssertBalancesEqual();
             Assert.Equal(benches + 1, Warehouse.Client("bench"));
             Assert.Equal(benches + 1, Warehouse.Server("bench"));
+            Assert.Equal(fountains + 1, Warehouse.Client("fountain"));
+            Assert.Equal(fountains + 1, Warehouse.Server("fountain"));
             Assert.Equal(palms + 1, Warehouse.Client("tree_palm"));
         }
 
@@ -224,6 +231,15 @@ namespace Quatatia.Tests.Jobs
             Popup<ConvertibleDetailNotification>().Redeem();
             TapPopupButton();
             Assert.Equal(1, Warehouse.Client("fountain_part"));
+            // the three parts missing need more dust (and premium) than the player has: the alert, nothing sent
+            window.PartSelected(products.GetProduct("fountain_part"));
+            Popup<ConvertibleDetailNotification>().Redeem();
+            Assert.Equal(Loca.Get("purchase_error_balance_dust_title"), ((StandardNotificationData)Popup<StandardNotification>().GetData()).Title);
+            TapPopupButton();
+            Send(() => true);
+            Assert.Equal(1, Warehouse.Server("fountain_part"));
+            Assert.Equal(fountains + 1, Warehouse.Server("fountain"));
+            AssertBalancesEqual();
             // the palm seed milled into dust
             window.PartSelected(products.GetProduct("palm_seed"));
             Popup<ConvertibleDetailNotification>().Mill();
@@ -250,14 +266,22 @@ namespace Quatatia.Tests.Jobs
             uint premium = Balance.GetBalance(Currency.Premium);
 
             BankWindow bank = Window<BankWindow>(() => UnityEngine.Object.FindObjectOfType<BalanceWidget>().ShowBankWindow());
-            bank.DiamondValue.text = "3";
-            bank.OnDiamondValueChanged();
+            // no diamonds chosen: the exchange asks nothing and sends nothing
+            bank.OnExchangeButtonClicked();
+            _game.RunFor(0.5);
+            Assert.Null(_popups.GetActiveNotification());
+            Assert.False(bank.ExchangeButton.interactable);
+            // the pager's increase button, twice
+            bank.AmountPager.Increase();
+            bank.AmountPager.Increase();
+            Assert.Equal("200", bank.GoldValue.text);
+            Assert.True(bank.ExchangeButton.interactable);
             bank.OnExchangeButtonClicked();
             TapPopupButton();
-            Send(() => ServerBalance(Currency.Premium) == premium - 3);
+            Send(() => ServerBalance(Currency.Premium) == premium - 2);
 
-            Assert.Equal(premium - 3, Balance.GetBalance(Currency.Premium));
-            Assert.Equal(coins + 300, Balance.GetBalance(Currency.Default));
+            Assert.Equal(premium - 2, Balance.GetBalance(Currency.Premium));
+            Assert.Equal(coins + 200, Balance.GetBalance(Currency.Default));
             AssertBalancesEqual();
         }
 
@@ -275,7 +299,7 @@ namespace Quatatia.Tests.Jobs
             TapPopupButton();
             Send(() => ((JArray)_game.Server.State.User["special_offers"]).Count == 0);
             // a later call is sent and answered
-            _game.Service<IShopManager>().BuyItem(_game.Service<IShopManager>().GetItem("bench"), 1);
+            BuyFromShop(OpenShopDecorations(), "bench");
             Send(() => Warehouse.Server("bench") == benches + 3);
 
             Assert.Empty(offers.GetActiveSpecialOffers());
@@ -304,17 +328,26 @@ namespace Quatatia.Tests.Jobs
         }
 
         [Fact]
-        public void VideoPointsAreRedeemedForPremium()
+        public void TwoVideosAreWatchedAndTheirPointsRedeemedForPremium()
         {
             uint premium = Balance.GetBalance(Currency.Premium);
             IAdsManager ads = _game.Service<IAdsManager>();
             Assert.Equal(7, ads.AdInfos.VideoPoints);
 
-            Window<AdsOverviewWindow>(ads.ShowAdsOverview).RedeemWatches();
-            Send(() => (int)_game.Server.State.User["video_ad_points"] == 1);
+            // the video pin opens the ads window
+            Pin pin = null;
+            _game.RunUntil(() => (pin = UnityEngine.Object.FindObjectsOfType<Pin>().FirstOrDefault(p => p.Config != null && p.PinType == "show_ad_pin")) != null, 10);
+            AdsOverviewWindow window = Window<AdsOverviewWindow>(() => pin.OnPointerClick(null));
+            window.WatchVideo();
+            window.WatchVideo();
+            Send(() => (int)_game.Server.State.User["video_ad_points"] == 9);
+            Assert.Equal(9, ads.AdInfos.VideoPoints);
+            Assert.Equal(2, ((JArray)_game.Server.State.User["video_ads"]).Count);
+            window.RedeemWatches();
+            Send(() => (int)_game.Server.State.User["video_ad_points"] == 0);
 
-            Assert.Equal(1, ads.AdInfos.VideoPoints);
-            Assert.Equal(premium + 2, Balance.GetBalance(Currency.Premium));
+            Assert.Equal(0, ads.AdInfos.VideoPoints);
+            Assert.Equal(premium + 3, Balance.GetBalance(Currency.Premium));
             AssertBalancesEqual();
         }
 
