@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Alvario.Modules.Core;
 using Alvario.Modules.Payment;
+using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Items.Products.Convertibles.Scripts;
@@ -10,6 +12,7 @@ using GalsaNia.Quatatia.Modules.Items.Warehouse;
 using GalsaNia.Quatatia.Modules.Items.Warehouse.Scripts;
 using GalsaNia.Quatatia.Modules.Items.ProductParts.Scripts;
 using GalsaNia.Quatatia.Modules.Notifications;
+using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Pins;
 using GalsaNia.Quatatia.Modules.Shop;
 using GalsaNia.Quatatia.Modules.Shop.Notifications;
@@ -91,10 +94,19 @@ namespace Quatatia.Tests.Jobs
             }, 15);
         }
 
-        /// <summary>Runs until a popup of the type is shown.</summary>
+        /// <summary>Runs until a popup of the type is shown, the player tapping away the others before it (a task
+        /// failed meanwhile and the like).</summary>
         private T Popup<T>() where T : Component
         {
-            _game.RunUntil(() => _popups.GetActiveNotification() is T, 5);
+            _game.RunUntil(() =>
+            {
+                INotification active = _popups.GetActiveNotification();
+                if (active != null && !(active is T))
+                {
+                    active.Close();
+                }
+                return active is T;
+            }, 5);
             return (T)_popups.GetActiveNotification();
         }
 
@@ -267,9 +279,11 @@ namespace Quatatia.Tests.Jobs
 
             BankWindow bank = Window<BankWindow>(() => UnityEngine.Object.FindObjectOfType<BalanceWidget>().ShowBankWindow());
             // no diamonds chosen: the exchange asks nothing and sends nothing
+            var asked = new List<ShowPopupMessage>();
+            MessageSubscriptionToken token = _game.Service<IMessageBus>().Subscribe<ShowPopupMessage>(asked.Add);
             bank.OnExchangeButtonClicked();
-            _game.RunFor(0.5);
-            Assert.Null(_popups.GetActiveNotification());
+            _game.Service<IMessageBus>().Unsubscribe(token);
+            Assert.Empty(asked);
             Assert.False(bank.ExchangeButton.interactable);
             // the pager's increase button, twice
             bank.AmountPager.Increase();
