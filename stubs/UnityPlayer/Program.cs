@@ -182,6 +182,22 @@ public static class Program
         new[] { "Prefabs/Cutscenes/", "CinemaDirector.Cutscene" },
     };
 
+    // The lists the game fills inside its placeholders and scene objects: the list's field ("Script.Field", a
+    // ListConfig or SwipeListConfig), the script of its item view and, for a swipe list, the items on a page. The
+    // list's item prefab (its Prefab) carries that script, its fields filled as a placeholder's (MakeList).
+    private static readonly string[][] Lists =
+    {
+        new[] { "EmployeesWindow.EmployeeSlotConfig", "EmployeeSlotViewModel", "4" },
+        new[] { "ChooseEmployeeNotification.EmployeeTemplateList", "EmployeeTeamTemplateViewModel", "3" },
+        new[] { "ChooseContractNotification.ContractButtonList", "HireEmployeeButtonViewModel" },
+        new[] { "BoosterGameWindow.ItemList", "BoosterItemViewModel" },
+        new[] { "BoosterGameWindow.OverviewList", "BoosterItemViewModel" },
+        new[] { "FriendsWindow.SwipeListConfig", "FriendViewModel", "5" },
+        new[] { "WarehouseWindow.ListConfig", "WarehouseProductViewModel", "8" },
+        new[] { "PopupPreviewWidget.Config", "PopupPreviewViewModel" },
+        new[] { "DecoEventWindow.RewardListConfig", "EventRewardViewModel", "4" },
+    };
+
     // The component types of the game, the engine and the plug-ins.
     private static Type[] _components;
 
@@ -284,7 +300,8 @@ public static class Program
     /// component, a child named after the field with the field's component (of an abstract type, the nearest
     /// concrete one; a button (camera) prefab's object has a Button (Camera); a button or toggle has its label, a Text child, as
     /// Unity's own have); a "...Prefab" field's object is an asset of its own,
-    /// not a child. The game's scripts so placed are filled the same way, down to PlaceholderDepth.</summary>
+    /// not a child. The game's scripts so placed are filled the same way, down to PlaceholderDepth; a list the Lists
+    /// table names is made by MakeList.</summary>
     private static void FillFields(Component script, int depth)
     {
         Assembly game = script.GetType().Assembly;
@@ -306,8 +323,9 @@ public static class Program
             }
             Type component = type == typeof(GameObject) ? (field.Name.Contains("Button") ? typeof(UnityEngine.UI.Button) : field.Name.Contains("Camera") ? typeof(Camera) : null)
                 : typeof(Transform).IsAssignableFrom(type) ? null : Concrete(type);
-            Component added = component == null ? null : child.AddComponent(component);
-            if (added != null && component.Assembly == game && depth < PlaceholderDepth)
+            Component list = MakeList(field, child, SceneLoading.CreatePrefab);
+            Component added = list ?? (component == null ? null : child.AddComponent(component));
+            if (added != null && list == null && component.Assembly == game && depth < PlaceholderDepth)
             {
                 FillFields(added, depth + 1);
             }
@@ -319,6 +337,47 @@ public static class Program
             }
             return child;
         });
+    }
+
+    /// <summary>The list of a field the Lists table names, on the holder, or null: its item prefab (Prefab) is an
+    /// asset carrying the item's script, filled as a placeholder's; a swipe list scrolls its own object
+    /// (ContentWrapper), whose children (made by make) are its pages, three grids of ItemsPerPage items, as
+    /// UpdatableWrapContent shows them (the middle one the page selected).</summary>
+    private static Component MakeList(FieldInfo field, GameObject holder, Func<string, GameObject> make)
+    {
+        string[] entry = ListOf(field);
+        if (entry == null)
+        {
+            return null;
+        }
+        GameObject item = SceneLoading.CreatePrefab(entry[1]);
+        item.AddComponent<RectTransform>();
+        FillFields(item.AddComponent(_components.First(t => t.Name == entry[1])), 1);
+        Component list = holder.AddComponent(field.FieldType);
+        GalsaNia.Quatatia.Helper.SwipeListConfig swipe = list as GalsaNia.Quatatia.Helper.SwipeListConfig;
+        if (swipe == null)
+        {
+            ((GalsaNia.Quatatia.Helper.ListConfig)list).Prefab = item;
+            return list;
+        }
+        swipe.Prefab = item;
+        swipe.ItemsPerPage = int.Parse(entry[2]);
+        swipe.ContentWrapper = holder.AddComponent<Assets.Quatatia.Helper.UpdatableWrapContent>();
+        swipe.ContentWrapper.content = holder.GetComponent<RectTransform>();
+        for (int i = 0; i < 3; i++)
+        {
+            GameObject page = make("Page" + i);
+            page.AddComponent<RectTransform>();
+            page.AddComponent<UnityEngine.UI.GridLayoutGroup>();
+            page.transform.SetParent(holder.transform, false);
+        }
+        return list;
+    }
+
+    /// <summary>The Lists table's entry of a field, or null.</summary>
+    private static string[] ListOf(FieldInfo field)
+    {
+        return Lists.FirstOrDefault(l => l[0] == Key(field.DeclaringType) + "." + field.Name);
     }
 
     /// <summary>The type itself, or for an abstract one the concrete component type nearest below it (by name
@@ -407,7 +466,7 @@ public static class Program
         Func<string, Type> named = n => all.FirstOrDefault(t => t.FullName == n || t.Name == n);
         Resources.Maker = path => MakePlaceholder(path, named, n => _components.FirstOrDefault(t => t.Assembly == game && t.Name == n && !t.IsAbstract));
         Type[][] scripts = Scene.Select(o => o.Skip(1).Select(named).ToArray()).ToArray();
-        string missing = string.Join(", ", Scene.SelectMany(o => o.Skip(1)).Concat(Prefabs.SelectMany(o => o.Skip(1)).Select(n => n.Split(':').Last())).Where(n => named(n) == null));
+        string missing = string.Join(", ", Scene.SelectMany(o => o.Skip(1)).Concat(Prefabs.SelectMany(o => o.Skip(1)).Select(n => n.Split(':').Last())).Concat(Lists.Select(l => l[1])).Where(n => named(n) == null));
         if (missing.Length > 0)
         {
             Console.Error.WriteLine("The scene's and prefabs' scripts are not in the build: " + missing);
@@ -504,6 +563,14 @@ public static class Program
                         if (field.FieldType.Assembly == game && scripts.Any(o => o.Contains(field.FieldType)))
                         {
                             return ((Component)GameObject.FindObjectOfType(field.FieldType)).gameObject;
+                        }
+                        if (ListOf(field) != null)
+                        {
+                            GameObject list = create(field.Name);
+                            list.AddComponent<RectTransform>();
+                            list.transform.SetParent(script.transform, false);
+                            MakeList(field, list, create);
+                            return list;
                         }
                         GameObject ui = Resources.Load<GameObject>(script.GetType().Name + "." + field.Name)
                             ?? (Scene.Any(o => o[0].Split('/').Last() == field.Name) ? GameObject.Find(field.Name) : create(field.Name));
