@@ -196,10 +196,11 @@ namespace Quatatia.Tests.Jobs
             uint coins = Balance.GetBalance(Currency.Default);
             int oaks = Warehouse.Client("tree_oak");
 
-            // the warehouse window's items are its list prefab's (blank here): the sell popup's "Yes" is the shop's SellItem
-            Window<WarehouseWindow>(() => UnityEngine.Object.FindObjectOfType<MenuButtons>().ShowWarehouse());
-            IShopManager shop = _game.Service<IShopManager>();
-            shop.SellItem(shop.GetItem("tree_oak"), 1, _game.Service<IProductManager>().GetWarehouse().GetProduct("tree_oak").Id);
+            // the oak's view in the warehouse's list, its sell popup (one oak), the confirmation's "Yes"
+            WarehouseWindow window = Window<WarehouseWindow>(() => UnityEngine.Object.FindObjectOfType<MenuButtons>().ShowWarehouse());
+            window.ListConfig.GetComponentsInChildren<WarehouseProductViewModel>().Single(v => v.Data != null && v.Data.ProductId == "tree_oak").OnClick();
+            Popup<SellProductNotification>().Sell();
+            TapPopupButton();
             Assert.Equal(coins, Balance.GetBalance(Currency.Default));
             // the coins are credited when their effect has flown to the balance
             _game.RunUntil(() => Balance.GetBalance(Currency.Default) == coins + 30, 10);
