@@ -315,7 +315,6 @@ public static class Program
             UnityEngine.Object.DestroyImmediate(((Component)label.GetValue(script)).gameObject);
             label.SetValue(script, pager.AmountLabel);
             PagerCall call = pager.gameObject.AddComponent<PagerCall>();
-            call.Pager = pager;
             call.Target = script;
             call.Method = entry[2];
         }
@@ -618,12 +617,11 @@ public static class Program
 /// as a persistent call of the event (Instantiate copies it with the prefab, pointed at the clones).</summary>
 public class PagerCall : MonoBehaviour
 {
-    public GalsaNia.Scripts.Components.AmountPager Pager;
     public Component Target;
     public string Method;
 
     private void Awake()
     {
-        Pager.OnValueChanged.AddListener(() => Target.SendMessage(Method));
+        GetComponent<GalsaNia.Scripts.Components.AmountPager>().OnValueChanged.AddListener(() => Target.SendMessage(Method));
     }
 }
