@@ -10,7 +10,8 @@ namespace GalsaNia.Code.Scripts.DebugView
     /// The in-game debug overlay (added by Bootstrap in debug and tester builds): it lists every debug mode of the
     /// program (each <see cref="AbstractDebugMode"/> with a constructor taking nothing or the view), highest
     /// <see cref="AbstractDebugMode.Priority"/> first, starts on the index mode, and drives the selected mode:
-    /// Update every frame, its content on the GUI pass, its gizmos. Closed, it shows a small "Debug" button that opens it.
+    /// Update every frame, its content on the GUI pass, its gizmos; beside its "X" (close), a button leads back to the
+    /// index. Closed, it shows a small "Debug" button that opens it.
     /// </summary>
     public class DebugView : MonoBehaviour
     {
@@ -80,6 +81,11 @@ namespace GalsaNia.Code.Scripts.DebugView
             if (GUILayout.Button("X", BUTTON_STYLE))
             {
                 ViewEnabled = false;
+            }
+            IndexDebugMode index = _modes.OfType<IndexDebugMode>().FirstOrDefault();
+            if (index != null && CurrentMode != index && GUILayout.Button(index.Name, BUTTON_STYLE))
+            {
+                SetMode(index);
             }
             GUILayout.Label(CurrentMode.Name, LABEL_STYLE);
             CurrentMode.PrintStaticContent();
