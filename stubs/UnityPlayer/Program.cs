@@ -193,6 +193,17 @@ public static class Program
     // How deep the game's view scripts inside a placeholder get their object fields filled.
     private const int PlaceholderDepth = 4;
 
+    // The parts of a placeholder's prefab that no field of its script names: its path, and the script of a child
+    // (named after it) the prefab holds, filled as the script's fields are: the tabs (WindowMenuButtons) of the
+    // info, settings, credits and notifications windows.
+    private static readonly string[][] PlaceholderParts =
+    {
+        new[] { "Prefabs/UI/Windows/InfoWindow", "WindowMenuButtons" },
+        new[] { "Prefabs/UI/Windows/SettingsWindow", "WindowMenuButtons" },
+        new[] { "Prefabs/UI/Windows/CreditsWindow", "WindowMenuButtons" },
+        new[] { "Prefabs/UI/Windows/NotificationsWindow", "WindowMenuButtons" },
+    };
+
     public static int Main(string[] args)
     {
         double seconds = args.Length > 0 ? double.Parse(args[0], System.Globalization.CultureInfo.InvariantCulture) : double.MaxValue;
@@ -244,7 +255,7 @@ public static class Program
 
     /// <summary>The placeholder of a prefab path of the Folders, or null: an object named after the path with the
     /// script its name (or else its folder) names; a UI one has a RectTransform and a CanvasGroup; a window or a
-    /// tooltip is stored inactive (StoredInactive). Its object fields are filled (FillFields);
+    /// tooltip is stored inactive (StoredInactive). Its object fields are filled (FillFields), its PlaceholderParts added;
     /// its Animator (a popup's) has a blank controller whose close clip, played when IsOpen turns false, ends by
     /// calling OnClosed.</summary>
     private static GameObject MakePlaceholder(string path, Func<string, Type> named, Func<string, Type> script)
@@ -266,6 +277,13 @@ public static class Program
         if (type != null)
         {
             FillFields(root.AddComponent(type), 1);
+        }
+        foreach (string[] part in PlaceholderParts.Where(p => p[0] == path))
+        {
+            GameObject child = SceneLoading.CreatePrefab(part[1]);
+            child.AddComponent<RectTransform>();
+            child.transform.SetParent(root.transform, false);
+            FillFields(child.AddComponent(script(part[1])), 2);
         }
         Animator animator = root.GetComponent<Animator>();
         if (animator != null)

@@ -1,6 +1,7 @@
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Modules.Achievements.Scripts;
+using GalsaNia.Quatatia.Modules.Avatar.Scripts;
 using GalsaNia.Quatatia.Modules.Booster;
 using GalsaNia.Quatatia.Modules.Credits;
 using GalsaNia.Quatatia.Modules.Friends.Scripts;
@@ -21,6 +22,11 @@ namespace GalsaNia.Quatatia.Modules.Windows.Scripts {
         public void ShowSettings()
         {
             ServiceLocator.Instance.GetService<IMessageBus>().Publish(new Navigate(this, typeof(SettingsWindow), GalsaNia.Quatatia.NavigateAction.Show, WindowMode.ShowOverlay, recordInBreadcrumb: false));
+        }
+
+        public void ShowAvatar()
+        {
+            ServiceLocator.Instance.GetService<IMessageBus>().Publish(new Navigate(this, typeof(AvatarWindow), GalsaNia.Quatatia.NavigateAction.Show, WindowMode.ShowOverlay, recordInBreadcrumb: false));
         }
 
         public void ShowCredits()
