@@ -12,7 +12,7 @@ namespace GameServer
         {
             _handlers["changeAvatar"] = ChangeAvatar;
             _handlers["fetchSupportReward"] = FetchSupportReward;
-            _handlers["executeAction"] = d => Reward(new JArray(d), d["client_params"]);
+            _handlers["executeAction"] = ExecuteAction;
             _handlers["photoShared"] = PhotoShared;
         }
 
@@ -26,6 +26,22 @@ namespace GameServer
             _state.User["Avatar"] = avatar;
             return Done();
         }
+
+        /// <summary>
+        /// The debug build's action, executed by the client (its type, fields and params): one of the actions the
+        /// server grants (GrantRewards) is applied to the player's state; any other is answered not done.
+        /// </summary>
+        private JObject ExecuteAction(JObject data)
+        {
+            if (!GrantedActions.Contains((string)data["type"]))
+            {
+                return Failed("action " + data["type"] + " is not executed here");
+            }
+            return Reward(new JArray(data), new JArray(data["client_params"]));
+        }
+
+        // the actions GrantRewards applies
+        private static readonly string[] GrantedActions = { "GrantBalanceAction", "AddProductAction", "GrantXpAction", "AddBoosterAction" };
 
         /// <summary>
         /// The player shared a photo of the park: the statistic the client counts too (photos_shared) goes up.
