@@ -187,6 +187,8 @@ public static class Program
     // list's item prefab (its Prefab) carries that script, its fields filled as a placeholder's (MakeList).
     private static readonly string[][] Lists =
     {
+        // every context menu's buttons (ContextMenuBase's list, filled from its entity's button providers)
+        new[] { "ContextMenuBase.ListConfig", "ContextMenuButton" },
         new[] { "EmployeesWindow.EmployeeSlotConfig", "EmployeeSlotViewModel", "4" },
         new[] { "ChooseEmployeeNotification.EmployeeTemplateList", "EmployeeTeamTemplateViewModel", "3" },
         new[] { "ChooseContractNotification.ContractButtonList", "HireEmployeeButtonViewModel" },
