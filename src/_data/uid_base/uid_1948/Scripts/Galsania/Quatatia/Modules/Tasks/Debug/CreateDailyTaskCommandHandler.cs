@@ -43,6 +43,7 @@ namespace GalsaNia.Quatatia.Modules.Tasks.Debug
       {
         NewDailyTasks = newTasks,
         Payments = new List<VOUserPayment>(),
+        PendingSupportRewards = new List<Support.VOSupportReward>(),
         FriendNews = new GetFriendNewsResponse
         {
           FriendsWithMessages = new List<Quatatia.Modules.Mongo.MongoId>(),
