@@ -1,18 +1,20 @@
 using System.Linq;
 using GalsaNia.Code.Scripts.DebugView;
-using GalsaNia.Core.Messages;
+using GalsaNia.Code.Scripts.DebugView.DebugModes;
 using GalsaNia.Quatatia;
+using GalsaNia.Quatatia.Input.Scripts;
 using GalsaNia.Quatatia.Modules.Animals.Park;
 using GalsaNia.Quatatia.Modules.Avatar;
 using GalsaNia.Quatatia.Modules.Avatar.Scripts;
 using GalsaNia.Quatatia.Modules.Credits;
 using GalsaNia.Quatatia.Modules.Friends.Scripts;
+using GalsaNia.Quatatia.Modules.Hints;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.PhotoShare;
 using GalsaNia.Quatatia.Modules.Settings;
 using GalsaNia.Quatatia.Modules.Settings.Scripts;
 using GalsaNia.Quatatia.Modules.Sound.Scripts;
-using GalsaNia.Quatatia.Modules.Windows.Messages;
+using GalsaNia.Quatatia.Modules.Tasks;
 using GalsaNia.Quatatia.Modules.Windows.Scripts;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.User;
@@ -66,18 +68,21 @@ namespace Quatatia.Tests.Jobs
         }
 
         [Fact]
-        public void TheDebugViewExecutesAnActionThatGrantsPremium()
+        public void TheDebugViewGrantsPremiumAndThenCreatesADailyTaskThroughItsIndex()
         {
             FetchedSupportReward();
             var view = Object.FindObjectOfType<DebugView>();
             uint premium = Premium;
             int server = _game.Server.State.Balance("premium");
 
+            // from the index, the actions: executed before one is chosen, nothing is sent; then premium granted
             GUIInput.Click("Debug");
             _game.RunFor(0.2);
             GUIInput.Click("Actions");
             _game.RunFor(0.2);
             Assert.Equal("Actions", view.CurrentMode.Name);
+            GUIInput.Click("Execute Action");
+            _game.RunFor(0.2);
             GUIInput.Click("GrantBalanceAction");
             GUIInput.Type("Amount:", "25");
             GUIInput.Type("Currency:", "Premium");
@@ -87,6 +92,26 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal(premium + 25, Premium);
             Assert.Equal(server + 25, _game.Server.State.Balance("premium"));
             DebugGranted += 25;
+
+            // back to the index, the daily tasks: one created on the server and handed to the client
+            var tasks = _game.Service<ITaskManager>();
+            int held = tasks.GetTasks().Count();
+            GUIInput.Click("Index");
+            _game.RunFor(0.2);
+            Assert.IsType<IndexDebugMode>(view.CurrentMode);
+            GUIInput.Click("DailyTasks");
+            _game.RunFor(0.2);
+            Assert.Equal("DailyTasks", view.CurrentMode.Name);
+            GUIInput.Click("daily_buy_tree");
+            GUIInput.Click("Create DailyTask");
+            _game.RunUntil(() => tasks.GetTasks().Count() > held);
+
+            ITask daily = tasks.GetTasks().Last();
+            Assert.Equal("daily_buy_tree", daily.DailyTaskTemplateId.Value);
+            Assert.Equal("daily_buy_tree", (string)_game.Server.State.User["Tasks"].Single(t => (string)t["_id"] == daily.Id.Value)["daily_task_template_id"]);
+            GUIInput.Click("X");
+            _game.RunFor(0.2);
+            Assert.False(view.ViewEnabled);
         }
 
         private Navigator Navigator
@@ -113,15 +138,22 @@ namespace Quatatia.Tests.Jobs
             });
         }
 
+        /// <summary>The tabs (WindowMenuButtons) of the window the navigator shows once it is of the type.</summary>
+        private WindowMenuButtons Tabs<T>() where T : Component
+        {
+            return Window<T>().GetComponentInChildren<WindowMenuButtons>();
+        }
+
         [Fact]
         public void TheSettingsAndTheAvatarAreSavedAndAPhotoShared()
         {
             FetchedSupportReward();
-            // the settings button shows the info window, its tabs (WindowMenuButtons) the settings and the credits
-            Object.FindObjectOfType<MenuButtons>().ShowSettings();
+            var menu = Object.FindObjectOfType<MenuButtons>();
+            // the settings button shows the info window, its tabs the settings: the volumes to the mixer, the sound
+            // off, saved as the window closes
+            menu.ShowSettings();
             Assert.Equal("Name: " + _game.Service<IUserManager>().User.Username, Window<InfoWindow>().Login.text);
-            var tabs = new GameObject("tabs").AddComponent<WindowMenuButtons>();
-            tabs.ShowSettings();
+            Tabs<InfoWindow>().ShowSettings();
             SettingsWindow settings = Window<SettingsWindow>();
             settings.OnSoundVolumeChanged(-1f);
             settings.OnMusicVolumeChanged(-0.5f);
@@ -134,20 +166,31 @@ namespace Quatatia.Tests.Jobs
             settings.OnCloseClicked();
             _game.RunUntil(() => (bool)_game.Server.State.User["Settings"]["sound_enabled"] == false);
             Assert.False(_game.Service<ISettingsManager>().Settings.SoundEnabled);
-            tabs.ShowCredits();
-            Window<CreditsWindow>().OnCloseClicked();
 
-            // the avatar window: the gender toggled and saved as the window closes
-            _game.Service<IMessageBus>().Publish(new Navigate(this, typeof(AvatarWindow), NavigateAction.Show, WindowMode.ShowOverlay));
+            // again from the settings button: the tabs lead to the credits, the notifications window (a notification
+            // switched on, saved as the next tab hides the window) and the avatar window (the gender toggled, saved
+            // as the window closes)
+            menu.ShowSettings();
+            Tabs<InfoWindow>().ShowCredits();
+            Tabs<CreditsWindow>().ShowNotifications();
+            NotificationsWindow notifications = Window<NotificationsWindow>();
+            notifications.ToggleNotificationsBuildingFinished.isOn = true;
+            notifications.OnNotificationsValuesChanged();
+            Tabs<NotificationsWindow>().ShowAvatar();
             AvatarWindow avatar = Window<AvatarWindow>();
             Assert.NotNull(avatar.AvatarView.GameEntity);
             avatar.OnGenderToggleValueChange();
             avatar.OnCloseClicked();
             Sent(() => (string)_game.Server.State.User["Avatar"]["Gender"] == "Female");
             Assert.Equal(Gender.Female, _game.Service<IAvatarManager>().Avatar.Gender);
+            Assert.True(_game.Service<ISettingsManager>().Settings.NotificationBuildingFinishedEnabled);
+            Assert.True((bool)_game.Server.State.User["Settings"]["notification_building_finished_enabled"]);
 
-            // a photo from the advisor's context menu, taken and shared
-            _game.Service<IMessageBus>().Publish(new PhotoModeMessage(this));
+            // a photo from the advisor's context menu (its photo button), taken and shared
+            menu.FocusAdvisor();
+            _game.RunUntil(() => Object.FindObjectOfType<AdvisorContextMenu>() != null);
+            Object.FindObjectOfType<AdvisorContextMenu>().GetComponentsInChildren<ContextMenuButton>()
+                .Single(b => b.Config.Icon == "icon_take_screenshot").Clicked();
             var photoUi = Object.FindObjectsOfType<MonoBehaviour>().First(b => b.GetType().Name == "PhotoShareUi");
             photoUi.GetType().GetMethod("OnPhotoButtonClicked").Invoke(photoUi, null);
             PhotoShareNotification photo = _game.PopupShown<PhotoShareNotification>();
@@ -161,8 +204,7 @@ namespace Quatatia.Tests.Jobs
         {
             FetchedSupportReward();
             IUserManager users = _game.Service<IUserManager>();
-            _game.Service<ISettingsManager>().Settings.UsernameValidated = false;
-            // the friends window asks a player whose name is not validated yet for one
+            // the friends window asks a player whose name is not validated yet (the data's new player) for one
             Object.FindObjectOfType<MenuButtons>().ShowFriends();
             ChangeUserNameNotification popup = _game.PopupShown<ChangeUserNameNotification>();
             // an empty name cannot be sent, a taken one is refused
