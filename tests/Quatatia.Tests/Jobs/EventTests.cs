@@ -69,7 +69,7 @@ namespace Quatatia.Tests.Jobs
 
             // a reward for shells
             EventButton.Instance.ShowEventInfo();
-            Open<DecoEventWindow>(_game, navigator).RewardClicked(Card(summer.Rewards[0]));
+            Card(Open<DecoEventWindow>(_game, navigator), summer.Rewards[0]).OnClick();
             Assert.Equal(5u, balance.GetBalance(Currency.Event));
             Assert.Equal(1u, _game.Service<IEventManager>().EventShop.First(r => r.RewardId == "event_summer_coins").BuyAmount);
 
@@ -115,7 +115,7 @@ namespace Quatatia.Tests.Jobs
 
             // the lion statue costs 40 shells
             EventButton.Instance.ShowEventInfo();
-            Open<DecoEventWindow>(_game, navigator).RewardClicked(Card(summer.Rewards[1]));
+            Card(Open<DecoEventWindow>(_game, navigator), summer.Rewards[1]).OnClick();
             var alert = TapPopup(_game);
 
             Assert.Equal(Loca.Get("purchase_error_balance_event_title"), alert.TitleLabel.text);
@@ -141,12 +141,10 @@ namespace Quatatia.Tests.Jobs
             return navigator.GetComponentInChildren<T>();
         }
 
-        /// <summary>A reward's card in the event's window.</summary>
-        private static EventRewardViewModel Card(VOEventRewardTemplate reward)
+        /// <summary>A reward's card in the event window's list.</summary>
+        private static EventRewardViewModel Card(DecoEventWindow window, VOEventRewardTemplate reward)
         {
-            var card = new GameObject("reward").AddComponent<EventRewardViewModel>();
-            card.Reward = reward;
-            return card;
+            return window.RewardListConfig.GetComponentsInChildren<EventRewardViewModel>().Single(c => c.Reward == reward);
         }
 
         /// <summary>The popups the start shows (the reward calendar, the login reward) are tapped away, once.</summary>
@@ -242,10 +240,6 @@ namespace Quatatia.Tests.Jobs
             Assert.False(_game.Service<IRewardCalendarManager>().CalendarData.RewardCollectible);
 
             // a booster from the booster window: bought, opened, a free card and a card for a key revealed, redeemed
-            // the cards of the booster game are made from its card prefab (a card script and its reveal effect)
-            var cardPrefab = UnityEngine.Resources.Load<GameObject>("Prefabs/UI/Windows/BoosterGameWindow").GetComponent<BoosterGameWindow>().ItemList.Prefab;
-            cardPrefab.AddComponent<BoosterItemViewModel>().RevealEffect = new GameObject("reveal").AddComponent<ParticleSystem>();
-            cardPrefab.GetComponent<BoosterItemViewModel>().RevealEffect.transform.SetParent(cardPrefab.transform, false);
             MenuButtons.Instance.ShowBooster();
             EventTests.Open<BoosterWindow>(_game, navigator).OnBuyBooster(_game.Service<IBoosterManager>().GetTemplate("booster_deco"));
             EventTests.TapPopup(_game);
@@ -313,13 +307,16 @@ namespace Quatatia.Tests.Jobs
             var chest = EventTests.Open<BoosterGameWindow>(_game, navigator);
             _game.RunUntil(() => chest.ChestView.gameObject.activeSelf && !chest.ItemList.gameObject.activeSelf);
             chest.OpenChest();
-            _game.RunUntil(() => booster != null);
+            // the cards fly out; once the server has answered the opening, they wait for the player's taps
+            _game.RunUntil(() => booster != null && chest.ItemOverview.gameObject.activeSelf);
             token.Dispose();
             var revealed = booster.Items.GroupBy(i => i.ProductId.Value).Select(g => g.First()).Take(cards).ToList();
             counts = revealed.Select(i => warehouse.GetProductCount(i.ProductId)).ToArray();
             foreach (var item in revealed)
             {
-                chest.OnItemClicked(chest.GetComponentsInChildren<BoosterItemViewModel>(true).First(c => c.Item == item));
+                var card = chest.ItemList.GetComponentsInChildren<BoosterItemViewModel>().Single(c => c.Item == item);
+                Assert.True(card.Button.interactable);
+                card.OnClick();
                 // a key flies to a card past the free ones, then it turns
                 _game.RunUntil(() => item.Opened);
             }

@@ -110,11 +110,15 @@ namespace Quatatia.Tests.Jobs
             buttons[button].OnPointerClick(new PointerEventData(EventSystem.current));
         }
 
-        /// <summary>The task's bookmark beside the park (its popup preview) is tapped: its accept popup shows.</summary>
+        /// <summary>The task's bookmark beside the park (its item in the HUD's popup previews) is tapped: its accept
+        /// popup shows.</summary>
         private AcceptTaskNotification TapPreview(ITask task)
         {
-            IPopupPreview preview = _game.Service<IPopupPreviewManager>().GetPreviews().First(p => ((AcceptTaskNotificationData)p.Config.Data).Task == task);
-            _game.Service<IMessageBus>().Publish(new ShowPopupMessage(this, preview.Config));
+            // the bookmarks stand in the order of the previews
+            List<IPopupPreview> previews = _game.Service<IPopupPreviewManager>().GetPreviews().ToList();
+            PopupPreviewViewModel[] bookmarks = UnityEngine.Object.FindObjectOfType<PopupPreviewWidget>().Config.GetComponentsInChildren<PopupPreviewViewModel>();
+            Assert.Equal(previews.Count, bookmarks.Length);
+            bookmarks[previews.FindIndex(p => ((AcceptTaskNotificationData)p.Config.Data).Task == task)].OnClick();
             return Popup<AcceptTaskNotification>(p => ((AcceptTaskNotificationData)((INotification)p).GetData()).Task == task);
         }
 
