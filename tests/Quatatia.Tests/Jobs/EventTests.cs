@@ -4,6 +4,7 @@ using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia;
 using GalsaNia.Quatatia.Helper;
+using GalsaNia.Quatatia.Input.Scripts;
 using GalsaNia.Quatatia.Park.EntityModules;
 using GalsaNia.Quatatia.Modules.Booster;
 using GalsaNia.Quatatia.Modules.Decoration;
@@ -183,14 +184,13 @@ namespace Quatatia.Tests.Jobs
             return popup;
         }
 
-        /// <summary>Taps an object in the park, then the button of its context menu with the icon given (the buttons
-        /// the menu shows are its modules' button configs).</summary>
+        /// <summary>Taps an object in the park, then the button of its context menu with the icon given.</summary>
         private static void TapContextMenuButton(GameStart game, GameEntity entity, string icon)
         {
             entity.GetModule<EntityInteractionModule>().Interact(InteractionType.Click);
-            game.RunFor(0.2);
-            var button = entity.GetModules<IContextMenuButtonProvider>().SelectMany(p => p.GetButtonConfig()).First(c => c.Icon == icon);
-            button.ClickDelegate(null);
+            ContextMenuButton button = null;
+            game.RunUntil(() => (button = UnityEngine.Object.FindObjectsOfType<ContextMenuButton>().FirstOrDefault(b => b.Config != null && b.Config.Icon == icon)) != null);
+            button.Clicked();
         }
     }
 }

@@ -16,14 +16,12 @@ using GalsaNia.Quatatia.Modules.Notifications.Preview;
 using GalsaNia.Quatatia.Modules.Shop;
 using GalsaNia.Quatatia.Modules.Tasks;
 using GalsaNia.Quatatia.Modules.Tasks.Challenges;
-using GalsaNia.Quatatia.Modules.Tasks.Debug;
 using GalsaNia.Quatatia.Modules.Tasks.Scripts;
 using GalsaNia.Quatatia.Modules.Tips.Scripts;
 using GalsaNia.Quatatia.Modules.Triggers;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.User.Level;
 using GalsaNia.Quatatia.WebServices.Batches;
-using GalsaNia.Scripts.Debugging.Commands;
 using Newtonsoft.Json.Linq;
 using Quatatia.Tests.Start;
 using UnityEngine;
@@ -162,8 +160,14 @@ namespace Quatatia.Tests.Jobs
 
             // a daily task arrives (the debug view's daily tasks) with its popup, and is accepted
             List<ITask> held = _game.Service<ITaskManager>().GetTasks().ToList();
-            new DebugCommand(new CreateDailyTaskCommandHandler("daily_buy_bench")).Execute();
+            GUIInput.Click("Debug");
+            _game.RunFor(0.2);
+            GUIInput.Click("DailyTasks");
+            _game.RunFor(0.2);
+            GUIInput.Click("daily_buy_bench");
+            GUIInput.Click("Create DailyTask");
             _game.RunUntil(() => _game.Service<ITaskManager>().GetTasks().Except(held).Any());
+            GUIInput.Click("X");
             ITask daily = _game.Service<ITaskManager>().GetTasks().Except(held).Single();
             Tap(Popup<AcceptTaskNotification>(p => ((AcceptTaskNotificationData)((INotification)p).GetData()).Task == daily), 0);
             Assert.Equal("daily_buy_bench", daily.DailyTaskTemplateId.Value);
