@@ -455,7 +455,8 @@ namespace GameServer
         /// <summary>
         /// The park has been simulated by the client up to new_sim_update: the ticket office takes
         /// office_money_per_second_per_visitor for every visitor and second (up to its max_money), the
-        /// waste the client spawned is pending, and the answer tells whether a new day has begun.
+        /// waste the client spawned is pending, and the answer tells whether a new day has begun and whether the
+        /// reward calendar advanced.
         /// </summary>
         private JObject UpdateParkSimulation(JObject data)
         {
@@ -480,17 +481,20 @@ namespace GameServer
             _state.Park["last_sim_update"] = next;
             _state.Park["last_sim_tick"] = 0;
 
-            return Done(new JObject
+            JObject answer = new JObject
             {
                 { "day_changed", previous / 86400 != next / 86400 },
-                { "calendar_advanced", AdvanceCalendar(next) },
-                { "calendar_data", _state.User["calendar"] },
+                { "calendar_advanced", false },
                 { "gifts_info", new JArray() },
                 { "pending_payments", new JArray() },
                 { "pending_support_rewards", PendingSupportRewards() },
                 { "daily_tasks", DailyTasks(previous, next) },
                 { "friend_news", FriendNews() }
-            });
+            };
+            // the reward calendar, as it advances (Commands.Events.cs)
+            answer["calendar_advanced"] = AdvanceCalendar(next);
+            answer["calendar_data"] = _state.User["calendar"];
+            return Done(answer);
         }
 
         /// <summary>
