@@ -4,7 +4,8 @@ namespace GalsaNia.Core.Game.Entities
 {
     /// <summary>
     /// The state of an entity. The game names the same state in several ways: a placed entity is "Visible",
-    /// "Interactable", "Idle", "Running", "Whole", "Completed" ...; one the player is moving is "Non_Interactable", "Placement", "Move",
+    /// "Interactable", "Idle", "Running", "Whole", "Completed", "Initialized" (an agent that StayOnPathBehaviour put
+    /// back on the paths walks on) ...; one the player is moving is "Non_Interactable", "Placement", "Move",
     /// "Normal" (the render component follows only its moves). Those names share one value, the other states have
     /// a bit of their own so that they can be combined.
     /// </summary>
@@ -24,6 +25,7 @@ namespace GalsaNia.Core.Game.Entities
         EXISTING = Visible,
         Whole = Visible,
         Completed = Visible,
+        Initialized = Visible,
 
         /// <summary>Being placed or moved by the player.</summary>
         Placement = 1 << 1,
@@ -43,7 +45,6 @@ namespace GalsaNia.Core.Game.Entities
         Reserved = 1 << 7,
         Passive = 1 << 8,
         Created = 1 << 9,
-        Initialized = 1 << 10,
         TRANSPARENT = 1 << 11,
     }
 }
