@@ -27,7 +27,11 @@ namespace GameServer
             _handlers["dismissEnclosure"] = d => AssignEnclosure(d, null);
             _handlers["employeeWaterPlant"] = d => EmployeeWork(d, WaterPlant(d), WaterXp(d));
             _handlers["employeeCollectWaste"] = d => EmployeeWork(d, CollectWaste(d), (int)_state.Constant("xp_per_collected_waste"));
-            _handlers["employeeCollectWasteBin"] = d => EmployeeWork(d, EmptyWasteBin(d, false), 0);
+            _handlers["employeeCollectWasteBin"] = d =>
+            {
+                int xp = WasteBinXp(d);
+                return EmployeeWork(d, EmptyWasteBin(d, false), xp);
+            };
             _handlers["employeeSatisfyAnimalNeed"] = d => EmployeeWork(d, SatisfyAnimalNeed(d), NeedXp(d));
             _handlers["grantEmployeeXP"] = GrantEmployeeXp;
             _handlers["waterPlant"] = WaterPlant;
@@ -340,6 +344,29 @@ namespace GameServer
             }
             bin["current_waste"] = current + 1;
             return Done();
+        }
+
+        /// <summary>The xp of emptying a waste bin: xp_per_collected_waste for each piece in it.</summary>
+        private int WasteBinXp(JObject data)
+        {
+            var bin = WasteBin(data);
+            return bin == null ? 0 : ((int?)bin["current_waste"] ?? 0) * (int)_state.Constant("xp_per_collected_waste");
+        }
+
+        /// <summary>
+        /// The client's simulation of an absence put waste into the bins: of the waste it had to distribute, what it
+        /// did not spawn on the paths, piece by piece into each bin up to its waste_cap.
+        /// </summary>
+        private void DistributeWasteToBins(JObject data)
+        {
+            int pieces = (int)((((float?)data["total_waste_to_distribute"] ?? 0) - ((float?)data["spawned_waste"] ?? 0)) / 100);
+            foreach (var bin in List(Kinds["Building"]).OfType<JObject>().Where(b => (string)Prototype(Kinds["Building"], (string)b["building_id"])?["building_type"] == "waste_bin"))
+            {
+                int current = (int?)bin["current_waste"] ?? 0;
+                int put = Math.Max(0, Math.Min(pieces, (int)Prototype(Kinds["Building"], (string)bin["building_id"])["waste_cap"] - current));
+                bin["current_waste"] = current + put;
+                pieces -= put;
+            }
         }
 
         /// <summary>A waste bin is emptied: by the player, who gets xp_per_collected_waste for each piece, or by a garbageman.</summary>

@@ -477,6 +477,7 @@ namespace GameServer
                 info["money"] = max > 0 ? Math.Min(total, max) : total;
             }
             _state.Park["pending_waste"] = ((float?)_state.Park["pending_waste"] ?? 0) + ((float?)data["spawned_waste"] ?? 0);
+            DistributeWasteToBins(data);
             _state.Park["last_sim_update"] = next;
             _state.Park["last_sim_tick"] = 0;
 
