@@ -22,6 +22,7 @@ using GalsaNia.Quatatia.User.Level;
 using Newtonsoft.Json.Linq;
 using Quatatia.Tests.Start;
 using Xunit;
+using Xunit.Abstractions;
 
 namespace Quatatia.Tests.Jobs
 {
@@ -29,9 +30,11 @@ namespace Quatatia.Tests.Jobs
     /// Jobs 7 and 8 from the start: the staff building's employees (hire, a locked slot, a contract extended, an
     /// employee fired) and their work in the park (the gardener waters the flower bed, the garbageman collects the
     /// waste on the path), the visitors' purchases at the store, their waste in the bin, and the player's upkeep.
-    /// A popup's button is tapped by its handler (the popups' windows are art).
+    /// A popup's button is tapped by its handler (the popups' windows are art). The tests run in their order here:
+    /// the staff's work first, while the waste the visitors left in the player's absence still lies on the path.
     /// </summary>
     [Collection("Engine loop")]
+    [TestCaseOrderer("Quatatia.Tests.Jobs.DeclarationOrder", "Quatatia.Tests")]
     public class StaffTests : IClassFixture<GameStart>
     {
         private readonly GameStart _game;
@@ -61,6 +64,72 @@ namespace Quatatia.Tests.Jobs
         private static void TapContextMenuButton(GameEntity entity, string icon)
         {
             entity.GetModules<IContextMenuButtonProvider>().SelectMany(p => p.GetButtonConfig()).First(b => b.Icon == icon).ClickDelegate(null);
+        }
+
+        [Fact]
+        public void TheStaffKeepsThePlantsPathsAndBinAndThePlayerEmptiesTheStore()
+        {
+            var park = _game.Park.EntityManager;
+            var state = _game.Server.State;
+            var manager = _game.Service<IEmployeeManager>();
+            var plant = park.GetEntitiesOfType(GameEntityTypeZoo.DECORATIONS).Select(e => e.GetModule<DecorationDataProvider>()).Single(d => d.Data.TemplateId == "flower_bed");
+            var store = park.GetEntities().Select(e => e.GetModule<StoreModule>()).Single(s => s != null);
+            var garbageman = manager.GetEmployees().Single(e => e.TemplateId == "employee_garbageman");
+            var gardener = manager.GetEmployees().Single(e => e.TemplateId == "employee_gardener");
+
+            // while the player was away visitors bought drinks (and filled the bin; the flower bed needs water soon)
+            Assert.True(store.StoreData.Money > 0);
+
+            // the player takes the store's money (its context menu button) and picks up a piece of waste (its pin);
+            // the XP and the coins are credited once their effects have flown
+            var level = _game.Service<IUserLevelProvider>().Level;
+            var balance = _game.Service<IBalanceProvider>();
+            long xp = level.Xp;
+            long serverXp = (long)state.User["current_xp"];
+            uint coins = balance.GetBalance(Currency.Default);
+            int serverCoins = state.Balance("default");
+            int earned = (int)store.StoreData.Money;
+            TapContextMenuButton(store.Owner, "icon_currency_default");
+            Pin pin = null;
+            _game.RunUntil(() => (pin = UnityEngine.Object.FindObjectsOfType<Pin>().FirstOrDefault(p => p.Config != null && p.Config.PinBaseType == PinBaseType.WastePin
+                && ((PinModule)p.Config.PinProvider).Owner.HasModule<WasteDataProvider>())) != null);
+            var waste = ((PinModule)pin.Config.PinProvider).Owner;
+            string wasteId = waste.GetModule<WasteDataProvider>().Data.Id;
+            pin.OnClick();
+            Assert.Equal(0, (int)store.StoreData.Money);
+            Assert.True(waste.Disposed || !park.GetEntities().Contains(waste));
+            _game.RunUntil(() => level.Xp >= xp + 1 && balance.GetBalance(Currency.Default) >= coins + earned);
+            _game.RunUntil(() => (long)state.User["current_xp"] >= serverXp + 1 && state.Balance("default") >= serverCoins + earned
+                && !state.Park["waste"].Any(w => (string)w["_id"] == wasteId));
+
+            // the garbageman empties the full bin (xp_per_collected_waste for each of its 3 pieces) and takes the
+            // waste off the path (1 each), the gardener waters the flower bed: their work logged alike on both sides
+            Func<IEmployee, JToken> serverLog = e => state.Park["employee_teams"].SelectMany(t => t["employees"]).Single(w => (string)w["_id"] == e.Id)["work_log"];
+            Func<IEmployee, EmployeeWorkType, int[]> work = (e, type) => e.WorkLog.Where(w => w.WorkType == type).Select(w => new[] { w.Amount, w.XPCollected }).SingleOrDefault();
+            Func<IEmployee, EmployeeWorkType, int[]> serverWork = (e, type) => serverLog(e).Where(w => (int)w["work_type"] == (int)type).Select(w => new[] { (int)w["amount"], (int)w["xp_collected"] }).SingleOrDefault();
+            Func<long> waterTime = () => (long)state.Park["decoration"].Single(d => (string)d["decoration_id"] == "flower_bed")["water_time"];
+            _game.RunUntil(() => work(garbageman, EmployeeWorkType.Wastebin) != null && work(garbageman, EmployeeWorkType.Waste) != null
+                && !park.GetEntities().Any(e => e.HasModule<WasteDataProvider>())
+                && new[] { EmployeeWorkType.Wastebin, EmployeeWorkType.Waste }.All(t => serverWork(garbageman, t) != null && serverWork(garbageman, t).SequenceEqual(work(garbageman, t)))
+                && serverWork(gardener, EmployeeWorkType.Water) != null && serverWork(gardener, EmployeeWorkType.Water).SequenceEqual(work(gardener, EmployeeWorkType.Water))
+                && plant.Data.WaterTime.GetRemainingSeconds() > 60 && waterTime() > state.Clock() + 60, 120);
+            Assert.Equal(new[] { 1, 3 }, work(garbageman, EmployeeWorkType.Wastebin));
+            Assert.Equal(work(garbageman, EmployeeWorkType.Waste)[0], work(garbageman, EmployeeWorkType.Waste)[1]);
+
+            // the gardener's XP of the watering (its pin: an employee's shows at 10 XP of one work) goes to the player
+            // once the effect has flown, as much on both sides
+            var gardenerPins = manager.GetEmployeeEntity(gardener.Id).GetModule<PinModule>();
+            xp = level.Xp;
+            serverXp = (long)state.User["current_xp"];
+            _game.RunUntil(() => (pin = UnityEngine.Object.FindObjectsOfType<Pin>().FirstOrDefault(p => p.Config != null && p.Config.PinProvider == gardenerPins)) != null);
+            pin.OnClick();
+            Assert.Equal(0, gardener.WorkLog.Sum(w => w.XPCollected));
+            _game.RunUntil(() => level.Xp >= xp + 10 && (long)state.User["current_xp"] >= serverXp + 10);
+
+            // both sides agree: coins, XP, the staff
+            Assert.Equal(balance.GetBalance(Currency.Default), (uint)state.Balance("default"));
+            Assert.Equal(level.Xp, (long)state.User["current_xp"]);
+            Assert.Equal(manager.EmployeeTeams.Select(t => (string)t.Id).OrderBy(i => i), state.Park["employee_teams"].Select(t => (string)t["_id"]).OrderBy(i => i));
         }
 
         [Fact]
@@ -154,61 +223,14 @@ namespace Quatatia.Tests.Jobs
             _game.RunFor(2);
             Assert.Equal(serverTeams, _game.Server.State.Park["employee_teams"].ToString());
         }
+    }
 
-        [Fact]
-        public void TheStaffKeepsThePlantsAndPathsAndThePlayerEmptiesTheBinAndTheStore()
+    /// <summary>Runs a class's tests in the order they are declared.</summary>
+    public class DeclarationOrder : Xunit.Sdk.ITestCaseOrderer
+    {
+        public IEnumerable<TTestCase> OrderTestCases<TTestCase>(IEnumerable<TTestCase> testCases) where TTestCase : ITestCase
         {
-            var park = _game.Park.EntityManager;
-            var state = _game.Server.State;
-            var plant = park.GetEntitiesOfType(GameEntityTypeZoo.DECORATIONS).Select(e => e.GetModule<DecorationDataProvider>()).Single(d => d.Data.TemplateId == "flower_bed");
-            var store = park.GetEntities().Select(e => e.GetModule<StoreModule>()).Single(s => s != null);
-            var bin = park.GetEntities().Select(e => e.GetModule<WasteBinModule>()).Single(b => b != null);
-
-            // while the player was away visitors bought drinks and filled the bin; the flower bed needs water soon
-            Assert.True(store.StoreData.Money > 0);
-            Assert.Equal(bin.WasteCap, bin.CurrentWaste);
-            Assert.True(plant.Data.WaterTime.GetRemainingSeconds() < 60);
-
-            // the player empties the bin and takes the store's money (their context menu buttons) and picks up a
-            // piece of waste (its pin); the XP and the coins are credited once their effects have flown
-            var level = _game.Service<IUserLevelProvider>().Level;
-            var balance = _game.Service<IBalanceProvider>();
-            long xp = level.Xp;
-            long serverXp = (long)state.User["current_xp"];
-            uint coins = balance.GetBalance(Currency.Default);
-            int serverCoins = state.Balance("default");
-            int earned = (int)store.StoreData.Money;
-            TapContextMenuButton(bin.Owner, "icon_mood_reason_waste");
-            TapContextMenuButton(store.Owner, "icon_currency_default");
-            Pin pin = null;
-            // (a piece the visitors dropped: the one lying on the path from the start is left to the garbageman)
-            _game.RunUntil(() => (pin = UnityEngine.Object.FindObjectsOfType<Pin>().FirstOrDefault(p => p.Config != null && p.Config.PinBaseType == PinBaseType.WastePin
-                && ((PinModule)p.Config.PinProvider).Owner.HasModule<WasteDataProvider>()
-                && (string)((PinModule)p.Config.PinProvider).Owner.GetModule<WasteDataProvider>().Data.Id != "5f1a00000000000000000901")) != null);
-            var waste = ((PinModule)pin.Config.PinProvider).Owner;
-            string wasteId = waste.GetModule<WasteDataProvider>().Data.Id;
-            pin.OnClick();
-            Assert.Equal(0, bin.CurrentWaste);
-            Assert.Equal(0, (int)store.StoreData.Money);
-            Assert.True(waste.Disposed || !park.GetEntities().Contains(waste));
-            _game.RunUntil(() => level.Xp >= xp + 4 && balance.GetBalance(Currency.Default) >= coins + earned);
-            _game.RunUntil(() => (long)state.User["current_xp"] >= serverXp + 4 && state.Balance("default") >= serverCoins + earned
-                && !state.Park["waste"].Any(w => (string)w["_id"] == wasteId));
-
-            // the gardener waters the flower bed once it is due (the garbageman's work on the path is not waited for:
-            // in some runs he did none for minutes, not yet understood)
-            Func<long> waterTime = () => (long)state.Park["decoration"].Single(d => (string)d["decoration_id"] == "flower_bed")["water_time"];
-            _game.RunUntil(() => plant.Data.WaterTime.GetRemainingSeconds() > 60 && waterTime() > state.Clock() + 60, 120);
-
-            // the gardener's XP of the watering (its pin) goes to the player once the effect has flown
-            var gardener = _game.Service<IEmployeeManager>().GetEmployees().Single(e => e.TemplateId == "employee_gardener");
-            var gardenerPins = _game.Service<IEmployeeManager>().GetEmployeeEntity(gardener.Id).GetModule<PinModule>();
-            xp = level.Xp;
-            serverXp = (long)state.User["current_xp"];
-            _game.RunUntil(() => (pin = UnityEngine.Object.FindObjectsOfType<Pin>().FirstOrDefault(p => p.Config != null && p.Config.PinProvider == gardenerPins)) != null);
-            pin.OnClick();
-            Assert.Equal(0, gardener.WorkLog.Sum(w => w.XPCollected));
-            _game.RunUntil(() => level.Xp >= xp + 10 && (long)state.User["current_xp"] >= serverXp + 10);
+            return testCases.OrderBy(t => ((IReflectionMethodInfo)t.TestMethod.Method).MethodInfo.MetadataToken);
         }
     }
 }
