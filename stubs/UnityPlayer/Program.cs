@@ -88,6 +88,8 @@ public static class Program
         new[] { "CrossPromotion", "TextureCache", "CrossPromotionModule" },
         new[] { "MobileAppTracking", "MobileAppTrackingManager" },
         new[] { "ExtensionPoints", "ExtensionPointSpawner" },
+        // the pin that offers the video ads (opens the ads window)
+        new[] { "VideoAdPin", "VideoAdPinProvider" },
     };
 
     // The prefabs (engine assets) the scene's scripts and the park's resource pack "prefabs_park" name, each with
@@ -182,6 +184,31 @@ public static class Program
         new[] { "Prefabs/Cutscenes/", "CinemaDirector.Cutscene" },
     };
 
+    // The lists the game fills inside its placeholders and scene objects: the list's field ("Script.Field", a
+    // ListConfig or SwipeListConfig), the script of its item view and, for a swipe list, the items on a page. The
+    // list's item prefab (its Prefab) carries that script, its fields filled as a placeholder's (MakeList).
+    private static readonly string[][] Lists =
+    {
+        // every context menu's buttons (ContextMenuBase's list, filled from its entity's button providers)
+        new[] { "ContextMenuBase.ListConfig", "ContextMenuButton" },
+        new[] { "EmployeesWindow.EmployeeSlotConfig", "EmployeeSlotViewModel", "4" },
+        new[] { "ChooseEmployeeNotification.EmployeeTemplateList", "EmployeeTeamTemplateViewModel", "3" },
+        new[] { "ChooseContractNotification.ContractButtonList", "HireEmployeeButtonViewModel" },
+        new[] { "BoosterGameWindow.ItemList", "BoosterItemViewModel" },
+        new[] { "BoosterGameWindow.OverviewList", "BoosterItemViewModel" },
+        new[] { "FriendsWindow.SwipeListConfig", "FriendViewModel", "5" },
+        new[] { "WarehouseWindow.ListConfig", "WarehouseProductViewModel", "8" },
+        new[] { "PopupPreviewWidget.Config", "PopupPreviewViewModel" },
+        new[] { "DecoEventWindow.RewardListConfig", "EventRewardViewModel", "4" },
+    };
+
+    // The pagers (AmountPager) of the placeholders, wired as their prefabs are: the pager's field ("Script.Field"),
+    // the script's text field that is the pager's label, the script's method the pager's OnValueChanged calls.
+    private static readonly string[][] Pagers =
+    {
+        new[] { "BankWindow.AmountPager", "DiamondValue", "OnDiamondValueChanged" },
+    };
+
     // The component types of the game, the engine and the plug-ins.
     private static Type[] _components;
 
@@ -192,6 +219,17 @@ public static class Program
 
     // How deep the game's view scripts inside a placeholder get their object fields filled.
     private const int PlaceholderDepth = 4;
+
+    // The parts of a placeholder's prefab that no field of its script names: its path, and the script of a child
+    // (named after it) the prefab holds, filled as the script's fields are: the tabs (WindowMenuButtons) of the
+    // info, settings, credits and notifications windows.
+    private static readonly string[][] PlaceholderParts =
+    {
+        new[] { "Prefabs/UI/Windows/InfoWindow", "WindowMenuButtons" },
+        new[] { "Prefabs/UI/Windows/SettingsWindow", "WindowMenuButtons" },
+        new[] { "Prefabs/UI/Windows/CreditsWindow", "WindowMenuButtons" },
+        new[] { "Prefabs/UI/Windows/NotificationsWindow", "WindowMenuButtons" },
+    };
 
     public static int Main(string[] args)
     {
@@ -244,7 +282,7 @@ public static class Program
 
     /// <summary>The placeholder of a prefab path of the Folders, or null: an object named after the path with the
     /// script its name (or else its folder) names; a UI one has a RectTransform and a CanvasGroup; a window or a
-    /// tooltip is stored inactive (StoredInactive). Its object fields are filled (FillFields);
+    /// tooltip is stored inactive (StoredInactive). Its object fields are filled (FillFields), its PlaceholderParts added;
     /// its Animator (a popup's) has a blank controller whose close clip, played when IsOpen turns false, ends by
     /// calling OnClosed.</summary>
     private static GameObject MakePlaceholder(string path, Func<string, Type> named, Func<string, Type> script)
@@ -266,6 +304,14 @@ public static class Program
         if (type != null)
         {
             FillFields(root.AddComponent(type), 1);
+            WirePagers(root.GetComponent(type));
+        }
+        foreach (string[] part in PlaceholderParts.Where(p => p[0] == path))
+        {
+            GameObject child = SceneLoading.CreatePrefab(part[1]);
+            child.AddComponent<RectTransform>();
+            child.transform.SetParent(root.transform, false);
+            FillFields(child.AddComponent(script(part[1])), 2);
         }
         Animator animator = root.GetComponent<Animator>();
         if (animator != null)
@@ -278,13 +324,30 @@ public static class Program
         return root;
     }
 
+    /// <summary>Wires the script's pagers the Pagers table names: the pager's label is the script's text field (in
+    /// place of the blank one), and a PagerCall on the pager calls the script's method when its value changes.</summary>
+    private static void WirePagers(Component script)
+    {
+        foreach (string[] entry in Pagers.Where(p => p[0].StartsWith(script.GetType().Name + ".", StringComparison.Ordinal)))
+        {
+            GalsaNia.Scripts.Components.AmountPager pager = (GalsaNia.Scripts.Components.AmountPager)script.GetType().GetField(entry[0].Split('.')[1]).GetValue(script);
+            FieldInfo label = script.GetType().GetField(entry[1]);
+            UnityEngine.Object.DestroyImmediate(((Component)label.GetValue(script)).gameObject);
+            label.SetValue(script, pager.AmountLabel);
+            PagerCall call = pager.gameObject.AddComponent<PagerCall>();
+            call.Target = script;
+            call.Method = entry[2];
+        }
+    }
+
     /// <summary>A placeholder script's fields as Unity deserializes a blank prefab's: its value fields as the scene's
     /// (SetValueFields: lists and arrays empty, blank objects of serializable classes); each
     /// public object field left empty is, unless the script's object (or for a game script, one above it) has its
     /// component, a child named after the field with the field's component (of an abstract type, the nearest
     /// concrete one; a button (camera) prefab's object has a Button (Camera); a button or toggle has its label, a Text child, as
     /// Unity's own have); a "...Prefab" field's object is an asset of its own,
-    /// not a child. The game's scripts so placed are filled the same way, down to PlaceholderDepth.</summary>
+    /// not a child. The game's scripts so placed are filled the same way, down to PlaceholderDepth; a list the Lists
+    /// table names is made by MakeList.</summary>
     private static void FillFields(Component script, int depth)
     {
         Assembly game = script.GetType().Assembly;
@@ -306,8 +369,9 @@ public static class Program
             }
             Type component = type == typeof(GameObject) ? (field.Name.Contains("Button") ? typeof(UnityEngine.UI.Button) : field.Name.Contains("Camera") ? typeof(Camera) : null)
                 : typeof(Transform).IsAssignableFrom(type) ? null : Concrete(type);
-            Component added = component == null ? null : child.AddComponent(component);
-            if (added != null && component.Assembly == game && depth < PlaceholderDepth)
+            Component list = MakeList(field, child, SceneLoading.CreatePrefab);
+            Component added = list ?? (component == null ? null : child.AddComponent(component));
+            if (added != null && list == null && component.Assembly == game && depth < PlaceholderDepth)
             {
                 FillFields(added, depth + 1);
             }
@@ -319,6 +383,47 @@ public static class Program
             }
             return child;
         });
+    }
+
+    /// <summary>The list of a field the Lists table names, on the holder, or null: its item prefab (Prefab) is an
+    /// asset carrying the item's script, filled as a placeholder's; a swipe list scrolls its own object
+    /// (ContentWrapper), whose children (made by make) are its pages, three grids of ItemsPerPage items, as
+    /// UpdatableWrapContent shows them (the middle one the page selected).</summary>
+    private static Component MakeList(FieldInfo field, GameObject holder, Func<string, GameObject> make)
+    {
+        string[] entry = ListOf(field);
+        if (entry == null)
+        {
+            return null;
+        }
+        GameObject item = SceneLoading.CreatePrefab(entry[1]);
+        item.AddComponent<RectTransform>();
+        FillFields(item.AddComponent(_components.First(t => t.Name == entry[1])), 1);
+        Component list = holder.AddComponent(field.FieldType);
+        GalsaNia.Quatatia.Helper.SwipeListConfig swipe = list as GalsaNia.Quatatia.Helper.SwipeListConfig;
+        if (swipe == null)
+        {
+            ((GalsaNia.Quatatia.Helper.ListConfig)list).Prefab = item;
+            return list;
+        }
+        swipe.Prefab = item;
+        swipe.ItemsPerPage = int.Parse(entry[2]);
+        swipe.ContentWrapper = holder.AddComponent<Assets.Quatatia.Helper.UpdatableWrapContent>();
+        swipe.ContentWrapper.content = holder.GetComponent<RectTransform>();
+        for (int i = 0; i < 3; i++)
+        {
+            GameObject page = make("Page" + i);
+            page.AddComponent<RectTransform>();
+            page.AddComponent<UnityEngine.UI.GridLayoutGroup>();
+            page.transform.SetParent(holder.transform, false);
+        }
+        return list;
+    }
+
+    /// <summary>The Lists table's entry of a field, or null.</summary>
+    private static string[] ListOf(FieldInfo field)
+    {
+        return Lists.FirstOrDefault(l => l[0] == Key(field.DeclaringType) + "." + field.Name);
     }
 
     /// <summary>The type itself, or for an abstract one the concrete component type nearest below it (by name
@@ -407,7 +512,7 @@ public static class Program
         Func<string, Type> named = n => all.FirstOrDefault(t => t.FullName == n || t.Name == n);
         Resources.Maker = path => MakePlaceholder(path, named, n => _components.FirstOrDefault(t => t.Assembly == game && t.Name == n && !t.IsAbstract));
         Type[][] scripts = Scene.Select(o => o.Skip(1).Select(named).ToArray()).ToArray();
-        string missing = string.Join(", ", Scene.SelectMany(o => o.Skip(1)).Concat(Prefabs.SelectMany(o => o.Skip(1)).Select(n => n.Split(':').Last())).Where(n => named(n) == null));
+        string missing = string.Join(", ", Scene.SelectMany(o => o.Skip(1)).Concat(Prefabs.SelectMany(o => o.Skip(1)).Select(n => n.Split(':').Last())).Concat(Lists.Select(l => l[1])).Where(n => named(n) == null));
         if (missing.Length > 0)
         {
             Console.Error.WriteLine("The scene's and prefabs' scripts are not in the build: " + missing);
@@ -505,6 +610,14 @@ public static class Program
                         {
                             return ((Component)GameObject.FindObjectOfType(field.FieldType)).gameObject;
                         }
+                        if (ListOf(field) != null)
+                        {
+                            GameObject list = create(field.Name);
+                            list.AddComponent<RectTransform>();
+                            list.transform.SetParent(script.transform, false);
+                            MakeList(field, list, create);
+                            return list;
+                        }
                         GameObject ui = Resources.Load<GameObject>(script.GetType().Name + "." + field.Name)
                             ?? (Scene.Any(o => o[0].Split('/').Last() == field.Name) ? GameObject.Find(field.Name) : create(field.Name));
                         if (field.FieldType == typeof(UnityEngine.UI.Image))
@@ -517,5 +630,18 @@ public static class Program
             }
         });
         return true;
+    }
+}
+
+/// <summary>Part of the host's prefabs: the call a pager's OnValueChanged makes to its script, which the prefab holds
+/// as a persistent call of the event (Instantiate copies it with the prefab, pointed at the clones).</summary>
+public class PagerCall : MonoBehaviour
+{
+    public Component Target;
+    public string Method;
+
+    private void Awake()
+    {
+        GetComponent<GalsaNia.Scripts.Components.AmountPager>().OnValueChanged.AddListener(() => Target.SendMessage(Method));
     }
 }
