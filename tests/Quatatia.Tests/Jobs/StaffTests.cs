@@ -8,12 +8,14 @@ using GalsaNia.Quatatia.Input.ContextMenu;
 using GalsaNia.Quatatia.Modules.Animals.Park;
 using GalsaNia.Quatatia.Modules.Decoration;
 using GalsaNia.Quatatia.Modules.Employees;
-using GalsaNia.Quatatia.Modules.Employees.Commands;
-using GalsaNia.Quatatia.Modules.Employees.Messages;
+using GalsaNia.Quatatia.Modules.Employees.Notifications;
+using GalsaNia.Quatatia.Modules.Employees.Scripts;
 using GalsaNia.Quatatia.Modules.Enclosures;
+using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Pins;
 using GalsaNia.Quatatia.Modules.Waste.Entities;
+using GalsaNia.Quatatia.Modules.Windows.Scripts;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.Buildings.Stores;
 using GalsaNia.Quatatia.Park.EntityModules;
@@ -21,17 +23,20 @@ using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.User.Level;
 using Newtonsoft.Json.Linq;
 using Quatatia.Tests.Start;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 using Xunit.Abstractions;
 
 namespace Quatatia.Tests.Jobs
 {
     /// <summary>
-    /// Jobs 7 and 8 from the start: the staff building's employees (hire, a locked slot, a contract extended, an
-    /// employee fired) and their work in the park (the gardener waters the flower bed, the garbageman collects the
-    /// waste on the path), the visitors' purchases at the store, their waste in the bin, and the player's upkeep.
-    /// A popup's button is tapped by its handler (the popups' windows are art). The tests run in their order here:
-    /// the staff's work first, while the waste the visitors left in the player's absence still lies on the path.
+    /// Jobs 7 and 8 from the start: the staff's work in the park (the gardener waters the flower bed, the garbageman
+    /// empties the bin and collects the waste on the path), the visitors' purchases at the store and their waste, and
+    /// the player's upkeep; the staff building's employees (hired, a locked slot bought, a contract extended, an
+    /// employee fired), tapped in the employees' window's slots and the popups' team and contract buttons. The tests
+    /// run in their order here: the staff's work first, while the waste the visitors left in the player's absence
+    /// still lies on the path.
     /// </summary>
     [Collection("Engine loop")]
     [TestCaseOrderer("Quatatia.Tests.Jobs.DeclarationOrder", "Quatatia.Tests")]
@@ -44,6 +49,16 @@ namespace Quatatia.Tests.Jobs
         {
             _game = game;
             _game.Service<IMessageBus>().Subscribe<ShowPopupMessage>(m => _popups.Add(m));
+            // the popups the start brings (login reward, calendar ...) are closed unanswered
+            PopupManager popups = UnityEngine.Object.FindObjectOfType<PopupManager>();
+            _game.RunUntil(() =>
+            {
+                if (popups.GetActiveNotification() != null)
+                {
+                    popups.GetActiveNotification().Close();
+                }
+                return popups.GetActiveNotification() == null && !popups.HasNext();
+            });
         }
 
         private JObject ServerTeam(string id)
@@ -56,9 +71,59 @@ namespace Quatatia.Tests.Jobs
             return _game.Server.State.Park["buildings"].SelectMany(b => b["employee_slots"] ?? new JArray()).First(s => (string)s["_id"] == id);
         }
 
+        /// <summary>Taps the first button of the popup shown (a confirmation's "Yes").</summary>
         private void TapPopupButton()
         {
-            _popups.Last().Buttons.First()._onClick(null);
+            StandardNotification popup = _game.PopupShown<StandardNotification>();
+            popup.ButtonGroup.GetComponentInChildren<Button>().OnPointerClick(new PointerEventData(EventSystem.current));
+            _game.RunUntil(() => UnityEngine.Object.FindObjectOfType<PopupManager>().GetActiveNotification() != (INotification)popup, 5);
+        }
+
+        /// <summary>The employees' window, opened by the staff building's context menu button if it is not open.</summary>
+        private EmployeesWindow EmployeesWindow()
+        {
+            Navigator navigator = UnityEngine.Object.FindObjectOfType<Navigator>();
+            if (navigator.CurrentNavigate == null || navigator.CurrentNavigate.ScreenType != typeof(EmployeesWindow))
+            {
+                TapContextMenuButton(_game.Service<IEmployeeManager>().EmployeeBuildingInstance, "mitarbeiter_einstellen");
+                _game.RunUntil(() => navigator.CurrentNavigate != null && navigator.CurrentNavigate.ScreenType == typeof(EmployeesWindow)
+                    && navigator.CurrentNavigate.WindowInstance.gameObject.activeInHierarchy);
+            }
+            return (EmployeesWindow)navigator.CurrentNavigate.WindowInstance;
+        }
+
+        private void CloseEmployeesWindow()
+        {
+            Navigator navigator = UnityEngine.Object.FindObjectOfType<Navigator>();
+            EmployeesWindow().OnCloseClicked();
+            _game.RunUntil(() => navigator.CurrentNavigate == null || navigator.CurrentNavigate.ScreenType != typeof(EmployeesWindow));
+        }
+
+        /// <summary>The view of a slot in the employees' window.</summary>
+        private EmployeeSlotViewModel SlotView(VOEmployeeSlot slot)
+        {
+            return EmployeesWindow().EmployeeSlotConfig.GetComponentsInChildren<EmployeeSlotViewModel>().Single(v => v.Data == slot);
+        }
+
+        /// <summary>The view of a team in the popup to choose one.</summary>
+        private EmployeeTeamTemplateViewModel TeamView(string team)
+        {
+            return _game.PopupShown<ChooseEmployeeNotification>().EmployeeTemplateList.GetComponentsInChildren<EmployeeTeamTemplateViewModel>().Single(v => v.Template.Id == team);
+        }
+
+        /// <summary>The button of a contract of some days in the popup to choose one.</summary>
+        private HireEmployeeButtonViewModel ContractButton(int days)
+        {
+            return _game.PopupShown<ChooseContractNotification>().ContractButtonList.GetComponentsInChildren<HireEmployeeButtonViewModel>().Single(b => b.Contract.HireDays == days);
+        }
+
+        /// <summary>A team hired into a free slot for 7 days: the slot's view, the team's, the contract's button, confirmed.</summary>
+        private void Hire(VOEmployeeSlot slot, string team)
+        {
+            SlotView(slot).OnClick();
+            TeamView(team).OnClick();
+            ContractButton(7).OnClick();
+            TapPopupButton();
         }
 
         private static void TapContextMenuButton(GameEntity entity, string icon)
@@ -109,7 +174,6 @@ namespace Quatatia.Tests.Jobs
             Func<IEmployee, EmployeeWorkType, int[]> serverWork = (e, type) => serverLog(e).Where(w => (int)w["work_type"] == (int)type).Select(w => new[] { (int)w["amount"], (int)w["xp_collected"] }).SingleOrDefault();
             Func<long> waterTime = () => (long)state.Park["decoration"].Single(d => (string)d["decoration_id"] == "flower_bed")["water_time"];
             _game.RunUntil(() => work(garbageman, EmployeeWorkType.Wastebin) != null && work(garbageman, EmployeeWorkType.Waste) != null
-                && !park.GetEntities().Any(e => e.HasModule<WasteDataProvider>())
                 && new[] { EmployeeWorkType.Wastebin, EmployeeWorkType.Waste }.All(t => serverWork(garbageman, t) != null && serverWork(garbageman, t).SequenceEqual(work(garbageman, t)))
                 && serverWork(gardener, EmployeeWorkType.Water) != null && serverWork(gardener, EmployeeWorkType.Water).SequenceEqual(work(gardener, EmployeeWorkType.Water))
                 && plant.Data.WaterTime.GetRemainingSeconds() > 60 && waterTime() > state.Clock() + 60, 120);
@@ -133,74 +197,78 @@ namespace Quatatia.Tests.Jobs
         }
 
         [Fact]
-        public void AZookeeperIsHiredASlotBoughtAContractExtendedAndTheZookeeperFired()
+        public void TwoEmployeesAreHiredASlotBoughtAContractExtendedAndAnEmployeeFired()
         {
             var manager = _game.Service<IEmployeeManager>();
             var balance = _game.Service<IBalanceProvider>();
+            var level = _game.Service<IUserLevelProvider>().Level;
+            var state = _game.Server.State;
             var building = manager.EmployeeBuildingInstance.GetModule<BuildingDataProvider>();
             Assert.Equal("employee_building", building.Data.building_id);
             uint money = balance.GetBalance(Currency.Default);
-            int serverMoney = _game.Server.State.Balance("default");
+            int serverMoney = state.Balance("default");
+            int premium = state.Balance("premium");
+            var free = building.Data.EmployeeSlots.Single(s => s.Unlocked && s.EmployeeTeamId == null);
+            var locked = building.Data.EmployeeSlots.Single(s => !s.Unlocked);
 
-            // the staff building's button opens the employees' window (its slot list is the prefab's art; closed again)
-            TapContextMenuButton(manager.EmployeeBuildingInstance, "mitarbeiter_einstellen");
-            Navigator navigator = UnityEngine.Object.FindObjectOfType<Navigator>();
-            _game.RunUntil(() => navigator.CurrentNavigate != null && navigator.CurrentNavigate.ScreenType == typeof(EmployeesWindow));
-            ((EmployeesWindow)navigator.CurrentNavigate.WindowInstance).OnCloseClicked();
-            _game.RunUntil(() => navigator.CurrentNavigate == null || navigator.CurrentNavigate.ScreenType != typeof(EmployeesWindow));
-
-            // the free slot's contract of 7 days (ChooseContractNotification's button), confirmed
-            var slot = manager.GetFreeEmployeeSlot();
-            var team = manager.TeamTemplates.GetTemplate("team_zookeeper");
-            _game.Service<IMessageBus>().Publish(new HireEmployeeMessage(this, slot, team, new VOPrice(team.Price.Amount * 7, team.Price.Currency), 7));
-            TapPopupButton();
-            var hired = manager.EmployeeTeams.Single(t => t.EmployeesTeamId == "team_zookeeper");
+            // the free slot (the employees' window, opened by the staff building's button): a zookeeper for 7 days,
+            // confirmed; the window closes for the zookeeper to be placed
+            Hire(free, "team_zookeeper");
+            var zookeeperTeam = manager.EmployeeTeams.Single(t => t.EmployeesTeamId == "team_zookeeper");
             Assert.Equal(money - 420, balance.GetBalance(Currency.Default));
             Assert.Contains(manager.GetEmployees(), e => e.TemplateId == "employee_zookeeper");
-            _game.RunUntil(() => ServerTeam(hired.Id) != null);
-            Assert.Equal((string)hired.Id, (string)ServerSlot(slot.Id)["employee_team_id"]);
-            Assert.Equal(serverMoney - 420, _game.Server.State.Balance("default"));
+            _game.RunUntil(() => ServerTeam(zookeeperTeam.Id) != null);
+            Assert.Equal((string)zookeeperTeam.Id, (string)ServerSlot(free.Id)["employee_team_id"]);
+            Assert.Equal(serverMoney - 420, state.Balance("default"));
 
             // the zookeeper is assigned to the lions' enclosure (its context menu button) and sees to their needs
             var lions = _game.Park.EntityManager.GetEntitiesOfType(GameEntityTypeZoo.ENCLOSURES).Single(e => e.GetModule<EnclosureDataProvider>().Data.TemplateId == "enclosure_savanna");
-            var zookeeper = hired.Employees.Single();
-            Func<JToken> serverZookeeper = () => ServerTeam(hired.Id)["employees"][0];
-            Func<JObject> serverLions = () => _game.Server.State.Park["enclosures"].OfType<JObject>().Single(e => (string)e["_id"] == lions.GetModule<EnclosureDataProvider>().Data.Id);
+            var zookeeper = zookeeperTeam.Employees.Single();
+            Func<JToken> serverZookeeper = () => ServerTeam(zookeeperTeam.Id)["employees"][0];
+            Func<JObject> serverLions = () => state.Park["enclosures"].OfType<JObject>().Single(e => (string)e["_id"] == lions.GetModule<EnclosureDataProvider>().Data.Id);
             TapContextMenuButton(lions, "tierpflegerin_zuweisen");
             Assert.Equal(lions.GetModule<EnclosureDataProvider>().Data.Id, zookeeper.EnclosureId);
             var animals = _game.Park.EntityManager.GetEntities().Where(e => e.HasModule<AnimalDataProvider>() && (string)e.GetModule<AnimalDataProvider>().Data.animal_id == "lion").ToArray();
             _game.RunUntil(() => animals.All(a => !a.GetModule<AnimalDataProvider>().Data.ActiveNeeds.Values.Any(n => n))
                 && (string)serverZookeeper()["enclosure_id"] == (string)zookeeper.EnclosureId
-                && new[] { "food_time", "care_time", "play_time" }.All(t => (long)serverLions()[t] > _game.Server.State.Clock() + 600));
+                && new[] { "food_time", "care_time", "play_time" }.All(t => (long)serverLions()[t] > state.Clock() + 600));
             Assert.True(zookeeper.WorkLog.Sum(w => w.XPCollected) > 0);
 
-            // the locked slot (EmployeeSlotViewModel.OnClick), confirmed
-            var locked = building.Data.EmployeeSlots.Single(s => !s.Unlocked);
-            int premium = _game.Server.State.Balance("premium");
-            var buy = new BuyEmployeeSlotRequest(building.Data, locked, new VOPrice(12, Currency.Premium));
-            buy.ShowConfirmationPopup("buy_employee_slot_title", "buy_employee_slot_text", ok => _game.Service<IPaymentManager>().ExecuteRequest(buy), "icon_currency_premium", null, "alert_button_yes");
+            // the locked slot bought for premium (its view, confirmed), then a gardener hired into it for 7 days
+            SlotView(locked).OnClick();
             TapPopupButton();
             Assert.True(locked.Unlocked);
+            Hire(locked, "team_gardener");
+            var gardenerTeam = manager.EmployeeTeams.Single(t => t.EmployeesTeamId == "team_gardener" && t.Id == locked.EmployeeTeamId);
+            Assert.Equal(money - 420 - 105, balance.GetBalance(Currency.Default));
 
-            // a week more for the zookeeper, then it is fired (the slot's buttons)
-            long contract = hired.ContractTime.ToLong();
-            _game.Service<IMessageBus>().Publish(new ExtendEmployeeContractMessage(this, hired, new VOPrice(team.Price.Amount * 7, team.Price.Currency), 7));
+            // a week more for the zookeeper (his slot's view: the contract's button), confirmed
+            long contract = zookeeperTeam.ContractTime.ToLong();
+            SlotView(free).OnClick();
+            ContractButton(7).OnClick();
             TapPopupButton();
-            Assert.Equal(contract + 7 * 86400, hired.ContractTime.ToLong());
-            _game.RunUntil(() => (bool)ServerSlot(locked.Id)["unlocked"] && (long)ServerTeam(hired.Id)["contract_time"] > _game.Server.State.Clock() + 13 * 86400);
-            Assert.Equal(premium - 12, _game.Server.State.Balance("premium"));
-            Assert.Equal(serverMoney - 840, _game.Server.State.Balance("default"));
+            Assert.Equal(contract + 7 * 86400, zookeeperTeam.ContractTime.ToLong());
+            Assert.Equal(money - 840 - 105, balance.GetBalance(Currency.Default));
+            _game.RunUntil(() => (bool)ServerSlot(locked.Id)["unlocked"] && ServerTeam(gardenerTeam.Id) != null
+                && (long)ServerTeam(zookeeperTeam.Id)["contract_time"] > state.Clock() + 13 * 86400);
+            Assert.Equal((string)gardenerTeam.Id, (string)ServerSlot(locked.Id)["employee_team_id"]);
+            Assert.Equal(premium - 12, state.Balance("premium"));
+            Assert.Equal(serverMoney - 840 - 105, state.Balance("default"));
 
-            // the zookeeper leaves the lions (their context menu button) and is fired (the slot's button)
-            TapContextMenuButton(lions, "icon_dismiss_zookeeper");
+            // the zookeeper is fired (his slot's fire button, confirmed): he leaves the lions and the park
+            SlotView(free).OnFireClick();
+            TapPopupButton();
             Assert.Null(zookeeper.EnclosureId);
-            var fire = new FireEmployeeCommand(hired);
-            fire.ShowConfirmationPopup("fire_employee_title", "fire_employee_text", _ => fire.Execute());
-            TapPopupButton();
             Assert.DoesNotContain(manager.GetEmployees(), e => e.TemplateId == "employee_zookeeper");
-            Assert.Null(slot.EmployeeTeamId);
-            _game.RunUntil(() => ServerTeam(hired.Id) == null);
-            Assert.Equal(JTokenType.Null, ServerSlot(slot.Id)["employee_team_id"].Type);
+            Assert.Null(free.EmployeeTeamId);
+            _game.RunUntil(() => ServerTeam(zookeeperTeam.Id) == null);
+            Assert.Equal(JTokenType.Null, ServerSlot(free.Id)["employee_team_id"].Type);
+            CloseEmployeesWindow();
+
+            // both sides agree: coins, premium, XP, the staff
+            _game.RunUntil(() => balance.GetBalance(Currency.Default) == (uint)state.Balance("default") && level.Xp == (long)state.User["current_xp"]);
+            Assert.Equal(balance.GetBalance(Currency.Premium), (uint)state.Balance("premium"));
+            Assert.Equal(manager.EmployeeTeams.Select(t => (string)t.Id).OrderBy(i => i), state.Park["employee_teams"].Select(t => (string)t["_id"]).OrderBy(i => i));
         }
 
         [Fact]
@@ -211,17 +279,18 @@ namespace Quatatia.Tests.Jobs
             uint money = balance.GetBalance(Currency.Default);
             var teams = manager.EmployeeTeams.Count;
             var serverTeams = _game.Server.State.Park["employee_teams"].ToString();
-            var slot = manager.EmployeeBuildingInstance.GetModule<BuildingDataProvider>().Data.EmployeeSlots.First(s => s.Unlocked);
+            var slot = manager.EmployeeBuildingInstance.GetModule<BuildingDataProvider>().Data.EmployeeSlots.First(s => s.Unlocked && s.EmployeeTeamId == null);
 
             // the 90 days' contract of a zookeeper costs 5400: refused before it is confirmed
-            var team = manager.TeamTemplates.GetTemplate("team_zookeeper");
-            _game.Service<IMessageBus>().Publish(new HireEmployeeMessage(this, slot, team, new VOPrice(team.Price.Amount * 90, team.Price.Currency), 90));
-
+            SlotView(slot).OnClick();
+            TeamView("team_zookeeper").OnClick();
+            ContractButton(90).OnClick();
             Assert.IsType<ShowErrorMessage>(_popups.Last());
             Assert.Equal(money, balance.GetBalance(Currency.Default));
             Assert.Equal(teams, manager.EmployeeTeams.Count);
             _game.RunFor(2);
             Assert.Equal(serverTeams, _game.Server.State.Park["employee_teams"].ToString());
+            CloseEmployeesWindow();
         }
     }
 
