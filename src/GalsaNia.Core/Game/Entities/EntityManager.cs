@@ -110,9 +110,14 @@ namespace GalsaNia.Core.Game.Entities
             return _entities.Where(each => Occupies(each, cell)).ToList();
         }
 
+        /// <summary>The entities of the layer at the cell, without the ones being placed (a ground being placed is not
+        /// its own obstacle).</summary>
         public IEnumerable<GameEntity> GetLayerEntitiesAt(Cell cell, string layer)
         {
-            return GetEntitiesAt(cell).Where(each => LayerOf(each) == layer).ToList();
+            return GetEntitiesAt(cell)
+                .Where(each => LayerOf(each) == layer)
+                .Where(each => each.CurrentState != GameEntityState.Placement)
+                .ToList();
         }
 
         /// <summary>The entities at the cell that are not ground; without the ones being placed unless asked for.</summary>
