@@ -22,21 +22,22 @@ namespace GameServer
                 string option = "finish_" + kind.ToLowerInvariant() + "_base";
                 _handlers["finish" + kind] = d => FinishConstruction(k, d);
                 _handlers["accelerate" + kind] = d => AccelerateConstruction(k, d);
-                _prices["accelerate" + kind] = d => PerHourBegun(option, (long?)(Find(k, d) ?? new JObject())["completion_time"]);
+                _prices["accelerate" + kind] = d => PerHourBegun(option, (long?)(Find(k, d) ?? new JObject())["completion_time"], CommandTime(d));
             }
             _handlers["startUpgrade"] = StartUpgrade;
             _handlers["buyAccelerateUpgrade"] = AccelerateUpgrade;
             _handlers["finishUpgrade"] = FinishUpgrade;
             _prices["startUpgrade"] = d => UpgradeTemplate(d)?["price"];
-            _prices["buyAccelerateUpgrade"] = d => PerHourBegun("finish_upgrade_base", (long?)(CurrentUpgrade(d) ?? new JObject())["completion_time"]);
+            _prices["buyAccelerateUpgrade"] = d => PerHourBegun("finish_upgrade_base", (long?)(CurrentUpgrade(d) ?? new JObject())["completion_time"], CommandTime(d));
             _handlers["buyExtension"] = BuyExtension;
             _prices["buyExtension"] = d => Extension((string)d["extension_id"])?["price"];
         }
 
         /// <summary>
         /// Takes the product an object is built from out of the warehouse: the user product named, else the product
-        /// whose construction_info builds the prototype; false if the warehouse holds none. One bought and not yet
-        /// placed (its xp_count) grants its construction_info's placement_xp.
+        /// whose construction_info builds the prototype; false if the warehouse holds none. While the user product
+        /// holds bought ones (its xp_count), the object grants its construction_info's placement_xp; as in the
+        /// client (WarehouseManager.InternalRemoveProduct), taking one out lowers xp_count only to the count left.
         /// </summary>
         private bool TakeProduct(string prototypeId, string userProductId)
         {
@@ -52,7 +53,7 @@ namespace GameServer
             product["last_updated"] = _state.Clock();
             if (((int?)product["xp_count"] ?? 0) > 0)
             {
-                product["xp_count"] = (int)product["xp_count"] - 1;
+                product["xp_count"] = Math.Min((int)product["xp_count"], (int)product["count"]);
                 var template = builds.FirstOrDefault(b => (string)b["_id"] == (string)product["product_id"]);
                 _state.User["current_xp"] = (long)_state.User["current_xp"] + ((long?)template?["construction_info"]?["placement_xp"] ?? 0);
             }
@@ -60,16 +61,17 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The buy option's price ({"price", "currency"}) once for every hour begun until the time given.
+        /// The buy option's price ({"price", "currency"}) once for every hour begun from the command's time (the
+        /// client's price) until the time given.
         /// </summary>
-        private JToken PerHourBegun(string option, long? until)
+        private JToken PerHourBegun(string option, long? until, long from)
         {
             var price = BuyOptionPrice(option);
             if (price == null || until == null)
             {
                 return null;
             }
-            long hours = Math.Max(0, (long)Math.Ceiling((until.Value - _state.Clock()) / 3600.0));
+            long hours = Math.Max(0, (long)Math.Ceiling((until.Value - from) / 3600.0));
             return new JObject { { "price", (long)price["price"] * hours }, { "currency", price["currency"] } };
         }
 

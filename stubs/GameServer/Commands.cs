@@ -518,13 +518,15 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The next level is reached with the xp of user.getLevels (entries {"level", "needed_xp"}).
+        /// A higher level is reached with the xp of user.getLevels (entries {"level", "needed_xp"}). Each level
+        /// gained brings a friend gift selection (gift_selection_ids, one a level, null where the friends are
+        /// locked), pending until the player chooses one of its products.
         /// </summary>
         private JObject LevelUp(JObject data)
         {
             int level = (int)data["level"];
             int current = (int)_state.User["current_level"];
-            if (level != current + 1)
+            if (level <= current)
             {
                 return Failed("level " + level + " does not follow " + current);
             }
@@ -534,8 +536,40 @@ namespace GameServer
             {
                 return Failed("not enough xp for level " + level);
             }
+            if (_state.User["pending_friend_gifts"] == null)
+            {
+                _state.User["pending_friend_gifts"] = new JArray();
+            }
+            var selections = data["gift_selection_ids"] as JArray ?? new JArray();
+            for (int i = 0; i < selections.Count; i++)
+            {
+                if (selections[i].Type != JTokenType.Null)
+                {
+                    var gift = new JObject { { "_id", selections[i] }, { "product_ids", RollFriendGifts(current + 1 + i) }, { "Level", current + 1 + i } };
+                    ((JArray)_state.User["pending_friend_gifts"]).Add(gift);
+                }
+            }
             _state.User["current_level"] = level;
             return Done();
+        }
+
+        /// <summary>
+        /// The three products of a level's friend gift selection, drawn as the client draws them
+        /// (FriendGiftsManager.RollFriendGifts): from the products in_friend_gift up to friend_gift_level_range
+        /// levels above it, in the templates' order, each once.
+        /// </summary>
+        private JArray RollFriendGifts(int level)
+        {
+            var possible = _state.Template("products", "getProducts")["Templates"]
+                .Where(p => (bool?)p["in_friend_gift"] == true && (int)p["min_level"] <= level + _state.Constant("friend_gift_level_range")).ToList();
+            var selected = new JArray();
+            for (int i = 0; i < 3; i++)
+            {
+                int index = _state.Draw(possible.Count);
+                selected.Add(possible[index]["_id"]);
+                possible.RemoveAt(index);
+            }
+            return selected;
         }
 
         /// <summary>
