@@ -12,13 +12,19 @@ using GalsaNia.Quatatia.Modules.Decoration;
 using GalsaNia.Quatatia.Modules.Extension;
 using GalsaNia.Quatatia.Modules.Extension.Scripts;
 using GalsaNia.Quatatia.Modules.Friends;
+using GalsaNia.Quatatia.Modules.Friends.FriendGifts;
+using GalsaNia.Quatatia.Modules.Grounds;
 using GalsaNia.Quatatia.Modules.Interaction;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Pins;
 using GalsaNia.Quatatia.Modules.Shop;
+using GalsaNia.Quatatia.Modules.Shop.Notifications;
+using GalsaNia.Quatatia.Modules.Shop.Scripts;
+using GalsaNia.Quatatia.Modules.Tasks.Scripts;
 using GalsaNia.Quatatia.Modules.TicketOffice;
 using GalsaNia.Quatatia.Modules.Upgrades;
+using GalsaNia.Quatatia.Modules.ZooLevel;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.EntityModules;
 using GalsaNia.Quatatia.Payment;
@@ -33,9 +39,11 @@ namespace Quatatia.Tests.Jobs
 {
     /// <summary>
     /// Building in the park (job 3) and the player's progress (job 15), from the start: an object bought in the
-    /// shop is dragged onto a park cell and placed, then moved, rotated and stored from its context menu; the
-    /// ticket office is upgraded; XP past the next level raises the level; a park area is bought. The server
-    /// stand-in takes the park's changes with the next batch (every 15 s).
+    /// shop is dragged onto a park cell and placed, then moved, rotated and stored from its context menu, and
+    /// placed again from the warehouse; two path tiles are laid beside the path; the ticket office is upgraded and
+    /// the upgrade accelerated; XP past the next level raises the level (its friend gifts kept by the server) and
+    /// meets the zoo level task; a park area is bought. The server stand-in takes the park's changes with the next
+    /// batch (every 15 s).
     /// </summary>
     [Collection("Engine loop")]
     public class BuildingTests : IClassFixture<GameStart>
@@ -67,17 +75,41 @@ namespace Quatatia.Tests.Jobs
             return _game.Server.State.Park["decoration"].Where(d => (string)d["decoration_id"] == id).ToArray();
         }
 
+        private GameEntity[] Paths()
+        {
+            return _game.Park.EntityManager.GetEntities().Where(e => e.HasModule<GroundDataProvider>()).ToArray();
+        }
+
+        private int[][] ServerPaths()
+        {
+            return _game.Server.State.Park["grounds"].Select(g => new[] { (int)g["cell_x"], (int)g["cell_y"] }).ToArray();
+        }
+
+        private long Xp
+        {
+            get { return _game.Service<IUserLevelProvider>().Level.Xp; }
+        }
+
+        private uint Premium
+        {
+            get { return _game.Service<IBalanceProvider>().GetBalance(Currency.Premium); }
+        }
+
         /// <summary>
         /// The shop item's drag reaching a park cell (what DragProductInputMode.OnDrag starts), then the placement's
-        /// confirm button.
+        /// confirm button, as often as given (placing goes on beside the one placed: from the warehouse while it
+        /// holds the product, else bought again).
         /// </summary>
-        private void DragFromShop(string productId, int x, int y)
+        private void DragFromShop(string productId, int x, int y, int placed = 1)
         {
             IShopManager shop = _game.Service<IShopManager>();
             EntityConstructionControl control = shop.GetConstructionControle(shop.GetItem(productId), null, true);
             _game.Service<IInputManager>().StartInputMode(control.CreateConstructionInputMode(_game.Service<IMessageBus>(), Cell.GetCell(x, y), false, true));
-            _game.RunFor(0.3);
-            UnityEngine.Object.FindObjectOfType<PlacementButtonProvider>().ConfirmInputMode();
+            for (int i = 0; i < placed; i++)
+            {
+                _game.RunFor(0.3);
+                UnityEngine.Object.FindObjectOfType<PlacementButtonProvider>().ConfirmInputMode();
+            }
             _game.RunFor(0.3);
             // placing goes on with another one where the product may be bought again: the player stops there
             if (!_game.Service<IInputManager>().IsDefaultInputMode())
@@ -106,17 +138,23 @@ namespace Quatatia.Tests.Jobs
             _game.RunFor(0.3);
         }
 
+        /// <summary>The popup of the type given, once the popups shown before it are closed.</summary>
+        private T Popup<T>() where T : UnityEngine.Component, INotification
+        {
+            PopupManager popups = UnityEngine.Object.FindObjectOfType<PopupManager>();
+            _game.RunUntil(() => popups.GetActiveNotification() is T || ClosePopup(popups), 10);
+            return (T)popups.GetActiveNotification();
+        }
+
         /// <summary>A tap on the first button (yes, ok) of the popup of the type given, once the popups shown before
         /// it are closed.</summary>
         private T TapPopup<T>() where T : UnityEngine.Component, INotification
         {
-            PopupManager popups = UnityEngine.Object.FindObjectOfType<PopupManager>();
-            _game.RunUntil(() => popups.GetActiveNotification() is T || ClosePopup(popups), 10);
-            T popup = (T)popups.GetActiveNotification();
+            T popup = Popup<T>();
             // its buttons are in its ButtonGroup (AbstractNotification)
             popup.GetComponentsInChildren<LayoutGroup>().First(g => g.name == "ButtonGroup").GetComponentInChildren<Button>()
                 .OnPointerClick(new PointerEventData(EventSystem.current));
-            _game.RunUntil(() => popups.GetActiveNotification() != popup, 5);
+            _game.RunUntil(() => UnityEngine.Object.FindObjectOfType<PopupManager>().GetActiveNotification() != popup, 5);
             return popup;
         }
 
@@ -130,10 +168,26 @@ namespace Quatatia.Tests.Jobs
             return false;
         }
 
+        /// <summary>The shop from the HUD's button, an item's buy button there, and the buy popup's.</summary>
+        private void BuyInShop(string productId)
+        {
+            Navigator navigator = UnityEngine.Object.FindObjectOfType<Navigator>();
+            UnityEngine.Object.FindObjectOfType<MenuButtons>().ShowShop();
+            _game.RunUntil(() => navigator.GetComponentInChildren<ShopWindow>() != null, 5);
+            ShopWindow shop = navigator.GetComponentInChildren<ShopWindow>();
+            shop.OnBuyItemClicked(_game.Service<IShopManager>().GetItem(productId));
+            BuyItemNotification popup = Popup<BuyItemNotification>();
+            popup.Buy();
+            _game.RunUntil(() => UnityEngine.Object.FindObjectOfType<PopupManager>().GetActiveNotification() != (INotification)popup, 5);
+            shop.OnCloseClicked();
+            _game.RunFor(0.3);
+        }
+
         [Fact]
-        public void AnObjectIsPlacedMovedRotatedAndStoredAndTheTicketOfficeUpgraded()
+        public void ObjectsArePlacedMovedRotatedStoredAndPlacedAgainAndTheTicketOfficeUpgraded()
         {
             uint coins = Coins;
+            long xp = Xp;
             DragFromShop("lantern", 24, 27);
             GameEntity lantern = Decorations("lantern").Single();
             Assert.Equal(coins - 40, Coins);
@@ -143,6 +197,24 @@ namespace Quatatia.Tests.Jobs
             UnityEngine.Object.FindObjectOfType<PlacementButtonProvider>().Rotate();
             UnityEngine.Object.FindObjectOfType<PlacementButtonProvider>().ConfirmInputMode();
 
+            // two path tiles bought and placed one after the other, the first above the path's end (36, 28)
+            int paths = Paths().Length;
+            DragFromShop("path_stone", 36, 32, 2);
+            int[][] placed = Paths().Skip(paths).Select(p => new[] { p.Spatial.Cell.X, p.Spatial.Cell.Y }).ToArray();
+            Assert.Equal(2, placed.Length);
+            Assert.Equal(new[] { 36, 32 }, placed[0]);
+            Assert.Equal(coins - 40 - 2 * 5, Coins);
+            // the xp flies to the level bar first
+            _game.RunUntil(() => Xp == xp + 3, 5);
+
+            _game.RunUntil(() => ServerDecorations("lantern").Any(d => (int)d["cell_x"] == 22) && ServerPaths().Length == paths + 2, 20);
+            Assert.Equal(new[] { 22, 27 }, new[] { lantern.Spatial.Cell.X, lantern.Spatial.Cell.Y });
+            Assert.Equal(lantern.Spatial.Rotation, (float)ServerDecorations("lantern").Single()["rotation"]);
+            Assert.Equal(placed, ServerPaths().Skip(paths));
+            Assert.Equal(Xp, (long)User["current_xp"]);
+
+            // the upgrade (10 s) accelerated at once costs the hour begun, though the batch arrives after its end
+            uint premium = Premium;
             GameEntity office = _game.Service<ITicketOfficeManager>().TicketOffice;
             UpgradeModule upgrades = office.GetModule<UpgradeModule>();
             TapPin(office, "availableUpgrade");
@@ -152,23 +224,30 @@ namespace Quatatia.Tests.Jobs
             TapPopup<StandardNotification>();
             Assert.False(upgrades.IsUpgrading());
             Assert.Equal(1, upgrades.CurrentStage);
+            Assert.Equal(premium - 2, Premium);
 
-            var serverOffice = _game.Server.State.Park["buildings"].First(b => (string)b["building_id"] == "ticket_office");
-            _game.RunUntil(() => ServerDecorations("lantern").Any(d => (int)d["cell_x"] == 22) && (int?)serverOffice["upgrade_stage"] == 1, 20);
-            Assert.Equal(new[] { 22, 27 }, new[] { lantern.Spatial.Cell.X, lantern.Spatial.Cell.Y });
-            Assert.Equal(lantern.Spatial.Rotation, (float)ServerDecorations("lantern").Single()["rotation"]);
-            Assert.Equal(2000, office.GetModule<BuildingDataProvider>().Data.TicketOfficeInfo.MaxMoney);
-            Assert.Equal(2000, (double)serverOffice["ticket_office_info"]["max_money"]);
-
+            // the lantern stored, another bought into the warehouse, and both placed from there: each grants its
+            // placement xp while the warehouse holds a bought one (WarehouseManager.InternalRemoveProduct)
             TapContextMenu(lantern, "icon_back_to_inventory");
             Assert.Empty(Decorations("lantern"));
             Assert.Equal(1, _game.Service<IProductManager>().GetWarehouse().GetProductCount("lantern"));
-            _game.RunUntil(() => ServerDecorations("lantern").Length == 0, 20);
-            Assert.Equal(1, (int)((JArray)User["Warehouse"]).First(p => (string)p["product_id"] == "lantern")["count"]);
+            BuyInShop("lantern");
+            xp = Xp;
+            DragFromShop("lantern", 24, 27, 2);
+            Assert.Equal(2, Decorations("lantern").Length);
+            _game.RunUntil(() => Xp == xp + 2, 5);
+
+            var serverOffice = _game.Server.State.Park["buildings"].First(b => (string)b["building_id"] == "ticket_office");
+            _game.RunUntil(() => ServerDecorations("lantern").Length == 2 && (int?)serverOffice["upgrade_stage"] == 1, 20);
+            Assert.Equal(2000, office.GetModule<BuildingDataProvider>().Data.TicketOfficeInfo.MaxMoney);
+            Assert.Equal(2000, (double)serverOffice["ticket_office_info"]["max_money"]);
+            Assert.Equal(0, (int)((JArray)User["Warehouse"]).First(p => (string)p["product_id"] == "lantern")["count"]);
+            Assert.Equal(Xp, (long)User["current_xp"]);
+            Assert.Equal((int)Premium, _game.Server.State.Balance("premium"));
         }
 
         [Fact]
-        public void AParkAreaIsBoughtAndXpPastTheNextLevelRaisesTheLevel()
+        public void AParkAreaIsBoughtAndXpPastTheNextLevelRaisesTheLevelAndTheZooLevel()
         {
             IExtensionManager extensions = _game.Service<IExtensionManager>();
             Assert.False(extensions.IsPositionUnlocked(70, 10));
@@ -179,31 +258,45 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal(coins - 1000, Coins);
 
             IUserLevelProvider level = _game.Service<IUserLevelProvider>();
+            IZooLevelManager zooLevel = _game.Service<IZooLevelManager>();
             Assert.Equal(3, level.Level.Level);
+            Assert.Equal(1, zooLevel.ZooLevel);
             DragFromShop("hedge", 24, 30);
             _game.RunUntil(() => level.Level.Level == 4, 10);
             TapPopup<LevelUpNotification>();
-            Assert.Equal(3, _game.Service<IFriendsManager>().FriendsInfo.PendingFriendGifts.Last().ProductIds.Length);
+            VOFriendGiftSelection gifts = _game.Service<IFriendsManager>().FriendsInfo.PendingFriendGifts.Last();
+            Assert.Equal(3, gifts.ProductIds.Length);
+            // the mayor's zoo level task is met at level 4: its reward raises the zoo level
+            TapPopup<RedeemTaskNotification>();
+            _game.RunUntil(() => zooLevel.ZooLevel == 2, 5);
 
-            _game.RunUntil(() => (int)User["current_level"] == 4 && User["Balance"] != null
+            _game.RunUntil(() => (int)User["current_level"] == 4 && (int)User["zoo_level"] == 2
                 && _game.Server.State.Park["unlocked_extensions"].Any(e => (string)e == "extension_east"), 20);
             Assert.Equal(coins - 1000 - 50, Coins);
+            JToken serverGifts = User["pending_friend_gifts"].Single(g => (string)g["_id"] == gifts.Id.Value);
+            Assert.Equal(gifts.ProductIds, serverGifts["product_ids"].Select(p => (string)p));
+            Assert.Equal(4, (int)serverGifts["Level"]);
         }
 
         [Fact]
-        public void ATreeOntoAnOccupiedCellIsRefused()
+        public void APathOntoThePathAndATreeOntoTheBenchAreRefused()
         {
             uint coins = Coins;
+            int paths = Paths().Length;
+            int serverPaths = ServerPaths().Length;
             int trees = Decorations("tree_oak").Length;
             int inWarehouse = _game.Service<IProductManager>().GetWarehouse().GetProductCount("tree_oak");
 
-            // the bench stands on (35, 25)
+            // the path's middle tile lies on (36, 24), the bench on (35, 25)
+            DragFromShop("path_stone", 36, 24);
             DragFromShop("tree_oak", 35, 25);
 
+            Assert.Equal(paths, Paths().Length);
             Assert.Equal(trees, Decorations("tree_oak").Length);
             Assert.Equal(coins, Coins);
             Assert.Equal(inWarehouse, _game.Service<IProductManager>().GetWarehouse().GetProductCount("tree_oak"));
             Assert.True(_game.Service<IInputManager>().IsDefaultInputMode());
+            Assert.Equal(serverPaths, ServerPaths().Length);
             Assert.Empty(ServerDecorations("tree_oak"));
         }
     }
