@@ -26,7 +26,8 @@ public static class Program
         new[] { "EventSystem", "UnityEngine.EventSystems.EventSystem", "UnityEngine.EventSystems.TouchInputModule", "UnityEngine.EventSystems.StandaloneInputModule" },
         new[] { "Navigator", "Navigator" },
         new[] { "PaymentModule", "Alvario.Modules.Payment.PaymentModule" },
-        new[] { "DragDropManager", "DragDropManager" },
+        // the drag layer: the dragged item's cursor is drawn on its canvas
+        new[] { "DragDropManager", "UnityEngine.RectTransform", "UnityEngine.Canvas", "DragDropManager" },
         new[] { "Cutscenes", "CutsceneComponent" },
         new[] { "Popups", "PopupManager" },
         new[] { "ToolTips", "ToolTipManager" },
@@ -386,7 +387,8 @@ public static class Program
     }
 
     /// <summary>The list of a field the Lists table names, on the holder, or null: its item prefab (Prefab) is an
-    /// asset carrying the item's script, filled as a placeholder's; a swipe list scrolls its own object
+    /// asset carrying the item's script, filled as a placeholder's (and a DragObject if the script is a drag's data
+    /// provider); a swipe list scrolls its own object
     /// (ContentWrapper), whose children (made by make) are its pages, three grids of ItemsPerPage items, as
     /// UpdatableWrapContent shows them (the middle one the page selected).</summary>
     private static Component MakeList(FieldInfo field, GameObject holder, Func<string, GameObject> make)
@@ -398,7 +400,13 @@ public static class Program
         }
         GameObject item = SceneLoading.CreatePrefab(entry[1]);
         item.AddComponent<RectTransform>();
-        FillFields(item.AddComponent(_components.First(t => t.Name == entry[1])), 1);
+        Component view = item.AddComponent(_components.First(t => t.Name == entry[1]));
+        FillFields(view, 1);
+        // an item the player drags (a stored product into the park) carries the DragObject that starts its drag
+        if (view is GalsaNia.Scripts.UI.IDragObjectDataProvider)
+        {
+            item.AddComponent<GalsaNia.Scripts.UI.DragObject>();
+        }
         Component list = holder.AddComponent(field.FieldType);
         GalsaNia.Quatatia.Helper.SwipeListConfig swipe = list as GalsaNia.Quatatia.Helper.SwipeListConfig;
         if (swipe == null)
