@@ -5,7 +5,7 @@ using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Game.Input;
 using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia;
-using GalsaNia.Quatatia.Input.ContextMenu;
+using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Input.Scripts;
 using GalsaNia.Quatatia.Modules.Construction.Input;
 using GalsaNia.Quatatia.Modules.Decoration;
@@ -16,6 +16,7 @@ using GalsaNia.Quatatia.Modules.Friends.FriendGifts;
 using GalsaNia.Quatatia.Modules.Grounds;
 using GalsaNia.Quatatia.Modules.Interaction;
 using GalsaNia.Quatatia.Modules.Items.Products;
+using GalsaNia.Quatatia.Modules.Items.Warehouse.Scripts;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Pins;
 using GalsaNia.Quatatia.Modules.Shop;
@@ -29,8 +30,10 @@ using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.EntityModules;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.User.Level;
+using GalsaNia.Scripts.UI;
 using Newtonsoft.Json.Linq;
 using Quatatia.Tests.Start;
+using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
@@ -40,7 +43,7 @@ namespace Quatatia.Tests.Jobs
     /// <summary>
     /// Building in the park (job 3) and the player's progress (job 15), from the start: an object bought in the
     /// shop is dragged onto a park cell and placed, then moved, rotated and stored from its context menu, and
-    /// placed again from the warehouse; two path tiles are laid beside the path; the ticket office is upgraded and
+    /// placed again from its view in the warehouse window; two path tiles are laid beside the path; the ticket office is upgraded and
     /// the upgrade accelerated; XP past the next level raises the level (its friend gifts kept by the server) and
     /// meets the zoo level task; a park area is bought. The server stand-in takes the park's changes with the next
     /// batch (every 15 s).
@@ -118,14 +121,45 @@ namespace Quatatia.Tests.Jobs
             }
         }
 
-        /// <summary>A tap on the entity, then on its context menu's button with the icon given: the button the menu
-        /// makes of the entity's button configs (ContextMenuBase.Init; the host's blank menu lists none, so the
-        /// config's click handler is called as the button calls it).</summary>
+        /// <summary>
+        /// A stored product dragged from its view in the warehouse window's list into the park: the finger held on
+        /// the view (its DragObject) and moved over the park's ground at the cell, then the placement's confirm button
+        /// as often as given (placing goes on beside the one placed while the warehouse holds the product).
+        /// </summary>
+        private void DragFromWarehouse(string productId, int x, int y, int placed)
+        {
+            Navigator navigator = UnityEngine.Object.FindObjectOfType<Navigator>();
+            UnityEngine.Object.FindObjectOfType<MenuButtons>().ShowWarehouse();
+            _game.RunUntil(() => navigator.GetComponentInChildren<WarehouseWindow>() != null, 5);
+            WarehouseProductViewModel view = navigator.GetComponentInChildren<WarehouseWindow>().ListConfig.GetComponentsInChildren<WarehouseProductViewModel>()
+                .Single(v => v.Data != null && v.Data.ProductId == productId);
+            DragObject drag = view.GetComponent<DragObject>();
+            PointerEventData finger = new PointerEventData(EventSystem.current);
+            drag.OnBeginDrag(finger);
+            _game.RunFor(0.3);
+            // the finger over the ground (no physics here: the ground's object is the one it enters)
+            finger.position = WorldGUIUtils.WorldToScreenPoint(new Vector3(x + 0.5f, 0f, y + 0.5f));
+            finger.pointerEnter = UnityEngine.Object.FindObjectOfType<GroundRenderComponent>().gameObject;
+            drag.OnDrag(finger);
+            for (int i = 0; i < placed; i++)
+            {
+                _game.RunFor(0.3);
+                UnityEngine.Object.FindObjectOfType<PlacementButtonProvider>().ConfirmInputMode();
+            }
+            _game.RunFor(0.3);
+            if (!_game.Service<IInputManager>().IsDefaultInputMode())
+            {
+                UnityEngine.Object.FindObjectOfType<PlacementButtonProvider>().CancelInputMode();
+            }
+        }
+
+        /// <summary>A tap on the entity, then on its context menu's button with the icon given.</summary>
         private void TapContextMenu(GameEntity entity, string icon)
         {
             entity.GetModule<EntityInteractionModule>().Interact(InteractionType.Click);
-            _game.RunFor(0.3);
-            entity.GetModules<IContextMenuButtonProvider>().SelectMany(p => p.GetButtonConfig()).First(b => b.Icon == icon).ClickDelegate(null);
+            _game.RunUntil(() => UnityEngine.Object.FindObjectsOfType<ContextMenuBase>().Any(m => m.Entity == entity), 5);
+            UnityEngine.Object.FindObjectsOfType<ContextMenuBase>().Single(m => m.Entity == entity).GetComponentsInChildren<ContextMenuButton>()
+                .Single(b => b.Config.Icon == icon).Clicked();
             _game.RunFor(0.3);
         }
 
@@ -233,8 +267,9 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal(1, _game.Service<IProductManager>().GetWarehouse().GetProductCount("lantern"));
             BuyInShop("lantern");
             xp = Xp;
-            DragFromShop("lantern", 24, 27, 2);
+            DragFromWarehouse("lantern", 24, 27, 2);
             Assert.Equal(2, Decorations("lantern").Length);
+            Assert.Contains(Decorations("lantern"), l => l.Spatial.Cell.X == 24 && l.Spatial.Cell.Y == 27);
             _game.RunUntil(() => Xp == xp + 2, 5);
 
             var serverOffice = _game.Server.State.Park["buildings"].First(b => (string)b["building_id"] == "ticket_office");
