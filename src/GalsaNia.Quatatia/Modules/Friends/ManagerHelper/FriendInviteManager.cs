@@ -68,9 +68,10 @@ namespace GalsaNia.Quatatia.Modules.Friends.ManagerHelper
                 })));
         }
 
+        /// <summary>The invite popup's typed text: the friend's user name.</summary>
         public void CreateInvite(string supportId)
         {
-            _service.CreateInvite(supportId, FriendInviteType.support_id);
+            _service.CreateInvite(supportId, FriendInviteType.username);
         }
 
         public void CreateInviteById(MongoId id)
