@@ -120,6 +120,9 @@ public static class Program
         new[] { "prefabs/park/employee_gardener", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle" },
         new[] { "prefabs/park/employee_garbageman", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle" },
         new[] { "prefabs/park/store_kiosk", "counter@-1,0,0:StoreActionSpot" },
+        // a lair's spot, in front of it inside its enclosure, where the enclosure's animals go (AnimalPlayBehaviour)
+        new[] { "prefabs/park/lair_grass", "spot@-1,0,-1:EnclosureObjectAnimalActionSpot" },
+        new[] { "prefabs/park/lair_savanna", "spot@-1,0,-1:EnclosureObjectAnimalActionSpot" },
         // the summer event's shell lamp (its context menu lays its overlay over the object's renderers)
         new[] { "prefabs/park/shell_lamp" },
         // the pin of each pin type over the park, following its object (PinUIRenderManager's list of them)
