@@ -150,7 +150,7 @@ namespace GalsaNia.Quatatia.Modules.Friends.FriendGifts
                     var productId = friendGift.ProductIds[j];
 
                     //The gifts are already added to the warehouse when we receive them
-                    _productManager.GetWarehouse().AddProduct(productId, amount: 1,
+                    _productManager.GetWarehouse().AddProduct(productId, amount: 0,
                         userProductId: userProductId);
                 }
             }
