@@ -484,8 +484,8 @@ namespace GameServer
             {
                 { "day_changed", previous / 86400 != next / 86400 },
                 { "calendar_advanced", false },
-                { "gifts_info", new JArray() },
-                { "pending_payments", new JArray() },
+                { "gifts_info", GiftsInfo() },
+                { "pending_payments", PendingPayments() },
                 { "pending_support_rewards", PendingSupportRewards() },
                 { "daily_tasks", DailyTasks(previous, next) },
                 { "friend_news", FriendNews() }
@@ -493,9 +493,9 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The friends' news of a simulation: the invites waiting for the player's answer and the relations
-        /// holding messages of the friend the player has not read; the stand-in keeps no friend points or
-        /// gifts to hand over.
+        /// The friends' news of a simulation: the friend points to fetch, the invites waiting for the player's
+        /// answer, the relations holding messages of the friend the player has not read and the friends' gifts,
+        /// handed over now (Commands.Friends.cs).
         /// </summary>
         private JObject FriendNews()
         {
@@ -503,11 +503,11 @@ namespace GameServer
             var messages = _state.Friends["messages"];
             return new JObject
             {
-                { "Points", new JArray() },
-                { "current_invites", relations.Count(r => r["Friends"].Any(e => (string)e["user_id"] != _state.UserId && (int)e["State"] == 2)) },
+                { "Points", PointsToFetch() },
+                { "current_invites", relations.Count(r => r["Friends"].Any(e => (string)e["user_id"] == _state.UserId && (int)e["State"] == 2)) },
                 { "friends_with_messages", new JArray(relations.Where(r => messages[(string)r["_id"]] != null
                     && messages[(string)r["_id"]].Any(m => (string)m["Sender"] != _state.UserId && m["read"] == null)).Select(r => r["_id"])) },
-                { "received_gifts", new JArray() }
+                { "received_gifts", ReceivedGifts() }
             };
         }
 

@@ -327,13 +327,16 @@ namespace GameServer
             {
                 return new JObject { { "park", _state.Park.DeepClone() } };
             }
-            bool friend = Relations.OfType<JObject>().Any(r => (string)Entry(r, false)["user_id"] == userId
+            var friend = Relations.OfType<JObject>().FirstOrDefault(r => (string)Entry(r, false)["user_id"] == userId
                 && (int)Entry(r, false)["State"] == 3 && (int)Entry(r, true)["State"] == 3);
             var park = _state.Friends["parks"] == null ? null : _state.Friends["parks"][userId];
-            if (!friend || park == null)
+            if (friend == null || park == null)
             {
                 throw new RpcError(InvalidParams, "no park of user " + userId + " to visit");
             }
+            // the visit offers the friend's job (the client starts a minigame in every park it visits): its job
+            // done is accepted once (Commands.Friends.cs)
+            Entry(friend, true)["job_open"] = true;
             return new JObject { { "park", park.DeepClone() } };
         }
 
@@ -470,8 +473,8 @@ namespace GameServer
                 { "Created", _state.Clock() },
                 { "Friends", new JArray
                     {
-                        new JObject { { "user_id", _state.UserId }, { "State", 2 } },
-                        new JObject { { "user_id", user["_id"] }, { "State", 0 } }
+                        new JObject { { "user_id", _state.UserId }, { "State", 0 } },
+                        new JObject { { "user_id", user["_id"] }, { "State", 2 } }
                     }
                 }
             });
@@ -491,9 +494,9 @@ namespace GameServer
                 return new JObject { { "Success", false }, { "Reason", "Deleted" } };
             }
             var other = Entry(relation, false);
-            if ((int)other["State"] != 2)
+            if ((int)Entry(relation, true)["State"] != 2)
             {
-                // only an invite of the other user can be accepted
+                // only an invite of the other user (the player's entry invited) can be accepted
                 return new JObject { { "Success", false }, { "Reason", "Invite" } };
             }
             Entry(relation, true)["State"] = 3;
