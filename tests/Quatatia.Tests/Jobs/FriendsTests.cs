@@ -1,22 +1,25 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using GalsaNia.Core.Game.Entities;
-using GalsaNia.Core.Messages;
-using GalsaNia.Quatatia.Modules.Animals.Needs.Care;
+using GalsaNia.Quatatia.Modules.Agents;
 using GalsaNia.Quatatia.Modules.Friends;
+using GalsaNia.Quatatia.Modules.Friends.FriendGifts;
 using GalsaNia.Quatatia.Modules.Friends.Scripts;
 using GalsaNia.Quatatia.Modules.Interaction;
+using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Minigames;
 using GalsaNia.Quatatia.Modules.Minigames.Balloon;
 using GalsaNia.Quatatia.Modules.Minigames.CatchAnimals;
-using GalsaNia.Quatatia.Modules.News;
 using GalsaNia.Quatatia.Modules.Notifications;
-using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Pins;
-using GalsaNia.Quatatia.Modules.Pins.Messages;
+using GalsaNia.Quatatia.Modules.Settings;
+using GalsaNia.Quatatia.Modules.Visitors.Desires;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.EntityModules;
 using GalsaNia.Quatatia.Payment;
+using GalsaNia.Quatatia.Services;
+using GalsaNia.Quatatia.User.Level;
 using Newtonsoft.Json.Linq;
 using Quatatia.Tests.Start;
 using UnityEngine;
@@ -27,7 +30,11 @@ using Xunit;
 namespace Quatatia.Tests.Jobs
 {
     /// <summary>
-    /// Job 12 from the start: friends (a visit with its friend job, an invite).
+    /// Job 12 from the start: friends. The friends window asks the new player for a name; from its list Bo's invite
+    /// is accepted, Ada's messages read and a closed slot bought; Ada's gift (handed over with the first simulation)
+    /// is taken from her pin in the park; her park is visited from the list, its minigame played, the player goes
+    /// home by the star popup and the park goes on; Bo's help arrives with the next simulation. An invite by user
+    /// name from an open slot.
     /// </summary>
     [Collection("Engine loop")]
     public class FriendsTests : IClassFixture<GameStart>
@@ -45,32 +52,152 @@ namespace Quatatia.Tests.Jobs
             return relation["Friends"].OfType<JObject>().First(e => (string)e["user_id"] == _game.Server.State.UserId);
         }
 
+        private int ServerCount(string productId)
+        {
+            var product = _game.Server.State.User["Warehouse"].FirstOrDefault(p => (string)p["product_id"] == productId);
+            return product == null ? 0 : (int)product["count"];
+        }
+
+        private static void Tap(Component control)
+        {
+            control.GetComponentInChildren<Button>().OnPointerClick(new PointerEventData(EventSystem.current));
+        }
+
+        /// <summary>The standard popup of the title (a loca key), once it shows (tapping away the popups before it).</summary>
+        private StandardNotification Popup(string title)
+        {
+            PopupManager popups = UnityEngine.Object.FindObjectOfType<PopupManager>();
+            _game.RunUntil(() =>
+            {
+                INotification active = popups.GetActiveNotification();
+                if (active is StandardNotification && ((StandardNotificationData)active.GetData()).Title == Loca.Get(title))
+                {
+                    return true;
+                }
+                if (active != null)
+                {
+                    active.Close();
+                }
+                return false;
+            });
+            return (StandardNotification)popups.GetActiveNotification();
+        }
+
+        /// <summary>The pin of the type over the park, once it shows (the popups before it tapped away: the start's
+        /// rewards, the news ...).</summary>
+        private Pin Pin(string type)
+        {
+            PopupManager popups = UnityEngine.Object.FindObjectOfType<PopupManager>();
+            Func<Pin> pin = () => UnityEngine.Object.FindObjectsOfType<Pin>().FirstOrDefault(p => p.gameObject.activeInHierarchy && p.PinType == type);
+            _game.RunUntil(() =>
+            {
+                if (popups.GetActiveNotification() != null)
+                {
+                    popups.GetActiveNotification().Close();
+                }
+                return pin() != null;
+            });
+            return pin();
+        }
+
+        /// <summary>The HUD's friends button: the friends window, its list filled. A new player is asked for a name
+        /// first: a free one is typed and sent.</summary>
+        private FriendsWindow OpenFriends()
+        {
+            bool validated = _game.Service<ISettingsManager>().Settings.UsernameValidated;
+            UnityEngine.Object.FindObjectOfType<MenuButtons>().ShowFriends();
+            if (!validated)
+            {
+                var name = _game.PopupShown<ChangeUserNameNotification>();
+                name.InputLabel.text = "Keeper Lou";
+                name.OnInputChanged();
+                name.ChangeUserName();
+                Tap(Popup("popup_name_changed_successful_title").ButtonGroup);
+            }
+            Navigator navigator = UnityEngine.Object.FindObjectOfType<Navigator>();
+            _game.RunUntil(() => navigator.CurrentNavigate != null && navigator.CurrentNavigate.ScreenType == typeof(FriendsWindow)
+                && Slots((FriendsWindow)navigator.CurrentNavigate.WindowInstance).Any(v => v.FriendSlot.Friend != null));
+            return (FriendsWindow)navigator.CurrentNavigate.WindowInstance;
+        }
+
+        /// <summary>The item views of the window's list, its current page and the next (a swipe away).</summary>
+        private static FriendViewModel[] Slots(FriendsWindow window)
+        {
+            return window.SwipeListConfig.GetComponentsInChildren<FriendViewModel>().Where(v => v.FriendSlot != null).ToArray();
+        }
+
+        private static FriendViewModel Slot(FriendsWindow window, string name)
+        {
+            return Slots(window).Single(v => v.FriendSlot.Friend != null && v.FriendSlot.Friend.Name == name);
+        }
+
+        private void Close(FriendsWindow window)
+        {
+            Navigator navigator = UnityEngine.Object.FindObjectOfType<Navigator>();
+            window.OnCloseClicked();
+            _game.RunUntil(() => navigator.CurrentNavigate == null || navigator.CurrentNavigate.ScreenType != typeof(FriendsWindow));
+        }
+
         [Fact]
-        public void TheFriendsJobIsDoneInTheirParkAndThePlayerGoesHome()
+        public void FriendsAreMetInTheirWindowAndParkTheirGiftTakenAndTheirHelpReceived()
         {
             var friends = _game.Service<IFriendsManager>();
             var instances = _game.Service<IInstanceManager>();
-            _game.RunUntil(() => friends.Friends.Any());
-            var friend = friends.Friends.First(f => f.State == FriendState.Accepted);
             var balance = _game.Service<IBalanceProvider>();
-            long xp = (long)_game.Server.State.User["current_xp"];
+            var level = _game.Service<IUserLevelProvider>();
+            var warehouse = _game.Service<IProductManager>().GetWarehouse();
+            var state = _game.Server.State;
+            PopupManager popups = UnityEngine.Object.FindObjectOfType<PopupManager>();
+            Navigator navigator = UnityEngine.Object.FindObjectOfType<Navigator>();
+            _game.RunUntil(() => friends.Friends.Any());
+            var ada = friends.Friends.Single(f => f.Name == "Ada");
+            var bo = friends.Friends.Single(f => f.Name == "Bo");
+            long xp = level.Level.Xp;
 
-            // the friends window's visit button
-            friends.Visits.VisitFriend(friend);
+            // the friends window (the new player's name asked for first): Bo's invite accepted from his slot, Ada's
+            // messages read from hers, a slot more bought from the closed one on the list's next page
+            FriendsWindow window = OpenFriends();
+            Assert.True(_game.Service<ISettingsManager>().Settings.UsernameValidated);
+            Assert.Equal("Keeper Lou", (string)state.User["login"]);
+            Assert.Equal(FriendState.FriendInvited, Slot(window, "Bo").FriendSlot.Friend.State);
+            Slot(window, "Bo").InviteState.OnClick();
+            _game.RunUntil(() => friends.Friends.Any(f => f.Name == "Bo" && f.State == FriendState.Accepted));
+            Assert.All(state.Friends["relations"].First(r => (string)r["_id"] == bo.InviteId)["Friends"], e => Assert.Equal(3, (int)e["State"]));
+            Slot(window, "Ada").OccupiedState.MessagesClicked();
+            _game.RunUntil(() => state.Friends["messages"][ada.InviteId].All(m => m["read"] != null));
+            Assert.Equal(ada.Id, window.Details.Friend.Id);
+            uint premium = balance.GetBalance(Currency.Premium);
+            Slots(window).First(v => v.FriendSlot.State == FriendSlotState.Closed).OnClick();
+            Tap(Popup("friend_window_extend_popup_title").ButtonGroup);
+            Assert.Equal(11, friends.FriendsInfo.MaxFriendSlots);
+            _game.RunUntil(() => (int)state.User["max_friends"] == 11);
+            Assert.Equal(premium - 5, balance.GetBalance(Currency.Premium));
+            Close(window);
+
+            // Ada's figure walks the park with her gift's pin over it (a flower bed, added to the warehouse as it was
+            // handed over with the first simulation): its popup shows it, the player takes it (counted once)
+            Pin gift = Pin("friend_gift_pin");
+            int beds = warehouse.GetProductCount("flower_bed");
+            gift.OnPointerClick(null);
+            var gifts = _game.PopupShown<FriendGiftsReceivedNotification>();
+            var card = gifts.GiftListConfig.GetComponentsInChildren<FriendGiftViewModel>().Single(v => v.Gift != null);
+            Assert.Equal(new[] { "flower_bed", "Ada" }, new string[] { card.Gift.Product.Id, card.Name.text });
+            Tap(gifts.ButtonGroup);
+            _game.RunUntil(() => popups.GetActiveNotification() != gifts);
+            Assert.Equal(beds, warehouse.GetProductCount("flower_bed"));
+            Assert.NotNull(state.Friends["gifts"][0]["received"]);
+            _game.RunUntil(() => ServerCount("flower_bed") == beds);
+
+            // Ada's park visited from her star in the list
+            window = OpenFriends();
+            Slot(window, "Ada").OccupiedState.HelpInfo.OnClick();
             _game.RunUntil(() => instances.Current != instances.Main && friends.Visits.GetVisitingFriend().ActiveMinigame != null);
             var visit = friends.Visits.GetVisitingFriend();
 
             // the player plays the friend's minigame: taps the crows, drags the net over the animals, a balloon onto
             // each child
-            // (tapping away the popups of the start that come up meanwhile)
-            PopupManager popups = UnityEngine.Object.FindObjectOfType<PopupManager>();
             _game.RunUntil(() =>
             {
-                INotification popup = popups.GetActiveNotification();
-                if (popup != null && !(popup is MinigameFinishedNotification))
-                {
-                    popup.Close();
-                }
                 foreach (GameEntity target in instances.Current.EntityManager.GetEntities()
                     .Where(e => e.GetModules<IEntityClickedModule>().Any(m => m.GetType().Namespace.Contains("Minigames"))).ToArray())
                 {
@@ -87,37 +214,70 @@ namespace Quatatia.Tests.Jobs
                 }
                 return visit.JobDone;
             });
-            _game.RunUntil(() => MyEntry(friend.InviteId)["job_done_date"] != null && (int?)MyEntry(friend.InviteId)["collected_points"] == 0);
+            _game.RunUntil(() => MyEntry(ada.InviteId)["job_done_date"] != null && (int?)MyEntry(ada.InviteId)["collected_points"] == 0);
 
-            // the star received: the popup's button takes the player home (Ada is the only friend to help)
+            // the star received: the popup's last button takes the player home (not on to Bo)
             var star = _game.PopupShown<MinigameFinishedNotification>();
             star.ButtonGroup.GetComponentsInChildren<Button>().Last().OnPointerClick(new PointerEventData(EventSystem.current));
             _game.RunUntil(() => instances.Current == instances.Main);
             // home again, the friends window is back; the player closes it
-            Navigator navigator = UnityEngine.Object.FindObjectOfType<Navigator>();
             _game.RunUntil(() => navigator.CurrentNavigate != null && navigator.CurrentNavigate.ScreenType == typeof(FriendsWindow));
-            navigator.CurrentNavigate.WindowInstance.OnCloseClicked();
-            _game.RunUntil(() => navigator.CurrentNavigate == null || navigator.CurrentNavigate.ScreenType != typeof(FriendsWindow));
-
-            Assert.Equal(1, _game.Server.State.Balance("friend_point"));
+            Close((FriendsWindow)navigator.CurrentNavigate.WindowInstance);
+            Assert.True(friends.Friends.Single(f => f.Name == "Ada").Relation.HelpedFriend(ada.Id));
             Assert.Equal(1u, balance.GetBalance(Currency.Friend_point));
-            Assert.True((long)_game.Server.State.User["current_xp"] > xp);
-            Assert.True(friend.Relation.HelpedFriend(friend.Id));
+            Assert.True(level.Level.Xp > xp);
+
+            // the park goes on: a visitor walks on, and the animals' behaviours (the rabbits' to their lair's spot) throw
+            // nothing
+            var exceptions = new List<string>();
+            Application.LogCallback log = (message, trace, type) =>
+            {
+                if (type == LogType.Exception && (trace.Contains("AgentRenderComponent") || trace.Contains("AnimalPlayBehaviour")))
+                {
+                    exceptions.Add(message);
+                }
+            };
+            Application.logMessageReceived += log;
+            Func<GameEntity[]> visitors = () => instances.Main.EntityManager.GetEntities().Where(e => e.HasModule<VisitorDesireModule>()
+                && e.GetModule<AgentModule>().Controller != null && e.GetModule<AgentModule>().Controller.AAC != null).ToArray();
+            var walked = visitors().ToDictionary(v => v, v => v.GetModule<AgentModule>().Controller.AAC.transform.position);
+            _game.RunUntil(() => walked.Any(v => !v.Key.Disposed && Vector3.Distance(v.Value, v.Key.GetModule<AgentModule>().Controller.AAC.transform.position) > 1));
+            _game.RunFor(2);
+            Application.logMessageReceived -= log;
+            Assert.Empty(exceptions);
+
+            // Bo, a friend now, had helped in the player's park: the next simulation hands its friend point over, once
+            _game.RunUntil(() => balance.GetBalance(Currency.Friend_point) == 2, 70);
+            Tap(Popup("friends_helped_popup_title").ButtonGroup);
+            _game.RunUntil(() => state.Balance("friend_point") == 2 && (int)MyEntry(bo.InviteId)["received_points"] == 0);
+
+            // both sides count the same XP, coins and diamonds
+            _game.RunUntil(() => (long)state.User["current_xp"] == level.Level.Xp && state.Balance("default") == balance.GetBalance(Currency.Default)
+                && state.Balance("premium") == balance.GetBalance(Currency.Premium), 20);
         }
 
         [Fact]
-        public void AnInviteWithoutANameSendsNothing()
+        public void AnInviteTypedAsAUserNameReachesThatPlayerAndOneWithoutANameSendsNothing()
         {
-            string relations = _game.Server.State.Friends["relations"].ToString();
-            _game.Service<IFriendsManager>().Invites.OpenFriendInvite();
-            var invite = _game.PopupShown<FriendInviteNotification>();
+            var relations = (JArray)_game.Server.State.Friends["relations"];
+            string cleo = (string)_game.Server.State.Friends["users"].First(u => (string)u["login"] == "Cleo")["_id"];
+            IFriendsManager friends = _game.Service<IFriendsManager>();
 
+            // an open slot of the friends window's list: the invite popup; nothing typed, nothing is sent
+            Slots(OpenFriends()).First(v => v.FriendSlot.State == FriendSlotState.Open).OnClick();
+            var invite = _game.PopupShown<FriendInviteNotification>();
             invite.InputField.text = string.Empty;
             invite.InviteUserFriend();
             _game.RunFor(2);
-
             Assert.Same(invite, UnityEngine.Object.FindObjectOfType<PopupManager>().GetActiveNotification());
-            Assert.Equal(relations, _game.Server.State.Friends["relations"].ToString());
+            Assert.DoesNotContain(relations, r => r["Friends"].Any(e => (string)e["user_id"] == cleo));
+
+            // her user name typed, the invite reaches her and she is listed as invited by the player
+            invite.InputField.text = "Cleo";
+            invite.InviteUserFriend();
+            _game.RunUntil(() => friends.Friends.Any(f => f.Name == "Cleo" && f.State == FriendState.UserInvited));
+            var entry = relations.Single(r => r["Friends"].Any(e => (string)e["user_id"] == cleo))["Friends"].OfType<JObject>();
+            Assert.Equal(2, (int)entry.Single(e => (string)e["user_id"] == cleo)["State"]);
         }
     }
 }
