@@ -56,6 +56,8 @@ public static class Program
         new[] { "LevelBar", "LevelBar" },
         new[] { "PopularityWidget", "PopularityWidget" },
         new[] { "TaskPreviewWidget", "TaskPreviewWidget" },
+        // the bookmarks of the popups waiting for the player (tasks not yet accepted ...)
+        new[] { "PopupPreviewWidget", "PopupPreviewWidget" },
         new[] { "ChallengeButtons", "ChallengeButtons" },
         new[] { "SpecialOffersButton", "SpecialOffersButton" },
         new[] { "SettingsButton", "SettingsButton" },
@@ -229,6 +231,9 @@ public static class Program
     // info, settings, credits and notifications windows.
     private static readonly string[][] PlaceholderParts =
     {
+        // the star popup of a friend's minigame holds the friends-helped bar and its claim button (a claim tells the
+        // popup OnBoosterClaimed, which closes it; the booster game, once closed, shows the popup again)
+        new[] { "Prefabs/UI/Notifications/MinigameFinishedNotification", "FriendBoosterViewModel" },
         new[] { "Prefabs/UI/Windows/InfoWindow", "WindowMenuButtons" },
         new[] { "Prefabs/UI/Windows/SettingsWindow", "WindowMenuButtons" },
         new[] { "Prefabs/UI/Windows/CreditsWindow", "WindowMenuButtons" },
