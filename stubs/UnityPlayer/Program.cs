@@ -125,6 +125,9 @@ public static class Program
         new[] { "prefabs/park/employee_gardener", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle" },
         new[] { "prefabs/park/employee_garbageman", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle" },
         new[] { "prefabs/park/store_kiosk", "counter@-1,0,0:StoreActionSpot" },
+        // a lair's spot, in front of it inside its enclosure, where the enclosure's animals go (AnimalPlayBehaviour)
+        new[] { "prefabs/park/lair_grass", "spot@-1,0,-1:EnclosureObjectAnimalActionSpot" },
+        new[] { "prefabs/park/lair_savanna", "spot@-1,0,-1:EnclosureObjectAnimalActionSpot" },
         // the summer event's shell lamp (its context menu lays its overlay over the object's renderers)
         new[] { "prefabs/park/shell_lamp" },
         // the pin of each pin type over the park, following its object (PinUIRenderManager's list of them)
@@ -199,7 +202,8 @@ public static class Program
         new[] { "ChooseContractNotification.ContractButtonList", "HireEmployeeButtonViewModel" },
         new[] { "BoosterGameWindow.ItemList", "BoosterItemViewModel" },
         new[] { "BoosterGameWindow.OverviewList", "BoosterItemViewModel" },
-        new[] { "FriendsWindow.SwipeListConfig", "FriendViewModel", "5" },
+        new[] { "FriendsWindow.SwipeListConfig", "FriendViewModel", "6" },
+        new[] { "FriendGiftsReceivedNotification.GiftListConfig", "FriendGiftViewModel", "3" },
         new[] { "WarehouseWindow.ListConfig", "WarehouseProductViewModel", "8" },
         new[] { "PopupPreviewWidget.Config", "PopupPreviewViewModel" },
         new[] { "DecoEventWindow.RewardListConfig", "EventRewardViewModel", "4" },
