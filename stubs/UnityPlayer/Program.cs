@@ -207,6 +207,7 @@ public static class Program
         new[] { "WarehouseWindow.ListConfig", "WarehouseProductViewModel", "8" },
         new[] { "PopupPreviewWidget.Config", "PopupPreviewViewModel" },
         new[] { "DecoEventWindow.RewardListConfig", "EventRewardViewModel", "4" },
+        new[] { "TaskWindow.TaskListConfig", "TaskViewModel", "4" },
     };
 
     // The pagers (AmountPager) of the placeholders, wired as their prefabs are: the pager's field ("Script.Field"),

@@ -156,7 +156,9 @@ namespace Quatatia.Tests.Jobs
             _game.RunUntil(() => UnityEngine.Object.FindObjectOfType<AdvisorContextMenu>() != null);
             UnityEngine.Object.FindObjectOfType<MenuButtons>().ShowTaskWindow();
             _game.RunUntil(() => UnityEngine.Object.FindObjectOfType<TaskWindow>() != null);
-            Assert.Same(tree, UnityEngine.Object.FindObjectOfType<TaskWindow>().SelectedTask.Task);
+            TaskWindow taskWindow = UnityEngine.Object.FindObjectOfType<TaskWindow>();
+            taskWindow.TaskListConfig.GetComponentsInChildren<TaskViewModel>().Single(v => v.Task == tree).OnClick();
+            Assert.Same(tree, taskWindow.SelectedTask.Task);
 
             // a daily task arrives (the debug view's daily tasks) with its popup, and is accepted
             List<ITask> held = _game.Service<ITaskManager>().GetTasks().ToList();
