@@ -40,7 +40,7 @@ namespace GameServer
             _handlers["unlockBreedingSlot"] = UnlockBreedingSlot;
             _handlers["startBreeding"] = StartBreeding;
             _handlers["useBreedingFodder"] = UseBreedingFodder;
-            _handlers["accelerateBreeding"] = d => WithBreeding(d, (slot, breeding) => breeding["breeding_time"] = _state.Clock());
+            _handlers["accelerateBreeding"] = d => WithBreeding(d, (slot, breeding) => breeding["breeding_time"] = CommandTime(d));
             _handlers["breedingSucceeded"] = BreedingSucceeded;
             _handlers["breedingFailed"] = BreedingFailed;
             _prices["unlockBreedingSlot"] = d => SlotTemplate((string)d["template_id"])?["unlock_price"];
@@ -73,8 +73,8 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The enclosure's animals have had what they need: the need comes again after its duration, and the
-        /// player gets the need's XP for each animal (times the factor of the food given).
+        /// The enclosure's animals have had what they need: the need comes again its duration after the client met
+        /// it (CommandTime), and the player gets the need's XP for each animal (times the factor of the food given).
         /// </summary>
         private JObject MeetNeed(JObject data, string needType, int xpFactor)
         {
@@ -89,7 +89,7 @@ namespace GameServer
             {
                 return Failed("no animal needs " + needType + " in " + enclosure["_id"]);
             }
-            enclosure[needType.ToLowerInvariant() + "_time"] = _state.Clock() + (long)need["Duration"];
+            enclosure[needType.ToLowerInvariant() + "_time"] = CommandTime(data) + (long)need["Duration"];
             _state.User["current_xp"] = (long)_state.User["current_xp"] + animals.Count * (int)need["xp"] * xpFactor;
             return Done();
         }
@@ -122,7 +122,7 @@ namespace GameServer
         /// <summary>
         /// Places an animal of the warehouse (bred, or bought from the shop just before) into an enclosure of its
         /// type, if the enclosure holds only its kind and has room (space and mates) for it; a young one grows up
-        /// after its time left.
+        /// after its time left, one bought grants its placement XP.
         /// </summary>
         private JObject CreateAnimalInEnclosure(JObject data)
         {
@@ -171,6 +171,13 @@ namespace GameServer
             if (product != null)
             {
                 product["count"] = (int)product["count"] - 1;
+            }
+            if (product != null && ((int?)product["xp_count"] ?? 0) > 0)
+            {
+                // one bought and not yet placed grants its placement XP (CreateEntityFromInventoryCommand)
+                product["xp_count"] = (int)product["xp_count"] - 1;
+                var bought = products?.SelectTokens("$..[?(@._id == '" + (string)product["product_id"] + "')]").FirstOrDefault();
+                _state.User["current_xp"] = (long)_state.User["current_xp"] + ((long?)bought?["construction_info"]?["placement_xp"] ?? 0);
             }
             List(Kinds["Animal"]).Add(animal);
             return Done(null, id);
@@ -300,7 +307,8 @@ namespace GameServer
         }
 
         /// <summary>
-        /// A free slot breeds an adult male and female of one enclosure until the male's breeding duration has passed.
+        /// A free slot breeds an adult male and female of one enclosure until the male's breeding duration has passed
+        /// (from when the client started it).
         /// </summary>
         private JObject StartBreeding(JObject data)
         {
@@ -320,7 +328,7 @@ namespace GameServer
             }
             slot["current_breeding"] = new JObject
             {
-                { "breeding_time", _state.Clock() + (long)AnimalTemplate(male)["breeding_duration"] },
+                { "breeding_time", CommandTime(data) + (long)AnimalTemplate(male)["breeding_duration"] },
                 { "enclosure_id", data["enclosure_id"] },
                 { "male_id", male["_id"] },
                 { "female_id", female["_id"] },
@@ -368,7 +376,8 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Accelerating costs the buy option accelerate_breeding_base for each hour (begun) left.
+        /// Accelerating costs the buy option accelerate_breeding_base for each hour (begun) left when the client
+        /// accelerated (AccelerateBreedingRequest reckons it then; the batch comes up to 15 s later).
         /// </summary>
         private JToken BreedingAccelerationPrice(JObject data)
         {
@@ -379,7 +388,7 @@ namespace GameServer
             {
                 return null;
             }
-            long left = (long)breeding["breeding_time"] - _state.Clock();
+            long left = (long)breeding["breeding_time"] - CommandTime(data);
             int hours = (int)Math.Ceiling(Math.Max(0, left) / 3600f);
             return new JObject { { "price", (int)option["price"] * hours }, { "currency", option["currency"] } };
         }

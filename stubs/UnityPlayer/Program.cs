@@ -26,7 +26,7 @@ public static class Program
         new[] { "EventSystem", "UnityEngine.EventSystems.EventSystem", "UnityEngine.EventSystems.TouchInputModule", "UnityEngine.EventSystems.StandaloneInputModule" },
         new[] { "Navigator", "Navigator" },
         new[] { "PaymentModule", "Alvario.Modules.Payment.PaymentModule" },
-        new[] { "DragDropManager", "DragDropManager" },
+        new[] { "DragDropManager", "UnityEngine.Canvas", "DragDropManager" },
         new[] { "Cutscenes", "CutsceneComponent" },
         new[] { "Popups", "PopupManager" },
         new[] { "ToolTips", "ToolTipManager" },
@@ -73,6 +73,14 @@ public static class Program
         new[] { "Hints", "HintsRenderer" },
         new[] { "RemoveGrounds", "RemoveGroundsUI" },
         new[] { "Effects", "EffectManager" },
+        // the widgets an enclosure's need pin opens: feeding (its buckets, each dragged as the player drags it),
+        // cleaning and playing
+        new[] { "FeedingWidget", "UnityEngine.Animator", "FeedingWidget" },
+        new[] { "FeedingWidget/ButtonFree", "FeedingBucket", "DragObject" },
+        new[] { "FeedingWidget/ButtonNormal", "FeedingBucket", "DragObject" },
+        new[] { "FeedingWidget/ButtonPremium", "FeedingBucket", "DragObject" },
+        new[] { "EnclosureCareUI", "EnclosureCareUI" },
+        new[] { "PlayWidget", "PlayWidget" },
         // the scene's other scripts
         new[] { "DialogueUI", "DialogueUI" },
         new[] { "MinigameUI", "MinigameUI" },
@@ -115,6 +123,10 @@ public static class Program
         new[] { "prefabs/park/minigame_crow" },
         new[] { "prefabs/park/minigame_goat", "AutoAnimationController", "UnityEngine.Animator", "AnimalAnimatorController", "AnimalMotion", "NPCController", "WalkCycle" },
         new[] { "prefabs/park/minigame_rabbit", "AutoAnimationController", "UnityEngine.Animator", "AnimalAnimatorController", "AnimalMotion", "NPCController", "WalkCycle" },
+        // the ball the player plays with in an enclosure: the ball (turning about itself inside) and its shadow
+        new[] { "prefabs/park/minigame_play", "ball@0,0,0:UnityEngine.Transform", "ball/spin@0,0,0:UnityEngine.Transform", "shadow@0,0,0:UnityEngine.Transform" },
+        // the feeding bucket as it is dragged: the icon tilts (its animator) and pours the food (its particles)
+        new[] { "Prefabs/UI/DragIcons/AnimalFeed", "UnityEngine.RectTransform", "UnityEngine.CanvasGroup", "DragDropIcon@0,0,0:UnityEngine.UI.Image", "DragDropIcon@0,0,0:UnityEngine.Animator", "DragDropIcon/food@0,0,0:UnityEngine.ParticleSystem", "DragDropCursor" },
         // the staff building's employees walk as the visitors do; the visitors buy at the store's counter beside the path
         new[] { "prefabs/park/employee_zookeeper", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle" },
         new[] { "prefabs/park/employee_gardener", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle" },
@@ -139,6 +151,11 @@ public static class Program
         new[] { "PinUIRenderManager.Prefabs/RaisingPin", "EntityInfoComponent", "pin@0,0,0:Pin" },
         new[] { "PinUIRenderManager.Prefabs/TimerPin", "EntityInfoComponent", "pin@0,0,0:AccelerationPin" },
         new[] { "PinUIRenderManager.Prefabs/ColletEventDecoPin", "EntityInfoComponent", "pin@0,0,0:CollectEventDecoPin" },
+        // the arrows over the objects a drag points at (the hungry animals under a feeding bucket, the enclosures an
+        // animal may go into): green, yellow and red
+        new[] { "EntityHighlightRenderComponent.ArrowPrefab", "UnityEngine.RectTransform", "EntityHighlightArrow" },
+        new[] { "EntityHighlightRenderComponent.YellowArrowPrefab", "UnityEngine.RectTransform", "EntityHighlightArrow" },
+        new[] { "EntityHighlightRenderComponent.RedArrowPrefab", "UnityEngine.RectTransform", "EntityHighlightArrow" },
         // the move arrows over an object being placed
         new[] { "CellOverlayRenderComponent.ArrowPrefab", "UnityEngine.UI.Button" },
         new[] { "prefabs/park/advisor", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle" },
@@ -156,6 +173,8 @@ public static class Program
         new[] { "Prefabs/Effects/DustBurst", "UnityEngine.ParticleSystem", "ParticleSystemAutoDestroy" },
         new[] { "Prefabs/Effects/RepairSmoke", "UnityEngine.ParticleSystem", "ParticleSystemAutoDestroy" },
         new[] { "Prefabs/Effects/WaterDrop", "UnityEngine.ParticleSystem", "ParticleSystemAutoDestroy" },
+        // the hand that shows how to drag a feeding bucket (an animation)
+        new[] { "Prefabs/Effects/TutorialHandDragLeft", "UnityEngine.RectTransform", "AnimationEffectAutoDestroy" },
         // assets the scene's scripts name: blank ones
         new[] { "SoundConfig.MasterMixer", "UnityEngine.Audio.AudioMixer" },
         new[] { "FontManager.Fonts.PrimaryFont", "UnityEngine.Font" },
@@ -224,11 +243,13 @@ public static class Program
     }
 
     /// <summary>Sets the script's public object fields left empty: each to the object objectFor gives for it, or
-    /// to that object's component of the field's type (an animation with a blank clip).</summary>
+    /// to that object's component of the field's type (an animation with a blank clip). A field hidden from the
+    /// inspector is left empty (no scene or prefab sets it: the code does, as a drag cursor's manager).</summary>
     private static void SetObjectFields(Component script, Func<FieldInfo, GameObject> objectFor)
     {
         foreach (FieldInfo field in script.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)
-            .Where(f => f.GetValue(script) == null && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType))))
+            .Where(f => f.GetValue(script) == null && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType))
+                && !f.IsDefined(typeof(HideInInspector), false)))
         {
             GameObject holder = objectFor(field);
             field.SetValue(script, field.FieldType == typeof(GameObject) ? holder
@@ -342,7 +363,8 @@ public static class Program
             .OrderBy(distance).ThenBy(t => t.Name, StringComparer.Ordinal).FirstOrDefault();
     }
 
-    /// <summary>Sets the public fields Unity deserializes whatever the scene holds, left empty: a list or array is
+    /// <summary>Sets the public fields Unity deserializes whatever the scene holds, left empty: a string is empty
+    /// (a loca key the scene leaves unset, as Unity gives it), a list or array is
     /// empty, or holds the prefabs named after it ("Type.Field/<enum value>") or the script's children with its
     /// component; an object of a serializable class is a blank one (its fields set in turn); an asset (a mixer, a
     /// font) is the blank one the host makes under "Type.Field", other art stays empty.</summary>
@@ -351,7 +373,11 @@ public static class Program
         foreach (FieldInfo field in owner.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance).Where(f => f.GetValue(owner) == null))
         {
             Type type = field.FieldType;
-            if (type.IsArray || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>))
+            if (type == typeof(string))
+            {
+                field.SetValue(owner, field.IsNotSerialized ? null : string.Empty);
+            }
+            else if (type.IsArray || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>))
             {
                 Type element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
                 Component[] children = typeof(Component).IsAssignableFrom(element)
@@ -432,8 +458,10 @@ public static class Program
                 {
                     string[] child = part.Split('@', ':');
                     float[] at = child[1].Split(',').Select(n => float.Parse(n, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
-                    holder = SceneLoading.CreatePrefab(child[0]);
-                    holder.transform.SetParent(root.transform, false);
+                    // a child's path names its parent ("ball/spin"); a path already made takes the script too
+                    Transform made = root.transform.Find(child[0]);
+                    holder = made != null ? made.gameObject : SceneLoading.CreatePrefab(child[0].Split('/').Last());
+                    holder.transform.SetParent(child[0].Contains('/') ? root.transform.Find(child[0].Substring(0, child[0].LastIndexOf('/'))) : root.transform, false);
                     holder.transform.localPosition = new Vector3(at[0], at[1], at[2]);
                     script = child[2];
                 }
@@ -449,6 +477,11 @@ public static class Program
                     if (field.FieldType == typeof(Transform))
                     {
                         return root;
+                    }
+                    Transform named = holder.transform.Find(field.Name);
+                    if (named != null)
+                    {
+                        return named.gameObject;
                     }
                     GameObject ui = SceneLoading.CreatePrefab(field.Name);
                     ui.transform.SetParent(holder.transform, false);
@@ -482,6 +515,12 @@ public static class Program
             Component bootstrap = GameObject.Find("Bootstrap").GetComponent(scripts[0].Last());
             bootstrap.GetType().GetField("TouchInput").SetValue(bootstrap, events.GetComponent<UnityEngine.EventSystems.TouchInputModule>());
             bootstrap.GetType().GetField("MouseInput").SetValue(bootstrap, events.GetComponent<UnityEngine.EventSystems.StandaloneInputModule>());
+            // the feeding buckets drag the feeding cursor (the cursor type each bucket's scene object sets)
+            foreach (Component bucket in GameObject.FindObjectsOfType(named("FeedingBucket")))
+            {
+                FieldInfo cursor = bucket.GetType().GetField("dragCursorType");
+                cursor.SetValue(bucket, Enum.Parse(cursor.FieldType, "AnimalFeed"));
+            }
             // the serialized fields the scene sets: each UI object a script names is the scene's object of that
             // name (the canvases and overlays scripts share) or else its own object of that name, with that
             // component; an overlay image has its own canvas; the scripts on those objects get theirs in turn
@@ -493,7 +532,8 @@ public static class Program
                 {
                     SetValueFields(script, script);
                     // a component on the script's own object is that one (a transform a script names is another
-                    // object's, as EffectManager's OverlayParent, the effects' UI parent), a script the scene lists is the scene's;
+                    // object's, as EffectManager's OverlayParent, the effects' UI parent), a script the scene lists is the
+                    // scene's (its object named after the field if the scene has one: a feeding widget's buckets);
                     // a prefab named after the field is that prefab
                     SetObjectFields(script, field =>
                     {
@@ -501,7 +541,9 @@ public static class Program
                         {
                             return script.gameObject;
                         }
-                        if (field.FieldType.Assembly == game && scripts.Any(o => o.Contains(field.FieldType)))
+                        bool ownObject = Enumerable.Range(0, Scene.Length)
+                            .Any(i => Scene[i][0].Split('/').Last() == field.Name && scripts[i].Contains(field.FieldType));
+                        if (field.FieldType.Assembly == game && scripts.Any(o => o.Contains(field.FieldType)) && !ownObject)
                         {
                             return ((Component)GameObject.FindObjectOfType(field.FieldType)).gameObject;
                         }

@@ -7,29 +7,30 @@ using GalsaNia.Core.Game.Input;
 using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia;
 using GalsaNia.Quatatia.Input.ContextMenu;
-using GalsaNia.Quatatia.Modules.Animals.Commands;
 using GalsaNia.Quatatia.Modules.Animals.Modules;
 using GalsaNia.Quatatia.Modules.Animals.Needs;
 using GalsaNia.Quatatia.Modules.Animals.Needs.Care;
-using GalsaNia.Quatatia.Modules.Animals.Needs.Food;
-using GalsaNia.Quatatia.Modules.Animals.Needs.Play;
 using GalsaNia.Quatatia.Modules.Animals.Park;
+using GalsaNia.Quatatia.Modules.Animals.Scripts;
 using GalsaNia.Quatatia.Modules.Breeding;
 using GalsaNia.Quatatia.Modules.Breeding.Scripts;
-using GalsaNia.Quatatia.Modules.Construction;
 using GalsaNia.Quatatia.Modules.EnclosureObjects.Breeding;
 using GalsaNia.Quatatia.Modules.Enclosures;
+using GalsaNia.Quatatia.Modules.Interaction;
 using GalsaNia.Quatatia.Modules.Items.Products;
-using GalsaNia.Quatatia.Modules.Items.Products.Shop;
+using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Pins;
 using GalsaNia.Quatatia.Modules.Shop;
-using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.EntityModules;
-using GalsaNia.Quatatia.Park.Messages;
 using GalsaNia.Quatatia.Payment;
+using GalsaNia.Quatatia.User.Level;
+using GalsaNia.Scripts.UI;
 using Newtonsoft.Json.Linq;
 using Quatatia.Tests.Start;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Quatatia.Tests.Jobs
@@ -37,22 +38,20 @@ namespace Quatatia.Tests.Jobs
     /// <summary>
     /// Jobs 5 and 6 from the start: the animals in their enclosures (bought, fed, cleaned, played with, a need
     /// accelerated, grown up, gender, freed) and their breeding (a slot unlocked, a pair bred with fodder and
-    /// accelerated, the young animal born into its enclosure). The player's taps are the context menu buttons of the
-    /// park's objects, the pins, the popups' buttons and the handlers the windows' and widgets' buttons reach.
+    /// accelerated, the young animal born into its enclosure). The player's taps are the pins over the park, the
+    /// widgets a pin opens (a feeding bucket dragged over the animals, taps on the park for the ball), the context
+    /// menu buttons of the park's objects, the popups' buttons and the handlers the windows' buttons reach.
     /// </summary>
     [Collection("Engine loop")]
     public class AnimalTests : IClassFixture<GameStart>
     {
         private readonly GameStart _game;
         private readonly List<ShowPopupMessage> _popups = new List<ShowPopupMessage>();
-        private readonly List<Navigate> _navigations = new List<Navigate>();
 
         public AnimalTests(GameStart game)
         {
             _game = game;
-            var bus = _game.Service<IMessageBus>();
-            bus.Subscribe<ShowPopupMessage>(m => _popups.Add(m));
-            bus.Subscribe<Navigate>(m => _navigations.Add(m));
+            _game.Service<IMessageBus>().Subscribe<ShowPopupMessage>(m => _popups.Add(m));
         }
 
         private GameEntity Enclosure(string templateId)
@@ -70,18 +69,52 @@ namespace Quatatia.Tests.Jobs
             return _game.Server.State.Park["animals"].OfType<JObject>().FirstOrDefault(a => (string)a["_id"] == id);
         }
 
-        /// <summary>Taps the context menu button of the object with the given icon.</summary>
-        private static void Tap(GameEntity entity, Func<string, bool> icon)
+        private static PointerEventData Pointer()
         {
-            entity.GetModules<IContextMenuButtonProvider>().SelectMany(p => p.GetButtonConfig()).First(b => icon(b.Icon)).ClickDelegate(null);
+            return new PointerEventData(EventSystem.current) { position = new Vector2(Screen.width / 2, Screen.height / 2) };
         }
 
-        /// <summary>Taps the first button of the last popup shown (its "yes").</summary>
+        /// <summary>Taps the object in the park, then its context menu's button with the given icon (the host's blank
+        /// menu lists no buttons, so the config's click handler is called as the button calls it).</summary>
+        private void Tap(GameEntity entity, Func<string, bool> icon)
+        {
+            entity.GetModule<EntityInteractionModule>().Interact(InteractionType.Click);
+            entity.GetModules<IContextMenuButtonProvider>().SelectMany(p => p.GetButtonConfig()).First(b => icon(b.Icon)).ClickDelegate(null);
+            _game.RunFor(0.2);
+        }
+
+        /// <summary>The popup showing, unless it is the one wanted: the player taps it away (a grown animal's popup
+        /// by its button, which collects the animal's reward; the start's rewards and the like by closing them).</summary>
+        private static INotification TapAway(INotificationData wanted)
+        {
+            INotification active = UnityEngine.Object.FindObjectOfType<PopupManager>().GetActiveNotification();
+            if (active is AnimalGrownNotification)
+            {
+                ((AnimalGrownNotification)active).Grow();
+                ((AnimalGrownNotification)active).Grow();
+            }
+            else if (active != null && active.GetData() != wanted)
+            {
+                active.Close();
+            }
+            return active;
+        }
+
+        /// <summary>The popup of type T the last tap asked for, once it shows (the popups before it tapped away).</summary>
+        private T Popup<T>() where T : Component, INotification
+        {
+            INotificationData data = _popups.Last(m => m.PopupType == typeof(T)).Data;
+            INotification shown = null;
+            _game.RunUntil(() => (shown = TapAway(data)) is T && shown.GetData() == data, 20);
+            return (T)shown;
+        }
+
+        /// <summary>Taps the first button (yes) of the popup the last tap asked for.</summary>
         private void Confirm()
         {
-            var popup = _popups.Last();
-            _popups.Clear();
-            popup.Buttons.First()._onClick(null);
+            StandardNotification popup = Popup<StandardNotification>();
+            popup.ButtonGroup.GetComponentInChildren<Button>().OnPointerClick(new PointerEventData(EventSystem.current));
+            _game.RunFor(0.2);
         }
 
         /// <summary>Drags a product of the shop onto a cell and taps the placement's confirm button: placed or not.</summary>
@@ -104,70 +137,88 @@ namespace Quatatia.Tests.Jobs
         public void AnimalsAreBoughtTendedGrownAndFreed()
         {
             var state = _game.Server.State;
+            var balance = _game.Service<IBalanceProvider>();
+            var level = _game.Service<IUserLevelProvider>().Level;
             var grass = Enclosure("enclosure_grass");
             var savanna = Enclosure("enclosure_savanna");
             var lions = Animals(savanna);
-
-            // a rabbit bought from the shop into the grass enclosure
-            var before = Animals(grass);
-            Assert.True(Place("product_rabbit", 42, 23));
-            var bought = Animals(grass).Except(before).Single();
-
-            // the lions need care, food and play: the enclosure shows one need's pin at a time (care first), the
-            // player taps it and cleans (CleanEnclosureInputMode), feeds a bucket of normal food (FeedingInputMode)
-            // and plays (PlayingInputMode)
             var enclosure = savanna.GetModule<EnclosureDataProvider>();
-            Func<NeedType, Pin> pin = need => UnityEngine.Object.FindObjectsOfType<Pin>()
-                .FirstOrDefault(p => p.Config.PinProvider == savanna.GetModule<PinModule>() && p.Config.IconName == VOAnimalNeed.GetIcon(need));
-            long xp = (long)state.User["current_xp"];
-            _game.RunUntil(() => pin(NeedType.Care) != null);
-            pin(NeedType.Care).OnClick();
-            new CleanEnclosureCommand(enclosure).Execute();
-            _game.RunUntil(() => pin(NeedType.Food) != null);
-            pin(NeedType.Food).OnClick();
-            var food = lions[0].Template.Needs.First(n => n.NeedType == NeedType.Food);
-            Assert.True(_game.Service<IPaymentManager>().ExecuteRequest(new FeedEnclosureRequest(new VOPrice((uint)(food.BasePrice * lions.Length), Currency.Default), enclosure, FoodType.Normal)));
-            _game.RunUntil(() => pin(NeedType.Play) != null);
-            pin(NeedType.Play).OnClick();
-            new PlayWithAnimalsCommand(enclosure).Execute();
-            Assert.False(lions.Any(l => l.Data.AnyNeedActive()));
-            // a need accelerated for premium (the feeding widget's fast forward button, the popup's "yes")
-            var accelerate = new AccelerateFeedingRequest(savanna.GetModule<EnclosureNeedFoodModule>());
-            accelerate.ShowConfirmationPopup("", "", n => _game.Service<IPaymentManager>().ExecuteRequest(accelerate));
-            Confirm();
 
-            // the young rabbit grows up (a popup shows it), the popup's button collects its reward; its gender is changed
+            // the young rabbit grows up (20 s into the start): its popup shows it grown, its button then collects
+            // its reward (the popup is tapped so by whichever test meets it)
             var young = Animals(grass).First(a => a.Id == "5f1a00000000000000000505");
-            _game.RunUntil(() => !young.Owner.GetModule<AnimalGrowthModule>().IsBaby, 40);
-            new CollectAnimalGrownRewardCommand(young).Execute();
+            _game.RunUntil(() => TapAway(null) == null && young.Data.AdultRewardGranted, 30);
+            Assert.False(young.Owner.GetModule<AnimalGrowthModule>().IsBaby);
+
+            // the lions need care, food and play: the enclosure shows one need's pin at a time (care first)
+            Func<NeedType, Pin> pin = need => UnityEngine.Object.FindObjectsOfType<Pin>().FirstOrDefault(p => p.gameObject.activeInHierarchy
+                && p.Config.PinProvider == savanna.GetModule<PinModule>() && p.Config.IconName == VOAnimalNeed.GetIcon(need));
+            uint premium = balance.GetBalance(Currency.Premium);
+            long xp = level.Xp;
+            // the care pin pressed starts the cleaning; the player has it done at once for premium (the care
+            // widget's fast forward button, the popup's "yes")
+            _game.RunUntil(() => pin(NeedType.Care) != null);
+            pin(NeedType.Care).OnPointerDown(Pointer());
+            _game.RunFor(0.3);
+            Assert.IsType<CleanEnclosureInputMode>(_game.Service<IInputManager>().GetCurrentInputMode());
+            UnityEngine.Object.FindObjectOfType<EnclosureCareUI>().FastForwardButtonPressed();
+            Confirm();
+            Assert.Equal(premium - 2, balance.GetBalance(Currency.Premium));
+            // the food pin opens the feeding widget: its normal food bucket is dragged over each lion
+            _game.RunUntil(() => pin(NeedType.Food) != null);
+            pin(NeedType.Food).OnPointerClick(Pointer());
+            _game.RunFor(0.3);
+            var bucket = UnityEngine.Object.FindObjectsOfType<FeedingBucket>().Single(b => b.FoodType == FoodType.Normal);
+            var drag = bucket.GetComponent<DragObject>();
+            drag.OnBeginDrag(Pointer());
+            foreach (var lion in lions)
+            {
+                lion.Owner.GetModule<EntityInteractionModule>().Interact(InteractionType.DragOver);
+            }
+            drag.OnEndDrag(Pointer());
+            _game.RunUntil(() => _game.Service<IInputManager>().IsDefaultInputMode() && !lions.Any(l => l.Data.ActiveNeeds[NeedType.Food]), 10);
+            // the play pin brings the ball; the player taps the park three times, the ball bounces to the lions
+            _game.RunUntil(() => pin(NeedType.Play) != null);
+            pin(NeedType.Play).OnPointerClick(Pointer());
+            _game.RunFor(0.3);
+            for (int i = 0; i < 3; i++)
+            {
+                ParkInputComponent.Instance.OnPointerClick(Pointer());
+                _game.RunFor(0.3);
+            }
+            _game.RunUntil(() => _game.Service<IInputManager>().IsDefaultInputMode() && !lions.Any(l => l.Data.AnyNeedActive()), 10);
+            // the XP of each need for each lion (care, normal food twice, play), once its effect has flown to the
+            // level bar (the employees' work in the park may add to it meanwhile)
+            int needXp = lions[0].Template.Needs.Sum(n => n.NeedType == NeedType.Food ? n.GetXpGain(FoodType.Normal) : n.Xp);
+            _game.RunUntil(() => level.Xp >= xp + lions.Length * needXp, 5);
+
+            // the grown rabbit's gender is changed from its context menu
             Gender gender = young.Data.Gender;
             Tap(young.Owner, icon => icon.EndsWith("_small"));
             Assert.NotEqual(gender, young.Data.Gender);
-            Func<bool> grownOnServer = () => ServerAnimal(young.Id)["adult_time"] == null && (bool)ServerAnimal(young.Id)["adult_reward_granted"]
-                && (string)ServerAnimal(young.Id)["Gender"] == young.Data.Gender.ToString();
-            _game.RunUntil(grownOnServer, 20);
 
-            // the grown rabbit is freed: its context menu's button, the popup's "free" (the animal to the warehouse),
-            // then "yes"
-            _popups.Clear();
-            var removed = new List<GameEntityRemovedMessage>();
-            _game.Service<IMessageBus>().Subscribe<GameEntityRemovedMessage>(m => removed.Add(m));
-            Tap(young.Owner, icon => icon == "icon_free_animal");
-            Assert.Equal(typeof(SellAnimalFromContextMenuNotification), _popups.Single().PopupType);
-            young.CommitEntityRemoval();
-            var product = removed.Single().UserProduct;
-            new FreeAnimalCommand(product.ProductTemplate.GetExtensionData<ProductShopInfo>(), product.ProductTemplate.GetExtensionData<IConstructionPlan>(), 1, product).Execute();
-            Assert.DoesNotContain(young, Animals(grass));
-            Assert.Equal(0, _game.Service<IProductManager>().GetWarehouse().GetProductCount(product.ProductId));
+            // a rabbit bought from the shop into the grass enclosure is freed: its context menu's button, the popup's
+            // "free" (the animal to the warehouse), then "yes"
+            var before = Animals(grass);
+            Assert.True(Place("product_rabbit", 42, 23));
+            var bought = Animals(grass).Except(before).Single();
+            Tap(bought.Owner, icon => icon == "icon_free_animal");
+            Popup<SellAnimalFromContextMenuNotification>().Free();
+            Confirm();
+            Assert.DoesNotContain(bought, Animals(grass));
+            Assert.Equal(0, _game.Service<IProductManager>().GetWarehouse().GetProductCount("product_rabbit"));
 
-            // on the server: the bought rabbit, the lions' needs met (with the XP of each need for each lion: normal
-            // food twice, premium three times) and paid for, the freed rabbit gone
-            var times = state.Park["enclosures"][0];
-            _game.RunUntil(() => ServerAnimal(bought.Id) != null && ServerAnimal(young.Id) == null && accelerate.Response != null
-                && new[] { "food_time", "care_time", "play_time" }.All(t => (long)times[t] > state.Clock() + 3000)
-                && state.User["Warehouse"].All(p => (string)p["product_id"] != "product_rabbit" || (int)p["count"] == 0), 20);
-            Assert.Equal(PaymentResultIdent.Success, accelerate.Response.Result);
-            Assert.True((long)state.User["current_xp"] >= xp + 2 * (3 + 4 * 2 + 3 + 4 * 3));
+            // on the server: the rabbit grown (its reward granted, its gender), the bought rabbit freed, the lions'
+            // needs met and paid for; the balances, the XP and the need times as the client has them
+            var times = state.Park["enclosures"].First(e => (string)e["_id"] == enclosure.Id);
+            _game.RunUntil(() => ServerAnimal(young.Id)["adult_time"] == null && (bool)ServerAnimal(young.Id)["adult_reward_granted"]
+                && (string)ServerAnimal(young.Id)["Gender"] == young.Data.Gender.ToString() && ServerAnimal(bought.Id) == null
+                && (long)state.User["current_xp"] == level.Xp, 20);
+            Assert.Equal((int)balance.GetBalance(Currency.Default), state.Balance("default"));
+            Assert.Equal((int)balance.GetBalance(Currency.Premium), state.Balance("premium"));
+            Assert.InRange((long)times["care_time"] - enclosure.Data.CareTime.ToLong(), -2, 2);
+            Assert.InRange((long)times["food_time"] - enclosure.Data.FoodTime.ToLong(), -2, 2);
+            Assert.InRange((long)times["play_time"] - enclosure.Data.PlayTime.ToLong(), -2, 2);
         }
 
         [Fact]
@@ -186,19 +237,40 @@ namespace Quatatia.Tests.Jobs
 
             // the lair's breeding button opens the breeding window of the enclosure; a pair is chosen and started
             Tap(lair, icon => icon == "icon_breeding_orange");
-            var action = (BreedingWindowAction)_navigations.Last(n => n.ScreenType == typeof(BreedingWindow)).WindowAction;
-            var male = Animals(grass).First(a => a.Id == "5f1a00000000000000000504");
-            var female = Animals(grass).First(a => a.Id == "5f1a00000000000000000503");
-            breeding.StartBreeding(action.TargetEnclosure, male, female, action.TargetSlot);
-            var slot = action.TargetSlot;
+            Navigator navigator = UnityEngine.Object.FindObjectOfType<Navigator>();
+            _game.RunUntil(() => navigator.CurrentNavigate != null && navigator.CurrentNavigate.WindowInstance is BreedingWindow, 5);
+            var window = (BreedingWindow)navigator.CurrentNavigate.WindowInstance;
+            var slot = ((BreedingWindowAction)navigator.CurrentNavigate.WindowAction).TargetSlot;
+            window.AnimalSelected(Animals(grass).First(a => a.Id == "5f1a00000000000000000504"));
+            window.AnimalSelected(Animals(grass).First(a => a.Id == "5f1a00000000000000000503"));
+            window.StartBreeding();
             Assert.NotNull(slot.CurrentBreeding);
 
-            // fodder given (the breeding info's button, the popup's "yes"), then accelerated from the lair's button
+            // a lion tapped at once opens its context menu, which hides the pins over the park; meanwhile the lair's
+            // pin to accelerate the breeding comes due: made while hidden, it shows once the menu closes (the lion
+            // tapped again)
+            var lion = Animals(Enclosure("enclosure_savanna"))[0].Owner.GetModule<EntityInteractionModule>();
+            bool menu = false;
+            bool due = false;
+            _game.Service<IMessageBus>().Subscribe<ContextMenuOpenedMessage>(m => menu = true);
+            _game.Service<IMessageBus>().Subscribe<ContextMenuClosedMessage>(m => menu = false);
+            _game.Service<IMessageBus>().Subscribe<ShowPinMessage>(m => due |= m.Config.PinType == "accelerate_breeding_pin");
+            Func<Pin> accelerate = () => UnityEngine.Object.FindObjectsOfType<Pin>().FirstOrDefault(p => p.Config != null && p.Config.PinType == "accelerate_breeding_pin");
+            lion.Interact(InteractionType.Click);
+            Assert.True(menu);
+            _game.RunUntil(() => due, 10);
+            _game.RunFor(0.2);
+            Assert.Null(accelerate());
+            lion.Interact(InteractionType.Click);
+            Assert.False(menu);
+            Assert.NotNull(accelerate());
+
+            // fodder given (the breeding info's button, the popup's "yes"), then accelerated from the lair's pin
             breeding.UseDefaultFodder(slot);
             Confirm();
             Assert.Equal(100, breeding.GetBreedingChance(slot.CurrentBreeding));
             var before = Animals(grass);
-            Tap(lair, icon => icon == "icon_fast_forward");
+            accelerate().OnPointerClick(Pointer());
             Confirm();
 
             // the young rabbit is born into the enclosure

@@ -175,7 +175,7 @@ namespace GalsaNia.Quatatia.Modules.Pins
                 var spawnedPin = Instantiate(prefab, parentToSpawnTransform, false);
                 spawnedPin.transform.localScale = Vector3.one;
 
-                existingPin = spawnedPin.GetComponentInChildren<Pin>();
+                existingPin = spawnedPin.GetComponentInChildren<Pin>(true);
                 _providers[config.PinProvider].Add(existingPin);
             }
             else

@@ -168,7 +168,7 @@ namespace GalsaNia.Quatatia.Modules.Animals.Needs
             {
                 PlayXpEffects();
             }
-            _inputManager.StopInputMode();
+            _inputManager.StopInputMode(playEffects ? InputModeStop.Commit : InputModeStop.Cancel);
         }
 
         protected virtual int GetXpGain(AnimalDataProvider animal)
