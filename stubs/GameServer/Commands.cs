@@ -455,7 +455,8 @@ namespace GameServer
         /// <summary>
         /// The park has been simulated by the client up to new_sim_update: the ticket office takes
         /// office_money_per_second_per_visitor for every visitor and second (up to its max_money), the
-        /// waste the client spawned is pending, and the answer tells whether a new day has begun.
+        /// waste the client spawned is pending, and the answer tells whether a new day has begun and whether the
+        /// reward calendar advanced.
         /// </summary>
         private JObject UpdateParkSimulation(JObject data)
         {
@@ -477,25 +478,30 @@ namespace GameServer
                 info["money"] = max > 0 ? Math.Min(total, max) : total;
             }
             _state.Park["pending_waste"] = ((float?)_state.Park["pending_waste"] ?? 0) + ((float?)data["spawned_waste"] ?? 0);
+            DistributeWasteToBins(data);
             _state.Park["last_sim_update"] = next;
             _state.Park["last_sim_tick"] = 0;
 
-            return Done(new JObject
+            JObject answer = new JObject
             {
                 { "day_changed", previous / 86400 != next / 86400 },
                 { "calendar_advanced", false },
-                { "gifts_info", new JArray() },
-                { "pending_payments", new JArray() },
+                { "gifts_info", GiftsInfo() },
+                { "pending_payments", PendingPayments() },
                 { "pending_support_rewards", PendingSupportRewards() },
                 { "daily_tasks", DailyTasks(previous, next) },
                 { "friend_news", FriendNews() }
-            });
+            };
+            // the reward calendar, as it advances (Commands.Events.cs)
+            answer["calendar_advanced"] = AdvanceCalendar(next);
+            answer["calendar_data"] = _state.User["calendar"];
+            return Done(answer);
         }
 
         /// <summary>
-        /// The friends' news of a simulation: the invites waiting for the player's answer and the relations
-        /// holding messages of the friend the player has not read; the stand-in keeps no friend points or
-        /// gifts to hand over.
+        /// The friends' news of a simulation: the friend points to fetch, the invites waiting for the player's
+        /// answer, the relations holding messages of the friend the player has not read and the friends' gifts,
+        /// handed over now (Commands.Friends.cs).
         /// </summary>
         private JObject FriendNews()
         {
@@ -503,11 +509,11 @@ namespace GameServer
             var messages = _state.Friends["messages"];
             return new JObject
             {
-                { "Points", new JArray() },
-                { "current_invites", relations.Count(r => r["Friends"].Any(e => (string)e["user_id"] != _state.UserId && (int)e["State"] == 2)) },
+                { "Points", PointsToFetch() },
+                { "current_invites", relations.Count(r => r["Friends"].Any(e => (string)e["user_id"] == _state.UserId && (int)e["State"] == 2)) },
                 { "friends_with_messages", new JArray(relations.Where(r => messages[(string)r["_id"]] != null
                     && messages[(string)r["_id"]].Any(m => (string)m["Sender"] != _state.UserId && m["read"] == null)).Select(r => r["_id"])) },
-                { "received_gifts", new JArray() }
+                { "received_gifts", ReceivedGifts() }
             };
         }
 
@@ -518,13 +524,15 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The next level is reached with the xp of user.getLevels (entries {"level", "needed_xp"}).
+        /// A higher level is reached with the xp of user.getLevels (entries {"level", "needed_xp"}). Each level
+        /// gained brings a friend gift selection (gift_selection_ids, one a level, null where the friends are
+        /// locked), pending until the player chooses one of its products.
         /// </summary>
         private JObject LevelUp(JObject data)
         {
             int level = (int)data["level"];
             int current = (int)_state.User["current_level"];
-            if (level != current + 1)
+            if (level <= current)
             {
                 return Failed("level " + level + " does not follow " + current);
             }
@@ -534,8 +542,40 @@ namespace GameServer
             {
                 return Failed("not enough xp for level " + level);
             }
+            if (_state.User["pending_friend_gifts"] == null)
+            {
+                _state.User["pending_friend_gifts"] = new JArray();
+            }
+            var selections = data["gift_selection_ids"] as JArray ?? new JArray();
+            for (int i = 0; i < selections.Count; i++)
+            {
+                if (selections[i].Type != JTokenType.Null)
+                {
+                    var gift = new JObject { { "_id", selections[i] }, { "product_ids", RollFriendGifts(current + 1 + i) }, { "Level", current + 1 + i } };
+                    ((JArray)_state.User["pending_friend_gifts"]).Add(gift);
+                }
+            }
             _state.User["current_level"] = level;
             return Done();
+        }
+
+        /// <summary>
+        /// The three products of a level's friend gift selection, drawn as the client draws them
+        /// (FriendGiftsManager.RollFriendGifts): from the products in_friend_gift up to friend_gift_level_range
+        /// levels above it, in the templates' order, each once.
+        /// </summary>
+        private JArray RollFriendGifts(int level)
+        {
+            var possible = _state.Template("products", "getProducts")["Templates"]
+                .Where(p => (bool?)p["in_friend_gift"] == true && (int)p["min_level"] <= level + _state.Constant("friend_gift_level_range")).ToList();
+            var selected = new JArray();
+            for (int i = 0; i < 3; i++)
+            {
+                int index = _state.Draw(possible.Count);
+                selected.Add(possible[index]["_id"]);
+                possible.RemoveAt(index);
+            }
+            return selected;
         }
 
         /// <summary>

@@ -7,6 +7,7 @@ using GalsaNia.Core.Game.Input;
 using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia;
 using GalsaNia.Quatatia.Input.ContextMenu;
+using GalsaNia.Quatatia.Input.Scripts;
 using GalsaNia.Quatatia.Modules.Animals.Modules;
 using GalsaNia.Quatatia.Modules.Animals.Needs;
 using GalsaNia.Quatatia.Modules.Animals.Needs.Care;
@@ -74,12 +75,13 @@ namespace Quatatia.Tests.Jobs
             return new PointerEventData(EventSystem.current) { position = new Vector2(Screen.width / 2, Screen.height / 2) };
         }
 
-        /// <summary>Taps the object in the park, then its context menu's button with the given icon (the host's blank
-        /// menu lists no buttons, so the config's click handler is called as the button calls it).</summary>
+        /// <summary>Taps the object in the park, then its context menu's button with the given icon.</summary>
         private void Tap(GameEntity entity, Func<string, bool> icon)
         {
             entity.GetModule<EntityInteractionModule>().Interact(InteractionType.Click);
-            entity.GetModules<IContextMenuButtonProvider>().SelectMany(p => p.GetButtonConfig()).First(b => icon(b.Icon)).ClickDelegate(null);
+            _game.RunUntil(() => UnityEngine.Object.FindObjectsOfType<ContextMenuBase>().Any(m => m.Entity == entity), 5);
+            UnityEngine.Object.FindObjectsOfType<ContextMenuBase>().Single(m => m.Entity == entity).GetComponentsInChildren<ContextMenuButton>()
+                .First(b => icon(b.Config.Icon)).Clicked();
             _game.RunFor(0.2);
         }
 
@@ -202,6 +204,7 @@ namespace Quatatia.Tests.Jobs
             var before = Animals(grass);
             Assert.True(Place("product_rabbit", 42, 23));
             var bought = Animals(grass).Except(before).Single();
+            _game.RunFor(0.3);
             Tap(bought.Owner, icon => icon == "icon_free_animal");
             Popup<SellAnimalFromContextMenuNotification>().Free();
             Confirm();
