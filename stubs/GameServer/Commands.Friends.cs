@@ -30,7 +30,7 @@ namespace GameServer
             _handlers["fetchReceivedPoints"] = FetchReceivedPoints;
             _handlers["fetchPayedPremium"] = FetchPayedPremium;
             _handlers["chooseFriendGift"] = ChooseFriendGift;
-            _handlers["rerollFriendGifts"] = d => Paid();
+            _handlers["rerollFriendGifts"] = RerollFriendGifts;
             _prices["rerollFriendGifts"] = d => BuyOptionPrice("reroll_friend_gifts");
         }
 
@@ -215,6 +215,21 @@ namespace GameServer
             }
             AddProduct((string)data["chosen_product"], 1, (string)data["user_product_id"]);
             return Done();
+        }
+
+        /// <summary>
+        /// A level up's friend gift selection gets new products, drawn as the client draws them (RerollFriendGiftsRequest).
+        /// </summary>
+        private JObject RerollFriendGifts(JObject data)
+        {
+            var pending = (JArray)_state.User["pending_friend_gifts"];
+            var selection = pending == null ? null : pending.FirstOrDefault(g => (string)g["_id"] == (string)data["id"]);
+            if (selection == null)
+            {
+                return Failed("no friend gift selection " + data["id"]);
+            }
+            selection["product_ids"] = RollFriendGifts((int)selection["Level"]);
+            return Paid();
         }
 
         private JArray Notifications

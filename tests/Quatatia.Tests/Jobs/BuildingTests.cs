@@ -301,6 +301,10 @@ namespace Quatatia.Tests.Jobs
             TapPopup<LevelUpNotification>();
             VOFriendGiftSelection gifts = _game.Service<IFriendsManager>().FriendsInfo.PendingFriendGifts.Last();
             Assert.Equal(3, gifts.ProductIds.Length);
+            // the gift popup's reroll button draws the selection's products anew, for a premium
+            uint premium = Premium;
+            Popup<ChooseFriendGiftNotification>().RerollGifts();
+            Assert.Equal(premium - 1, Premium);
             // the mayor's zoo level task is met at level 4: its reward raises the zoo level
             TapPopup<RedeemTaskNotification>();
             _game.RunUntil(() => zooLevel.ZooLevel == 2, 5);
@@ -311,6 +315,7 @@ namespace Quatatia.Tests.Jobs
             JToken serverGifts = User["pending_friend_gifts"].Single(g => (string)g["_id"] == gifts.Id.Value);
             Assert.Equal(gifts.ProductIds, serverGifts["product_ids"].Select(p => (string)p));
             Assert.Equal(4, (int)serverGifts["Level"]);
+            Assert.Equal((int)Premium, _game.Server.State.Balance("premium"));
         }
 
         [Fact]
