@@ -308,7 +308,8 @@ namespace GameServer
 
         /// <summary>
         /// A free slot breeds an adult male and female of one enclosure until the male's breeding duration has passed
-        /// (from when the client started it).
+        /// (from when the client started it); its number (breeding_info) is drawn from the player's stream, as the
+        /// client's StartBreedingRequest draws it.
         /// </summary>
         private JObject StartBreeding(JObject data)
         {
@@ -332,7 +333,7 @@ namespace GameServer
                 { "enclosure_id", data["enclosure_id"] },
                 { "male_id", male["_id"] },
                 { "female_id", female["_id"] },
-                { "breeding_info", new Random().Next(101) },
+                { "breeding_info", _state.Draw(101) },
                 { "default_fodder_used", false },
                 { "used_premium_fodder_amount", 0 }
             };

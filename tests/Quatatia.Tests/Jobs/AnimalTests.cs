@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using GalsaNia.Core.Game;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Game.Input;
@@ -25,6 +26,7 @@ using GalsaNia.Quatatia.Modules.Pins;
 using GalsaNia.Quatatia.Modules.Shop;
 using GalsaNia.Quatatia.Park.EntityModules;
 using GalsaNia.Quatatia.Payment;
+using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.User.Level;
 using GalsaNia.Scripts.UI;
 using Newtonsoft.Json.Linq;
@@ -109,6 +111,12 @@ namespace Quatatia.Tests.Jobs
             INotification shown = null;
             _game.RunUntil(() => (shown = TapAway(data)) is T && shown.GetData() == data, 20);
             return (T)shown;
+        }
+
+        /// <summary>Where a stream of the player's random numbers stands: the client's (UpRand) or the stand-in's.</summary>
+        private static long Stream(Type type, object owner)
+        {
+            return (long)type.GetFields(BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance).Single(f => f.Name == "_state" || f.Name == "_randomState").GetValue(owner);
         }
 
         /// <summary>Taps the first button (yes) of the popup the last tap asked for.</summary>
@@ -284,6 +292,8 @@ namespace Quatatia.Tests.Jobs
             var serverSlot = state.User["breeding_slots"].First(s => (string)s["_id"] == slot.Id);
             Assert.Equal(JTokenType.Null, serverSlot["current_breeding"].Type);
             Assert.Equal(2, state.User["breeding_slots"].Count());
+            // the breeding's number drawn on both sides from the player's stream, which stands at the same place
+            Assert.Equal(Stream(typeof(UpRand), null), Stream(typeof(GameServer.GameState), state));
         }
 
         [Fact]
