@@ -174,8 +174,9 @@ namespace GameServer
             }
             if (product != null && ((int?)product["xp_count"] ?? 0) > 0)
             {
-                // one bought and not yet placed grants its placement XP (CreateEntityFromInventoryCommand)
-                product["xp_count"] = (int)product["xp_count"] - 1;
+                // one bought and not yet placed grants its placement XP (CreateEntityFromInventoryCommand); taken
+                // out, xp_count falls to the count left (WarehouseManager.InternalRemoveProduct)
+                product["xp_count"] = Math.Min((int)product["xp_count"], (int)product["count"]);
                 var bought = products?.SelectTokens("$..[?(@._id == '" + (string)product["product_id"] + "')]").FirstOrDefault();
                 _state.User["current_xp"] = (long)_state.User["current_xp"] + ((long?)bought?["construction_info"]?["placement_xp"] ?? 0);
             }
@@ -249,6 +250,7 @@ namespace GameServer
             int xp = (int)Math.Round(baseXp + baseXp * ((level - 1) * _state.Constant("animal_level_free_xp_factor") / 100), MidpointRounding.ToEven);
 
             product["count"] = (int)product["count"] - amount;
+            product["xp_count"] = Math.Min((int?)product["xp_count"] ?? 0, (int)product["count"]);
             _state.User["current_xp"] = (long)_state.User["current_xp"] + xp * amount;
             return Done();
         }

@@ -460,7 +460,7 @@ namespace GameServer
                 {
                     return Failed("no booster key");
                 }
-                key["count"] = (int)key["count"] - 1;
+                AddProduct("product_booster_key", -1, null);
             }
             item["Opened"] = true;
             return Done();

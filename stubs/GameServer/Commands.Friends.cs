@@ -158,9 +158,7 @@ namespace GameServer
                 var productIds = gift["product_ids"].Select(p => (string)p).ToList();
                 foreach (var productId in productIds)
                 {
-                    // placed, it grants its placement XP (the client counts it as one bought)
                     AddProduct(productId, 1, null);
-                    UserProduct(productId)["xp_count"] = ((int?)UserProduct(productId)["xp_count"] ?? 0) + 1;
                 }
                 received.Add(new JObject
                 {

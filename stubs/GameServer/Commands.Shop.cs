@@ -71,8 +71,6 @@ namespace GameServer
             AddProduct(productId, amount, (string)data["user_product_id"]);
             var product = UserProduct(productId);
             product["buy_count"] = ((int?)product["buy_count"] ?? 0) + amount;
-            // a product bought grants its placement XP when it is placed (Commands.Building.cs, TakeProduct)
-            product["xp_count"] = ((int?)product["xp_count"] ?? 0) + amount;
             return Done();
         }
 

@@ -361,7 +361,7 @@ namespace GameServer
             string prototypeId = (string)found[kind[1]];
             var prototype = Prototype(kind, prototypeId);
             string productId = (string)(prototype == null ? null : prototype["product_id"]) ?? prototypeId;
-            AddProduct(productId, 1, (string)data["user_product_id"]);
+            AddProduct(productId, 1, (string)data["user_product_id"], false);
             return Done();
         }
 
@@ -380,7 +380,12 @@ namespace GameServer
             return product == null ? 0 : (int)product["count"];
         }
 
-        private void AddProduct(string productId, int count, string userProductId)
+        /// <summary>
+        /// Puts products into the warehouse, or takes them out (a negative count), as the client's WarehouseManager:
+        /// those put in count towards their placement XP (xp_count) but those back from the park (xp false); taking
+        /// some out lowers xp_count to the count left.
+        /// </summary>
+        private void AddProduct(string productId, int count, string userProductId, bool xp = true)
         {
             var product = Warehouse.OfType<JObject>().FirstOrDefault(p => (string)p["product_id"] == productId);
             if (product == null)
@@ -390,6 +395,11 @@ namespace GameServer
             }
             product["count"] = (int)product["count"] + count;
             product["last_updated"] = _state.Clock();
+            if (count < 0 || (xp && count > 0))
+            {
+                int xpCount = (int?)product["xp_count"] ?? 0;
+                product["xp_count"] = count < 0 ? Math.Min(xpCount, (int)product["count"]) : xpCount + count;
+            }
         }
 
         /// <summary>
@@ -410,7 +420,7 @@ namespace GameServer
             int earned = sellPrice == null ? 0 : (int)sellPrice["price"] * amount;
             string currency = sellPrice == null ? "default" : ((string)sellPrice["currency"] ?? "default").ToLowerInvariant();
 
-            product["count"] = (int)product["count"] - amount;
+            AddProduct(productId, -amount, null);
             product["buy_count"] = Math.Max(((int?)product["buy_count"] ?? 0) - amount, 0);
             _state.ChangeBalance(currency, earned);
             return Done(new JObject { { "earned", earned } });

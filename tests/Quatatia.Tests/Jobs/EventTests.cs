@@ -287,9 +287,11 @@ namespace Quatatia.Tests.Jobs
                 && state.User["login_reward"]["ids"].Type == JTokenType.Null && state.Balance("friend_point") == 0);
             Assert.Equal(3, (int)state.User["calendar"]["login_days"]);
             Assert.Equal(flowerBeds + 1, ServerCount("flower_bed"));
-            foreach (var item in deco.Items.Concat(friend.Items).Select(i => i.ProductId.Value).Distinct())
+            foreach (var item in deco.Items.Concat(friend.Items).Select(i => i.ProductId.Value).Append("flower_bed").Distinct())
             {
                 Assert.Equal(warehouse.GetProductCount(item), ServerCount(item));
+                // each counts towards its placement XP, once placed, on both sides (WarehouseManager.AddProduct)
+                Assert.Equal(warehouse.GetProducts().Where(p => p.ProductId == item).Sum(p => p.XpCount), (int?)state.User["Warehouse"].FirstOrDefault(p => (string)p["product_id"] == item)?["xp_count"] ?? 0);
             }
             Assert.Equal(1, ServerCount("product_booster_key"));
             Assert.Equal(balance.GetBalance(Currency.Default), (uint)state.Balance("default"));
