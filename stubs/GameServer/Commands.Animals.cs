@@ -174,8 +174,9 @@ namespace GameServer
             }
             if (product != null && ((int?)product["xp_count"] ?? 0) > 0)
             {
-                // one bought and not yet placed grants its placement XP (CreateEntityFromInventoryCommand)
-                product["xp_count"] = (int)product["xp_count"] - 1;
+                // one bought and not yet placed grants its placement XP (CreateEntityFromInventoryCommand); taken
+                // out, xp_count falls to the count left (WarehouseManager.InternalRemoveProduct)
+                product["xp_count"] = Math.Min((int)product["xp_count"], (int)product["count"]);
                 var bought = products?.SelectTokens("$..[?(@._id == '" + (string)product["product_id"] + "')]").FirstOrDefault();
                 _state.User["current_xp"] = (long)_state.User["current_xp"] + ((long?)bought?["construction_info"]?["placement_xp"] ?? 0);
             }
@@ -249,6 +250,7 @@ namespace GameServer
             int xp = (int)Math.Round(baseXp + baseXp * ((level - 1) * _state.Constant("animal_level_free_xp_factor") / 100), MidpointRounding.ToEven);
 
             product["count"] = (int)product["count"] - amount;
+            product["xp_count"] = Math.Min((int?)product["xp_count"] ?? 0, (int)product["count"]);
             _state.User["current_xp"] = (long)_state.User["current_xp"] + xp * amount;
             return Done();
         }
@@ -308,7 +310,8 @@ namespace GameServer
 
         /// <summary>
         /// A free slot breeds an adult male and female of one enclosure until the male's breeding duration has passed
-        /// (from when the client started it).
+        /// (from when the client started it); its number (breeding_info) is drawn from the player's stream, as the
+        /// client's StartBreedingRequest draws it.
         /// </summary>
         private JObject StartBreeding(JObject data)
         {
@@ -332,7 +335,7 @@ namespace GameServer
                 { "enclosure_id", data["enclosure_id"] },
                 { "male_id", male["_id"] },
                 { "female_id", female["_id"] },
-                { "breeding_info", new Random().Next(101) },
+                { "breeding_info", _state.Draw(101) },
                 { "default_fodder_used", false },
                 { "used_premium_fodder_amount", 0 }
             };

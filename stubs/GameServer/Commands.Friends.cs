@@ -30,7 +30,7 @@ namespace GameServer
             _handlers["fetchReceivedPoints"] = FetchReceivedPoints;
             _handlers["fetchPayedPremium"] = FetchPayedPremium;
             _handlers["chooseFriendGift"] = ChooseFriendGift;
-            _handlers["rerollFriendGifts"] = d => Paid();
+            _handlers["rerollFriendGifts"] = RerollFriendGifts;
             _prices["rerollFriendGifts"] = d => BuyOptionPrice("reroll_friend_gifts");
         }
 
@@ -158,9 +158,7 @@ namespace GameServer
                 var productIds = gift["product_ids"].Select(p => (string)p).ToList();
                 foreach (var productId in productIds)
                 {
-                    // placed, it grants its placement XP (the client counts it as one bought)
                     AddProduct(productId, 1, null);
-                    UserProduct(productId)["xp_count"] = ((int?)UserProduct(productId)["xp_count"] ?? 0) + 1;
                 }
                 received.Add(new JObject
                 {
@@ -215,6 +213,21 @@ namespace GameServer
             }
             AddProduct((string)data["chosen_product"], 1, (string)data["user_product_id"]);
             return Done();
+        }
+
+        /// <summary>
+        /// A level up's friend gift selection gets new products, drawn as the client draws them (RerollFriendGiftsRequest).
+        /// </summary>
+        private JObject RerollFriendGifts(JObject data)
+        {
+            var pending = (JArray)_state.User["pending_friend_gifts"];
+            var selection = pending == null ? null : pending.FirstOrDefault(g => (string)g["_id"] == (string)data["id"]);
+            if (selection == null)
+            {
+                return Failed("no friend gift selection " + data["id"]);
+            }
+            selection["product_ids"] = RollFriendGifts((int)selection["Level"]);
+            return Paid();
         }
 
         private JArray Notifications
