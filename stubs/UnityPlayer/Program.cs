@@ -224,6 +224,7 @@ public static class Program
         new[] { "FriendsWindow.SwipeListConfig", "FriendViewModel", "6" },
         new[] { "FriendGiftsReceivedNotification.GiftListConfig", "FriendGiftViewModel", "3" },
         new[] { "WarehouseWindow.ListConfig", "WarehouseProductViewModel", "8" },
+        new[] { "ShopWindow.ItemListConfig", "ShopItemViewModel", "8" },
         new[] { "PopupPreviewWidget.Config", "PopupPreviewViewModel" },
         new[] { "DecoEventWindow.RewardListConfig", "EventRewardViewModel", "4" },
         new[] { "TaskWindow.TaskListConfig", "TaskViewModel", "4" },

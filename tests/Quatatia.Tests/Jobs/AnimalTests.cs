@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GalsaNia.Core.Game;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Game.Input;
 using GalsaNia.Core.Messages;
@@ -22,7 +21,6 @@ using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Pins;
-using GalsaNia.Quatatia.Modules.Shop;
 using GalsaNia.Quatatia.Park.EntityModules;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.User.Level;
@@ -119,20 +117,14 @@ namespace Quatatia.Tests.Jobs
             _game.RunFor(0.2);
         }
 
-        /// <summary>Drags a product of the shop onto a cell and taps the placement's confirm button: placed or not.</summary>
+        /// <summary>Drags a product from its view in the shop window onto a cell and taps the placement's confirm
+        /// button (BuildingTests.DragFromShop): placed or not (refused, the player cancels).</summary>
         private bool Place(string productId, int x, int y)
         {
-            var shop = _game.Service<IShopManager>();
-            var input = _game.Service<IInputManager>();
-            var mode = shop.GetConstructionControle(shop.GetItem(productId)).CreateConstructionInputMode(_game.Service<IMessageBus>(), Cell.GetCell(x, y));
-            input.StartInputMode(mode);
-            bool placed = false;
-            mode.ConfirmPlacement(confirmed =>
-            {
-                placed = confirmed;
-                input.StopInputMode(confirmed ? InputModeStop.Confirm : InputModeStop.Cancel);
-            });
-            return placed;
+            Func<int> animals = () => _game.Park.EntityManager.GetEntities().Count(e => e.HasModule<AnimalDataProvider>());
+            int before = animals();
+            BuildingTests.DragFromShop(_game, productId, x, y);
+            return animals() > before;
         }
 
         [Fact]

@@ -3,11 +3,9 @@ using System.Linq;
 using GalsaNia.Core.Game;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Game.Input;
-using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Input.Scripts;
-using GalsaNia.Quatatia.Modules.Construction.Input;
 using GalsaNia.Quatatia.Modules.Decoration;
 using GalsaNia.Quatatia.Modules.Extension;
 using GalsaNia.Quatatia.Modules.Extension.Scripts;
@@ -99,33 +97,22 @@ namespace Quatatia.Tests.Jobs
         }
 
         /// <summary>
-        /// The shop item's drag reaching a park cell (what DragProductInputMode.OnDrag starts), then the placement's
-        /// confirm button, as often as given (placing goes on beside the one placed: from the warehouse while it
-        /// holds the product, else bought again).
+        /// A shop item dragged from its view in the shop window's list into the park: the shop from the HUD's button,
+        /// the item's category tapped (the category buttons' data is the shop prefab's), then the drag as DragIntoPark
+        /// does (placing goes on beside the one placed: from the warehouse while it holds the product, else bought again).
         /// </summary>
-        private void DragFromShop(string productId, int x, int y, int placed = 1)
+        internal static void DragFromShop(GameStart game, string productId, int x, int y, int placed = 1)
         {
-            IShopManager shop = _game.Service<IShopManager>();
-            EntityConstructionControl control = shop.GetConstructionControle(shop.GetItem(productId), null, true);
-            _game.Service<IInputManager>().StartInputMode(control.CreateConstructionInputMode(_game.Service<IMessageBus>(), Cell.GetCell(x, y), false, true));
-            for (int i = 0; i < placed; i++)
-            {
-                _game.RunFor(0.3);
-                UnityEngine.Object.FindObjectOfType<PlacementButtonProvider>().ConfirmInputMode();
-            }
-            _game.RunFor(0.3);
-            // placing goes on with another one where the product may be bought again: the player stops there
-            if (!_game.Service<IInputManager>().IsDefaultInputMode())
-            {
-                UnityEngine.Object.FindObjectOfType<PlacementButtonProvider>().CancelInputMode();
-            }
+            Navigator navigator = UnityEngine.Object.FindObjectOfType<Navigator>();
+            UnityEngine.Object.FindObjectOfType<MenuButtons>().ShowShop();
+            game.RunUntil(() => navigator.GetComponentInChildren<ShopWindow>() != null, 5);
+            ShopWindow shop = navigator.GetComponentInChildren<ShopWindow>();
+            shop.OnCategoryClicked(new ShopCategoryButton { Category = game.Service<IShopManager>().GetItem(productId).Categories.First() });
+            ShopItemViewModel view = shop.ItemListConfig.GetComponentsInChildren<ShopItemViewModel>().Single(v => v.Item != null && v.Item.Id.Value == productId);
+            DragIntoPark(game, view.GetComponent<DragObject>(), x, y, placed);
         }
 
-        /// <summary>
-        /// A stored product dragged from its view in the warehouse window's list into the park: the finger held on
-        /// the view (its DragObject) and moved over the park's ground at the cell, then the placement's confirm button
-        /// as often as given (placing goes on beside the one placed while the warehouse holds the product).
-        /// </summary>
+        /// <summary>A stored product dragged from its view in the warehouse window's list into the park.</summary>
         private void DragFromWarehouse(string productId, int x, int y, int placed)
         {
             Navigator navigator = UnityEngine.Object.FindObjectOfType<Navigator>();
@@ -133,21 +120,30 @@ namespace Quatatia.Tests.Jobs
             _game.RunUntil(() => navigator.GetComponentInChildren<WarehouseWindow>() != null, 5);
             WarehouseProductViewModel view = navigator.GetComponentInChildren<WarehouseWindow>().ListConfig.GetComponentsInChildren<WarehouseProductViewModel>()
                 .Single(v => v.Data != null && v.Data.ProductId == productId);
-            DragObject drag = view.GetComponent<DragObject>();
+            DragIntoPark(_game, view.GetComponent<DragObject>(), x, y, placed);
+        }
+
+        /// <summary>
+        /// A list item's drag into the park: the finger held on the item's view (its DragObject) and moved over the
+        /// park's ground at the cell, then the placement's confirm button as often as given (placing goes on beside
+        /// the one placed while the warehouse holds the product, or it may be bought again: the player stops there).
+        /// </summary>
+        private static void DragIntoPark(GameStart game, DragObject drag, int x, int y, int placed)
+        {
             PointerEventData finger = new PointerEventData(EventSystem.current);
             drag.OnBeginDrag(finger);
-            _game.RunFor(0.3);
+            game.RunFor(0.3);
             // the finger over the ground (no physics here: the ground's object is the one it enters)
             finger.position = WorldGUIUtils.WorldToScreenPoint(new Vector3(x + 0.5f, 0f, y + 0.5f));
             finger.pointerEnter = UnityEngine.Object.FindObjectOfType<GroundRenderComponent>().gameObject;
             drag.OnDrag(finger);
             for (int i = 0; i < placed; i++)
             {
-                _game.RunFor(0.3);
+                game.RunFor(0.3);
                 UnityEngine.Object.FindObjectOfType<PlacementButtonProvider>().ConfirmInputMode();
             }
-            _game.RunFor(0.3);
-            if (!_game.Service<IInputManager>().IsDefaultInputMode())
+            game.RunFor(0.3);
+            if (!game.Service<IInputManager>().IsDefaultInputMode())
             {
                 UnityEngine.Object.FindObjectOfType<PlacementButtonProvider>().CancelInputMode();
             }
@@ -222,7 +218,7 @@ namespace Quatatia.Tests.Jobs
         {
             uint coins = Coins;
             long xp = Xp;
-            DragFromShop("lantern", 24, 27);
+            DragFromShop(_game, "lantern", 24, 27);
             GameEntity lantern = Decorations("lantern").Single();
             Assert.Equal(coins - 40, Coins);
 
@@ -233,7 +229,7 @@ namespace Quatatia.Tests.Jobs
 
             // two path tiles bought and placed one after the other, the first above the path's end (36, 28)
             int paths = Paths().Length;
-            DragFromShop("path_stone", 36, 32, 2);
+            DragFromShop(_game, "path_stone", 36, 32, 2);
             int[][] placed = Paths().Skip(paths).Select(p => new[] { p.Spatial.Cell.X, p.Spatial.Cell.Y }).ToArray();
             Assert.Equal(2, placed.Length);
             Assert.Equal(new[] { 36, 32 }, placed[0]);
@@ -296,7 +292,7 @@ namespace Quatatia.Tests.Jobs
             IZooLevelManager zooLevel = _game.Service<IZooLevelManager>();
             Assert.Equal(3, level.Level.Level);
             Assert.Equal(1, zooLevel.ZooLevel);
-            DragFromShop("hedge", 24, 30);
+            DragFromShop(_game, "hedge", 24, 30);
             _game.RunUntil(() => level.Level.Level == 4, 10);
             TapPopup<LevelUpNotification>();
             VOFriendGiftSelection gifts = _game.Service<IFriendsManager>().FriendsInfo.PendingFriendGifts.Last();
@@ -323,8 +319,8 @@ namespace Quatatia.Tests.Jobs
             int inWarehouse = _game.Service<IProductManager>().GetWarehouse().GetProductCount("tree_oak");
 
             // the path's middle tile lies on (36, 24), the bench on (35, 25)
-            DragFromShop("path_stone", 36, 24);
-            DragFromShop("tree_oak", 35, 25);
+            DragFromShop(_game, "path_stone", 36, 24);
+            DragFromShop(_game, "tree_oak", 35, 25);
 
             Assert.Equal(paths, Paths().Length);
             Assert.Equal(trees, Decorations("tree_oak").Length);
