@@ -10,17 +10,14 @@ using GalsaNia.Quatatia.Modules.Booster;
 using GalsaNia.Quatatia.Modules.Decoration;
 using GalsaNia.Quatatia.Modules.Events;
 using GalsaNia.Quatatia.Modules.Events.Scripts;
-using GalsaNia.Quatatia.Modules.Friends;
 using GalsaNia.Quatatia.Modules.Friends.Scripts;
 using GalsaNia.Quatatia.Modules.Interaction;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.LoginReward;
 using GalsaNia.Quatatia.Modules.Minigames;
-using GalsaNia.Quatatia.Modules.Minigames.Balloon;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.RewardCalendar;
 using GalsaNia.Quatatia.Park;
-using GalsaNia.Quatatia.Park.Messages;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Payment.SpecialOffers;
 using GalsaNia.Quatatia.Services;
@@ -200,8 +197,9 @@ namespace Quatatia.Tests.Jobs
     /// <summary>
     /// Job 14, rewards, from the start: once the loading screen is gone the login reward and the reward calendar's
     /// day (the first simulation advances it) show, each collected once; a booster bought in the booster window,
-    /// opened, two of its cards revealed (the second with a key) and redeemed into the warehouse; the balloon game
-    /// played in a friend's park, which fills the star popup's friends-helped bar: the friend booster claimed, opened, redeemed.
+    /// opened, two of its cards revealed (the second with a key) and redeemed into the warehouse; a friend's park
+    /// visited from the friends window and its minigame played, which fills the star popup's friends-helped bar: the
+    /// friend booster claimed, opened, redeemed.
     /// </summary>
     [Collection("Engine loop")]
     public class RewardTests : IClassFixture<GameStart>
@@ -246,23 +244,9 @@ namespace Quatatia.Tests.Jobs
             var deco = PlayBooster(navigator, 2, out int[] decoCounts);
             Assert.Equal(1, warehouse.GetProductCount("product_booster_key"));
 
-            // the balloon game in a friend's park (the engine's random numbers seeded so that it is the balloon game):
-            // a balloon dropped on each child; the friend helped, the player goes home
-            var friends = _game.Service<IFriendsManager>();
-            int seed = Enumerable.Range(0, 100).First(n => { UnityEngine.Random.InitState(n); return UnityEngine.Random.Range(0, 3) == 1; });
-            var seeding = _game.Service<IMessageBus>().Subscribe<ParkMessage>(m => UnityEngine.Random.InitState(seed));
-            friends.Visits.VisitFriend(friends.Friends.First(f => f.State == FriendState.Accepted));
-            _game.RunUntil(() => friends.Visits.GetVisitingFriend() != null && friends.Visits.GetVisitingFriend().ActiveMinigame != null);
-            seeding.Dispose();
-            var minigame = friends.Visits.GetVisitingFriend().ActiveMinigame;
-            Assert.IsType<BalloonGame>(minigame);
-            var provider = UnityEngine.Object.FindObjectOfType<BalloonProvider>();
-            foreach (var child in _game.Service<IInstanceManager>().Current.EntityManager.GetEntities().Where(e => e.HasModule<VisitorBalloonModule>()).ToList())
-            {
-                var drop = child.GetModule<VisitorBalloonModule>();
-                Assert.True(drop.MayDrop(provider));
-                drop.HandleDrop(provider);
-            }
+            // Ada's park visited from her star in the friends window's list (the new player's name typed first), its
+            // minigame played, whichever the park holds: the friend helped
+            var minigame = FriendsTests.VisitAndPlay(_game, "Ada").ActiveMinigame;
             Assert.True(minigame.TotalJobs > 0);
             Assert.Equal(minigame.TotalJobs, minigame.JobsDone);
             // the star popup: its friends-helped bar is full, its button claims the friend booster for the friend point

@@ -64,10 +64,10 @@ namespace Quatatia.Tests.Jobs
         }
 
         /// <summary>The standard popup of the title (a loca key), once it shows (tapping away the popups before it).</summary>
-        private StandardNotification Popup(string title)
+        private static StandardNotification Popup(GameStart game, string title)
         {
             PopupManager popups = UnityEngine.Object.FindObjectOfType<PopupManager>();
-            _game.RunUntil(() =>
+            game.RunUntil(() =>
             {
                 INotification active = popups.GetActiveNotification();
                 if (active is StandardNotification && ((StandardNotificationData)active.GetData()).Title == Loca.Get(title))
@@ -102,20 +102,20 @@ namespace Quatatia.Tests.Jobs
 
         /// <summary>The HUD's friends button: the friends window, its list filled. A new player is asked for a name
         /// first: a free one is typed and sent.</summary>
-        private FriendsWindow OpenFriends()
+        private static FriendsWindow OpenFriends(GameStart game)
         {
-            bool validated = _game.Service<ISettingsManager>().Settings.UsernameValidated;
+            bool validated = game.Service<ISettingsManager>().Settings.UsernameValidated;
             UnityEngine.Object.FindObjectOfType<MenuButtons>().ShowFriends();
             if (!validated)
             {
-                var name = _game.PopupShown<ChangeUserNameNotification>();
+                var name = game.PopupShown<ChangeUserNameNotification>();
                 name.InputLabel.text = "Keeper Lou";
                 name.OnInputChanged();
                 name.ChangeUserName();
-                Tap(Popup("popup_name_changed_successful_title").ButtonGroup);
+                Tap(Popup(game, "popup_name_changed_successful_title").ButtonGroup);
             }
             Navigator navigator = UnityEngine.Object.FindObjectOfType<Navigator>();
-            _game.RunUntil(() => navigator.CurrentNavigate != null && navigator.CurrentNavigate.ScreenType == typeof(FriendsWindow)
+            game.RunUntil(() => navigator.CurrentNavigate != null && navigator.CurrentNavigate.ScreenType == typeof(FriendsWindow)
                 && Slots((FriendsWindow)navigator.CurrentNavigate.WindowInstance).Any(v => v.FriendSlot.Friend != null));
             return (FriendsWindow)navigator.CurrentNavigate.WindowInstance;
         }
@@ -129,6 +129,39 @@ namespace Quatatia.Tests.Jobs
         private static FriendViewModel Slot(FriendsWindow window, string name)
         {
             return Slots(window).Single(v => v.FriendSlot.Friend != null && v.FriendSlot.Friend.Name == name);
+        }
+
+        /// <summary>
+        /// The friend's park visited from the friend's star in the friends window's list (OpenFriends), and its
+        /// minigame played, whichever the park holds: the crows tapped, the net dragged over the animals, a balloon
+        /// dropped onto each child, until the friend is helped. The visit.
+        /// </summary>
+        internal static IFriendsUiSubject VisitAndPlay(GameStart game, string friend)
+        {
+            IInstanceManager instances = game.Service<IInstanceManager>();
+            var visits = game.Service<IFriendsManager>().Visits;
+            Slot(OpenFriends(game), friend).OccupiedState.HelpInfo.OnClick();
+            game.RunUntil(() => instances.Current != instances.Main && visits.GetVisitingFriend().ActiveMinigame != null);
+            IFriendsUiSubject visit = visits.GetVisitingFriend();
+            game.RunUntil(() =>
+            {
+                foreach (GameEntity target in instances.Current.EntityManager.GetEntities()
+                    .Where(e => e.GetModules<IEntityClickedModule>().Any(m => m.GetType().Namespace.Contains("Minigames"))).ToArray())
+                {
+                    target.GetModule<EntityInteractionModule>().Interact(InteractionType.Click);
+                }
+                foreach (AnimalCatchModule animal in instances.Current.EntityManager.GetEntities().Select(e => e.GetModule<AnimalCatchModule>()).Where(m => m != null).ToArray())
+                {
+                    animal.HandleDragOver(UnityEngine.Object.FindObjectOfType<AnimalCatcher>());
+                }
+                foreach (VisitorBalloonModule child in instances.Current.EntityManager.GetEntities().Select(e => e.GetModule<VisitorBalloonModule>())
+                    .Where(m => m != null && !m.BalloonReceived).ToArray())
+                {
+                    child.HandleDrop(UnityEngine.Object.FindObjectOfType<BalloonProvider>());
+                }
+                return visit.JobDone;
+            });
+            return visit;
         }
 
         private void Close(FriendsWindow window)
@@ -156,7 +189,7 @@ namespace Quatatia.Tests.Jobs
 
             // the friends window (the new player's name asked for first): Bo's invite accepted from his slot, Ada's
             // messages read from hers, a slot more bought from the closed one on the list's next page
-            FriendsWindow window = OpenFriends();
+            FriendsWindow window = OpenFriends(_game);
             Assert.True(_game.Service<ISettingsManager>().Settings.UsernameValidated);
             Assert.Equal("Keeper Lou", (string)state.User["login"]);
             Assert.Equal(FriendState.FriendInvited, Slot(window, "Bo").FriendSlot.Friend.State);
@@ -168,7 +201,7 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal(ada.Id, window.Details.Friend.Id);
             uint premium = balance.GetBalance(Currency.Premium);
             Slots(window).First(v => v.FriendSlot.State == FriendSlotState.Closed).OnClick();
-            Tap(Popup("friend_window_extend_popup_title").ButtonGroup);
+            Tap(Popup(_game, "friend_window_extend_popup_title").ButtonGroup);
             Assert.Equal(11, friends.FriendsInfo.MaxFriendSlots);
             _game.RunUntil(() => (int)state.User["max_friends"] == 11);
             Assert.Equal(premium - 5, balance.GetBalance(Currency.Premium));
@@ -188,32 +221,8 @@ namespace Quatatia.Tests.Jobs
             Assert.NotNull(state.Friends["gifts"][0]["received"]);
             _game.RunUntil(() => ServerCount("flower_bed") == beds);
 
-            // Ada's park visited from her star in the list
-            window = OpenFriends();
-            Slot(window, "Ada").OccupiedState.HelpInfo.OnClick();
-            _game.RunUntil(() => instances.Current != instances.Main && friends.Visits.GetVisitingFriend().ActiveMinigame != null);
-            var visit = friends.Visits.GetVisitingFriend();
-
-            // the player plays the friend's minigame: taps the crows, drags the net over the animals, a balloon onto
-            // each child
-            _game.RunUntil(() =>
-            {
-                foreach (GameEntity target in instances.Current.EntityManager.GetEntities()
-                    .Where(e => e.GetModules<IEntityClickedModule>().Any(m => m.GetType().Namespace.Contains("Minigames"))).ToArray())
-                {
-                    target.GetModule<EntityInteractionModule>().Interact(InteractionType.Click);
-                }
-                foreach (AnimalCatchModule animal in instances.Current.EntityManager.GetEntities().Select(e => e.GetModule<AnimalCatchModule>()).Where(m => m != null).ToArray())
-                {
-                    animal.HandleDragOver(UnityEngine.Object.FindObjectOfType<AnimalCatcher>());
-                }
-                foreach (VisitorBalloonModule child in instances.Current.EntityManager.GetEntities().Select(e => e.GetModule<VisitorBalloonModule>())
-                    .Where(m => m != null && !m.BalloonReceived).ToArray())
-                {
-                    child.HandleDrop(UnityEngine.Object.FindObjectOfType<BalloonProvider>());
-                }
-                return visit.JobDone;
-            });
+            // Ada's park visited from her star in the list, its minigame played
+            VisitAndPlay(_game, "Ada");
             _game.RunUntil(() => MyEntry(ada.InviteId)["job_done_date"] != null && (int?)MyEntry(ada.InviteId)["collected_points"] == 0);
 
             // the star received: the popup's last button takes the player home (not on to Bo)
@@ -248,7 +257,7 @@ namespace Quatatia.Tests.Jobs
 
             // Bo, a friend now, had helped in the player's park: the next simulation hands its friend point over, once
             _game.RunUntil(() => balance.GetBalance(Currency.Friend_point) == 2, 70);
-            Tap(Popup("friends_helped_popup_title").ButtonGroup);
+            Tap(Popup(_game, "friends_helped_popup_title").ButtonGroup);
             _game.RunUntil(() => state.Balance("friend_point") == 2 && (int)MyEntry(bo.InviteId)["received_points"] == 0);
 
             // both sides count the same XP, coins and diamonds
@@ -264,7 +273,7 @@ namespace Quatatia.Tests.Jobs
             IFriendsManager friends = _game.Service<IFriendsManager>();
 
             // an open slot of the friends window's list: the invite popup; nothing typed, nothing is sent
-            Slots(OpenFriends()).First(v => v.FriendSlot.State == FriendSlotState.Open).OnClick();
+            Slots(OpenFriends(_game)).First(v => v.FriendSlot.State == FriendSlotState.Open).OnClick();
             var invite = _game.PopupShown<FriendInviteNotification>();
             invite.InputField.text = string.Empty;
             invite.InviteUserFriend();
