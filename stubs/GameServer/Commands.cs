@@ -227,16 +227,25 @@ namespace GameServer
 
         /// <summary>
         /// The answer of a payment request (PaymentResponse): refused for the balance, or paid and the command
-        /// done (its own answer, marked paid).
+        /// done (its own answer, marked paid); a command its handler refuses is not paid.
         /// </summary>
         private JObject Purchase(string name, JObject data, Func<JObject, JObject> handler)
         {
+            // a command refused keeps nothing of its payment
+            var before = new[] { "Balance", "Warehouse", "Statistics" }.Where(k => _state.User[k] != null).ToDictionary(k => k, k => _state.User[k].DeepClone());
             if (!Pay(name, data))
             {
                 return Done(new JObject { { "Result", "Failure" }, { "error_reason", "Balance" } });
             }
             var result = handler(data);
-            if ((bool)result["success"])
+            if (!(bool)result["success"])
+            {
+                foreach (var part in before)
+                {
+                    _state.User[part.Key] = part.Value;
+                }
+            }
+            else
             {
                 var answer = result["data"] as JObject ?? new JObject();
                 answer["Result"] = "Success";
