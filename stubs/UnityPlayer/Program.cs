@@ -225,9 +225,27 @@ public static class Program
         new[] { "FriendGiftsReceivedNotification.GiftListConfig", "FriendGiftViewModel", "3" },
         new[] { "WarehouseWindow.ListConfig", "WarehouseProductViewModel", "8" },
         new[] { "ShopWindow.ItemListConfig", "ShopItemViewModel", "8" },
+        // the shop's main categories, buttons, and a main category's sub-categories, toggles in the window's group,
+        // each view's button or toggle (its object's) calling its OnClick as its prefab's persistent call (ControlCall)
+        new[] { "ShopWindow.CategoryListConfig", "ShopCategoryViewModel", "4", "UnityEngine.UI.Button", "OnClick" },
+        new[] { "ShopWindow.CategoryTabsList", "ShopCategoryViewModel", "", "UnityEngine.UI.Toggle", "OnClick" },
         new[] { "PopupPreviewWidget.Config", "PopupPreviewViewModel" },
         new[] { "DecoEventWindow.RewardListConfig", "EventRewardViewModel", "4" },
         new[] { "TaskWindow.TaskListConfig", "TaskViewModel", "4" },
+    };
+
+    // Data of the placeholders' prefabs, elements of a list field ("Script.Field") of a serializable class: its enum
+    // field's value, then its enum array's. ShopWindow.MainCategories, the shop window prefab's main categories (its
+    // four buttons) in ShopCategory's order, each with the sub-categories its items are found under (the window shows an
+    // item under a sub-category if the item has both): an enclosure type's category (ShopCategoryUtil) an animal's and an
+    // enclosure's, a building type's and the paths' (after Shop and Feature in ShopCategory) a building's, a decoration
+    // sub type's a decoration's (Init adds the running decoration event's category).
+    private static readonly string[][] PrefabData =
+    {
+        new[] { "ShopWindow.MainCategories", "Animal", "Grass", "Steppe", "Forest", "Mountain", "Savanna", "Jungle" },
+        new[] { "ShopWindow.MainCategories", "Enclosure", "Grass", "Steppe", "Forest", "Mountain", "Savanna", "Jungle" },
+        new[] { "ShopWindow.MainCategories", "Building", "Shop", "Feature", "Path", "Wastebin" },
+        new[] { "ShopWindow.MainCategories", "Decoration", "Flower", "Bush", "Tree", "Border", "Special", "Toilet" },
     };
 
     // The pagers (AmountPager) of the placeholders, wired as their prefabs are: the pager's field ("Script.Field"),
@@ -433,7 +451,21 @@ public static class Program
         GameObject item = SceneLoading.CreatePrefab(entry[1]);
         item.AddComponent<RectTransform>();
         Component view = item.AddComponent(_components.First(t => t.Name == entry[1]));
+        // a view that is a button or a toggle (entry[3]) has it on its object (its field of that type), and its click
+        // or change calls the view's handler (entry[4]); a button's view has no toggle
+        Component control = entry.Length > 3 ? item.AddComponent(_components.First(t => t.FullName == entry[3])) : null;
         FillFields(view, 1);
+        foreach (FieldInfo toggle in view.GetType().GetFields().Where(f => f.FieldType == typeof(UnityEngine.UI.Toggle) && control is UnityEngine.UI.Button))
+        {
+            UnityEngine.Object.DestroyImmediate(((Component)toggle.GetValue(view)).gameObject);
+            toggle.SetValue(view, null);
+        }
+        if (control != null)
+        {
+            ControlCall call = item.AddComponent<ControlCall>();
+            call.Target = view;
+            call.Method = entry[4];
+        }
         // an item the player drags (a stored product into the park) carries the DragObject that starts its drag
         if (view is GalsaNia.Scripts.UI.IDragObjectDataProvider)
         {
@@ -489,9 +521,9 @@ public static class Program
 
     /// <summary>Sets the public fields Unity deserializes whatever the scene holds, left empty: a string is empty
     /// (a loca key the scene leaves unset, as Unity gives it), a list or array is
-    /// empty, or holds the prefabs named after it ("Type.Field/<enum value>") or the script's children with its
-    /// component; an object of a serializable class is a blank one (its fields set in turn); an asset (a mixer, a
-    /// font) is the blank one the host makes under "Type.Field", other art stays empty.</summary>
+    /// empty, or holds the prefabs named after it ("Type.Field/<enum value>"), the script's children with its
+    /// component or the elements PrefabData gives it; an object of a serializable class is a blank one (its fields set
+    /// in turn); an asset (a mixer, a font) is the blank one the host makes under "Type.Field", other art stays empty.</summary>
     private static void SetValueFields(object owner, Component script, int depth = 0)
     {
         foreach (FieldInfo field in owner.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance).Where(f => f.GetValue(owner) == null))
@@ -526,6 +558,18 @@ public static class Program
                     FieldInfo kind = element.GetFields().First(f => f.FieldType.IsEnum);
                     kind.SetValue(pair, Enum.Parse(kind.FieldType, prefab.name));
                     list.Add(pair);
+                }
+                foreach (string[] data in PrefabData.Where(d => d[0] == Key(owner.GetType()) + "." + field.Name))
+                {
+                    object value = Activator.CreateInstance(element);
+                    FieldInfo kind = element.GetFields().First(f => f.FieldType.IsEnum);
+                    FieldInfo kinds = element.GetFields().First(f => f.FieldType.IsArray && f.FieldType.GetElementType().IsEnum);
+                    kind.SetValue(value, Enum.Parse(kind.FieldType, data[1]));
+                    object[] values = data.Skip(2).Select(n => Enum.Parse(kinds.FieldType.GetElementType(), n)).ToArray();
+                    Array array = Array.CreateInstance(kinds.FieldType.GetElementType(), values.Length);
+                    Array.Copy(values, array, values.Length);
+                    kinds.SetValue(value, array);
+                    list.Add(value);
                 }
             }
             else if (typeof(UnityEngine.Object).IsAssignableFrom(type) && type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type))
@@ -704,5 +748,27 @@ public class PagerCall : MonoBehaviour
     private void Awake()
     {
         GetComponent<GalsaNia.Scripts.Components.AmountPager>().OnValueChanged.AddListener(() => Target.SendMessage(Method));
+    }
+}
+
+/// <summary>Part of the host's prefabs: the call a list item's button (its click) or toggle (its change) makes to the
+/// item's view, which the prefab holds as a persistent call of the control's event (Instantiate copies it with the
+/// prefab, pointed at the clone).</summary>
+public class ControlCall : MonoBehaviour
+{
+    public Component Target;
+    public string Method;
+
+    private void Awake()
+    {
+        UnityEngine.UI.Button button = GetComponent<UnityEngine.UI.Button>();
+        if (button != null)
+        {
+            button.onClick.AddListener(() => Target.SendMessage(Method));
+        }
+        else
+        {
+            GetComponent<UnityEngine.UI.Toggle>().onValueChanged.AddListener(on => Target.SendMessage(Method));
+        }
     }
 }

@@ -97,19 +97,46 @@ namespace Quatatia.Tests.Jobs
         }
 
         /// <summary>
-        /// A shop item dragged from its view in the shop window's list into the park: the shop from the HUD's button,
-        /// the item's category tapped (the category buttons' data is the shop prefab's), then the drag as DragIntoPark
-        /// does (placing goes on beside the one placed: from the warehouse while it holds the product, else bought again).
+        /// The shop from the HUD's button, and the product's view in its item list: unless it shows there already (the
+        /// shop a placement restores shows the placed item's category), the window's back button if it shows a
+        /// category, the product's main category tapped among the window's category buttons, then its sub-category
+        /// among the tabs the window shows then, unless that tab is on already (the window turns the first on).
         /// </summary>
-        internal static void DragFromShop(GameStart game, string productId, int x, int y, int placed = 1)
+        internal static ShopItemViewModel ShopItem(GameStart game, string productId)
         {
             Navigator navigator = UnityEngine.Object.FindObjectOfType<Navigator>();
             UnityEngine.Object.FindObjectOfType<MenuButtons>().ShowShop();
             game.RunUntil(() => navigator.GetComponentInChildren<ShopWindow>() != null, 5);
             ShopWindow shop = navigator.GetComponentInChildren<ShopWindow>();
-            shop.OnCategoryClicked(new ShopCategoryButton { Category = game.Service<IShopManager>().GetItem(productId).Categories.First() });
-            ShopItemViewModel view = shop.ItemListConfig.GetComponentsInChildren<ShopItemViewModel>().Single(v => v.Item != null && v.Item.Id.Value == productId);
-            DragIntoPark(game, view.GetComponent<DragObject>(), x, y, placed);
+            Func<ShopItemViewModel> item = () => shop.ItemListConfig.GetComponentsInChildren<ShopItemViewModel>().SingleOrDefault(v => v.Item != null && v.Item.Id.Value == productId);
+            if (item() != null)
+            {
+                return item();
+            }
+            if (!shop.CategoryListConfig.gameObject.activeInHierarchy)
+            {
+                shop.OnWindowToggle();
+            }
+            ShopCategory[] categories = game.Service<IShopManager>().GetItem(productId).Categories.ToArray();
+            Func<Component, ShopCategoryViewModel> category = list => list.GetComponentsInChildren<ShopCategoryViewModel>()
+                .Single(v => v.Button != null && categories.Contains(v.Button.Category));
+            category(shop.CategoryListConfig).GetComponent<Button>().OnPointerClick(new PointerEventData(EventSystem.current));
+            Toggle tab = category(shop.CategoryTabsList).Toggle;
+            if (!tab.isOn)
+            {
+                tab.OnPointerClick(new PointerEventData(EventSystem.current));
+            }
+            Assert.NotNull(item());
+            return item();
+        }
+
+        /// <summary>
+        /// A shop item dragged from its view in the shop window's list (ShopItem) into the park as DragIntoPark drags
+        /// it (placing goes on beside the one placed: from the warehouse while it holds the product, else bought again).
+        /// </summary>
+        internal static void DragFromShop(GameStart game, string productId, int x, int y, int placed = 1)
+        {
+            DragIntoPark(game, ShopItem(game, productId).GetComponent<DragObject>(), x, y, placed);
         }
 
         /// <summary>A stored product dragged from its view in the warehouse window's list into the park.</summary>
@@ -198,14 +225,12 @@ namespace Quatatia.Tests.Jobs
             return false;
         }
 
-        /// <summary>The shop from the HUD's button, an item's buy button there, and the buy popup's.</summary>
+        /// <summary>The item's view in the shop (ShopItem), its buy button, the buy popup's, the shop closed.</summary>
         private void BuyInShop(string productId)
         {
-            Navigator navigator = UnityEngine.Object.FindObjectOfType<Navigator>();
-            UnityEngine.Object.FindObjectOfType<MenuButtons>().ShowShop();
-            _game.RunUntil(() => navigator.GetComponentInChildren<ShopWindow>() != null, 5);
-            ShopWindow shop = navigator.GetComponentInChildren<ShopWindow>();
-            shop.OnBuyItemClicked(_game.Service<IShopManager>().GetItem(productId));
+            ShopItemViewModel view = ShopItem(_game, productId);
+            ShopWindow shop = view.GetComponentInParent<ShopWindow>();
+            view.ItemSelected();
             BuyItemNotification popup = Popup<BuyItemNotification>();
             popup.Buy();
             _game.RunUntil(() => UnityEngine.Object.FindObjectOfType<PopupManager>().GetActiveNotification() != (INotification)popup, 5);

@@ -126,20 +126,20 @@ namespace Quatatia.Tests.Jobs
             return navigator.GetComponentInChildren<T>();
         }
 
-        private ShopWindow OpenShopDecorations()
+        /// <summary>The item's view in the shop (BuildingTests.ShopItem: its category, then its sub-category tapped),
+        /// its buy button, the buy popup's; then the shop closed (unless a popup closed it).</summary>
+        private void BuyFromShop(string productId)
         {
-            ShopWindow shop = Window<ShopWindow>(() => UnityEngine.Object.FindObjectOfType<MenuButtons>().ShowShop());
-            // the category button's tap (its data is the shop prefab's)
-            shop.OnCategoryClicked(new ShopCategoryButton { Category = ShopCategory.Decoration });
-            return shop;
-        }
-
-        private void BuyFromShop(ShopWindow shop, string productId)
-        {
-            shop.OnBuyItemClicked(_game.Service<IShopManager>().GetItem(productId));
+            ShopItemViewModel view = BuildingTests.ShopItem(_game, productId);
+            ShopWindow shop = view.GetComponentInParent<ShopWindow>();
+            view.ItemSelected();
             BuyItemNotification popup = Popup<BuyItemNotification>();
             popup.Buy();
             _game.RunUntil(() => _popups.GetActiveNotification() != (INotification)popup, 5);
+            if (shop.gameObject.activeInHierarchy)
+            {
+                shop.OnCloseClicked();
+            }
         }
 
         [Fact]
@@ -151,15 +151,11 @@ namespace Quatatia.Tests.Jobs
             int fountains = Warehouse.Client("fountain");
             int palms = Warehouse.Client("tree_palm");
 
-            ShopWindow shop = OpenShopDecorations();
-            var listed = _game.Service<IShopManager>().GetItems().Where(i => i.Categories.Contains(ShopCategory.Decoration)).Select(i => i.Id.Value).ToArray();
-            Assert.Contains("bench", listed);
-            Assert.Contains("fountain", listed);
-            Assert.Contains("tree_palm", listed);
-            BuyFromShop(shop, "bench");
+            // the bench and the fountain under the decorations' Special, the palm under their Trees
+            BuyFromShop("bench");
             // the fountain costs coins and premium (a composite price); the palm's popup still shows after it
-            BuyFromShop(shop, "fountain");
-            BuyFromShop(shop, "tree_palm");
+            BuyFromShop("fountain");
+            BuyFromShop("tree_palm");
             Send(() => Warehouse.Server("tree_palm") == palms + 1);
 
             Assert.Equal(coins - 50 - 300, Balance.GetBalance(Currency.Default));
@@ -178,8 +174,7 @@ namespace Quatatia.Tests.Jobs
             uint coins = Balance.GetBalance(Currency.Default);
             Assert.True(coins < 9000);
 
-            ShopWindow shop = OpenShopDecorations();
-            BuyFromShop(shop, "statue_gold");
+            BuyFromShop("statue_gold");
             StandardNotification alert = Popup<StandardNotification>();
             Send(() => true);
 
@@ -213,17 +208,16 @@ namespace Quatatia.Tests.Jobs
         [Fact]
         public void APalmsBuyLimitIsExtendedForPremium()
         {
-            ShopWindow shop = OpenShopDecorations();
             var palm = (ProductShopInfo)_game.Service<IShopManager>().GetItem("tree_palm");
             int level = _game.Service<GalsaNia.Quatatia.User.Level.IUserLevelProvider>().Level.Level;
             while (Warehouse.Client("tree_palm") == 0 || _game.Service<IProductManager>().GetWarehouse().GetProduct("tree_palm").BuyCount < palm.GetCurrentBuyLimit(level))
             {
-                BuyFromShop(shop, "tree_palm");
+                BuyFromShop("tree_palm");
             }
             int limit = palm.GetCurrentBuyLimit(level);
             uint premium = Balance.GetBalance(Currency.Premium);
 
-            shop.OnBuyItemClicked(palm);
+            BuildingTests.ShopItem(_game, "tree_palm").ItemSelected();
             TapPopupButton();
             Send(() => (int?)((JArray)_game.Server.State.User["Warehouse"]).First(p => (string)p["product_id"] == "tree_palm")["extended_buy_count"] == 1);
 
@@ -314,7 +308,7 @@ namespace Quatatia.Tests.Jobs
             TapPopupButton();
             Send(() => ((JArray)_game.Server.State.User["special_offers"]).Count == 0);
             // a later call is sent and answered
-            BuyFromShop(OpenShopDecorations(), "bench");
+            BuyFromShop("bench");
             Send(() => Warehouse.Server("bench") == benches + 3);
 
             Assert.Empty(offers.GetActiveSpecialOffers());
