@@ -426,6 +426,12 @@ public static class Program
             {
                 FillFields(added, depth + 1);
             }
+            // a toggle group lets its toggles off: ShopWindow.ShowCategoryTabs turns its tabs off, then the first on,
+            // so that the first one's change shows its items (one left on from before would not change)
+            if (added is UnityEngine.UI.ToggleGroup)
+            {
+                ((UnityEngine.UI.ToggleGroup)added).allowSwitchOff = true;
+            }
             if (added is UnityEngine.UI.Button || added is UnityEngine.UI.Toggle)
             {
                 GameObject label = SceneLoading.CreatePrefab("Text");
