@@ -94,7 +94,7 @@ namespace GalsaNia.Quatatia.Modules.Animals.Modules
 
         public void UpdateSimulation()
         {
-            if (Owner.CurrentState != GameEntityState.Whole)
+            if (Owner.CurrentState != GameEntityState.Whole || ((MeshRenderModule) Owner.Renderer).PrefabInstance == null)
             {
                 return;
             }
