@@ -164,8 +164,8 @@ public static class Program
         new[] { "EntityHighlightRenderComponent.ArrowPrefab", "UnityEngine.RectTransform", "EntityHighlightArrow" },
         new[] { "EntityHighlightRenderComponent.YellowArrowPrefab", "UnityEngine.RectTransform", "EntityHighlightArrow" },
         new[] { "EntityHighlightRenderComponent.RedArrowPrefab", "UnityEngine.RectTransform", "EntityHighlightArrow" },
-        // the move arrows over an object being placed
-        new[] { "CellOverlayRenderComponent.ArrowPrefab", "UnityEngine.UI.Button" },
+        // the move arrows over an object being placed (a button and its image, whose sprite the arrow's colour sets)
+        new[] { "CellOverlayRenderComponent.ArrowPrefab", "UnityEngine.UI.Image", "UnityEngine.UI.Button" },
         new[] { "prefabs/park/advisor", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle" },
         // a scrolling text over the park (ScrollingTextManager's), with its icon
         new[] { "ScrollingTextManager.TextPrefab", "UnityEngine.UI.Text", "ScrollingTextBehavior" },

@@ -108,9 +108,9 @@ public class CellOverlayRenderComponent : MonoBehaviour
         int flag = 1;
         for (int index = 0; index < this._arrows.Length; ++index)
         {
-            var image = this._arrows[index].GetComponentInChildren<Image>();
+            var image = this._arrows[index].GetComponentInChildren<Image>(true);
             image.sprite = !showInvalid ? GreenArrow : RedArrow;
-            var button = this._arrows[index].GetComponentInChildren<Button>();
+            var button = this._arrows[index].GetComponentInChildren<Button>(true);
             var colors = new SpriteState();
             colors.highlightedSprite = !showInvalid ? GreenArrowHighlighted : RedArrowHighlighted;
             colors.pressedSprite = !showInvalid ? GreenArrowHighlighted : RedArrowHighlighted;
