@@ -140,8 +140,20 @@ public static class Program
         // a lair's spot, in front of it inside its enclosure, where the enclosure's animals go (AnimalPlayBehaviour)
         new[] { "prefabs/park/lair_grass", "spot@-1,0,-1:EnclosureObjectAnimalActionSpot" },
         new[] { "prefabs/park/lair_savanna", "spot@-1,0,-1:EnclosureObjectAnimalActionSpot" },
-        // the summer event's shell lamp (its context menu lays its overlay over the object's renderers)
+        // the decorations, the summer event's shell lamp among them (a decoration's context menu lays its overlay over
+        // the object's renderers)
         new[] { "prefabs/park/shell_lamp" },
+        new[] { "prefabs/park/bench" },
+        new[] { "prefabs/park/birdbath" },
+        new[] { "prefabs/park/bush_round" },
+        new[] { "prefabs/park/flower_bed" },
+        new[] { "prefabs/park/fountain" },
+        new[] { "prefabs/park/hedge" },
+        new[] { "prefabs/park/lantern" },
+        new[] { "prefabs/park/statue_gold" },
+        new[] { "prefabs/park/statue_lion" },
+        new[] { "prefabs/park/tree_oak" },
+        new[] { "prefabs/park/tree_palm" },
         // the pin of each pin type over the park, following its object (PinUIRenderManager's list of them)
         new[] { "PinUIRenderManager.Prefabs/StandardPin", "EntityInfoComponent", "pin@0,0,0:Pin" },
         new[] { "PinUIRenderManager.Prefabs/WaterPlantPin", "EntityInfoComponent", "pin@0,0,0:WaterPlantPin" },
