@@ -235,10 +235,17 @@ public static class Program
         new[] { "BoosterGameWindow.OverviewList", "BoosterItemViewModel" },
         new[] { "FriendsWindow.SwipeListConfig", "FriendViewModel", "6" },
         new[] { "FriendGiftsReceivedNotification.GiftListConfig", "FriendGiftViewModel", "3" },
+        new[] { "FriendInviteNotification.SwipeListConfig", "FriendSuggestionViewModel", "3" },
         new[] { "WarehouseWindow.ListConfig", "WarehouseProductViewModel", "8" },
         new[] { "PopupPreviewWidget.Config", "PopupPreviewViewModel" },
         new[] { "DecoEventWindow.RewardListConfig", "EventRewardViewModel", "4" },
         new[] { "TaskWindow.TaskListConfig", "TaskViewModel", "4" },
+        new[] { "AvatarWindow.EquipmentList", "EquipmentGroupViewModel", "4" },
+        new[] { "AvatarWindow.ColorList", "EquipmentViewModel", "6" },
+        new[] { "FavoriteAnimalSelection.SwipeListConfig", "AvatarViewModel", "6" },
+        new[] { "BreedingSlotsWindow.SlotListConfig", "BreedingSlotViewModel", "4" },
+        new[] { "BreedingWindow.MaleListConfig", "AnimalBreedingSelectionViewModel", "4" },
+        new[] { "BreedingWindow.FemaleListConfig", "AnimalBreedingSelectionViewModel", "4" },
     };
 
     // The pagers (AmountPager) of the placeholders, wired as their prefabs are: the pager's field ("Script.Field"),

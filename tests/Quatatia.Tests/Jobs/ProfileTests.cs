@@ -168,8 +168,8 @@ namespace Quatatia.Tests.Jobs
             Assert.False(_game.Service<ISettingsManager>().Settings.SoundEnabled);
 
             // again from the settings button: the tabs lead to the credits, the notifications window (a notification
-            // switched on, saved as the next tab hides the window) and the avatar window (the gender toggled, saved
-            // as the window closes)
+            // switched on, saved as the next tab hides the window) and the avatar window (the gender toggled and, from
+            // the hair colours' list, the black hair the player owns chosen: saved as the window closes)
             menu.ShowSettings();
             Tabs<InfoWindow>().ShowCredits();
             Tabs<CreditsWindow>().ShowNotifications();
@@ -180,9 +180,13 @@ namespace Quatatia.Tests.Jobs
             AvatarWindow avatar = Window<AvatarWindow>();
             Assert.NotNull(avatar.AvatarView.GameEntity);
             avatar.OnGenderToggleValueChange();
+            avatar.SelectHairColor();
+            avatar.ColorList.GetComponentsInChildren<EquipmentViewModel>().Single(v => v.Equipment.ProductTemplate.Id == "avatar_hair_black").OnClick();
+            avatar.ConfirmColorSelection();
             avatar.OnCloseClicked();
-            Sent(() => (string)_game.Server.State.User["Avatar"]["Gender"] == "Female");
+            Sent(() => (string)_game.Server.State.User["Avatar"]["Gender"] == "Female" && (string)_game.Server.State.User["Avatar"]["hair_id"] == "avatar_hair_black");
             Assert.Equal(Gender.Female, _game.Service<IAvatarManager>().Avatar.Gender);
+            Assert.Equal("avatar_hair_black", _game.Service<IAvatarManager>().Avatar.HairId);
             Assert.True(_game.Service<ISettingsManager>().Settings.NotificationBuildingFinishedEnabled);
             Assert.True((bool)_game.Server.State.User["Settings"]["notification_building_finished_enabled"]);
 
