@@ -140,8 +140,20 @@ public static class Program
         // a lair's spot, in front of it inside its enclosure, where the enclosure's animals go (AnimalPlayBehaviour)
         new[] { "prefabs/park/lair_grass", "spot@-1,0,-1:EnclosureObjectAnimalActionSpot" },
         new[] { "prefabs/park/lair_savanna", "spot@-1,0,-1:EnclosureObjectAnimalActionSpot" },
-        // the summer event's shell lamp (its context menu lays its overlay over the object's renderers)
+        // the decorations, the summer event's shell lamp among them (a decoration's context menu lays its overlay over
+        // the object's renderers)
         new[] { "prefabs/park/shell_lamp" },
+        new[] { "prefabs/park/bench" },
+        new[] { "prefabs/park/birdbath" },
+        new[] { "prefabs/park/bush_round" },
+        new[] { "prefabs/park/flower_bed" },
+        new[] { "prefabs/park/fountain" },
+        new[] { "prefabs/park/hedge" },
+        new[] { "prefabs/park/lantern" },
+        new[] { "prefabs/park/statue_gold" },
+        new[] { "prefabs/park/statue_lion" },
+        new[] { "prefabs/park/tree_oak" },
+        new[] { "prefabs/park/tree_palm" },
         // the pin of each pin type over the park, following its object (PinUIRenderManager's list of them)
         new[] { "PinUIRenderManager.Prefabs/StandardPin", "EntityInfoComponent", "pin@0,0,0:Pin" },
         new[] { "PinUIRenderManager.Prefabs/WaterPlantPin", "EntityInfoComponent", "pin@0,0,0:WaterPlantPin" },
@@ -164,8 +176,8 @@ public static class Program
         new[] { "EntityHighlightRenderComponent.ArrowPrefab", "UnityEngine.RectTransform", "EntityHighlightArrow" },
         new[] { "EntityHighlightRenderComponent.YellowArrowPrefab", "UnityEngine.RectTransform", "EntityHighlightArrow" },
         new[] { "EntityHighlightRenderComponent.RedArrowPrefab", "UnityEngine.RectTransform", "EntityHighlightArrow" },
-        // the move arrows over an object being placed
-        new[] { "CellOverlayRenderComponent.ArrowPrefab", "UnityEngine.UI.Button" },
+        // the move arrows over an object being placed (a button and its image, whose sprite the arrow's colour sets)
+        new[] { "CellOverlayRenderComponent.ArrowPrefab", "UnityEngine.UI.Image", "UnityEngine.UI.Button" },
         new[] { "prefabs/park/advisor", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle" },
         // a scrolling text over the park (ScrollingTextManager's), with its icon
         new[] { "ScrollingTextManager.TextPrefab", "UnityEngine.UI.Text", "ScrollingTextBehavior" },
@@ -223,6 +235,7 @@ public static class Program
         new[] { "BoosterGameWindow.OverviewList", "BoosterItemViewModel" },
         new[] { "FriendsWindow.SwipeListConfig", "FriendViewModel", "6" },
         new[] { "FriendGiftsReceivedNotification.GiftListConfig", "FriendGiftViewModel", "3" },
+        new[] { "FriendInviteNotification.SwipeListConfig", "FriendSuggestionViewModel", "3" },
         new[] { "WarehouseWindow.ListConfig", "WarehouseProductViewModel", "8" },
         new[] { "ShopWindow.ItemListConfig", "ShopItemViewModel", "8" },
         // the shop's main categories, buttons, and a main category's sub-categories, toggles in the window's group,
@@ -232,6 +245,12 @@ public static class Program
         new[] { "PopupPreviewWidget.Config", "PopupPreviewViewModel" },
         new[] { "DecoEventWindow.RewardListConfig", "EventRewardViewModel", "4" },
         new[] { "TaskWindow.TaskListConfig", "TaskViewModel", "4" },
+        new[] { "AvatarWindow.EquipmentList", "EquipmentGroupViewModel", "4" },
+        new[] { "AvatarWindow.ColorList", "EquipmentViewModel", "6" },
+        new[] { "FavoriteAnimalSelection.SwipeListConfig", "AvatarViewModel", "6" },
+        new[] { "BreedingSlotsWindow.SlotListConfig", "BreedingSlotViewModel", "4" },
+        new[] { "BreedingWindow.MaleListConfig", "AnimalBreedingSelectionViewModel", "4" },
+        new[] { "BreedingWindow.FemaleListConfig", "AnimalBreedingSelectionViewModel", "4" },
     };
 
     // Data of the placeholders' prefabs, elements of a list field ("Script.Field") of a serializable class: its enum
