@@ -82,7 +82,7 @@ namespace Quatatia.Tests.Game
             entity.CurrentState = GameEntityState.Placement;
             entity.CurrentState = GameEntityState.Idle;
 
-            Assert.Equal(new[] { (GameEntityState.Default, GameEntityState.Placement), (GameEntityState.Placement, GameEntityState.Idle) },
+            Assert.Equal(new[] { (GameEntityState.Created, GameEntityState.Placement), (GameEntityState.Placement, GameEntityState.Idle) },
                 recorder.Changes);
         }
 

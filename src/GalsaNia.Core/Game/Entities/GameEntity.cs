@@ -16,7 +16,7 @@ namespace GalsaNia.Core.Game.Entities
         private static long _lastId;
 
         private readonly List<object> _modules = new List<object>();
-        private GameEntityState _currentState = GameEntityState.Default;
+        private GameEntityState _currentState = GameEntityState.Created;
         private ISpatialModule _spatial;
         private IRenderModule _renderer;
 

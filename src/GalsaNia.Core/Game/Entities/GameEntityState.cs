@@ -5,17 +5,17 @@ namespace GalsaNia.Core.Game.Entities
     /// <summary>
     /// The state of an entity. The game names the same state in several ways: a placed entity is "Visible",
     /// "Interactable", "Idle", "Running", "Whole", "Completed", "Initialized" (an agent that StayOnPathBehaviour put
-    /// back on the paths walks on) ...; one the player is moving is "Non_Interactable", "Placement", "Move",
+    /// back on the paths walks on), "Default" (a building done: EntityConstructionModule drops its construction look,
+    /// BreedingBuildingModule shows its pins) ...; a new entity is "Created" until its factory places it; one the player is moving is "Non_Interactable", "Placement", "Move",
     /// "Normal" (the render component follows only its moves). Those names share one value, the other states have
     /// a bit of their own so that they can be combined.
     /// </summary>
     [Flags]
     public enum GameEntityState
     {
-        Default = 0,
-
         /// <summary>Placed in the park and working.</summary>
         Visible = 1,
+        Default = Visible,
         Interactable = Visible,
         Idle = Visible,
         Running = Visible,
