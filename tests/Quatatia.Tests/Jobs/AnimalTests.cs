@@ -112,6 +112,15 @@ namespace Quatatia.Tests.Jobs
             return (T)shown;
         }
 
+        /// <summary>The window the tap opens, once it shows.</summary>
+        private T Window<T>(Action open) where T : Component
+        {
+            Navigator navigator = UnityEngine.Object.FindObjectOfType<Navigator>();
+            open();
+            _game.RunUntil(() => navigator.GetComponentInChildren<T>() != null && navigator.GetComponentInChildren<T>().gameObject.activeInHierarchy, 5);
+            return navigator.GetComponentInChildren<T>();
+        }
+
         /// <summary>Where a stream of the player's random numbers stands: the client's (UpRand) or the stand-in's.</summary>
         private static long Stream(Type type, object owner)
         {
@@ -233,22 +242,25 @@ namespace Quatatia.Tests.Jobs
             var grass = Enclosure("enclosure_grass");
             var lair = grass.GetModule<EnclosureContainerModule>().GetContainedObjectsByModule<LairModule>().Single();
 
-            // the second slot is unlocked from the slots window (its locked slot tapped, the popup's "yes")
+            // the breeding building shows its pin while a slot is free: it opens the slots window, where the locked
+            // slot's item is tapped (the popup's "yes" unlocks it); the window then closed
+            var building = _game.Park.EntityManager.GetEntities().Single(e => e.HasModule<BreedingBuildingModule>()).GetModule<PinModule>();
+            Func<Pin> free = () => UnityEngine.Object.FindObjectsOfType<Pin>().FirstOrDefault(p => p.Config != null && p.Config.PinProvider == building && p.Config.PinType == "breeding_pin");
+            _game.RunUntil(() => free() != null, 5);
+            var slots = Window<BreedingSlotsWindow>(() => free().OnPointerClick(Pointer()));
             var locked = breeding.BreedingSlots.Single(s => s.Locked);
-            breeding.UnlockBreedingSlot(locked);
+            slots.SlotListConfig.GetComponentsInChildren<BreedingSlotViewModel>().Single(v => v.Slot == locked).OnClick();
             Confirm();
             Assert.False(locked.Locked);
+            slots.OnCloseClicked();
 
-            // the lair's breeding button opens the breeding window of the enclosure; a pair is chosen and started
-            Tap(lair, icon => icon == "icon_breeding_orange");
-            Navigator navigator = UnityEngine.Object.FindObjectOfType<Navigator>();
-            _game.RunUntil(() => navigator.CurrentNavigate != null && navigator.CurrentNavigate.WindowInstance is BreedingWindow, 5);
-            var window = (BreedingWindow)navigator.CurrentNavigate.WindowInstance;
-            var slot = ((BreedingWindowAction)navigator.CurrentNavigate.WindowAction).TargetSlot;
-            window.AnimalSelected(Animals(grass).First(a => a.Id == "5f1a00000000000000000504"));
-            window.AnimalSelected(Animals(grass).First(a => a.Id == "5f1a00000000000000000503"));
+            // the lair's breeding button opens the breeding window of the enclosure; a male and a female tapped in
+            // its lists, the breeding started
+            var window = Window<BreedingWindow>(() => Tap(lair, icon => icon == "icon_breeding_orange"));
+            window.MaleListConfig.GetComponentsInChildren<AnimalBreedingSelectionViewModel>().Single(v => v.Animal.Id == "5f1a00000000000000000504").OnClick();
+            window.FemaleListConfig.GetComponentsInChildren<AnimalBreedingSelectionViewModel>().Single(v => v.Animal.Id == "5f1a00000000000000000503").OnClick();
             window.StartBreeding();
-            Assert.NotNull(slot.CurrentBreeding);
+            var slot = breeding.BreedingSlots.Single(s => s.CurrentBreeding != null);
 
             // a lion tapped at once opens its context menu, which hides the pins over the park; meanwhile the lair's
             // pin to accelerate the breeding comes due: made while hidden, it shows once the menu closes (the lion
@@ -269,10 +281,14 @@ namespace Quatatia.Tests.Jobs
             Assert.False(menu);
             Assert.NotNull(accelerate());
 
-            // fodder given (the breeding info's button, the popup's "yes"), then accelerated from the lair's pin
-            breeding.UseDefaultFodder(slot);
+            // fodder given (the slots window, from the building's pin as the second slot is free, shows the running
+            // breeding: its fodder button, the popup's "yes"), then accelerated from the lair's pin
+            slots = Window<BreedingSlotsWindow>(() => free().OnPointerClick(Pointer()));
+            Assert.Same(slot, slots.BreedingInfo.Slot);
+            slots.BreedingInfo.UseDefaultFodder();
             Confirm();
             Assert.Equal(100, breeding.GetBreedingChance(slot.CurrentBreeding));
+            slots.OnCloseClicked();
             var before = Animals(grass);
             accelerate().OnPointerClick(Pointer());
             Confirm();
