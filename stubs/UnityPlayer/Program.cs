@@ -67,6 +67,8 @@ public static class Program
         new[] { "ParkInput", "ParkInputComponent" },
         new[] { "ContextMenus", "ContextMenuManager" },
         new[] { "PlacementButtons", "PlacementButtonProvider" },
+        // the placement's price, highlighted by its animation as a price shows
+        new[] { "PlacementButtons/PriceDisplay", "PriceDisplayConfig", "UnityEngine.Animation" },
         // the placement's buy limit display, in the box the provider shows or hides
         new[] { "LimitDisplayBase" },
         new[] { "LimitDisplayBase/LimitDisplay" },
@@ -695,7 +697,12 @@ public static class Program
                 }
                 foreach (Type script in scripts[i])
                 {
-                    go.AddComponent(script);
+                    // a legacy animation plays its clip: a blank one (art)
+                    Animation animation = go.AddComponent(script) as Animation;
+                    if (animation != null)
+                    {
+                        animation.clip = new AnimationClip { name = go.name };
+                    }
                 }
             }
             // the scene's camera, tagged as Unity's new scenes tag it; its rig above the entrance, looking down on
@@ -717,6 +724,8 @@ public static class Program
             // the serialized fields the scene sets: each UI object a script names is the scene's object of that
             // name (the canvases and overlays scripts share) or else its own object of that name, with that
             // component; an overlay image has its own canvas; the scripts on those objects get theirs in turn
+            // the scene's objects any script may name: all but the parts of a scripted object (a scene object under it)
+            int[] shared = Enumerable.Range(0, Scene.Length).Where(i => !Scene[i][0].Contains('/') || Scene.First(o => o[0] == Scene[i][0].Split('/')[0]).Length == 1).ToArray();
             System.Collections.Generic.HashSet<Component> set = new System.Collections.Generic.HashSet<Component>();
             Component[] unset;
             while ((unset = GameObject.FindObjectsOfType<Component>().Where(c => c.GetType().Assembly == game && set.Add(c)).ToArray()).Length > 0)
@@ -725,18 +734,23 @@ public static class Program
                 {
                     SetValueFields(script, script);
                     // a component on the script's own object is that one (a transform a script names is another
-                    // object's, as EffectManager's OverlayParent, the effects' UI parent), a script the scene lists is the
-                    // scene's (its object named after the field if the scene has one: a feeding widget's buckets);
-                    // a prefab named after the field is that prefab
+                    // object's, as EffectManager's OverlayParent, the effects' UI parent), a part of the script's object
+                    // named after the field is that part, no other script's (a feeding widget's buckets, the sound's
+                    // sources, the placement bar's price display), a script the scene lists is the scene's; a prefab
+                    // named after the field is that prefab
                     SetObjectFields(script, field =>
                     {
                         if (field.FieldType != typeof(GameObject) && field.FieldType != typeof(Transform) && script.GetComponent(field.FieldType) != null)
                         {
                             return script.gameObject;
                         }
-                        bool ownObject = Enumerable.Range(0, Scene.Length)
-                            .Any(i => Scene[i][0].Split('/').Last() == field.Name && scripts[i].Contains(field.FieldType));
-                        if (field.FieldType.Assembly == game && scripts.Any(o => o.Contains(field.FieldType)) && !ownObject)
+                        Transform part = script.transform.Find(field.Name);
+                        if (part != null)
+                        {
+                            return part.gameObject;
+                        }
+                        bool ownObject = shared.Any(i => Scene[i][0].Split('/').Last() == field.Name && scripts[i].Contains(field.FieldType));
+                        if (field.FieldType.Assembly == game && shared.Any(i => scripts[i].Contains(field.FieldType)) && !ownObject)
                         {
                             return ((Component)GameObject.FindObjectOfType(field.FieldType)).gameObject;
                         }
@@ -749,7 +763,7 @@ public static class Program
                             return list;
                         }
                         GameObject ui = Resources.Load<GameObject>(script.GetType().Name + "." + field.Name)
-                            ?? (Scene.Any(o => o[0].Split('/').Last() == field.Name) ? GameObject.Find(field.Name) : create(field.Name));
+                            ?? (shared.Any(i => Scene[i][0].Split('/').Last() == field.Name) ? GameObject.Find(field.Name) : create(field.Name));
                         if (field.FieldType == typeof(UnityEngine.UI.Image))
                         {
                             ui.AddComponent<Canvas>();
