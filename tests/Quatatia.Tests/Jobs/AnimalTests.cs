@@ -127,13 +127,14 @@ namespace Quatatia.Tests.Jobs
         }
 
         /// <summary>Drags a product from its view in the shop window onto a cell and taps the placement's confirm
-        /// button (BuildingTests.DragFromShop): placed or not (refused, the player cancels).</summary>
+        /// button (BuildingTests.DragFromShop): placed or not (refused: the button cannot be tapped, the player cancels).</summary>
         private bool Place(string productId, int x, int y)
         {
             Func<int> animals = () => _game.Park.EntityManager.GetEntities().Count(e => e.HasModule<AnimalDataProvider>());
             int before = animals();
-            BuildingTests.DragFromShop(_game, productId, x, y);
-            return animals() > before;
+            bool confirmable = BuildingTests.DragFromShop(_game, productId, x, y);
+            Assert.Equal(confirmable, animals() > before);
+            return confirmable;
         }
 
         [Fact]

@@ -132,11 +132,12 @@ namespace Quatatia.Tests.Jobs
 
         /// <summary>
         /// A shop item dragged from its view in the shop window's list (ShopItem) into the park as DragIntoPark drags
-        /// it (placing goes on beside the one placed: from the warehouse while it holds the product, else bought again).
+        /// it (placing goes on beside the one placed: from the warehouse while it holds the product, else bought again);
+        /// whether its confirm button could be tapped.
         /// </summary>
-        internal static void DragFromShop(GameStart game, string productId, int x, int y, int placed = 1)
+        internal static bool DragFromShop(GameStart game, string productId, int x, int y, int placed = 1)
         {
-            DragIntoPark(game, ShopItem(game, productId).GetComponent<DragObject>(), x, y, placed);
+            return DragIntoPark(game, ShopItem(game, productId).GetComponent<DragObject>(), x, y, placed);
         }
 
         /// <summary>A stored product dragged from its view in the warehouse window's list into the park.</summary>
@@ -147,15 +148,17 @@ namespace Quatatia.Tests.Jobs
             _game.RunUntil(() => navigator.GetComponentInChildren<WarehouseWindow>() != null, 5);
             WarehouseProductViewModel view = navigator.GetComponentInChildren<WarehouseWindow>().ListConfig.GetComponentsInChildren<WarehouseProductViewModel>()
                 .Single(v => v.Data != null && v.Data.ProductId == productId);
-            DragIntoPark(_game, view.GetComponent<DragObject>(), x, y, placed);
+            Assert.True(DragIntoPark(_game, view.GetComponent<DragObject>(), x, y, placed));
         }
 
         /// <summary>
         /// A list item's drag into the park: the finger held on the item's view (its DragObject) and moved over the
         /// park's ground at the cell, then the placement's confirm button as often as given (placing goes on beside
-        /// the one placed while the warehouse holds the product, or it may be bought again: the player stops there).
+        /// the one placed while the warehouse holds the product, or it may be bought again: the player stops there),
+        /// each time it can be tapped (where the object may stand); whether it could be tapped each time (else the
+        /// player cancels).
         /// </summary>
-        private static void DragIntoPark(GameStart game, DragObject drag, int x, int y, int placed)
+        private static bool DragIntoPark(GameStart game, DragObject drag, int x, int y, int placed)
         {
             PointerEventData finger = new PointerEventData(EventSystem.current);
             drag.OnBeginDrag(finger);
@@ -164,16 +167,24 @@ namespace Quatatia.Tests.Jobs
             finger.position = WorldGUIUtils.WorldToScreenPoint(new Vector3(x + 0.5f, 0f, y + 0.5f));
             finger.pointerEnter = UnityEngine.Object.FindObjectOfType<GroundRenderComponent>().gameObject;
             drag.OnDrag(finger);
-            for (int i = 0; i < placed; i++)
+            bool confirmable = true;
+            for (int i = 0; i < placed && confirmable; i++)
             {
                 game.RunFor(0.3);
-                UnityEngine.Object.FindObjectOfType<PlacementButtonProvider>().ConfirmInputMode();
+                // the confirm button's click (ConfirmInputMode, as the placement bar's prefab wires it)
+                PlacementButtonProvider buttons = UnityEngine.Object.FindObjectOfType<PlacementButtonProvider>();
+                confirmable = buttons.ConfirmButton.Button.interactable;
+                if (confirmable)
+                {
+                    buttons.ConfirmInputMode();
+                }
             }
             game.RunFor(0.3);
             if (!game.Service<IInputManager>().IsDefaultInputMode())
             {
                 UnityEngine.Object.FindObjectOfType<PlacementButtonProvider>().CancelInputMode();
             }
+            return confirmable;
         }
 
         /// <summary>A tap on the entity, then on its context menu's button with the icon given.</summary>
@@ -243,18 +254,20 @@ namespace Quatatia.Tests.Jobs
         {
             uint coins = Coins;
             long xp = Xp;
-            DragFromShop(_game, "lantern", 24, 27);
+            Assert.True(DragFromShop(_game, "lantern", 24, 27));
             GameEntity lantern = Decorations("lantern").Single();
             Assert.Equal(coins - 40, Coins);
 
             TapContextMenu(lantern, "icon_drehen_verschieben");
             _game.Service<IInputManager>().GetCurrentInputMode().OnClicked(Cell.GetCell(22, 27));
-            UnityEngine.Object.FindObjectOfType<PlacementButtonProvider>().Rotate();
-            UnityEngine.Object.FindObjectOfType<PlacementButtonProvider>().ConfirmInputMode();
+            PlacementButtonProvider buttons = UnityEngine.Object.FindObjectOfType<PlacementButtonProvider>();
+            buttons.Rotate();
+            Assert.True(buttons.ConfirmButton.Button.interactable);
+            buttons.ConfirmInputMode();
 
             // two path tiles bought and placed one after the other, the first above the path's end (36, 28)
             int paths = Paths().Length;
-            DragFromShop(_game, "path_stone", 36, 32, 2);
+            Assert.True(DragFromShop(_game, "path_stone", 36, 32, 2));
             int[][] placed = Paths().Skip(paths).Select(p => new[] { p.Spatial.Cell.X, p.Spatial.Cell.Y }).ToArray();
             Assert.Equal(2, placed.Length);
             Assert.Equal(new[] { 36, 32 }, placed[0]);
@@ -317,7 +330,7 @@ namespace Quatatia.Tests.Jobs
             IZooLevelManager zooLevel = _game.Service<IZooLevelManager>();
             Assert.Equal(3, level.Level.Level);
             Assert.Equal(1, zooLevel.ZooLevel);
-            DragFromShop(_game, "hedge", 24, 30);
+            Assert.True(DragFromShop(_game, "hedge", 24, 30));
             _game.RunUntil(() => level.Level.Level == 4, 10);
             TapPopup<LevelUpNotification>();
             VOFriendGiftSelection gifts = _game.Service<IFriendsManager>().FriendsInfo.PendingFriendGifts.Last();
@@ -348,9 +361,9 @@ namespace Quatatia.Tests.Jobs
             int trees = Decorations("tree_oak").Length;
             int inWarehouse = _game.Service<IProductManager>().GetWarehouse().GetProductCount("tree_oak");
 
-            // the path's middle tile lies on (36, 24), the bench on (35, 25)
-            DragFromShop(_game, "path_stone", 36, 24);
-            DragFromShop(_game, "tree_oak", 35, 25);
+            // the path's middle tile lies on (36, 24), the bench on (35, 25): the confirm button cannot be tapped there
+            Assert.False(DragFromShop(_game, "path_stone", 36, 24));
+            Assert.False(DragFromShop(_game, "tree_oak", 35, 25));
 
             Assert.Equal(paths, Paths().Length);
             Assert.Equal(trees, Decorations("tree_oak").Length);
