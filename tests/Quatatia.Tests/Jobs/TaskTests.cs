@@ -120,16 +120,11 @@ namespace Quatatia.Tests.Jobs
             return Popup<AcceptTaskNotification>(p => ((AcceptTaskNotificationData)((INotification)p).GetData()).Task == task);
         }
 
-        /// <summary>A product of the warehouse dragged into the park onto the cell (what DragProductInputMode.OnDrag
-        /// starts), then the placement's confirm button.</summary>
+        /// <summary>A product dragged from its view in the shop's list into the park onto the cell, then the
+        /// placement's confirm button (BuildingTests.DragFromShop).</summary>
         private void Place(string productId, int x, int y)
         {
-            IShopManager shop = _game.Service<IShopManager>();
-            var control = shop.GetConstructionControle(shop.GetItem(productId), null, false);
-            _game.Service<IInputManager>().StartInputMode(control.CreateConstructionInputMode(_game.Service<IMessageBus>(), Cell.GetCell(x, y), false, true));
-            _game.RunFor(0.3);
-            UnityEngine.Object.FindObjectOfType<PlacementButtonProvider>().ConfirmInputMode();
-            _game.RunFor(0.3);
+            Assert.True(BuildingTests.DragFromShop(_game, productId, x, y));
         }
 
         [Fact]
