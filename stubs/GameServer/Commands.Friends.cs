@@ -92,14 +92,7 @@ namespace GameServer
         /// </summary>
         private JObject FetchCollectedPoints(JObject data)
         {
-            var relation = FriendRelations().FirstOrDefault(r => (string)r["_id"] == (string)data["invite_id"]);
-            int collected = relation == null ? 0 : (int?)MyEntry(relation)["collected_points"] ?? 0;
-            if (collected < (int)data["amount"])
-            {
-                return Failed("no points collected with " + data["invite_id"]);
-            }
-            MyEntry(relation)["collected_points"] = collected - (int)data["amount"];
-            return Done();
+            return TakePoints(data, "collected_points") ? Done() : Failed("no points collected with " + data["invite_id"]);
         }
 
         /// <summary>
@@ -107,15 +100,27 @@ namespace GameServer
         /// </summary>
         private JObject FetchReceivedPoints(JObject data)
         {
-            var relation = FriendRelations().FirstOrDefault(r => (string)r["_id"] == (string)data["invite_id"]);
-            int received = relation == null ? 0 : (int?)MyEntry(relation)["received_points"] ?? 0;
-            if (received < (int)data["amount"])
+            if (!TakePoints(data, "received_points"))
             {
                 return Failed("no points received from " + data["invite_id"]);
             }
-            MyEntry(relation)["received_points"] = received - (int)data["amount"];
             _state.ChangeBalance("friend_point", (int)data["amount"]);
             return Done();
+        }
+
+        /// <summary>
+        /// Takes the amount from the player's count of the points given (field) in the relation, if it holds them.
+        /// </summary>
+        private bool TakePoints(JObject data, string field)
+        {
+            var relation = FriendRelations().FirstOrDefault(r => (string)r["_id"] == (string)data["invite_id"]);
+            int held = relation == null ? 0 : (int?)MyEntry(relation)[field] ?? 0;
+            if (held < (int)data["amount"])
+            {
+                return false;
+            }
+            MyEntry(relation)[field] = held - (int)data["amount"];
+            return true;
         }
 
         /// <summary>

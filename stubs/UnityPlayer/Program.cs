@@ -397,7 +397,7 @@ public static class Program
     }
 
     /// <summary>Wires the script's pagers the Pagers table names: the pager's label is the script's text field (in
-    /// place of the blank one), and a PagerCall on the pager calls the script's method when its value changes.</summary>
+    /// place of the blank one), and a ControlCall on the pager calls the script's method when its value changes.</summary>
     private static void WirePagers(Component script)
     {
         foreach (string[] entry in Pagers.Where(p => p[0].StartsWith(script.GetType().Name + ".", StringComparison.Ordinal)))
@@ -406,7 +406,7 @@ public static class Program
             FieldInfo label = script.GetType().GetField(entry[1]);
             UnityEngine.Object.DestroyImmediate(((Component)label.GetValue(script)).gameObject);
             label.SetValue(script, pager.AmountLabel);
-            PagerCall call = pager.gameObject.AddComponent<PagerCall>();
+            ControlCall call = pager.gameObject.AddComponent<ControlCall>();
             call.Target = script;
             call.Method = entry[2];
         }
@@ -777,22 +777,9 @@ public static class Program
     }
 }
 
-/// <summary>Part of the host's prefabs: the call a pager's OnValueChanged makes to its script, which the prefab holds
-/// as a persistent call of the event (Instantiate copies it with the prefab, pointed at the clones).</summary>
-public class PagerCall : MonoBehaviour
-{
-    public Component Target;
-    public string Method;
-
-    private void Awake()
-    {
-        GetComponent<GalsaNia.Scripts.Components.AmountPager>().OnValueChanged.AddListener(() => Target.SendMessage(Method));
-    }
-}
-
-/// <summary>Part of the host's prefabs: the call a list item's button (its click) or toggle (its change) makes to the
-/// item's view, which the prefab holds as a persistent call of the control's event (Instantiate copies it with the
-/// prefab, pointed at the clone).</summary>
+/// <summary>Part of the host's prefabs: the call a list item's button (its click) or toggle (its change), or a
+/// pager (its OnValueChanged), makes to its script, which the prefab holds as a persistent call of the control's
+/// event (Instantiate copies it with the prefab, pointed at the clone).</summary>
 public class ControlCall : MonoBehaviour
 {
     public Component Target;
@@ -801,13 +788,18 @@ public class ControlCall : MonoBehaviour
     private void Awake()
     {
         UnityEngine.UI.Button button = GetComponent<UnityEngine.UI.Button>();
+        UnityEngine.UI.Toggle toggle = GetComponent<UnityEngine.UI.Toggle>();
         if (button != null)
         {
             button.onClick.AddListener(() => Target.SendMessage(Method));
         }
+        else if (toggle != null)
+        {
+            toggle.onValueChanged.AddListener(on => Target.SendMessage(Method));
+        }
         else
         {
-            GetComponent<UnityEngine.UI.Toggle>().onValueChanged.AddListener(on => Target.SendMessage(Method));
+            GetComponent<GalsaNia.Scripts.Components.AmountPager>().OnValueChanged.AddListener(() => Target.SendMessage(Method));
         }
     }
 }

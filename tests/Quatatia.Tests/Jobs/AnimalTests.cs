@@ -112,15 +112,6 @@ namespace Quatatia.Tests.Jobs
             return (T)shown;
         }
 
-        /// <summary>The window the tap opens, once it shows.</summary>
-        private T Window<T>(Action open) where T : Component
-        {
-            Navigator navigator = UnityEngine.Object.FindObjectOfType<Navigator>();
-            open();
-            _game.RunUntil(() => navigator.GetComponentInChildren<T>() != null && navigator.GetComponentInChildren<T>().gameObject.activeInHierarchy, 5);
-            return navigator.GetComponentInChildren<T>();
-        }
-
         /// <summary>Where a stream of the player's random numbers stands: the client's (UpRand) or the stand-in's.</summary>
         private static long Stream(Type type, object owner)
         {
@@ -248,7 +239,7 @@ namespace Quatatia.Tests.Jobs
             var building = _game.Park.EntityManager.GetEntities().Single(e => e.HasModule<BreedingBuildingModule>()).GetModule<PinModule>();
             Func<Pin> free = () => UnityEngine.Object.FindObjectsOfType<Pin>().FirstOrDefault(p => p.Config != null && p.Config.PinProvider == building && p.Config.PinType == "breeding_pin");
             _game.RunUntil(() => free() != null, 5);
-            var slots = Window<BreedingSlotsWindow>(() => free().OnPointerClick(Pointer()));
+            var slots = _game.Window<BreedingSlotsWindow>(() => free().OnPointerClick(Pointer()));
             var locked = breeding.BreedingSlots.Single(s => s.Locked);
             slots.SlotListConfig.GetComponentsInChildren<BreedingSlotViewModel>().Single(v => v.Slot == locked).OnClick();
             Confirm();
@@ -257,7 +248,7 @@ namespace Quatatia.Tests.Jobs
 
             // the lair's breeding button opens the breeding window of the enclosure; a male and a female tapped in
             // its lists, the breeding started
-            var window = Window<BreedingWindow>(() => Tap(lair, icon => icon == "icon_breeding_orange"));
+            var window = _game.Window<BreedingWindow>(() => Tap(lair, icon => icon == "icon_breeding_orange"));
             window.MaleListConfig.GetComponentsInChildren<AnimalBreedingSelectionViewModel>().Single(v => v.Animal.Id == "5f1a00000000000000000504").OnClick();
             window.FemaleListConfig.GetComponentsInChildren<AnimalBreedingSelectionViewModel>().Single(v => v.Animal.Id == "5f1a00000000000000000503").OnClick();
             window.StartBreeding();
@@ -284,7 +275,7 @@ namespace Quatatia.Tests.Jobs
 
             // fodder given (the slots window, from the building's pin as the second slot is free, shows the running
             // breeding: its fodder button, the popup's "yes"), then accelerated from the lair's pin
-            slots = Window<BreedingSlotsWindow>(() => free().OnPointerClick(Pointer()));
+            slots = _game.Window<BreedingSlotsWindow>(() => free().OnPointerClick(Pointer()));
             Assert.Same(slot, slots.BreedingInfo.Slot);
             slots.BreedingInfo.UseDefaultFodder();
             Confirm();

@@ -94,36 +94,12 @@ namespace Quatatia.Tests.Jobs
             }, 15);
         }
 
-        /// <summary>Runs until a popup of the type is shown, the player tapping away the others before it (a task
-        /// failed meanwhile and the like).</summary>
-        private T Popup<T>() where T : Component
-        {
-            _game.RunUntil(() =>
-            {
-                INotification active = _popups.GetActiveNotification();
-                if (active != null && !(active is T))
-                {
-                    active.Close();
-                }
-                return active is T;
-            }, 5);
-            return (T)_popups.GetActiveNotification();
-        }
-
         /// <summary>Taps the first button of the popup shown (a confirmation's "Yes").</summary>
         private void TapPopupButton()
         {
-            StandardNotification popup = Popup<StandardNotification>();
+            StandardNotification popup = _game.PopupShown<StandardNotification>(5);
             popup.ButtonGroup.GetComponentInChildren<Button>().OnPointerClick(new PointerEventData(EventSystem.current));
             _game.RunUntil(() => _popups.GetActiveNotification() != (INotification)popup, 5);
-        }
-
-        private T Window<T>(Action open) where T : Component
-        {
-            Navigator navigator = UnityEngine.Object.FindObjectOfType<Navigator>();
-            open();
-            _game.RunUntil(() => navigator.GetComponentInChildren<T>() != null && navigator.GetComponentInChildren<T>().gameObject.activeInHierarchy, 5);
-            return navigator.GetComponentInChildren<T>();
         }
 
         /// <summary>The item's view in the shop (BuildingTests.ShopItem: its category, then its sub-category tapped),
@@ -133,7 +109,7 @@ namespace Quatatia.Tests.Jobs
             ShopItemViewModel view = BuildingTests.ShopItem(_game, productId);
             ShopWindow shop = view.GetComponentInParent<ShopWindow>();
             view.ItemSelected();
-            BuyItemNotification popup = Popup<BuyItemNotification>();
+            BuyItemNotification popup = _game.PopupShown<BuyItemNotification>(5);
             popup.Buy();
             _game.RunUntil(() => _popups.GetActiveNotification() != (INotification)popup, 5);
             if (shop.gameObject.activeInHierarchy)
@@ -175,7 +151,7 @@ namespace Quatatia.Tests.Jobs
             Assert.True(coins < 9000);
 
             BuyFromShop("statue_gold");
-            StandardNotification alert = Popup<StandardNotification>();
+            StandardNotification alert = _game.PopupShown<StandardNotification>(5);
             Send(() => true);
 
             Assert.Equal(Loca.Get("purchase_error_balance_default_title"), ((StandardNotificationData)alert.GetData()).Title);
@@ -192,9 +168,9 @@ namespace Quatatia.Tests.Jobs
             int oaks = Warehouse.Client("tree_oak");
 
             // the oak's view in the warehouse's list, its sell popup (one oak), the confirmation's "Yes"
-            WarehouseWindow window = Window<WarehouseWindow>(() => UnityEngine.Object.FindObjectOfType<MenuButtons>().ShowWarehouse());
+            WarehouseWindow window = _game.Window<WarehouseWindow>(() => UnityEngine.Object.FindObjectOfType<MenuButtons>().ShowWarehouse());
             window.ListConfig.GetComponentsInChildren<WarehouseProductViewModel>().Single(v => v.Data != null && v.Data.ProductId == "tree_oak").OnClick();
-            Popup<SellProductNotification>().Sell();
+            _game.PopupShown<SellProductNotification>(5).Sell();
             TapPopupButton();
             Assert.Equal(coins, Balance.GetBalance(Currency.Default));
             // the coins are credited when their effect has flown to the balance
@@ -229,19 +205,19 @@ namespace Quatatia.Tests.Jobs
         [Fact]
         public void PartsAreConvertedMilledAndCompleted()
         {
-            ProductPartsWindow window = Window<ProductPartsWindow>(() => UnityEngine.Object.FindObjectOfType<MenuButtons>().ShowTradeWindow());
+            ProductPartsWindow window = _game.Window<ProductPartsWindow>(() => UnityEngine.Object.FindObjectOfType<MenuButtons>().ShowTradeWindow());
             IWarehouseManager products = _game.Service<IProductManager>().GetWarehouse();
             int fountains = Warehouse.Client("fountain");
 
             // four of the five fountain parts make a fountain
             window.PartSelected(products.GetProduct("fountain_part"));
-            Popup<ConvertibleDetailNotification>().Redeem();
+            _game.PopupShown<ConvertibleDetailNotification>(5).Redeem();
             TapPopupButton();
             Assert.Equal(1, Warehouse.Client("fountain_part"));
             // the three parts missing need more dust (and premium) than the player has: the alert, nothing sent
             window.PartSelected(products.GetProduct("fountain_part"));
-            Popup<ConvertibleDetailNotification>().Redeem();
-            Assert.Equal(Loca.Get("purchase_error_balance_dust_title"), ((StandardNotificationData)Popup<StandardNotification>().GetData()).Title);
+            _game.PopupShown<ConvertibleDetailNotification>(5).Redeem();
+            Assert.Equal(Loca.Get("purchase_error_balance_dust_title"), ((StandardNotificationData)_game.PopupShown<StandardNotification>(5).GetData()).Title);
             TapPopupButton();
             Send(() => true);
             Assert.Equal(1, Warehouse.Server("fountain_part"));
@@ -249,12 +225,12 @@ namespace Quatatia.Tests.Jobs
             AssertBalancesEqual();
             // the palm seed milled into dust
             window.PartSelected(products.GetProduct("palm_seed"));
-            Popup<ConvertibleDetailNotification>().Mill();
+            _game.PopupShown<ConvertibleDetailNotification>(5).Mill();
             TapPopupButton();
             Assert.Equal(40u, Balance.GetBalance(Currency.Dust));
             // the missing three fountain parts completed with dust
             window.PartSelected(products.GetProduct("fountain_part"));
-            Popup<ConvertibleDetailNotification>().Redeem();
+            _game.PopupShown<ConvertibleDetailNotification>(5).Redeem();
             TapPopupButton();
             Send(() => Warehouse.Server("fountain") == fountains + 2);
 
@@ -272,7 +248,7 @@ namespace Quatatia.Tests.Jobs
             uint coins = Balance.GetBalance(Currency.Default);
             uint premium = Balance.GetBalance(Currency.Premium);
 
-            BankWindow bank = Window<BankWindow>(() => UnityEngine.Object.FindObjectOfType<BalanceWidget>().ShowBankWindow());
+            BankWindow bank = _game.Window<BankWindow>(() => UnityEngine.Object.FindObjectOfType<BalanceWidget>().ShowBankWindow());
             // no diamonds chosen: the exchange asks nothing and sends nothing
             var asked = new List<ShowPopupMessage>();
             MessageSubscriptionToken token = _game.Service<IMessageBus>().Subscribe<ShowPopupMessage>(asked.Add);
@@ -304,7 +280,7 @@ namespace Quatatia.Tests.Jobs
             VOSpecialOffer offer = offers.GetActiveSpecialOffers().Single();
 
             UnityEngine.Object.FindObjectOfType<SpecialOffersButton>().ShowSpecialOffers();
-            Popup<SpecialOffersNotification>().BuySpecialOffer(offer);
+            _game.PopupShown<SpecialOffersNotification>(5).BuySpecialOffer(offer);
             TapPopupButton();
             Send(() => ((JArray)_game.Server.State.User["special_offers"]).Count == 0);
             // a later call is sent and answered
@@ -322,8 +298,8 @@ namespace Quatatia.Tests.Jobs
         public void ABankPackageBoughtThroughTheBillingStandInFailsAndGrantsNothing()
         {
             uint premium = Balance.GetBalance(Currency.Premium);
-            BankWindow bank = Window<BankWindow>(() => UnityEngine.Object.FindObjectOfType<BalanceWidget>().ShowBankWindow());
-            Window<PremiumShopWindow>(bank.OnDiamondShopButtonClicked);
+            BankWindow bank = _game.Window<BankWindow>(() => UnityEngine.Object.FindObjectOfType<BalanceWidget>().ShowBankWindow());
+            _game.Window<PremiumShopWindow>(bank.OnDiamondShopButtonClicked);
             PaymentModule payment = ModuleManager.GetModule<PaymentModule>();
             Assert.Equal(new[] { "premium_small", "premium_large" }, payment.GetPaymentItems(PaymentItemCategory.common).Select(c => c.PackageId));
 
@@ -346,7 +322,7 @@ namespace Quatatia.Tests.Jobs
             // the video pin opens the ads window
             Pin pin = null;
             _game.RunUntil(() => (pin = UnityEngine.Object.FindObjectsOfType<Pin>().FirstOrDefault(p => p.Config != null && p.PinType == "show_ad_pin")) != null, 10);
-            AdsOverviewWindow window = Window<AdsOverviewWindow>(() => pin.OnPointerClick(null));
+            AdsOverviewWindow window = _game.Window<AdsOverviewWindow>(() => pin.OnPointerClick(null));
             window.WatchVideo();
             window.WatchVideo();
             Send(() => (int)_game.Server.State.User["video_ad_points"] == 9);

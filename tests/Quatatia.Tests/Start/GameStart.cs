@@ -93,7 +93,7 @@ namespace Quatatia.Tests.Start
 
         /// <summary>Runs until a popup of type T shows, the player tapping away the others before it (the start's
         /// rewards and the like).</summary>
-        public T PopupShown<T>() where T : class, INotification
+        public T PopupShown<T>(double seconds = 30) where T : class, INotification
         {
             PopupManager popups = UnityEngine.Object.FindObjectOfType<PopupManager>();
             RunUntil(() =>
@@ -104,8 +104,17 @@ namespace Quatatia.Tests.Start
                     active.Close();
                 }
                 return active is T;
-            });
+            }, seconds);
             return (T)popups.GetActiveNotification();
+        }
+
+        /// <summary>The window the tap (open) opens, once it shows.</summary>
+        public T Window<T>(Action open) where T : Component
+        {
+            Navigator navigator = UnityEngine.Object.FindObjectOfType<Navigator>();
+            open();
+            RunUntil(() => navigator.GetComponentInChildren<T>() != null && navigator.GetComponentInChildren<T>().gameObject.activeInHierarchy, 5);
+            return navigator.GetComponentInChildren<T>();
         }
 
         /// <summary>Runs frames in real time for the seconds given.</summary>
