@@ -253,10 +253,27 @@ public static class Program
         new[] { "BreedingSlotsWindow.SlotListConfig", "BreedingSlotViewModel", "4" },
         new[] { "BreedingWindow.MaleListConfig", "AnimalBreedingSelectionViewModel", "4" },
         new[] { "BreedingWindow.FemaleListConfig", "AnimalBreedingSelectionViewModel", "4" },
+        // the parts window's parts (its rarity filters are its prefab's data), the bank's packages and the premium
+        // packages with their rewards, the event shop's items with theirs, the shop's boosters, the rewards of the
+        // login reward and the reward calendar's days, a booster's boosted items
+        new[] { "ProductPartsWindow.PartsList", "UserPartViewModel", "8" },
+        new[] { "PremiumShopWindow.PaymentItemSwipeList", "PaymentItemViewModel", "3" },
+        new[] { "PaymentItemViewModel.ActionListConfig", "ActionViewModel" },
+        new[] { "PaymentPackageViewModel.RewardsList", "ActionViewModel", "3" },
+        new[] { "PaymentPackagePreviewWidget.PackageList", "PaymentPackageViewModel" },
+        new[] { "EventShopWindow.EventShopItemSwipeList", "EventShopItemViewModel", "3" },
+        new[] { "EventShopItemViewModel.ActionListConfig", "ActionViewModel" },
+        new[] { "BoosterWindow.BoosterList", "BoosterViewModel" },
+        new[] { "LoginRewardNotification.ActionSwipeConfig", "ActionViewModel", "4" },
+        new[] { "LoginRewardNotification.ActionListConfig", "ActionViewModel" },
+        new[] { "RewardCalendarNotification.RewardList", "RewardCalendarActionViewModel" },
+        new[] { "BoostedItemsNotification.SwipeConfig", "ProductViewModel", "4" },
+        new[] { "BoostedItemsNotification.ListConfig", "ProductViewModel" },
     };
 
     // Data of the placeholders' prefabs, elements of a list field ("Script.Field") of a serializable class: its enum
-    // field's value, then its enum array's. ShopWindow.MainCategories, the shop window prefab's main categories (its
+    // field's value, then its enum array's; of an array of a script: a child named after its enum field's value, with
+    // the script (and its toggle, on). ShopWindow.MainCategories, the shop window prefab's main categories (its
     // four buttons) in ShopCategory's order, each with the sub-categories its items are found under (the window shows an
     // item under a sub-category if the item has both): an enclosure type's category (ShopCategoryUtil) an animal's and an
     // enclosure's, a building type's and the paths' (after Shop and Feature in ShopCategory) a building's, a decoration
@@ -267,6 +284,11 @@ public static class Program
         new[] { "ShopWindow.MainCategories", "Enclosure", "Grass", "Steppe", "Forest", "Mountain", "Savanna", "Jungle" },
         new[] { "ShopWindow.MainCategories", "Building", "Shop", "Feature", "Path", "Wastebin" },
         new[] { "ShopWindow.MainCategories", "Decoration", "Flower", "Bush", "Tree", "Border", "Special", "Toilet" },
+        // the parts window's rarity filters, each a toggle of its own (on: the window opens showing every rarity)
+        new[] { "ProductPartsWindow.RarityFilters", "common" },
+        new[] { "ProductPartsWindow.RarityFilters", "rare" },
+        new[] { "ProductPartsWindow.RarityFilters", "epic" },
+        new[] { "ProductPartsWindow.RarityFilters", "legendary" },
     };
 
     // The pagers (AmountPager) of the placeholders, wired as their prefabs are: the pager's field ("Script.Field"),
@@ -465,7 +487,7 @@ public static class Program
 
     /// <summary>The list of a field the Lists table names, on the holder, or null: its item prefab (Prefab) is an
     /// asset carrying the item's script, filled as a placeholder's (and a DragObject if the script is a drag's data
-    /// provider); a swipe list scrolls its own object
+    /// provider); a list's items sit in its object's layout group (its LayoutGroup); a swipe list scrolls its own object
     /// (ContentWrapper), whose children (made by make) are its pages, three grids of ItemsPerPage items, as
     /// UpdatableWrapContent shows them (the middle one the page selected).</summary>
     private static Component MakeList(FieldInfo field, GameObject holder, Func<string, GameObject> make)
@@ -502,7 +524,9 @@ public static class Program
         GalsaNia.Quatatia.Helper.SwipeListConfig swipe = list as GalsaNia.Quatatia.Helper.SwipeListConfig;
         if (swipe == null)
         {
+            // its items sit in the layout group on its object (a grid)
             ((GalsaNia.Quatatia.Helper.ListConfig)list).Prefab = item;
+            ((GalsaNia.Quatatia.Helper.ListConfig)list).LayoutGroup = (UnityEngine.UI.LayoutGroup)holder.AddComponent(Concrete(typeof(UnityEngine.UI.LayoutGroup)));
             return list;
         }
         swipe.Prefab = item;
@@ -563,6 +587,21 @@ public static class Program
             else if (type.IsArray || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>))
             {
                 Type element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+                string[][] data = PrefabData.Where(d => d[0] == Key(owner.GetType()) + "." + field.Name).ToArray();
+                foreach (string[] part in data.Where(d => typeof(Component).IsAssignableFrom(element)))
+                {
+                    GameObject child = SceneLoading.CreatePrefab(part[1]);
+                    child.AddComponent<RectTransform>();
+                    child.transform.SetParent(script.transform, false);
+                    Component value = child.AddComponent(element);
+                    FieldInfo kind = element.GetFields().First(f => f.FieldType.IsEnum);
+                    kind.SetValue(value, Enum.Parse(kind.FieldType, part[1]));
+                    UnityEngine.UI.Toggle toggle = child.GetComponent<UnityEngine.UI.Toggle>();
+                    if (toggle != null)
+                    {
+                        toggle.isOn = true;
+                    }
+                }
                 Component[] children = typeof(Component).IsAssignableFrom(element)
                     ? script.transform.Cast<Transform>().Select(c => c.GetComponent(element)).Where(c => c != null).ToArray() : new Component[0];
                 System.Collections.IList list = type.IsArray ? Array.CreateInstance(element, children.Length) : (System.Collections.IList)Activator.CreateInstance(type);
@@ -586,13 +625,13 @@ public static class Program
                     kind.SetValue(pair, Enum.Parse(kind.FieldType, prefab.name));
                     list.Add(pair);
                 }
-                foreach (string[] data in PrefabData.Where(d => d[0] == Key(owner.GetType()) + "." + field.Name))
+                foreach (string[] part in data.Where(d => !typeof(Component).IsAssignableFrom(element)))
                 {
                     object value = Activator.CreateInstance(element);
                     FieldInfo kind = element.GetFields().First(f => f.FieldType.IsEnum);
                     FieldInfo kinds = element.GetFields().First(f => f.FieldType.IsArray && f.FieldType.GetElementType().IsEnum);
-                    kind.SetValue(value, Enum.Parse(kind.FieldType, data[1]));
-                    object[] values = data.Skip(2).Select(n => Enum.Parse(kinds.FieldType.GetElementType(), n)).ToArray();
+                    kind.SetValue(value, Enum.Parse(kind.FieldType, part[1]));
+                    object[] values = part.Skip(2).Select(n => Enum.Parse(kinds.FieldType.GetElementType(), n)).ToArray();
                     Array array = Array.CreateInstance(kinds.FieldType.GetElementType(), values.Length);
                     Array.Copy(values, array, values.Length);
                     kinds.SetValue(value, array);
