@@ -17,6 +17,7 @@ using GalsaNia.Quatatia.Modules.LoginReward;
 using GalsaNia.Quatatia.Modules.Minigames;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.RewardCalendar;
+using GalsaNia.Quatatia.Modules.Triggers.Actions;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Payment.SpecialOffers;
@@ -60,7 +61,11 @@ namespace Quatatia.Tests.Jobs
             // the event button opens the event's window, from there its shop: shells for premium
             EventButton.Instance.ShowEventInfo();
             Open<DecoEventWindow>(_game, navigator).ShowCurrencyShop();
-            Open<EventShopWindow>(_game, navigator).BuyEventShopItem(summer.EventShopItems[0]);
+            var shells = Open<EventShopWindow>(_game, navigator).EventShopItemSwipeList.GetComponentsInChildren<EventShopItemViewModel>().Single(v => v.EventShopItem != null);
+            Assert.Equal(summer.EventShopItems[0], shells.EventShopItem);
+            // its view shows the shells it gives
+            Assert.Equal("10", shells.ActionListConfig.GetComponentInChildren<ActionViewModel>().Amount.text);
+            shells.Buy();
             TapPopup(_game);
             Assert.Equal(10u, balance.GetBalance(Currency.Event));
             Assert.Equal(premium - 2, (int)balance.GetBalance(Currency.Premium));
@@ -196,8 +201,9 @@ namespace Quatatia.Tests.Jobs
 {
     /// <summary>
     /// Job 14, rewards, from the start: once the loading screen is gone the login reward and the reward calendar's
-    /// day (the first simulation advances it) show, each collected once; a booster bought in the booster window,
-    /// opened, two of its cards revealed (the second with a key) and redeemed into the warehouse; a friend's park
+    /// day (the first simulation advances it) show their rewards, each collected once; a booster bought from its view
+    /// in the booster window (the boosted items of another shown), opened, two of its cards revealed (the second with
+    /// a key) and redeemed into the warehouse; a friend's park
     /// visited from the friends window and its minigame played, which fills the star popup's friends-helped bar: the
     /// friend booster claimed, opened, redeemed.
     /// </summary>
@@ -219,8 +225,10 @@ namespace Quatatia.Tests.Jobs
             var warehouse = _game.Service<IProductManager>().GetWarehouse();
             var navigator = UnityEngine.Object.FindObjectOfType<Navigator>();
 
-            // the login reward: 100 coins
+            // the login reward: 100 coins, which its list shows
             var loginReward = EventTests.WaitForPopup<LoginRewardNotification>(_game);
+            Assert.Equal(((LoginRewardNotificationData)loginReward.GetData()).Rewards, Rewards(loginReward.ActionListConfig).Select(v => (IAction)v.Action));
+            Assert.Equal(new[] { "100" }, Rewards(loginReward.ActionListConfig).Select(v => v.Amount.text));
             uint coins = balance.GetBalance(Currency.Default);
             loginReward.Close();
             Assert.Equal(coins + 100, balance.GetBalance(Currency.Default));
@@ -232,16 +240,35 @@ namespace Quatatia.Tests.Jobs
             var calendar = EventTests.WaitForPopup<RewardCalendarNotification>(_game);
             int flowerBeds = warehouse.GetProductCount("flower_bed");
             Assert.Equal(3, _game.Service<IRewardCalendarManager>().CalendarData.LoginDays);
+            // its list shows the month's rewards, the last day first, the third day's the one to collect
+            var month = _game.Service<IRewardCalendarManager>().GetCurrentMonth().Rewards;
+            var days = calendar.RewardList.GetComponentsInChildren<RewardCalendarActionViewModel>();
+            Assert.Equal(month.Reverse(), days.Select(v => v.Reward.Action));
+            Assert.Equal(month.ElementAt(2), days.Single(v => v.IsActiveDay).Reward.Action);
             calendar.CollectReward();
             calendar.CollectReward();
             Assert.Equal(flowerBeds + 1, warehouse.GetProductCount("flower_bed"));
             Assert.False(_game.Service<IRewardCalendarManager>().CalendarData.RewardCollectible);
 
-            // a booster from the booster window: bought, opened, a free card and a card for a key revealed, redeemed
+            // the booster window lists the boosters for sale; the premium one's boosted items (its view's info) show
+            // in their popup
             MenuButtons.Instance.ShowBooster();
-            EventTests.Open<BoosterWindow>(_game, navigator).OnBuyBooster(_game.Service<IBoosterManager>().GetTemplate("booster_deco"));
+            var boosters = EventTests.Open<BoosterWindow>(_game, navigator).BoosterList.GetComponentsInChildren<BoosterViewModel>();
+            Assert.Equal(new[] { "booster_deco", "booster_premium" }, boosters.Select(b => (string)b.Booster.Id));
+            var premium = boosters.Single(b => (string)b.Booster.Id == "booster_premium");
+            Assert.True(premium.BoostedInfo.activeSelf);
+            premium.OnOpenBoostedItems();
+            var boosted = _game.PopupShown<BoostedItemsNotification>(5);
+            Assert.Equal(new[] { "statue_lion" }, boosted.ListConfig.GetComponentsInChildren<ProductViewModel>().Select(v => (string)v.Template.Id));
+            boosted.ButtonGroup.GetComponentInChildren<Button>().OnPointerClick(new PointerEventData(EventSystem.current));
+            _game.RunUntil(() => popups.GetActiveNotification() != (INotification)boosted, 5);
+            // the deco booster bought from its view (its buy button), opened, a free card and a card for a key
+            // revealed, redeemed
+            var deco = boosters.Single(b => (string)b.Booster.Id == "booster_deco");
+            Assert.True(deco.ButtonBuy.gameObject.activeSelf && deco.ButtonBuy.interactable);
+            deco.OnBuyClicked();
             EventTests.TapPopup(_game);
-            var deco = PlayBooster(navigator, 2, out int[] decoCounts);
+            var decoBooster = PlayBooster(navigator, 2, out int[] decoCounts);
             Assert.Equal(1, warehouse.GetProductCount("product_booster_key"));
 
             // Ada's park visited from her star in the friends window's list (the new player's name typed first), its
@@ -271,7 +298,7 @@ namespace Quatatia.Tests.Jobs
                 && state.User["login_reward"]["ids"].Type == JTokenType.Null && state.Balance("friend_point") == 0);
             Assert.Equal(3, (int)state.User["calendar"]["login_days"]);
             Assert.Equal(flowerBeds + 1, ServerCount("flower_bed"));
-            foreach (var item in deco.Items.Concat(friend.Items).Select(i => i.ProductId.Value).Append("flower_bed").Distinct())
+            foreach (var item in decoBooster.Items.Concat(friend.Items).Select(i => i.ProductId.Value).Append("flower_bed").Distinct())
             {
                 Assert.Equal(warehouse.GetProductCount(item), ServerCount(item));
                 // each counts towards its placement XP, once placed, on both sides (WarehouseManager.AddProduct)
@@ -311,6 +338,12 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal(revealed.Select(i => i.ProductId.Value), booster.Items.Where(i => i.Opened).Select(i => i.ProductId.Value));
             Assert.Equal(counts.Select(c => c + 1), revealed.Select(i => warehouse.GetProductCount(i.ProductId)));
             return booster;
+        }
+
+        /// <summary>The reward views a list shows.</summary>
+        private static ActionViewModel[] Rewards(ListConfig list)
+        {
+            return list.GetComponentsInChildren<ActionViewModel>().Where(v => v.Action != null).ToArray();
         }
 
         private int ServerCount(string productId)

@@ -17,6 +17,7 @@ using GalsaNia.Quatatia.Modules.Pins;
 using GalsaNia.Quatatia.Modules.Shop;
 using GalsaNia.Quatatia.Modules.Shop.Notifications;
 using GalsaNia.Quatatia.Modules.Shop.Scripts;
+using GalsaNia.Quatatia.Modules.Triggers.Actions;
 using GalsaNia.Quatatia.Modules.Windows;
 using GalsaNia.Quatatia.Modules.Windows.Scripts;
 using GalsaNia.Quatatia.Payment;
@@ -206,16 +207,19 @@ namespace Quatatia.Tests.Jobs
         public void PartsAreConvertedMilledAndCompleted()
         {
             ProductPartsWindow window = _game.Window<ProductPartsWindow>(() => UnityEngine.Object.FindObjectOfType<MenuButtons>().ShowTradeWindow());
-            IWarehouseManager products = _game.Service<IProductManager>().GetWarehouse();
             int fountains = Warehouse.Client("fountain");
 
-            // four of the five fountain parts make a fountain
-            window.PartSelected(products.GetProduct("fountain_part"));
+            // the parts' views in the window's list (every rarity filter on); four of the five fountain parts make a
+            // fountain
+            _game.RunUntil(() => Parts(window).Any(), 5);
+            Assert.Equal(new[] { "fountain_part", "palm_seed" }, Parts(window).Select(v => v.Part.ProductId).OrderBy(id => id));
+            Assert.Equal(5, Part(window, "fountain_part").Part.Count);
+            Part(window, "fountain_part").OnClick();
             _game.PopupShown<ConvertibleDetailNotification>(5).Redeem();
             TapPopupButton();
             Assert.Equal(1, Warehouse.Client("fountain_part"));
             // the three parts missing need more dust (and premium) than the player has: the alert, nothing sent
-            window.PartSelected(products.GetProduct("fountain_part"));
+            Part(window, "fountain_part").OnClick();
             _game.PopupShown<ConvertibleDetailNotification>(5).Redeem();
             Assert.Equal(Loca.Get("purchase_error_balance_dust_title"), ((StandardNotificationData)_game.PopupShown<StandardNotification>(5).GetData()).Title);
             TapPopupButton();
@@ -224,22 +228,35 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal(fountains + 1, Warehouse.Server("fountain"));
             AssertBalancesEqual();
             // the palm seed milled into dust
-            window.PartSelected(products.GetProduct("palm_seed"));
+            Part(window, "palm_seed").OnClick();
             _game.PopupShown<ConvertibleDetailNotification>(5).Mill();
             TapPopupButton();
             Assert.Equal(40u, Balance.GetBalance(Currency.Dust));
             // the missing three fountain parts completed with dust
-            window.PartSelected(products.GetProduct("fountain_part"));
+            Part(window, "fountain_part").OnClick();
             _game.PopupShown<ConvertibleDetailNotification>(5).Redeem();
             TapPopupButton();
             Send(() => Warehouse.Server("fountain") == fountains + 2);
 
+            Assert.Empty(Parts(window));
             Assert.Equal(fountains + 2, Warehouse.Client("fountain"));
             Assert.Equal(0, Warehouse.Client("fountain_part"));
             Assert.Equal(0, Warehouse.Server("fountain_part"));
             Assert.Equal(0, Warehouse.Server("palm_seed"));
             Assert.Equal(10u, Balance.GetBalance(Currency.Dust));
             AssertBalancesEqual();
+        }
+
+        /// <summary>The views of the parts the parts window lists.</summary>
+        private static IEnumerable<UserPartViewModel> Parts(ProductPartsWindow window)
+        {
+            return window.PartsList.GetComponentsInChildren<UserPartViewModel>().Where(v => v.Part != null);
+        }
+
+        /// <summary>The view of a part in the parts window's list.</summary>
+        private static UserPartViewModel Part(ProductPartsWindow window, string productId)
+        {
+            return Parts(window).Single(v => v.Part.ProductId == productId);
         }
 
         [Fact]
@@ -299,12 +316,15 @@ namespace Quatatia.Tests.Jobs
         {
             uint premium = Balance.GetBalance(Currency.Premium);
             BankWindow bank = _game.Window<BankWindow>(() => UnityEngine.Object.FindObjectOfType<BalanceWidget>().ShowBankWindow());
-            _game.Window<PremiumShopWindow>(bank.OnDiamondShopButtonClicked);
+            PremiumShopWindow shop = _game.Window<PremiumShopWindow>(bank.OnDiamondShopButtonClicked);
             PaymentModule payment = ModuleManager.GetModule<PaymentModule>();
-            Assert.Equal(new[] { "premium_small", "premium_large" }, payment.GetPaymentItems(PaymentItemCategory.common).Select(c => c.PackageId));
+            PaymentItemViewModel[] packages = shop.PaymentItemSwipeList.GetComponentsInChildren<PaymentItemViewModel>().Where(v => v.PaymentConfig != null).ToArray();
+            Assert.Equal(new[] { "premium_small", "premium_large" }, packages.Select(v => v.PaymentConfig.PackageId));
+            // each view lists its diamonds first among its rewards
+            Assert.Equal(packages.Select(v => v.PaymentConfig.Value.ToString()), packages.Select(v => v.ActionListConfig.GetComponentInChildren<ActionViewModel>().Amount.text));
 
-            // a package's buy button (its list item is the window's list prefab's, blank here)
-            payment.Purchase("premium_small");
+            // the small package's buy button
+            packages[0].Buy();
             Send(() => true);
 
             Assert.False(payment.RequestIsPending);
