@@ -1,5 +1,6 @@
 // Part of the Unity engine stand-in: finds and calls a script's callbacks by name (public or not,
-// declared on the class or a base class), as Unity does; an exception is logged and the caller goes on.
+// declared on the class or a base class), as Unity does (SendMessage: the overload its value fits); an exception
+// is logged and the caller goes on.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -10,12 +11,13 @@ namespace UnityEngine
     internal static class Callbacks
     {
         private const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-        private static readonly Dictionary<(Type, string, int), MethodInfo> Cache = new Dictionary<(Type, string, int), MethodInfo>();
+        private static readonly Dictionary<(Type, string, int, Type), MethodInfo> Cache = new Dictionary<(Type, string, int, Type), MethodInfo>();
 
-        /// <summary>The most derived method of that name; parameterCount -1: any of 0 or 1 parameter, 0 preferred.</summary>
-        internal static MethodInfo Find(Type type, string name, int parameterCount)
+        /// <summary>The most derived method of that name; parameterCount -1: any of 0 or 1 parameter, 0 preferred;
+        /// given an argument's type, a method of 1 parameter only if the argument fits it.</summary>
+        internal static MethodInfo Find(Type type, string name, int parameterCount, Type argument = null)
         {
-            var key = (type, name, parameterCount);
+            var key = (type, name, parameterCount, argument);
             lock (Cache)
             {
                 if (Cache.TryGetValue(key, out MethodInfo cached))
@@ -33,6 +35,10 @@ namespace UnityEngine
                         continue;
                     }
                     int count = m.GetParameters().Length;
+                    if (count == 1 && argument != null && !m.GetParameters()[0].ParameterType.IsAssignableFrom(argument))
+                    {
+                        continue;
+                    }
                     if (parameterCount == count || (parameterCount == -1 && count <= 1))
                     {
                         if (found == null || count < found.GetParameters().Length)
@@ -78,10 +84,11 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>SendMessage: calls the method with the value when it takes one. True when there was a receiver.</summary>
+        /// <summary>SendMessage: calls the method with the value when it takes one (of the overloads, one the value
+        /// fits). True when there was a receiver.</summary>
         internal static bool InvokeMessage(MonoBehaviour target, string name, object value)
         {
-            MethodInfo method = Find(target.GetType(), name, -1);
+            MethodInfo method = Find(target.GetType(), name, -1, value?.GetType());
             if (method == null)
             {
                 return false;
