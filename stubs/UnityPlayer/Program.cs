@@ -253,6 +253,9 @@ public static class Program
         new[] { "BreedingSlotsWindow.SlotListConfig", "BreedingSlotViewModel", "4" },
         new[] { "BreedingWindow.MaleListConfig", "AnimalBreedingSelectionViewModel", "4" },
         new[] { "BreedingWindow.FemaleListConfig", "AnimalBreedingSelectionViewModel", "4" },
+        // the special offers (one a page), each with its rewards; a single offer shows in the popup's own view
+        new[] { "SpecialOffersNotification.OffersList", "SpecialOfferViewModel", "1" },
+        new[] { "SpecialOfferViewModel.RewardsList", "ActionViewModel", "4" },
     };
 
     // Data of the placeholders' prefabs, elements of a list field ("Script.Field") of a serializable class: its enum
@@ -269,11 +272,27 @@ public static class Program
         new[] { "ShopWindow.MainCategories", "Decoration", "Flower", "Bush", "Tree", "Border", "Special", "Toilet" },
     };
 
-    // The pagers (AmountPager) of the placeholders, wired as their prefabs are: the pager's field ("Script.Field"),
-    // the script's text field that is the pager's label, the script's method the pager's OnValueChanged calls.
-    private static readonly string[][] Pagers =
+    // The controls (AmountPager, InputField, Slider, Toggle) of the placeholders that their script names and has the
+    // handler of, wired as their prefabs are: the control's field ("Script.Field"), the script's text field that is
+    // a pager's label (in place of the pager's blank one) or an input's text component (the typed text shows there),
+    // the script's method the control's change calls (ControlCall, the prefab's persistent call; a slider's with its
+    // value) and, where the script's code shows it, the value the control stands at in its prefab.
+    private static readonly string[][] Controls =
     {
         new[] { "BankWindow.AmountPager", "DiamondValue", "OnDiamondValueChanged" },
+        new[] { "BuyItemNotification.AmountPager", "", "RefreshTotalBuyPrice" },
+        new[] { "SellProductNotification.AmountPager", "", "RefreshTotalSellPrice" },
+        new[] { "ChangeUserNameNotification.Input", "InputLabel", "OnInputChanged" },
+        new[] { "SettingsWindow.SoundSlider", "", "OnSoundVolumeChanged" },
+        new[] { "SettingsWindow.MusicSlider", "", "OnMusicVolumeChanged" },
+        new[] { "NotificationsWindow.ToggleNotificationsBuildingFinished", "", "OnNotificationsValuesChanged" },
+        new[] { "NotificationsWindow.ToggleNotificationsBreedingComplete", "", "OnNotificationsValuesChanged" },
+        new[] { "NotificationsWindow.ToggleNotificationsTaskExpired", "", "OnNotificationsValuesChanged" },
+        new[] { "NotificationsWindow.ToggleNotificationsUpgradeFinished", "", "OnNotificationsValuesChanged" },
+        // AvatarWindow.Init turns the hair toggle on right after hiding the colour picker that its change shows, and
+        // the gender toggle on for a male avatar (its change turns the gender): both stand on in the prefab
+        new[] { "AvatarWindow.GenderToggle", "", "OnGenderToggleValueChange", "on" },
+        new[] { "AvatarWindow.HairToggle", "", "SelectHairColor", "on" },
     };
 
     // The component types of the game, the engine and the plug-ins.
@@ -289,7 +308,7 @@ public static class Program
 
     // The parts of a placeholder's prefab that no field of its script names: its path, and the script of a child
     // (named after it) the prefab holds, filled as the script's fields are: the tabs (WindowMenuButtons) of the
-    // info, settings, credits and notifications windows.
+    // info, settings, credits and notifications windows; or the object a field names and a component it carries.
     private static readonly string[][] PlaceholderParts =
     {
         // the star popup of a friend's minigame holds the friends-helped bar and its claim button (a claim tells the
@@ -299,6 +318,8 @@ public static class Program
         new[] { "Prefabs/UI/Windows/SettingsWindow", "WindowMenuButtons" },
         new[] { "Prefabs/UI/Windows/CreditsWindow", "WindowMenuButtons" },
         new[] { "Prefabs/UI/Windows/NotificationsWindow", "WindowMenuButtons" },
+        // the warehouse's filter menu is animated (WarehouseWindow.Init plays its collapsed state)
+        new[] { "Prefabs/UI/Windows/WarehouseWindow", "FilterMenu", "UnityEngine.Animator" },
     };
 
     public static int Main(string[] args)
@@ -376,10 +397,15 @@ public static class Program
         if (type != null)
         {
             FillFields(root.AddComponent(type), 1);
-            WirePagers(root.GetComponent(type));
+            WireControls(root.GetComponent(type));
         }
         foreach (string[] part in PlaceholderParts.Where(p => p[0] == path))
         {
+            if (part.Length > 2)
+            {
+                root.transform.Find(part[1]).gameObject.AddComponent(named(part[2]));
+                continue;
+            }
             GameObject child = SceneLoading.CreatePrefab(part[1]);
             child.AddComponent<RectTransform>();
             child.transform.SetParent(root.transform, false);
@@ -396,17 +422,32 @@ public static class Program
         return root;
     }
 
-    /// <summary>Wires the script's pagers the Pagers table names: the pager's label is the script's text field (in
-    /// place of the blank one), and a ControlCall on the pager calls the script's method when its value changes.</summary>
-    private static void WirePagers(Component script)
+    /// <summary>Wires the script's controls the Controls table names: a pager's label is the script's text field (in
+    /// place of the blank one), an input's text component is the script's text field (its child), a toggle stands
+    /// on as its prefab has it, and a ControlCall on the control calls the script's method when its value changes.</summary>
+    private static void WireControls(Component script)
     {
-        foreach (string[] entry in Pagers.Where(p => p[0].StartsWith(script.GetType().Name + ".", StringComparison.Ordinal)))
+        foreach (string[] entry in Controls.Where(p => p[0].StartsWith(script.GetType().Name + ".", StringComparison.Ordinal)))
         {
-            GalsaNia.Scripts.Components.AmountPager pager = (GalsaNia.Scripts.Components.AmountPager)script.GetType().GetField(entry[0].Split('.')[1]).GetValue(script);
-            FieldInfo label = script.GetType().GetField(entry[1]);
-            UnityEngine.Object.DestroyImmediate(((Component)label.GetValue(script)).gameObject);
-            label.SetValue(script, pager.AmountLabel);
-            ControlCall call = pager.gameObject.AddComponent<ControlCall>();
+            Component control = (Component)script.GetType().GetField(entry[0].Split('.')[1]).GetValue(script);
+            FieldInfo label = entry[1].Length > 0 ? script.GetType().GetField(entry[1]) : null;
+            GalsaNia.Scripts.Components.AmountPager pager = control as GalsaNia.Scripts.Components.AmountPager;
+            if (label != null && pager != null)
+            {
+                UnityEngine.Object.DestroyImmediate(((Component)label.GetValue(script)).gameObject);
+                label.SetValue(script, pager.AmountLabel);
+            }
+            else if (label != null)
+            {
+                UnityEngine.UI.Text text = (UnityEngine.UI.Text)label.GetValue(script);
+                text.transform.SetParent(control.transform, false);
+                ((UnityEngine.UI.InputField)control).textComponent = text;
+            }
+            if (entry.Length > 3)
+            {
+                ((UnityEngine.UI.Toggle)control).isOn = entry[3] == "on";
+            }
+            ControlCall call = control.gameObject.AddComponent<ControlCall>();
             call.Target = script;
             call.Method = entry[2];
         }
@@ -778,8 +819,9 @@ public static class Program
 }
 
 /// <summary>Part of the host's prefabs: the call a list item's button (its click) or toggle (its change), or a
-/// pager (its OnValueChanged), makes to its script, which the prefab holds as a persistent call of the control's
-/// event (Instantiate copies it with the prefab, pointed at the clone).</summary>
+/// pager, slider or input field (its change) makes to its script, which the prefab holds as a persistent call of the
+/// control's event (Instantiate copies it with the prefab, pointed at the clone); the control's value goes with it,
+/// to a method that takes one.</summary>
 public class ControlCall : MonoBehaviour
 {
     public Component Target;
@@ -789,13 +831,23 @@ public class ControlCall : MonoBehaviour
     {
         UnityEngine.UI.Button button = GetComponent<UnityEngine.UI.Button>();
         UnityEngine.UI.Toggle toggle = GetComponent<UnityEngine.UI.Toggle>();
+        UnityEngine.UI.Slider slider = GetComponent<UnityEngine.UI.Slider>();
+        UnityEngine.UI.InputField input = GetComponent<UnityEngine.UI.InputField>();
         if (button != null)
         {
             button.onClick.AddListener(() => Target.SendMessage(Method));
         }
         else if (toggle != null)
         {
-            toggle.onValueChanged.AddListener(on => Target.SendMessage(Method));
+            toggle.onValueChanged.AddListener(on => Target.SendMessage(Method, on));
+        }
+        else if (slider != null)
+        {
+            slider.onValueChanged.AddListener(value => Target.SendMessage(Method, value));
+        }
+        else if (input != null)
+        {
+            input.onValueChanged.AddListener(text => Target.SendMessage(Method, text));
         }
         else
         {
