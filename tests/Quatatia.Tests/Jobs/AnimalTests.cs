@@ -277,7 +277,7 @@ namespace Quatatia.Tests.Jobs
             // breeding: its fodder button, the popup's "yes"), then accelerated from the lair's pin
             slots = _game.Window<BreedingSlotsWindow>(() => free().OnPointerClick(Pointer()));
             Assert.Same(slot, slots.BreedingInfo.Slot);
-            slots.BreedingInfo.UseDefaultFodder();
+            GameStart.Tap(slots.BreedingInfo.DefaultFodderButton, slots.BreedingInfo.UseDefaultFodder);
             Confirm();
             Assert.Equal(100, breeding.GetBreedingChance(slot.CurrentBreeding));
             slots.OnCloseClicked();

@@ -243,7 +243,7 @@ namespace Quatatia.Tests.Jobs
             ShopWindow shop = view.GetComponentInParent<ShopWindow>();
             view.ItemSelected();
             BuyItemNotification popup = Popup<BuyItemNotification>();
-            popup.Buy();
+            GameStart.Tap(popup.BuyButton, popup.Buy);
             _game.RunUntil(() => UnityEngine.Object.FindObjectOfType<PopupManager>().GetActiveNotification() != (INotification)popup, 5);
             shop.OnCloseClicked();
             _game.RunFor(0.3);
@@ -337,7 +337,8 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal(3, gifts.ProductIds.Length);
             // the gift popup's reroll button draws the selection's products anew, for a premium
             uint premium = Premium;
-            Popup<ChooseFriendGiftNotification>().RerollGifts();
+            ChooseFriendGiftNotification choice = Popup<ChooseFriendGiftNotification>();
+            GameStart.Tap(choice.RerollPrice, choice.RerollGifts);
             Assert.Equal(premium - 1, Premium);
             // the mayor's zoo level task is met at level 4: its reward raises the zoo level
             TapPopup<RedeemTaskNotification>();

@@ -67,7 +67,8 @@ namespace Quatatia.Tests.Jobs
 
             // a reward for shells
             EventButton.Instance.ShowEventInfo();
-            Card(Open<DecoEventWindow>(_game, navigator), summer.Rewards[0]).OnClick();
+            EventRewardViewModel coins = Card(Open<DecoEventWindow>(_game, navigator), summer.Rewards[0]);
+            GameStart.Tap(coins.PriceButton, coins.OnClick);
             Assert.Equal(5u, balance.GetBalance(Currency.Event));
             Assert.Equal(1u, _game.Service<IEventManager>().EventShop.First(r => r.RewardId == "event_summer_coins").BuyAmount);
 
@@ -101,7 +102,7 @@ namespace Quatatia.Tests.Jobs
         }
 
         [Fact]
-        public void TooFewShellsShowTheirAlertAndBuyNothing()
+        public void TooFewShellsLeaveTheRewardsButtonOffAndBuyNothing()
         {
             var state = _game.Server.State;
             var balance = _game.Service<IBalanceProvider>();
@@ -111,12 +112,14 @@ namespace Quatatia.Tests.Jobs
             uint shells = balance.GetBalance(Currency.Event);
             int serverShells = state.Balance("event");
 
-            // the lion statue costs 40 shells
+            // the lion statue costs 40 shells, more than the player has: its card's buy button cannot be tapped
             EventButton.Instance.ShowEventInfo();
-            Card(Open<DecoEventWindow>(_game, navigator), summer.Rewards[1]).OnClick();
-            var alert = TapPopup(_game);
+            EventRewardViewModel statue = Card(Open<DecoEventWindow>(_game, navigator), summer.Rewards[1]);
+            Assert.True(shells < 40);
+            Assert.Equal("40", statue.PriceText.text);
+            Assert.True(statue.PriceButton.gameObject.activeInHierarchy);
+            Assert.False(statue.PriceButton.IsInteractable());
 
-            Assert.Equal(Loca.Get("purchase_error_balance_event_title"), alert.TitleLabel.text);
             _game.RunFor(1);
             Assert.Equal(shells, balance.GetBalance(Currency.Event));
             Assert.Equal(serverShells, state.Balance("event"));
@@ -227,13 +230,13 @@ namespace Quatatia.Tests.Jobs
             var popups = UnityEngine.Object.FindObjectOfType<PopupManager>();
             _game.RunUntil(() => popups.GetActiveNotification() != loginReward);
 
-            // the first simulation advances the calendar to its third day: a flower bed, once (the second tap
-            // changes nothing)
+            // the first simulation advances the calendar to its third day: its redeem button collects a flower bed,
+            // then hides
             var calendar = EventTests.WaitForPopup<RewardCalendarNotification>(_game);
             int flowerBeds = warehouse.GetProductCount("flower_bed");
             Assert.Equal(3, _game.Service<IRewardCalendarManager>().CalendarData.LoginDays);
-            calendar.CollectReward();
-            calendar.CollectReward();
+            GameStart.Tap(calendar.RedeemButton, calendar.CollectReward);
+            Assert.False(calendar.RedeemButton.gameObject.activeSelf);
             Assert.Equal(flowerBeds + 1, warehouse.GetProductCount("flower_bed"));
             Assert.False(_game.Service<IRewardCalendarManager>().CalendarData.RewardCollectible);
 
@@ -254,8 +257,7 @@ namespace Quatatia.Tests.Jobs
             var star = _game.PopupShown<MinigameFinishedNotification>();
             var friendBooster = star.GetComponentInChildren<FriendBoosterViewModel>();
             Assert.Equal(friendBooster.FriendsHelpedBar.MaxAmount, friendBooster.FriendsHelpedBar.CurrentAmount);
-            Assert.True(friendBooster.ClaimBoosterButton.interactable);
-            friendBooster.OnClaimBooster();
+            GameStart.Tap(friendBooster.ClaimBoosterButton, friendBooster.OnClaimBooster);
             var friend = PlayBooster(navigator, 1, out int[] friendCounts);
             Assert.Equal(0u, balance.GetBalance(Currency.Friend_point));
 
@@ -301,12 +303,11 @@ namespace Quatatia.Tests.Jobs
             foreach (var item in revealed)
             {
                 var card = chest.ItemList.GetComponentsInChildren<BoosterItemViewModel>().Single(c => c.Item == item);
-                Assert.True(card.Button.interactable);
-                card.OnClick();
+                GameStart.Tap(card.Button, card.OnClick);
                 // a key flies to a card past the free ones, then it turns
                 _game.RunUntil(() => item.Opened);
             }
-            chest.RedeemItems();
+            GameStart.Tap(chest.ButtonRedeem, chest.RedeemItems);
             _game.RunUntil(() => navigator.CurrentNavigate == null || navigator.CurrentNavigate.ScreenType != typeof(BoosterGameWindow));
             Assert.Equal(revealed.Select(i => i.ProductId.Value), booster.Items.Where(i => i.Opened).Select(i => i.ProductId.Value));
             Assert.Equal(counts.Select(c => c + 1), revealed.Select(i => warehouse.GetProductCount(i.ProductId)));

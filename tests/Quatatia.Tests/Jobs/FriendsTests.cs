@@ -109,9 +109,8 @@ namespace Quatatia.Tests.Jobs
             if (!validated)
             {
                 var name = game.PopupShown<ChangeUserNameNotification>();
-                name.InputLabel.text = "Keeper Lou";
-                name.OnInputChanged();
-                name.ChangeUserName();
+                name.Input.text = "Keeper Lou";
+                GameStart.Tap(name.Button, name.ChangeUserName);
                 Tap(Popup(game, "popup_name_changed_successful_title").ButtonGroup);
             }
             Navigator navigator = UnityEngine.Object.FindObjectOfType<Navigator>();
@@ -193,7 +192,7 @@ namespace Quatatia.Tests.Jobs
             Assert.True(_game.Service<ISettingsManager>().Settings.UsernameValidated);
             Assert.Equal("Keeper Lou", (string)state.User["login"]);
             Assert.Equal(FriendState.FriendInvited, Slot(window, "Bo").FriendSlot.Friend.State);
-            Slot(window, "Bo").InviteState.OnClick();
+            GameStart.Tap(Slot(window, "Bo").InviteState.AcceptInviteButton.transform, Slot(window, "Bo").InviteState.OnClick);
             _game.RunUntil(() => friends.Friends.Any(f => f.Name == "Bo" && f.State == FriendState.Accepted));
             Assert.All(state.Friends["relations"].First(r => (string)r["_id"] == bo.InviteId)["Friends"], e => Assert.Equal(3, (int)e["State"]));
             Slot(window, "Ada").OccupiedState.MessagesClicked();

@@ -149,46 +149,51 @@ namespace Quatatia.Tests.Jobs
         {
             FetchedSupportReward();
             var menu = Object.FindObjectOfType<MenuButtons>();
-            // the settings button shows the info window, its tabs the settings: the volumes to the mixer, the sound
-            // off, saved as the window closes
+            // the settings button shows the info window (the player's name as the server has it), its tabs the
+            // settings: the volume sliders set (to the mixer, their percentages shown), the sound switched off by its
+            // toggle (which no field names: its handler), saved as the window closes
             menu.ShowSettings();
-            Assert.Equal("Name: " + _game.Service<IUserManager>().User.Username, Window<InfoWindow>().Login.text);
+            Assert.Equal("Name: " + (string)_game.Server.State.User["login"], Window<InfoWindow>().Login.text);
             Tabs<InfoWindow>().ShowSettings();
             SettingsWindow settings = Window<SettingsWindow>();
-            settings.OnSoundVolumeChanged(-1f);
-            settings.OnMusicVolumeChanged(-0.5f);
+            settings.SoundSlider.value = -1f;
+            settings.MusicSlider.value = -0.5f;
             settings.OnSoundToggleChanged(false);
             float sound, music;
             Object.FindObjectOfType<SoundConfig>().MasterMixer.GetFloat("SFXVolume", out sound);
             Object.FindObjectOfType<SoundConfig>().MasterMixer.GetFloat("MusicVolume", out music);
             Assert.Equal(-10f, sound);
             Assert.Equal(-3.16f, music, 2);
+            Assert.Equal(new[] { "47%", "73%" }, new[] { settings.SoundText.text, settings.MusicText.text });
             settings.OnCloseClicked();
             _game.RunUntil(() => (bool)_game.Server.State.User["Settings"]["sound_enabled"] == false);
             Assert.False(_game.Service<ISettingsManager>().Settings.SoundEnabled);
 
-            // again from the settings button: the tabs lead to the credits, the notifications window (a notification
-            // switched on, saved as the next tab hides the window) and the avatar window (the gender toggled and, from
-            // the hair colours' list, the black hair the player owns chosen: saved as the window closes)
+            // again from the settings button: the tabs lead to the credits, the notifications window (a notification's
+            // toggle tapped on, saved as the next tab hides the window) and the avatar window (its gender toggle
+            // tapped, and its hair toggle, which shows the hair colours: from their list the black hair the player
+            // owns chosen and confirmed; saved as the window closes)
             menu.ShowSettings();
             Tabs<InfoWindow>().ShowCredits();
             Tabs<CreditsWindow>().ShowNotifications();
             NotificationsWindow notifications = Window<NotificationsWindow>();
-            notifications.ToggleNotificationsBuildingFinished.isOn = true;
-            notifications.OnNotificationsValuesChanged();
+            Assert.False(notifications.ToggleNotificationsBuildingFinished.isOn);
+            notifications.ToggleNotificationsBuildingFinished.OnPointerClick(new PointerEventData(EventSystem.current));
             Tabs<NotificationsWindow>().ShowAvatar();
             AvatarWindow avatar = Window<AvatarWindow>();
             Assert.NotNull(avatar.AvatarView.GameEntity);
-            avatar.OnGenderToggleValueChange();
-            avatar.SelectHairColor();
+            Assert.False(avatar.ColorPicker.activeSelf);
+            avatar.GenderToggle.OnPointerClick(new PointerEventData(EventSystem.current));
+            avatar.HairToggle.OnPointerClick(new PointerEventData(EventSystem.current));
             avatar.ColorList.GetComponentsInChildren<EquipmentViewModel>().Single(v => v.Equipment.ProductTemplate.Id == "avatar_hair_black").OnClick();
-            avatar.ConfirmColorSelection();
+            GameStart.Tap(avatar.ColorPicker.transform, avatar.ConfirmColorSelection);
             avatar.OnCloseClicked();
             Sent(() => (string)_game.Server.State.User["Avatar"]["Gender"] == "Female" && (string)_game.Server.State.User["Avatar"]["hair_id"] == "avatar_hair_black");
             Assert.Equal(Gender.Female, _game.Service<IAvatarManager>().Avatar.Gender);
             Assert.Equal("avatar_hair_black", _game.Service<IAvatarManager>().Avatar.HairId);
             Assert.True(_game.Service<ISettingsManager>().Settings.NotificationBuildingFinishedEnabled);
             Assert.True((bool)_game.Server.State.User["Settings"]["notification_building_finished_enabled"]);
+            Assert.False((bool)_game.Server.State.User["Settings"]["notification_breeding_complete_enabled"]);
 
             // a photo from the advisor's context menu (its photo button), taken and shared
             menu.FocusAdvisor();
@@ -196,7 +201,8 @@ namespace Quatatia.Tests.Jobs
             Object.FindObjectOfType<AdvisorContextMenu>().GetComponentsInChildren<ContextMenuButton>()
                 .Single(b => b.Config.Icon == "icon_take_screenshot").Clicked();
             var photoUi = Object.FindObjectsOfType<MonoBehaviour>().First(b => b.GetType().Name == "PhotoShareUi");
-            photoUi.GetType().GetMethod("OnPhotoButtonClicked").Invoke(photoUi, null);
+            GameStart.Tap(((GameObject)photoUi.GetType().GetField("PhotoUi").GetValue(photoUi)).transform,
+                () => photoUi.GetType().GetMethod("OnPhotoButtonClicked").Invoke(photoUi, null));
             PhotoShareNotification photo = _game.PopupShown<PhotoShareNotification>();
             photo.GetComponentsInChildren<Button>().Last().OnPointerClick(new PointerEventData(EventSystem.current));
             Sent(() => (int?)_game.Server.State.User["Statistics"]["photos_shared"] == 1);
@@ -211,13 +217,12 @@ namespace Quatatia.Tests.Jobs
             // the friends window asks a player whose name is not validated yet (the data's new player) for one
             Object.FindObjectOfType<MenuButtons>().ShowFriends();
             ChangeUserNameNotification popup = _game.PopupShown<ChangeUserNameNotification>();
-            // an empty name cannot be sent, a taken one is refused
-            popup.InputLabel.text = " ";
-            popup.OnInputChanged();
+            // nothing typed but a blank, the name cannot be sent; a taken one typed and sent is refused
+            popup.Input.text = " ";
+            Assert.Equal(" ", popup.InputLabel.text);
             Assert.False(popup.Button.interactable);
-            popup.InputLabel.text = (string)_game.Server.State.Friends["users"][0]["login"];
-            popup.OnInputChanged();
-            popup.ChangeUserName();
+            popup.Input.text = (string)_game.Server.State.Friends["users"][0]["login"];
+            GameStart.Tap(popup.Button, popup.ChangeUserName);
             _game.RunUntil(() => popup.Button.interactable);
 
             Assert.Equal("Name taken", popup.Title.text);
@@ -225,8 +230,8 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal("Player", (string)_game.Server.State.User["login"]);
             Assert.False(_game.Service<ISettingsManager>().Settings.UsernameValidated);
 
-            popup.InputLabel.text = "Zookeeper Kim";
-            popup.ChangeUserName();
+            popup.Input.text = "Zookeeper Kim";
+            GameStart.Tap(popup.Button, popup.ChangeUserName);
             _game.RunUntil(() => users.User.Username == "Zookeeper Kim");
             Assert.Equal("Zookeeper Kim", (string)_game.Server.State.User["login"]);
             Assert.True(_game.Service<ISettingsManager>().Settings.UsernameValidated);

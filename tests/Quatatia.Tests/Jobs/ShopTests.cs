@@ -17,6 +17,7 @@ using GalsaNia.Quatatia.Modules.Pins;
 using GalsaNia.Quatatia.Modules.Shop;
 using GalsaNia.Quatatia.Modules.Shop.Notifications;
 using GalsaNia.Quatatia.Modules.Shop.Scripts;
+using GalsaNia.Quatatia.Modules.Triggers.Actions;
 using GalsaNia.Quatatia.Modules.Windows;
 using GalsaNia.Quatatia.Modules.Windows.Scripts;
 using GalsaNia.Quatatia.Payment;
@@ -110,7 +111,8 @@ namespace Quatatia.Tests.Jobs
             ShopWindow shop = view.GetComponentInParent<ShopWindow>();
             view.ItemSelected();
             BuyItemNotification popup = _game.PopupShown<BuyItemNotification>(5);
-            popup.Buy();
+            // its buy button, or the one it shows in that one's place while the item cannot be bought (too few coins)
+            GameStart.Tap(popup.BuyButton.gameObject.activeSelf ? popup.BuyButton : popup.BuyLockedButton, popup.Buy);
             _game.RunUntil(() => _popups.GetActiveNotification() != (INotification)popup, 5);
             if (shop.gameObject.activeInHierarchy)
             {
@@ -162,22 +164,41 @@ namespace Quatatia.Tests.Jobs
         }
 
         [Fact]
-        public void AnOakSoldFromTheWarehouseCreditsItsSellPrice()
+        public void TwoBenchesSoldFromTheWarehouseCreditTheTotalItsPopupShows()
         {
             uint coins = Balance.GetBalance(Currency.Default);
-            int oaks = Warehouse.Client("tree_oak");
+            int benches = Warehouse.Client("bench");
+            Assert.True(benches >= 2);
 
-            // the oak's view in the warehouse's list, its sell popup (one oak), the confirmation's "Yes"
+            // the warehouse window opens (no exception); the bench's view in its list, its sell popup: the pager's
+            // increase button tapped once (two benches) shows their total, the sell button, the confirmation's "Yes"
+            var thrown = new List<string>();
+            Application.LogCallback log = (message, trace, type) =>
+            {
+                if (type == LogType.Exception && trace.Contains("WarehouseWindow"))
+                {
+                    thrown.Add(message);
+                }
+            };
+            Application.logMessageReceived += log;
             WarehouseWindow window = _game.Window<WarehouseWindow>(() => UnityEngine.Object.FindObjectOfType<MenuButtons>().ShowWarehouse());
-            window.ListConfig.GetComponentsInChildren<WarehouseProductViewModel>().Single(v => v.Data != null && v.Data.ProductId == "tree_oak").OnClick();
-            _game.PopupShown<SellProductNotification>(5).Sell();
+            Application.logMessageReceived -= log;
+            Assert.Empty(thrown);
+            window.ListConfig.GetComponentsInChildren<WarehouseProductViewModel>().Single(v => v.Data != null && v.Data.ProductId == "bench").OnClick();
+            SellProductNotification popup = _game.PopupShown<SellProductNotification>(5);
+            Assert.Equal("20", popup.TotalBuyPrice.PriceLabel.text);
+            GameStart.Tap(popup.AmountPager.IncreaseButton, popup.AmountPager.Increase);
+            Assert.Equal("2", popup.AmountPager.AmountLabel.text);
+            uint total = uint.Parse(popup.TotalBuyPrice.PriceLabel.text);
+            Assert.Equal(40u, total);
+            popup.Sell();
             TapPopupButton();
             Assert.Equal(coins, Balance.GetBalance(Currency.Default));
             // the coins are credited when their effect has flown to the balance
-            _game.RunUntil(() => Balance.GetBalance(Currency.Default) == coins + 30, 10);
-            Send(() => Warehouse.Server("tree_oak") == oaks - 1);
+            _game.RunUntil(() => Balance.GetBalance(Currency.Default) == coins + total, 10);
+            Send(() => Warehouse.Server("bench") == benches - 2);
 
-            Assert.Equal(oaks - 1, Warehouse.Client("tree_oak"));
+            Assert.Equal(benches - 2, Warehouse.Client("bench"));
             AssertBalancesEqual();
         }
 
@@ -249,19 +270,14 @@ namespace Quatatia.Tests.Jobs
             uint premium = Balance.GetBalance(Currency.Premium);
 
             BankWindow bank = _game.Window<BankWindow>(() => UnityEngine.Object.FindObjectOfType<BalanceWidget>().ShowBankWindow());
-            // no diamonds chosen: the exchange asks nothing and sends nothing
-            var asked = new List<ShowPopupMessage>();
-            MessageSubscriptionToken token = _game.Service<IMessageBus>().Subscribe<ShowPopupMessage>(asked.Add);
-            bank.OnExchangeButtonClicked();
-            _game.Service<IMessageBus>().Unsubscribe(token);
-            Assert.Empty(asked);
+            // no diamonds chosen: the exchange button cannot be tapped
+            Assert.Equal("0", bank.DiamondValue.text);
             Assert.False(bank.ExchangeButton.interactable);
-            // the pager's increase button, twice
-            bank.AmountPager.Increase();
-            bank.AmountPager.Increase();
+            // the pager's increase button, twice, then the exchange button
+            GameStart.Tap(bank.AmountPager.IncreaseButton, bank.AmountPager.Increase);
+            GameStart.Tap(bank.AmountPager.IncreaseButton, bank.AmountPager.Increase);
             Assert.Equal("200", bank.GoldValue.text);
-            Assert.True(bank.ExchangeButton.interactable);
-            bank.OnExchangeButtonClicked();
+            GameStart.Tap(bank.ExchangeButton, bank.OnExchangeButtonClicked);
             TapPopupButton();
             Send(() => ServerBalance(Currency.Premium) == premium - 2);
 
@@ -279,8 +295,12 @@ namespace Quatatia.Tests.Jobs
             ISpecialOffersManager offers = _game.Service<ISpecialOffersManager>();
             VOSpecialOffer offer = offers.GetActiveSpecialOffers().Single();
 
+            // the offers' button: a single offer shows in the popup's own view, its rewards listed; its buy button
             UnityEngine.Object.FindObjectOfType<SpecialOffersButton>().ShowSpecialOffers();
-            _game.PopupShown<SpecialOffersNotification>(5).BuySpecialOffer(offer);
+            SpecialOfferViewModel view = _game.PopupShown<SpecialOffersNotification>(5).SingleOffer;
+            Assert.Same(offer, view.Data);
+            Assert.Equal(2, view.RewardsList.GetComponentsInChildren<ActionViewModel>().Count(a => a.Action != null));
+            GameStart.Tap(view.PriceButton, view.OnBuyClicked);
             TapPopupButton();
             Send(() => ((JArray)_game.Server.State.User["special_offers"]).Count == 0);
             // a later call is sent and answered
@@ -323,12 +343,13 @@ namespace Quatatia.Tests.Jobs
             Pin pin = null;
             _game.RunUntil(() => (pin = UnityEngine.Object.FindObjectsOfType<Pin>().FirstOrDefault(p => p.Config != null && p.PinType == "show_ad_pin")) != null, 10);
             AdsOverviewWindow window = _game.Window<AdsOverviewWindow>(() => pin.OnPointerClick(null));
-            window.WatchVideo();
-            window.WatchVideo();
+            GameStart.Tap(window.WatchButton, window.WatchVideo);
+            _game.RunUntil(() => window.WatchButton.interactable, 10);
+            GameStart.Tap(window.WatchButton, window.WatchVideo);
             Send(() => (int)_game.Server.State.User["video_ad_points"] == 9);
             Assert.Equal(9, ads.AdInfos.VideoPoints);
             Assert.Equal(2, ((JArray)_game.Server.State.User["video_ads"]).Count);
-            window.RedeemWatches();
+            GameStart.Tap(window.RedeemButton, window.RedeemWatches);
             Send(() => (int)_game.Server.State.User["video_ad_points"] == 0);
 
             Assert.Equal(0, ads.AdInfos.VideoPoints);

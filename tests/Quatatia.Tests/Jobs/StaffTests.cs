@@ -5,12 +5,14 @@ using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia;
 using GalsaNia.Quatatia.Input.ContextMenu;
+using GalsaNia.Quatatia.Input.Scripts;
 using GalsaNia.Quatatia.Modules.Animals.Park;
 using GalsaNia.Quatatia.Modules.Decoration;
 using GalsaNia.Quatatia.Modules.Employees;
 using GalsaNia.Quatatia.Modules.Employees.Notifications;
 using GalsaNia.Quatatia.Modules.Employees.Scripts;
 using GalsaNia.Quatatia.Modules.Enclosures;
+using GalsaNia.Quatatia.Modules.Interaction;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Pins;
@@ -126,9 +128,14 @@ namespace Quatatia.Tests.Jobs
             TapPopupButton();
         }
 
-        private static void TapContextMenuButton(GameEntity entity, string icon)
+        /// <summary>Taps the object in the park, then its context menu's button with the icon given.</summary>
+        private void TapContextMenuButton(GameEntity entity, string icon)
         {
-            entity.GetModules<IContextMenuButtonProvider>().SelectMany(p => p.GetButtonConfig()).First(b => b.Icon == icon).ClickDelegate(null);
+            entity.GetModule<EntityInteractionModule>().Interact(InteractionType.Click);
+            _game.RunUntil(() => UnityEngine.Object.FindObjectsOfType<ContextMenuBase>().Any(m => m.Entity == entity), 5);
+            UnityEngine.Object.FindObjectsOfType<ContextMenuBase>().Single(m => m.Entity == entity).GetComponentsInChildren<ContextMenuButton>()
+                .First(b => b.Config.Icon == icon).Clicked();
+            _game.RunFor(0.2);
         }
 
         [Fact]
@@ -256,7 +263,8 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal(serverMoney - 840 - 105, state.Balance("default"));
 
             // the zookeeper is fired (his slot's fire button, confirmed): he leaves the lions and the park
-            SlotView(free).OnFireClick();
+            EmployeeSlotViewModel fired = SlotView(free);
+            GameStart.Tap(fired.FireEmployeeButton.transform, fired.OnFireClick);
             TapPopupButton();
             Assert.Null(zookeeper.EnclosureId);
             Assert.DoesNotContain(manager.GetEmployees(), e => e.TemplateId == "employee_zookeeper");

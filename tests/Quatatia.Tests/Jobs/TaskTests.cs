@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using GalsaNia.Core.Game;
 using GalsaNia.Core.Game.Input;
-using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia.Input.Scripts;
 using GalsaNia.Quatatia.Modules.Achievements;
 using GalsaNia.Quatatia.Modules.Achievements.Notifications;
@@ -11,11 +10,9 @@ using GalsaNia.Quatatia.Modules.Cutscenes;
 using GalsaNia.Quatatia.Modules.Dialogues.Scripts;
 using GalsaNia.Quatatia.Modules.Hints;
 using GalsaNia.Quatatia.Modules.Notifications;
-using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Notifications.Preview;
 using GalsaNia.Quatatia.Modules.Shop;
 using GalsaNia.Quatatia.Modules.Tasks;
-using GalsaNia.Quatatia.Modules.Tasks.Challenges;
 using GalsaNia.Quatatia.Modules.Tasks.Scripts;
 using GalsaNia.Quatatia.Modules.Tips.Scripts;
 using GalsaNia.Quatatia.Modules.Triggers;
@@ -152,8 +149,11 @@ namespace Quatatia.Tests.Jobs
             UnityEngine.Object.FindObjectOfType<MenuButtons>().ShowTaskWindow();
             _game.RunUntil(() => UnityEngine.Object.FindObjectOfType<TaskWindow>() != null);
             TaskWindow taskWindow = UnityEngine.Object.FindObjectOfType<TaskWindow>();
-            taskWindow.TaskListConfig.GetComponentsInChildren<TaskViewModel>().Single(v => v.Task == tree).OnClick();
+            TaskViewModel treeView = taskWindow.TaskListConfig.GetComponentsInChildren<TaskViewModel>().Single(v => v.Task == tree);
+            treeView.OnClick();
             Assert.Same(tree, taskWindow.SelectedTask.Task);
+            // no time to buy for a task that is not a challenge: its view's button for it is hidden
+            Assert.False(treeView.ExtendTimeButton.gameObject.activeSelf);
 
             // a daily task arrives (the debug view's daily tasks) with its popup, and is accepted
             List<ITask> held = _game.Service<ITaskManager>().GetTasks().ToList();
@@ -228,26 +228,6 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal(zookeeper.Id.Value, (string)ServerTask("task_zookeeper_tree")["_id"]);
             Assert.Contains("trigger_three_benches", user["executed_triggers"].Values<string>());
             Assert.DoesNotContain(((TriggerManager)_game.Service<ITriggerManager>()).ActiveTriggers, t => t.Id.Value == "trigger_three_benches");
-        }
-
-        [Fact]
-        public void NoTimeIsBoughtForATaskThatRunsNone()
-        {
-            Settle();
-            var state = _game.Server.State;
-            int premium = state.Balance("premium");
-            bool asked = false;
-            var token = _game.Service<IMessageBus>().Subscribe<ShowPopupMessage>(m => asked |= m.Sender is ExtendTimeRequest);
-
-            // the task window's button that buys a challenge more time, tapped for the advisor's task: nothing is asked
-            UnityEngine.Object.FindObjectOfType<MenuButtons>().ShowTaskWindow();
-            _game.RunUntil(() => UnityEngine.Object.FindObjectOfType<TaskWindow>() != null);
-            UnityEngine.Object.FindObjectOfType<TaskWindow>().OnTaskBuyTime(Task("task_tree"));
-            _game.RunFor(0.5);
-            token.Dispose();
-
-            Assert.False(asked);
-            Assert.Equal(premium, state.Balance("premium"));
         }
     }
 }

@@ -117,6 +117,16 @@ namespace Quatatia.Tests.Start
             return navigator.GetComponentInChildren<T>();
         }
 
+        /// <summary>The player's tap on a button that no view wires: the handler of its script that its prefab's call
+        /// reaches, called only while the button (the object its prefab's button is on) is shown and interactable.</summary>
+        public static void Tap(Component button, Action handler)
+        {
+            UnityEngine.UI.Selectable selectable = button.GetComponent<UnityEngine.UI.Selectable>();
+            Assert.True(button.gameObject.activeInHierarchy, button.name + " is not shown");
+            Assert.True(selectable == null || selectable.IsInteractable(), button.name + " is not interactable");
+            handler();
+        }
+
         /// <summary>Runs frames in real time for the seconds given.</summary>
         public void RunFor(double seconds)
         {
