@@ -115,7 +115,7 @@ namespace Quatatia.Tests.Jobs
             }
             if (!shop.CategoryListConfig.gameObject.activeInHierarchy)
             {
-                shop.OnWindowToggle();
+                GameStart.Tap(shop.BackButton, shop.OnWindowToggle);
             }
             ShopCategory[] categories = game.Service<IShopManager>().GetItem(productId).Categories.ToArray();
             Func<Component, ShopCategoryViewModel> category = list => list.GetComponentsInChildren<ShopCategoryViewModel>()
@@ -261,7 +261,7 @@ namespace Quatatia.Tests.Jobs
             TapContextMenu(lantern, "icon_drehen_verschieben");
             _game.Service<IInputManager>().GetCurrentInputMode().OnClicked(Cell.GetCell(22, 27));
             PlacementButtonProvider buttons = UnityEngine.Object.FindObjectOfType<PlacementButtonProvider>();
-            buttons.Rotate();
+            GameStart.Tap(buttons.RotateButton.Button, buttons.Rotate);
             Assert.True(buttons.ConfirmButton.Button.interactable);
             buttons.ConfirmInputMode();
 

@@ -294,7 +294,7 @@ namespace Quatatia.Tests.Jobs
             // the window shows the chest, its cards hidden; the player opens it
             var chest = EventTests.Open<BoosterGameWindow>(_game, navigator);
             _game.RunUntil(() => chest.ChestView.gameObject.activeSelf && !chest.ItemList.gameObject.activeSelf);
-            chest.OpenChest();
+            GameStart.Tap(chest.ChestView, chest.OpenChest);
             // the cards fly out; once the server has answered the opening, they wait for the player's taps
             _game.RunUntil(() => booster != null && chest.ItemOverview.gameObject.activeSelf);
             token.Dispose();

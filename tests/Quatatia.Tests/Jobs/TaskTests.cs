@@ -175,7 +175,8 @@ namespace Quatatia.Tests.Jobs
             long xp = level.Level.Xp;
             Place("tree_oak", 44, 30);
             _game.RunUntil(() => UnityEngine.Object.FindObjectOfType<DialogueViewModel>().IsPlaying());
-            UnityEngine.Object.FindObjectOfType<DialogueViewModel>().ProgressDialogue(true);
+            DialogueViewModel dialogue = UnityEngine.Object.FindObjectOfType<DialogueViewModel>();
+            GameStart.Tap(dialogue.ClickArea.transform, () => dialogue.ProgressDialogue(true));
             Tap(Popup<RedeemTaskNotification>(), 0);
             _game.RunUntil(() => tree.State == TaskState.Redeemed);
             Assert.Equal(money + 100, balance.GetBalance(Currency.Default));
