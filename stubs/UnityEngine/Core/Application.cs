@@ -125,6 +125,14 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Drops the handlers the last run's scripts added, as a new player process starts with none.</summary>
+        internal static void ResetHandlers()
+        {
+            logMessageReceived = null;
+            logMessageReceivedThreaded = null;
+            quitting = null;
+        }
+
         internal static void RaiseQuitting()
         {
             quitting?.Invoke();

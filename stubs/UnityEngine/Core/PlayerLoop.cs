@@ -7,7 +7,8 @@
 //                                  then Shutdown(): OnApplicationQuit to every script, PlayerPrefs saved;
 //   PlayerLoop.QuitRequested       set by Application.Quit();
 //   PlayerLoop.FrameDeltaTime      the game time a frame lasts (default 1/30 s; Time.deltaTime is it times timeScale);
-//   PlayerLoop.Reset()             destroys every object and clears all queues, the clock and the quit flag (for tests).
+//   PlayerLoop.Reset()             destroys every object and clears all queues, the clock, the quit flag and Application's
+//                                  handlers (for tests).
 // The host may also set Application.version, Application.platform, Application.persistentDataPath,
 // Resources.Root and Screen.width/height before the first frame.
 // One frame: start pending scripts (Start), Update, due invokes, work posted from other threads (HTTP
@@ -277,6 +278,7 @@ namespace UnityEngine
             }
             QuitRequested = false;
             GUIInput.Reset();
+            Application.ResetHandlers();
             Time.ResetClock();
         }
 

@@ -27,6 +27,17 @@ namespace Quatatia.Tests.Start
         // the game constants are taken once for all (static), as the commands' services are: the start's own
         private static readonly FieldInfo Constants = typeof(Const).GetField("_gameConstants", BindingFlags.NonPublic | BindingFlags.Static);
 
+        // the services the game's static classes take from the locator once and keep (Loca's localization, Task's
+        // message bus ...): a new process starts without them, so a start takes its own, not the last start's
+        private static readonly FieldInfo[] Kept =
+        {
+            typeof(Loca).GetField("_loca", BindingFlags.NonPublic | BindingFlags.Static),
+            typeof(GalsaNia.Quatatia.Modules.Sound.Sounds).GetField("_soundManager", BindingFlags.NonPublic | BindingFlags.Static),
+            typeof(ScrollingTextBehavior).GetField("_localization", BindingFlags.NonPublic | BindingFlags.Static),
+            typeof(UnlockableExtension).GetField("_manager", BindingFlags.NonPublic | BindingFlags.Static),
+            typeof(GalsaNia.Quatatia.Modules.Tasks.Task).GetField("_messageBus", BindingFlags.NonPublic | BindingFlags.Static),
+        };
+
         private readonly object _constants = Constants.GetValue(null);
         private bool _initialized;
 
@@ -40,6 +51,10 @@ namespace Quatatia.Tests.Start
             PlayerLoop.Reset();
             CommandServices.Keep();
             Constants.SetValue(null, null);
+            foreach (FieldInfo kept in Kept)
+            {
+                kept.SetValue(null, null);
+            }
             Server = new GameServer.Server(GameServer.GameState.Load(Path.Combine(AppContext.BaseDirectory, "data")));
             Server.Start(GameServer.Program.DefaultPort);
             Assert.True(Program.LoadScene());
