@@ -253,6 +253,7 @@ public static class Program
         new[] { "BreedingSlotsWindow.SlotListConfig", "BreedingSlotViewModel", "4" },
         new[] { "BreedingWindow.MaleListConfig", "AnimalBreedingSelectionViewModel", "4" },
         new[] { "BreedingWindow.FemaleListConfig", "AnimalBreedingSelectionViewModel", "4" },
+        new[] { "ZooLevelWindow.ZooLevelList", "ZooLevelViewModel" },
     };
 
     // Data of the placeholders' prefabs, elements of a list field ("Script.Field") of a serializable class: its enum

@@ -92,6 +92,7 @@ namespace GalsaNia.Quatatia.Modules.TicketOffice
             config.ClickDelegate = OnCollect;
             config.Enabled = _building.Data.TicketOfficeInfo.Money > 1;
             yield return config;
+            yield return new ContextMenuButtonConfig { Icon = "icon_level", ClickDelegate = ShowZooLevel };
         }
 
         private void ShowZooLevel(ContextMenuButton button)

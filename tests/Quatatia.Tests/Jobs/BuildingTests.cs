@@ -43,7 +43,8 @@ namespace Quatatia.Tests.Jobs
     /// shop is dragged onto a park cell and placed, then moved, rotated and stored from its context menu, and
     /// placed again from its view in the warehouse window; two path tiles are laid beside the path; the ticket office is upgraded and
     /// the upgrade accelerated; XP past the next level raises the level (its friend gifts kept by the server) and
-    /// meets the zoo level task; a park area is bought. The server stand-in takes the park's changes with the next
+    /// meets the zoo level task, whose levels the ticket office's menu shows in the zoo level window; a park area is
+    /// bought. The server stand-in takes the park's changes with the next
     /// batch (every 15 s).
     /// </summary>
     [Collection("Engine loop")]
@@ -350,6 +351,17 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal(gifts.ProductIds, serverGifts["product_ids"].Select(p => (string)p));
             Assert.Equal(4, (int)serverGifts["Level"]);
             Assert.Equal((int)Premium, _game.Server.State.Balance("premium"));
+
+            // the ticket office's menu opens the zoo level window: a view for each zoo level of the data's tasks, the
+            // player's marked as the current one, the next locked
+            GameEntity office = _game.Service<ITicketOfficeManager>().TicketOffice;
+            ZooLevelWindow window = _game.Window<ZooLevelWindow>(() => TapContextMenu(office, "icon_level"));
+            ZooLevelViewModel[] views = window.ZooLevelList.GetComponentsInChildren<ZooLevelViewModel>();
+            var levels = _game.Server.State.Template("tasks", "getTaskData").SelectTokens("$..[?(@.task_type == 'ZooLevel')].redeem_info.actions[0].new_zoo_level");
+            Assert.Equal(levels.Select(l => (int)l).OrderBy(l => l).Select(l => l.ToString()), views.Select(v => v.Level.text));
+            Assert.Equal(User["zoo_level"].ToString(), views.Single(v => v.Current.gameObject.activeSelf).Level.text);
+            Assert.All(views.Where(v => int.Parse(v.Level.text) > zooLevel.ZooLevel), v => Assert.True(v.Locked.gameObject.activeSelf));
+            window.OnCloseClicked();
         }
 
         [Fact]
