@@ -2,7 +2,9 @@
 // care, play) are met by the player (feeding, cleaning, playing) or accelerated for the buy option's price;
 // either moves the need's time on by the animals' need duration and grants the need's XP for each animal. An
 // animal is placed into an enclosure of its type with room for it, grows up at its adult_time, changes gender,
-// and is freed from the warehouse for XP. Breeding runs in the player's breeding slots (user "breeding_slots").
+// and is freed from the warehouse for XP; placed, it gives its enclosure's needs their full duration again. Breeding
+// runs in the player's breeding slots (user "breeding_slots"); a parent resting after a breeding can be refreshed
+// for the buy option's price.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -122,7 +124,8 @@ namespace GameServer
         /// <summary>
         /// Places an animal of the warehouse (bred, or bought from the shop just before) into an enclosure of its
         /// type, if the enclosure holds only its kind and has room (space and mates) for it; a young one grows up
-        /// after its time left, one bought grants its placement XP.
+        /// after its time left, one bought grants its placement XP. The enclosure's needs come again their duration
+        /// (of the animal's kind) after it is placed (CreateAnimalInEnclosureCommand resets them).
         /// </summary>
         private JObject CreateAnimalInEnclosure(JObject data)
         {
@@ -179,6 +182,10 @@ namespace GameServer
                 product["xp_count"] = Math.Min((int)product["xp_count"], (int)product["count"]);
                 var bought = products?.SelectTokens("$..[?(@._id == '" + (string)product["product_id"] + "')]").FirstOrDefault();
                 _state.User["current_xp"] = (long)_state.User["current_xp"] + ((long?)bought?["construction_info"]?["placement_xp"] ?? 0);
+            }
+            foreach (var need in (template["needs_info"] as JArray ?? new JArray()).OfType<JObject>())
+            {
+                enclosure[((string)need["need_type"]).ToLowerInvariant() + "_time"] = CommandTime(data) + (long)need["Duration"];
             }
             List(Kinds["Animal"]).Add(animal);
             return Done(null, id);

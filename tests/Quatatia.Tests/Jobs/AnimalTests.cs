@@ -39,8 +39,8 @@ namespace Quatatia.Tests.Jobs
 {
     /// <summary>
     /// Jobs 5 and 6 from the start: the animals in their enclosures (bought, fed, cleaned, played with, a need
-    /// accelerated, grown up, gender, freed) and their breeding (a slot unlocked, a pair bred with fodder and
-    /// accelerated, the young animal born into its enclosure). The player's taps are the pins over the park, the
+    /// accelerated, grown up, gender, freed, stored) and their breeding (a slot unlocked, a pair bred with fodder and
+    /// accelerated, the young animal born into its enclosure, a parent's rest refreshed). The player's taps are the pins over the park, the
     /// widgets a pin opens (a feeding bucket dragged over the animals, taps on the park for the ball), the context
     /// menu buttons of the park's objects, the popups' buttons and the handlers the windows' buttons reach.
     /// </summary>
@@ -224,6 +224,23 @@ namespace Quatatia.Tests.Jobs
             Assert.InRange((long)times["care_time"] - enclosure.Data.CareTime.ToLong(), -2, 2);
             Assert.InRange((long)times["food_time"] - enclosure.Data.FoodTime.ToLong(), -2, 2);
             Assert.InRange((long)times["play_time"] - enclosure.Data.PlayTime.ToLong(), -2, 2);
+            // the grass enclosure's need times, given their full duration again as the rabbit was placed
+            var meadow = grass.GetModule<EnclosureDataProvider>();
+            var meadowTimes = state.Park["enclosures"].First(e => (string)e["_id"] == meadow.Id);
+            Assert.InRange((long)meadowTimes["care_time"] - meadow.Data.CareTime.ToLong(), -2, 2);
+            Assert.InRange((long)meadowTimes["food_time"] - meadow.Data.FoodTime.ToLong(), -2, 2);
+            Assert.InRange((long)meadowTimes["play_time"] - meadow.Data.PlayTime.ToLong(), -2, 2);
+
+            // after the freeing, the grown rabbit stored from its context menu: the freeing's popup asks nothing
+            // of it, and it is in the warehouse on both sides
+            int shown = _popups.Count;
+            Tap(young.Owner, icon => icon == "icon_back_to_inventory");
+            _game.RunFor(1);
+            Assert.DoesNotContain(_popups.Skip(shown), m => m.Sender is SellAnimalFromContextMenuNotification);
+            Assert.DoesNotContain(young, Animals(grass));
+            Assert.Equal(1, _game.Service<IProductManager>().GetWarehouse().GetProductCount("product_rabbit"));
+            _game.RunUntil(() => ServerAnimal(young.Id) == null
+                && state.User["Warehouse"].Any(p => (string)p["product_id"] == "product_rabbit" && (int)p["count"] == 1), 20);
         }
 
         [Fact]

@@ -74,7 +74,7 @@ public class SellAnimalFromContextMenuNotification : AbstractNotification<SellAn
     {
         base.Init();
 
-        _messageToken = _messageBus.Subscribe<GameEntityRemovedMessage>(OnEntityRemoved);
+        AddSubscribtionForCleanup(_messageToken = _messageBus.Subscribe<GameEntityRemovedMessage>(OnEntityRemoved));
 
         RefreshTotalPrices();
     }
