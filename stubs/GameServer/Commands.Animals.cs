@@ -45,10 +45,12 @@ namespace GameServer
             _handlers["accelerateBreeding"] = d => WithBreeding(d, (slot, breeding) => breeding["breeding_time"] = CommandTime(d));
             _handlers["breedingSucceeded"] = BreedingSucceeded;
             _handlers["breedingFailed"] = BreedingFailed;
+            _handlers["refreshAnimal"] = RefreshAnimal;
             _prices["unlockBreedingSlot"] = d => SlotTemplate((string)d["template_id"])?["unlock_price"];
             _prices["startBreeding"] = d => AnimalTemplate(Animal((string)d["male_id"]))?["breeding_price"];
             _prices["useBreedingFodder"] = FodderPrice;
             _prices["accelerateBreeding"] = BreedingAccelerationPrice;
+            _prices["refreshAnimal"] = d => PerHourBegun("refresh_animal_base", (long?)Animal((string)d["animal_id"])?["breeding_cooldown"], CommandTime(d));
         }
 
         #region needs
@@ -404,11 +406,12 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The breeding is over: the parents rest for their breeding cooldown, and so does the slot.
+        /// The breeding is over (when the client ended it): the parents rest for their breeding cooldown, and so does
+        /// the slot.
         /// </summary>
-        private void EndBreeding(JObject slot, JObject breeding, JObject template)
+        private void EndBreeding(JObject slot, JObject breeding, JObject template, JObject data)
         {
-            long cooldown = _state.Clock() + (long)template["breeding_cooldown"];
+            long cooldown = CommandTime(data) + (long)template["breeding_cooldown"];
             foreach (var parent in new[] { Animal((string)breeding["male_id"]), Animal((string)breeding["female_id"]) }.Where(a => a != null))
             {
                 parent["breeding_cooldown"] = cooldown;
@@ -443,7 +446,7 @@ namespace GameServer
                 { "last_updated", _state.Clock() },
                 { "info", new JObject { { "type", "AnimalUserProductInfo" }, { "is_baby", true }, { "Level", level } } }
             });
-            EndBreeding(slot, breeding, template);
+            EndBreeding(slot, breeding, template, data);
             return Done();
         }
 
@@ -455,8 +458,23 @@ namespace GameServer
             {
                 return Failed("no breeding in slot " + data["slot_id"]);
             }
-            EndBreeding(slot, breeding, AnimalTemplate(Animal((string)breeding["male_id"])));
+            EndBreeding(slot, breeding, AnimalTemplate(Animal((string)breeding["male_id"])), data);
             _state.User["current_xp"] = (long)_state.User["current_xp"] + 100;
+            return Done();
+        }
+
+        /// <summary>
+        /// A parent resting after a breeding is refreshed: it may breed again from when the client refreshed it; its
+        /// price is the buy option's for each hour (begun) of its rest left then (RefreshAnimalRequest).
+        /// </summary>
+        private JObject RefreshAnimal(JObject data)
+        {
+            var animal = Animal((string)data["animal_id"]);
+            if (animal == null)
+            {
+                return Failed("no animal " + data["animal_id"]);
+            }
+            animal["breeding_cooldown"] = CommandTime(data);
             return Done();
         }
 

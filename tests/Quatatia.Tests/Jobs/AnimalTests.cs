@@ -9,12 +9,14 @@ using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia;
 using GalsaNia.Quatatia.Input.ContextMenu;
 using GalsaNia.Quatatia.Input.Scripts;
+using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Animals.Modules;
 using GalsaNia.Quatatia.Modules.Animals.Needs;
 using GalsaNia.Quatatia.Modules.Animals.Needs.Care;
 using GalsaNia.Quatatia.Modules.Animals.Park;
 using GalsaNia.Quatatia.Modules.Animals.Scripts;
 using GalsaNia.Quatatia.Modules.Breeding;
+using GalsaNia.Quatatia.Modules.Breeding.Commands;
 using GalsaNia.Quatatia.Modules.Breeding.Scripts;
 using GalsaNia.Quatatia.Modules.EnclosureObjects.Breeding;
 using GalsaNia.Quatatia.Modules.Enclosures;
@@ -312,6 +314,37 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal(2, state.User["breeding_slots"].Count());
             // the breeding's number drawn on both sides from the player's stream, which stands at the same place
             Assert.Equal(Stream(typeof(UpRand), null), Stream(typeof(GameServer.GameState), state));
+
+            // the parents rest now. Tapped in the breeding window (the lair's button again), the male's rest is
+            // refreshed for the buy option's diamonds for each hour of it begun (the popup's "yes"), and the next tap
+            // chooses him; the female's refresh costs as much, more than the diamonds left: refused, nothing offered
+            // (the alert tapped away)
+            var balance = _game.Service<IBalanceProvider>();
+            var male = Animals(grass).Single(a => a.Id == "5f1a00000000000000000504");
+            var female = Animals(grass).Single(a => a.Id == "5f1a00000000000000000503");
+            Func<SwipeListConfig, AnimalDataProvider, AnimalBreedingSelectionViewModel> view = (list, animal) =>
+                list.GetComponentsInChildren<AnimalBreedingSelectionViewModel>().Single(v => v.Animal == animal);
+            window = _game.Window<BreedingWindow>(() => Tap(lair, icon => icon == "icon_breeding_orange"));
+            uint premium = balance.GetBalance(Currency.Premium);
+            uint price = _game.Service<IPaymentManager>().GetBuyOption("refresh_animal_base").Amount * (uint)Math.Ceiling(male.Data.BreedingCooldown.GetRemainingSeconds() / 3600f);
+            Assert.InRange(premium, price, 2 * price - 1);
+            view(window.MaleListConfig, male).OnClick();
+            Confirm();
+            Assert.Equal(premium - price, balance.GetBalance(Currency.Premium));
+            Assert.True(male.Data.BreedingCooldown.GetRemainingSeconds() <= 0);
+            view(window.MaleListConfig, male).OnClick();
+            Assert.Same(male, window.SelectedMale.Animal);
+            int shown = _popups.Count;
+            view(window.FemaleListConfig, female).OnClick();
+            _game.RunFor(0.3);
+            Assert.DoesNotContain(_popups.Skip(shown), m => m.Sender is RefreshAnimalRequest);
+            _game.RunUntil(() => TapAway(null) == null, 5);
+            Assert.True(female.Data.BreedingCooldown.GetRemainingSeconds() > 0);
+            Assert.Equal(premium - price, balance.GetBalance(Currency.Premium));
+            window.OnCloseClicked();
+            // on the server: the male may breed again, the female rests, the diamonds as the client's
+            _game.RunUntil(() => (long)ServerAnimal(male.Id)["breeding_cooldown"] <= state.Clock() && state.Balance("premium") == (int)balance.GetBalance(Currency.Premium), 20);
+            Assert.True((long)ServerAnimal(female.Id)["breeding_cooldown"] > state.Clock());
         }
 
         [Fact]
