@@ -421,6 +421,48 @@ namespace GameServer
             return PurchaseDone(data);
         }
 
+        /// <summary>
+        /// The visitors' purchases while the player was away (more than two minutes: the client's simulation of an
+        /// absence, VisitorPurchaseManager), for the seconds and visitors the ticket office is counted for: each
+        /// purchase type's value grows by its purchase_type_..._per_hour_per_visitor for every visitor (as 100) and
+        /// hour, each 100 of it buys at an open store of the type (connected, not being built or upgraded) below its
+        /// money_cap, for the store's money_increase; what is left is kept below 100 for every four visitors begun.
+        /// </summary>
+        private void SellToStoresWhileAway(long seconds, int visitors, long absent)
+        {
+            var types = _state.Park["purchase_info"]?["purchase_types"] as JArray;
+            if (absent <= 120 || types == null)
+            {
+                return;
+            }
+            var stores = List(Kinds["Building"]).OfType<JObject>().Reverse().Where(b => b["store_info"] != null && (bool?)b["connected_to_entrance"] != false
+                && Due(b["completion_time"], _state.Clock()) && !(b["Upgrades"] as JArray ?? new JArray()).Any(u => !(bool)(u["Finished"] ?? false))).ToList();
+            foreach (var type in types.OfType<JObject>())
+            {
+                string name = (string)type["type"];
+                float value = ((float?)type["value"] ?? 0f) + _state.Constant("purchase_type_" + name.ToLowerInvariant() + "_per_hour_per_visitor") * seconds * (visitors * 100) / 3600f;
+                bool sold = true;
+                while (value >= 100 && sold)
+                {
+                    sold = false;
+                    foreach (var store in stores.Where(s => value >= 100))
+                    {
+                        var template = Prototype(Kinds["Building"], (string)store["building_id"])?["store_info"];
+                        var info = store["store_info"];
+                        float money = (float?)info["Money"] ?? 0f;
+                        float cap = (float?)info["money_cap"] ?? 0f;
+                        if (template != null && template["store_types"].Any(t => (string)t == name) && money < cap)
+                        {
+                            info["Money"] = Math.Min(cap, money + (float)template["money_increase"]);
+                            value -= 100;
+                            sold = true;
+                        }
+                    }
+                }
+                type["value"] = Math.Min(value, (float)Math.Ceiling(visitors / 4f) * 100f);
+            }
+        }
+
         /// <summary>The need (need_type "food", "care" or "play") of the animals of an enclosure, and how many they are.</summary>
         private JObject EnclosureNeed(JObject data, out JObject enclosure, out int animals)
         {

@@ -456,15 +456,12 @@ namespace GameServer
             {
                 return Failed("no store " + data["building_instance_id"]);
             }
-            int money = (int)data["money"];
-            int cap = (int?)store["store_info"]["money_cap"] ?? 0;
-            if (cap > 0)
-            {
-                money = Math.Min(money, cap);
-            }
-            store["store_info"]["Money"] = 0;
-            _state.ChangeBalance("default", money);
-            return Done(new JObject { { "collected_money", money } });
+            // the store's money as counted here (PerformPurchase, SellToStoresWhileAway), as the ticket office's
+            var info = store["store_info"];
+            int collected = Math.Min((int)data["money"], (int)Math.Floor((double?)info["Money"] ?? 0));
+            info["Money"] = ((double?)info["Money"] ?? 0) - collected;
+            _state.ChangeBalance("default", collected);
+            return Done(new JObject { { "collected_money", collected } });
         }
 
         #endregion
@@ -473,8 +470,8 @@ namespace GameServer
 
         /// <summary>
         /// The park has been simulated by the client up to new_sim_update: the ticket office takes
-        /// office_money_per_second_per_visitor for every visitor and second (up to its max_money), the
-        /// waste the client spawned is pending, and the answer tells whether a new day has begun and whether the
+        /// office_money_per_second_per_visitor for every visitor and second (up to its max_money), the stores
+        /// take the purchases of an absence (SellToStoresWhileAway), the waste the client spawned is pending, and the answer tells whether a new day has begun and whether the
         /// reward calendar advanced.
         /// </summary>
         private JObject UpdateParkSimulation(JObject data)
@@ -498,6 +495,7 @@ namespace GameServer
             }
             _state.Park["pending_waste"] = ((float?)_state.Park["pending_waste"] ?? 0) + ((float?)data["spawned_waste"] ?? 0);
             DistributeWasteToBins(data);
+            SellToStoresWhileAway(seconds, visitors, (long)data["absent_seconds"]);
             _state.Park["last_sim_update"] = next;
             _state.Park["last_sim_tick"] = 0;
 

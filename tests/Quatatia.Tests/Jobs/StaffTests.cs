@@ -142,8 +142,11 @@ namespace Quatatia.Tests.Jobs
             var garbageman = manager.GetEmployees().Single(e => e.TemplateId == "employee_garbageman");
             var gardener = manager.GetEmployees().Single(e => e.TemplateId == "employee_gardener");
 
-            // while the player was away visitors bought drinks (and filled the bin; the flower bed needs water soon)
+            // while the player was away visitors bought drinks (and filled the bin; the flower bed needs water soon):
+            // the store's money as much on both sides
             Assert.True(store.StoreData.Money > 0);
+            Func<JToken> serverStore = () => state.Park["buildings"].Single(b => (string)b["_id"] == store.Owner.GetModule<ParkObjectDataProvider>().Id)["store_info"];
+            _game.RunUntil(() => (int)(double)serverStore()["Money"] == (int)store.StoreData.Money, 20);
 
             // the player takes the store's money (its context menu button) and picks up a piece of waste (its pin);
             // the XP and the coins are credited once their effects have flown
@@ -162,6 +165,7 @@ namespace Quatatia.Tests.Jobs
             string wasteId = waste.GetModule<WasteDataProvider>().Data.Id;
             pin.OnClick();
             Assert.Equal(0, (int)store.StoreData.Money);
+            _game.RunUntil(() => (int)(double)serverStore()["Money"] == 0, 20);
             Assert.True(waste.Disposed || !park.GetEntities().Contains(waste));
             _game.RunUntil(() => level.Xp >= xp + 1 && balance.GetBalance(Currency.Default) >= coins + earned);
             _game.RunUntil(() => (long)state.User["current_xp"] >= serverXp + 1 && state.Balance("default") >= serverCoins + earned
