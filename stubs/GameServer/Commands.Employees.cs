@@ -111,7 +111,7 @@ namespace GameServer
             {
                 return Failed("no unlocked slot " + data["slot_instance_id"] + " for " + data["template_id"]);
             }
-            long contract = _state.Clock() + (int)data["days"] * 86400L;
+            long contract = CommandTime(data) + (int)data["days"] * 86400L;
             var occupant = Team((string)slot["employee_team_id"]);
             if (occupant != null)
             {
@@ -147,7 +147,7 @@ namespace GameServer
             {
                 return Failed("no team " + data["employee_team_instance_id"]);
             }
-            long contract = Math.Max((long)team["contract_time"], _state.Clock());
+            long contract = Math.Max((long)team["contract_time"], CommandTime(data));
             team["contract_time"] = contract + (int)data["days"] * 86400L;
             team["expired"] = false;
             return Paid();
@@ -283,7 +283,7 @@ namespace GameServer
             return Plant(data, out prototype) == null ? 0 : (int?)prototype["water_xp"] ?? 0;
         }
 
-        /// <summary>A plant is watered now: it needs water again after its template's water_duration.</summary>
+        /// <summary>A plant is watered (when the client watered it): it needs water again after its template's water_duration.</summary>
         private JObject WaterPlant(JObject data)
         {
             JObject prototype;
@@ -292,7 +292,7 @@ namespace GameServer
             {
                 return Failed("no plant " + data["instance_id"]);
             }
-            plant["water_time"] = _state.Clock() + (long)prototype["water_duration"];
+            plant["water_time"] = CommandTime(data) + (long)prototype["water_duration"];
             if (data["employee_instance_id"] == null)
             {
                 _state.User["current_xp"] = (long)_state.User["current_xp"] + ((int?)prototype["water_xp"] ?? 0);
@@ -494,7 +494,7 @@ namespace GameServer
             {
                 return Failed("no need " + data["need_type"] + " of enclosure " + data["instance_id"]);
             }
-            enclosure[((string)data["need_type"]).ToLowerInvariant() + "_time"] = _state.Clock() + (long)need["Duration"];
+            enclosure[((string)data["need_type"]).ToLowerInvariant() + "_time"] = CommandTime(data) + (long)need["Duration"];
             return Done();
         }
     }

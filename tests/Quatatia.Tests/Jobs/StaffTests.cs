@@ -182,6 +182,7 @@ namespace Quatatia.Tests.Jobs
                 && serverWork(gardener, EmployeeWorkType.Water) != null && serverWork(gardener, EmployeeWorkType.Water).SequenceEqual(work(gardener, EmployeeWorkType.Water))
                 && plant.Data.WaterTime.GetRemainingSeconds() > 60 && waterTime() > state.Clock() + 60, 120);
             Assert.Equal(new[] { 1, 3 }, work(garbageman, EmployeeWorkType.Wastebin));
+            Assert.InRange(waterTime() - plant.Data.WaterTime.ToLong(), -2, 2);
             Assert.Equal(work(garbageman, EmployeeWorkType.Waste)[0], work(garbageman, EmployeeWorkType.Waste)[1]);
 
             // the gardener's XP of the watering (its pin: an employee's shows at 10 XP of one work) goes to the player
@@ -258,6 +259,9 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal((string)gardenerTeam.Id, (string)ServerSlot(locked.Id)["employee_team_id"]);
             Assert.Equal(premium - 12, state.Balance("premium"));
             Assert.Equal(serverMoney - 840 - 105, state.Balance("default"));
+            // the contracts run from when the player hired and extended, on both sides
+            Assert.InRange((long)ServerTeam(zookeeperTeam.Id)["contract_time"] - zookeeperTeam.ContractTime.ToLong(), -2, 2);
+            Assert.InRange((long)ServerTeam(gardenerTeam.Id)["contract_time"] - gardenerTeam.ContractTime.ToLong(), -2, 2);
 
             // the zookeeper is fired (his slot's fire button, confirmed): he leaves the lions and the park
             SlotView(free).OnFireClick();
