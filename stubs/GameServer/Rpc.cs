@@ -401,7 +401,8 @@ namespace GameServer
             var friends = new JArray();
             int jobs = 0;
             long today = _state.Clock() / 86400;
-            foreach (var relation in Relations.OfType<JObject>().Where(r => r["Deleted"] == null || r["Deleted"].Type == JTokenType.Null))
+            // a deleted relation too: the client keeps its slot locked for a day
+            foreach (var relation in Relations.OfType<JObject>())
             {
                 var other = Entry(relation, false);
                 var user = Users.OfType<JObject>().FirstOrDefault(u => (string)u["_id"] == (string)other["user_id"]);
@@ -456,10 +457,12 @@ namespace GameServer
             {
                 return InviteResult(false, "Unknown", name);
             }
-            var existing = Relations.OfType<JObject>().FirstOrDefault(r => (string)Entry(r, false)["user_id"] == (string)user["_id"] && (r["Deleted"] == null || r["Deleted"].Type == JTokenType.Null));
+            // a user the player has a relation with, even a deleted one, is not invited again (nor suggested)
+            var existing = Relations.OfType<JObject>().FirstOrDefault(r => (string)Entry(r, false)["user_id"] == (string)user["_id"]);
             if (existing != null)
             {
-                return InviteResult(false, (int)Entry(existing, true)["State"] == 3 ? "Accepted" : "Invite", (string)user["login"]);
+                bool deleted = existing["Deleted"] != null && existing["Deleted"].Type != JTokenType.Null;
+                return InviteResult(false, deleted ? "Deleted" : (int)Entry(existing, true)["State"] == 3 ? "Accepted" : "Invite", (string)user["login"]);
             }
             if (Relations.Count(r => r["Deleted"] == null || r["Deleted"].Type == JTokenType.Null) >= ((int?)_state.User["max_friends"] ?? 0))
             {

@@ -34,7 +34,7 @@ namespace Quatatia.Tests.Jobs
     /// is accepted, Ada's messages read and a closed slot bought; Ada's gift (handed over with the first simulation)
     /// is taken from her pin in the park; her park is visited from the list, its minigame played, the player goes
     /// home by the star popup and the park goes on; Bo's help arrives with the next simulation. An invite by user
-    /// name from an open slot.
+    /// name from an open slot, withdrawn: its slot locked, the user neither suggested nor invited again.
     /// </summary>
     [Collection("Engine loop")]
     public class FriendsTests : IClassFixture<GameStart>
@@ -272,9 +272,14 @@ namespace Quatatia.Tests.Jobs
             string cleo = (string)_game.Server.State.Friends["users"].First(u => (string)u["login"] == "Cleo")["_id"];
             IFriendsManager friends = _game.Service<IFriendsManager>();
 
-            // an open slot of the friends window's list: the invite popup; nothing typed, nothing is sent
-            Slots(OpenFriends(_game)).First(v => v.FriendSlot.State == FriendSlotState.Open).OnClick();
+            // an open slot of the friends window's list: the invite popup, which suggests her; nothing typed, nothing
+            // is sent
+            FriendsWindow window = OpenFriends(_game);
+            Slots(window).First(v => v.FriendSlot.State == FriendSlotState.Open).OnClick();
             var invite = _game.PopupShown<FriendInviteNotification>();
+            Func<FriendInviteNotification, bool> suggested = popup => popup.SwipeListConfig.GetComponentsInChildren<FriendSuggestionViewModel>()
+                .Any(v => v.FriendSuggestion != null && v.FriendSuggestion.Name == "Cleo");
+            _game.RunUntil(() => suggested(invite), 5);
             invite.InputField.text = string.Empty;
             invite.InviteUserFriend();
             _game.RunFor(2);
@@ -285,8 +290,28 @@ namespace Quatatia.Tests.Jobs
             invite.InputField.text = "Cleo";
             invite.InviteUserFriend();
             _game.RunUntil(() => friends.Friends.Any(f => f.Name == "Cleo" && f.State == FriendState.UserInvited));
-            var entry = relations.Single(r => r["Friends"].Any(e => (string)e["user_id"] == cleo))["Friends"].OfType<JObject>();
-            Assert.Equal(2, (int)entry.Single(e => (string)e["user_id"] == cleo)["State"]);
+            var relation = relations.Single(r => r["Friends"].Any(e => (string)e["user_id"] == cleo));
+            Assert.Equal(2, (int)relation["Friends"].Single(e => (string)e["user_id"] == cleo)["State"]);
+
+            // the invite withdrawn from her slot (its delete button): the slot stays, locked as deleted (for a day)
+            _game.RunUntil(() => Slots(window).Any(v => v.FriendSlot.Friend != null && v.FriendSlot.Friend.Name == "Cleo"), 5);
+            FriendSlotInviteState invited = Slot(window, "Cleo").InviteState;
+            Assert.True(invited.DeleteInviteButton.activeSelf);
+            invited.DeleteFriendInvite();
+            _game.RunUntil(() => Slots(window).Any(v => v.FriendSlot.State == FriendSlotState.Deleted && v.FriendSlot.Friend.Name == "Cleo"), 5);
+            Assert.Equal(FriendState.Deleted, friends.Friends.Single(f => f.Name == "Cleo").State);
+            Assert.Equal(JTokenType.Integer, relation["Deleted"].Type);
+
+            // she is no longer suggested, and her user name typed is refused (deleted): no other invite reaches her
+            Slots(window).First(v => v.FriendSlot.State == FriendSlotState.Open).OnClick();
+            invite = _game.PopupShown<FriendInviteNotification>();
+            _game.RunUntil(() => invite.SuggestionsInfo.text == Loca.Get("popup_no_friend_suggestions_found_content"), 5);
+            Assert.False(suggested(invite));
+            invite.InputField.text = "Cleo";
+            invite.InviteUserFriend();
+            Assert.Equal(Loca.Get("friend_invite_state_deleted"), ((StandardNotificationData)Popup(_game, "friend_invite_title").GetData()).Content);
+            Assert.Single(relations, r => r["Friends"].Any(e => (string)e["user_id"] == cleo));
+            Assert.Equal(FriendState.Deleted, friends.Friends.Single(f => f.Name == "Cleo").State);
         }
     }
 }
