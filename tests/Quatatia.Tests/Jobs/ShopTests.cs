@@ -171,6 +171,10 @@ namespace Quatatia.Tests.Jobs
             WarehouseWindow window = _game.Window<WarehouseWindow>(() => UnityEngine.Object.FindObjectOfType<MenuButtons>().ShowWarehouse());
             window.ListConfig.GetComponentsInChildren<WarehouseProductViewModel>().Single(v => v.Data != null && v.Data.ProductId == "tree_oak").OnClick();
             _game.PopupShown<SellProductNotification>(5).Sell();
+            // the confirmation reads its texts from the localization table: the oak's name and the amount in its text
+            var confirmation = (StandardNotificationData)_game.PopupShown<StandardNotification>(5).GetData();
+            Assert.Equal((string)_game.Server.State.Loca["sell_item_confirmation_title"], confirmation.Title);
+            Assert.Equal(((string)_game.Server.State.Loca["sell_item_confirmation_text"]).Replace("$item", "1 x " + Loca.Get("product_tree_oak_name")), confirmation.Content);
             TapPopupButton();
             Assert.Equal(coins, Balance.GetBalance(Currency.Default));
             // the coins are credited when their effect has flown to the balance
