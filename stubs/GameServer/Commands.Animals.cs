@@ -2,7 +2,9 @@
 // care, play) are met by the player (feeding, cleaning, playing) or accelerated for the buy option's price;
 // either moves the need's time on by the animals' need duration and grants the need's XP for each animal. An
 // animal is placed into an enclosure of its type with room for it, grows up at its adult_time, changes gender,
-// and is freed from the warehouse for XP. Breeding runs in the player's breeding slots (user "breeding_slots").
+// and is freed from the warehouse for XP; placed, it gives its enclosure's needs their full duration again. Breeding
+// runs in the player's breeding slots (user "breeding_slots"); a parent resting after a breeding can be refreshed
+// for the buy option's price.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -43,10 +45,12 @@ namespace GameServer
             _handlers["accelerateBreeding"] = d => WithBreeding(d, (slot, breeding) => breeding["breeding_time"] = CommandTime(d));
             _handlers["breedingSucceeded"] = BreedingSucceeded;
             _handlers["breedingFailed"] = BreedingFailed;
+            _handlers["refreshAnimal"] = RefreshAnimal;
             _prices["unlockBreedingSlot"] = d => SlotTemplate((string)d["template_id"])?["unlock_price"];
             _prices["startBreeding"] = d => AnimalTemplate(Animal((string)d["male_id"]))?["breeding_price"];
             _prices["useBreedingFodder"] = FodderPrice;
             _prices["accelerateBreeding"] = BreedingAccelerationPrice;
+            _prices["refreshAnimal"] = d => PerHourBegun("refresh_animal_base", (long?)Animal((string)d["animal_id"])?["breeding_cooldown"], CommandTime(d));
         }
 
         #region needs
@@ -122,7 +126,8 @@ namespace GameServer
         /// <summary>
         /// Places an animal of the warehouse (bred, or bought from the shop just before) into an enclosure of its
         /// type, if the enclosure holds only its kind and has room (space and mates) for it; a young one grows up
-        /// after its time left, one bought grants its placement XP.
+        /// after its time left, one bought grants its placement XP. The enclosure's needs come again their duration
+        /// (of the animal's kind) after it is placed (CreateAnimalInEnclosureCommand resets them).
         /// </summary>
         private JObject CreateAnimalInEnclosure(JObject data)
         {
@@ -179,6 +184,10 @@ namespace GameServer
                 product["xp_count"] = Math.Min((int)product["xp_count"], (int)product["count"]);
                 var bought = products?.SelectTokens("$..[?(@._id == '" + (string)product["product_id"] + "')]").FirstOrDefault();
                 _state.User["current_xp"] = (long)_state.User["current_xp"] + ((long?)bought?["construction_info"]?["placement_xp"] ?? 0);
+            }
+            foreach (var need in (template["needs_info"] as JArray ?? new JArray()).OfType<JObject>())
+            {
+                enclosure[((string)need["need_type"]).ToLowerInvariant() + "_time"] = CommandTime(data) + (long)need["Duration"];
             }
             List(Kinds["Animal"]).Add(animal);
             return Done(null, id);
@@ -397,11 +406,12 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The breeding is over: the parents rest for their breeding cooldown, and so does the slot.
+        /// The breeding is over (when the client ended it): the parents rest for their breeding cooldown, and so does
+        /// the slot.
         /// </summary>
-        private void EndBreeding(JObject slot, JObject breeding, JObject template)
+        private void EndBreeding(JObject slot, JObject breeding, JObject template, JObject data)
         {
-            long cooldown = _state.Clock() + (long)template["breeding_cooldown"];
+            long cooldown = CommandTime(data) + (long)template["breeding_cooldown"];
             foreach (var parent in new[] { Animal((string)breeding["male_id"]), Animal((string)breeding["female_id"]) }.Where(a => a != null))
             {
                 parent["breeding_cooldown"] = cooldown;
@@ -436,7 +446,7 @@ namespace GameServer
                 { "last_updated", _state.Clock() },
                 { "info", new JObject { { "type", "AnimalUserProductInfo" }, { "is_baby", true }, { "Level", level } } }
             });
-            EndBreeding(slot, breeding, template);
+            EndBreeding(slot, breeding, template, data);
             return Done();
         }
 
@@ -448,8 +458,23 @@ namespace GameServer
             {
                 return Failed("no breeding in slot " + data["slot_id"]);
             }
-            EndBreeding(slot, breeding, AnimalTemplate(Animal((string)breeding["male_id"])));
+            EndBreeding(slot, breeding, AnimalTemplate(Animal((string)breeding["male_id"])), data);
             _state.User["current_xp"] = (long)_state.User["current_xp"] + 100;
+            return Done();
+        }
+
+        /// <summary>
+        /// A parent resting after a breeding is refreshed: it may breed again from when the client refreshed it; its
+        /// price is the buy option's for each hour (begun) of its rest left then (RefreshAnimalRequest).
+        /// </summary>
+        private JObject RefreshAnimal(JObject data)
+        {
+            var animal = Animal((string)data["animal_id"]);
+            if (animal == null)
+            {
+                return Failed("no animal " + data["animal_id"]);
+            }
+            animal["breeding_cooldown"] = CommandTime(data);
             return Done();
         }
 

@@ -272,6 +272,7 @@ public static class Program
         // the special offers (one a page), each with its rewards; a single offer shows in the popup's own view
         new[] { "SpecialOffersNotification.OffersList", "SpecialOfferViewModel", "1" },
         new[] { "SpecialOfferViewModel.RewardsList", "ActionViewModel", "4" },
+        new[] { "ZooLevelWindow.ZooLevelList", "ZooLevelViewModel" },
     };
 
     // Data of the placeholders' prefabs, elements of a list field ("Script.Field") of a serializable class: its enum

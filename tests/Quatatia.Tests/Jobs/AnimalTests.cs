@@ -9,12 +9,14 @@ using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia;
 using GalsaNia.Quatatia.Input.ContextMenu;
 using GalsaNia.Quatatia.Input.Scripts;
+using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Animals.Modules;
 using GalsaNia.Quatatia.Modules.Animals.Needs;
 using GalsaNia.Quatatia.Modules.Animals.Needs.Care;
 using GalsaNia.Quatatia.Modules.Animals.Park;
 using GalsaNia.Quatatia.Modules.Animals.Scripts;
 using GalsaNia.Quatatia.Modules.Breeding;
+using GalsaNia.Quatatia.Modules.Breeding.Commands;
 using GalsaNia.Quatatia.Modules.Breeding.Scripts;
 using GalsaNia.Quatatia.Modules.EnclosureObjects.Breeding;
 using GalsaNia.Quatatia.Modules.Enclosures;
@@ -39,8 +41,8 @@ namespace Quatatia.Tests.Jobs
 {
     /// <summary>
     /// Jobs 5 and 6 from the start: the animals in their enclosures (bought, fed, cleaned, played with, a need
-    /// accelerated, grown up, gender, freed) and their breeding (a slot unlocked, a pair bred with fodder and
-    /// accelerated, the young animal born into its enclosure). The player's taps are the pins over the park, the
+    /// accelerated, grown up, gender, freed, stored) and their breeding (a slot unlocked, a pair bred with fodder and
+    /// accelerated, the young animal born into its enclosure, a parent's rest refreshed). The player's taps are the pins over the park, the
     /// widgets a pin opens (a feeding bucket dragged over the animals, taps on the park for the ball), the context
     /// menu buttons of the park's objects, the popups' buttons and the handlers the windows' buttons reach.
     /// </summary>
@@ -224,6 +226,23 @@ namespace Quatatia.Tests.Jobs
             Assert.InRange((long)times["care_time"] - enclosure.Data.CareTime.ToLong(), -2, 2);
             Assert.InRange((long)times["food_time"] - enclosure.Data.FoodTime.ToLong(), -2, 2);
             Assert.InRange((long)times["play_time"] - enclosure.Data.PlayTime.ToLong(), -2, 2);
+            // the grass enclosure's need times, given their full duration again as the rabbit was placed
+            var meadow = grass.GetModule<EnclosureDataProvider>();
+            var meadowTimes = state.Park["enclosures"].First(e => (string)e["_id"] == meadow.Id);
+            Assert.InRange((long)meadowTimes["care_time"] - meadow.Data.CareTime.ToLong(), -2, 2);
+            Assert.InRange((long)meadowTimes["food_time"] - meadow.Data.FoodTime.ToLong(), -2, 2);
+            Assert.InRange((long)meadowTimes["play_time"] - meadow.Data.PlayTime.ToLong(), -2, 2);
+
+            // after the freeing, the grown rabbit stored from its context menu: the freeing's popup asks nothing
+            // of it, and it is in the warehouse on both sides
+            int shown = _popups.Count;
+            Tap(young.Owner, icon => icon == "icon_back_to_inventory");
+            _game.RunFor(1);
+            Assert.DoesNotContain(_popups.Skip(shown), m => m.Sender is SellAnimalFromContextMenuNotification);
+            Assert.DoesNotContain(young, Animals(grass));
+            Assert.Equal(1, _game.Service<IProductManager>().GetWarehouse().GetProductCount("product_rabbit"));
+            _game.RunUntil(() => ServerAnimal(young.Id) == null
+                && state.User["Warehouse"].Any(p => (string)p["product_id"] == "product_rabbit" && (int)p["count"] == 1), 20);
         }
 
         [Fact]
@@ -295,6 +314,37 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal(2, state.User["breeding_slots"].Count());
             // the breeding's number drawn on both sides from the player's stream, which stands at the same place
             Assert.Equal(Stream(typeof(UpRand), null), Stream(typeof(GameServer.GameState), state));
+
+            // the parents rest now. Tapped in the breeding window (the lair's button again), the male's rest is
+            // refreshed for the buy option's diamonds for each hour of it begun (the popup's "yes"), and the next tap
+            // chooses him; the female's refresh costs as much, more than the diamonds left: refused, nothing offered
+            // (the alert tapped away)
+            var balance = _game.Service<IBalanceProvider>();
+            var male = Animals(grass).Single(a => a.Id == "5f1a00000000000000000504");
+            var female = Animals(grass).Single(a => a.Id == "5f1a00000000000000000503");
+            Func<SwipeListConfig, AnimalDataProvider, AnimalBreedingSelectionViewModel> view = (list, animal) =>
+                list.GetComponentsInChildren<AnimalBreedingSelectionViewModel>().Single(v => v.Animal == animal);
+            window = _game.Window<BreedingWindow>(() => Tap(lair, icon => icon == "icon_breeding_orange"));
+            uint premium = balance.GetBalance(Currency.Premium);
+            uint price = _game.Service<IPaymentManager>().GetBuyOption("refresh_animal_base").Amount * (uint)Math.Ceiling(male.Data.BreedingCooldown.GetRemainingSeconds() / 3600f);
+            Assert.InRange(premium, price, 2 * price - 1);
+            view(window.MaleListConfig, male).OnClick();
+            Confirm();
+            Assert.Equal(premium - price, balance.GetBalance(Currency.Premium));
+            Assert.True(male.Data.BreedingCooldown.GetRemainingSeconds() <= 0);
+            view(window.MaleListConfig, male).OnClick();
+            Assert.Same(male, window.SelectedMale.Animal);
+            int shown = _popups.Count;
+            view(window.FemaleListConfig, female).OnClick();
+            _game.RunFor(0.3);
+            Assert.DoesNotContain(_popups.Skip(shown), m => m.Sender is RefreshAnimalRequest);
+            _game.RunUntil(() => TapAway(null) == null, 5);
+            Assert.True(female.Data.BreedingCooldown.GetRemainingSeconds() > 0);
+            Assert.Equal(premium - price, balance.GetBalance(Currency.Premium));
+            window.OnCloseClicked();
+            // on the server: the male may breed again, the female rests, the diamonds as the client's
+            _game.RunUntil(() => (long)ServerAnimal(male.Id)["breeding_cooldown"] <= state.Clock() && state.Balance("premium") == (int)balance.GetBalance(Currency.Premium), 20);
+            Assert.True((long)ServerAnimal(female.Id)["breeding_cooldown"] > state.Clock());
         }
 
         [Fact]

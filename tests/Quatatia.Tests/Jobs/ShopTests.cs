@@ -192,6 +192,10 @@ namespace Quatatia.Tests.Jobs
             uint total = uint.Parse(popup.TotalBuyPrice.PriceLabel.text);
             Assert.Equal(40u, total);
             popup.Sell();
+            // the confirmation reads its texts from the localization table: the bench's name and the amount in its text
+            var confirmation = (StandardNotificationData)_game.PopupShown<StandardNotification>(5).GetData();
+            Assert.Equal((string)_game.Server.State.Loca["sell_item_confirmation_title"], confirmation.Title);
+            Assert.Equal(((string)_game.Server.State.Loca["sell_item_confirmation_text"]).Replace("$item", "2 x " + Loca.Get("product_bench_name")), confirmation.Content);
             TapPopupButton();
             Assert.Equal(coins, Balance.GetBalance(Currency.Default));
             // the coins are credited when their effect has flown to the balance

@@ -149,8 +149,11 @@ namespace Quatatia.Tests.Jobs
             var garbageman = manager.GetEmployees().Single(e => e.TemplateId == "employee_garbageman");
             var gardener = manager.GetEmployees().Single(e => e.TemplateId == "employee_gardener");
 
-            // while the player was away visitors bought drinks (and filled the bin; the flower bed needs water soon)
+            // while the player was away visitors bought drinks (and filled the bin; the flower bed needs water soon):
+            // the store's money as much on both sides
             Assert.True(store.StoreData.Money > 0);
+            Func<JToken> serverStore = () => state.Park["buildings"].Single(b => (string)b["_id"] == store.Owner.GetModule<ParkObjectDataProvider>().Id)["store_info"];
+            _game.RunUntil(() => (int)(double)serverStore()["Money"] == (int)store.StoreData.Money, 20);
 
             // the player takes the store's money (its context menu button) and picks up a piece of waste (its pin);
             // the XP and the coins are credited once their effects have flown
@@ -169,6 +172,7 @@ namespace Quatatia.Tests.Jobs
             string wasteId = waste.GetModule<WasteDataProvider>().Data.Id;
             pin.OnClick();
             Assert.Equal(0, (int)store.StoreData.Money);
+            _game.RunUntil(() => (int)(double)serverStore()["Money"] == 0, 20);
             Assert.True(waste.Disposed || !park.GetEntities().Contains(waste));
             _game.RunUntil(() => level.Xp >= xp + 1 && balance.GetBalance(Currency.Default) >= coins + earned);
             _game.RunUntil(() => (long)state.User["current_xp"] >= serverXp + 1 && state.Balance("default") >= serverCoins + earned
@@ -185,6 +189,7 @@ namespace Quatatia.Tests.Jobs
                 && serverWork(gardener, EmployeeWorkType.Water) != null && serverWork(gardener, EmployeeWorkType.Water).SequenceEqual(work(gardener, EmployeeWorkType.Water))
                 && plant.Data.WaterTime.GetRemainingSeconds() > 60 && waterTime() > state.Clock() + 60, 120);
             Assert.Equal(new[] { 1, 3 }, work(garbageman, EmployeeWorkType.Wastebin));
+            Assert.InRange(waterTime() - plant.Data.WaterTime.ToLong(), -2, 2);
             Assert.Equal(work(garbageman, EmployeeWorkType.Waste)[0], work(garbageman, EmployeeWorkType.Waste)[1]);
 
             // the gardener's XP of the watering (its pin: an employee's shows at 10 XP of one work) goes to the player
@@ -261,6 +266,9 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal((string)gardenerTeam.Id, (string)ServerSlot(locked.Id)["employee_team_id"]);
             Assert.Equal(premium - 12, state.Balance("premium"));
             Assert.Equal(serverMoney - 840 - 105, state.Balance("default"));
+            // the contracts run from when the player hired and extended, on both sides
+            Assert.InRange((long)ServerTeam(zookeeperTeam.Id)["contract_time"] - zookeeperTeam.ContractTime.ToLong(), -2, 2);
+            Assert.InRange((long)ServerTeam(gardenerTeam.Id)["contract_time"] - gardenerTeam.ContractTime.ToLong(), -2, 2);
 
             // the zookeeper is fired (his slot's fire button, confirmed): he leaves the lions and the park
             EmployeeSlotViewModel fired = SlotView(free);
