@@ -253,6 +253,56 @@ public static class Program
         new[] { "BreedingSlotsWindow.SlotListConfig", "BreedingSlotViewModel", "4" },
         new[] { "BreedingWindow.MaleListConfig", "AnimalBreedingSelectionViewModel", "4" },
         new[] { "BreedingWindow.FemaleListConfig", "AnimalBreedingSelectionViewModel", "4" },
+        // a level up's friend gifts (a gift chosen by its view's OnClick), its unlocks and rewards (a swipe list when
+        // more than a page); the upgrades' plans and their prices
+        new[] { "ChooseFriendGiftNotification.SelectionListConfig", "FriendGiftViewModel" },
+        new[] { "LevelUpNotification.UnlockedConfig", "LevelUpItemViewModel", "4" },
+        new[] { "LevelUpNotification.UnlockedListConfig", "LevelUpItemViewModel" },
+        new[] { "LevelUpNotification.ActionSwipeConfig", "ActionViewModel", "4" },
+        new[] { "LevelUpNotification.ActionListConfig", "ActionViewModel" },
+        new[] { "UpgradeWindow.SwipeListConfig", "UpgradeViewModel", "3" },
+        new[] { "StartUpgradeNotification.ListConfig", "ProductQuantity" },
+        new[] { "UpgradeToolTip.ListConfig", "PriceDisplayConfig" },
+        // a task's conditions and rewards, the task preview's conditions (a tap opens what meets it), the challenges'
+        // buttons and rewards; the tips: the tip window's categories (a category's tips in the window's list), a tip's
+        // steps (an image tip's a page each, a text tip's texts), the tip popups' and the loading screen's
+        new[] { "TaskViewModel.ConditionConfig", "ConditionViewModel", "3" },
+        new[] { "TaskViewModel.ActionConfig", "ActionViewModel" },
+        new[] { "TaskPreviewWidget.ConditionList", "TaskPreviewConditionViewModel" },
+        new[] { "ChallengeButtons.ButtonList", "ChallengeButton" },
+        new[] { "ChallengeViewModel.FeaturedActionsConfig", "ActionViewModel" },
+        new[] { "TipWindow.TipCategories", "TipCategoryViewModel", "8" },
+        new[] { "TipWindow.Tips", "TipSelectionViewModel" },
+        new[] { "TipCategoryViewModel.Tips", "TipSelectionViewModel" },
+        new[] { "TipWindow.ImageTipConfig", "TipViewModel", "1" },
+        new[] { "TipWindow.TextTipConfig", "UnityEngine.UI.Text" },
+        new[] { "TipNotification.SwipeListConfig", "TipViewModel", "1" },
+        new[] { "TipPopUp.SwipeListConfig", "TipViewModel", "1" },
+        new[] { "LoadingScreenTips.ListConfig", "LoadingTipViewModel", "1" },
+        // the achievements (each with its levels), an achievement's tooltip's and unlocked popup's rewards
+        new[] { "AchievementWindow.SwipeListConfig", "UserAchievementViewModel", "4" },
+        new[] { "UserAchievementViewModel.AchievementLevelsList", "AchievementTrophyViewModel" },
+        new[] { "AchievementToolTipItemViewModel.ActionConfig", "ActionViewModel" },
+        new[] { "AchievementUnlockedNotification.ActionList", "ActionViewModel" },
+        // a friend's messages, the systemlog's entries
+        new[] { "FriendMessages.MessagesList", "FriendMessageViewModel" },
+        new[] { "SystemlogWindow.ListConfig", "SystemlogEntry", "6" },
+        // prices and rewards shown, the shop's crumbs, a store's types, the enclosure window's pages, the enclosures to
+        // breed in, the expired employees, a visitor's desires, the rating's stars
+        new[] { "ShopBaseViewModel.PriceListConfig", "PriceDisplayConfig" },
+        new[] { "StandardNotification.PriceList", "PriceDisplayConfig" },
+        new[] { "MinigameFinishedNotification.PriceList", "PriceDisplayConfig" },
+        new[] { "PaymentSuccessfulNotification.PagedListConfig", "ActionViewModel" },
+        new[] { "ReceivedSupportRewardNotification.PagedListConfig", "ActionViewModel" },
+        new[] { "ShopCrumbs.ListConfig", "ShopCrumbViewModel" },
+        new[] { "StoreContextMenu.Categories", "StoreTypeViewModel" },
+        new[] { "EnclosureWindowAnimalsPage.AnimalSwipeList", "AnimalProductViewModel", "4" },
+        new[] { "EnclosureWindowObjectsPage.DecoSwipeList", "EnclosureDecoProductViewModel", "4" },
+        new[] { "EnclosureWindowObjectsPage.EnclosureObjectList", "EnclosureObjectCollectionViewModel" },
+        new[] { "BreedingEnclosureSelectionWindow.EnclosureListConfig", "EnclosureBreedingSelectionViewModel", "4" },
+        new[] { "EmployeeExpiredWindow.EmployeeList", "EmployeeTeamViewModel", "3" },
+        new[] { "VisitorInfoNotification.VisitorDesireList", "VisitorDesireViewModel", "4" },
+        new[] { "RatingNotification.RatingStarListConfig", "RatingStarViewModel" },
     };
 
     // Data of the placeholders' prefabs, elements of a list field ("Script.Field") of a serializable class: its enum
@@ -464,7 +514,8 @@ public static class Program
     }
 
     /// <summary>The list of a field the Lists table names, on the holder, or null: its item prefab (Prefab) is an
-    /// asset carrying the item's script, filled as a placeholder's (and a DragObject if the script is a drag's data
+    /// asset carrying the item's script, filled as a placeholder's under the list (a game script above it is found
+    /// there) and taken out (and a DragObject if the script is a drag's data
     /// provider); a swipe list scrolls its own object
     /// (ContentWrapper), whose children (made by make) are its pages, three grids of ItemsPerPage items, as
     /// UpdatableWrapContent shows them (the middle one the page selected).</summary>
@@ -477,11 +528,15 @@ public static class Program
         }
         GameObject item = SceneLoading.CreatePrefab(entry[1]);
         item.AddComponent<RectTransform>();
-        Component view = item.AddComponent(_components.First(t => t.Name == entry[1]));
+        Component view = item.AddComponent(_components.First(t => t.Name == entry[1] || t.FullName == entry[1]));
         // a view that is a button or a toggle (entry[3]) has it on its object (its field of that type), and its click
         // or change calls the view's handler (entry[4]); a button's view has no toggle
         Component control = entry.Length > 3 ? item.AddComponent(_components.First(t => t.FullName == entry[3])) : null;
+        // filled under the list, as a part of the prefab holding it: a field naming a game script above the list is
+        // that script (a tip category's tip window)
+        item.transform.SetParent(holder.transform, false);
         FillFields(view, 1);
+        item.transform.SetParent(null, false);
         foreach (FieldInfo toggle in view.GetType().GetFields().Where(f => f.FieldType == typeof(UnityEngine.UI.Toggle) && control is UnityEngine.UI.Button))
         {
             UnityEngine.Object.DestroyImmediate(((Component)toggle.GetValue(view)).gameObject);
