@@ -158,7 +158,7 @@ namespace Quatatia.Tests.Jobs
         /// each time it can be tapped (where the object may stand); whether it could be tapped each time (else the
         /// player cancels).
         /// </summary>
-        private static bool DragIntoPark(GameStart game, DragObject drag, int x, int y, int placed)
+        internal static bool DragIntoPark(GameStart game, DragObject drag, int x, int y, int placed)
         {
             PointerEventData finger = new PointerEventData(EventSystem.current);
             drag.OnBeginDrag(finger);
@@ -337,8 +337,23 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal(3, gifts.ProductIds.Length);
             // the gift popup's reroll button draws the selection's products anew, for a premium
             uint premium = Premium;
-            Popup<ChooseFriendGiftNotification>().RerollGifts();
+            ChooseFriendGiftNotification choose = Popup<ChooseFriendGiftNotification>();
+            choose.RerollGifts();
             Assert.Equal(premium - 1, Premium);
+            // the rerolled products show as the popup's cards, one after the other; the player taps the first: it is
+            // added to the warehouse and the selection is gone
+            Func<FriendGiftViewModel[]> cards = () => choose.SelectionListConfig.GetComponentsInChildren<FriendGiftViewModel>().Where(v => v.Gift != null).ToArray();
+            _game.RunUntil(() => cards().Length == 3, 5);
+            Assert.Equal(gifts.ProductIds, cards().Select(c => (string)c.Gift.Product.Id));
+            // the server keeps the level's selection, rerolled alike
+            Func<JToken> serverGifts = () => User["pending_friend_gifts"].SingleOrDefault(g => (string)g["_id"] == gifts.Id.Value);
+            _game.RunUntil(() => serverGifts() != null && serverGifts()["product_ids"].Select(p => (string)p).SequenceEqual(gifts.ProductIds), 20);
+            Assert.Equal(4, (int)serverGifts()["Level"]);
+            string chosen = gifts.ProductIds[0];
+            int stored = _game.Service<IProductManager>().GetWarehouse().GetProductCount(chosen);
+            cards()[0].OnClick();
+            Assert.Equal(stored + 1, _game.Service<IProductManager>().GetWarehouse().GetProductCount(chosen));
+            Assert.DoesNotContain(gifts, _game.Service<IFriendsManager>().FriendsInfo.PendingFriendGifts);
             // the mayor's zoo level task is met at level 4: its reward raises the zoo level
             TapPopup<RedeemTaskNotification>();
             _game.RunUntil(() => zooLevel.ZooLevel == 2, 5);
@@ -346,9 +361,9 @@ namespace Quatatia.Tests.Jobs
             _game.RunUntil(() => (int)User["current_level"] == 4 && (int)User["zoo_level"] == 2
                 && _game.Server.State.Park["unlocked_extensions"].Any(e => (string)e == "extension_east"), 20);
             Assert.Equal(coins - 1000 - 50, Coins);
-            JToken serverGifts = User["pending_friend_gifts"].Single(g => (string)g["_id"] == gifts.Id.Value);
-            Assert.Equal(gifts.ProductIds, serverGifts["product_ids"].Select(p => (string)p));
-            Assert.Equal(4, (int)serverGifts["Level"]);
+            _game.RunUntil(() => serverGifts() == null, 20);
+            JToken serverStored = ((JArray)User["Warehouse"]).FirstOrDefault(p => (string)p["product_id"] == chosen);
+            Assert.Equal(stored + 1, serverStored == null ? 0 : (int)serverStored["count"]);
             Assert.Equal((int)Premium, _game.Server.State.Balance("premium"));
         }
 

@@ -199,6 +199,10 @@ namespace Quatatia.Tests.Jobs
             Slot(window, "Ada").OccupiedState.MessagesClicked();
             _game.RunUntil(() => state.Friends["messages"][ada.InviteId].All(m => m["read"] != null));
             Assert.Equal(ada.Id, window.Details.Friend.Id);
+            // her messages show in the friend's details
+            Func<string[]> shown = () => window.Details.Messages.MessagesList.GetComponentsInChildren<FriendMessageViewModel>().Select(m => m.Text.text).ToArray();
+            _game.RunUntil(() => shown().Any(), 5);
+            Assert.Equal(state.Friends["messages"][ada.InviteId].Select(m => (string)m["Message"]), shown());
             uint premium = balance.GetBalance(Currency.Premium);
             Slots(window).First(v => v.FriendSlot.State == FriendSlotState.Closed).OnClick();
             Tap(Popup(_game, "friend_window_extend_popup_title").ButtonGroup);

@@ -1,10 +1,12 @@
 using System;
 using System.Linq;
+using GalsaNia.Core.Game.Input;
 using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia.Modules.Animals.Needs.Care;
 using GalsaNia.Quatatia.Modules.News;
 using GalsaNia.Quatatia.Modules.Pins;
 using GalsaNia.Quatatia.Modules.Pins.Messages;
+using GalsaNia.Quatatia.Modules.Systemlog.Scripts;
 using GalsaNia.Core.Game.Entities;
 using Newtonsoft.Json.Linq;
 using Quatatia.Tests.Start;
@@ -15,7 +17,7 @@ using Xunit;
 namespace Quatatia.Tests.Jobs
 {
     /// <summary>
-    /// Job 16 from the start: notifications (the backend's news as a popup) and the pins over the park.
+    /// Job 16 from the start: notifications (the backend's news as a popup, the systemlog) and the pins over the park.
     /// </summary>
     [Collection("Engine loop")]
     public class NotificationTests : IClassFixture<GameStart>
@@ -28,7 +30,7 @@ namespace Quatatia.Tests.Jobs
         }
 
         [Fact]
-        public void TheNewsArrivesOnTheSimulationAndIsFetchedWhenTapped()
+        public void TheNewsArrivesOnTheSimulationAndIsFetchedWhenTappedAndTheSystemlogListsTheLevelReached()
         {
             var news = (JObject)_game.Server.State.User["notifications"][0];
             // the popups the start shows before it (the reward calendar ...) are tapped away
@@ -40,6 +42,15 @@ namespace Quatatia.Tests.Jobs
             _game.RunUntil(() => news["fetched"] != null);
 
             Assert.False(popup.gameObject.activeSelf);
+
+            // the advisor's menu: its systemlog button opens the systemlog, which lists the level the player reached
+            // (the server's log)
+            TaskTests.TapAdvisorMenu(_game, "icon_systemlog");
+            SystemlogWindow log = _game.Window<SystemlogWindow>(() => { });
+            var reached = (JObject)_game.Server.State.User["systemlog"][0];
+            Assert.Equal(3, (int)reached["data"]["level"]);
+            Assert.Equal(new[] { "Level 3 reached" }, log.ListConfig.GetComponentsInChildren<SystemlogEntry>().Select(e => e.Message.text));
+            log.OnCloseClicked();
         }
 
         [Fact]
@@ -61,6 +72,10 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal(new[] { "enclosure_needcare_pin" }, clicked);
             Assert.True(care.Show);
             Assert.Same(lions, care.Enclosure.Owner);
+
+            // the player cancels the care: the park's input again
+            UnityEngine.Object.FindObjectOfType<EnclosureCareUI>().OnCancel();
+            Assert.True(_game.Service<IInputManager>().IsDefaultInputMode());
         }
     }
 }

@@ -7,6 +7,8 @@ using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia.Input.Scripts;
 using GalsaNia.Quatatia.Modules.Achievements;
 using GalsaNia.Quatatia.Modules.Achievements.Notifications;
+using GalsaNia.Quatatia.Modules.Achievements.Scripts;
+using GalsaNia.Quatatia.Modules.Achievements.ViewModels;
 using GalsaNia.Quatatia.Modules.Cutscenes;
 using GalsaNia.Quatatia.Modules.Dialogues.Scripts;
 using GalsaNia.Quatatia.Modules.Hints;
@@ -14,14 +16,20 @@ using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Notifications.Preview;
 using GalsaNia.Quatatia.Modules.Shop;
+using GalsaNia.Quatatia.Modules.Shop.Scripts;
 using GalsaNia.Quatatia.Modules.Tasks;
 using GalsaNia.Quatatia.Modules.Tasks.Challenges;
+using GalsaNia.Quatatia.Modules.Tasks.Challenges.Scripts;
 using GalsaNia.Quatatia.Modules.Tasks.Scripts;
+using GalsaNia.Quatatia.Modules.Tips;
 using GalsaNia.Quatatia.Modules.Tips.Scripts;
 using GalsaNia.Quatatia.Modules.Triggers;
+using GalsaNia.Quatatia.Modules.Triggers.Actions;
+using GalsaNia.Quatatia.Modules.Triggers.Conditions;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.User.Level;
 using GalsaNia.Quatatia.WebServices.Batches;
+using GalsaNia.Scripts.UI;
 using Newtonsoft.Json.Linq;
 using Quatatia.Tests.Start;
 using UnityEngine;
@@ -120,6 +128,27 @@ namespace Quatatia.Tests.Jobs
             return Popup<AcceptTaskNotification>(p => ((AcceptTaskNotificationData)((INotification)p).GetData()).Task == task);
         }
 
+        /// <summary>The popups showing tapped away, the advisor focused (the HUD's button): a tap on its context menu's
+        /// button with the icon given.</summary>
+        internal static void TapAdvisorMenu(GameStart game, string icon)
+        {
+            PopupManager popups = UnityEngine.Object.FindObjectOfType<PopupManager>();
+            // (a popup's object may show the next popup of its type: each popup is known by its data)
+            var closed = new HashSet<INotificationData>();
+            game.RunUntil(() =>
+            {
+                INotification active = popups.GetActiveNotification();
+                if (active != null && closed.Add(active.GetData()))
+                {
+                    active.Close();
+                }
+                return active == null && !popups.HasNext();
+            });
+            UnityEngine.Object.FindObjectOfType<MenuButtons>().FocusAdvisor();
+            game.RunUntil(() => UnityEngine.Object.FindObjectOfType<AdvisorContextMenu>() != null);
+            UnityEngine.Object.FindObjectOfType<AdvisorContextMenu>().GetComponentsInChildren<ContextMenuButton>().Single(b => b.Config.Icon == icon).Clicked();
+        }
+
         /// <summary>A product dragged from its view in the shop's list into the park onto the cell, then the
         /// placement's confirm button (BuildingTests.DragFromShop).</summary>
         private void Place(string productId, int x, int y)
@@ -140,15 +169,44 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal("task_challenge_benches", _failedTasks.Single().TaskTemplateId.Value);
             Assert.Null(Task("task_challenge_benches"));
 
-            // the visitor's generated task is declined, the advisor's accepted; the advisor's menu opens; the task
-            // window lists the task
+            // the visitor's generated task is declined, the advisor's accepted
             Tap(TapPreview(Task("task_visitor_bench")), 1);
             ITask tree = Task("task_tree");
-            Tap(TapPreview(tree), 0);
+            // the accept popup shows the task's condition and its rewards (coins and xp)
+            AcceptTaskNotification accept = TapPreview(tree);
+            _game.RunUntil(() => accept.TaskView.Task == tree, 5);
+            Assert.Equal(tree.Conditions, accept.TaskView.ConditionConfig.GetComponentsInChildren<ConditionViewModel>().Select(v => v.Condition));
+            Assert.Equal(2, accept.TaskView.ActionConfig.GetComponentsInChildren<ActionViewModel>().Count(v => v.Action != null));
+            Tap(accept, 0);
             Assert.Null(Task("task_visitor_bench"));
             Assert.Equal(TaskState.Started, tree.State);
-            UnityEngine.Object.FindObjectOfType<MenuButtons>().FocusAdvisor();
-            _game.RunUntil(() => UnityEngine.Object.FindObjectOfType<AdvisorContextMenu>() != null);
+
+            // the advisor's menu: its tips button opens the tip window, where the tip on tasks is found under its
+            // category and read
+            TapAdvisorMenu(_game, "icon_faq");
+            TipWindow tips = _game.Window<TipWindow>(() => { });
+            tips.TipCategories.GetComponentsInChildren<TipCategoryViewModel>().Single(v => v.Category == TipCategory.Visitors).OnClick();
+            tips.Tips.GetComponentsInChildren<TipSelectionViewModel>().Single(v => v.Tip.Id.Value == "tip_tasks").OnClick();
+            Assert.Equal(new[] { "Accept a task, fulfil its conditions and collect the reward." }, tips.TextTipConfig.GetComponentsInChildren<Text>().Select(t => t.text));
+            tips.OnCloseClicked();
+            tips.OnCloseClicked();
+            _game.RunUntil(() => !tips.gameObject.activeInHierarchy, 5);
+
+            // the mayor's running challenge: its button beside the park shows it, its condition and featured reward;
+            // the player can do it
+            ITask fountain = Task("task_challenge_fountain");
+            UnityEngine.Object.FindObjectOfType<ChallengeButtons>().ButtonList.GetComponentsInChildren<ChallengeButton>().Single(b => b.Task == fountain).OnClick();
+            ChallengeNotification challenge = Popup<ChallengeNotification>();
+            _game.RunUntil(() => challenge.ChallengeView.Task == fountain, 5);
+            Assert.Equal(fountain.Conditions, challenge.ChallengeView.ConditionConfig.GetComponentsInChildren<ConditionViewModel>().Select(v => v.Condition));
+            Assert.Single(challenge.ChallengeView.FeaturedActionsConfig.GetComponentsInChildren<ActionViewModel>(), v => v.Action != null);
+            Tap(challenge, 1);
+            _game.RunUntil(() => UnityEngine.Object.FindObjectOfType<PopupManager>().GetActiveNotification() != (INotification)challenge, 5);
+            Assert.Equal(TaskState.Started, fountain.State);
+            Assert.Equal("Started", (string)ServerTask("task_challenge_fountain")["State"]);
+            Assert.Equal(fountain.ChallengeExpirationTime.ToLong(), (long)ServerTask("task_challenge_fountain")["expiration_time"]);
+
+            // the task window lists the task
             UnityEngine.Object.FindObjectOfType<MenuButtons>().ShowTaskWindow();
             _game.RunUntil(() => UnityEngine.Object.FindObjectOfType<TaskWindow>() != null);
             TaskWindow taskWindow = UnityEngine.Object.FindObjectOfType<TaskWindow>();
@@ -173,7 +231,12 @@ namespace Quatatia.Tests.Jobs
             // an oak tree is placed: the advisor speaks, the task is redeemed with its reward
             uint money = balance.GetBalance(Currency.Default);
             long xp = level.Level.Xp;
-            Place("tree_oak", 44, 30);
+            // the task's condition beside the park (the task preview's) is tapped: the shop shows the oak, dragged from there
+            UnityEngine.Object.FindObjectOfType<TaskPreviewWidget>().ConditionList.GetComponentsInChildren<TaskPreviewConditionViewModel>()
+                .Single(v => v.Condition == tree.Conditions.Single()).OnClick();
+            ShopWindow shop = _game.Window<ShopWindow>(() => { });
+            ShopItemViewModel oak = shop.ItemListConfig.GetComponentsInChildren<ShopItemViewModel>().Single(v => v.Item != null && v.Item.Id.Value == "tree_oak");
+            Assert.True(BuildingTests.DragIntoPark(_game, oak.GetComponent<DragObject>(), 44, 30, 1));
             _game.RunUntil(() => UnityEngine.Object.FindObjectOfType<DialogueViewModel>().IsPlaying());
             UnityEngine.Object.FindObjectOfType<DialogueViewModel>().ProgressDialogue(true);
             Tap(Popup<RedeemTaskNotification>(), 0);
@@ -214,11 +277,22 @@ namespace Quatatia.Tests.Jobs
             var achievement = _game.Service<IAchievementManager>().AllActiveAchievements.Single(a => a.Template.Id.Value == "achievement_decorator");
             Assert.Equal(1, achievement.NextAchievementLevel);
 
+            // the achievements window (the HUD's button) lists the decorator, its first level reached
+            AchievementWindow window = _game.Window<AchievementWindow>(() => UnityEngine.Object.FindObjectOfType<MenuButtons>().ShowAchievements());
+            UserAchievementViewModel decorator = window.SwipeListConfig.GetComponentsInChildren<UserAchievementViewModel>().Single(v => v.Achievement != null);
+            Assert.Same(achievement, decorator.Achievement);
+            Assert.Equal(new[] { true, false }, decorator.AchievementLevelsList.GetComponentsInChildren<AchievementTrophyViewModel>().Select(t => t.AchievementLevelInfo.Fulfilled));
+            window.OnCloseClicked();
+            _game.RunUntil(() => !window.gameObject.activeInHierarchy, 5);
+
             // two benches more in the park: the decorator's next level with its reward; the trigger of three benches
             // grants money, hands out the zookeeper's task and plays his dialogue, once
             Place("bench", 46, 30);
             Place("bench", 48, 30);
-            Tap(Popup<AchievementUnlockedNotification>(), 0);
+            // its popup shows the level's reward
+            AchievementUnlockedNotification unlocked = Popup<AchievementUnlockedNotification>();
+            Assert.Single(unlocked.ActionList.GetComponentsInChildren<ActionViewModel>(), v => v.Action != null);
+            Tap(unlocked, 0);
             _game.RunUntil(() => (int)user["achievement_progress"][0]["Level"] == 1 && user["dialogues_finished"].Values<string>().Contains("dialogue_benches"));
             Assert.True(achievement.Fulfilled);
             Assert.Equal(premium + 5, state.Balance("premium"));
