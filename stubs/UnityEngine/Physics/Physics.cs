@@ -1,5 +1,7 @@
-// Part of the Unity engine stand-in: physics: colliders keep their shape, but there is no physics
-// scene: a ray hits nothing.
+// Part of the Unity engine stand-in: physics: ray casts against the colliders of the active objects (a box
+// collider's box, as placed by its transform; another collider its bounds): the nearest enabled collider the ray
+// enters within the distance, on a layer of the mask (by default every layer but "Ignore Raycast"); a ray starting
+// inside a collider does not hit it, as in Unity. Nothing else of physics is simulated.
 using System;
 using System.Collections.Generic;
 
@@ -7,33 +9,46 @@ namespace UnityEngine
 {
     public static class Physics
     {
+        // Unity's Physics.DefaultRaycastLayers: every layer but "Ignore Raycast"
+        private const int DefaultRaycastLayers = ~(1 << 2);
+
         public static bool Raycast(Ray ray)
         {
-            return false;
+            RaycastHit hitInfo;
+            return Raycast(ray, out hitInfo, Mathf.Infinity, DefaultRaycastLayers);
         }
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo)
         {
-            hitInfo = default(RaycastHit);
-            return false;
+            return Raycast(ray, out hitInfo, Mathf.Infinity, DefaultRaycastLayers);
         }
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
         {
-            hitInfo = default(RaycastHit);
-            return false;
+            return Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers);
         }
 
+        /// <summary>The nearest collider on the ray within maxDistance whose object's layer the mask holds.</summary>
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
             hitInfo = default(RaycastHit);
-            return false;
+            bool hit = false;
+            foreach (Collider collider in Object.FindObjectsOfType<Collider>())
+            {
+                RaycastHit candidate;
+                if ((layerMask & (1 << collider.gameObject.layer)) != 0 && collider.Raycast(ray, out candidate, maxDistance)
+                    && (!hit || candidate.distance < hitInfo.distance))
+                {
+                    hitInfo = candidate;
+                    hit = true;
+                }
+            }
+            return hit;
         }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
         {
-            hitInfo = default(RaycastHit);
-            return false;
+            return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, DefaultRaycastLayers);
         }
     }
 
@@ -62,10 +77,73 @@ namespace UnityEngine
             get { return new Bounds(transform.position, Vector3.zero); }
         }
 
+        /// <summary>Where the ray enters the collider within maxDistance, if it does (an enabled collider of an active
+        /// object, the ray starting outside it).</summary>
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
         {
             hitInfo = default(RaycastHit);
-            return false;
+            if (!enabled || !gameObject.activeInHierarchy)
+            {
+                return false;
+            }
+            Matrix4x4 toBox = BoxToWorld().inverse;
+            Vector3 origin = toBox.MultiplyPoint3x4(ray.origin);
+            Vector3 direction = toBox.MultiplyVector(ray.direction);
+            Bounds box = Box();
+            float enter = float.NegativeInfinity;
+            float exit = float.PositiveInfinity;
+            int face = 0;
+            for (int axis = 0; axis < 3; axis++)
+            {
+                if (Mathf.Approximately(direction[axis], 0f))
+                {
+                    if (origin[axis] < box.min[axis] || origin[axis] > box.max[axis])
+                    {
+                        return false;
+                    }
+                    continue;
+                }
+                float near = (box.min[axis] - origin[axis]) / direction[axis];
+                float far = (box.max[axis] - origin[axis]) / direction[axis];
+                if (near > far)
+                {
+                    float swap = near;
+                    near = far;
+                    far = swap;
+                }
+                if (near > enter)
+                {
+                    enter = near;
+                    face = direction[axis] > 0f ? -(axis + 1) : axis + 1;
+                }
+                exit = Mathf.Min(exit, far);
+            }
+            if (enter > exit || enter < 0f || enter > maxDistance)
+            {
+                return false;
+            }
+            Vector3 normal = Vector3.zero;
+            normal[Math.Abs(face) - 1] = Math.Sign(face);
+            hitInfo = new RaycastHit
+            {
+                point = ray.GetPoint(enter),
+                normal = BoxToWorld().MultiplyVector(normal).normalized,
+                distance = enter,
+                collider = this
+            };
+            return true;
+        }
+
+        /// <summary>The collider's shape as a box in a space of its own, and that space's placement in the world: by
+        /// default its bounds in the world's space.</summary>
+        protected virtual Bounds Box()
+        {
+            return bounds;
+        }
+
+        protected virtual Matrix4x4 BoxToWorld()
+        {
+            return Matrix4x4.identity;
         }
     }
 
@@ -75,9 +153,30 @@ namespace UnityEngine
 
         public Vector3 size { get; set; } = Vector3.one;
 
+        /// <summary>The world's axis-aligned box around the collider's box as its transform places it.</summary>
         public override Bounds bounds
         {
-            get { return new Bounds(transform.TransformPoint(center), Vector3.Scale(size, transform.lossyScale)); }
+            get
+            {
+                Matrix4x4 toWorld = transform.localToWorldMatrix;
+                Bounds world = new Bounds(toWorld.MultiplyPoint3x4(center), Vector3.zero);
+                for (int corner = 0; corner < 8; corner++)
+                {
+                    Vector3 offset = new Vector3((corner & 1) == 0 ? -0.5f : 0.5f, (corner & 2) == 0 ? -0.5f : 0.5f, (corner & 4) == 0 ? -0.5f : 0.5f);
+                    world.Encapsulate(toWorld.MultiplyPoint3x4(center + Vector3.Scale(offset, size)));
+                }
+                return world;
+            }
+        }
+
+        protected override Bounds Box()
+        {
+            return new Bounds(center, size);
+        }
+
+        protected override Matrix4x4 BoxToWorld()
+        {
+            return transform.localToWorldMatrix;
         }
     }
 
