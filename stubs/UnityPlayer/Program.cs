@@ -73,6 +73,8 @@ public static class Program
         new[] { "LimitDisplayBase" },
         new[] { "LimitDisplayBase/LimitDisplay" },
         new[] { "GroundRender", "GroundRenderComponent" },
+        // the park's ground, which a drag's ray cast meets (its collider: Colliders)
+        new[] { "Ground" },
         new[] { "CellOverlayRender", "CellOverlayRenderComponent" },
         new[] { "EntityHighlightRender", "EntityHighlightRenderComponent" },
         new[] { "Hints", "HintsRenderer" },
@@ -89,9 +91,10 @@ public static class Program
         // the scene's other scripts
         new[] { "DialogueUI", "DialogueUI" },
         new[] { "MinigameUI", "MinigameUI" },
-        // what the player drags in a minigame: the net over the animals to catch, a balloon onto a child
-        new[] { "AnimalCatcher", "AnimalCatcher" },
-        new[] { "BalloonProvider", "BalloonProvider" },
+        // what the player drags in a minigame (each a DragObject): the net over the animals to catch, a balloon onto
+        // a child
+        new[] { "AnimalCatcher", "AnimalCatcher", "DragObject" },
+        new[] { "BalloonProvider", "BalloonProvider", "DragObject" },
         new[] { "FriendVisitUi", "FriendVisitUi" },
         new[] { "PhotoShareUi", "PhotoShareUi" },
         new[] { "ScrollingTexts", "ScrollingTextManager" },
@@ -132,8 +135,11 @@ public static class Program
         new[] { "prefabs/park/minigame_rabbit", "AutoAnimationController", "UnityEngine.Animator", "AnimalAnimatorController", "AnimalMotion", "NPCController", "WalkCycle" },
         // the ball the player plays with in an enclosure: the ball (turning about itself inside) and its shadow
         new[] { "prefabs/park/minigame_play", "ball@0,0,0:UnityEngine.Transform", "ball/spin@0,0,0:UnityEngine.Transform", "shadow@0,0,0:UnityEngine.Transform" },
-        // the feeding bucket as it is dragged: the icon tilts (its animator) and pours the food (its particles)
-        new[] { "Prefabs/UI/DragIcons/AnimalFeed", "UnityEngine.RectTransform", "UnityEngine.CanvasGroup", "DragDropIcon@0,0,0:UnityEngine.UI.Image", "DragDropIcon@0,0,0:UnityEngine.Animator", "DragDropIcon/food@0,0,0:UnityEngine.ParticleSystem", "DragDropCursor" },
+        // the feeding bucket as it is dragged: the cursor's icon (its own image, which takes the drag over from the
+        // bucket) tilts (its animator) and pours the food (its particles)
+        new[] { "Prefabs/UI/DragIcons/AnimalFeed", "UnityEngine.RectTransform", "UnityEngine.CanvasGroup", "UnityEngine.UI.Image", "UnityEngine.Animator", "food@0,0,0:UnityEngine.ParticleSystem", "DragDropCursor" },
+        // the balloon as it is dragged: its animator's layers sway it as it moves
+        new[] { "Prefabs/UI/DragIcons/Balloon", "UnityEngine.RectTransform", "UnityEngine.CanvasGroup", "UnityEngine.UI.Image", "UnityEngine.Animator", "BalloonDragDropCursor" },
         // the staff building's employees walk as the visitors do; the visitors buy at the store's counter beside the path
         new[] { "prefabs/park/employee_zookeeper", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle" },
         new[] { "prefabs/park/employee_gardener", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle" },
@@ -142,6 +148,12 @@ public static class Program
         // a lair's spot, in front of it inside its enclosure, where the enclosure's animals go (AnimalPlayBehaviour)
         new[] { "prefabs/park/lair_grass", "spot@-1,0,-1:EnclosureObjectAnimalActionSpot" },
         new[] { "prefabs/park/lair_savanna", "spot@-1,0,-1:EnclosureObjectAnimalActionSpot" },
+        // an enclosure (blank, as the decorations) spawns the dirt of its care need on its cells (its visual state
+        // component), each piece of dirt scrubbed away with the care cursor (its collider: Colliders)
+        new[] { "DirtVisualStateComponent.SimpleDirtPrefab", "DirtComponent" },
+        new[] { "DirtVisualStateComponent.HeavyDirtPrefab", "DirtComponent" },
+        new[] { "prefabs/park/enclosure_savanna", "VisualGameEntityBinding", "DirtVisualStateComponent" },
+        new[] { "prefabs/park/enclosure_grass", "VisualGameEntityBinding", "DirtVisualStateComponent" },
         // the decorations, the summer event's shell lamp among them (a decoration's context menu lays its overlay over
         // the object's renderers)
         new[] { "prefabs/park/shell_lamp" },
@@ -205,6 +217,25 @@ public static class Program
         new[] { "TextProFontManager.Fonts.SecondaryFont", "TMPro.TMP_FontAsset" },
         // the point of a park area to buy, over its middle (ExtensionPointSpawner makes one for each area not unlocked)
         new[] { "ExtensionPointSpawner.ExtensionPointPrefab", "ExtensionPoint" },
+    };
+
+    // The objects the game's ray casts look for (Physics.Raycast, on the layers each cast's mask names): the prefab (or
+    // the scene object), its layer and, unless the game adds the collider itself as it shows the object (the
+    // minigames' animals and children), a box collider of its size (centre, size; an object stands on its cell's
+    // corner, ToWorldPos).
+    private static readonly string[][] Colliders =
+    {
+        // the park's ground (its extensions), where a drag's cast finds its cell (DragDropDragMode)
+        new[] { "Ground", "Ground", "48,-0.5,40", "96,1,80" },
+        // the animals a feeding bucket is dragged over
+        new[] { "prefabs/park/lion", "Animals", "0,0.5,0", "1,1,1" },
+        new[] { "prefabs/park/rabbit", "Animals", "0,0.5,0", "1,1,1" },
+        // the minigame's animals the net is dragged over
+        new[] { "prefabs/park/minigame_goat", "MiniGames" },
+        new[] { "prefabs/park/minigame_rabbit", "MiniGames" },
+        // an enclosure's dirt, flat on the ground
+        new[] { "DirtVisualStateComponent.SimpleDirtPrefab", "EnclosureDirt", "0,0.05,0", "1,0.1,1" },
+        new[] { "DirtVisualStateComponent.HeavyDirtPrefab", "EnclosureDirt", "0,0.05,0", "1,0.1,1" },
     };
 
     // The folders of the prefabs the game loads by path, each named after the script it carries (a window, popup,
@@ -612,6 +643,29 @@ public static class Program
         }
     }
 
+    /// <summary>Puts the object (a prefab or a scene object, by its name in the host's tables) on its layer of the
+    /// Colliders table, with its box collider if the table gives one.</summary>
+    private static void SetCollider(GameObject go, string name)
+    {
+        foreach (string[] entry in Colliders.Where(c => c[0] == name))
+        {
+            go.layer = LayerMask.NameToLayer(entry[1]);
+            if (entry.Length > 2)
+            {
+                BoxCollider box = go.AddComponent<BoxCollider>();
+                box.center = Vector(entry[2]);
+                box.size = Vector(entry[3]);
+            }
+        }
+    }
+
+    /// <summary>A vector written "x,y,z".</summary>
+    private static Vector3 Vector(string xyz)
+    {
+        float[] at = xyz.Split(',').Select(n => float.Parse(n, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+        return new Vector3(at[0], at[1], at[2]);
+    }
+
     /// <summary>A type's name as the host's lists name it: a nested type after the one it is in ("FontManager.Fonts").</summary>
     private static string Key(Type type)
     {
@@ -652,12 +706,11 @@ public static class Program
                 if (part.Contains('@'))
                 {
                     string[] child = part.Split('@', ':');
-                    float[] at = child[1].Split(',').Select(n => float.Parse(n, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
                     // a child's path names its parent ("ball/spin"); a path already made takes the script too
                     Transform made = root.transform.Find(child[0]);
                     holder = made != null ? made.gameObject : SceneLoading.CreatePrefab(child[0].Split('/').Last());
                     holder.transform.SetParent(child[0].Contains('/') ? root.transform.Find(child[0].Substring(0, child[0].LastIndexOf('/'))) : root.transform, false);
-                    holder.transform.localPosition = new Vector3(at[0], at[1], at[2]);
+                    holder.transform.localPosition = Vector(child[1]);
                     script = child[2];
                 }
                 Component added = holder.AddComponent(named(script));
@@ -666,12 +719,23 @@ public static class Program
                     // a renderer's material is art: a blank one
                     ((Renderer)added).sharedMaterial = new Material((Shader)null);
                 }
-                // an action spot's owner is the object it belongs to; the other objects a script names are children
+                // an action spot's owner is the object it belongs to; a component the script's object carries is that
+                // one (a drag cursor's own image is its icon); a "...Prefab" field's object is the prefab named after the
+                // field ("Script.Field"); the other objects a script names are children
                 SetObjectFields(added, field =>
                 {
                     if (field.FieldType == typeof(Transform))
                     {
                         return root;
+                    }
+                    if (field.FieldType != typeof(GameObject) && holder.GetComponent(field.FieldType) != null)
+                    {
+                        return holder;
+                    }
+                    GameObject asset = field.Name.EndsWith("Prefab", StringComparison.Ordinal) ? Resources.Load<GameObject>(Key(added.GetType()) + "." + field.Name) : null;
+                    if (asset != null)
+                    {
+                        return asset;
                     }
                     Transform named = holder.transform.Find(field.Name);
                     if (named != null)
@@ -683,6 +747,7 @@ public static class Program
                     return ui;
                 });
             }
+            SetCollider(root, prefab[0]);
             Resources.Provide(prefab[0], root);
         }
         SceneLoading.Load(create =>
@@ -704,6 +769,7 @@ public static class Program
                         animation.clip = new AnimationClip { name = go.name };
                     }
                 }
+                SetCollider(go, Scene[i][0]);
             }
             // the scene's camera, tagged as Unity's new scenes tag it; its rig above the entrance, looking down on
             // the park (what the camera does not see, the game leaves alone: animals off screen stand still)

@@ -50,7 +50,7 @@ namespace GalsaNia.Quatatia.Input.DragDrop
 			{
 				Vector3 loc = hit.point;
 				int x = Mathf.FloorToInt(loc.x);
-				int y = Mathf.FloorToInt(-loc.z);
+				int y = Mathf.FloorToInt(loc.z);
 				int z = Mathf.RoundToInt(loc.y *2f);
 				SetCurrentCell(Cell.GetCell(x,y,z));
 			}
