@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using GalsaNia.Core.Game;
 using GalsaNia.Core.Game.Entities;
+using GalsaNia.Core.Game.Entities.Modules;
 using GalsaNia.Core.Game.Input;
 using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia;
@@ -27,7 +28,6 @@ using GalsaNia.Quatatia.Park.EntityModules;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.User.Level;
-using GalsaNia.Scripts.UI;
 using Newtonsoft.Json.Linq;
 using Quatatia.Tests.Start;
 using UnityEngine;
@@ -38,11 +38,12 @@ using Xunit;
 namespace Quatatia.Tests.Jobs
 {
     /// <summary>
-    /// Jobs 5 and 6 from the start: the animals in their enclosures (bought, fed, cleaned, played with, a need
-    /// accelerated, grown up, gender, freed) and their breeding (a slot unlocked, a pair bred with fodder and
-    /// accelerated, the young animal born into its enclosure). The player's taps are the pins over the park, the
-    /// widgets a pin opens (a feeding bucket dragged over the animals, taps on the park for the ball), the context
-    /// menu buttons of the park's objects, the popups' buttons and the handlers the windows' buttons reach.
+    /// Jobs 5 and 6 from the start: the animals in their enclosures (bought, fed, cleaned, played with, grown up,
+    /// gender, freed) and their breeding (a slot unlocked, a pair bred with fodder and accelerated, the young animal
+    /// born into its enclosure). The player's taps are the pins over the park, the widgets a pin opens (the care
+    /// cursor dragged over the enclosure's dirt, a feeding bucket over the animals, taps on the park for the ball:
+    /// each finds what it points at by the game's ray cast), the context menu buttons of the park's objects, the
+    /// popups' buttons and the handlers the windows' buttons reach.
     /// </summary>
     [Collection("Engine loop")]
     public class AnimalTests : IClassFixture<GameStart>
@@ -157,36 +158,58 @@ namespace Quatatia.Tests.Jobs
             // the lions need care, food and play: the enclosure shows one need's pin at a time (care first)
             Func<NeedType, Pin> pin = need => UnityEngine.Object.FindObjectsOfType<Pin>().FirstOrDefault(p => p.gameObject.activeInHierarchy
                 && p.Config.PinProvider == savanna.GetModule<PinModule>() && p.Config.IconName == VOAnimalNeed.GetIcon(need));
-            uint premium = balance.GetBalance(Currency.Premium);
             long xp = level.Xp;
-            // the care pin pressed starts the cleaning; the player has it done at once for premium (the care
-            // widget's fast forward button, the popup's "yes")
+            // the care pin pressed starts the cleaning: the care need has spawned its dirt on the enclosure's free
+            // cells, and the care widget offers its fast forward (premium) while dirt is left; the player drags the
+            // care cursor over each piece of dirt, which is scrubbed away
             _game.RunUntil(() => pin(NeedType.Care) != null);
             pin(NeedType.Care).OnPointerDown(Pointer());
             _game.RunFor(0.3);
             Assert.IsType<CleanEnclosureInputMode>(_game.Service<IInputManager>().GetCurrentInputMode());
-            UnityEngine.Object.FindObjectOfType<EnclosureCareUI>().FastForwardButtonPressed();
-            Confirm();
-            Assert.Equal(premium - 2, balance.GetBalance(Currency.Premium));
-            // the food pin opens the feeding widget: its normal food bucket is dragged over each lion
+            var care = savanna.GetModule<EnclosureNeedCareModule>();
+            var dirt = UnityEngine.Object.FindObjectsOfType<DirtComponent>();
+            Assert.Equal(care.SpawnedDirt, dirt.Length);
+            Assert.All(dirt, d => Assert.Contains(d.transform.position.FromWorldToCell(), savanna.GetModule<BorderModule>().InnerCells));
+            var fastForward = UnityEngine.Object.FindObjectOfType<EnclosureCareUI>().ButtonFastForward;
+            PointerEventData finger = Pointer();
+            finger.pointerDrag = UnityEngine.Object.FindObjectOfType<DragDropManager>().Cursor.gameObject;
+            ExecuteEvents.Execute(finger.pointerDrag, finger, ExecuteEvents.beginDragHandler);
+            foreach (var piece in dirt)
+            {
+                Assert.True(fastForward.gameObject.activeInHierarchy);
+                GameStart.DragTo(finger, piece.transform.position);
+                Assert.False(piece.gameObject.activeSelf);
+                _game.RunFor(0.1);
+            }
+            ExecuteEvents.Execute(finger.pointerDrag, finger, ExecuteEvents.endDragHandler);
+            Assert.Equal(care.SpawnedDirt, care.RemovedDirt);
+            _game.RunUntil(() => _game.Service<IInputManager>().IsDefaultInputMode() && !lions.Any(l => l.Data.ActiveNeeds[NeedType.Care]), 10);
+            Assert.Empty(UnityEngine.Object.FindObjectsOfType<DirtComponent>());
+            // the food pin opens the feeding widget: its normal food bucket is dragged over each lion (the feeding
+            // cursor takes the drag over from the bucket)
             _game.RunUntil(() => pin(NeedType.Food) != null);
             pin(NeedType.Food).OnPointerClick(Pointer());
             _game.RunFor(0.3);
             var bucket = UnityEngine.Object.FindObjectsOfType<FeedingBucket>().Single(b => b.FoodType == FoodType.Normal);
-            var drag = bucket.GetComponent<DragObject>();
-            drag.OnBeginDrag(Pointer());
+            finger = Pointer();
+            finger.pointerDrag = bucket.gameObject;
+            ExecuteEvents.Execute(finger.pointerDrag, finger, ExecuteEvents.beginDragHandler);
             foreach (var lion in lions)
             {
-                lion.Owner.GetModule<EntityInteractionModule>().Interact(InteractionType.DragOver);
+                GameStart.DragTo(finger, ((MeshRenderModule)lion.Owner.Renderer).PrefabInstance.transform.position);
+                _game.RunFor(0.1);
             }
-            drag.OnEndDrag(Pointer());
+            ExecuteEvents.Execute(finger.pointerDrag, finger, ExecuteEvents.endDragHandler);
             _game.RunUntil(() => _game.Service<IInputManager>().IsDefaultInputMode() && !lions.Any(l => l.Data.ActiveNeeds[NeedType.Food]), 10);
-            // the play pin brings the ball; the player taps the park three times, the ball bounces to the lions
+            // the play pin brings the ball; the player taps the park three times (down, up: a click), the ball
+            // bounces to the lions
             _game.RunUntil(() => pin(NeedType.Play) != null);
             pin(NeedType.Play).OnPointerClick(Pointer());
             _game.RunFor(0.3);
             for (int i = 0; i < 3; i++)
             {
+                ParkInputComponent.Instance.OnPointerDown(Pointer());
+                ParkInputComponent.Instance.OnPointerUp(Pointer());
                 ParkInputComponent.Instance.OnPointerClick(Pointer());
                 _game.RunFor(0.3);
             }

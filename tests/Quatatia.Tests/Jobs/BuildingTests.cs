@@ -4,9 +4,10 @@ using GalsaNia.Core.Game;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Game.Input;
 using GalsaNia.Quatatia;
-using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Input.Scripts;
+using GalsaNia.Quatatia.Modules.Construction.Entities;
 using GalsaNia.Quatatia.Modules.Decoration;
+using GalsaNia.Quatatia.Modules.Enclosures;
 using GalsaNia.Quatatia.Modules.Extension;
 using GalsaNia.Quatatia.Modules.Extension.Scripts;
 using GalsaNia.Quatatia.Modules.Friends;
@@ -42,7 +43,7 @@ namespace Quatatia.Tests.Jobs
     /// Building in the park (job 3) and the player's progress (job 15), from the start: an object bought in the
     /// shop is dragged onto a park cell and placed, then moved, rotated and stored from its context menu, and
     /// placed again from its view in the warehouse window; two path tiles are laid beside the path; the ticket office is upgraded and
-    /// the upgrade accelerated; XP past the next level raises the level (its friend gifts kept by the server) and
+    /// the upgrade accelerated; an enclosure under construction is tapped and accelerated from its menu; XP past the next level raises the level (its friend gifts kept by the server) and
     /// meets the zoo level task; a park area is bought. The server stand-in takes the park's changes with the next
     /// batch (every 15 s).
     /// </summary>
@@ -163,9 +164,8 @@ namespace Quatatia.Tests.Jobs
             PointerEventData finger = new PointerEventData(EventSystem.current);
             drag.OnBeginDrag(finger);
             game.RunFor(0.3);
-            // the finger over the ground (no physics here: the ground's object is the one it enters)
-            finger.position = WorldGUIUtils.WorldToScreenPoint(new Vector3(x + 0.5f, 0f, y + 0.5f));
-            finger.pointerEnter = UnityEngine.Object.FindObjectOfType<GroundRenderComponent>().gameObject;
+            // the finger over the cell, on the park's ground
+            GameStart.MoveFinger(finger, new Vector3(x + 0.5f, 0f, y + 0.5f));
             drag.OnDrag(finger);
             bool confirmable = true;
             for (int i = 0; i < placed && confirmable; i++)
@@ -350,6 +350,46 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal(gifts.ProductIds, serverGifts["product_ids"].Select(p => (string)p));
             Assert.Equal(4, (int)serverGifts["Level"]);
             Assert.Equal((int)Premium, _game.Server.State.Balance("premium"));
+        }
+
+        [Fact]
+        public void AnEnclosureUnderConstructionIsAcceleratedFromItsMenuAndAnotherObjectMovedAfter()
+        {
+            uint coins = Coins;
+            uint premium = Premium;
+            Func<GameEntity[]> enclosures = () => _game.Park.EntityManager.GetEntities().Where(e => e.HasModule<EnclosureDataProvider>()).ToArray();
+            GameEntity[] before = enclosures();
+            Assert.True(DragFromShop(_game, "enclosure_grass", 22, 21));
+            GameEntity enclosure = enclosures().Except(before).Single();
+            EntityConstructionModule construction = enclosure.GetModule<EntityConstructionModule>();
+            Assert.True(construction.UnderConstruction);
+            Assert.Equal(coins - 300, Coins);
+
+            // tapped while under construction: its construction menu, whose fast forward button (the popup's yes)
+            // finishes it for premium
+            TapContextMenu(enclosure, "icon_fast_forward");
+            TapPopup<StandardNotification>();
+            Assert.False(construction.UnderConstruction);
+            Assert.True(Premium < premium);
+
+            // another object's menu opens after it: the flower bed moved
+            GameEntity bed = Decorations("flower_bed").Single();
+            TapContextMenu(bed, "icon_drehen_verschieben");
+            _game.Service<IInputManager>().GetCurrentInputMode().OnClicked(Cell.GetCell(33, 30));
+            PlacementButtonProvider buttons = UnityEngine.Object.FindObjectOfType<PlacementButtonProvider>();
+            Assert.True(buttons.ConfirmButton.Button.interactable);
+            buttons.ConfirmInputMode();
+            Assert.Equal(new[] { 33, 30 }, new[] { bed.Spatial.Cell.X, bed.Spatial.Cell.Y });
+
+            // on the server: the enclosure built where it stands, its construction finished and paid, the bed moved
+            string id = enclosure.GetModule<EnclosureDataProvider>().Id;
+            Func<JToken> serverEnclosure = () => _game.Server.State.Park["enclosures"].FirstOrDefault(e => (string)e["_id"] == id);
+            _game.RunUntil(() => serverEnclosure() != null && serverEnclosure()["completion_time"] == null
+                && (int)ServerDecorations("flower_bed").Single()["cell_x"] == 33, 20);
+            Assert.Equal(new[] { 22, 21 }, new[] { (int)serverEnclosure()["cell_x"], (int)serverEnclosure()["cell_y"] });
+            Assert.Equal(30, (int)ServerDecorations("flower_bed").Single()["cell_y"]);
+            Assert.Equal((int)Premium, _game.Server.State.Balance("premium"));
+            Assert.Equal((int)Coins, _game.Server.State.Balance("default"));
         }
 
         [Fact]

@@ -134,7 +134,7 @@ namespace Quatatia.Tests.Jobs
         /// <summary>
         /// The friend's park visited from the friend's star in the friends window's list (OpenFriends), and its
         /// minigame played, whichever the park holds: the crows tapped, the net dragged over the animals, a balloon
-        /// dropped onto each child, until the friend is helped. The visit.
+        /// dragged onto each child, until the friend is helped. The visit.
         /// </summary>
         internal static IFriendsUiSubject VisitAndPlay(GameStart game, string friend)
         {
@@ -143,25 +143,43 @@ namespace Quatatia.Tests.Jobs
             Slot(OpenFriends(game), friend).OccupiedState.HelpInfo.OnClick();
             game.RunUntil(() => instances.Current != instances.Main && visits.GetVisitingFriend().ActiveMinigame != null);
             IFriendsUiSubject visit = visits.GetVisitingFriend();
-            game.RunUntil(() =>
+            Func<Func<GameEntity, bool>, GameObject[]> shown = which => instances.Current.EntityManager.GetEntities().Where(which)
+                .Select(e => ((MeshRenderModule)e.Renderer).PrefabInstance).Where(o => o != null).ToArray();
+            for (int round = 0; !visit.JobDone; round++)
             {
+                Assert.True(round < 100, "the minigame is not done");
                 foreach (GameEntity target in instances.Current.EntityManager.GetEntities()
                     .Where(e => e.GetModules<IEntityClickedModule>().Any(m => m.GetType().Namespace.Contains("Minigames"))).ToArray())
                 {
                     target.GetModule<EntityInteractionModule>().Interact(InteractionType.Click);
                 }
-                foreach (AnimalCatchModule animal in instances.Current.EntityManager.GetEntities().Select(e => e.GetModule<AnimalCatchModule>()).Where(m => m != null).ToArray())
+                GameObject[] animals = shown(e => e.HasModule<AnimalCatchModule>());
+                if (animals.Length > 0)
                 {
-                    animal.HandleDragOver(UnityEngine.Object.FindObjectOfType<AnimalCatcher>());
+                    Drag(game, UnityEngine.Object.FindObjectOfType<AnimalCatcher>(), animals);
                 }
-                foreach (VisitorBalloonModule child in instances.Current.EntityManager.GetEntities().Select(e => e.GetModule<VisitorBalloonModule>())
-                    .Where(m => m != null && !m.BalloonReceived).ToArray())
+                foreach (GameObject child in shown(e => e.HasModule<VisitorBalloonModule>() && !e.GetModule<VisitorBalloonModule>().BalloonReceived))
                 {
-                    child.HandleDrop(UnityEngine.Object.FindObjectOfType<BalloonProvider>());
+                    Drag(game, UnityEngine.Object.FindObjectOfType<BalloonProvider>(), child);
                 }
-                return visit.JobDone;
-            });
+                game.RunFor(0.3);
+            }
             return visit;
+        }
+
+        /// <summary>A drag from the source (its DragObject: the net, a balloon) over the objects in the park, one after
+        /// the other where each is seen then, lifted over the last.</summary>
+        private static void Drag(GameStart game, Component source, params GameObject[] over)
+        {
+            PointerEventData finger = new PointerEventData(EventSystem.current) { pointerDrag = source.gameObject };
+            ExecuteEvents.Execute(finger.pointerDrag, finger, ExecuteEvents.beginDragHandler);
+            foreach (GameObject target in over.Where(o => o != null))
+            {
+                GameStart.DragTo(finger, target.transform.position);
+                game.RunFor(0.1);
+            }
+            ExecuteEvents.Execute(finger.pointerDrag, finger, ExecuteEvents.endDragHandler);
+            game.RunFor(0.1);
         }
 
         private void Close(FriendsWindow window)

@@ -4,6 +4,7 @@ using System.Reflection;
 using GalsaNia.Core.Application;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
+using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Windows.Messages;
 using GalsaNia.Quatatia.Modules.Windows.Scripts;
@@ -11,6 +12,7 @@ using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Services;
 using Quatatia.Tests.Park;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Quatatia.Tests.Start
@@ -115,6 +117,28 @@ namespace Quatatia.Tests.Start
             open();
             RunUntil(() => navigator.GetComponentInChildren<T>() != null && navigator.GetComponentInChildren<T>().gameObject.activeInHierarchy, 5);
             return navigator.GetComponentInChildren<T>();
+        }
+
+        /// <summary>The finger moved to where the world position is seen on the screen (it must be seen there): its
+        /// position and move, and the object it is over as the event system's physics raycaster finds it (the
+        /// nearest collider on the camera's ray through that point; none, null).</summary>
+        public static void MoveFinger(PointerEventData finger, Vector3 world)
+        {
+            Vector2 position = WorldGUIUtils.WorldToScreenPoint(world);
+            Assert.InRange(position.x, 0, Screen.width);
+            Assert.InRange(position.y, 0, Screen.height);
+            finger.delta = position - finger.position;
+            finger.position = position;
+            RaycastHit hit;
+            finger.pointerEnter = Physics.Raycast(Camera.main.ScreenPointToRay(position), out hit) ? hit.collider.gameObject : null;
+        }
+
+        /// <summary>A drag's finger moved (MoveFinger), and the move handed to the object the drag is on (pointerDrag)
+        /// as the event system hands it (to an active object; an exception its handler throws is logged).</summary>
+        public static void DragTo(PointerEventData finger, Vector3 world)
+        {
+            MoveFinger(finger, world);
+            ExecuteEvents.Execute<IDragHandler>(finger.pointerDrag, finger, (handler, data) => handler.OnDrag((PointerEventData)data));
         }
 
         /// <summary>Runs frames in real time for the seconds given.</summary>
