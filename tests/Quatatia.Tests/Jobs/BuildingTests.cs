@@ -260,7 +260,7 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal(coins - 40, Coins);
 
             TapContextMenu(lantern, "icon_drehen_verschieben");
-            _game.Service<IInputManager>().GetCurrentInputMode().OnClicked(Cell.GetCell(22, 27));
+            _game.ClickPark(22, 27);
             PlacementButtonProvider buttons = UnityEngine.Object.FindObjectOfType<PlacementButtonProvider>();
             GameStart.Tap(buttons.RotateButton.Button, buttons.Rotate);
             Assert.True(buttons.ConfirmButton.Button.interactable);
@@ -280,7 +280,8 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal(new[] { 22, 27 }, new[] { lantern.Spatial.Cell.X, lantern.Spatial.Cell.Y });
             Assert.Equal(lantern.Spatial.Rotation, (float)ServerDecorations("lantern").Single()["rotation"]);
             Assert.Equal(placed, ServerPaths().Skip(paths));
-            Assert.Equal(Xp, (long)User["current_xp"]);
+            // the XP the staff's work in the park may have added meanwhile reaches the server with the next batch
+            _game.RunUntil(() => Xp == (long)User["current_xp"], 20);
 
             // the upgrade (10 s) accelerated at once costs the hour begun, though the batch arrives after its end
             uint premium = Premium;
@@ -312,8 +313,9 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal(2000, office.GetModule<BuildingDataProvider>().Data.TicketOfficeInfo.MaxMoney);
             Assert.Equal(2000, (double)serverOffice["ticket_office_info"]["max_money"]);
             Assert.Equal(0, (int)((JArray)User["Warehouse"]).First(p => (string)p["product_id"] == "lantern")["count"]);
-            Assert.Equal(Xp, (long)User["current_xp"]);
-            Assert.Equal((int)Premium, _game.Server.State.Balance("premium"));
+            // the XP the staff's work in the park may have added meanwhile, and the premium the cashback event pays
+            // back as it ends (its deactivation), reach the server with the next batch
+            _game.RunUntil(() => Xp == (long)User["current_xp"] && (int)Premium == _game.Server.State.Balance("premium"), 20);
         }
 
         [Fact]
@@ -402,7 +404,7 @@ namespace Quatatia.Tests.Jobs
             // another object's menu opens after it: the flower bed moved
             GameEntity bed = Decorations("flower_bed").Single();
             TapContextMenu(bed, "icon_drehen_verschieben");
-            _game.Service<IInputManager>().GetCurrentInputMode().OnClicked(Cell.GetCell(33, 30));
+            _game.ClickPark(33, 30);
             PlacementButtonProvider buttons = UnityEngine.Object.FindObjectOfType<PlacementButtonProvider>();
             Assert.True(buttons.ConfirmButton.Button.interactable);
             buttons.ConfirmInputMode();

@@ -166,6 +166,18 @@ namespace Quatatia.Tests.Start
             ExecuteEvents.Execute<IDragHandler>(finger.pointerDrag, finger, (handler, data) => handler.OnDrag((PointerEventData)data));
         }
 
+        /// <summary>The player's click on the park's cell (x, y): the finger down and up over its middle, on the
+        /// park's input (ParkInputComponent, which finds the cell and the object under the finger).</summary>
+        public void ClickPark(int x, int y)
+        {
+            PointerEventData finger = new PointerEventData(EventSystem.current);
+            MoveFinger(finger, new Vector3(x + 0.5f, 0f, y + 0.5f));
+            GalsaNia.Core.Game.Input.ParkInputComponent.Instance.OnPointerDown(finger);
+            GalsaNia.Core.Game.Input.ParkInputComponent.Instance.OnPointerUp(finger);
+            GalsaNia.Core.Game.Input.ParkInputComponent.Instance.OnPointerClick(finger);
+            RunFor(0.3);
+        }
+
         /// <summary>Runs frames in real time for the seconds given.</summary>
         public void RunFor(double seconds)
         {
