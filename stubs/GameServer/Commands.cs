@@ -282,7 +282,7 @@ namespace GameServer
         /// <summary>
         /// Places a new object of a prototype: built from the warehouse's product (user_product_id), else a
         /// prototype with a price ({"price", "currency"}) is paid from the balance; one with a construction time is
-        /// under construction until then.
+        /// under construction until then; an enclosure object keeps the enclosure it is placed in.
         /// </summary>
         private JObject Create(string[] kind, JObject data)
         {
@@ -326,6 +326,10 @@ namespace GameServer
                 { "rotation", data["rotation"] ?? 0 },
                 { "scale", data["scale"] ?? 1 }
             };
+            if (data["enclosure_instance_id"] != null)
+            {
+                created["enclosure_instance_id"] = data["enclosure_instance_id"];
+            }
             if (prototype["construction_time"] != null)
             {
                 created["completion_time"] = CommandTime(data) + (long)prototype["construction_time"];

@@ -148,6 +148,13 @@ public static class Program
         // a lair's spot, in front of it inside its enclosure, where the enclosure's animals go (AnimalPlayBehaviour)
         new[] { "prefabs/park/lair_grass", "spot@-1,0,-1:EnclosureObjectAnimalActionSpot" },
         new[] { "prefabs/park/lair_savanna", "spot@-1,0,-1:EnclosureObjectAnimalActionSpot" },
+        // the other enclosure objects (blank, as the decorations): feeding, drinking and toy of each enclosure type
+        new[] { "prefabs/park/feeding_savanna" },
+        new[] { "prefabs/park/drinking_savanna" },
+        new[] { "prefabs/park/toy_savanna" },
+        new[] { "prefabs/park/feeding_grass" },
+        new[] { "prefabs/park/drinking_grass" },
+        new[] { "prefabs/park/toy_grass" },
         // an enclosure (blank, as the decorations) spawns the dirt of its care need on its cells (its visual state
         // component), each piece of dirt scrubbed away with the care cursor (its collider: Colliders)
         new[] { "DirtVisualStateComponent.SimpleDirtPrefab", "DirtComponent" },

@@ -19,8 +19,10 @@ using GalsaNia.Quatatia.Modules.Animals.Scripts;
 using GalsaNia.Quatatia.Modules.Breeding;
 using GalsaNia.Quatatia.Modules.Breeding.Commands;
 using GalsaNia.Quatatia.Modules.Breeding.Scripts;
+using GalsaNia.Quatatia.Modules.EnclosureObjects;
 using GalsaNia.Quatatia.Modules.EnclosureObjects.Breeding;
 using GalsaNia.Quatatia.Modules.Enclosures;
+using GalsaNia.Quatatia.Modules.Enclosures.Scripts;
 using GalsaNia.Quatatia.Modules.Interaction;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Notifications;
@@ -368,6 +370,57 @@ namespace Quatatia.Tests.Jobs
             // on the server: the male may breed again, the female rests, the diamonds as the client's
             _game.RunUntil(() => (long)ServerAnimal(male.Id)["breeding_cooldown"] <= state.Clock() && state.Balance("premium") == (int)balance.GetBalance(Currency.Premium), 20);
             Assert.True((long)ServerAnimal(female.Id)["breeding_cooldown"] > state.Clock());
+        }
+
+        [Fact]
+        public void TheEnclosureWindowListsItsObjectsAndPlacesOne()
+        {
+            var state = _game.Server.State;
+            var balance = _game.Service<IBalanceProvider>();
+            var grass = Enclosure("enclosure_grass");
+            var thrown = new List<string>();
+            Application.LogCallback log = (message, trace, type) =>
+            {
+                if (type == LogType.Exception)
+                {
+                    thrown.Add(message);
+                }
+            };
+            Application.logMessageReceived += log;
+
+            // the enclosure's info button opens its window on its objects: the lair placed, the feeding, drinking
+            // and toy of its type offered; then its animals page lists its animals; no exception as the pages show
+            var window = _game.Window<EnclosureWindow>(() => Tap(grass, icon => icon == "icon_info"));
+            Func<EnclosureObjectCollectionViewModel[]> objects = () => window.PageObjects.EnclosureObjectList
+                .GetComponentsInChildren<EnclosureObjectCollectionViewModel>().Where(v => v.Data != null).ToArray();
+            Assert.Equal(new[] { "product_feeding_grass", "product_drinking_grass", "product_toy_grass", "product_lair_grass" }, objects().Select(v => v.Data.Product.Id.Value));
+            Assert.Equal(new[] { false, false, false, true }, objects().Select(v => v.Data.Placed));
+            window.ShowPageTwo();
+            Assert.Equal(Animals(grass).Select(a => a.Id), window.PageAnimals.AnimalSwipeList.GetComponentsInChildren<AnimalProductViewModel>()
+                .Where(v => v.Data != null && v.Data.AnimalData != null).Select(v => (string)v.Data.AnimalData.Id));
+            window.ShowPageOne();
+            _game.RunFor(0.2);
+            Application.logMessageReceived -= log;
+            Assert.Empty(thrown);
+
+            // the drinking trough's button places one, bought, in the middle of the enclosure (the window closes):
+            // confirmed there, it stands in the enclosure on both sides, paid alike
+            uint coins = balance.GetBalance(Currency.Default);
+            var drinking = objects().Single(v => v.Data.Product.Id.Value == "product_drinking_grass");
+            GameStart.Tap(drinking.NotCollectedButton, drinking.OnClick);
+            _game.RunFor(0.3);
+            Assert.False(window.gameObject.activeInHierarchy);
+            var buttons = UnityEngine.Object.FindObjectOfType<PlacementButtonProvider>();
+            Assert.True(buttons.ConfirmButton.Button.interactable);
+            buttons.ConfirmInputMode();
+            _game.RunFor(0.3);
+            var placed = grass.GetModule<EnclosureContainerModule>().GetContainedModules<EnclosureObjectDataProvider>().Single(o => o.Template.Id == "drinking_grass");
+            Assert.Equal(coins - 30, balance.GetBalance(Currency.Default));
+            Func<JObject> server = () => state.Park["enclosure_objects"].OfType<JObject>().FirstOrDefault(o => (string)o["_id"] == placed.Id);
+            _game.RunUntil(() => server() != null && state.Balance("default") == (int)balance.GetBalance(Currency.Default), 20);
+            Assert.Equal("drinking_grass", (string)server()["enclosure_object_id"]);
+            Assert.Equal(grass.GetModule<EnclosureDataProvider>().Id, (string)server()["enclosure_instance_id"]);
+            Assert.Equal(new[] { placed.Owner.Spatial.Cell.X, placed.Owner.Spatial.Cell.Y }, new[] { (int)server()["cell_x"], (int)server()["cell_y"] });
         }
 
         [Fact]
