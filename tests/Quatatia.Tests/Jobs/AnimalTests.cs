@@ -81,16 +81,6 @@ namespace Quatatia.Tests.Jobs
             return new PointerEventData(EventSystem.current) { position = new Vector2(Screen.width / 2, Screen.height / 2) };
         }
 
-        /// <summary>Taps the object in the park, then its context menu's button with the given icon.</summary>
-        private void Tap(GameEntity entity, Func<string, bool> icon)
-        {
-            entity.GetModule<EntityInteractionModule>().Interact(InteractionType.Click);
-            _game.RunUntil(() => UnityEngine.Object.FindObjectsOfType<ContextMenuBase>().Any(m => m.Entity == entity), 5);
-            UnityEngine.Object.FindObjectsOfType<ContextMenuBase>().Single(m => m.Entity == entity).GetComponentsInChildren<ContextMenuButton>()
-                .First(b => icon(b.Config.Icon)).Clicked();
-            _game.RunFor(0.2);
-        }
-
         /// <summary>The popup showing, unless it is the one wanted: the player taps it away (a grown animal's popup
         /// by its button, which collects the animal's reward; the start's rewards and the like by closing them).</summary>
         private static INotification TapAway(INotificationData wanted)
@@ -225,7 +215,7 @@ namespace Quatatia.Tests.Jobs
 
             // the grown rabbit's gender is changed from its context menu
             Gender gender = young.Data.Gender;
-            Tap(young.Owner, icon => icon.EndsWith("_small"));
+            _game.TapContextMenu(young.Owner, icon => icon.EndsWith("_small"));
             Assert.NotEqual(gender, young.Data.Gender);
 
             // a rabbit bought from the shop into the grass enclosure is freed: its context menu's button, the popup's
@@ -234,7 +224,7 @@ namespace Quatatia.Tests.Jobs
             Assert.True(Place("product_rabbit", 42, 23));
             var bought = Animals(grass).Except(before).Single();
             _game.RunFor(0.3);
-            Tap(bought.Owner, icon => icon == "icon_free_animal");
+            _game.TapContextMenu(bought.Owner, icon => icon == "icon_free_animal");
             Popup<SellAnimalFromContextMenuNotification>().Free();
             Confirm();
             Assert.DoesNotContain(bought, Animals(grass));
@@ -261,7 +251,7 @@ namespace Quatatia.Tests.Jobs
             // after the freeing, the grown rabbit stored from its context menu: the freeing's popup asks nothing
             // of it, and it is in the warehouse on both sides
             int shown = _popups.Count;
-            Tap(young.Owner, icon => icon == "icon_back_to_inventory");
+            _game.TapContextMenu(young.Owner, icon => icon == "icon_back_to_inventory");
             _game.RunFor(1);
             Assert.DoesNotContain(_popups.Skip(shown), m => m.Sender is SellAnimalFromContextMenuNotification);
             Assert.DoesNotContain(young, Animals(grass));
@@ -292,7 +282,7 @@ namespace Quatatia.Tests.Jobs
 
             // the lair's breeding button opens the breeding window of the enclosure; a male and a female tapped in
             // its lists, the breeding started
-            var window = _game.Window<BreedingWindow>(() => Tap(lair, icon => icon == "icon_breeding_orange"));
+            var window = _game.Window<BreedingWindow>(() => _game.TapContextMenu(lair, icon => icon == "icon_breeding_orange"));
             window.MaleListConfig.GetComponentsInChildren<AnimalBreedingSelectionViewModel>().Single(v => v.Animal.Id == "5f1a00000000000000000504").OnClick();
             window.FemaleListConfig.GetComponentsInChildren<AnimalBreedingSelectionViewModel>().Single(v => v.Animal.Id == "5f1a00000000000000000503").OnClick();
             window.StartBreeding();
@@ -349,7 +339,7 @@ namespace Quatatia.Tests.Jobs
             var female = Animals(grass).Single(a => a.Id == "5f1a00000000000000000503");
             Func<SwipeListConfig, AnimalDataProvider, AnimalBreedingSelectionViewModel> view = (list, animal) =>
                 list.GetComponentsInChildren<AnimalBreedingSelectionViewModel>().Single(v => v.Animal == animal);
-            window = _game.Window<BreedingWindow>(() => Tap(lair, icon => icon == "icon_breeding_orange"));
+            window = _game.Window<BreedingWindow>(() => _game.TapContextMenu(lair, icon => icon == "icon_breeding_orange"));
             uint premium = balance.GetBalance(Currency.Premium);
             uint price = _game.Service<IPaymentManager>().GetBuyOption("refresh_animal_base").Amount * (uint)Math.Ceiling(male.Data.BreedingCooldown.GetRemainingSeconds() / 3600f);
             Assert.InRange(premium, price, 2 * price - 1);
@@ -390,7 +380,7 @@ namespace Quatatia.Tests.Jobs
 
             // the enclosure's info button opens its window on its objects: the lair placed, the feeding, drinking
             // and toy of its type offered; then its animals page lists its animals; no exception as the pages show
-            var window = _game.Window<EnclosureWindow>(() => Tap(grass, icon => icon == "icon_info"));
+            var window = _game.Window<EnclosureWindow>(() => _game.TapContextMenu(grass, icon => icon == "icon_info"));
             Func<EnclosureObjectCollectionViewModel[]> objects = () => window.PageObjects.EnclosureObjectList
                 .GetComponentsInChildren<EnclosureObjectCollectionViewModel>().Where(v => v.Data != null).ToArray();
             Assert.Equal(new[] { "product_feeding_grass", "product_drinking_grass", "product_toy_grass", "product_lair_grass" }, objects().Select(v => v.Data.Product.Id.Value));

@@ -13,7 +13,6 @@ using GalsaNia.Quatatia.Modules.Extension.Scripts;
 using GalsaNia.Quatatia.Modules.Friends;
 using GalsaNia.Quatatia.Modules.Friends.FriendGifts;
 using GalsaNia.Quatatia.Modules.Grounds;
-using GalsaNia.Quatatia.Modules.Interaction;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Items.Warehouse.Scripts;
 using GalsaNia.Quatatia.Modules.Notifications;
@@ -188,16 +187,6 @@ namespace Quatatia.Tests.Jobs
             return confirmable;
         }
 
-        /// <summary>A tap on the entity, then on its context menu's button with the icon given.</summary>
-        private void TapContextMenu(GameEntity entity, string icon)
-        {
-            entity.GetModule<EntityInteractionModule>().Interact(InteractionType.Click);
-            _game.RunUntil(() => UnityEngine.Object.FindObjectsOfType<ContextMenuBase>().Any(m => m.Entity == entity), 5);
-            UnityEngine.Object.FindObjectsOfType<ContextMenuBase>().Single(m => m.Entity == entity).GetComponentsInChildren<ContextMenuButton>()
-                .Single(b => b.Config.Icon == icon).Clicked();
-            _game.RunFor(0.3);
-        }
-
         /// <summary>A tap on the entity's pin of the type given, once it shows.</summary>
         private void TapPin(GameEntity entity, string pinType)
         {
@@ -259,7 +248,7 @@ namespace Quatatia.Tests.Jobs
             GameEntity lantern = Decorations("lantern").Single();
             Assert.Equal(coins - 40, Coins);
 
-            TapContextMenu(lantern, "icon_drehen_verschieben");
+            _game.TapContextMenu(lantern, "icon_drehen_verschieben");
             _game.ClickPark(22, 27);
             PlacementButtonProvider buttons = UnityEngine.Object.FindObjectOfType<PlacementButtonProvider>();
             GameStart.Tap(buttons.RotateButton.Button, buttons.Rotate);
@@ -298,7 +287,7 @@ namespace Quatatia.Tests.Jobs
 
             // the lantern stored, another bought into the warehouse, and both placed from there: each grants its
             // placement xp while the warehouse holds a bought one (WarehouseManager.InternalRemoveProduct)
-            TapContextMenu(lantern, "icon_back_to_inventory");
+            _game.TapContextMenu(lantern, "icon_back_to_inventory");
             Assert.Empty(Decorations("lantern"));
             Assert.Equal(1, _game.Service<IProductManager>().GetWarehouse().GetProductCount("lantern"));
             BuyInShop("lantern");
@@ -372,7 +361,7 @@ namespace Quatatia.Tests.Jobs
             // the ticket office's menu opens the zoo level window: a view for each zoo level of the data's tasks, the
             // player's marked as the current one, the next locked
             GameEntity office = _game.Service<ITicketOfficeManager>().TicketOffice;
-            ZooLevelWindow window = _game.Window<ZooLevelWindow>(() => TapContextMenu(office, "icon_level"));
+            ZooLevelWindow window = _game.Window<ZooLevelWindow>(() => _game.TapContextMenu(office, "icon_level"));
             ZooLevelViewModel[] views = window.ZooLevelList.GetComponentsInChildren<ZooLevelViewModel>();
             var levels = _game.Server.State.Template("tasks", "getTaskData").SelectTokens("$..[?(@.task_type == 'ZooLevel')].redeem_info.actions[0].new_zoo_level");
             Assert.Equal(levels.Select(l => (int)l).OrderBy(l => l).Select(l => l.ToString()), views.Select(v => v.Level.text));
@@ -396,14 +385,14 @@ namespace Quatatia.Tests.Jobs
 
             // tapped while under construction: its construction menu, whose fast forward button (the popup's yes)
             // finishes it for premium
-            TapContextMenu(enclosure, "icon_fast_forward");
+            _game.TapContextMenu(enclosure, "icon_fast_forward");
             TapPopup<StandardNotification>();
             Assert.False(construction.UnderConstruction);
             Assert.True(Premium < premium);
 
             // another object's menu opens after it: the flower bed moved
             GameEntity bed = Decorations("flower_bed").Single();
-            TapContextMenu(bed, "icon_drehen_verschieben");
+            _game.TapContextMenu(bed, "icon_drehen_verschieben");
             _game.ClickPark(33, 30);
             PlacementButtonProvider buttons = UnityEngine.Object.FindObjectOfType<PlacementButtonProvider>();
             Assert.True(buttons.ConfirmButton.Button.interactable);

@@ -4,14 +4,12 @@ using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia;
 using GalsaNia.Quatatia.Helper;
-using GalsaNia.Quatatia.Input.Scripts;
 using GalsaNia.Quatatia.Park.EntityModules;
 using GalsaNia.Quatatia.Modules.Booster;
 using GalsaNia.Quatatia.Modules.Decoration;
 using GalsaNia.Quatatia.Modules.Events;
 using GalsaNia.Quatatia.Modules.Events.Scripts;
 using GalsaNia.Quatatia.Modules.Friends.Scripts;
-using GalsaNia.Quatatia.Modules.Interaction;
 using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.LoginReward;
 using GalsaNia.Quatatia.Modules.Minigames;
@@ -80,11 +78,11 @@ namespace Quatatia.Tests.Jobs
             // the shell lamp is charged from its context menu (and the confirmation), and drops its shells later
             GameEntity lamp = _game.Park.EntityManager.GetEntities().First(e => e.HasModule<EventDecoModule>());
             var drop = lamp.GetModule<DecorationDataProvider>().Data;
-            TapContextMenuButton(_game, lamp, "icon_fast_forward");
+            _game.TapContextMenu(lamp, "icon_fast_forward");
             TapPopup(_game);
             Assert.NotNull(drop.EventCurrencyDropTime);
             _game.RunUntil(() => drop.EventCurrencyDropTime.isPast());
-            TapContextMenuButton(_game, lamp, summer.CurrencyIcon);
+            _game.TapContextMenu(lamp, summer.CurrencyIcon);
             // the shells fly to the event button, then they are the player's
             Assert.Equal(5u, balance.GetBalance(Currency.Event));
             _game.RunUntil(() => balance.GetBalance(Currency.Event) == 15);
@@ -189,14 +187,6 @@ namespace Quatatia.Tests.Jobs
             return popup;
         }
 
-        /// <summary>Taps an object in the park, then the button of its context menu with the icon given.</summary>
-        private static void TapContextMenuButton(GameStart game, GameEntity entity, string icon)
-        {
-            entity.GetModule<EntityInteractionModule>().Interact(InteractionType.Click);
-            ContextMenuButton button = null;
-            game.RunUntil(() => (button = UnityEngine.Object.FindObjectsOfType<ContextMenuButton>().FirstOrDefault(b => b.Config != null && b.Config.Icon == icon)) != null);
-            button.Clicked();
-        }
     }
 }
 

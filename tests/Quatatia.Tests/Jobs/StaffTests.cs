@@ -4,15 +4,12 @@ using System.Linq;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia;
-using GalsaNia.Quatatia.Input.ContextMenu;
-using GalsaNia.Quatatia.Input.Scripts;
 using GalsaNia.Quatatia.Modules.Animals.Park;
 using GalsaNia.Quatatia.Modules.Decoration;
 using GalsaNia.Quatatia.Modules.Employees;
 using GalsaNia.Quatatia.Modules.Employees.Notifications;
 using GalsaNia.Quatatia.Modules.Employees.Scripts;
 using GalsaNia.Quatatia.Modules.Enclosures;
-using GalsaNia.Quatatia.Modules.Interaction;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Pins;
@@ -87,7 +84,7 @@ namespace Quatatia.Tests.Jobs
             Navigator navigator = UnityEngine.Object.FindObjectOfType<Navigator>();
             if (navigator.CurrentNavigate == null || navigator.CurrentNavigate.ScreenType != typeof(EmployeesWindow))
             {
-                TapContextMenuButton(_game.Service<IEmployeeManager>().EmployeeBuildingInstance, "mitarbeiter_einstellen");
+                _game.TapContextMenu(_game.Service<IEmployeeManager>().EmployeeBuildingInstance, "mitarbeiter_einstellen");
                 _game.RunUntil(() => navigator.CurrentNavigate != null && navigator.CurrentNavigate.ScreenType == typeof(EmployeesWindow)
                     && navigator.CurrentNavigate.WindowInstance.gameObject.activeInHierarchy);
             }
@@ -128,16 +125,6 @@ namespace Quatatia.Tests.Jobs
             TapPopupButton();
         }
 
-        /// <summary>Taps the object in the park, then its context menu's button with the icon given.</summary>
-        private void TapContextMenuButton(GameEntity entity, string icon)
-        {
-            entity.GetModule<EntityInteractionModule>().Interact(InteractionType.Click);
-            _game.RunUntil(() => UnityEngine.Object.FindObjectsOfType<ContextMenuBase>().Any(m => m.Entity == entity), 5);
-            UnityEngine.Object.FindObjectsOfType<ContextMenuBase>().Single(m => m.Entity == entity).GetComponentsInChildren<ContextMenuButton>()
-                .First(b => b.Config.Icon == icon).Clicked();
-            _game.RunFor(0.2);
-        }
-
         [Fact]
         public void TheStaffKeepsThePlantsPathsAndBinAndThePlayerEmptiesTheStore()
         {
@@ -164,7 +151,7 @@ namespace Quatatia.Tests.Jobs
             uint coins = balance.GetBalance(Currency.Default);
             int serverCoins = state.Balance("default");
             int earned = (int)store.StoreData.Money;
-            TapContextMenuButton(store.Owner, "icon_currency_default");
+            _game.TapContextMenu(store.Owner, "icon_currency_default");
             Pin pin = null;
             _game.RunUntil(() => (pin = UnityEngine.Object.FindObjectsOfType<Pin>().FirstOrDefault(p => p.Config != null && p.Config.PinBaseType == PinBaseType.WastePin
                 && ((PinModule)p.Config.PinProvider).Owner.HasModule<WasteDataProvider>())) != null);
@@ -238,7 +225,7 @@ namespace Quatatia.Tests.Jobs
             var zookeeper = zookeeperTeam.Employees.Single();
             Func<JToken> serverZookeeper = () => ServerTeam(zookeeperTeam.Id)["employees"][0];
             Func<JObject> serverLions = () => state.Park["enclosures"].OfType<JObject>().Single(e => (string)e["_id"] == lions.GetModule<EnclosureDataProvider>().Data.Id);
-            TapContextMenuButton(lions, "tierpflegerin_zuweisen");
+            _game.TapContextMenu(lions, "tierpflegerin_zuweisen");
             Assert.Equal(lions.GetModule<EnclosureDataProvider>().Data.Id, zookeeper.EnclosureId);
             var animals = _game.Park.EntityManager.GetEntities().Where(e => e.HasModule<AnimalDataProvider>() && (string)e.GetModule<AnimalDataProvider>().Data.animal_id == "lion").ToArray();
             _game.RunUntil(() => animals.All(a => !a.GetModule<AnimalDataProvider>().Data.ActiveNeeds.Values.Any(n => n))

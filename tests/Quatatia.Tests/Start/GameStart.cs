@@ -1,10 +1,15 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using GalsaNia.Core.Application;
+using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Helper;
+using GalsaNia.Quatatia.Input.ContextMenu;
+using GalsaNia.Quatatia.Input.Scripts;
+using GalsaNia.Quatatia.Modules.Interaction;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Windows.Messages;
 using GalsaNia.Quatatia.Modules.Windows.Scripts;
@@ -164,6 +169,24 @@ namespace Quatatia.Tests.Start
         {
             MoveFinger(finger, world);
             ExecuteEvents.Execute<IDragHandler>(finger.pointerDrag, finger, (handler, data) => handler.OnDrag((PointerEventData)data));
+        }
+
+        /// <summary>The player's tap on the object in the park (its context menu opens), then on its context menu's
+        /// button whose icon is the one given.</summary>
+        public void TapContextMenu(GameEntity entity, string icon)
+        {
+            TapContextMenu(entity, i => i == icon);
+        }
+
+        /// <summary>The player's tap on the object in the park, then on the first button of its context menu whose
+        /// icon the condition takes.</summary>
+        public void TapContextMenu(GameEntity entity, Func<string, bool> icon)
+        {
+            entity.GetModule<EntityInteractionModule>().Interact(InteractionType.Click);
+            RunUntil(() => UnityEngine.Object.FindObjectsOfType<ContextMenuBase>().Any(m => m.Entity == entity), 5);
+            UnityEngine.Object.FindObjectsOfType<ContextMenuBase>().Single(m => m.Entity == entity).GetComponentsInChildren<ContextMenuButton>()
+                .First(b => icon(b.Config.Icon)).Clicked();
+            RunFor(0.3);
         }
 
         /// <summary>The player's click on the park's cell (x, y): the finger down and up over its middle, on the
