@@ -50,6 +50,8 @@ namespace Quatatia.Tests.Jobs
             var reached = (JObject)_game.Server.State.User["systemlog"][0];
             Assert.Equal(3, (int)reached["data"]["level"]);
             Assert.Equal(new[] { "Level 3 reached" }, log.ListConfig.GetComponentsInChildren<SystemlogEntry>().Select(e => e.Message.text));
+            // with the time of the entry as a date and a time (the game's date format)
+            Assert.Matches(@"^\d{2}/\d{2}/\d{4} \d{2}:\d{2}$", log.ListConfig.GetComponentsInChildren<SystemlogEntry>().Single().Time.text);
             log.OnCloseClicked();
         }
 

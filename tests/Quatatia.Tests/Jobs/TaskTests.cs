@@ -203,6 +203,8 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal(TaskState.Started, fountain.State);
             Assert.Equal("Started", (string)ServerTask("task_challenge_fountain")["State"]);
             Assert.Equal(fountain.ChallengeExpirationTime.ToLong(), (long)ServerTask("task_challenge_fountain")["expiration_time"]);
+            // its button's countdown reads as the time left (a day less the seconds since: hours and minutes)
+            Assert.Matches(@"^23 h \d{2} min$", UnityEngine.Object.FindObjectOfType<ChallengeButtons>().ButtonList.GetComponentsInChildren<ChallengeButton>().Single(b => b.Task == fountain).Countdown.text);
 
             // the task window lists the task
             UnityEngine.Object.FindObjectOfType<MenuButtons>().ShowTaskWindow();
