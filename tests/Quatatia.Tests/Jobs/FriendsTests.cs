@@ -155,7 +155,10 @@ namespace Quatatia.Tests.Jobs
                 GameObject[] animals = shown(e => e.HasModule<AnimalCatchModule>());
                 if (animals.Length > 0)
                 {
-                    Drag(game, UnityEngine.Object.FindObjectOfType<AnimalCatcher>(), animals);
+                    // the net catches the animals it is dragged over (they leave the park; one may stand before
+                    // another), and its moves throw nothing
+                    Assert.Empty(Drag(game, UnityEngine.Object.FindObjectOfType<AnimalCatcher>(), animals));
+                    Assert.True(animals.Count(animal => animal == null) >= Math.Min(2, animals.Length), "the net caught too few");
                 }
                 foreach (GameObject child in shown(e => e.HasModule<VisitorBalloonModule>() && !e.GetModule<VisitorBalloonModule>().BalloonReceived))
                 {
@@ -167,9 +170,18 @@ namespace Quatatia.Tests.Jobs
         }
 
         /// <summary>A drag from the source (its DragObject: the net, a balloon) over the objects in the park, one after
-        /// the other where each is seen then, lifted over the last.</summary>
-        private static void Drag(GameStart game, Component source, params GameObject[] over)
+        /// the other where each is seen then, lifted over the last. The exceptions logged meanwhile.</summary>
+        private static List<string> Drag(GameStart game, Component source, params GameObject[] over)
         {
+            var exceptions = new List<string>();
+            Application.LogCallback log = (message, trace, type) =>
+            {
+                if (type == LogType.Exception)
+                {
+                    exceptions.Add(message + " " + trace);
+                }
+            };
+            Application.logMessageReceived += log;
             PointerEventData finger = new PointerEventData(EventSystem.current) { pointerDrag = source.gameObject };
             ExecuteEvents.Execute(finger.pointerDrag, finger, ExecuteEvents.beginDragHandler);
             foreach (GameObject target in over.Where(o => o != null))
@@ -179,6 +191,8 @@ namespace Quatatia.Tests.Jobs
             }
             ExecuteEvents.Execute(finger.pointerDrag, finger, ExecuteEvents.endDragHandler);
             game.RunFor(0.1);
+            Application.logMessageReceived -= log;
+            return exceptions;
         }
 
         private void Close(FriendsWindow window)

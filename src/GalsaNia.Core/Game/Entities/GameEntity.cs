@@ -128,8 +128,10 @@ namespace GalsaNia.Core.Game.Entities
         /// <summary>Whether the entity was disposed (it left the park).</summary>
         public bool Disposed { get; private set; }
 
-        /// <summary>Disposes the modules that are IDisposable, then takes the entity from its modules (Owner null);
-        /// done when the entity leaves the park.</summary>
+        /// <summary>Disposes the modules that are IDisposable, then takes the entity from those (Owner null: a disposed
+        /// agent stops advancing); done when the entity leaves the park. The other modules keep their Owner, as the
+        /// code still holding them may ask them within the same frame (the net's drag move asks the animal it has
+        /// just caught whether it may drop there; Unity destroys the animal's object only at the frame's end).</summary>
         public void Dispose()
         {
             if (Disposed)
@@ -141,7 +143,7 @@ namespace GalsaNia.Core.Game.Entities
             {
                 module.Dispose();
             }
-            foreach (var module in _modules.OfType<IGameEntityModule>().ToList())
+            foreach (var module in _modules.OfType<IDisposable>().OfType<IGameEntityModule>().ToList())
             {
                 module.Owner = null;
             }
