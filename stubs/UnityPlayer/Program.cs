@@ -369,7 +369,8 @@ public static class Program
     // four buttons) in ShopCategory's order, each with the sub-categories its items are found under (the window shows an
     // item under a sub-category if the item has both): an enclosure type's category (ShopCategoryUtil) an animal's and an
     // enclosure's, a building type's and the paths' (after Shop and Feature in ShopCategory) a building's, a decoration
-    // sub type's a decoration's (Init adds the running decoration event's category).
+    // sub type's a decoration's (Init adds the running decoration event's category). Further down, the value fields of
+    // the Prefabs table's scripts.
     private static readonly string[][] PrefabData =
     {
         new[] { "ShopWindow.MainCategories", "Animal", "Grass", "Steppe", "Forest", "Mountain", "Savanna", "Jungle" },
@@ -381,6 +382,13 @@ public static class Program
         new[] { "ProductPartsWindow.RarityFilters", "rare" },
         new[] { "ProductPartsWindow.RarityFilters", "epic" },
         new[] { "ProductPartsWindow.RarityFilters", "legendary" },
+        // a prefab's ("prefabs/...") script's value field ("Script.Field"), its value: the park's animals' bodies on
+        // their enclosure's stage (AnimalMotion) fit their models, which fill less than a cell (the script's defaults,
+        // 1 and 1.5 as it moves, leave no cell of an enclosure holding animals clear for a new one)
+        new[] { "prefabs/park/lion", "AnimalMotion.InnerRadius", "0.4" },
+        new[] { "prefabs/park/lion", "AnimalMotion.OuterRadius", "0.6" },
+        new[] { "prefabs/park/rabbit", "AnimalMotion.InnerRadius", "0.4" },
+        new[] { "prefabs/park/rabbit", "AnimalMotion.OuterRadius", "0.6" },
     };
 
     // The controls (AmountPager, InputField, Slider, Toggle) of the placeholders that their script names and has the
@@ -889,6 +897,12 @@ public static class Program
                     ui.transform.SetParent(holder.transform, false);
                     return ui;
                 });
+            }
+            foreach (string[] data in PrefabData.Where(d => d[0] == prefab[0]))
+            {
+                Component script = root.GetComponent(named(data[1].Split('.')[0]));
+                FieldInfo field = script.GetType().GetField(data[1].Split('.')[1]);
+                field.SetValue(script, Convert.ChangeType(data[2], field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
             }
             SetCollider(root, prefab[0]);
             Resources.Provide(prefab[0], root);

@@ -322,6 +322,9 @@ namespace Quatatia.Tests.Jobs
             // the young rabbit is born into the enclosure
             var baby = Animals(grass).Except(before).Single();
             Assert.True(baby.Owner.GetModule<AnimalGrowthModule>().IsBaby);
+            // it stands on a cell of its parents' enclosure, once its body is first placed on the enclosure's stage
+            _game.RunUntil(() => baby.Owner.Spatial.Cell != Cell.GetCell(0, 0), 5);
+            Assert.Contains(baby.Owner.Spatial.Cell, grass.Spatial.OccupiedCells);
             Assert.Null(slot.CurrentBreeding);
             _game.RunUntil(() => ServerAnimal(baby.Id) != null && ServerAnimal(baby.Id)["adult_time"] != null, 20);
             var serverSlot = state.User["breeding_slots"].First(s => (string)s["_id"] == slot.Id);
