@@ -5,7 +5,8 @@
 // upgrade_duration, min_level, price, upgrade_boni) runs until its completion_time, or is accelerated for
 // "finish_upgrade_base" per hour begun, and is then finished: the building reaches its stage and the boni apply
 // (money_cap raises a ticket office's max_money). A park area of extension.getExtensions is bought when the
-// areas before it are unlocked and the player has its level.
+// areas before it are unlocked and the player has its level. A building or enclosure is connected to the
+// entrance by the paths or not, as the client finds it (pathConnectionChanged).
 using System;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -31,6 +32,19 @@ namespace GameServer
             _prices["buyAccelerateUpgrade"] = d => PerHourBegun("finish_upgrade_base", (long?)(CurrentUpgrade(d) ?? new JObject())["completion_time"], CommandTime(d));
             _handlers["buyExtension"] = BuyExtension;
             _prices["buyExtension"] = d => Extension((string)d["extension_id"])?["price"];
+            _handlers["pathConnectionChanged"] = PathConnectionChanged;
+        }
+
+        /// <summary>A building or enclosure is now connected to the entrance by the paths, or no longer.</summary>
+        private JObject PathConnectionChanged(JObject data)
+        {
+            var found = Find(Kinds["Building"], data) ?? Find(Kinds["Enclosure"], data);
+            if (found == null)
+            {
+                return Failed("no building or enclosure " + data["instance_id"]);
+            }
+            found["connected_to_entrance"] = (bool)data["connected"];
+            return Done();
         }
 
         /// <summary>

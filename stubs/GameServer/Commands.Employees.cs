@@ -3,7 +3,8 @@
 // on the paths and in the bins, plants to water, visitors' waste and purchases at the stores). A team is hired
 // into a free unlocked slot of the staff building for a number of days at its template's price per day
 // (park.getEmployeeTeams); a locked slot is bought for employee_slot_base_cost premium plus
-// employee_slot_level_difference_factor per level the player lacks of its min_level.
+// employee_slot_level_difference_factor per level the player lacks of its min_level. A contract of the warehouse
+// (a product with employee_info) hires its team free for its days.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,6 +18,7 @@ namespace GameServer
         {
             _handlers["hireEmployee"] = HireEmployee;
             _prices["hireEmployee"] = d => ContractPrice((string)d["template_id"], (int)d["days"]);
+            _handlers["hireFreeEmployee"] = HireFreeEmployee;
             _handlers["extendEmployeeContract"] = ExtendEmployeeContract;
             _prices["extendEmployeeContract"] = d => ContractPrice((string)Team((string)d["employee_team_instance_id"])?["employee_team_id"], (int)d["days"]);
             _handlers["buyEmployeeSlot"] = BuyEmployeeSlot;
@@ -33,6 +35,7 @@ namespace GameServer
                 return EmployeeWork(d, EmptyWasteBin(d, false), xp);
             };
             _handlers["employeeSatisfyAnimalNeed"] = d => EmployeeWork(d, SatisfyAnimalNeed(d), NeedXp(d));
+            _handlers["employeeRechargeEnclousreObject"] = RechargeEnclosureObject;
             _handlers["grantEmployeeXP"] = GrantEmployeeXp;
             _handlers["waterPlant"] = WaterPlant;
             _handlers["collectWaste"] = CollectWasteByPlayer;
@@ -104,6 +107,35 @@ namespace GameServer
         /// </summary>
         private JObject HireEmployee(JObject data)
         {
+            var refused = HireTeam(data, (int)data["days"]);
+            return refused ?? Paid();
+        }
+
+        /// <summary>
+        /// Hires a team free for a contract of the warehouse (user_product_id: a product whose employee_info names
+        /// the team and its hire_duration in days), as hireEmployee; the contract leaves the warehouse.
+        /// </summary>
+        private JObject HireFreeEmployee(JObject data)
+        {
+            var product = Warehouse.OfType<JObject>().FirstOrDefault(p => (string)p["_id"] == (string)data["user_product_id"]);
+            var template = product == null || (int)product["count"] < 1 ? null : ProductTemplate((string)product["product_id"]);
+            var contract = template == null ? null : template["employee_info"];
+            if (contract == null || (string)contract["employee_team_id"] != (string)data["template_id"])
+            {
+                return Failed("no contract for " + data["template_id"] + " in the warehouse");
+            }
+            var refused = HireTeam(data, (int)contract["hire_duration"]);
+            if (refused != null)
+            {
+                return refused;
+            }
+            AddProduct((string)product["product_id"], -1, null);
+            return Done();
+        }
+
+        /// <summary>The team hired into the slot for the days given; null, or the reason it is refused.</summary>
+        private JObject HireTeam(JObject data, int days)
+        {
             JObject building;
             var slot = Slot(data, out building);
             var template = TeamTemplate((string)data["template_id"]);
@@ -111,7 +143,7 @@ namespace GameServer
             {
                 return Failed("no unlocked slot " + data["slot_instance_id"] + " for " + data["template_id"]);
             }
-            long contract = CommandTime(data) + (int)data["days"] * 86400L;
+            long contract = CommandTime(data) + days * 86400L;
             var occupant = Team((string)slot["employee_team_id"]);
             if (occupant != null)
             {
@@ -121,7 +153,7 @@ namespace GameServer
                 }
                 occupant["expired"] = false;
                 occupant["contract_time"] = contract;
-                return Paid();
+                return null;
             }
             string teamId = (string)data["forced_team_id"] ?? _state.NewId();
             var ids = (data["forced_employee_ids"] as JArray ?? new JArray()).Select(t => (string)t).ToList();
@@ -137,7 +169,7 @@ namespace GameServer
                 { "_id", teamId }, { "employee_team_id", template["_id"] }, { "contract_time", contract }, { "expired", false }, { "employees", employees }
             });
             slot["employee_team_id"] = teamId;
-            return Paid();
+            return null;
         }
 
         private JObject ExtendEmployeeContract(JObject data)
@@ -495,6 +527,28 @@ namespace GameServer
                 return Failed("no need " + data["need_type"] + " of enclosure " + data["instance_id"]);
             }
             enclosure[((string)data["need_type"]).ToLowerInvariant() + "_time"] = CommandTime(data) + (long)need["Duration"];
+            return Done();
+        }
+
+        /// <summary>
+        /// A zookeeper refilled an empty object of its enclosure (object_instance_id) free, as the object's ReCharge: a
+        /// feeding trough to feeding_trough_charge_gain_free charges of feeding_trough_xp_factor_free, a cleaning
+        /// place or toy to enclosure_object_charge_gain of XP factor 1 (work of no XP).
+        /// </summary>
+        private JObject RechargeEnclosureObject(JObject data)
+        {
+            JObject team;
+            var employee = Employee((string)data["employee_instance_id"], out team);
+            var found = Find(Kinds["EnclosureObject"], new JObject { { "instance_id", data["object_instance_id"] } });
+            var type = found == null || (string)found["enclosure_instance_id"] != (string)data["instance_id"] ? null
+                : (string)Prototype(Kinds["EnclosureObject"], (string)found["enclosure_object_id"])?["Type"];
+            if (employee == null || (type != "Feeding" && type != "Cleaning" && type != "Toy"))
+            {
+                return Failed("no employee " + data["employee_instance_id"] + " or no object to charge " + data["object_instance_id"] + " in " + data["instance_id"]);
+            }
+            bool feeding = type == "Feeding";
+            found["Charges"] = (int)_state.Constant(feeding ? "feeding_trough_charge_gain_free" : "enclosure_object_charge_gain");
+            found["xp_factor"] = feeding ? (int)_state.Constant("feeding_trough_xp_factor_free") : 1;
             return Done();
         }
     }

@@ -1,6 +1,6 @@
 // Stand-in for the game's server: the commands of the shop, the warehouse's products and the currencies
-// (buying and unlocking products, buy limits, product parts, diamonds, special offers, videos watched and their
-// points). Each paid command's price comes from the stand-in's templates: a product's "shop_info"
+// (buying and unlocking products, buy limits, product parts, diamonds, special offers and bank packages and their
+// expiry, videos watched and their points). Each paid command's price comes from the stand-in's templates: a product's "shop_info"
 // (products.getProducts), the game constants, a special offer's template (payment.getSpecialOffers).
 using System;
 using System.Linq;
@@ -31,6 +31,8 @@ namespace GameServer
             _handlers["buySpecialOffer"] = BuySpecialOffer;
             _prices["buySpecialOffer"] = d => SpecialOfferTemplate((string)d["id"])?["price"];
             _handlers["getCurrentOffers"] = d => Done(new JObject { { "new_offers", CurrentOffers() } });
+            _handlers["specialOfferExpired"] = SpecialOfferExpired;
+            _handlers["paymentPackageExpired"] = PaymentPackageExpired;
             _handlers["receiveVideoRewards"] = ReceiveVideoRewards;
             _handlers["redeemVideoPoints"] = RedeemVideoPoints;
         }
@@ -203,6 +205,39 @@ namespace GameServer
                 expired.Remove();
             }
             return offers;
+        }
+
+        /// <summary>
+        /// The player's special offers named have expired (when the client saw it) or their template is deprecated:
+        /// they are gone, and the answer holds the offers left (SpecialOfferExpiredResponse).
+        /// </summary>
+        private JObject SpecialOfferExpired(JObject data)
+        {
+            long now = CommandTime(data);
+            var offers = (JArray)_state.User["special_offers"];
+            var named = (data["offers"] as JArray ?? new JArray()).Select(o => offers.FirstOrDefault(each => (string)each["_id"] == (string)o)).ToList();
+            if (named.Any(o => o != null && (long)o["offer_expiration_time"] > now && (string)SpecialOfferTemplate((string)o["_id"])?["type"] != "deprecated"))
+            {
+                return Failed("an offer of " + data["offers"].ToString(Newtonsoft.Json.Formatting.None) + " has not expired");
+            }
+            foreach (var offer in named.Where(o => o != null))
+            {
+                offer.Remove();
+            }
+            return Done(new JObject { { "new_offers", CurrentOffers() } });
+        }
+
+        /// <summary>A bank package the player had unlocked (unlocked_payment_packages) has expired: it is gone.</summary>
+        private JObject PaymentPackageExpired(JObject data)
+        {
+            var packages = (JArray)_state.User["unlocked_payment_packages"];
+            var package = packages.FirstOrDefault(p => (string)p["_id"] == (string)data["package_id"]);
+            if (package == null || (long)package["package_expiration_time"] > CommandTime(data))
+            {
+                return Failed("no expired package " + data["package_id"]);
+            }
+            package.Remove();
+            return Done();
         }
 
         /// <summary>
