@@ -399,6 +399,17 @@ namespace Quatatia.Tests.Jobs
             buttons.ConfirmInputMode();
             Assert.Equal(new[] { 33, 30 }, new[] { bed.Spatial.Cell.X, bed.Spatial.Cell.Y });
 
+            // the kiosk moved off the path: no longer connected to the entrance (its simulation tells), on both sides
+            GameEntity kiosk = _game.Park.EntityManager.GetEntities().Single(e => e.HasModule<BuildingDataProvider>() && e.GetModule<BuildingDataProvider>().Data.building_id == "store_kiosk");
+            _game.TapContextMenu(kiosk, "icon_drehen_verschieben");
+            _game.ClickPark(50, 40);
+            Assert.True(buttons.ConfirmButton.Button.interactable);
+            buttons.ConfirmInputMode();
+            _game.RunUntil(() => !kiosk.GetModule<BuildingDataProvider>().Data.ConnectedToEntrance, 5);
+            Func<JToken> serverKiosk = () => _game.Server.State.Park["buildings"].Single(b => (string)b["building_id"] == "store_kiosk");
+            _game.RunUntil(() => (bool?)serverKiosk()["connected_to_entrance"] == false, 20);
+            Assert.Equal(new[] { 50, 40 }, new[] { (int)serverKiosk()["cell_x"], (int)serverKiosk()["cell_y"] });
+
             // on the server: the enclosure built where it stands, its construction finished and paid, the bed moved
             string id = enclosure.GetModule<EnclosureDataProvider>().Id;
             Func<JToken> serverEnclosure = () => _game.Server.State.Park["enclosures"].FirstOrDefault(e => (string)e["_id"] == id);
