@@ -5,11 +5,15 @@ using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia;
 using GalsaNia.Quatatia.Modules.Animals.Park;
+using GalsaNia.Quatatia.Input.Scripts;
 using GalsaNia.Quatatia.Modules.Decoration;
+using GalsaNia.Quatatia.Modules.EnclosureObjects;
 using GalsaNia.Quatatia.Modules.Employees;
 using GalsaNia.Quatatia.Modules.Employees.Notifications;
 using GalsaNia.Quatatia.Modules.Employees.Scripts;
 using GalsaNia.Quatatia.Modules.Enclosures;
+using GalsaNia.Quatatia.Modules.Enclosures.Scripts;
+using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Pins;
@@ -294,6 +298,51 @@ namespace Quatatia.Tests.Jobs
             _game.RunFor(2);
             Assert.Equal(serverTeams, _game.Server.State.Park["employee_teams"].ToString());
             CloseEmployeesWindow();
+        }
+
+        [Fact]
+        public void AContractFromTheWarehouseHiresAZookeeperFreeWhoFillsTheLionsTrough()
+        {
+            var manager = _game.Service<IEmployeeManager>();
+            var balance = _game.Service<IBalanceProvider>();
+            var warehouse = _game.Service<IProductManager>().GetWarehouse();
+            var state = _game.Server.State;
+            var slot = manager.EmployeeBuildingInstance.GetModule<BuildingDataProvider>().Data.EmployeeSlots.First(s => s.Unlocked && s.EmployeeTeamId == null);
+            uint money = balance.GetBalance(Currency.Default);
+
+            // the free slot, the zookeepers' team: the warehouse's contract (3 days) among the contracts, free, confirmed
+            SlotView(slot).OnClick();
+            TeamView("team_zookeeper").OnClick();
+            ContractButton(3).OnClick();
+            TapPopupButton();
+            var team = manager.EmployeeTeams.Single(t => t.Id == slot.EmployeeTeamId);
+            Assert.Equal(money, balance.GetBalance(Currency.Default));
+            Assert.Equal(0, warehouse.GetProductCount("employee_contract_zookeeper"));
+            _game.RunUntil(() => ServerTeam(team.Id) != null, 20);
+            Assert.Equal((string)team.Id, (string)ServerSlot(slot.Id)["employee_team_id"]);
+            Assert.Equal(team.Employees.Select(e => (string)e.Id), ServerTeam(team.Id)["employees"].Select(e => (string)e["_id"]));
+            Assert.InRange((long)ServerTeam(team.Id)["contract_time"] - team.ContractTime.ToLong(), -2, 2);
+            Assert.InRange(team.ContractTime.GetRemainingSeconds(), 3 * 86400 - 60, 3 * 86400);
+            Assert.Equal(0, (int)state.User["Warehouse"].Single(p => (string)p["product_id"] == "employee_contract_zookeeper")["count"]);
+            Assert.Equal(money, (uint)state.Balance("default"));
+
+            // assigned to the lions, he fills the empty feeding trough the player places from their window's objects
+            var lions = _game.Park.EntityManager.GetEntitiesOfType(GameEntityTypeZoo.ENCLOSURES).Single(e => e.GetModule<EnclosureDataProvider>().Data.TemplateId == "enclosure_savanna");
+            _game.TapContextMenu(lions, "tierpflegerin_zuweisen");
+            var window = _game.Window<EnclosureWindow>(() => _game.TapContextMenu(lions, icon => icon == "icon_info"));
+            var feeding = window.PageObjects.EnclosureObjectList.GetComponentsInChildren<EnclosureObjectCollectionViewModel>()
+                .Single(v => v.Data != null && v.Data.Product.Id.Value == "product_feeding_savanna");
+            GameStart.Tap(feeding.NotCollectedButton, feeding.OnClick);
+            _game.RunFor(0.3);
+            var buttons = UnityEngine.Object.FindObjectOfType<PlacementButtonProvider>();
+            Assert.True(buttons.ConfirmButton.Button.interactable);
+            buttons.ConfirmInputMode();
+            _game.RunFor(0.3);
+            var trough = lions.GetModule<EnclosureContainerModule>().GetContainedObjectsByModule<EnclosureObjectChargeModule>().Single().GetModule<EnclosureObjectChargeModule>();
+            Func<JToken> serverTrough = () => state.Park["enclosure_objects"].FirstOrDefault(o => (string)o["_id"] == trough.Id);
+            _game.RunUntil(() => trough.Charges > 0 && serverTrough() != null && (int?)serverTrough()["Charges"] == trough.Charges, 30);
+            Assert.Equal(trough.XpFactor, (int)serverTrough()["xp_factor"]);
+            _game.RunUntil(() => balance.GetBalance(Currency.Default) == (uint)state.Balance("default"), 20);
         }
     }
 
