@@ -209,7 +209,7 @@ namespace GameServer
 
         /// <summary>
         /// The player's special offers named have expired (when the client saw it) or their template is deprecated:
-        /// they are gone, and the answer holds the offers left (SpecialOfferExpiredResponse).
+        /// they are gone. The answer (SpecialOfferExpiredResponse) holds no new offers: the stand-in hands out none.
         /// </summary>
         private JObject SpecialOfferExpired(JObject data)
         {
@@ -224,7 +224,7 @@ namespace GameServer
             {
                 offer.Remove();
             }
-            return Done(new JObject { { "new_offers", CurrentOffers() } });
+            return Done(new JObject());
         }
 
         /// <summary>A bank package the player had unlocked (unlocked_payment_packages) has expired: it is gone.</summary>

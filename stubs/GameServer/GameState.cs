@@ -121,6 +121,9 @@ namespace GameServer
             // and a young animal's time to grow up
             FromNow((JArray)Park["animals"], "adult_time");
             FromNow((JArray)User["Tasks"], "expiration_time");
+            // and a special offer's expiration, and an unlocked bank package's
+            FromNow((JArray)User["special_offers"], "offer_expiration_time");
+            FromNow((JArray)User["unlocked_payment_packages"], "package_expiration_time");
         }
 
         private void FromNow(JArray objects, string time)

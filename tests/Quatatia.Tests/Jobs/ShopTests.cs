@@ -313,7 +313,11 @@ namespace Quatatia.Tests.Jobs
             uint premium = Balance.GetBalance(Currency.Premium);
             int benches = Warehouse.Client("bench");
             ISpecialOffersManager offers = _game.Service<ISpecialOffersManager>();
+            // the weekend offer, run out before the start (the offers' button), and the deprecated autumn offer (the
+            // offers' manager) were withdrawn as the game saw them: only the starter offer is left, on both sides
+            Send(() => _game.Server.State.User["special_offers"].Select(o => (string)o["_id"]).SequenceEqual(new[] { "offer_starter" }));
             VOSpecialOffer offer = offers.GetActiveSpecialOffers().Single();
+            Assert.Equal("offer_starter", offer.Id.Value);
 
             // the offers' button: a single offer shows in the popup's own view, its rewards listed; its buy button
             UnityEngine.Object.FindObjectOfType<SpecialOffersButton>().ShowSpecialOffers();
