@@ -33,6 +33,7 @@ namespace GameServer
             _handlers["getCurrentOffers"] = d => Done(new JObject { { "new_offers", CurrentOffers() } });
             _handlers["specialOfferExpired"] = SpecialOfferExpired;
             _handlers["paymentPackageExpired"] = PaymentPackageExpired;
+            _handlers["consumeProduct"] = ConsumeProduct;
             _handlers["receiveVideoRewards"] = ReceiveVideoRewards;
             _handlers["redeemVideoPoints"] = RedeemVideoPoints;
         }
@@ -208,12 +209,30 @@ namespace GameServer
         }
 
         /// <summary>
+        /// A consumable product of the warehouse is used (ConsumeProductCommand): its template's "consumable_effects"
+        /// (trigger actions) apply, with the client's parameters. (No code of the client's uses one yet:
+        /// ConsumablesManager.Consume has no caller.)
+        /// </summary>
+        private JObject ConsumeProduct(JObject data)
+        {
+            string productId = (string)data["product_id"];
+            var template = ProductTemplate(productId);
+            if (template == null || !(template["categories"] ?? new JArray()).Any(c => (string)c == "consumable") || ProductCount(productId) < 1)
+            {
+                return Failed("no consumable " + productId + " in the warehouse");
+            }
+            GrantRewards(template["consumable_effects"], data["action_params"]);
+            return Done();
+        }
+
+        /// <summary>
         /// The player's special offers named have expired (when the client saw it) or their template is deprecated:
         /// they are gone. The answer (SpecialOfferExpiredResponse) holds no new offers: the stand-in hands out none.
         /// </summary>
         private JObject SpecialOfferExpired(JObject data)
         {
-            long now = CommandTime(data);
+            // (a minute's leeway for the client's clock, as an employee's contract expires)
+            long now = CommandTime(data) + 60;
             var offers = (JArray)_state.User["special_offers"];
             var named = (data["offers"] as JArray ?? new JArray()).Select(o => offers.FirstOrDefault(each => (string)each["_id"] == (string)o)).ToList();
             if (named.Any(o => o != null && (long)o["offer_expiration_time"] > now && (string)SpecialOfferTemplate((string)o["_id"])?["type"] != "deprecated"))
@@ -232,7 +251,7 @@ namespace GameServer
         {
             var packages = (JArray)_state.User["unlocked_payment_packages"];
             var package = packages.FirstOrDefault(p => (string)p["_id"] == (string)data["package_id"]);
-            if (package == null || (long)package["package_expiration_time"] > CommandTime(data))
+            if (package == null || (long)package["package_expiration_time"] > CommandTime(data) + 60)
             {
                 return Failed("no expired package " + data["package_id"]);
             }

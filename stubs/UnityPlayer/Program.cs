@@ -61,6 +61,8 @@ public static class Program
         new[] { "PopupPreviewWidget", "PopupPreviewWidget" },
         new[] { "ChallengeButtons", "ChallengeButtons" },
         new[] { "SpecialOffersButton", "SpecialOffersButton" },
+        // the limited bank packages the player has unlocked, each with its time left
+        new[] { "PaymentPackagePreviewWidget", "PaymentPackagePreviewWidget" },
         new[] { "SettingsButton", "SettingsButton" },
         new[] { "ReturnButtonAppCloser", "ReturnButtonAppCloser" },
         // the park's input and UI

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Alvario.Modules.Core;
 using Alvario.Modules.Payment;
+using Assets.Quatatia.Payment.Premium.Scripts;
 using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia;
 using GalsaNia.Quatatia.Modules.Items.Products;
@@ -22,6 +23,7 @@ using GalsaNia.Quatatia.Modules.Windows;
 using GalsaNia.Quatatia.Modules.Windows.Scripts;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Payment.Premium;
+using GalsaNia.Quatatia.Payment.Premium.Scripts;
 using GalsaNia.Quatatia.Payment.SpecialOffers;
 using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.WebServices.Batches;
@@ -357,6 +359,19 @@ namespace Quatatia.Tests.Jobs
             Assert.False(payment.RequestIsPending);
             Assert.Equal(premium, Balance.GetBalance(Currency.Premium));
             AssertBalancesEqual();
+
+            // the limited package the player had unlocked shows with its time left in the HUD's package preview
+            // until it runs out (20 seconds after the start): then it is gone, on both sides
+            IPremiumPaymentManager unlocked = _game.Service<IPremiumPaymentManager>();
+            Func<PaymentPackageViewModel[]> shown = () => UnityEngine.Object.FindObjectOfType<PaymentPackagePreviewWidget>().PackageList
+                .GetComponentsInChildren<PaymentPackageViewModel>().Where(v => v.Package != null).ToArray();
+            if (unlocked.UnlockedPackages.Any())
+            {
+                Assert.Equal("premium_package_starter", shown().Single().Package.PackageId);
+            }
+            _game.RunUntil(() => !unlocked.UnlockedPackages.Any(), 30);
+            Send(() => !_game.Server.State.User["unlocked_payment_packages"].Any());
+            Assert.Empty(shown());
         }
 
         [Fact]
