@@ -1,6 +1,6 @@
 // Stand-in for the game's server: the commands of the shop, the warehouse's products and the currencies
-// (buying and unlocking products, buy limits, product parts, diamonds, special offers, videos watched and their
-// points). Each paid command's price comes from the stand-in's templates: a product's "shop_info"
+// (buying and unlocking products, buy limits, product parts, diamonds, special offers and bank packages and their
+// expiry, videos watched and their points). Each paid command's price comes from the stand-in's templates: a product's "shop_info"
 // (products.getProducts), the game constants, a special offer's template (payment.getSpecialOffers).
 using System;
 using System.Linq;
@@ -31,6 +31,9 @@ namespace GameServer
             _handlers["buySpecialOffer"] = BuySpecialOffer;
             _prices["buySpecialOffer"] = d => SpecialOfferTemplate((string)d["id"])?["price"];
             _handlers["getCurrentOffers"] = d => Done(new JObject { { "new_offers", CurrentOffers() } });
+            _handlers["specialOfferExpired"] = SpecialOfferExpired;
+            _handlers["paymentPackageExpired"] = PaymentPackageExpired;
+            _handlers["consumeProduct"] = ConsumeProduct;
             _handlers["receiveVideoRewards"] = ReceiveVideoRewards;
             _handlers["redeemVideoPoints"] = RedeemVideoPoints;
         }
@@ -203,6 +206,57 @@ namespace GameServer
                 expired.Remove();
             }
             return offers;
+        }
+
+        /// <summary>
+        /// A consumable product of the warehouse is used (ConsumeProductCommand): its template's "consumable_effects"
+        /// (trigger actions) apply, with the client's parameters. (No code of the client's uses one yet:
+        /// ConsumablesManager.Consume has no caller.)
+        /// </summary>
+        private JObject ConsumeProduct(JObject data)
+        {
+            string productId = (string)data["product_id"];
+            var template = ProductTemplate(productId);
+            if (template == null || !(template["categories"] ?? new JArray()).Any(c => (string)c == "consumable") || ProductCount(productId) < 1)
+            {
+                return Failed("no consumable " + productId + " in the warehouse");
+            }
+            GrantRewards(template["consumable_effects"], data["action_params"]);
+            return Done();
+        }
+
+        /// <summary>
+        /// The player's special offers named have expired (when the client saw it) or their template is deprecated:
+        /// they are gone. The answer (SpecialOfferExpiredResponse) holds no new offers: the stand-in hands out none.
+        /// </summary>
+        private JObject SpecialOfferExpired(JObject data)
+        {
+            // (a minute's leeway for the client's clock, as an employee's contract expires)
+            long now = CommandTime(data) + 60;
+            var offers = (JArray)_state.User["special_offers"];
+            var named = (data["offers"] as JArray ?? new JArray()).Select(o => offers.FirstOrDefault(each => (string)each["_id"] == (string)o)).ToList();
+            if (named.Any(o => o != null && (long)o["offer_expiration_time"] > now && (string)SpecialOfferTemplate((string)o["_id"])?["type"] != "deprecated"))
+            {
+                return Failed("an offer of " + data["offers"].ToString(Newtonsoft.Json.Formatting.None) + " has not expired");
+            }
+            foreach (var offer in named.Where(o => o != null))
+            {
+                offer.Remove();
+            }
+            return Done(new JObject());
+        }
+
+        /// <summary>A bank package the player had unlocked (unlocked_payment_packages) has expired: it is gone.</summary>
+        private JObject PaymentPackageExpired(JObject data)
+        {
+            var packages = (JArray)_state.User["unlocked_payment_packages"];
+            var package = packages.FirstOrDefault(p => (string)p["_id"] == (string)data["package_id"]);
+            if (package == null || (long)package["package_expiration_time"] > CommandTime(data) + 60)
+            {
+                return Failed("no expired package " + data["package_id"]);
+            }
+            package.Remove();
+            return Done();
         }
 
         /// <summary>
