@@ -33,7 +33,6 @@ namespace GameServer
             _handlers["getCurrentOffers"] = d => Done(new JObject { { "new_offers", CurrentOffers() } });
             _handlers["specialOfferExpired"] = SpecialOfferExpired;
             _handlers["paymentPackageExpired"] = PaymentPackageExpired;
-            _handlers["consumeProduct"] = ConsumeProduct;
             _handlers["receiveVideoRewards"] = ReceiveVideoRewards;
             _handlers["redeemVideoPoints"] = RedeemVideoPoints;
         }
@@ -206,23 +205,6 @@ namespace GameServer
                 expired.Remove();
             }
             return offers;
-        }
-
-        /// <summary>
-        /// A consumable product of the warehouse is used (ConsumeProductCommand): its template's "consumable_effects"
-        /// (trigger actions) apply, with the client's parameters. (No code of the client's uses one yet:
-        /// ConsumablesManager.Consume has no caller.)
-        /// </summary>
-        private JObject ConsumeProduct(JObject data)
-        {
-            string productId = (string)data["product_id"];
-            var template = ProductTemplate(productId);
-            if (template == null || !(template["categories"] ?? new JArray()).Any(c => (string)c == "consumable") || ProductCount(productId) < 1)
-            {
-                return Failed("no consumable " + productId + " in the warehouse");
-            }
-            GrantRewards(template["consumable_effects"], data["action_params"]);
-            return Done();
         }
 
         /// <summary>
