@@ -23,6 +23,8 @@ namespace GameServer
             _handlers["setTriggerExecuted"] = SetTriggerExecuted;
             _handlers["removeTrigger"] = d => Remember("executed_triggers", (string)d["trigger_id"]);
             _handlers["cutsceneFinished"] = d => Remember("cutscenes_finished", (string)d["cutscene_id"]);
+            _handlers["buyChallengeTime"] = BuyChallengeTime;
+            _prices["buyChallengeTime"] = d => new JObject { { "price", (int)_state.Constant("challenge_extension_price") }, { "currency", "Premium" } };
         }
 
         private JArray Tasks
@@ -144,6 +146,21 @@ namespace GameServer
                 return Failed("no expired challenge " + data["task_instance_id"]);
             }
             task.Remove();
+            return Done();
+        }
+
+        /// <summary>
+        /// A started challenge not yet run out gets eight hours more (ExtendTimeRequest.EXTEND_SECONDS), for the
+        /// constant challenge_extension_price in premium.
+        /// </summary>
+        private JObject BuyChallengeTime(JObject data)
+        {
+            var task = Open(Task(data), "Started");
+            if (task == null || task["expiration_time"] == null || (long)task["expiration_time"] <= CommandTime(data))
+            {
+                return Failed("no running challenge " + data["task_instance_id"]);
+            }
+            task["expiration_time"] = (long)task["expiration_time"] + 8 * 60 * 60;
             return Done();
         }
 

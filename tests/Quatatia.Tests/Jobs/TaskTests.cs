@@ -203,6 +203,15 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal(TaskState.Started, fountain.State);
             Assert.Equal("Started", (string)ServerTask("task_challenge_fountain")["State"]);
             Assert.Equal(fountain.ChallengeExpirationTime.ToLong(), (long)ServerTask("task_challenge_fountain")["expiration_time"]);
+            // time bought for it: its button again, the popup's "buy time" and the confirmation's "yes" take five
+            // premium for eight hours more
+            uint premium = balance.GetBalance(Currency.Premium);
+            long expiry = fountain.ChallengeExpirationTime.ToLong();
+            UnityEngine.Object.FindObjectOfType<ChallengeButtons>().ButtonList.GetComponentsInChildren<ChallengeButton>().Single(b => b.Task == fountain).OnClick();
+            Tap(Popup<ChallengeNotification>(), 0);
+            Tap(Popup<StandardNotification>(), 0);
+            Assert.Equal(premium - 5, balance.GetBalance(Currency.Premium));
+            Assert.Equal(expiry + 8 * 60 * 60, fountain.ChallengeExpirationTime.ToLong());
 
             // the task window lists the task
             UnityEngine.Object.FindObjectOfType<MenuButtons>().ShowTaskWindow();
@@ -254,13 +263,16 @@ namespace Quatatia.Tests.Jobs
             Assert.True(cutscenes.IsCutsceneFinished("park_tour"));
 
             // the server: the challenge failed, the generated task declined, the advisor's redeemed with its reward
-            // and dialogue, the tip read, the cutscene finished, the trigger executed, the daily task handed out and accepted
+            // and dialogue, the time bought for the running challenge, the tip read, the cutscene finished, the trigger
+            // executed, the daily task handed out and accepted
             Settle();
             Assert.Null(ServerTask("task_challenge_benches"));
             Assert.Null(ServerTask("task_visitor_bench"));
             Assert.Equal("Redeemed", (string)ServerTask("task_tree")["State"]);
             Assert.Equal(balance.GetBalance(Currency.Default), (uint)state.Balance("default"));
             Assert.Equal(level.Level.Xp, (long)user["current_xp"]);
+            Assert.Equal(balance.GetBalance(Currency.Premium), (uint)state.Balance("premium"));
+            Assert.Equal(fountain.ChallengeExpirationTime.ToLong(), (long)ServerTask("task_challenge_fountain")["expiration_time"]);
             Assert.Contains("dialogue_task_done", user["dialogues_finished"].Values<string>());
             Assert.Equal(new[] { "tip_tasks" }, user["known_tips"].Values<string>());
             Assert.Contains("park_tour", user["cutscenes_finished"].Values<string>());
