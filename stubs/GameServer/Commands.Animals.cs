@@ -3,8 +3,8 @@
 // either moves the need's time on by the animals' need duration and grants the need's XP for each animal. An
 // animal is placed into an enclosure of its type with room for it, grows up at its adult_time, changes gender,
 // and is freed from the warehouse for XP; placed, it gives its enclosure's needs their full duration again. Breeding
-// runs in the player's breeding slots (user "breeding_slots"); a parent resting after a breeding can be refreshed
-// for the buy option's price.
+// runs in the player's breeding slots (user "breeding_slots"); a parent or a slot resting after a breeding can be
+// refreshed for the buy option's price.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -46,11 +46,13 @@ namespace GameServer
             _handlers["breedingSucceeded"] = BreedingSucceeded;
             _handlers["breedingFailed"] = BreedingFailed;
             _handlers["refreshAnimal"] = RefreshAnimal;
+            _handlers["accelerateBreedingSlotCleaning"] = RefreshBreedingSlot;
             _prices["unlockBreedingSlot"] = d => SlotTemplate((string)d["template_id"])?["unlock_price"];
             _prices["startBreeding"] = d => AnimalTemplate(Animal((string)d["male_id"]))?["breeding_price"];
             _prices["useBreedingFodder"] = FodderPrice;
             _prices["accelerateBreeding"] = BreedingAccelerationPrice;
             _prices["refreshAnimal"] = d => PerHourBegun("refresh_animal_base", (long?)Animal((string)d["animal_id"])?["breeding_cooldown"], CommandTime(d));
+            _prices["accelerateBreedingSlotCleaning"] = d => PerHourBegun("refresh_breeding_slot_base", (long?)Slot(d)?["cleaning_time"], CommandTime(d));
         }
 
         #region needs
@@ -475,6 +477,21 @@ namespace GameServer
                 return Failed("no animal " + data["animal_id"]);
             }
             animal["breeding_cooldown"] = CommandTime(data);
+            return Done();
+        }
+
+        /// <summary>
+        /// A slot resting after a breeding is cleaned at once: it may breed again from when the client cleaned it; its
+        /// price is the buy option's for each hour (begun) of its rest left then (RefreshBreedingSlotRequest).
+        /// </summary>
+        private JObject RefreshBreedingSlot(JObject data)
+        {
+            var slot = Slot(data);
+            if (slot == null || (slot["current_breeding"] != null && slot["current_breeding"].Type != JTokenType.Null) || slot["cleaning_time"] == null)
+            {
+                return Failed("no breeding slot " + data["slot_id"] + " resting");
+            }
+            slot["cleaning_time"] = CommandTime(data);
             return Done();
         }
 

@@ -44,10 +44,11 @@ namespace Quatatia.Tests.Jobs
     /// <summary>
     /// Jobs 5 and 6 from the start: the animals in their enclosures (bought, fed, cleaned, played with, a need
     /// accelerated, grown up, gender, freed, stored) and their breeding (a slot unlocked, a pair bred with fodder and
-    /// accelerated, the young animal born into its enclosure, a parent's rest refreshed). The player's taps are the pins
-    /// over the park, the widgets a pin opens (the care cursor dragged over the enclosure's dirt, a feeding bucket over
-    /// the animals, taps on the park for the ball: each finds what it points at by the game's ray cast), the context
-    /// menu buttons of the park's objects, the popups' buttons and the handlers the windows' buttons reach.
+    /// accelerated, the young animal born into its enclosure, a parent's and the slot's rest refreshed). The player's
+    /// taps are the pins over the park, the widgets a pin opens (the care cursor dragged over the enclosure's dirt, a
+    /// feeding bucket over the animals, taps on the park for the ball: each finds what it points at by the game's ray
+    /// cast), the context menu buttons of the park's objects, the popups' buttons and the handlers the windows' buttons
+    /// reach.
     /// </summary>
     [Collection("Engine loop")]
     public class AnimalTests : IClassFixture<GameStart>
@@ -357,8 +358,23 @@ namespace Quatatia.Tests.Jobs
             Assert.True(female.Data.BreedingCooldown.GetRemainingSeconds() > 0);
             Assert.Equal(premium - price, balance.GetBalance(Currency.Premium));
             window.OnCloseClicked();
-            // on the server: the male may breed again, the female rests, the diamonds as the client's
-            _game.RunUntil(() => (long)ServerAnimal(male.Id)["breeding_cooldown"] <= state.Clock() && state.Balance("premium") == (int)balance.GetBalance(Currency.Premium), 20);
+
+            // the slot rests as long as the parents: tapped in the slots window (the building's pin, the other slot
+            // being free), its rest is ended for the buy option's coins for each hour of it begun (the popup's "yes")
+            slots = _game.Window<BreedingSlotsWindow>(() => free().OnPointerClick(Pointer()));
+            uint coins = balance.GetBalance(Currency.Default);
+            uint cleaning = _game.Service<IPaymentManager>().GetBuyOption("refresh_breeding_slot_base").Amount * (uint)Math.Ceiling(slot.CleaningTime.GetRemainingSeconds() / 3600f);
+            Assert.True(cleaning > 0);
+            slots.SlotListConfig.GetComponentsInChildren<BreedingSlotViewModel>().Single(v => v.Slot == slot).OnClick();
+            Confirm();
+            Assert.Equal(coins - cleaning, balance.GetBalance(Currency.Default));
+            Assert.True(slot.CleaningTime.GetRemainingSeconds() <= 0);
+            slots.OnCloseClicked();
+
+            // on the server: the male may breed again, the female rests, the slot is clean, the diamonds and coins
+            // as the client's
+            _game.RunUntil(() => (long)ServerAnimal(male.Id)["breeding_cooldown"] <= state.Clock() && state.Balance("premium") == (int)balance.GetBalance(Currency.Premium)
+                && (long)serverSlot["cleaning_time"] <= state.Clock() && state.Balance("default") == (int)balance.GetBalance(Currency.Default), 20);
             Assert.True((long)ServerAnimal(female.Id)["breeding_cooldown"] > state.Clock());
         }
 
