@@ -2,7 +2,8 @@
 // care, play) are met by the player (feeding, cleaning, playing) or accelerated for the buy option's price;
 // either moves the need's time on by the animals' need duration and grants the need's XP for each animal. An
 // animal is placed into an enclosure of its type with room for it, grows up at its adult_time, changes gender,
-// and is freed from the warehouse for XP; placed, it gives its enclosure's needs their full duration again. Breeding
+// and is freed from the warehouse for XP; placed, it gives its enclosure's needs their full duration again. An
+// enclosure is extended for its extension price, which adds to its space. Breeding
 // runs in the player's breeding slots (user "breeding_slots"); a parent or a slot resting after a breeding can be
 // refreshed for the buy option's price.
 using System;
@@ -32,6 +33,9 @@ namespace GameServer
             _prices["accelerateFeeding"] = d => BuyOptionPrice("accelerate_feeding_base");
             _prices["accelerateCleaning"] = d => BuyOptionPrice("accelerate_cleaning_base");
             _prices["acceleratePlaying"] = d => BuyOptionPrice("accelerate_playing_base");
+
+            _handlers["extendEnclosure"] = ExtendEnclosure;
+            _prices["extendEnclosure"] = d => Prototype(Kinds["Enclosure"], (string)Find(Kinds["Enclosure"], d)?["enclosure_id"])?["extension_price"];
 
             _handlers["createAnimalInEnclosure"] = CreateAnimalInEnclosure;
             _handlers["changeAnimalGender"] = ChangeAnimalGender;
@@ -119,6 +123,32 @@ namespace GameServer
                 default:
                     return new JObject { { "price", 0 }, { "currency", "Default" } };
             }
+        }
+
+        #endregion
+
+        #region enclosures
+
+        /// <summary>
+        /// A built enclosure is extended by a piece beside it (ExtendEnclosureRequest): its space grows by the constant
+        /// enclosure_extension_space_added, its cells (as the client writes them, CellSet.SerializeCompact) and its
+        /// cell become the client's; it costs the enclosure's extension_price.
+        /// </summary>
+        private JObject ExtendEnclosure(JObject data)
+        {
+            var enclosure = Find(Kinds["Enclosure"], data);
+            var completion = enclosure?["completion_time"];
+            if (enclosure == null || (completion != null && completion.Type != JTokenType.Null && (long)completion > CommandTime(data)))
+            {
+                return Failed("no enclosure " + data["instance_id"] + " built");
+            }
+            int space = (int?)enclosure["Space"] ?? (int)Prototype(Kinds["Enclosure"], (string)enclosure["enclosure_id"])["Space"];
+            enclosure["Space"] = space + (int)_state.Constant("enclosure_extension_space_added");
+            enclosure["Extensions"] = ((int?)enclosure["Extensions"] ?? 0) + 1;
+            enclosure["Cells"] = data["cells"];
+            enclosure["cell_x"] = data["cell_x"];
+            enclosure["cell_y"] = data["cell_y"];
+            return Done();
         }
 
         #endregion

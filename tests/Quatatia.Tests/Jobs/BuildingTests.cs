@@ -8,6 +8,7 @@ using GalsaNia.Quatatia.Input.Scripts;
 using GalsaNia.Quatatia.Modules.Construction.Entities;
 using GalsaNia.Quatatia.Modules.Decoration;
 using GalsaNia.Quatatia.Modules.Enclosures;
+using GalsaNia.Quatatia.Modules.Enclosures.Extensions;
 using GalsaNia.Quatatia.Modules.Extension;
 using GalsaNia.Quatatia.Modules.Extension.Scripts;
 using GalsaNia.Quatatia.Modules.Friends;
@@ -390,21 +391,43 @@ namespace Quatatia.Tests.Jobs
             Assert.False(construction.UnderConstruction);
             Assert.True(Premium < premium);
 
+            // built, it is extended from its menu: a piece beside it (where the extension mode offers one) confirmed
+            // adds to its space and its cells for its extension price; the next piece offered is cancelled
+            EnclosureDataProvider data = enclosure.GetModule<EnclosureDataProvider>();
+            int space = data.Data.Space;
+            int cells = enclosure.Spatial.LocalCells.Count();
+            coins = Coins;
+            _game.TapContextMenu(enclosure, "icon_enlargen_enclosure");
+            Assert.IsType<EnclosureExtensionInputMode>(_game.Service<IInputManager>().GetCurrentInputMode());
+            PlacementButtonProvider buttons = UnityEngine.Object.FindObjectOfType<PlacementButtonProvider>();
+            Assert.True(buttons.ConfirmButton.Button.interactable);
+            buttons.ConfirmInputMode();
+            _game.RunFor(0.3);
+            buttons.CancelInputMode();
+            _game.RunFor(0.3);
+            Assert.Equal(space + 2, data.Data.Space);
+            Assert.Equal(1, data.Data.Extensions);
+            Assert.Equal(cells + 16, enclosure.Spatial.LocalCells.Count());
+            Assert.Equal(coins - 100, Coins);
+
             // another object's menu opens after it: the flower bed moved
             GameEntity bed = Decorations("flower_bed").Single();
             _game.TapContextMenu(bed, "icon_drehen_verschieben");
             _game.ClickPark(33, 30);
-            PlacementButtonProvider buttons = UnityEngine.Object.FindObjectOfType<PlacementButtonProvider>();
             Assert.True(buttons.ConfirmButton.Button.interactable);
             buttons.ConfirmInputMode();
             Assert.Equal(new[] { 33, 30 }, new[] { bed.Spatial.Cell.X, bed.Spatial.Cell.Y });
 
-            // on the server: the enclosure built where it stands, its construction finished and paid, the bed moved
-            string id = enclosure.GetModule<EnclosureDataProvider>().Id;
+            // on the server: the enclosure built where it stands, its construction finished and paid, extended as
+            // the client's (space, cells, its cell), the bed moved
+            string id = data.Id;
             Func<JToken> serverEnclosure = () => _game.Server.State.Park["enclosures"].FirstOrDefault(e => (string)e["_id"] == id);
-            _game.RunUntil(() => serverEnclosure() != null && serverEnclosure()["completion_time"] == null
+            _game.RunUntil(() => serverEnclosure() != null && serverEnclosure()["completion_time"] == null && serverEnclosure()["Extensions"] != null
                 && (int)ServerDecorations("flower_bed").Single()["cell_x"] == 33, 20);
-            Assert.Equal(new[] { 22, 21 }, new[] { (int)serverEnclosure()["cell_x"], (int)serverEnclosure()["cell_y"] });
+            Assert.Equal(new[] { enclosure.Spatial.Cell.X, enclosure.Spatial.Cell.Y }, new[] { (int)serverEnclosure()["cell_x"], (int)serverEnclosure()["cell_y"] });
+            Assert.Equal(data.Data.Space, (int)serverEnclosure()["Space"]);
+            Assert.Equal(1, (int)serverEnclosure()["Extensions"]);
+            Assert.Equal(Convert.ToBase64String(data.Serialize()), (string)serverEnclosure()["Cells"]);
             Assert.Equal(30, (int)ServerDecorations("flower_bed").Single()["cell_y"]);
             Assert.Equal((int)Premium, _game.Server.State.Balance("premium"));
             Assert.Equal((int)Coins, _game.Server.State.Balance("default"));
