@@ -3,7 +3,9 @@
 // either moves the need's time on by the animals' need duration and grants the need's XP for each animal. An
 // animal is placed into an enclosure of its type with room for it, grows up at its adult_time, changes gender,
 // and is freed from the warehouse for XP; placed, it gives its enclosure's needs their full duration again. An
-// enclosure is extended for its extension price, which adds to its space. Breeding
+// enclosure is extended for its extension price, which adds to its space. Its feeding trough, cleaning place or toy,
+// charged by the player (a cleaning place or toy once when bought), meets its need as it comes due and keeps the XP
+// until the player collects it. Breeding
 // runs in the player's breeding slots (user "breeding_slots"); a parent or a slot resting after a breeding can be
 // refreshed for the buy option's price.
 using System;
@@ -36,6 +38,14 @@ namespace GameServer
 
             _handlers["extendEnclosure"] = ExtendEnclosure;
             _prices["extendEnclosure"] = d => Prototype(Kinds["Enclosure"], (string)Find(Kinds["Enclosure"], d)?["enclosure_id"])?["extension_price"];
+
+            _handlers["createEnclosureObject"] = CreateEnclosureObject;
+            _handlers["chargeFeedingTrough"] = ChargeFeedingTrough;
+            _handlers["chargeEnclosureObject"] = ChargeEnclosureObject;
+            _handlers["enclosureObjectUsed"] = EnclosureObjectUsed;
+            _handlers["collectEnclosureObjectXp"] = CollectEnclosureObjectXp;
+            _prices["chargeFeedingTrough"] = TroughPrice;
+            _prices["chargeEnclosureObject"] = d => EnclosureObjectTemplate(Find(Kinds["EnclosureObject"], d))?["charge_price"];
 
             _handlers["createAnimalInEnclosure"] = CreateAnimalInEnclosure;
             _handlers["changeAnimalGender"] = ChangeAnimalGender;
@@ -149,6 +159,173 @@ namespace GameServer
             enclosure["cell_x"] = data["cell_x"];
             enclosure["cell_y"] = data["cell_y"];
             return Done();
+        }
+
+        #endregion
+
+        #region enclosure objects
+
+        // the need an enclosure object's type meets (EnclosureObjectFactory)
+        private static readonly Dictionary<string, string> ObjectNeeds = new Dictionary<string, string>
+        {
+            { "Feeding", "Food" }, { "Cleaning", "Care" }, { "Toy", "Play" }
+        };
+
+        private JObject EnclosureObjectTemplate(JObject placed)
+        {
+            return placed == null ? null : Prototype(Kinds["EnclosureObject"], (string)placed["enclosure_object_id"]);
+        }
+
+        /// <summary>
+        /// The placed enclosure object the command names, if it meets a need (a feeding trough, a cleaning place, a
+        /// toy) and its type is among those given; with its template, its need and the animals of its enclosure.
+        /// </summary>
+        private JObject ChargeableObject(JObject data, out string needType, out List<JObject> animals, params string[] types)
+        {
+            var placed = Find(Kinds["EnclosureObject"], data);
+            string type = (string)EnclosureObjectTemplate(placed)?["Type"];
+            needType = type != null && ObjectNeeds.ContainsKey(type) && types.Contains(type) ? ObjectNeeds[type] : null;
+            animals = placed == null ? new List<JObject>() : AnimalsIn((string)placed["enclosure_instance_id"]).ToList();
+            return needType == null ? null : placed;
+        }
+
+        /// <summary>
+        /// Places an enclosure object (Create); one that meets a need, bought (its product's xp_count) and not a feeding
+        /// trough, comes with the constant enclosure_object_charge_gain charges (CreateEnclosureObjectCommand).
+        /// </summary>
+        private JObject CreateEnclosureObject(JObject data)
+        {
+            var products = _state.Template("products", "getProducts");
+            var builds = products == null ? new string[0] : products.SelectTokens("$..[?(@.construction_info.object_id == '" + (string)data["prototype_id"] + "')]").Select(p => (string)p["_id"]).ToArray();
+            var product = Warehouse.OfType<JObject>().FirstOrDefault(p => builds.Contains((string)p["product_id"]));
+            bool bought = product != null && ((int?)product["xp_count"] ?? 0) > 0;
+            var result = Create(Kinds["EnclosureObject"], data);
+            var placed = List(Kinds["EnclosureObject"]).OfType<JObject>().FirstOrDefault(o => (string)o["_id"] == (string)result["created_object_id"]);
+            string type = (string)EnclosureObjectTemplate(placed)?["Type"];
+            if (bought && type != null && type != "Feeding" && ObjectNeeds.ContainsKey(type))
+            {
+                placed["Charges"] = (int)_state.Constant("enclosure_object_charge_gain");
+                placed["xp_factor"] = 1;
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// A feeding trough is filled with a food type for the animals of its enclosure: it holds the constant
+        /// feeding_trough_charge_gain_&lt;food&gt; charges, and its XP is the food's feeding_trough_xp_factor_&lt;food&gt;
+        /// times the need's (ChargeFeedingTroughRequest).
+        /// </summary>
+        private JObject ChargeFeedingTrough(JObject data)
+        {
+            string needType;
+            List<JObject> animals;
+            var trough = ChargeableObject(data, out needType, out animals, "Feeding");
+            if (trough == null || animals.Count == 0)
+            {
+                return Failed("no feeding trough " + data["instance_id"] + " with animals");
+            }
+            string food = ((string)data["food_type"] ?? "Free").ToLowerInvariant();
+            trough["Charges"] = (int)_state.Constant("feeding_trough_charge_gain_" + food);
+            trough["xp_factor"] = (int)_state.Constant("feeding_trough_xp_factor_" + food);
+            trough["charged_animal_id"] = animals[0]["animal_id"];
+            return Done();
+        }
+
+        /// <summary>
+        /// A trough's food costs what the feeding widget for troughs asks for each animal of its enclosure: nothing
+        /// for free food, the need's base price for each charge of normal food, a premium for each 250 of the base
+        /// price for each charge of premium food (FeedingWidget.InitTroughPrices).
+        /// </summary>
+        private JToken TroughPrice(JObject data)
+        {
+            string needType;
+            List<JObject> animals;
+            var trough = ChargeableObject(data, out needType, out animals, "Feeding");
+            var need = Need(AnimalTemplate(animals.FirstOrDefault()), "Food");
+            string food = (string)data["food_type"] ?? "Free";
+            if (trough == null || need == null || food == "Free")
+            {
+                return trough == null || need == null ? null : new JObject { { "price", 0 }, { "currency", "Default" } };
+            }
+            int charges = (int)_state.Constant("feeding_trough_charge_gain_" + food.ToLowerInvariant());
+            int basePrice = (int)need["base_price"];
+            return food == "Premium"
+                ? new JObject { { "price", (int)Math.Ceiling(basePrice / 250f) * charges * animals.Count }, { "currency", "Premium" } }
+                : new JObject { { "price", basePrice * charges * animals.Count }, { "currency", "Default" } };
+        }
+
+        /// <summary>
+        /// A cleaning place or a toy is charged (ChargeEnclosureObjectRequest): it holds the constant
+        /// enclosure_object_charge_gain charges; it costs its template's charge_price.
+        /// </summary>
+        private JObject ChargeEnclosureObject(JObject data)
+        {
+            string needType;
+            List<JObject> animals;
+            var placed = ChargeableObject(data, out needType, out animals, "Cleaning", "Toy");
+            if (placed == null)
+            {
+                return Failed("no cleaning place or toy " + data["instance_id"]);
+            }
+            placed["Charges"] = (int)_state.Constant("enclosure_object_charge_gain");
+            return Done();
+        }
+
+        /// <summary>
+        /// A charged object has met its need for the animals of its enclosure (when the client's need came due,
+        /// EnclosureObjectUsedCommand): a charge is used, the need comes again its duration after, and the object
+        /// keeps the need's XP for each animal, times its XP factor, plus its template's bonus_xp_factor percent of
+        /// that (EnclosureObjectChargeModule.GetXp), until the player collects it.
+        /// </summary>
+        private JObject EnclosureObjectUsed(JObject data)
+        {
+            string needType;
+            List<JObject> animals;
+            var placed = ChargeableObject(data, out needType, out animals, "Feeding", "Cleaning", "Toy");
+            var need = Need(AnimalTemplate(animals.FirstOrDefault()), needType ?? string.Empty);
+            var enclosure = placed == null ? null : List(Kinds["Enclosure"]).OfType<JObject>().FirstOrDefault(e => (string)e["_id"] == (string)placed["enclosure_instance_id"]);
+            if (placed == null || ((int?)placed["Charges"] ?? 0) <= 0 || need == null || enclosure == null)
+            {
+                return Failed("no charged object " + data["instance_id"] + " for animals in need");
+            }
+            int xp = Math.Max((int?)placed["xp_factor"] ?? 1, 1) * (int)need["xp"] * animals.Count;
+            int bonus = (int?)EnclosureObjectTemplate(placed)["bonus_xp_factor"] ?? 0;
+            placed["Xp"] = ((int?)placed["Xp"] ?? 0) + xp + (int)Math.Floor(xp * (bonus / 100f));
+            placed["Charges"] = (int)placed["Charges"] - 1;
+            enclosure[needType.ToLowerInvariant() + "_time"] = CommandTime(data) + (long)need["Duration"];
+            return Done();
+        }
+
+        /// <summary>
+        /// The XP an object kept is collected: the player's (CollectEnclosureObjectXpCommand).
+        /// </summary>
+        private JObject CollectEnclosureObjectXp(JObject data)
+        {
+            var placed = Find(Kinds["EnclosureObject"], data);
+            if (placed == null || ((int?)placed["Xp"] ?? 0) <= 0)
+            {
+                return Failed("no XP kept by " + data["instance_id"]);
+            }
+            _state.User["current_xp"] = (long)_state.User["current_xp"] + (int)placed["Xp"];
+            placed["Xp"] = 0;
+            return Done();
+        }
+
+        /// <summary>
+        /// A trigger's ActivateNeedAction: the need of the enclosures holding the animal comes due now, unless it is
+        /// due already (the tutorial's).
+        /// </summary>
+        private void ActivateNeed(string animalId, string needType)
+        {
+            string key = (needType ?? string.Empty).ToLowerInvariant() + "_time";
+            foreach (var enclosure in List(Kinds["Enclosure"]).OfType<JObject>().Where(e => (string)AnimalsIn((string)e["_id"]).FirstOrDefault()?["animal_id"] == animalId))
+            {
+                var due = enclosure[key];
+                if (due == null || due.Type == JTokenType.Null || (long)due > _state.Clock())
+                {
+                    enclosure[key] = _state.Clock();
+                }
+            }
         }
 
         #endregion

@@ -263,7 +263,7 @@ namespace GameServer
 
         /// <summary>
         /// Applies the actions that change the player's state, each with its parameters from the client: the rewards
-        /// (GrantRewards), a new task, the zoo level.
+        /// (GrantRewards), a new task, the zoo level, an animal's need due now (Commands.Animals.cs).
         /// </summary>
         private void Execute(JToken actions, JToken parameters)
         {
@@ -286,6 +286,9 @@ namespace GameServer
                         break;
                     case "IncreaseZooLevelAction":
                         _state.User["zoo_level"] = action["new_zoo_level"];
+                        break;
+                    case "ActivateNeedAction":
+                        ActivateNeed((string)action["animal_id"], (string)action["need_type"]);
                         break;
                 }
             }

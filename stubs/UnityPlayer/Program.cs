@@ -237,6 +237,9 @@ public static class Program
         // the animals a feeding bucket is dragged over
         new[] { "prefabs/park/lion", "Animals", "0,0.5,0", "1,1,1" },
         new[] { "prefabs/park/rabbit", "Animals", "0,0.5,0", "1,1,1" },
+        // the feeding troughs a trough's bucket is dragged over
+        new[] { "prefabs/park/feeding_savanna", "Troughs", "0,0.5,0", "1,1,1" },
+        new[] { "prefabs/park/feeding_grass", "Troughs", "0,0.5,0", "1,1,1" },
         // the minigame's animals the net is dragged over
         new[] { "prefabs/park/minigame_goat", "MiniGames" },
         new[] { "prefabs/park/minigame_rabbit", "MiniGames" },

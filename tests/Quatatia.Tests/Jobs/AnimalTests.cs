@@ -43,7 +43,8 @@ namespace Quatatia.Tests.Jobs
 {
     /// <summary>
     /// Jobs 5 and 6 from the start: the animals in their enclosures (bought, fed, cleaned, played with, a need
-    /// accelerated, grown up, gender, freed, stored) and their breeding (a slot unlocked, a pair bred with fodder and
+    /// accelerated, grown up, gender, freed, stored; a toy and a feeding trough placed, charged, meeting the need that
+    /// comes due, their XP collected) and their breeding (a slot unlocked, a pair bred with fodder and
     /// accelerated, the young animal born into its enclosure, a parent's and the slot's rest refreshed). The player's
     /// taps are the pins over the park, the widgets a pin opens (the care cursor dragged over the enclosure's dirt, a
     /// feeding bucket over the animals, taps on the park for the ball: each finds what it points at by the game's ray
@@ -427,6 +428,96 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal("drinking_grass", (string)server()["enclosure_object_id"]);
             Assert.Equal(grass.GetModule<EnclosureDataProvider>().Id, (string)server()["enclosure_instance_id"]);
             Assert.Equal(new[] { placed.Owner.Spatial.Cell.X, placed.Owner.Spatial.Cell.Y }, new[] { (int)server()["cell_x"], (int)server()["cell_y"] });
+
+            // the rabbits' toy placed alike (beside the drinking trough), bought: it comes charged once. The first toy
+            // makes them want to play (its trigger's ActivateNeedAction): the toy meets the need as it comes due and
+            // keeps its XP, which its XP pin then grants; empty, it shows its need pin, whose popup's "yes" charges it
+            // again for its charge price
+            var level = _game.Service<IUserLevelProvider>().Level;
+            var toy = PlaceFromWindow(grass, "product_toy_grass", "toy_grass", 44, 22);
+            var play = grass.GetModules<EnclosureNeedModule>().Single(n => n.NeedType == NeedType.Play);
+            _game.RunUntil(() => toy.Data.Xp > 0, 10);
+            int rabbits = Animals(grass).Length;
+            Assert.Equal(0, toy.Data.Charges);
+            Assert.False(play.NeedActive);
+            Assert.True(grass.GetModule<EnclosureDataProvider>().Data.PlayTime.GetRemainingSeconds() > 0);
+            Assert.Equal(rabbits * Animals(grass)[0].GetXpByNeedType(NeedType.Play), toy.Data.Xp);
+            long xp = level.Xp;
+            int kept = toy.Data.Xp;
+            ObjectPin(toy, "icon_level").OnPointerClick(Pointer());
+            Assert.Equal(0, toy.Data.Xp);
+            Assert.Equal(xp + kept, level.Xp);
+            _game.RunUntil(() => TapAway(null) == null, 5);
+            coins = balance.GetBalance(Currency.Default);
+            ObjectPin(toy, "icon_wrench").OnPointerClick(Pointer());
+            Confirm();
+            Assert.Equal(coins - 20, balance.GetBalance(Currency.Default));
+            Assert.Equal(1, toy.Data.Charges);
+
+            // the feeding trough placed alike makes them hungry; its need pin opens the feeding widget for troughs,
+            // whose normal food bucket dragged over the trough fills it (two charges, twice the XP, for the food's
+            // base price for each charge and rabbit); filled, it feeds them at once
+            var trough = PlaceFromWindow(grass, "product_feeding_grass", "feeding_grass", 44, 23);
+            var food = grass.GetModules<EnclosureNeedModule>().Single(n => n.NeedType == NeedType.Food);
+            _game.RunUntil(() => food.NeedActive && TapAway(null) == null, 10);
+            coins = balance.GetBalance(Currency.Default);
+            ObjectPin(trough, "icon_trog").OnPointerDown(Pointer());
+            _game.RunFor(0.3);
+            var bucket = UnityEngine.Object.FindObjectsOfType<FeedingBucket>().Single(b => b.FoodType == FoodType.Normal);
+            PointerEventData finger = Pointer();
+            finger.pointerDrag = bucket.gameObject;
+            ExecuteEvents.Execute(finger.pointerDrag, finger, ExecuteEvents.beginDragHandler);
+            GameStart.DragTo(finger, ((MeshRenderModule)trough.Owner.Renderer).PrefabInstance.transform.position);
+            _game.RunFor(0.1);
+            ExecuteEvents.Execute(finger.pointerDrag, finger, ExecuteEvents.endDragHandler);
+            _game.RunUntil(() => _game.Service<IInputManager>().IsDefaultInputMode(), 10);
+            var need = Animals(grass)[0].Template.Needs.Single(n => n.NeedType == NeedType.Food);
+            Assert.Equal(coins - (uint)(need.BasePrice * 2 * rabbits), balance.GetBalance(Currency.Default));
+            Assert.False(food.NeedActive);
+            Assert.Equal(1, trough.Data.Charges);
+            Assert.Equal(2 * rabbits * need.Xp, trough.Data.Xp);
+            xp = level.Xp;
+            kept = trough.Data.Xp;
+            ObjectPin(trough, "icon_level").OnPointerClick(Pointer());
+            Assert.Equal(xp + kept, level.Xp);
+
+            // on the server: the toy and the trough used, their XP collected and charged, the rabbits' play and food
+            // times, the coins and the XP as the client's
+            var meadow = grass.GetModule<EnclosureDataProvider>();
+            var times = state.Park["enclosures"].First(e => (string)e["_id"] == meadow.Id);
+            Func<EnclosureObjectDataProvider, JObject> serverObject = o => state.Park["enclosure_objects"].OfType<JObject>().FirstOrDefault(e => (string)e["_id"] == o.Id);
+            _game.RunUntil(() => serverObject(trough) != null && (int?)serverObject(trough)["Xp"] == 0 && (long)state.User["current_xp"] == level.Xp
+                && state.Balance("default") == (int)balance.GetBalance(Currency.Default), 20);
+            Assert.Equal(new[] { 1, 0, 1, 0 }, new[] { (int)serverObject(toy)["Charges"], (int)serverObject(toy)["Xp"], (int)serverObject(trough)["Charges"], (int)serverObject(trough)["Xp"] });
+            Assert.Equal(2, (int)serverObject(trough)["xp_factor"]);
+            Assert.Equal("rabbit", (string)serverObject(trough)["charged_animal_id"]);
+            Assert.InRange((long)times["play_time"] - meadow.Data.PlayTime.ToLong(), -2, 2);
+            Assert.InRange((long)times["food_time"] - meadow.Data.FoodTime.ToLong(), -2, 2);
+        }
+
+        /// <summary>The enclosure window's objects page (its info button): the product's button places one in the
+        /// enclosure, moved onto the cell (x, y) by a click there and confirmed; the object placed.</summary>
+        private EnclosureObjectDataProvider PlaceFromWindow(GameEntity enclosure, string productId, string templateId, int x, int y)
+        {
+            var window = _game.Window<EnclosureWindow>(() => _game.TapContextMenu(enclosure, icon => icon == "icon_info"));
+            var view = window.PageObjects.EnclosureObjectList.GetComponentsInChildren<EnclosureObjectCollectionViewModel>().Single(v => v.Data != null && v.Data.Product.Id.Value == productId);
+            GameStart.Tap(view.NotCollectedButton, view.OnClick);
+            _game.RunFor(0.3);
+            _game.ClickPark(x, y);
+            var buttons = UnityEngine.Object.FindObjectOfType<PlacementButtonProvider>();
+            Assert.True(buttons.ConfirmButton.Button.interactable);
+            buttons.ConfirmInputMode();
+            _game.RunFor(0.3);
+            return enclosure.GetModule<EnclosureContainerModule>().GetContainedModules<EnclosureObjectDataProvider>().Single(o => o.Template.Id == templateId);
+        }
+
+        /// <summary>The enclosure object's pin with the icon given, once it shows.</summary>
+        private Pin ObjectPin(EnclosureObjectDataProvider placed, string icon)
+        {
+            Func<Pin> pin = () => UnityEngine.Object.FindObjectsOfType<Pin>().FirstOrDefault(p => p.gameObject.activeInHierarchy
+                && p.Config.PinProvider == placed.Owner.GetModule<PinModule>() && p.Config.IconName == icon);
+            _game.RunUntil(() => pin() != null, 10);
+            return pin();
         }
 
         [Fact]
