@@ -5,9 +5,8 @@
 // and is freed from the warehouse for XP; placed, it gives its enclosure's needs their full duration again. An
 // enclosure is extended for its extension price, which adds to its space. Its feeding trough, cleaning place or toy,
 // charged by the player (a cleaning place or toy once when bought), meets its need as it comes due and keeps the XP
-// until the player collects it. Breeding
-// runs in the player's breeding slots (user "breeding_slots"); a parent or a slot resting after a breeding can be
-// refreshed for the buy option's price.
+// until the player collects it. Breeding runs in the player's breeding slots (user "breeding_slots"); a parent or a
+// slot resting after a breeding can be refreshed for the buy option's price.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -178,7 +177,7 @@ namespace GameServer
 
         /// <summary>
         /// The placed enclosure object the command names, if it meets a need (a feeding trough, a cleaning place, a
-        /// toy) and its type is among those given; with its template, its need and the animals of its enclosure.
+        /// toy) and its type is among those given, else null; with the need it meets and the animals of its enclosure.
         /// </summary>
         private JObject ChargeableObject(JObject data, out string needType, out List<JObject> animals, params string[] types)
         {
