@@ -23,6 +23,8 @@ namespace GameServer
             _handlers["setTriggerExecuted"] = SetTriggerExecuted;
             _handlers["removeTrigger"] = d => Remember("executed_triggers", (string)d["trigger_id"]);
             _handlers["cutsceneFinished"] = d => Remember("cutscenes_finished", (string)d["cutscene_id"]);
+            _handlers["buyChallengeTime"] = BuyChallengeTime;
+            _prices["buyChallengeTime"] = d => new JObject { { "price", (int)_state.Constant("challenge_extension_price") }, { "currency", "Premium" } };
         }
 
         private JArray Tasks
@@ -147,6 +149,21 @@ namespace GameServer
             return Done();
         }
 
+        /// <summary>
+        /// A started challenge not yet run out gets eight hours more (ExtendTimeRequest.EXTEND_SECONDS), for the
+        /// constant challenge_extension_price in premium.
+        /// </summary>
+        private JObject BuyChallengeTime(JObject data)
+        {
+            var task = Open(Task(data), "Started");
+            if (task == null || task["expiration_time"] == null || (long)task["expiration_time"] <= CommandTime(data))
+            {
+                return Failed("no running challenge " + data["task_instance_id"]);
+            }
+            task["expiration_time"] = (long)task["expiration_time"] + 8 * 60 * 60;
+            return Done();
+        }
+
         private JObject SetTaskRead(JObject data)
         {
             var task = Task(data, "task_id");
@@ -246,7 +263,7 @@ namespace GameServer
 
         /// <summary>
         /// Applies the actions that change the player's state, each with its parameters from the client: the rewards
-        /// (GrantRewards), a new task, the zoo level.
+        /// (GrantRewards), a new task, the zoo level, an animal's need due now (Commands.Animals.cs).
         /// </summary>
         private void Execute(JToken actions, JToken parameters)
         {
@@ -269,6 +286,9 @@ namespace GameServer
                         break;
                     case "IncreaseZooLevelAction":
                         _state.User["zoo_level"] = action["new_zoo_level"];
+                        break;
+                    case "ActivateNeedAction":
+                        ActivateNeed((string)action["animal_id"], (string)action["need_type"]);
                         break;
                 }
             }
