@@ -35,7 +35,7 @@ namespace GameServer
         // where the templates do not tell. Each area registers the prices of its commands in its
         // Commands.<Area>.cs, beside their handlers:
         //     _prices["buyBooster"] = d => Times(BoosterTemplate((string)d["booster_id"])["price"], 1);
-        // A payment request whose price the stand-in cannot tell is recorded without charging.
+        // A payment request of a command with no price here is refused (Apply).
         private readonly Dictionary<string, Func<JObject, JToken>> _prices = new Dictionary<string, Func<JObject, JToken>>();
 
         public Commands(GameState state)
@@ -109,10 +109,10 @@ namespace GameServer
         {
             Func<JObject, JObject> handler;
             JObject result;
-            if (name == null || !_handlers.TryGetValue(name, out handler))
+            if (name == null || !_handlers.TryGetValue(name, out handler) || (data["price_payed"] != null && !_prices.ContainsKey(name)))
             {
-                // a payment request the stand-in does not model further still pays its price
-                handler = d => d["price_payed"] != null ? Done() : Failed("not modelled by the stand-in");
+                // a command the stand-in does not model (or whose price it cannot tell) is refused, never done
+                handler = d => Failed("not modelled by the stand-in: " + name);
             }
             try
             {
@@ -192,7 +192,7 @@ namespace GameServer
 
         /// <summary>
         /// Pays what the command costs (_prices), every part or none, if the balances and the warehouse hold it;
-        /// a command whose price the stand-in cannot tell is recorded without charging.
+        /// a price the templates do not tell (null) charges nothing.
         /// </summary>
         private bool Pay(string name, JObject data)
         {
