@@ -404,6 +404,20 @@ public static class Program
         // the gender toggle on for a male avatar (its change turns the gender): both stand on in the prefab
         new[] { "AvatarWindow.GenderToggle", "", "OnGenderToggleValueChange", "on" },
         new[] { "AvatarWindow.HairToggle", "", "SelectHairColor", "on" },
+        // the warehouse's search (typing filters the list; its clear button empties it), the popups' pagers whose
+        // script refreshes its price with their change (the others' scripts read theirs when they need it), the
+        // task views' follow checkbox, the tip categories' toggle (its change shows or hides the category's tips, as
+        // TipWindow turns the one shown off), the placement zoom slider (its range AutoZoomStrength's: Disabled to
+        // Full), the parts window's rarity filters (each one's toggle)
+        new[] { "WarehouseWindow.SearchInput", "", "OnSearchTextChanged" },
+        new[] { "WarehouseWindow.ClearSearchTextButton", "", "ClearSearchFilter" },
+        new[] { "MillCraftableNotification.AmountPager", "", "RefreshPrice" },
+        new[] { "SellAnimalNotification.AmountPagerSell", "", "RefreshTotalPrices" },
+        new[] { "SellAnimalNotification.AmountPagerFree", "", "RefreshTotalPrices" },
+        new[] { "TaskViewModel.CheckboxFollow", "", "OnToggleFollow" },
+        new[] { "TipCategoryViewModel.ButtonToggle", "", "OnClick" },
+        new[] { "SettingsWindow.PlacementZoomSlider", "", "OnZoomStrenghtChanged", "0-3" },
+        new[] { "ProductPartsWindow.RarityFilters", "", "RefreshRarityFilter" },
     };
 
     // The component types of the game, the engine and the plug-ins.
@@ -431,6 +445,33 @@ public static class Program
         new[] { "Prefabs/UI/Windows/NotificationsWindow", "WindowMenuButtons" },
         // the warehouse's filter menu is animated (WarehouseWindow.Init plays its collapsed state)
         new[] { "Prefabs/UI/Windows/WarehouseWindow", "FilterMenu", "UnityEngine.Animator" },
+        // the controls only the prefab holds (ControlPart): the warehouse's filter menu's category toggles (the shop's
+        // main categories), the parts window's category filters (All and the main categories), the enclosure
+        // window's page tabs (toggles in one group, the first on), the sound and music switches (on, as the
+        // player's settings start), the avatar window's equipment tabs (a group of the clothes' types; hair and skin
+        // have their own toggle and button), its skin button and its colour picker's confirm and cancel
+        new[] { "Prefabs/UI/Windows/WarehouseWindow", "FilterMenu/Animal", "UnityEngine.UI.Toggle", "UpdateFilter", "CategoryFilter" },
+        new[] { "Prefabs/UI/Windows/WarehouseWindow", "FilterMenu/Enclosure", "UnityEngine.UI.Toggle", "UpdateFilter", "CategoryFilter" },
+        new[] { "Prefabs/UI/Windows/WarehouseWindow", "FilterMenu/Building", "UnityEngine.UI.Toggle", "UpdateFilter", "CategoryFilter" },
+        new[] { "Prefabs/UI/Windows/WarehouseWindow", "FilterMenu/Decoration", "UnityEngine.UI.Toggle", "UpdateFilter", "CategoryFilter" },
+        new[] { "Prefabs/UI/Windows/ProductPartsWindow", "CategoryFilters/All", "UnityEngine.UI.Button", "SetCategoryFilter", "CategoryFilter" },
+        new[] { "Prefabs/UI/Windows/ProductPartsWindow", "CategoryFilters/Animal", "UnityEngine.UI.Button", "SetCategoryFilter", "CategoryFilter" },
+        new[] { "Prefabs/UI/Windows/ProductPartsWindow", "CategoryFilters/Enclosure", "UnityEngine.UI.Button", "SetCategoryFilter", "CategoryFilter" },
+        new[] { "Prefabs/UI/Windows/ProductPartsWindow", "CategoryFilters/Building", "UnityEngine.UI.Button", "SetCategoryFilter", "CategoryFilter" },
+        new[] { "Prefabs/UI/Windows/ProductPartsWindow", "CategoryFilters/Decoration", "UnityEngine.UI.Button", "SetCategoryFilter", "CategoryFilter" },
+        new[] { "Prefabs/UI/Windows/EnclosureWindow", "PageTabs", "UnityEngine.UI.ToggleGroup" },
+        new[] { "Prefabs/UI/Windows/EnclosureWindow", "PageTabs/PageOneToggle", "UnityEngine.UI.Toggle", "ShowPageOne", "", "on" },
+        new[] { "Prefabs/UI/Windows/EnclosureWindow", "PageTabs/PageTwoToggle", "UnityEngine.UI.Toggle", "ShowPageTwo" },
+        new[] { "Prefabs/UI/Windows/SettingsWindow", "SoundToggle", "UnityEngine.UI.Toggle", "OnSoundToggleChanged", "", "on" },
+        new[] { "Prefabs/UI/Windows/SettingsWindow", "MusicToggle", "UnityEngine.UI.Toggle", "OnMusicToggleChanged", "", "on" },
+        new[] { "Prefabs/UI/Windows/AvatarWindow", "EquipmentTabs", "UnityEngine.UI.ToggleGroup" },
+        new[] { "Prefabs/UI/Windows/AvatarWindow", "EquipmentTabs/Headdress", "UnityEngine.UI.Toggle", "FilterEquipment", "EquipmentFilter" },
+        new[] { "Prefabs/UI/Windows/AvatarWindow", "EquipmentTabs/UpperClothes", "UnityEngine.UI.Toggle", "FilterEquipment", "EquipmentFilter" },
+        new[] { "Prefabs/UI/Windows/AvatarWindow", "EquipmentTabs/LowerClothes", "UnityEngine.UI.Toggle", "FilterEquipment", "EquipmentFilter" },
+        new[] { "Prefabs/UI/Windows/AvatarWindow", "EquipmentTabs/Shoes", "UnityEngine.UI.Toggle", "FilterEquipment", "EquipmentFilter" },
+        new[] { "Prefabs/UI/Windows/AvatarWindow", "SkinButton", "UnityEngine.UI.Button", "SelectSkinColor" },
+        new[] { "Prefabs/UI/Windows/AvatarWindow", "ColorPicker/ConfirmButton", "UnityEngine.UI.Button", "ConfirmColorSelection" },
+        new[] { "Prefabs/UI/Windows/AvatarWindow", "ColorPicker/CancelButton", "UnityEngine.UI.Button", "CancelColorSelection" },
     };
 
     public static int Main(string[] args)
@@ -512,9 +553,14 @@ public static class Program
         }
         foreach (string[] part in PlaceholderParts.Where(p => p[0] == path))
         {
+            if (part.Length > 3)
+            {
+                ControlPart(root.GetComponent(type), part, named);
+                continue;
+            }
             if (part.Length > 2)
             {
-                root.transform.Find(part[1]).gameObject.AddComponent(named(part[2]));
+                Child(root.transform, part[1]).gameObject.AddComponent(named(part[2]));
                 continue;
             }
             GameObject child = SceneLoading.CreatePrefab(part[1]);
@@ -533,6 +579,65 @@ public static class Program
         return root;
     }
 
+    /// <summary>The object at the path below the transform (the transform itself for an empty path), each step
+    /// found or else made (a UI object of the prefab).</summary>
+    private static Transform Child(Transform from, string path)
+    {
+        foreach (string step in path.Split('/').Where(p => p.Length > 0))
+        {
+            Transform found = from.Find(step);
+            if (found == null)
+            {
+                GameObject made = SceneLoading.CreatePrefab(step);
+                made.AddComponent<RectTransform>();
+                made.transform.SetParent(from, false);
+                found = made.transform;
+            }
+            from = found;
+        }
+        return from;
+    }
+
+    /// <summary>A control of the PlaceholderParts table, as the prefab holds it: the object at its path (the script's
+    /// field's, if the path ends in a field's name, moved there) with the control (a button or toggle has its label);
+    /// a toggle stands on if the row says so and is in the ToggleGroup its parent has; the script the row names
+    /// (CategoryFilter, EquipmentFilter) is on the object, its enum field the object's name; a ControlCall calls the
+    /// window script's method with that script, or else with the control's value.</summary>
+    private static void ControlPart(Component script, string[] part, Func<string, Type> named)
+    {
+        string name = part[1].Split('/').Last();
+        Transform parent = Child(script.transform, part[1].Substring(0, part[1].Length - name.Length).TrimEnd('/'));
+        FieldInfo field = script.GetType().GetField(name);
+        Transform control = field != null ? ((Component)field.GetValue(script)).transform : Child(parent, name);
+        control.SetParent(parent, false);
+        Type type = named(part[2]);
+        Component added = control.GetComponent(type);
+        if (added == null)
+        {
+            added = control.gameObject.AddComponent(type);
+            GameObject label = SceneLoading.CreatePrefab("Text");
+            label.AddComponent<UnityEngine.UI.Text>();
+            label.transform.SetParent(control, false);
+        }
+        UnityEngine.UI.Toggle toggle = added as UnityEngine.UI.Toggle;
+        if (toggle != null)
+        {
+            toggle.isOn = part.Length > 5 && part[5] == "on";
+            toggle.group = parent.GetComponent<UnityEngine.UI.ToggleGroup>();
+        }
+        Component argument = null;
+        if (part.Length > 4 && part[4].Length > 0)
+        {
+            argument = control.gameObject.AddComponent(named(part[4]));
+            FieldInfo kind = argument.GetType().GetFields().First(f => f.FieldType.IsEnum);
+            kind.SetValue(argument, Enum.Parse(kind.FieldType, name));
+        }
+        ControlCall call = control.gameObject.AddComponent<ControlCall>();
+        call.Target = script;
+        call.Method = part[3];
+        call.Argument = argument;
+    }
+
     /// <summary>Wires the script's controls the Controls table names: a pager's label is the script's text field (in
     /// place of the blank one), an input's text component is the script's text field (its child), a toggle stands
     /// on as its prefab has it, and a ControlCall on the control calls the script's method when its value changes.</summary>
@@ -540,7 +645,19 @@ public static class Program
     {
         foreach (string[] entry in Controls.Where(p => p[0].StartsWith(script.GetType().Name + ".", StringComparison.Ordinal)))
         {
-            Component control = (Component)script.GetType().GetField(entry[0].Split('.')[1]).GetValue(script);
+            object field = script.GetType().GetField(entry[0].Split('.')[1]).GetValue(script);
+            // an array of the script's (the parts window's rarity filters): each one's toggle calls the method
+            foreach (Component each in field as Array ?? new object[0])
+            {
+                ControlCall eachCall = each.gameObject.AddComponent<ControlCall>();
+                eachCall.Target = script;
+                eachCall.Method = entry[2];
+            }
+            if (field is Array)
+            {
+                continue;
+            }
+            Component control = (Component)field;
             FieldInfo label = entry[1].Length > 0 ? script.GetType().GetField(entry[1]) : null;
             GalsaNia.Scripts.Components.AmountPager pager = control as GalsaNia.Scripts.Components.AmountPager;
             if (label != null && pager != null)
@@ -554,7 +671,15 @@ public static class Program
                 text.transform.SetParent(control.transform, false);
                 ((UnityEngine.UI.InputField)control).textComponent = text;
             }
-            if (entry.Length > 3)
+            UnityEngine.UI.Slider slider = control as UnityEngine.UI.Slider;
+            if (entry.Length > 3 && slider != null)
+            {
+                // a slider's range "min-max", in whole numbers
+                slider.minValue = float.Parse(entry[3].Split('-')[0], System.Globalization.CultureInfo.InvariantCulture);
+                slider.maxValue = float.Parse(entry[3].Split('-')[1], System.Globalization.CultureInfo.InvariantCulture);
+                slider.wholeNumbers = true;
+            }
+            else if (entry.Length > 3)
             {
                 ((UnityEngine.UI.Toggle)control).isOn = entry[3] == "on";
             }
@@ -638,6 +763,7 @@ public static class Program
         // that script (a tip category's tip window)
         item.transform.SetParent(holder.transform, false);
         FillFields(view, 1);
+        WireControls(view);
         item.transform.SetParent(null, false);
         foreach (FieldInfo toggle in view.GetType().GetFields().Where(f => f.FieldType == typeof(UnityEngine.UI.Toggle) && control is UnityEngine.UI.Button))
         {
@@ -994,6 +1120,8 @@ public class ControlCall : MonoBehaviour
 {
     public Component Target;
     public string Method;
+    // the object the prefab's call passes in place of the control's value (a filter toggle's CategoryFilter)
+    public Component Argument;
 
     private void Awake()
     {
@@ -1003,11 +1131,11 @@ public class ControlCall : MonoBehaviour
         UnityEngine.UI.InputField input = GetComponent<UnityEngine.UI.InputField>();
         if (button != null)
         {
-            button.onClick.AddListener(() => Target.SendMessage(Method));
+            button.onClick.AddListener(() => Target.SendMessage(Method, Argument));
         }
         else if (toggle != null)
         {
-            toggle.onValueChanged.AddListener(on => Target.SendMessage(Method, on));
+            toggle.onValueChanged.AddListener(on => Target.SendMessage(Method, Argument != null ? Argument : (object)on));
         }
         else if (slider != null)
         {

@@ -184,6 +184,22 @@ namespace Quatatia.Tests.Jobs
             WarehouseWindow window = _game.Window<WarehouseWindow>(() => UnityEngine.Object.FindObjectOfType<MenuButtons>().ShowWarehouse());
             Application.logMessageReceived -= log;
             Assert.Empty(thrown);
+            // the bench's name typed into the search lists the benches alone; the search's clear button (shown) lists
+            // all again; from the filter menu (its button), the animals' toggle lists no decoration, until it is off
+            Func<string[]> listed = () => window.ListConfig.GetComponentsInChildren<WarehouseProductViewModel>().Where(v => v.Data != null).Select(v => v.Data.ProductId).ToArray();
+            window.SearchInput.text = "ben";
+            Assert.Equal(new[] { "bench" }, listed());
+            GameStart.Tap(window.ClearSearchTextButton, window.ClearSearchTextButton.onClick.Invoke);
+            Assert.Equal("", window.SearchInput.text);
+            Assert.Contains("tree_oak", listed());
+            GameStart.Tap(window.FilterButton.transform, window.ToggleFilterWindow);
+            Toggle animals = window.FilterMenu.GetComponentsInChildren<CategoryFilter>().Single(f => f.Category == ShopCategory.Animal).GetComponent<Toggle>();
+            animals.isOn = true;
+            Assert.DoesNotContain("bench", listed());
+            Assert.DoesNotContain("tree_oak", listed());
+            Assert.True(window.FilterActiveIcon.gameObject.activeSelf);
+            animals.isOn = false;
+            Assert.Contains("bench", listed());
             window.ListConfig.GetComponentsInChildren<WarehouseProductViewModel>().Single(v => v.Data != null && v.Data.ProductId == "bench").OnClick();
             SellProductNotification popup = _game.PopupShown<SellProductNotification>(5);
             Assert.Equal("20", popup.TotalBuyPrice.PriceLabel.text);
@@ -237,6 +253,18 @@ namespace Quatatia.Tests.Jobs
             // fountain
             _game.RunUntil(() => Parts(window).Any(), 5);
             Assert.Equal(new[] { "fountain_part", "palm_seed" }, Parts(window).Select(v => v.Part.ProductId).OrderBy(id => id));
+            // both common: the common rarity's filter off lists none, on again both; the animals' category filter lists
+            // none (the parts make decorations), All both again
+            Toggle common = window.RarityFilters.Single(f => f.Rarity == ProductRarity.common).GetComponent<Toggle>();
+            common.isOn = false;
+            Assert.Empty(Parts(window));
+            common.isOn = true;
+            Assert.Equal(2, Parts(window).Count());
+            Func<ShopCategory, Button> category = c => window.GetComponentsInChildren<CategoryFilter>().Single(f => f.Category == c).GetComponent<Button>();
+            GameStart.Tap(category(ShopCategory.Animal), category(ShopCategory.Animal).onClick.Invoke);
+            Assert.Empty(Parts(window));
+            GameStart.Tap(category(ShopCategory.All), category(ShopCategory.All).onClick.Invoke);
+            Assert.Equal(2, Parts(window).Count());
             Assert.Equal(5, Part(window, "fountain_part").Part.Count);
             Part(window, "fountain_part").OnClick();
             _game.PopupShown<ConvertibleDetailNotification>(5).Redeem();
