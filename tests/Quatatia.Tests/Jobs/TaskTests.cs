@@ -183,7 +183,7 @@ namespace Quatatia.Tests.Jobs
             // category and read
             TapAdvisorMenu(_game, "icon_faq");
             TipWindow tips = _game.Window<TipWindow>(() => { });
-            tips.TipCategories.GetComponentsInChildren<TipCategoryViewModel>().Single(v => v.Category == TipCategory.Visitors).OnClick();
+            tips.TipCategories.GetComponentsInChildren<TipCategoryViewModel>().Single(v => v.Category == TipCategory.Visitors).ButtonToggle.isOn = true;
             tips.Tips.GetComponentsInChildren<TipSelectionViewModel>().Single(v => v.Tip.Id.Value == "tip_tasks").OnClick();
             Assert.Equal(new[] { "Accept a task, fulfil its conditions and collect the reward." }, tips.TextTipConfig.GetComponentsInChildren<Text>().Select(t => t.text));
             tips.OnCloseClicked();
@@ -213,6 +213,17 @@ namespace Quatatia.Tests.Jobs
             Assert.Same(tree, taskWindow.SelectedTask.Task);
             // no time to buy for a task that is not a challenge: its view's button for it is hidden
             Assert.False(treeView.ExtendTimeButton.gameObject.activeSelf);
+            // the task, followed since accepted: its view's follow checkbox off takes its condition from the task
+            // preview beside the park, on again shows it there
+            Func<ICondition[]> previewed = () => UnityEngine.Object.FindObjectOfType<TaskPreviewWidget>().ConditionList
+                .GetComponentsInChildren<TaskPreviewConditionViewModel>().Select(v => v.Condition).Where(c => c != null).ToArray();
+            Assert.Contains(tree.Conditions.Single(), previewed());
+            treeView.CheckboxFollow.isOn = false;
+            Assert.False(tree.Follow);
+            Assert.DoesNotContain(tree.Conditions.Single(), previewed());
+            treeView.CheckboxFollow.isOn = true;
+            Assert.True(tree.Follow);
+            Assert.Contains(tree.Conditions.Single(), previewed());
 
             // a daily task arrives (the debug view's daily tasks) with its popup, and is accepted
             List<ITask> held = _game.Service<ITaskManager>().GetTasks().ToList();
