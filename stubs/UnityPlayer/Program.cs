@@ -46,6 +46,8 @@ public static class Program
         new[] { "SoundConfig/DefaultAudioSource", "SimpleAudioSource" },
         new[] { "SoundConfig/MusicAudioSource", "FadingAudioSource" },
         new[] { "SoundConfig/AmbientLoopAudioSource", "FadingAudioSource" },
+        // the sound and music switched off in the settings mute the mixer (their volumes to -80 dB)
+        new[] { "SoundConfig/SoundEnabler", "SoundEnabler" },
         new[] { "LoadingScreen", "LoadingScreen" },
         new[] { "ScreenFader", "ScreenFader" },
         new[] { "LoadingScreenTips", "LoadingScreenTips" },
