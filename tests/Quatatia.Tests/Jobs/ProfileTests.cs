@@ -22,6 +22,7 @@ using GalsaNia.Quatatia.WebServices.Batches;
 using Newtonsoft.Json.Linq;
 using Quatatia.Tests.Start;
 using UnityEngine;
+using UnityEngine.Audio;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
@@ -149,25 +150,34 @@ namespace Quatatia.Tests.Jobs
         {
             FetchedSupportReward();
             var menu = Object.FindObjectOfType<MenuButtons>();
-            // the settings button shows the info window (the player's name as the server has it), its tabs the
-            // settings: the volume sliders set (to the mixer, their percentages shown), the sound switched off by its
-            // toggle (which no field names: its handler), saved as the window closes
+            // the settings button shows the info window, its tabs the settings: the volume sliders set (to the mixer,
+            // their percentages shown), the placement zoom's slider (its percentage), the sound and music switched off
+            // by their toggles (which no field names), saved as the window closes, the mixer muted
             menu.ShowSettings();
-            Assert.Equal("Name: " + (string)_game.Server.State.User["login"], Window<InfoWindow>().Login.text);
             Tabs<InfoWindow>().ShowSettings();
             SettingsWindow settings = Window<SettingsWindow>();
             settings.SoundSlider.value = -1f;
             settings.MusicSlider.value = -0.5f;
-            settings.OnSoundToggleChanged(false);
+            settings.PlacementZoomSlider.value = 2f;
+            settings.transform.Find("SoundToggle").GetComponent<Toggle>().isOn = false;
+            settings.transform.Find("MusicToggle").GetComponent<Toggle>().isOn = false;
             float sound, music;
-            Object.FindObjectOfType<SoundConfig>().MasterMixer.GetFloat("SFXVolume", out sound);
-            Object.FindObjectOfType<SoundConfig>().MasterMixer.GetFloat("MusicVolume", out music);
+            AudioMixer mixer = Object.FindObjectOfType<SoundConfig>().MasterMixer;
+            mixer.GetFloat("SFXVolume", out sound);
+            mixer.GetFloat("MusicVolume", out music);
             Assert.Equal(-10f, sound);
             Assert.Equal(-3.16f, music, 2);
-            Assert.Equal(new[] { "47%", "73%" }, new[] { settings.SoundText.text, settings.MusicText.text });
+            Assert.Equal(new[] { "47%", "73%", "66%" }, new[] { settings.SoundText.text, settings.MusicText.text, settings.ZoomText.text });
             settings.OnCloseClicked();
             _game.RunUntil(() => (bool)_game.Server.State.User["Settings"]["sound_enabled"] == false);
             Assert.False(_game.Service<ISettingsManager>().Settings.SoundEnabled);
+            Assert.False(_game.Service<ISettingsManager>().Settings.MusicEnabled);
+            Assert.False((bool)_game.Server.State.User["Settings"]["music_enabled"]);
+            Assert.Equal(AutoZoomStrength.Medium, _game.Service<ISettingsManager>().Settings.PlacementZoomStrength);
+            Assert.Equal(2, (int)_game.Server.State.User["Settings"]["placement_zoom_strength"]);
+            mixer.GetFloat("SFXVolume", out sound);
+            mixer.GetFloat("MusicVolume", out music);
+            Assert.Equal(new[] { -80f, -80f }, new[] { sound, music });
 
             // again from the settings button: the tabs lead to the credits, the notifications window (a notification's
             // toggle tapped on, saved as the next tab hides the window) and the avatar window (its gender toggle
@@ -183,10 +193,22 @@ namespace Quatatia.Tests.Jobs
             AvatarWindow avatar = Window<AvatarWindow>();
             Assert.NotNull(avatar.AvatarView.GameEntity);
             Assert.False(avatar.ColorPicker.activeSelf);
+            // the shoes' tab lists the player's shoes; the skin button shows the skin colours, cancelled
+            avatar.transform.Find("EquipmentTabs/Shoes").GetComponent<Toggle>().isOn = true;
+            Assert.Equal(new[] { "avatar_shoes_brown" }, avatar.EquipmentList.GetComponentsInChildren<EquipmentGroupViewModel>().Where(v => v.Equipment != null).Select(v => v.Equipment.ProductTemplate.Id.Value));
+            Button skin = avatar.transform.Find("SkinButton").GetComponent<Button>();
+            GameStart.Tap(skin, skin.onClick.Invoke);
+            Assert.True(avatar.ColorPicker.activeSelf);
+            Assert.Equal(new[] { "avatar_skin_light" }, avatar.ColorList.GetComponentsInChildren<EquipmentViewModel>().Where(v => v.Equipment != null).Select(v => v.Equipment.ProductTemplate.Id.Value));
+            Button cancel = avatar.ColorPicker.transform.Find("CancelButton").GetComponent<Button>();
+            GameStart.Tap(cancel, cancel.onClick.Invoke);
+            Assert.False(avatar.ColorPicker.activeSelf);
             avatar.GenderToggle.OnPointerClick(new PointerEventData(EventSystem.current));
             avatar.HairToggle.OnPointerClick(new PointerEventData(EventSystem.current));
             avatar.ColorList.GetComponentsInChildren<EquipmentViewModel>().Single(v => v.Equipment.ProductTemplate.Id == "avatar_hair_black").OnClick();
-            GameStart.Tap(avatar.ColorPicker.transform, avatar.ConfirmColorSelection);
+            Button confirm = avatar.ColorPicker.transform.Find("ConfirmButton").GetComponent<Button>();
+            GameStart.Tap(confirm, confirm.onClick.Invoke);
+            Assert.False(avatar.ColorPicker.activeSelf);
             avatar.OnCloseClicked();
             Sent(() => (string)_game.Server.State.User["Avatar"]["Gender"] == "Female" && (string)_game.Server.State.User["Avatar"]["hair_id"] == "avatar_hair_black");
             Assert.Equal(Gender.Female, _game.Service<IAvatarManager>().Avatar.Gender);
@@ -235,6 +257,11 @@ namespace Quatatia.Tests.Jobs
             _game.RunUntil(() => users.User.Username == "Zookeeper Kim");
             Assert.Equal("Zookeeper Kim", (string)_game.Server.State.User["login"]);
             Assert.True(_game.Service<ISettingsManager>().Settings.UsernameValidated);
+            // the settings button's info window shows the name set
+            Object.FindObjectOfType<MenuButtons>().ShowSettings();
+            InfoWindow info = Window<InfoWindow>();
+            Assert.Equal("Name: Zookeeper Kim", info.Login.text);
+            info.OnCloseClicked();
         }
     }
 }
