@@ -369,6 +369,25 @@ namespace UnityEngine.UI
             Set(value, false);
         }
 
+        // an enabled toggle is in its group (a clone of a prefab's toggle joins the clone's group), a disabled one not
+        protected override void OnEnable()
+        {
+            base.OnEnable();
+            if (m_Group != null)
+            {
+                m_Group.RegisterToggle(this);
+            }
+        }
+
+        protected override void OnDisable()
+        {
+            if (m_Group != null)
+            {
+                m_Group.UnregisterToggle(this);
+            }
+            base.OnDisable();
+        }
+
         private void Set(bool value, bool notify)
         {
             if (m_IsOn == value)

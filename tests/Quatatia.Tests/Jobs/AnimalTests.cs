@@ -25,6 +25,7 @@ using GalsaNia.Quatatia.Modules.Enclosures;
 using GalsaNia.Quatatia.Modules.Enclosures.Scripts;
 using GalsaNia.Quatatia.Modules.Interaction;
 using GalsaNia.Quatatia.Modules.Items.Products;
+using GalsaNia.Quatatia.Modules.Items.Warehouse.Scripts;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.Pins;
@@ -258,6 +259,23 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal(1, _game.Service<IProductManager>().GetWarehouse().GetProductCount("product_rabbit"));
             _game.RunUntil(() => ServerAnimal(young.Id) == null
                 && state.User["Warehouse"].Any(p => (string)p["product_id"] == "product_rabbit" && (int)p["count"] == 1), 20);
+
+            // the stored rabbit sold from its view in the warehouse: its popup's sell pager raised to one shows the
+            // total, paid once confirmed (on both sides, the rabbit gone from the warehouse)
+            uint coins = balance.GetBalance(Currency.Default);
+            var warehouse = _game.Window<WarehouseWindow>(() => UnityEngine.Object.FindObjectOfType<MenuButtons>().ShowWarehouse());
+            warehouse.ListConfig.GetComponentsInChildren<WarehouseProductViewModel>().Single(v => v.Data != null && v.Data.ProductId == "product_rabbit").OnClick();
+            var sell = Popup<SellAnimalNotification>();
+            Assert.False(sell.SellButton.interactable);
+            GameStart.Tap(sell.AmountPagerSell.IncreaseButton, sell.AmountPagerSell.Increase);
+            Assert.Equal("50", sell.TotalSellPrice.PriceLabel.text);
+            Assert.True(sell.SellButton.interactable);
+            GameStart.Tap(sell.SellButton, sell.Sell);
+            Confirm();
+            _game.RunUntil(() => balance.GetBalance(Currency.Default) == coins + 50, 10);
+            Assert.Equal(0, _game.Service<IProductManager>().GetWarehouse().GetProductCount("product_rabbit"));
+            _game.RunUntil(() => state.Balance("default") == (int)balance.GetBalance(Currency.Default)
+                && !state.User["Warehouse"].Any(p => (string)p["product_id"] == "product_rabbit" && (int)p["count"] > 0), 20);
         }
 
         [Fact]
@@ -385,10 +403,12 @@ namespace Quatatia.Tests.Jobs
                 .GetComponentsInChildren<EnclosureObjectCollectionViewModel>().Where(v => v.Data != null).ToArray();
             Assert.Equal(new[] { "product_feeding_grass", "product_drinking_grass", "product_toy_grass", "product_lair_grass" }, objects().Select(v => v.Data.Product.Id.Value));
             Assert.Equal(new[] { false, false, false, true }, objects().Select(v => v.Data.Placed));
-            window.ShowPageTwo();
+            window.transform.Find("PageTabs/PageTwoToggle").GetComponent<Toggle>().isOn = true;
             Assert.Equal(Animals(grass).Select(a => a.Id), window.PageAnimals.AnimalSwipeList.GetComponentsInChildren<AnimalProductViewModel>()
                 .Where(v => v.Data != null && v.Data.AnimalData != null).Select(v => (string)v.Data.AnimalData.Id));
-            window.ShowPageOne();
+            window.PageOneToggle.isOn = true;
+            Assert.True(window.PageObjects.gameObject.activeSelf);
+            Assert.False(window.PageAnimals.gameObject.activeSelf);
             _game.RunFor(0.2);
             Application.logMessageReceived -= log;
             Assert.Empty(thrown);
