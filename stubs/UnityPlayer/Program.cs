@@ -391,11 +391,12 @@ public static class Program
         new[] { "ProductPartsWindow.RarityFilters", "legendary" },
         // a prefab's ("prefabs/...") script's value field ("Script.Field"), its value: the park's animals' bodies on
         // their enclosure's stage (AnimalMotion) fit their models, which fill less than a cell (the script's defaults,
-        // 1 and 1.5 as it moves, leave no cell of an enclosure holding animals clear for a new one)
+        // 1 and 1.5 as it moves, leave no cell of an enclosure holding animals clear for a new one); a rabbit's stands
+        // off the fence within its cell (the stage's positions lie a quarter cell in)
         new[] { "prefabs/park/lion", "AnimalMotion.InnerRadius", "0.4" },
         new[] { "prefabs/park/lion", "AnimalMotion.OuterRadius", "0.6" },
-        new[] { "prefabs/park/rabbit", "AnimalMotion.InnerRadius", "0.4" },
-        new[] { "prefabs/park/rabbit", "AnimalMotion.OuterRadius", "0.6" },
+        new[] { "prefabs/park/rabbit", "AnimalMotion.InnerRadius", "0.2" },
+        new[] { "prefabs/park/rabbit", "AnimalMotion.OuterRadius", "0.3" },
     };
 
     // The controls (AmountPager, InputField, Slider, Toggle) of the placeholders that their script names and has the

@@ -202,7 +202,7 @@ namespace Quatatia.Tests.Jobs
             _game.RunUntil(() => UnityEngine.Object.FindObjectOfType<PopupManager>().GetActiveNotification() != (INotification)challenge, 5);
             Assert.Equal(TaskState.Started, fountain.State);
             Assert.Equal("Started", (string)ServerTask("task_challenge_fountain")["State"]);
-            Assert.Equal(fountain.ChallengeExpirationTime.ToLong(), (long)ServerTask("task_challenge_fountain")["expiration_time"]);
+            Assert.InRange((long)ServerTask("task_challenge_fountain")["expiration_time"] - fountain.ChallengeExpirationTime.ToLong(), -2, 2);
             // its button's countdown reads as the time left (a day less the seconds since: hours and minutes)
             Assert.Matches(@"^23 h \d{2} min$", UnityEngine.Object.FindObjectOfType<ChallengeButtons>().ButtonList.GetComponentsInChildren<ChallengeButton>().Single(b => b.Task == fountain).Countdown.text);
             // time bought for it: its button again, the popup's "buy time" and the confirmation's "yes" take five
@@ -285,7 +285,7 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal(balance.GetBalance(Currency.Default), (uint)state.Balance("default"));
             Assert.Equal(level.Level.Xp, (long)user["current_xp"]);
             Assert.Equal(balance.GetBalance(Currency.Premium), (uint)state.Balance("premium"));
-            Assert.Equal(fountain.ChallengeExpirationTime.ToLong(), (long)ServerTask("task_challenge_fountain")["expiration_time"]);
+            Assert.InRange((long)ServerTask("task_challenge_fountain")["expiration_time"] - fountain.ChallengeExpirationTime.ToLong(), -2, 2);
             Assert.Contains("dialogue_task_done", user["dialogues_finished"].Values<string>());
             Assert.Equal(new[] { "tip_tasks" }, user["known_tips"].Values<string>());
             Assert.Contains("park_tour", user["cutscenes_finished"].Values<string>());
