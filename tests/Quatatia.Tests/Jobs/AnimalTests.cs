@@ -88,8 +88,8 @@ namespace Quatatia.Tests.Jobs
             INotification active = UnityEngine.Object.FindObjectOfType<PopupManager>().GetActiveNotification();
             if (active is AnimalGrownNotification)
             {
-                ((AnimalGrownNotification)active).Grow();
-                ((AnimalGrownNotification)active).Grow();
+                GameStart.Tap((AnimalGrownNotification)active, ((AnimalGrownNotification)active).Grow);
+                GameStart.Tap((AnimalGrownNotification)active, ((AnimalGrownNotification)active).Grow);
             }
             else if (active != null && active.GetData() != wanted)
             {
@@ -225,7 +225,8 @@ namespace Quatatia.Tests.Jobs
             var bought = Animals(grass).Except(before).Single();
             _game.RunFor(0.3);
             _game.TapContextMenu(bought.Owner, icon => icon == "icon_free_animal");
-            Popup<SellAnimalFromContextMenuNotification>().Free();
+            var sellAnimal = Popup<SellAnimalFromContextMenuNotification>();
+            GameStart.Tap(sellAnimal, sellAnimal.Free);
             Confirm();
             Assert.DoesNotContain(bought, Animals(grass));
             Assert.Equal(0, _game.Service<IProductManager>().GetWarehouse().GetProductCount("product_rabbit"));
@@ -275,17 +276,20 @@ namespace Quatatia.Tests.Jobs
             _game.RunUntil(() => free() != null, 5);
             var slots = _game.Window<BreedingSlotsWindow>(() => free().OnPointerClick(Pointer()));
             var locked = breeding.BreedingSlots.Single(s => s.Locked);
-            slots.SlotListConfig.GetComponentsInChildren<BreedingSlotViewModel>().Single(v => v.Slot == locked).OnClick();
+            var lockedView = slots.SlotListConfig.GetComponentsInChildren<BreedingSlotViewModel>().Single(v => v.Slot == locked);
+            GameStart.Tap(lockedView.LockedState, lockedView.OnClick);
             Confirm();
             Assert.False(locked.Locked);
-            slots.OnCloseClicked();
+            GameStart.Tap(slots, slots.OnCloseClicked);
 
             // the lair's breeding button opens the breeding window of the enclosure; a male and a female tapped in
             // its lists, the breeding started
             var window = _game.Window<BreedingWindow>(() => _game.TapContextMenu(lair, icon => icon == "icon_breeding_orange"));
-            window.MaleListConfig.GetComponentsInChildren<AnimalBreedingSelectionViewModel>().Single(v => v.Animal.Id == "5f1a00000000000000000504").OnClick();
-            window.FemaleListConfig.GetComponentsInChildren<AnimalBreedingSelectionViewModel>().Single(v => v.Animal.Id == "5f1a00000000000000000503").OnClick();
-            window.StartBreeding();
+            var maleView = window.MaleListConfig.GetComponentsInChildren<AnimalBreedingSelectionViewModel>().Single(v => v.Animal.Id == "5f1a00000000000000000504");
+            GameStart.Tap(maleView, maleView.OnClick);
+            var femaleView = window.FemaleListConfig.GetComponentsInChildren<AnimalBreedingSelectionViewModel>().Single(v => v.Animal.Id == "5f1a00000000000000000503");
+            GameStart.Tap(femaleView, femaleView.OnClick);
+            GameStart.Tap(window, window.StartBreeding);
             var slot = breeding.BreedingSlots.Single(s => s.CurrentBreeding != null);
 
             // a lion tapped at once opens its context menu, which hides the pins over the park; meanwhile the lair's
@@ -314,7 +318,7 @@ namespace Quatatia.Tests.Jobs
             GameStart.Tap(slots.BreedingInfo.DefaultFodderButton, slots.BreedingInfo.UseDefaultFodder);
             Confirm();
             Assert.Equal(100, breeding.GetBreedingChance(slot.CurrentBreeding));
-            slots.OnCloseClicked();
+            GameStart.Tap(slots, slots.OnCloseClicked);
             var before = Animals(grass);
             accelerate().OnPointerClick(Pointer());
             Confirm();
@@ -343,20 +347,20 @@ namespace Quatatia.Tests.Jobs
             uint premium = balance.GetBalance(Currency.Premium);
             uint price = _game.Service<IPaymentManager>().GetBuyOption("refresh_animal_base").Amount * (uint)Math.Ceiling(male.Data.BreedingCooldown.GetRemainingSeconds() / 3600f);
             Assert.InRange(premium, price, 2 * price - 1);
-            view(window.MaleListConfig, male).OnClick();
+            GameStart.Tap(view(window.MaleListConfig, male), view(window.MaleListConfig, male).OnClick);
             Confirm();
             Assert.Equal(premium - price, balance.GetBalance(Currency.Premium));
             Assert.True(male.Data.BreedingCooldown.GetRemainingSeconds() <= 0);
-            view(window.MaleListConfig, male).OnClick();
+            GameStart.Tap(view(window.MaleListConfig, male), view(window.MaleListConfig, male).OnClick);
             Assert.Same(male, window.SelectedMale.Animal);
             int shown = _popups.Count;
-            view(window.FemaleListConfig, female).OnClick();
+            GameStart.Tap(view(window.FemaleListConfig, female), view(window.FemaleListConfig, female).OnClick);
             _game.RunFor(0.3);
             Assert.DoesNotContain(_popups.Skip(shown), m => m.Sender is RefreshAnimalRequest);
             _game.RunUntil(() => TapAway(null) == null, 5);
             Assert.True(female.Data.BreedingCooldown.GetRemainingSeconds() > 0);
             Assert.Equal(premium - price, balance.GetBalance(Currency.Premium));
-            window.OnCloseClicked();
+            GameStart.Tap(window, window.OnCloseClicked);
             // on the server: the male may breed again, the female rests, the diamonds as the client's
             _game.RunUntil(() => (long)ServerAnimal(male.Id)["breeding_cooldown"] <= state.Clock() && state.Balance("premium") == (int)balance.GetBalance(Currency.Premium), 20);
             Assert.True((long)ServerAnimal(female.Id)["breeding_cooldown"] > state.Clock());
@@ -385,10 +389,10 @@ namespace Quatatia.Tests.Jobs
                 .GetComponentsInChildren<EnclosureObjectCollectionViewModel>().Where(v => v.Data != null).ToArray();
             Assert.Equal(new[] { "product_feeding_grass", "product_drinking_grass", "product_toy_grass", "product_lair_grass" }, objects().Select(v => v.Data.Product.Id.Value));
             Assert.Equal(new[] { false, false, false, true }, objects().Select(v => v.Data.Placed));
-            window.ShowPageTwo();
+            GameStart.Tap(window, window.ShowPageTwo);
             Assert.Equal(Animals(grass).Select(a => a.Id), window.PageAnimals.AnimalSwipeList.GetComponentsInChildren<AnimalProductViewModel>()
                 .Where(v => v.Data != null && v.Data.AnimalData != null).Select(v => (string)v.Data.AnimalData.Id));
-            window.ShowPageOne();
+            GameStart.Tap(window.PageOneToggle, window.ShowPageOne);
             _game.RunFor(0.2);
             Application.logMessageReceived -= log;
             Assert.Empty(thrown);
@@ -402,7 +406,7 @@ namespace Quatatia.Tests.Jobs
             Assert.False(window.gameObject.activeInHierarchy);
             var buttons = UnityEngine.Object.FindObjectOfType<PlacementButtonProvider>();
             Assert.True(buttons.ConfirmButton.Button.interactable);
-            buttons.ConfirmInputMode();
+            GameStart.Tap(buttons.ConfirmButton.Button, buttons.ConfirmInputMode);
             _game.RunFor(0.3);
             var placed = grass.GetModule<EnclosureContainerModule>().GetContainedModules<EnclosureObjectDataProvider>().Single(o => o.Template.Id == "drinking_grass");
             Assert.Equal(coins - 30, balance.GetBalance(Currency.Default));

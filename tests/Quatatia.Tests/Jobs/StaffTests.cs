@@ -94,7 +94,7 @@ namespace Quatatia.Tests.Jobs
         private void CloseEmployeesWindow()
         {
             Navigator navigator = UnityEngine.Object.FindObjectOfType<Navigator>();
-            EmployeesWindow().OnCloseClicked();
+            GameStart.Tap(EmployeesWindow(), EmployeesWindow().OnCloseClicked);
             _game.RunUntil(() => navigator.CurrentNavigate == null || navigator.CurrentNavigate.ScreenType != typeof(EmployeesWindow));
         }
 
@@ -119,9 +119,9 @@ namespace Quatatia.Tests.Jobs
         /// <summary>A team hired into a free slot for 7 days: the slot's view, the team's, the contract's button, confirmed.</summary>
         private void Hire(VOEmployeeSlot slot, string team)
         {
-            SlotView(slot).OnClick();
-            TeamView(team).OnClick();
-            ContractButton(7).OnClick();
+            GameStart.Tap(SlotView(slot), SlotView(slot).OnClick);
+            GameStart.Tap(TeamView(team), TeamView(team).OnClick);
+            GameStart.Tap(ContractButton(7).StandardButton, ContractButton(7).OnClick);
             TapPopupButton();
         }
 
@@ -157,7 +157,7 @@ namespace Quatatia.Tests.Jobs
                 && ((PinModule)p.Config.PinProvider).Owner.HasModule<WasteDataProvider>())) != null);
             var waste = ((PinModule)pin.Config.PinProvider).Owner;
             string wasteId = waste.GetModule<WasteDataProvider>().Data.Id;
-            pin.OnClick();
+            GameStart.Tap(pin, pin.OnClick);
             Assert.Equal(0, (int)store.StoreData.Money);
             _game.RunUntil(() => (int)(double)serverStore()["Money"] == 0, 20);
             Assert.True(waste.Disposed || !park.GetEntities().Contains(waste));
@@ -185,7 +185,7 @@ namespace Quatatia.Tests.Jobs
             xp = level.Xp;
             serverXp = (long)state.User["current_xp"];
             _game.RunUntil(() => (pin = UnityEngine.Object.FindObjectsOfType<Pin>().FirstOrDefault(p => p.Config != null && p.Config.PinProvider == gardenerPins)) != null);
-            pin.OnClick();
+            GameStart.Tap(pin, pin.OnClick);
             Assert.Equal(0, gardener.WorkLog.Sum(w => w.XPCollected));
             _game.RunUntil(() => level.Xp >= xp + 10 && (long)state.User["current_xp"] >= serverXp + 10);
 
@@ -234,7 +234,7 @@ namespace Quatatia.Tests.Jobs
             Assert.True(zookeeper.WorkLog.Sum(w => w.XPCollected) > 0);
 
             // the locked slot bought for premium (its view, confirmed), then a gardener hired into it for 7 days
-            SlotView(locked).OnClick();
+            GameStart.Tap(SlotView(locked), SlotView(locked).OnClick);
             TapPopupButton();
             Assert.True(locked.Unlocked);
             Hire(locked, "team_gardener");
@@ -243,8 +243,8 @@ namespace Quatatia.Tests.Jobs
 
             // a week more for the zookeeper (his slot's view: the contract's button), confirmed
             long contract = zookeeperTeam.ContractTime.ToLong();
-            SlotView(free).OnClick();
-            ContractButton(7).OnClick();
+            GameStart.Tap(SlotView(free), SlotView(free).OnClick);
+            GameStart.Tap(ContractButton(7).StandardButton, ContractButton(7).OnClick);
             TapPopupButton();
             Assert.Equal(contract + 7 * 86400, zookeeperTeam.ContractTime.ToLong());
             Assert.Equal(money - 840 - 105, balance.GetBalance(Currency.Default));
@@ -285,9 +285,9 @@ namespace Quatatia.Tests.Jobs
             var slot = manager.EmployeeBuildingInstance.GetModule<BuildingDataProvider>().Data.EmployeeSlots.First(s => s.Unlocked && s.EmployeeTeamId == null);
 
             // the 90 days' contract of a zookeeper costs 5400: refused before it is confirmed
-            SlotView(slot).OnClick();
-            TeamView("team_zookeeper").OnClick();
-            ContractButton(90).OnClick();
+            GameStart.Tap(SlotView(slot), SlotView(slot).OnClick);
+            GameStart.Tap(TeamView("team_zookeeper"), TeamView("team_zookeeper").OnClick);
+            GameStart.Tap(ContractButton(90).StandardButton, ContractButton(90).OnClick);
             Assert.IsType<ShowErrorMessage>(_popups.Last());
             Assert.Equal(money, balance.GetBalance(Currency.Default));
             Assert.Equal(teams, manager.EmployeeTeams.Count);
