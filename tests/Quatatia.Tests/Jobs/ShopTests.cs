@@ -109,14 +109,14 @@ namespace Quatatia.Tests.Jobs
         {
             ShopItemViewModel view = BuildingTests.ShopItem(_game, productId);
             ShopWindow shop = view.GetComponentInParent<ShopWindow>();
-            view.ItemSelected();
+            GameStart.Tap(view.BuyButton, view.ItemSelected);
             BuyItemNotification popup = _game.PopupShown<BuyItemNotification>(5);
             // its buy button, or the one it shows in that one's place while the item cannot be bought (too few coins)
             GameStart.Tap(popup.BuyButton.gameObject.activeSelf ? popup.BuyButton : popup.BuyLockedButton, popup.Buy);
             _game.RunUntil(() => _popups.GetActiveNotification() != (INotification)popup, 5);
             if (shop.gameObject.activeInHierarchy)
             {
-                shop.OnCloseClicked();
+                GameStart.Tap(shop, shop.OnCloseClicked);
             }
         }
 
@@ -184,14 +184,15 @@ namespace Quatatia.Tests.Jobs
             WarehouseWindow window = _game.Window<WarehouseWindow>(() => UnityEngine.Object.FindObjectOfType<MenuButtons>().ShowWarehouse());
             Application.logMessageReceived -= log;
             Assert.Empty(thrown);
-            window.ListConfig.GetComponentsInChildren<WarehouseProductViewModel>().Single(v => v.Data != null && v.Data.ProductId == "bench").OnClick();
+            WarehouseProductViewModel bench = window.ListConfig.GetComponentsInChildren<WarehouseProductViewModel>().Single(v => v.Data != null && v.Data.ProductId == "bench");
+            GameStart.Tap(bench, bench.OnClick);
             SellProductNotification popup = _game.PopupShown<SellProductNotification>(5);
             Assert.Equal("20", popup.TotalBuyPrice.PriceLabel.text);
             GameStart.Tap(popup.AmountPager.IncreaseButton, popup.AmountPager.Increase);
             Assert.Equal("2", popup.AmountPager.AmountLabel.text);
             uint total = uint.Parse(popup.TotalBuyPrice.PriceLabel.text);
             Assert.Equal(40u, total);
-            popup.Sell();
+            GameStart.Tap(popup, popup.Sell);
             // the confirmation reads its texts from the localization table: the bench's name and the amount in its text
             var confirmation = (StandardNotificationData)_game.PopupShown<StandardNotification>(5).GetData();
             Assert.Equal((string)_game.Server.State.Loca["sell_item_confirmation_title"], confirmation.Title);
@@ -218,7 +219,8 @@ namespace Quatatia.Tests.Jobs
             int limit = palm.GetCurrentBuyLimit(level);
             uint premium = Balance.GetBalance(Currency.Premium);
 
-            BuildingTests.ShopItem(_game, "tree_palm").ItemSelected();
+            ShopItemViewModel palmView = BuildingTests.ShopItem(_game, "tree_palm");
+            GameStart.Tap(palmView.ExtendBuyLimitButton.transform, palmView.ItemSelected);
             TapPopupButton();
             Send(() => (int?)((JArray)_game.Server.State.User["Warehouse"]).First(p => (string)p["product_id"] == "tree_palm")["extended_buy_count"] == 1);
 
@@ -238,13 +240,13 @@ namespace Quatatia.Tests.Jobs
             _game.RunUntil(() => Parts(window).Any(), 5);
             Assert.Equal(new[] { "fountain_part", "palm_seed" }, Parts(window).Select(v => v.Part.ProductId).OrderBy(id => id));
             Assert.Equal(5, Part(window, "fountain_part").Part.Count);
-            Part(window, "fountain_part").OnClick();
-            _game.PopupShown<ConvertibleDetailNotification>(5).Redeem();
+            GameStart.Tap(Part(window, "fountain_part"), Part(window, "fountain_part").OnClick);
+            GameStart.Tap(_game.PopupShown<ConvertibleDetailNotification>(5), _game.PopupShown<ConvertibleDetailNotification>(5).Redeem);
             TapPopupButton();
             Assert.Equal(1, Warehouse.Client("fountain_part"));
             // the three parts missing need more dust (and premium) than the player has: the alert, nothing sent
-            Part(window, "fountain_part").OnClick();
-            _game.PopupShown<ConvertibleDetailNotification>(5).Redeem();
+            GameStart.Tap(Part(window, "fountain_part"), Part(window, "fountain_part").OnClick);
+            GameStart.Tap(_game.PopupShown<ConvertibleDetailNotification>(5), _game.PopupShown<ConvertibleDetailNotification>(5).Redeem);
             Assert.Equal(Loca.Get("purchase_error_balance_dust_title"), ((StandardNotificationData)_game.PopupShown<StandardNotification>(5).GetData()).Title);
             TapPopupButton();
             Send(() => true);
@@ -252,13 +254,13 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal(fountains + 1, Warehouse.Server("fountain"));
             AssertBalancesEqual();
             // the palm seed milled into dust
-            Part(window, "palm_seed").OnClick();
-            _game.PopupShown<ConvertibleDetailNotification>(5).Mill();
+            GameStart.Tap(Part(window, "palm_seed"), Part(window, "palm_seed").OnClick);
+            GameStart.Tap(_game.PopupShown<ConvertibleDetailNotification>(5), _game.PopupShown<ConvertibleDetailNotification>(5).Mill);
             TapPopupButton();
             Assert.Equal(40u, Balance.GetBalance(Currency.Dust));
             // the missing three fountain parts completed with dust
-            Part(window, "fountain_part").OnClick();
-            _game.PopupShown<ConvertibleDetailNotification>(5).Redeem();
+            GameStart.Tap(Part(window, "fountain_part"), Part(window, "fountain_part").OnClick);
+            GameStart.Tap(_game.PopupShown<ConvertibleDetailNotification>(5), _game.PopupShown<ConvertibleDetailNotification>(5).Redeem);
             TapPopupButton();
             Send(() => Warehouse.Server("fountain") == fountains + 2);
 
@@ -347,7 +349,7 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal(packages.Select(v => v.PaymentConfig.Value.ToString()), packages.Select(v => v.ActionListConfig.GetComponentInChildren<ActionViewModel>().Amount.text));
 
             // the small package's buy button
-            packages[0].Buy();
+            GameStart.Tap(packages[0], packages[0].Buy);
             Send(() => true);
 
             Assert.False(payment.RequestIsPending);

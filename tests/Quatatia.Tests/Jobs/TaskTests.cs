@@ -122,7 +122,8 @@ namespace Quatatia.Tests.Jobs
             List<IPopupPreview> previews = _game.Service<IPopupPreviewManager>().GetPreviews().ToList();
             PopupPreviewViewModel[] bookmarks = UnityEngine.Object.FindObjectOfType<PopupPreviewWidget>().Config.GetComponentsInChildren<PopupPreviewViewModel>();
             Assert.Equal(previews.Count, bookmarks.Length);
-            bookmarks[previews.FindIndex(p => ((AcceptTaskNotificationData)p.Config.Data).Task == task)].OnClick();
+            PopupPreviewViewModel bookmark = bookmarks[previews.FindIndex(p => ((AcceptTaskNotificationData)p.Config.Data).Task == task)];
+            GameStart.Tap(bookmark, bookmark.OnClick);
             return Popup<AcceptTaskNotification>(p => ((AcceptTaskNotificationData)((INotification)p).GetData()).Task == task);
         }
 
@@ -183,17 +184,20 @@ namespace Quatatia.Tests.Jobs
             // category and read
             TapAdvisorMenu(_game, "icon_faq");
             TipWindow tips = _game.Window<TipWindow>(() => { });
-            tips.TipCategories.GetComponentsInChildren<TipCategoryViewModel>().Single(v => v.Category == TipCategory.Visitors).OnClick();
-            tips.Tips.GetComponentsInChildren<TipSelectionViewModel>().Single(v => v.Tip.Id.Value == "tip_tasks").OnClick();
+            TipCategoryViewModel visitors = tips.TipCategories.GetComponentsInChildren<TipCategoryViewModel>().Single(v => v.Category == TipCategory.Visitors);
+            GameStart.Tap(visitors.ButtonToggle, visitors.OnClick);
+            TipSelectionViewModel tipTasks = tips.Tips.GetComponentsInChildren<TipSelectionViewModel>().Single(v => v.Tip.Id.Value == "tip_tasks");
+            GameStart.Tap(tipTasks, tipTasks.OnClick);
             Assert.Equal(new[] { "Accept a task, fulfil its conditions and collect the reward." }, tips.TextTipConfig.GetComponentsInChildren<Text>().Select(t => t.text));
-            tips.OnCloseClicked();
-            tips.OnCloseClicked();
+            GameStart.Tap(tips, tips.OnCloseClicked);
+            GameStart.Tap(tips, tips.OnCloseClicked);
             _game.RunUntil(() => !tips.gameObject.activeInHierarchy, 5);
 
             // the mayor's running challenge: its button beside the park shows it, its condition and featured reward;
             // the player can do it
             ITask fountain = Task("task_challenge_fountain");
-            UnityEngine.Object.FindObjectOfType<ChallengeButtons>().ButtonList.GetComponentsInChildren<ChallengeButton>().Single(b => b.Task == fountain).OnClick();
+            ChallengeButton fountainButton = UnityEngine.Object.FindObjectOfType<ChallengeButtons>().ButtonList.GetComponentsInChildren<ChallengeButton>().Single(b => b.Task == fountain);
+            GameStart.Tap(fountainButton, fountainButton.OnClick);
             ChallengeNotification challenge = Popup<ChallengeNotification>();
             _game.RunUntil(() => challenge.ChallengeView.Task == fountain, 5);
             Assert.Equal(fountain.Conditions, challenge.ChallengeView.ConditionConfig.GetComponentsInChildren<ConditionViewModel>().Select(v => v.Condition));
@@ -209,7 +213,7 @@ namespace Quatatia.Tests.Jobs
             _game.RunUntil(() => UnityEngine.Object.FindObjectOfType<TaskWindow>() != null);
             TaskWindow taskWindow = UnityEngine.Object.FindObjectOfType<TaskWindow>();
             TaskViewModel treeView = taskWindow.TaskListConfig.GetComponentsInChildren<TaskViewModel>().Single(v => v.Task == tree);
-            treeView.OnClick();
+            GameStart.Tap(treeView, treeView.OnClick);
             Assert.Same(tree, taskWindow.SelectedTask.Task);
             // no time to buy for a task that is not a challenge: its view's button for it is hidden
             Assert.False(treeView.ExtendTimeButton.gameObject.activeSelf);
@@ -233,8 +237,9 @@ namespace Quatatia.Tests.Jobs
             uint money = balance.GetBalance(Currency.Default);
             long xp = level.Level.Xp;
             // the task's condition beside the park (the task preview's) is tapped: the shop shows the oak, dragged from there
-            UnityEngine.Object.FindObjectOfType<TaskPreviewWidget>().ConditionList.GetComponentsInChildren<TaskPreviewConditionViewModel>()
-                .Single(v => v.Condition == tree.Conditions.Single()).OnClick();
+            TaskPreviewConditionViewModel condition = UnityEngine.Object.FindObjectOfType<TaskPreviewWidget>().ConditionList.GetComponentsInChildren<TaskPreviewConditionViewModel>()
+                .Single(v => v.Condition == tree.Conditions.Single());
+            GameStart.Tap(condition.ProgressButton, condition.OnClick);
             ShopWindow shop = _game.Window<ShopWindow>(() => { });
             ShopItemViewModel oak = shop.ItemListConfig.GetComponentsInChildren<ShopItemViewModel>().Single(v => v.Item != null && v.Item.Id.Value == "tree_oak");
             Assert.True(BuildingTests.DragIntoPark(_game, oak.GetComponent<DragObject>(), 44, 30, 1));
@@ -247,7 +252,8 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal(xp + 20, level.Level.Xp);
 
             // the redeemed task's trigger: the tip on tasks shows and is read, the park tour plays to its end
-            Popup<TipNotification>().Close();
+            TipNotification tip = Popup<TipNotification>();
+            GameStart.Tap(tip.CloseButton, tip.Close);
             var cutscenes = (CutsceneComponent)_game.Service<ICutsceneManager>();
             _game.RunUntil(() => cutscenes.IsCutscenePlaying);
             _game.RunUntil(() => !cutscenes.IsCutscenePlaying, 40);
@@ -284,7 +290,7 @@ namespace Quatatia.Tests.Jobs
             UserAchievementViewModel decorator = window.SwipeListConfig.GetComponentsInChildren<UserAchievementViewModel>().Single(v => v.Achievement != null);
             Assert.Same(achievement, decorator.Achievement);
             Assert.Equal(new[] { true, false }, decorator.AchievementLevelsList.GetComponentsInChildren<AchievementTrophyViewModel>().Select(t => t.AchievementLevelInfo.Fulfilled));
-            window.OnCloseClicked();
+            GameStart.Tap(window, window.OnCloseClicked);
             _game.RunUntil(() => !window.gameObject.activeInHierarchy, 5);
 
             // two benches more in the park: the decorator's next level with its reward; the trigger of three benches
