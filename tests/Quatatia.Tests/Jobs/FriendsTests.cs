@@ -139,7 +139,8 @@ namespace Quatatia.Tests.Jobs
         {
             IInstanceManager instances = game.Service<IInstanceManager>();
             var visits = game.Service<IFriendsManager>().Visits;
-            Slot(OpenFriends(game), friend).OccupiedState.HelpInfo.OnClick();
+            FriendStarViewModel star = Slot(OpenFriends(game), friend).OccupiedState.HelpInfo;
+            GameStart.Tap(star, star.OnClick);
             game.RunUntil(() => instances.Current != instances.Main && visits.GetVisitingFriend().ActiveMinigame != null);
             IFriendsUiSubject visit = visits.GetVisitingFriend();
             Func<Func<GameEntity, bool>, GameObject[]> shown = which => instances.Current.EntityManager.GetEntities().Where(which)
@@ -184,7 +185,7 @@ namespace Quatatia.Tests.Jobs
         private void Close(FriendsWindow window)
         {
             Navigator navigator = UnityEngine.Object.FindObjectOfType<Navigator>();
-            window.OnCloseClicked();
+            GameStart.Tap(window, window.OnCloseClicked);
             _game.RunUntil(() => navigator.CurrentNavigate == null || navigator.CurrentNavigate.ScreenType != typeof(FriendsWindow));
         }
 
@@ -213,7 +214,7 @@ namespace Quatatia.Tests.Jobs
             GameStart.Tap(Slot(window, "Bo").InviteState.AcceptInviteButton.transform, Slot(window, "Bo").InviteState.OnClick);
             _game.RunUntil(() => friends.Friends.Any(f => f.Name == "Bo" && f.State == FriendState.Accepted));
             Assert.All(state.Friends["relations"].First(r => (string)r["_id"] == bo.InviteId)["Friends"], e => Assert.Equal(3, (int)e["State"]));
-            Slot(window, "Ada").OccupiedState.MessagesClicked();
+            GameStart.Tap(Slot(window, "Ada").OccupiedState, Slot(window, "Ada").OccupiedState.MessagesClicked);
             _game.RunUntil(() => state.Friends["messages"][ada.InviteId].All(m => m["read"] != null));
             Assert.Equal(ada.Id, window.Details.Friend.Id);
             // her messages show in the friend's details
@@ -221,7 +222,8 @@ namespace Quatatia.Tests.Jobs
             _game.RunUntil(() => shown().Any(), 5);
             Assert.Equal(state.Friends["messages"][ada.InviteId].Select(m => (string)m["Message"]), shown());
             uint premium = balance.GetBalance(Currency.Premium);
-            Slots(window).First(v => v.FriendSlot.State == FriendSlotState.Closed).OnClick();
+            FriendViewModel closed = Slots(window).First(v => v.FriendSlot.State == FriendSlotState.Closed);
+            GameStart.Tap(closed.LockedState, closed.OnClick);
             Tap(Popup(_game, "friend_window_extend_popup_title").ButtonGroup);
             Assert.Equal(11, friends.FriendsInfo.MaxFriendSlots);
             _game.RunUntil(() => (int)state.User["max_friends"] == 11);
@@ -296,20 +298,20 @@ namespace Quatatia.Tests.Jobs
             // an open slot of the friends window's list: the invite popup, which suggests her; nothing typed, nothing
             // is sent
             FriendsWindow window = OpenFriends(_game);
-            Slots(window).First(v => v.FriendSlot.State == FriendSlotState.Open).OnClick();
+            GameStart.Tap(Slots(window).First(v => v.FriendSlot.State == FriendSlotState.Open).EmptyState.transform, Slots(window).First(v => v.FriendSlot.State == FriendSlotState.Open).OnClick);
             var invite = _game.PopupShown<FriendInviteNotification>();
             Func<FriendInviteNotification, bool> suggested = popup => popup.SwipeListConfig.GetComponentsInChildren<FriendSuggestionViewModel>()
                 .Any(v => v.FriendSuggestion != null && v.FriendSuggestion.Name == "Cleo");
             _game.RunUntil(() => suggested(invite), 5);
             invite.InputField.text = string.Empty;
-            invite.InviteUserFriend();
+            GameStart.Tap(invite, invite.InviteUserFriend);
             _game.RunFor(2);
             Assert.Same(invite, UnityEngine.Object.FindObjectOfType<PopupManager>().GetActiveNotification());
             Assert.DoesNotContain(relations, r => r["Friends"].Any(e => (string)e["user_id"] == cleo));
 
             // her user name typed, the invite reaches her and she is listed as invited by the player
             invite.InputField.text = "Cleo";
-            invite.InviteUserFriend();
+            GameStart.Tap(invite, invite.InviteUserFriend);
             _game.RunUntil(() => friends.Friends.Any(f => f.Name == "Cleo" && f.State == FriendState.UserInvited));
             var relation = relations.Single(r => r["Friends"].Any(e => (string)e["user_id"] == cleo));
             Assert.Equal(2, (int)relation["Friends"].Single(e => (string)e["user_id"] == cleo)["State"]);
@@ -318,18 +320,18 @@ namespace Quatatia.Tests.Jobs
             _game.RunUntil(() => Slots(window).Any(v => v.FriendSlot.Friend != null && v.FriendSlot.Friend.Name == "Cleo"), 5);
             FriendSlotInviteState invited = Slot(window, "Cleo").InviteState;
             Assert.True(invited.DeleteInviteButton.activeSelf);
-            invited.DeleteFriendInvite();
+            GameStart.Tap(invited.DeleteInviteButton.transform, invited.DeleteFriendInvite);
             _game.RunUntil(() => Slots(window).Any(v => v.FriendSlot.State == FriendSlotState.Deleted && v.FriendSlot.Friend.Name == "Cleo"), 5);
             Assert.Equal(FriendState.Deleted, friends.Friends.Single(f => f.Name == "Cleo").State);
             Assert.Equal(JTokenType.Integer, relation["Deleted"].Type);
 
             // she is no longer suggested, and her user name typed is refused (deleted): no other invite reaches her
-            Slots(window).First(v => v.FriendSlot.State == FriendSlotState.Open).OnClick();
+            GameStart.Tap(Slots(window).First(v => v.FriendSlot.State == FriendSlotState.Open).EmptyState.transform, Slots(window).First(v => v.FriendSlot.State == FriendSlotState.Open).OnClick);
             invite = _game.PopupShown<FriendInviteNotification>();
             _game.RunUntil(() => invite.SuggestionsInfo.text == Loca.Get("popup_no_friend_suggestions_found_content"), 5);
             Assert.False(suggested(invite));
             invite.InputField.text = "Cleo";
-            invite.InviteUserFriend();
+            GameStart.Tap(invite, invite.InviteUserFriend);
             Assert.Equal(Loca.Get("friend_invite_state_deleted"), ((StandardNotificationData)Popup(_game, "friend_invite_title").GetData()).Content);
             Assert.Single(relations, r => r["Friends"].Any(e => (string)e["user_id"] == cleo));
             Assert.Equal(FriendState.Deleted, friends.Friends.Single(f => f.Name == "Cleo").State);
