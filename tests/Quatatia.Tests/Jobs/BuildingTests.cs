@@ -55,6 +55,10 @@ namespace Quatatia.Tests.Jobs
         public BuildingTests(GameStart game)
         {
             _game = game;
+            // the popups the start brings (login reward, calendar ...) tapped away first: their own buttons collect
+            // their rewards (the login reward's coins), which the balances a test then reads hold
+            PopupManager popups = UnityEngine.Object.FindObjectOfType<PopupManager>();
+            _game.RunUntil(() => ClosePopup(popups) || popups.GetActiveNotification() == null && !popups.HasNext());
         }
 
         private JObject User
@@ -176,13 +180,14 @@ namespace Quatatia.Tests.Jobs
                 confirmable = buttons.ConfirmButton.Button.interactable;
                 if (confirmable)
                 {
-                    buttons.ConfirmInputMode();
+                    GameStart.Tap(buttons.ConfirmButton.Button, buttons.ConfirmInputMode);
                 }
             }
             game.RunFor(0.3);
             if (!game.Service<IInputManager>().IsDefaultInputMode())
             {
-                UnityEngine.Object.FindObjectOfType<PlacementButtonProvider>().CancelInputMode();
+                PlacementButtonProvider buttons = UnityEngine.Object.FindObjectOfType<PlacementButtonProvider>();
+                GameStart.Tap(buttons.CancelButton.Button, buttons.CancelInputMode);
             }
             return confirmable;
         }
@@ -221,7 +226,8 @@ namespace Quatatia.Tests.Jobs
         {
             if (popups.GetActiveNotification() != null)
             {
-                popups.CloseCurrentPopup();
+                INotification active = popups.GetActiveNotification();
+                GameStart.Tap((Component)active, active.Close);
             }
             return false;
         }
@@ -231,11 +237,11 @@ namespace Quatatia.Tests.Jobs
         {
             ShopItemViewModel view = ShopItem(_game, productId);
             ShopWindow shop = view.GetComponentInParent<ShopWindow>();
-            view.ItemSelected();
+            GameStart.Tap(view.BuyButton, view.ItemSelected);
             BuyItemNotification popup = Popup<BuyItemNotification>();
             GameStart.Tap(popup.BuyButton, popup.Buy);
             _game.RunUntil(() => UnityEngine.Object.FindObjectOfType<PopupManager>().GetActiveNotification() != (INotification)popup, 5);
-            shop.OnCloseClicked();
+            GameStart.Tap(shop, shop.OnCloseClicked);
             _game.RunFor(0.3);
         }
 
@@ -253,7 +259,7 @@ namespace Quatatia.Tests.Jobs
             PlacementButtonProvider buttons = UnityEngine.Object.FindObjectOfType<PlacementButtonProvider>();
             GameStart.Tap(buttons.RotateButton.Button, buttons.Rotate);
             Assert.True(buttons.ConfirmButton.Button.interactable);
-            buttons.ConfirmInputMode();
+            GameStart.Tap(buttons.ConfirmButton.Button, buttons.ConfirmInputMode);
 
             // two path tiles bought and placed one after the other, the first above the path's end (36, 28)
             int paths = Paths().Length;
@@ -343,7 +349,7 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal(4, (int)serverGifts()["Level"]);
             string chosen = gifts.ProductIds[0];
             int stored = _game.Service<IProductManager>().GetWarehouse().GetProductCount(chosen);
-            cards()[0].OnClick();
+            GameStart.Tap(cards()[0], cards()[0].OnClick);
             Assert.Equal(stored + 1, _game.Service<IProductManager>().GetWarehouse().GetProductCount(chosen));
             Assert.DoesNotContain(gifts, _game.Service<IFriendsManager>().FriendsInfo.PendingFriendGifts);
             // the mayor's zoo level task is met at level 4: its reward raises the zoo level
@@ -367,7 +373,7 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal(levels.Select(l => (int)l).OrderBy(l => l).Select(l => l.ToString()), views.Select(v => v.Level.text));
             Assert.Equal(User["zoo_level"].ToString(), views.Single(v => v.Current.gameObject.activeSelf).Level.text);
             Assert.All(views.Where(v => int.Parse(v.Level.text) > zooLevel.ZooLevel), v => Assert.True(v.Locked.gameObject.activeSelf));
-            window.OnCloseClicked();
+            GameStart.Tap(window, window.OnCloseClicked);
         }
 
         [Fact]
@@ -396,7 +402,7 @@ namespace Quatatia.Tests.Jobs
             _game.ClickPark(33, 30);
             PlacementButtonProvider buttons = UnityEngine.Object.FindObjectOfType<PlacementButtonProvider>();
             Assert.True(buttons.ConfirmButton.Button.interactable);
-            buttons.ConfirmInputMode();
+            GameStart.Tap(buttons.ConfirmButton.Button, buttons.ConfirmInputMode);
             Assert.Equal(new[] { 33, 30 }, new[] { bed.Spatial.Cell.X, bed.Spatial.Cell.Y });
 
             // on the server: the enclosure built where it stands, its construction finished and paid, the bed moved
