@@ -58,12 +58,13 @@ namespace Quatatia.Tests.Jobs
 
             // the event button opens the event's window, from there its shop: shells for premium
             EventButton.Instance.ShowEventInfo();
-            Open<DecoEventWindow>(_game, navigator).ShowCurrencyShop();
+            DecoEventWindow decoWindow = Open<DecoEventWindow>(_game, navigator);
+            GameStart.Tap(decoWindow, decoWindow.ShowCurrencyShop);
             var shells = Open<EventShopWindow>(_game, navigator).EventShopItemSwipeList.GetComponentsInChildren<EventShopItemViewModel>().Single(v => v.EventShopItem != null);
             Assert.Equal(summer.EventShopItems[0], shells.EventShopItem);
             // its view shows the shells it gives
             Assert.Equal("10", shells.ActionListConfig.GetComponentInChildren<ActionViewModel>().Amount.text);
-            shells.Buy();
+            GameStart.Tap(shells, shells.Buy);
             TapPopup(_game);
             Assert.Equal(10u, balance.GetBalance(Currency.Event));
             Assert.Equal(premium - 2, (int)balance.GetBalance(Currency.Premium));
@@ -156,7 +157,8 @@ namespace Quatatia.Tests.Jobs
         {
             if (game.Server.State.User["login_reward"]["ids"].Type != JTokenType.Null)
             {
-                WaitForPopup<LoginRewardNotification>(game).Close();
+                LoginRewardNotification loginReward = WaitForPopup<LoginRewardNotification>(game);
+                GameStart.Tap(loginReward, loginReward.Close);
                 game.RunUntil(() => game.Server.State.User["login_reward"]["ids"].Type == JTokenType.Null);
             }
         }
@@ -223,7 +225,7 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal(((LoginRewardNotificationData)loginReward.GetData()).Rewards, Rewards(loginReward.ActionListConfig).Select(v => (IAction)v.Action));
             Assert.Equal(new[] { "100" }, Rewards(loginReward.ActionListConfig).Select(v => v.Amount.text));
             uint coins = balance.GetBalance(Currency.Default);
-            loginReward.Close();
+            GameStart.Tap(loginReward, loginReward.Close);
             Assert.Equal(coins + 100, balance.GetBalance(Currency.Default));
             var popups = UnityEngine.Object.FindObjectOfType<PopupManager>();
             _game.RunUntil(() => popups.GetActiveNotification() != loginReward);
@@ -250,7 +252,7 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal(new[] { "booster_deco", "booster_premium" }, boosters.Select(b => (string)b.Booster.Id));
             var premium = boosters.Single(b => (string)b.Booster.Id == "booster_premium");
             Assert.True(premium.BoostedInfo.activeSelf);
-            premium.OnOpenBoostedItems();
+            GameStart.Tap(premium.BoostedInfo.transform, premium.OnOpenBoostedItems);
             var boosted = _game.PopupShown<BoostedItemsNotification>(5);
             Assert.Equal(new[] { "statue_lion" }, boosted.ListConfig.GetComponentsInChildren<ProductViewModel>().Select(v => (string)v.Template.Id));
             boosted.ButtonGroup.GetComponentInChildren<Button>().OnPointerClick(new PointerEventData(EventSystem.current));
@@ -259,7 +261,7 @@ namespace Quatatia.Tests.Jobs
             // revealed, redeemed
             var deco = boosters.Single(b => (string)b.Booster.Id == "booster_deco");
             Assert.True(deco.ButtonBuy.gameObject.activeSelf && deco.ButtonBuy.interactable);
-            deco.OnBuyClicked();
+            GameStart.Tap(deco.ButtonBuy, deco.OnBuyClicked);
             EventTests.TapPopup(_game);
             var decoBooster = PlayBooster(navigator, 2, out int[] decoCounts);
             Assert.Equal(1, warehouse.GetProductCount("product_booster_key"));

@@ -50,7 +50,7 @@ namespace Quatatia.Tests.Jobs
             var reached = (JObject)_game.Server.State.User["systemlog"][0];
             Assert.Equal(3, (int)reached["data"]["level"]);
             Assert.Equal(new[] { "Level 3 reached" }, log.ListConfig.GetComponentsInChildren<SystemlogEntry>().Select(e => e.Message.text));
-            log.OnCloseClicked();
+            GameStart.Tap(log, log.OnCloseClicked);
         }
 
         [Fact]
@@ -74,7 +74,8 @@ namespace Quatatia.Tests.Jobs
             Assert.Same(lions, care.Enclosure.Owner);
 
             // the player cancels the care: the park's input again
-            UnityEngine.Object.FindObjectOfType<EnclosureCareUI>().OnCancel();
+            EnclosureCareUI careUi = UnityEngine.Object.FindObjectOfType<EnclosureCareUI>();
+            GameStart.Tap(careUi.ButtonCancel, careUi.OnCancel);
             Assert.True(_game.Service<IInputManager>().IsDefaultInputMode());
         }
     }

@@ -165,7 +165,7 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal(-10f, sound);
             Assert.Equal(-3.16f, music, 2);
             Assert.Equal(new[] { "47%", "73%" }, new[] { settings.SoundText.text, settings.MusicText.text });
-            settings.OnCloseClicked();
+            GameStart.Tap(settings, settings.OnCloseClicked);
             _game.RunUntil(() => (bool)_game.Server.State.User["Settings"]["sound_enabled"] == false);
             Assert.False(_game.Service<ISettingsManager>().Settings.SoundEnabled);
 
@@ -185,9 +185,10 @@ namespace Quatatia.Tests.Jobs
             Assert.False(avatar.ColorPicker.activeSelf);
             avatar.GenderToggle.OnPointerClick(new PointerEventData(EventSystem.current));
             avatar.HairToggle.OnPointerClick(new PointerEventData(EventSystem.current));
-            avatar.ColorList.GetComponentsInChildren<EquipmentViewModel>().Single(v => v.Equipment.ProductTemplate.Id == "avatar_hair_black").OnClick();
+            EquipmentViewModel black = avatar.ColorList.GetComponentsInChildren<EquipmentViewModel>().Single(v => v.Equipment.ProductTemplate.Id == "avatar_hair_black");
+            GameStart.Tap(black, black.OnClick);
             GameStart.Tap(avatar.ColorPicker.transform, avatar.ConfirmColorSelection);
-            avatar.OnCloseClicked();
+            GameStart.Tap(avatar, avatar.OnCloseClicked);
             Sent(() => (string)_game.Server.State.User["Avatar"]["Gender"] == "Female" && (string)_game.Server.State.User["Avatar"]["hair_id"] == "avatar_hair_black");
             Assert.Equal(Gender.Female, _game.Service<IAvatarManager>().Avatar.Gender);
             Assert.Equal("avatar_hair_black", _game.Service<IAvatarManager>().Avatar.HairId);
