@@ -110,7 +110,7 @@ namespace Quatatia.Tests.Jobs
         internal static ShopItemViewModel ShopItem(GameStart game, string productId)
         {
             Navigator navigator = UnityEngine.Object.FindObjectOfType<Navigator>();
-            UnityEngine.Object.FindObjectOfType<MenuButtons>().ShowShop();
+            GameStart.Tap(MenuButtons.Instance, MenuButtons.Instance.ShowShop);
             game.RunUntil(() => navigator.GetComponentInChildren<ShopWindow>() != null, 5);
             ShopWindow shop = navigator.GetComponentInChildren<ShopWindow>();
             Func<ShopItemViewModel> item = () => shop.ItemListConfig.GetComponentsInChildren<ShopItemViewModel>().SingleOrDefault(v => v.Item != null && v.Item.Id.Value == productId);
@@ -149,7 +149,7 @@ namespace Quatatia.Tests.Jobs
         private void DragFromWarehouse(string productId, int x, int y, int placed)
         {
             Navigator navigator = UnityEngine.Object.FindObjectOfType<Navigator>();
-            UnityEngine.Object.FindObjectOfType<MenuButtons>().ShowWarehouse();
+            GameStart.Tap(MenuButtons.Instance.WarehouseButton, MenuButtons.Instance.ShowWarehouse);
             _game.RunUntil(() => navigator.GetComponentInChildren<WarehouseWindow>() != null, 5);
             WarehouseProductViewModel view = navigator.GetComponentInChildren<WarehouseWindow>().ListConfig.GetComponentsInChildren<WarehouseProductViewModel>()
                 .Single(v => v.Data != null && v.Data.ProductId == productId);

@@ -57,7 +57,7 @@ namespace Quatatia.Tests.Jobs
             int premium = (int)balance.GetBalance(Currency.Premium);
 
             // the event button opens the event's window, from there its shop: shells for premium
-            EventButton.Instance.ShowEventInfo();
+            GameStart.Tap(EventButton.Instance, EventButton.Instance.ShowEventInfo);
             DecoEventWindow decoWindow = Open<DecoEventWindow>(_game, navigator);
             GameStart.Tap(decoWindow, decoWindow.ShowCurrencyShop);
             var shells = Open<EventShopWindow>(_game, navigator).EventShopItemSwipeList.GetComponentsInChildren<EventShopItemViewModel>().Single(v => v.EventShopItem != null);
@@ -70,7 +70,7 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal(premium - 2, (int)balance.GetBalance(Currency.Premium));
 
             // a reward for shells
-            EventButton.Instance.ShowEventInfo();
+            GameStart.Tap(EventButton.Instance, EventButton.Instance.ShowEventInfo);
             EventRewardViewModel coins = Card(Open<DecoEventWindow>(_game, navigator), summer.Rewards[0]);
             GameStart.Tap(coins.PriceButton, coins.OnClick);
             Assert.Equal(5u, balance.GetBalance(Currency.Event));
@@ -117,7 +117,7 @@ namespace Quatatia.Tests.Jobs
             int serverShells = state.Balance("event");
 
             // the lion statue costs 40 shells, more than the player has: its card's buy button cannot be tapped
-            EventButton.Instance.ShowEventInfo();
+            GameStart.Tap(EventButton.Instance, EventButton.Instance.ShowEventInfo);
             EventRewardViewModel statue = Card(Open<DecoEventWindow>(_game, navigator), summer.Rewards[1]);
             Assert.True(shells < 40);
             Assert.Equal("40", statue.PriceText.text);
@@ -247,7 +247,7 @@ namespace Quatatia.Tests.Jobs
 
             // the booster window lists the boosters for sale; the premium one's boosted items (its view's info) show
             // in their popup
-            MenuButtons.Instance.ShowBooster();
+            GameStart.Tap(MenuButtons.Instance, MenuButtons.Instance.ShowBooster);
             var boosters = EventTests.Open<BoosterWindow>(_game, navigator).BoosterList.GetComponentsInChildren<BoosterViewModel>();
             Assert.Equal(new[] { "booster_deco", "booster_premium" }, boosters.Select(b => (string)b.Booster.Id));
             var premium = boosters.Single(b => (string)b.Booster.Id == "booster_premium");

@@ -105,7 +105,7 @@ namespace Quatatia.Tests.Jobs
         private static FriendsWindow OpenFriends(GameStart game)
         {
             bool validated = game.Service<ISettingsManager>().Settings.UsernameValidated;
-            UnityEngine.Object.FindObjectOfType<MenuButtons>().ShowFriends();
+            GameStart.Tap(MenuButtons.Instance, MenuButtons.Instance.ShowFriends);
             if (!validated)
             {
                 var name = game.PopupShown<ChangeUserNameNotification>();

@@ -173,13 +173,13 @@ namespace Quatatia.Tests.Jobs
             // toggle tapped on, saved as the next tab hides the window) and the avatar window (its gender toggle
             // tapped, and its hair toggle, which shows the hair colours: from their list the black hair the player
             // owns chosen and confirmed; saved as the window closes)
-            menu.ShowSettings();
-            Tabs<InfoWindow>().ShowCredits();
-            Tabs<CreditsWindow>().ShowNotifications();
+            GameStart.Tap(menu, menu.ShowSettings);
+            GameStart.Tap(Tabs<InfoWindow>(), Tabs<InfoWindow>().ShowCredits);
+            GameStart.Tap(Tabs<CreditsWindow>(), Tabs<CreditsWindow>().ShowNotifications);
             NotificationsWindow notifications = Window<NotificationsWindow>();
             Assert.False(notifications.ToggleNotificationsBuildingFinished.isOn);
             notifications.ToggleNotificationsBuildingFinished.OnPointerClick(new PointerEventData(EventSystem.current));
-            Tabs<NotificationsWindow>().ShowAvatar();
+            GameStart.Tap(Tabs<NotificationsWindow>(), Tabs<NotificationsWindow>().ShowAvatar);
             AvatarWindow avatar = Window<AvatarWindow>();
             Assert.NotNull(avatar.AvatarView.GameEntity);
             Assert.False(avatar.ColorPicker.activeSelf);
@@ -197,7 +197,7 @@ namespace Quatatia.Tests.Jobs
             Assert.False((bool)_game.Server.State.User["Settings"]["notification_breeding_complete_enabled"]);
 
             // a photo from the advisor's context menu (its photo button), taken and shared
-            menu.FocusAdvisor();
+            GameStart.Tap(menu, menu.FocusAdvisor);
             _game.RunUntil(() => Object.FindObjectOfType<AdvisorContextMenu>() != null);
             Object.FindObjectOfType<AdvisorContextMenu>().GetComponentsInChildren<ContextMenuButton>()
                 .Single(b => b.Config.Icon == "icon_take_screenshot").Clicked();
@@ -216,7 +216,7 @@ namespace Quatatia.Tests.Jobs
             FetchedSupportReward();
             IUserManager users = _game.Service<IUserManager>();
             // the friends window asks a player whose name is not validated yet (the data's new player) for one
-            Object.FindObjectOfType<MenuButtons>().ShowFriends();
+            GameStart.Tap(MenuButtons.Instance, MenuButtons.Instance.ShowFriends);
             ChangeUserNameNotification popup = _game.PopupShown<ChangeUserNameNotification>();
             // nothing typed but a blank, the name cannot be sent; a taken one typed and sent is refused
             popup.Input.text = " ";

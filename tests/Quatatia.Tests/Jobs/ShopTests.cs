@@ -181,7 +181,7 @@ namespace Quatatia.Tests.Jobs
                 }
             };
             Application.logMessageReceived += log;
-            WarehouseWindow window = _game.Window<WarehouseWindow>(() => UnityEngine.Object.FindObjectOfType<MenuButtons>().ShowWarehouse());
+            WarehouseWindow window = _game.Window<WarehouseWindow>(() => GameStart.Tap(MenuButtons.Instance.WarehouseButton, MenuButtons.Instance.ShowWarehouse));
             Application.logMessageReceived -= log;
             Assert.Empty(thrown);
             WarehouseProductViewModel bench = window.ListConfig.GetComponentsInChildren<WarehouseProductViewModel>().Single(v => v.Data != null && v.Data.ProductId == "bench");
@@ -232,7 +232,7 @@ namespace Quatatia.Tests.Jobs
         [Fact]
         public void PartsAreConvertedMilledAndCompleted()
         {
-            ProductPartsWindow window = _game.Window<ProductPartsWindow>(() => UnityEngine.Object.FindObjectOfType<MenuButtons>().ShowTradeWindow());
+            ProductPartsWindow window = _game.Window<ProductPartsWindow>(() => GameStart.Tap(MenuButtons.Instance.PartsButton, MenuButtons.Instance.ShowTradeWindow));
             int fountains = Warehouse.Client("fountain");
 
             // the parts' views in the window's list (every rarity filter on); four of the five fountain parts make a
@@ -291,7 +291,7 @@ namespace Quatatia.Tests.Jobs
             uint coins = Balance.GetBalance(Currency.Default);
             uint premium = Balance.GetBalance(Currency.Premium);
 
-            BankWindow bank = _game.Window<BankWindow>(() => UnityEngine.Object.FindObjectOfType<BalanceWidget>().ShowBankWindow());
+            BankWindow bank = _game.Window<BankWindow>(() => GameStart.Tap(BalanceWidget.Instance, BalanceWidget.Instance.ShowBankWindow));
             // no diamonds chosen: the exchange button cannot be tapped
             Assert.Equal("0", bank.DiamondValue.text);
             Assert.False(bank.ExchangeButton.interactable);
@@ -340,8 +340,8 @@ namespace Quatatia.Tests.Jobs
         public void ABankPackageBoughtThroughTheBillingStandInFailsAndGrantsNothing()
         {
             uint premium = Balance.GetBalance(Currency.Premium);
-            BankWindow bank = _game.Window<BankWindow>(() => UnityEngine.Object.FindObjectOfType<BalanceWidget>().ShowBankWindow());
-            PremiumShopWindow shop = _game.Window<PremiumShopWindow>(bank.OnDiamondShopButtonClicked);
+            BankWindow bank = _game.Window<BankWindow>(() => GameStart.Tap(BalanceWidget.Instance, BalanceWidget.Instance.ShowBankWindow));
+            PremiumShopWindow shop = _game.Window<PremiumShopWindow>(() => GameStart.Tap(bank, bank.OnDiamondShopButtonClicked));
             PaymentModule payment = ModuleManager.GetModule<PaymentModule>();
             PaymentItemViewModel[] packages = shop.PaymentItemSwipeList.GetComponentsInChildren<PaymentItemViewModel>().Where(v => v.PaymentConfig != null).ToArray();
             Assert.Equal(new[] { "premium_small", "premium_large" }, packages.Select(v => v.PaymentConfig.PackageId));

@@ -143,7 +143,7 @@ namespace Quatatia.Tests.Jobs
                 }
                 return active == null && !popups.HasNext();
             });
-            UnityEngine.Object.FindObjectOfType<MenuButtons>().FocusAdvisor();
+            GameStart.Tap(MenuButtons.Instance, MenuButtons.Instance.FocusAdvisor);
             game.RunUntil(() => UnityEngine.Object.FindObjectOfType<AdvisorContextMenu>() != null);
             UnityEngine.Object.FindObjectOfType<AdvisorContextMenu>().GetComponentsInChildren<ContextMenuButton>().Single(b => b.Config.Icon == icon).Clicked();
         }
@@ -209,7 +209,7 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal(fountain.ChallengeExpirationTime.ToLong(), (long)ServerTask("task_challenge_fountain")["expiration_time"]);
 
             // the task window lists the task
-            UnityEngine.Object.FindObjectOfType<MenuButtons>().ShowTaskWindow();
+            GameStart.Tap(MenuButtons.Instance, MenuButtons.Instance.ShowTaskWindow);
             _game.RunUntil(() => UnityEngine.Object.FindObjectOfType<TaskWindow>() != null);
             TaskWindow taskWindow = UnityEngine.Object.FindObjectOfType<TaskWindow>();
             TaskViewModel treeView = taskWindow.TaskListConfig.GetComponentsInChildren<TaskViewModel>().Single(v => v.Task == tree);
@@ -286,7 +286,7 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal(1, achievement.NextAchievementLevel);
 
             // the achievements window (the HUD's button) lists the decorator, its first level reached
-            AchievementWindow window = _game.Window<AchievementWindow>(() => UnityEngine.Object.FindObjectOfType<MenuButtons>().ShowAchievements());
+            AchievementWindow window = _game.Window<AchievementWindow>(() => GameStart.Tap(MenuButtons.Instance, MenuButtons.Instance.ShowAchievements));
             UserAchievementViewModel decorator = window.SwipeListConfig.GetComponentsInChildren<UserAchievementViewModel>().Single(v => v.Achievement != null);
             Assert.Same(achievement, decorator.Achievement);
             Assert.Equal(new[] { true, false }, decorator.AchievementLevelsList.GetComponentsInChildren<AchievementTrophyViewModel>().Select(t => t.AchievementLevelInfo.Fulfilled));
