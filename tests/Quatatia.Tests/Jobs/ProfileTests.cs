@@ -199,8 +199,8 @@ namespace Quatatia.Tests.Jobs
             // a photo from the advisor's context menu (its photo button), taken and shared
             GameStart.Tap(menu, menu.FocusAdvisor);
             _game.RunUntil(() => Object.FindObjectOfType<AdvisorContextMenu>() != null);
-            Object.FindObjectOfType<AdvisorContextMenu>().GetComponentsInChildren<ContextMenuButton>()
-                .Single(b => b.Config.Icon == "icon_take_screenshot").Clicked();
+            GameStart.Tap(Object.FindObjectOfType<AdvisorContextMenu>().GetComponentsInChildren<ContextMenuButton>()
+                .Single(b => b.Config.Icon == "icon_take_screenshot"));
             var photoUi = Object.FindObjectsOfType<MonoBehaviour>().First(b => b.GetType().Name == "PhotoShareUi");
             GameStart.Tap(((GameObject)photoUi.GetType().GetField("PhotoUi").GetValue(photoUi)).transform,
                 () => photoUi.GetType().GetMethod("OnPhotoButtonClicked").Invoke(photoUi, null));

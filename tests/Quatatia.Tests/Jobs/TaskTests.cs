@@ -145,7 +145,7 @@ namespace Quatatia.Tests.Jobs
             });
             GameStart.Tap(MenuButtons.Instance, MenuButtons.Instance.FocusAdvisor);
             game.RunUntil(() => UnityEngine.Object.FindObjectOfType<AdvisorContextMenu>() != null);
-            UnityEngine.Object.FindObjectOfType<AdvisorContextMenu>().GetComponentsInChildren<ContextMenuButton>().Single(b => b.Config.Icon == icon).Clicked();
+            GameStart.Tap(UnityEngine.Object.FindObjectOfType<AdvisorContextMenu>().GetComponentsInChildren<ContextMenuButton>().Single(b => b.Config.Icon == icon));
         }
 
         /// <summary>A product dragged from its view in the shop's list into the park onto the cell, then the

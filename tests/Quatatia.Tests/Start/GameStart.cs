@@ -149,6 +149,13 @@ namespace Quatatia.Tests.Start
             handler();
         }
 
+        /// <summary>The player's tap on a context menu button: on the one of its buttons that shows (orange, blue or
+        /// progress, by its config), while shown and interactable (its config enabled).</summary>
+        public static void Tap(ContextMenuButton button)
+        {
+            Tap(new[] { button.OrangeButton, button.BlueButton, button.ProgressButton }.Single(b => b.gameObject.activeSelf), button.Clicked);
+        }
+
         /// <summary>The finger moved to where the world position is seen on the screen (it must be seen there): its
         /// position and move, and the object it is over as the event system's physics raycaster finds it (the
         /// nearest collider on the camera's ray through that point; none, null).</summary>
@@ -184,8 +191,8 @@ namespace Quatatia.Tests.Start
         {
             entity.GetModule<EntityInteractionModule>().Interact(InteractionType.Click);
             RunUntil(() => UnityEngine.Object.FindObjectsOfType<ContextMenuBase>().Any(m => m.Entity == entity), 5);
-            UnityEngine.Object.FindObjectsOfType<ContextMenuBase>().Single(m => m.Entity == entity).GetComponentsInChildren<ContextMenuButton>()
-                .First(b => icon(b.Config.Icon)).Clicked();
+            Tap(UnityEngine.Object.FindObjectsOfType<ContextMenuBase>().Single(m => m.Entity == entity).GetComponentsInChildren<ContextMenuButton>()
+                .First(b => icon(b.Config.Icon)));
             RunFor(0.3);
         }
 
