@@ -57,19 +57,20 @@ namespace Quatatia.Tests.Jobs
             int premium = (int)balance.GetBalance(Currency.Premium);
 
             // the event button opens the event's window, from there its shop: shells for premium
-            EventButton.Instance.ShowEventInfo();
-            Open<DecoEventWindow>(_game, navigator).ShowCurrencyShop();
+            GameStart.Tap(EventButton.Instance, EventButton.Instance.ShowEventInfo);
+            DecoEventWindow decoWindow = Open<DecoEventWindow>(_game, navigator);
+            GameStart.Tap(decoWindow, decoWindow.ShowCurrencyShop);
             var shells = Open<EventShopWindow>(_game, navigator).EventShopItemSwipeList.GetComponentsInChildren<EventShopItemViewModel>().Single(v => v.EventShopItem != null);
             Assert.Equal(summer.EventShopItems[0], shells.EventShopItem);
             // its view shows the shells it gives
             Assert.Equal("10", shells.ActionListConfig.GetComponentInChildren<ActionViewModel>().Amount.text);
-            shells.Buy();
+            GameStart.Tap(shells, shells.Buy);
             TapPopup(_game);
             Assert.Equal(10u, balance.GetBalance(Currency.Event));
             Assert.Equal(premium - 2, (int)balance.GetBalance(Currency.Premium));
 
             // a reward for shells
-            EventButton.Instance.ShowEventInfo();
+            GameStart.Tap(EventButton.Instance, EventButton.Instance.ShowEventInfo);
             EventRewardViewModel coins = Card(Open<DecoEventWindow>(_game, navigator), summer.Rewards[0]);
             GameStart.Tap(coins.PriceButton, coins.OnClick);
             Assert.Equal(5u, balance.GetBalance(Currency.Event));
@@ -116,7 +117,7 @@ namespace Quatatia.Tests.Jobs
             int serverShells = state.Balance("event");
 
             // the lion statue costs 40 shells, more than the player has: its card's buy button cannot be tapped
-            EventButton.Instance.ShowEventInfo();
+            GameStart.Tap(EventButton.Instance, EventButton.Instance.ShowEventInfo);
             EventRewardViewModel statue = Card(Open<DecoEventWindow>(_game, navigator), summer.Rewards[1]);
             Assert.True(shells < 40);
             Assert.Equal("40", statue.PriceText.text);
@@ -156,7 +157,8 @@ namespace Quatatia.Tests.Jobs
         {
             if (game.Server.State.User["login_reward"]["ids"].Type != JTokenType.Null)
             {
-                WaitForPopup<LoginRewardNotification>(game).Close();
+                LoginRewardNotification loginReward = WaitForPopup<LoginRewardNotification>(game);
+                GameStart.Tap(loginReward, loginReward.Close);
                 game.RunUntil(() => game.Server.State.User["login_reward"]["ids"].Type == JTokenType.Null);
             }
         }
@@ -223,7 +225,7 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal(((LoginRewardNotificationData)loginReward.GetData()).Rewards, Rewards(loginReward.ActionListConfig).Select(v => (IAction)v.Action));
             Assert.Equal(new[] { "100" }, Rewards(loginReward.ActionListConfig).Select(v => v.Amount.text));
             uint coins = balance.GetBalance(Currency.Default);
-            loginReward.Close();
+            GameStart.Tap(loginReward, loginReward.Close);
             Assert.Equal(coins + 100, balance.GetBalance(Currency.Default));
             var popups = UnityEngine.Object.FindObjectOfType<PopupManager>();
             _game.RunUntil(() => popups.GetActiveNotification() != loginReward);
@@ -245,12 +247,12 @@ namespace Quatatia.Tests.Jobs
 
             // the booster window lists the boosters for sale; the premium one's boosted items (its view's info) show
             // in their popup
-            MenuButtons.Instance.ShowBooster();
+            GameStart.Tap(MenuButtons.Instance, MenuButtons.Instance.ShowBooster);
             var boosters = EventTests.Open<BoosterWindow>(_game, navigator).BoosterList.GetComponentsInChildren<BoosterViewModel>();
             Assert.Equal(new[] { "booster_deco", "booster_premium" }, boosters.Select(b => (string)b.Booster.Id));
             var premium = boosters.Single(b => (string)b.Booster.Id == "booster_premium");
             Assert.True(premium.BoostedInfo.activeSelf);
-            premium.OnOpenBoostedItems();
+            GameStart.Tap(premium.BoostedInfo.transform, premium.OnOpenBoostedItems);
             var boosted = _game.PopupShown<BoostedItemsNotification>(5);
             Assert.Equal(new[] { "statue_lion" }, boosted.ListConfig.GetComponentsInChildren<ProductViewModel>().Select(v => (string)v.Template.Id));
             boosted.ButtonGroup.GetComponentInChildren<Button>().OnPointerClick(new PointerEventData(EventSystem.current));
@@ -259,7 +261,7 @@ namespace Quatatia.Tests.Jobs
             // revealed, redeemed
             var deco = boosters.Single(b => (string)b.Booster.Id == "booster_deco");
             Assert.True(deco.ButtonBuy.gameObject.activeSelf && deco.ButtonBuy.interactable);
-            deco.OnBuyClicked();
+            GameStart.Tap(deco.ButtonBuy, deco.OnBuyClicked);
             EventTests.TapPopup(_game);
             var decoBooster = PlayBooster(navigator, 2, out int[] decoCounts);
             Assert.Equal(1, warehouse.GetProductCount("product_booster_key"));

@@ -52,7 +52,7 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal(new[] { "Level 3 reached" }, log.ListConfig.GetComponentsInChildren<SystemlogEntry>().Select(e => e.Message.text));
             // with the time of the entry as a date and a time (the game's date format)
             Assert.Matches(@"^\d{2}/\d{2}/\d{4} \d{2}:\d{2}$", log.ListConfig.GetComponentsInChildren<SystemlogEntry>().Single().Time.text);
-            log.OnCloseClicked();
+            GameStart.Tap(log, log.OnCloseClicked);
         }
 
         [Fact]
@@ -76,7 +76,8 @@ namespace Quatatia.Tests.Jobs
             Assert.Same(lions, care.Enclosure.Owner);
 
             // the player cancels the care: the park's input again
-            UnityEngine.Object.FindObjectOfType<EnclosureCareUI>().OnCancel();
+            EnclosureCareUI careUi = UnityEngine.Object.FindObjectOfType<EnclosureCareUI>();
+            GameStart.Tap(careUi.ButtonCancel, careUi.OnCancel);
             Assert.True(_game.Service<IInputManager>().IsDefaultInputMode());
         }
     }

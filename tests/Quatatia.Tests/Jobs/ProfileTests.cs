@@ -153,8 +153,8 @@ namespace Quatatia.Tests.Jobs
             // the settings button shows the info window, its tabs the settings: the volume sliders set (to the mixer,
             // their percentages shown), the placement zoom's slider (its percentage), the sound and music switched off
             // by their toggles (which no field names), saved as the window closes, the mixer muted
-            menu.ShowSettings();
-            Tabs<InfoWindow>().ShowSettings();
+            GameStart.Tap(menu, menu.ShowSettings);
+            GameStart.Tap(Tabs<InfoWindow>(), Tabs<InfoWindow>().ShowSettings);
             SettingsWindow settings = Window<SettingsWindow>();
             settings.SoundSlider.value = -1f;
             settings.MusicSlider.value = -0.5f;
@@ -168,7 +168,7 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal(-10f, sound);
             Assert.Equal(-3.16f, music, 2);
             Assert.Equal(new[] { "47%", "73%", "66%" }, new[] { settings.SoundText.text, settings.MusicText.text, settings.ZoomText.text });
-            settings.OnCloseClicked();
+            GameStart.Tap(settings, settings.OnCloseClicked);
             _game.RunUntil(() => (bool)_game.Server.State.User["Settings"]["sound_enabled"] == false);
             Assert.False(_game.Service<ISettingsManager>().Settings.SoundEnabled);
             Assert.False(_game.Service<ISettingsManager>().Settings.MusicEnabled);
@@ -183,13 +183,13 @@ namespace Quatatia.Tests.Jobs
             // toggle tapped on, saved as the next tab hides the window) and the avatar window (its gender toggle
             // tapped, and its hair toggle, which shows the hair colours: from their list the black hair the player
             // owns chosen and confirmed; saved as the window closes)
-            menu.ShowSettings();
-            Tabs<InfoWindow>().ShowCredits();
-            Tabs<CreditsWindow>().ShowNotifications();
+            GameStart.Tap(menu, menu.ShowSettings);
+            GameStart.Tap(Tabs<InfoWindow>(), Tabs<InfoWindow>().ShowCredits);
+            GameStart.Tap(Tabs<CreditsWindow>(), Tabs<CreditsWindow>().ShowNotifications);
             NotificationsWindow notifications = Window<NotificationsWindow>();
             Assert.False(notifications.ToggleNotificationsBuildingFinished.isOn);
             notifications.ToggleNotificationsBuildingFinished.OnPointerClick(new PointerEventData(EventSystem.current));
-            Tabs<NotificationsWindow>().ShowAvatar();
+            GameStart.Tap(Tabs<NotificationsWindow>(), Tabs<NotificationsWindow>().ShowAvatar);
             AvatarWindow avatar = Window<AvatarWindow>();
             Assert.NotNull(avatar.AvatarView.GameEntity);
             Assert.False(avatar.ColorPicker.activeSelf);
@@ -205,11 +205,12 @@ namespace Quatatia.Tests.Jobs
             Assert.False(avatar.ColorPicker.activeSelf);
             avatar.GenderToggle.OnPointerClick(new PointerEventData(EventSystem.current));
             avatar.HairToggle.OnPointerClick(new PointerEventData(EventSystem.current));
-            avatar.ColorList.GetComponentsInChildren<EquipmentViewModel>().Single(v => v.Equipment.ProductTemplate.Id == "avatar_hair_black").OnClick();
+            EquipmentViewModel black = avatar.ColorList.GetComponentsInChildren<EquipmentViewModel>().Single(v => v.Equipment.ProductTemplate.Id == "avatar_hair_black");
+            GameStart.Tap(black, black.OnClick);
             Button confirm = avatar.ColorPicker.transform.Find("ConfirmButton").GetComponent<Button>();
             GameStart.Tap(confirm, confirm.onClick.Invoke);
             Assert.False(avatar.ColorPicker.activeSelf);
-            avatar.OnCloseClicked();
+            GameStart.Tap(avatar, avatar.OnCloseClicked);
             Sent(() => (string)_game.Server.State.User["Avatar"]["Gender"] == "Female" && (string)_game.Server.State.User["Avatar"]["hair_id"] == "avatar_hair_black");
             Assert.Equal(Gender.Female, _game.Service<IAvatarManager>().Avatar.Gender);
             Assert.Equal("avatar_hair_black", _game.Service<IAvatarManager>().Avatar.HairId);
@@ -218,10 +219,10 @@ namespace Quatatia.Tests.Jobs
             Assert.False((bool)_game.Server.State.User["Settings"]["notification_breeding_complete_enabled"]);
 
             // a photo from the advisor's context menu (its photo button), taken and shared
-            menu.FocusAdvisor();
+            GameStart.Tap(menu, menu.FocusAdvisor);
             _game.RunUntil(() => Object.FindObjectOfType<AdvisorContextMenu>() != null);
-            Object.FindObjectOfType<AdvisorContextMenu>().GetComponentsInChildren<ContextMenuButton>()
-                .Single(b => b.Config.Icon == "icon_take_screenshot").Clicked();
+            GameStart.Tap(Object.FindObjectOfType<AdvisorContextMenu>().GetComponentsInChildren<ContextMenuButton>()
+                .Single(b => b.Config.Icon == "icon_take_screenshot"));
             var photoUi = Object.FindObjectsOfType<MonoBehaviour>().First(b => b.GetType().Name == "PhotoShareUi");
             GameStart.Tap(((GameObject)photoUi.GetType().GetField("PhotoUi").GetValue(photoUi)).transform,
                 () => photoUi.GetType().GetMethod("OnPhotoButtonClicked").Invoke(photoUi, null));
@@ -237,7 +238,7 @@ namespace Quatatia.Tests.Jobs
             FetchedSupportReward();
             IUserManager users = _game.Service<IUserManager>();
             // the friends window asks a player whose name is not validated yet (the data's new player) for one
-            Object.FindObjectOfType<MenuButtons>().ShowFriends();
+            GameStart.Tap(MenuButtons.Instance, MenuButtons.Instance.ShowFriends);
             ChangeUserNameNotification popup = _game.PopupShown<ChangeUserNameNotification>();
             // nothing typed but a blank, the name cannot be sent; a taken one typed and sent is refused
             popup.Input.text = " ";
@@ -258,10 +259,10 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal("Zookeeper Kim", (string)_game.Server.State.User["login"]);
             Assert.True(_game.Service<ISettingsManager>().Settings.UsernameValidated);
             // the settings button's info window shows the name set
-            Object.FindObjectOfType<MenuButtons>().ShowSettings();
+            GameStart.Tap(MenuButtons.Instance, MenuButtons.Instance.ShowSettings);
             InfoWindow info = Window<InfoWindow>();
             Assert.Equal("Name: Zookeeper Kim", info.Login.text);
-            info.OnCloseClicked();
+            GameStart.Tap(info, info.OnCloseClicked);
         }
     }
 }

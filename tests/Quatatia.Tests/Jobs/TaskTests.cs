@@ -122,7 +122,8 @@ namespace Quatatia.Tests.Jobs
             List<IPopupPreview> previews = _game.Service<IPopupPreviewManager>().GetPreviews().ToList();
             PopupPreviewViewModel[] bookmarks = UnityEngine.Object.FindObjectOfType<PopupPreviewWidget>().Config.GetComponentsInChildren<PopupPreviewViewModel>();
             Assert.Equal(previews.Count, bookmarks.Length);
-            bookmarks[previews.FindIndex(p => ((AcceptTaskNotificationData)p.Config.Data).Task == task)].OnClick();
+            PopupPreviewViewModel bookmark = bookmarks[previews.FindIndex(p => ((AcceptTaskNotificationData)p.Config.Data).Task == task)];
+            GameStart.Tap(bookmark, bookmark.OnClick);
             return Popup<AcceptTaskNotification>(p => ((AcceptTaskNotificationData)((INotification)p).GetData()).Task == task);
         }
 
@@ -142,9 +143,9 @@ namespace Quatatia.Tests.Jobs
                 }
                 return active == null && !popups.HasNext();
             });
-            UnityEngine.Object.FindObjectOfType<MenuButtons>().FocusAdvisor();
+            GameStart.Tap(MenuButtons.Instance, MenuButtons.Instance.FocusAdvisor);
             game.RunUntil(() => UnityEngine.Object.FindObjectOfType<AdvisorContextMenu>() != null);
-            UnityEngine.Object.FindObjectOfType<AdvisorContextMenu>().GetComponentsInChildren<ContextMenuButton>().Single(b => b.Config.Icon == icon).Clicked();
+            GameStart.Tap(UnityEngine.Object.FindObjectOfType<AdvisorContextMenu>().GetComponentsInChildren<ContextMenuButton>().Single(b => b.Config.Icon == icon));
         }
 
         /// <summary>A product dragged from its view in the shop's list into the park onto the cell, then the
@@ -184,16 +185,18 @@ namespace Quatatia.Tests.Jobs
             TapAdvisorMenu(_game, "icon_faq");
             TipWindow tips = _game.Window<TipWindow>(() => { });
             tips.TipCategories.GetComponentsInChildren<TipCategoryViewModel>().Single(v => v.Category == TipCategory.Visitors).ButtonToggle.isOn = true;
-            tips.Tips.GetComponentsInChildren<TipSelectionViewModel>().Single(v => v.Tip.Id.Value == "tip_tasks").OnClick();
+            TipSelectionViewModel tipTasks = tips.Tips.GetComponentsInChildren<TipSelectionViewModel>().Single(v => v.Tip.Id.Value == "tip_tasks");
+            GameStart.Tap(tipTasks, tipTasks.OnClick);
             Assert.Equal(new[] { "Accept a task, fulfil its conditions and collect the reward." }, tips.TextTipConfig.GetComponentsInChildren<Text>().Select(t => t.text));
-            tips.OnCloseClicked();
-            tips.OnCloseClicked();
+            GameStart.Tap(tips, tips.OnCloseClicked);
+            GameStart.Tap(tips, tips.OnCloseClicked);
             _game.RunUntil(() => !tips.gameObject.activeInHierarchy, 5);
 
             // the mayor's running challenge: its button beside the park shows it, its condition and featured reward;
             // the player can do it
             ITask fountain = Task("task_challenge_fountain");
-            UnityEngine.Object.FindObjectOfType<ChallengeButtons>().ButtonList.GetComponentsInChildren<ChallengeButton>().Single(b => b.Task == fountain).OnClick();
+            ChallengeButton fountainButton = UnityEngine.Object.FindObjectOfType<ChallengeButtons>().ButtonList.GetComponentsInChildren<ChallengeButton>().Single(b => b.Task == fountain);
+            GameStart.Tap(fountainButton, fountainButton.OnClick);
             ChallengeNotification challenge = Popup<ChallengeNotification>();
             _game.RunUntil(() => challenge.ChallengeView.Task == fountain, 5);
             Assert.Equal(fountain.Conditions, challenge.ChallengeView.ConditionConfig.GetComponentsInChildren<ConditionViewModel>().Select(v => v.Condition));
@@ -204,23 +207,23 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal("Started", (string)ServerTask("task_challenge_fountain")["State"]);
             Assert.InRange((long)ServerTask("task_challenge_fountain")["expiration_time"] - fountain.ChallengeExpirationTime.ToLong(), -2, 2);
             // its button's countdown reads as the time left (a day less the seconds since: hours and minutes)
-            Assert.Matches(@"^23 h \d{2} min$", UnityEngine.Object.FindObjectOfType<ChallengeButtons>().ButtonList.GetComponentsInChildren<ChallengeButton>().Single(b => b.Task == fountain).Countdown.text);
+            Assert.Matches(@"^23 h \d{2} min$", fountainButton.Countdown.text);
             // time bought for it: its button again, the popup's "buy time" and the confirmation's "yes" take five
             // premium for eight hours more
             uint premium = balance.GetBalance(Currency.Premium);
             long expiry = fountain.ChallengeExpirationTime.ToLong();
-            UnityEngine.Object.FindObjectOfType<ChallengeButtons>().ButtonList.GetComponentsInChildren<ChallengeButton>().Single(b => b.Task == fountain).OnClick();
+            GameStart.Tap(fountainButton, fountainButton.OnClick);
             Tap(Popup<ChallengeNotification>(), 0);
             Tap(Popup<StandardNotification>(), 0);
             Assert.Equal(premium - 5, balance.GetBalance(Currency.Premium));
             Assert.Equal(expiry + 8 * 60 * 60, fountain.ChallengeExpirationTime.ToLong());
 
             // the task window lists the task
-            UnityEngine.Object.FindObjectOfType<MenuButtons>().ShowTaskWindow();
+            GameStart.Tap(MenuButtons.Instance, MenuButtons.Instance.ShowTaskWindow);
             _game.RunUntil(() => UnityEngine.Object.FindObjectOfType<TaskWindow>() != null);
             TaskWindow taskWindow = UnityEngine.Object.FindObjectOfType<TaskWindow>();
             TaskViewModel treeView = taskWindow.TaskListConfig.GetComponentsInChildren<TaskViewModel>().Single(v => v.Task == tree);
-            treeView.OnClick();
+            GameStart.Tap(treeView, treeView.OnClick);
             Assert.Same(tree, taskWindow.SelectedTask.Task);
             // no time to buy for a task that is not a challenge: its view's button for it is hidden
             Assert.False(treeView.ExtendTimeButton.gameObject.activeSelf);
@@ -255,8 +258,9 @@ namespace Quatatia.Tests.Jobs
             uint money = balance.GetBalance(Currency.Default);
             long xp = level.Level.Xp;
             // the task's condition beside the park (the task preview's) is tapped: the shop shows the oak, dragged from there
-            UnityEngine.Object.FindObjectOfType<TaskPreviewWidget>().ConditionList.GetComponentsInChildren<TaskPreviewConditionViewModel>()
-                .Single(v => v.Condition == tree.Conditions.Single()).OnClick();
+            TaskPreviewConditionViewModel condition = UnityEngine.Object.FindObjectOfType<TaskPreviewWidget>().ConditionList.GetComponentsInChildren<TaskPreviewConditionViewModel>()
+                .Single(v => v.Condition == tree.Conditions.Single());
+            GameStart.Tap(condition.ProgressButton, condition.OnClick);
             ShopWindow shop = _game.Window<ShopWindow>(() => { });
             ShopItemViewModel oak = shop.ItemListConfig.GetComponentsInChildren<ShopItemViewModel>().Single(v => v.Item != null && v.Item.Id.Value == "tree_oak");
             Assert.True(BuildingTests.DragIntoPark(_game, oak.GetComponent<DragObject>(), 44, 30, 1));
@@ -269,7 +273,8 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal(xp + 20, level.Level.Xp);
 
             // the redeemed task's trigger: the tip on tasks shows and is read, the park tour plays to its end
-            Popup<TipNotification>().Close();
+            TipNotification tip = Popup<TipNotification>();
+            GameStart.Tap(tip.CloseButton, tip.Close);
             var cutscenes = (CutsceneComponent)_game.Service<ICutsceneManager>();
             _game.RunUntil(() => cutscenes.IsCutscenePlaying);
             _game.RunUntil(() => !cutscenes.IsCutscenePlaying, 40);
@@ -305,11 +310,11 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal(1, achievement.NextAchievementLevel);
 
             // the achievements window (the HUD's button) lists the decorator, its first level reached
-            AchievementWindow window = _game.Window<AchievementWindow>(() => UnityEngine.Object.FindObjectOfType<MenuButtons>().ShowAchievements());
+            AchievementWindow window = _game.Window<AchievementWindow>(() => GameStart.Tap(MenuButtons.Instance, MenuButtons.Instance.ShowAchievements));
             UserAchievementViewModel decorator = window.SwipeListConfig.GetComponentsInChildren<UserAchievementViewModel>().Single(v => v.Achievement != null);
             Assert.Same(achievement, decorator.Achievement);
             Assert.Equal(new[] { true, false }, decorator.AchievementLevelsList.GetComponentsInChildren<AchievementTrophyViewModel>().Select(t => t.AchievementLevelInfo.Fulfilled));
-            window.OnCloseClicked();
+            GameStart.Tap(window, window.OnCloseClicked);
             _game.RunUntil(() => !window.gameObject.activeInHierarchy, 5);
 
             // two benches more in the park: the decorator's next level with its reward; the trigger of three benches
