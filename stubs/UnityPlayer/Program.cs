@@ -20,7 +20,8 @@ public static class Program
     private static readonly string[][] Scene =
     {
         new[] { "Bootstrap", "UniWebMessageQueue", "WWWResourceLoader", "ResourcesResourceLoader", "AllResourcesResourceLoader", "Bootstrap" },
-        new[] { "Camera Rig" },
+        // the camera rig, which the focus, the player's drag and the border scroll move over the park
+        new[] { "Camera Rig", "CameraFocusComponent" },
         new[] { "Camera Rig/Main Camera", "UnityEngine.Camera", "CameraComponent", "UnityEngine.EventSystems.PhysicsRaycaster" },
         new[] { "DBCache", "DBCache", "DBCacheConfig" },
         new[] { "EventSystem", "UnityEngine.EventSystems.EventSystem", "UnityEngine.EventSystems.TouchInputModule", "UnityEngine.EventSystems.StandaloneInputModule" },
@@ -90,7 +91,11 @@ public static class Program
         new[] { "PlayWidget", "PlayWidget" },
         // the scene's other scripts
         new[] { "DialogueUI", "DialogueUI" },
-        new[] { "MinigameUI", "MinigameUI" },
+        // the minigames' bars, one for each minigame type, which its object is named after
+        new[] { "MinigameUIs" },
+        new[] { "MinigameUIs/Balloons", "MinigameUI" },
+        new[] { "MinigameUIs/HuntCrows", "MinigameUI" },
+        new[] { "MinigameUIs/CatchAnimals", "MinigameUI" },
         // what the player drags in a minigame (each a DragObject): the net over the animals to catch, a balloon onto
         // a child
         new[] { "AnimalCatcher", "AnimalCatcher", "DragObject" },
@@ -234,6 +239,8 @@ public static class Program
     {
         // the park's ground (its extensions), where a drag's cast finds its cell (DragDropDragMode)
         new[] { "Ground", "Ground", "48,-0.5,40", "96,1,80" },
+        // the point of a park area to buy, which a click on the park finds (ParkInputComponent: IClickableSceneObject)
+        new[] { "ExtensionPointSpawner.ExtensionPointPrefab", "Default", "0,0.5,0", "2,1,2" },
         // the animals a feeding bucket is dragged over
         new[] { "prefabs/park/lion", "Animals", "0,0.5,0", "1,1,1" },
         new[] { "prefabs/park/rabbit", "Animals", "0,0.5,0", "1,1,1" },
@@ -919,6 +926,13 @@ public static class Program
             GameObject.Find("Main Camera").tag = "MainCamera";
             GameObject.Find("Camera Rig").transform.position = new Vector3(38, 20, 5);
             GameObject.Find("Camera Rig").transform.rotation = Quaternion.Euler(45, 0, 0);
+            // each minigame bar shows for the minigame type its object is named after (hidden as it woke)
+            foreach (Transform bar in GameObject.Find("MinigameUIs").transform)
+            {
+                Component ui = bar.GetComponent(named("MinigameUI"));
+                FieldInfo type = ui.GetType().GetField("Type");
+                type.SetValue(ui, Enum.Parse(type.FieldType, bar.name));
+            }
             // Bootstrap's input modules
             GameObject events = GameObject.Find("EventSystem");
             Component bootstrap = GameObject.Find("Bootstrap").GetComponent(scripts[0].Last());

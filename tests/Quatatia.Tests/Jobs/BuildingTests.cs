@@ -153,14 +153,15 @@ namespace Quatatia.Tests.Jobs
         }
 
         /// <summary>
-        /// A list item's drag into the park: the finger held on the item's view (its DragObject) and moved over the
-        /// park's ground at the cell, then the placement's confirm button as often as given (placing goes on beside
-        /// the one placed while the warehouse holds the product, or it may be bought again: the player stops there),
-        /// each time it can be tapped (where the object may stand); whether it could be tapped each time (else the
-        /// player cancels).
+        /// A list item's drag into the park (the cell brought into view first): the finger held on the item's view (its
+        /// DragObject) and moved over the park's ground at the cell, then the placement's confirm button as often as
+        /// given (placing goes on beside the one placed while the warehouse holds the product, or it may be bought
+        /// again: the player stops there), each time it can be tapped (where the object may stand); whether it could be
+        /// tapped each time (else the player cancels).
         /// </summary>
         internal static bool DragIntoPark(GameStart game, DragObject drag, int x, int y, int placed)
         {
+            game.Show(new Vector3(x + 0.5f, 0f, y + 0.5f));
             PointerEventData finger = new PointerEventData(EventSystem.current);
             drag.OnBeginDrag(finger);
             game.RunFor(0.3);
@@ -187,9 +188,10 @@ namespace Quatatia.Tests.Jobs
             return confirmable;
         }
 
-        /// <summary>A tap on the entity's pin of the type given, once it shows.</summary>
+        /// <summary>A tap on the entity's pin of the type given, once it shows (the entity brought into view).</summary>
         private void TapPin(GameEntity entity, string pinType)
         {
+            _game.Show(entity.Spatial.Cell.ToWorldPos());
             Func<Pin> pin = () => UnityEngine.Object.FindObjectsOfType<Pin>().FirstOrDefault(p => p.Config != null && p.Config.PinType == pinType && p.Config.PinProvider == entity.GetModule<PinModule>());
             _game.RunUntil(() => pin() != null, 15);
             pin().OnPointerClick(new PointerEventData(EventSystem.current));
@@ -313,10 +315,47 @@ namespace Quatatia.Tests.Jobs
             IExtensionManager extensions = _game.Service<IExtensionManager>();
             Assert.False(extensions.IsPositionUnlocked(70, 10));
             uint coins = Coins;
-            UnityEngine.Object.FindObjectsOfType<ExtensionPoint>().First(p => (string)p.Extension.id == "extension_east").OnClicked();
+            // the east area lies beyond the screen: the player drags the park (the camera follows the finger) until
+            // the area's point at its middle (80, 24) shows, taps it and buys the area, then drags the park back
+            Transform rig = Camera.main.transform.parent;
+            Vector3 start = rig.position;
+            _game.DragPark(new Vector3(50, 0, 30), new Vector3(30, 0, 30));
+            Assert.InRange(rig.position.x - start.x, 19.9f, 20.1f);
+            _game.DragPark(new Vector3(70, 0, 30), new Vector3(50, 0, 30));
+            _game.ClickPark(80, 24);
             TapPopup<StandardNotification>();
             Assert.True(extensions.IsPositionUnlocked(70, 10));
             Assert.Equal(coins - 1000, Coins);
+            _game.DragPark(new Vector3(60, 0, 30), new Vector3(80, 0, 30));
+            _game.DragPark(new Vector3(40, 0, 30), new Vector3(60, 0, 30));
+            Assert.InRange(Vector3.Distance(start, rig.position), 0f, 0.1f);
+
+            // a placement's drag (a hedge from the shop) near the screen's right border scrolls the camera that way;
+            // the finger back in the middle and lifted, the placement cancelled and the shop it brings back closed,
+            // the player drags the park back
+            DragObject hedge = ShopItem(_game, "hedge").GetComponent<DragObject>();
+            PointerEventData finger = new PointerEventData(EventSystem.current);
+            hedge.OnBeginDrag(finger);
+            _game.RunFor(0.3);
+            GameStart.MoveFinger(finger, new Vector3(24.5f, 0f, 30.5f));
+            hedge.OnDrag(finger);
+            _game.RunFor(0.3);
+            Vector3 placing = rig.position;
+            GameStart.MoveFinger(finger, new Vector2(Screen.width - 5, Screen.height / 2f));
+            hedge.OnDrag(finger);
+            _game.RunFor(0.5);
+            float scrolled = rig.position.x - placing.x;
+            Assert.True(scrolled > 1, "not scrolled: " + scrolled);
+            Assert.Equal(placing.z, rig.position.z);
+            GameStart.MoveFinger(finger, new Vector2(Screen.width / 2f, Screen.height / 2f));
+            hedge.OnDrag(finger);
+            hedge.OnEndDrag(finger);
+            _game.RunFor(0.3);
+            Assert.Equal(scrolled, rig.position.x - placing.x);
+            _game.Window<ShopWindow>(() => UnityEngine.Object.FindObjectOfType<PlacementButtonProvider>().CancelInputMode()).OnCloseClicked();
+            _game.RunFor(0.3);
+            _game.DragPark(new Vector3(30, 0, 30), new Vector3(30 + scrolled, 0, 30));
+            Assert.InRange(Vector3.Distance(start, rig.position), 0f, 0.1f);
 
             IUserLevelProvider level = _game.Service<IUserLevelProvider>();
             IZooLevelManager zooLevel = _game.Service<IZooLevelManager>();

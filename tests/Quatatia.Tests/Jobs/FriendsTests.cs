@@ -5,6 +5,7 @@ using GalsaNia.Core.Game.Entities;
 using GalsaNia.Quatatia.Modules.Agents;
 using GalsaNia.Quatatia.Modules.Friends;
 using GalsaNia.Quatatia.Modules.Friends.FriendGifts;
+using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Friends.Scripts;
 using GalsaNia.Quatatia.Modules.Interaction;
 using GalsaNia.Quatatia.Modules.Items.Products;
@@ -133,15 +134,29 @@ namespace Quatatia.Tests.Jobs
         /// <summary>
         /// The friend's park visited from the friend's star in the friends window's list (OpenFriends), and its
         /// minigame played, whichever the park holds: the crows tapped, the net dragged over the animals, a balloon
-        /// dragged onto each child, until the friend is helped. The visit.
+        /// dragged onto each child, until the friend is helped; first, if findNext, the minigame bar's find-next button
+        /// brings one of those to find to the view's centre. The visit.
         /// </summary>
-        internal static IFriendsUiSubject VisitAndPlay(GameStart game, string friend)
+        internal static IFriendsUiSubject VisitAndPlay(GameStart game, string friend, bool findNext = false)
         {
             IInstanceManager instances = game.Service<IInstanceManager>();
             var visits = game.Service<IFriendsManager>().Visits;
             Slot(OpenFriends(game), friend).OccupiedState.HelpInfo.OnClick();
             game.RunUntil(() => instances.Current != instances.Main && visits.GetVisitingFriend().ActiveMinigame != null);
             IFriendsUiSubject visit = visits.GetVisitingFriend();
+            if (findNext)
+            {
+                Func<Vector3[]> toFind = () => instances.Current.EntityManager.GetEntities()
+                    .Where(e => e.GetModules<IEntityClickedModule>().Any(m => m.GetType().Namespace.Contains("Minigames")) || e.HasModule<AnimalCatchModule>() || e.HasModule<VisitorBalloonModule>())
+                    .Select(e => e.Spatial.Cell.ToWorldPos() + new Vector3(0.5f, 0f, 0.5f)).ToArray();
+                game.RunUntil(() => toFind().Any(), 5);
+                Vector3[] cells = toFind();
+                MinigameUI bar = UnityEngine.Object.FindObjectsOfType<MinigameUI>().Single();
+                GameStart.Tap(bar, bar.OnFindNext);
+                game.RunFor(1);
+                Vector2 centre = new Vector2(Screen.width / 2f, Screen.height / 2f);
+                Assert.Contains(cells, c => Vector2.Distance(WorldGUIUtils.WorldToScreenPoint(c), centre) < 1);
+            }
             Func<Func<GameEntity, bool>, GameObject[]> shown = which => instances.Current.EntityManager.GetEntities().Where(which)
                 .Select(e => ((MeshRenderModule)e.Renderer).PrefabInstance).Where(o => o != null).ToArray();
             for (int round = 0; !visit.JobDone; round++)
@@ -242,8 +257,8 @@ namespace Quatatia.Tests.Jobs
             Assert.NotNull(state.Friends["gifts"][0]["received"]);
             _game.RunUntil(() => ServerCount("flower_bed") == beds);
 
-            // Ada's park visited from her star in the list, its minigame played
-            VisitAndPlay(_game, "Ada");
+            // Ada's park visited from her star in the list, its minigame played (first its find-next button)
+            VisitAndPlay(_game, "Ada", true);
             _game.RunUntil(() => MyEntry(ada.InviteId)["job_done_date"] != null && (int?)MyEntry(ada.InviteId)["collected_points"] == 0);
 
             // the star received: the popup's last button takes the player home (not on to Bo)

@@ -4,6 +4,7 @@ using System.Linq;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia;
+using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Animals.Park;
 using GalsaNia.Quatatia.Modules.Decoration;
 using GalsaNia.Quatatia.Modules.Employees;
@@ -19,6 +20,7 @@ using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.Buildings.Stores;
 using GalsaNia.Quatatia.Park.EntityModules;
 using GalsaNia.Quatatia.Payment;
+using GalsaNia.Quatatia.Services;
 using GalsaNia.Quatatia.User.Level;
 using Newtonsoft.Json.Linq;
 using Quatatia.Tests.Start;
@@ -214,6 +216,13 @@ namespace Quatatia.Tests.Jobs
             // confirmed; the window closes for the zookeeper to be placed
             Hire(free, "team_zookeeper");
             var zookeeperTeam = manager.EmployeeTeams.Single(t => t.EmployeesTeamId == "team_zookeeper");
+            // the camera focuses on the zookeeper (his cell brought to the view's centre; he may have stepped on since),
+            // then the "employee_hired" scrolling text shows
+            var hired = manager.GetEmployeeEntity(zookeeperTeam.Employees.Single().Id);
+            _game.RunUntil(() => UnityEngine.Object.FindObjectsOfType<ScrollingTextBehavior>().Any(t => t.GetComponent<Text>().text == Loca.Get("employee_hired")), 5);
+            UnityEngine.Vector2 seen = WorldGUIUtils.WorldToScreenPoint(hired.Spatial.Cell.ToWorldPos() + new UnityEngine.Vector3(0.5f, 0f, 0.5f));
+            Assert.InRange(seen.x, UnityEngine.Screen.width / 2f - 40, UnityEngine.Screen.width / 2f + 40);
+            Assert.InRange(seen.y, UnityEngine.Screen.height / 2f - 40, UnityEngine.Screen.height / 2f + 40);
             Assert.Equal(money - 420, balance.GetBalance(Currency.Default));
             Assert.Contains(manager.GetEmployees(), e => e.TemplateId == "employee_zookeeper");
             _game.RunUntil(() => ServerTeam(zookeeperTeam.Id) != null);

@@ -154,7 +154,13 @@ namespace Quatatia.Tests.Start
         /// nearest collider on the camera's ray through that point; none, null).</summary>
         public static void MoveFinger(PointerEventData finger, Vector3 world)
         {
-            Vector2 position = WorldGUIUtils.WorldToScreenPoint(world);
+            MoveFinger(finger, WorldGUIUtils.WorldToScreenPoint(world));
+        }
+
+        /// <summary>The finger moved to the screen position (it must be on the screen), as MoveFinger to a world
+        /// position.</summary>
+        public static void MoveFinger(PointerEventData finger, Vector2 position)
+        {
             Assert.InRange(position.x, 0, Screen.width);
             Assert.InRange(position.y, 0, Screen.height);
             finger.delta = position - finger.position;
@@ -189,16 +195,62 @@ namespace Quatatia.Tests.Start
             RunFor(0.3);
         }
 
-        /// <summary>The player's click on the park's cell (x, y): the finger down and up over its middle, on the
-        /// park's input (ParkInputComponent, which finds the cell and the object under the finger).</summary>
+        /// <summary>The player's click on the park's cell (x, y), brought into view first (Show): the finger down and up
+        /// over its middle, on the park's input (ParkInputComponent, which finds the cell and the object under the
+        /// finger).</summary>
         public void ClickPark(int x, int y)
         {
+            Show(new Vector3(x + 0.5f, 0f, y + 0.5f));
             PointerEventData finger = new PointerEventData(EventSystem.current);
             MoveFinger(finger, new Vector3(x + 0.5f, 0f, y + 0.5f));
             GalsaNia.Core.Game.Input.ParkInputComponent.Instance.OnPointerDown(finger);
             GalsaNia.Core.Game.Input.ParkInputComponent.Instance.OnPointerUp(finger);
             GalsaNia.Core.Game.Input.ParkInputComponent.Instance.OnPointerClick(finger);
             RunFor(0.3);
+        }
+
+        /// <summary>The player's drag on the park (ParkInputComponent), as the event system hands it on: the finger down
+        /// where the world position from is seen, moved in steps to where the world position to is seen at the start,
+        /// and up. What it drags (the camera, or the running input mode's object) is the game's part.</summary>
+        public void DragPark(Vector3 from, Vector3 to)
+        {
+            GalsaNia.Core.Game.Input.ParkInputComponent park = GalsaNia.Core.Game.Input.ParkInputComponent.Instance;
+            PointerEventData finger = new PointerEventData(EventSystem.current);
+            MoveFinger(finger, from);
+            Vector2 start = finger.position;
+            Vector2 end = WorldGUIUtils.WorldToScreenPoint(to);
+            park.OnPointerDown(finger);
+            park.OnBeginDrag(finger);
+            for (int step = 1; step <= 10; step++)
+            {
+                MoveFinger(finger, Vector2.Lerp(start, end, step / 10f));
+                park.OnDrag(finger);
+                RunFor(0.03);
+            }
+            park.OnPointerUp(finger);
+            park.OnEndDrag(finger);
+            RunFor(0.3);
+        }
+
+        /// <summary>The player brings the world position into view, where the game's focus may have moved the camera
+        /// away from it: drags the park (DragPark, at most 10 units at a time from the view's centre) until it is seen
+        /// within the screen's middle part (a sixth of its size off each border).</summary>
+        public void Show(Vector3 world)
+        {
+            for (int drag = 0; ; drag++)
+            {
+                Vector2 seen = WorldGUIUtils.WorldToScreenPoint(world);
+                if (seen.x > Screen.width / 6f && seen.x < Screen.width * 5 / 6f && seen.y > Screen.height / 6f && seen.y < Screen.height * 5 / 6f)
+                {
+                    return;
+                }
+                Assert.True(drag < 20, world + " not brought into view");
+                Ray ray = Camera.main.ViewportPointToRay(new Vector3(0.5f, 0.5f, 0f));
+                Vector3 centre = ray.GetPoint(-ray.origin.y / ray.direction.y);
+                Vector3 step = new Vector3(world.x - centre.x, 0f, world.z - centre.z);
+                step = step.magnitude > 10f ? step.normalized * 10f : step;
+                DragPark(centre + step, centre);
+            }
         }
 
         /// <summary>Runs frames in real time for the seconds given.</summary>

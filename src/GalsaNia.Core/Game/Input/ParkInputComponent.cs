@@ -1,5 +1,6 @@
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Service;
+using GalsaNia.Quatatia.Modules.Focus;
 using GalsaNia.Quatatia.Park.EntityModules;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -80,6 +81,7 @@ namespace GalsaNia.Core.Game.Input
             _downEntity = EntityAt(eventData.position);
             Handled(_downCell);
             Current.SetDown(true, _downCell, _downEntity);
+            CameraFocusComponent.OnParkDown(Current, _downCell, eventData);
         }
 
         public void OnBeginDrag(PointerEventData eventData)
@@ -91,7 +93,7 @@ namespace GalsaNia.Core.Game.Input
         {
             _dragged = true;
             var cell = CellAt(eventData.position);
-            if (cell != null)
+            if (!CameraFocusComponent.OnParkDrag(eventData) && cell != null)
             {
                 Current.SetCurrentCell(cell);
             }
@@ -99,10 +101,12 @@ namespace GalsaNia.Core.Game.Input
 
         public void OnEndDrag(PointerEventData eventData)
         {
+            CameraFocusComponent.OnParkUp();
         }
 
         public void OnPointerUp(PointerEventData eventData)
         {
+            CameraFocusComponent.OnParkUp();
             if (!_down)
             {
                 return;
