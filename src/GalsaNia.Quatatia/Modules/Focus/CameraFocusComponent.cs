@@ -15,7 +15,7 @@ namespace GalsaNia.Quatatia.Modules.Focus
     /// it) in the default mode or when the drag starts off the running mode's hot zone; while the mode's own drag is
     /// near the screen's border and the mode asks for it (ShouldScrollAtBorder), it scrolls that way each frame. After
     /// a focus with LockInputAfterwards the drag keeps the view's centre within the focused bounds (without bounds it
-    /// does not move) until an UnfocusMessage.
+    /// does not move) until an UnfocusMessage (or the next focus, which sets its own).
     /// </summary>
     public class CameraFocusComponent : MonoBehaviour
     {
@@ -36,6 +36,7 @@ namespace GalsaNia.Quatatia.Modules.Focus
         private bool _cameraDrag;
         private Vector2 _fingerPosition;
         private bool _modeDrag;
+        private bool _focusing;
 
         private void Awake()
         {
@@ -66,7 +67,7 @@ namespace GalsaNia.Quatatia.Modules.Focus
             _instance._fingerPosition = finger.position;
             if (_instance._cameraDrag)
             {
-                LeanTween.cancel(_instance.gameObject);
+                _instance.StopFocusing();
             }
         }
 
@@ -133,14 +134,16 @@ namespace GalsaNia.Quatatia.Modules.Focus
             _locked = message.LockInputAfterwards;
             _lockedBounds = message.FocusedBounds;
             Vector3? centre = ViewCentre();
+            StopFocusing();
             if (centre == null)
             {
+                Focused(message);
                 return;
             }
             Vector3 target = transform.position + new Vector3(message.Cell.X + 0.5f - centre.Value.x, 0f, message.Cell.Y + 0.5f - centre.Value.z);
-            LeanTween.cancel(gameObject);
             if (message.Tween)
             {
+                _focusing = true;
                 LeanTween.move(gameObject, target, FocusSeconds).setEase(LeanTweenType.easeOutCubic).setOnComplete(() => Focused(message));
             }
             else
@@ -150,8 +153,19 @@ namespace GalsaNia.Quatatia.Modules.Focus
             }
         }
 
-        private static void Focused(FocusMessage message)
+        /// <summary>Stops a focus's tween (not the rig's turn, CameraComponent's own tween).</summary>
+        private void StopFocusing()
         {
+            if (_focusing)
+            {
+                LeanTween.cancel(gameObject);
+                _focusing = false;
+            }
+        }
+
+        private void Focused(FocusMessage message)
+        {
+            _focusing = false;
             if (message.OnFocused != null)
             {
                 message.OnFocused(message.Cell);
