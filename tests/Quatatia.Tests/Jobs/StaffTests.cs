@@ -322,7 +322,7 @@ namespace Quatatia.Tests.Jobs
             // the free slot, the zookeepers' team: the warehouse's contract (3 days) among the contracts, free, confirmed
             GameStart.Tap(SlotView(slot), SlotView(slot).OnClick);
             GameStart.Tap(TeamView("team_zookeeper"), TeamView("team_zookeeper").OnClick);
-            GameStart.Tap(ContractButton(3).StandardButton, ContractButton(3).OnClick);
+            GameStart.Tap(ContractButton(3).FreeEmployeeButton, ContractButton(3).OnClick);
             TapPopupButton();
             var team = manager.EmployeeTeams.Single(t => t.Id == slot.EmployeeTeamId);
             Assert.Equal(money, balance.GetBalance(Currency.Default));
