@@ -541,8 +541,8 @@ namespace GameServer
             var employee = Employee((string)data["employee_instance_id"], out team);
             var found = Find(Kinds["EnclosureObject"], new JObject { { "instance_id", data["object_instance_id"] } });
             var type = found == null || (string)found["enclosure_instance_id"] != (string)data["instance_id"] ? null
-                : (string)Prototype(Kinds["EnclosureObject"], (string)found["enclosure_object_id"])?["Type"];
-            if (employee == null || (type != "Feeding" && type != "Cleaning" && type != "Toy"))
+                : (string)EnclosureObjectTemplate(found)?["Type"];
+            if (employee == null || type == null || !ObjectNeeds.ContainsKey(type))
             {
                 return Failed("no employee " + data["employee_instance_id"] + " or no object to charge " + data["object_instance_id"] + " in " + data["instance_id"]);
             }

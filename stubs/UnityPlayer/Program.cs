@@ -655,10 +655,7 @@ public static class Program
             FieldInfo kind = argument.GetType().GetFields().First(f => f.FieldType.IsEnum);
             kind.SetValue(argument, Enum.Parse(kind.FieldType, name));
         }
-        ControlCall call = control.gameObject.AddComponent<ControlCall>();
-        call.Target = script;
-        call.Method = part[3];
-        call.Argument = argument;
+        ControlCall.Add(control.gameObject, script, part[3], argument);
     }
 
     /// <summary>Wires the script's controls the Controls table names: a pager's label is the script's text field (in
@@ -670,14 +667,12 @@ public static class Program
         {
             object field = script.GetType().GetField(entry[0].Split('.')[1]).GetValue(script);
             // an array of the script's (the parts window's rarity filters): each one's toggle calls the method
-            foreach (Component each in field as Array ?? new object[0])
-            {
-                ControlCall eachCall = each.gameObject.AddComponent<ControlCall>();
-                eachCall.Target = script;
-                eachCall.Method = entry[2];
-            }
             if (field is Array)
             {
+                foreach (Component each in (Array)field)
+                {
+                    ControlCall.Add(each.gameObject, script, entry[2]);
+                }
                 continue;
             }
             Component control = (Component)field;
@@ -706,9 +701,7 @@ public static class Program
             {
                 ((UnityEngine.UI.Toggle)control).isOn = entry[3] == "on";
             }
-            ControlCall call = control.gameObject.AddComponent<ControlCall>();
-            call.Target = script;
-            call.Method = entry[2];
+            ControlCall.Add(control.gameObject, script, entry[2]);
         }
     }
 
@@ -795,9 +788,7 @@ public static class Program
         }
         if (control != null)
         {
-            ControlCall call = item.AddComponent<ControlCall>();
-            call.Target = view;
-            call.Method = entry[4];
+            ControlCall.Add(item, view, entry[4]);
         }
         // an item the player drags (a stored product into the park) carries the DragObject that starts its drag
         if (view is GalsaNia.Scripts.UI.IDragObjectDataProvider)
@@ -1158,6 +1149,15 @@ public class ControlCall : MonoBehaviour
     public string Method;
     // the object the prefab's call passes in place of the control's value (a filter toggle's CategoryFilter)
     public Component Argument;
+
+    /// <summary>The call on the control's object to the target's method (with the argument, if any).</summary>
+    public static void Add(GameObject control, Component target, string method, Component argument = null)
+    {
+        ControlCall call = control.AddComponent<ControlCall>();
+        call.Target = target;
+        call.Method = method;
+        call.Argument = argument;
+    }
 
     private void Awake()
     {
