@@ -191,10 +191,15 @@ namespace Quatatia.Tests.Jobs
             finger = Pointer();
             finger.pointerDrag = bucket.gameObject;
             ExecuteEvents.Execute(finger.pointerDrag, finger, ExecuteEvents.beginDragHandler);
-            foreach (var lion in lions)
+            // (over each lion still hungry, again while one is: a lion standing before another takes the other's turn)
+            for (int round = 0; lions.Any(l => l.Data.ActiveNeeds[NeedType.Food]); round++)
             {
-                GameStart.DragTo(finger, ((MeshRenderModule)lion.Owner.Renderer).PrefabInstance.transform.position);
-                _game.RunFor(0.1);
+                Assert.True(round < 20, "the lions are not fed");
+                foreach (var lion in lions.Where(l => l.Data.ActiveNeeds[NeedType.Food]).ToList())
+                {
+                    GameStart.DragTo(finger, ((MeshRenderModule)lion.Owner.Renderer).PrefabInstance.transform.position);
+                    _game.RunFor(0.1);
+                }
             }
             ExecuteEvents.Execute(finger.pointerDrag, finger, ExecuteEvents.endDragHandler);
             _game.RunUntil(() => _game.Service<IInputManager>().IsDefaultInputMode() && !lions.Any(l => l.Data.ActiveNeeds[NeedType.Food]), 10);
