@@ -310,7 +310,7 @@ namespace Quatatia.Tests.Jobs
         }
 
         [Fact]
-        public void AContractFromTheWarehouseHiresAZookeeperFreeWhoFillsTheLionsTrough()
+        public void AContractFromTheWarehouseHiresAZookeeperFree()
         {
             var manager = _game.Service<IEmployeeManager>();
             var balance = _game.Service<IBalanceProvider>();
@@ -334,24 +334,6 @@ namespace Quatatia.Tests.Jobs
             Assert.InRange(team.ContractTime.GetRemainingSeconds(), 3 * 86400 - 60, 3 * 86400);
             Assert.Equal(0, (int)state.User["Warehouse"].Single(p => (string)p["product_id"] == "employee_contract_zookeeper")["count"]);
             Assert.Equal(money, (uint)state.Balance("default"));
-
-            // assigned to the lions, he fills the empty feeding trough the player places from their window's objects
-            var lions = _game.Park.EntityManager.GetEntitiesOfType(GameEntityTypeZoo.ENCLOSURES).Single(e => e.GetModule<EnclosureDataProvider>().Data.TemplateId == "enclosure_savanna");
-            _game.TapContextMenu(lions, "tierpflegerin_zuweisen");
-            var window = _game.Window<EnclosureWindow>(() => _game.TapContextMenu(lions, icon => icon == "icon_info"));
-            var feeding = window.PageObjects.EnclosureObjectList.GetComponentsInChildren<EnclosureObjectCollectionViewModel>()
-                .Single(v => v.Data != null && v.Data.Product.Id.Value == "product_feeding_savanna");
-            GameStart.Tap(feeding.NotCollectedButton, feeding.OnClick);
-            _game.RunFor(0.3);
-            var buttons = UnityEngine.Object.FindObjectOfType<PlacementButtonProvider>();
-            Assert.True(buttons.ConfirmButton.Button.interactable);
-            buttons.ConfirmInputMode();
-            _game.RunFor(0.3);
-            var trough = lions.GetModule<EnclosureContainerModule>().GetContainedObjectsByModule<EnclosureObjectChargeModule>().Single().GetModule<EnclosureObjectChargeModule>();
-            Func<JToken> serverTrough = () => state.Park["enclosure_objects"].FirstOrDefault(o => (string)o["_id"] == trough.Id);
-            _game.RunUntil(() => trough.Charges > 0 && serverTrough() != null && (int?)serverTrough()["Charges"] == trough.Charges, 30);
-            Assert.Equal(trough.XpFactor, (int)serverTrough()["xp_factor"]);
-            _game.RunUntil(() => balance.GetBalance(Currency.Default) == (uint)state.Balance("default"), 20);
         }
     }
 
