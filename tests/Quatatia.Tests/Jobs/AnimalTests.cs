@@ -135,6 +135,24 @@ namespace Quatatia.Tests.Jobs
             return confirmable;
         }
 
+        /// <summary>Where the player aims at an animal's model that another may stand before: a point of its body
+        /// that the camera sees (its middle when none shows).</summary>
+        private static Vector3 Seen(GameObject model)
+        {
+            Bounds body = model.GetComponentInChildren<Collider>().bounds;
+            for (int i = 0; i < 64; i++)
+            {
+                Vector3 point = body.min + Vector3.Scale(body.size, new Vector3(i % 4, i / 4 % 4, i / 16) * 0.25f + Vector3.one * 0.125f);
+                RaycastHit hit;
+                if (Physics.Raycast(Camera.main.ScreenPointToRay(WorldGUIUtils.WorldToScreenPoint(point)), out hit, Mathf.Infinity, 1 << LayerMask.NameToLayer("Animals"))
+                    && hit.collider.transform.IsChildOf(model.transform))
+                {
+                    return point;
+                }
+            }
+            return body.center;
+        }
+
         [Fact]
         public void AnimalsAreBoughtTendedGrownAndFreed()
         {
@@ -191,13 +209,13 @@ namespace Quatatia.Tests.Jobs
             finger = Pointer();
             finger.pointerDrag = bucket.gameObject;
             ExecuteEvents.Execute(finger.pointerDrag, finger, ExecuteEvents.beginDragHandler);
-            // (over each lion still hungry, again while one is: a lion standing before another takes the other's turn)
+            // (over each lion still hungry, at what shows of it: another lion may stand before it)
             for (int round = 0; lions.Any(l => l.Data.ActiveNeeds[NeedType.Food]); round++)
             {
                 Assert.True(round < 20, "the lions are not fed");
                 foreach (var lion in lions.Where(l => l.Data.ActiveNeeds[NeedType.Food]).ToList())
                 {
-                    GameStart.DragTo(finger, ((MeshRenderModule)lion.Owner.Renderer).PrefabInstance.transform.position);
+                    GameStart.DragTo(finger, Seen(((MeshRenderModule)lion.Owner.Renderer).PrefabInstance));
                     _game.RunFor(0.1);
                 }
             }
