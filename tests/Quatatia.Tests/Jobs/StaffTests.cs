@@ -2,9 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GalsaNia.Core.Game.Entities;
+using GalsaNia.Core.Game.Input;
 using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia;
 using GalsaNia.Quatatia.Helper;
+using GalsaNia.Quatatia.Input;
 using GalsaNia.Quatatia.Modules.Animals.Park;
 using GalsaNia.Quatatia.Input.Scripts;
 using GalsaNia.Quatatia.Modules.Decoration;
@@ -131,6 +133,16 @@ namespace Quatatia.Tests.Jobs
             TapPopupButton();
         }
 
+        /// <summary>The hired zookeeper's placement, which the hire starts, cancelled by its button: the player
+        /// assigns him from an enclosure's context menu.</summary>
+        private void CancelPlacement()
+        {
+            _game.RunUntil(() => _game.Service<IInputManager>().GetCurrentInputMode() is MoveEntityInputMode, 5);
+            var buttons = UnityEngine.Object.FindObjectOfType<PlacementButtonProvider>();
+            GameStart.Tap(buttons.CancelButton.Button, buttons.CancelInputMode);
+            Assert.True(_game.Service<IInputManager>().IsDefaultInputMode());
+        }
+
         [Fact]
         public void TheStaffKeepsThePlantsPathsAndBinAndThePlayerEmptiesTheStore()
         {
@@ -232,6 +244,7 @@ namespace Quatatia.Tests.Jobs
             _game.RunUntil(() => ServerTeam(zookeeperTeam.Id) != null);
             Assert.Equal((string)zookeeperTeam.Id, (string)ServerSlot(free.Id)["employee_team_id"]);
             Assert.Equal(serverMoney - 420, state.Balance("default"));
+            CancelPlacement();
 
             // the zookeeper is assigned to the lions' enclosure (its context menu button) and sees to their needs
             var lions = _game.Park.EntityManager.GetEntitiesOfType(GameEntityTypeZoo.ENCLOSURES).Single(e => e.GetModule<EnclosureDataProvider>().Data.TemplateId == "enclosure_savanna");
@@ -310,7 +323,7 @@ namespace Quatatia.Tests.Jobs
         }
 
         [Fact]
-        public void AContractFromTheWarehouseHiresAZookeeperFree()
+        public void AContractFromTheWarehouseHiresAZookeeperFreeWhoFillsTheLionsTrough()
         {
             var manager = _game.Service<IEmployeeManager>();
             var balance = _game.Service<IBalanceProvider>();
@@ -334,6 +347,25 @@ namespace Quatatia.Tests.Jobs
             Assert.InRange(team.ContractTime.GetRemainingSeconds(), 3 * 86400 - 60, 3 * 86400);
             Assert.Equal(0, (int)state.User["Warehouse"].Single(p => (string)p["product_id"] == "employee_contract_zookeeper")["count"]);
             Assert.Equal(money, (uint)state.Balance("default"));
+            CancelPlacement();
+
+            // assigned to the lions, he fills the empty feeding trough the player places from their window's objects
+            var lions = _game.Park.EntityManager.GetEntitiesOfType(GameEntityTypeZoo.ENCLOSURES).Single(e => e.GetModule<EnclosureDataProvider>().Data.TemplateId == "enclosure_savanna");
+            _game.TapContextMenu(lions, "tierpflegerin_zuweisen");
+            var window = _game.Window<EnclosureWindow>(() => _game.TapContextMenu(lions, icon => icon == "icon_info"));
+            var feeding = window.PageObjects.EnclosureObjectList.GetComponentsInChildren<EnclosureObjectCollectionViewModel>()
+                .Single(v => v.Data != null && v.Data.Product.Id.Value == "product_feeding_savanna");
+            GameStart.Tap(feeding.NotCollectedButton, feeding.OnClick);
+            _game.RunFor(0.3);
+            var buttons = UnityEngine.Object.FindObjectOfType<PlacementButtonProvider>();
+            Assert.True(buttons.ConfirmButton.Button.interactable);
+            buttons.ConfirmInputMode();
+            _game.RunFor(0.3);
+            var trough = lions.GetModule<EnclosureContainerModule>().GetContainedObjectsByModule<EnclosureObjectChargeModule>().Single().GetModule<EnclosureObjectChargeModule>();
+            Func<JToken> serverTrough = () => state.Park["enclosure_objects"].FirstOrDefault(o => (string)o["_id"] == trough.Id);
+            _game.RunUntil(() => trough.Charges > 0 && serverTrough() != null && (int?)serverTrough()["Charges"] == trough.Charges, 30);
+            Assert.Equal(trough.XpFactor, (int)serverTrough()["xp_factor"]);
+            _game.RunUntil(() => balance.GetBalance(Currency.Default) == (uint)state.Balance("default"), 20);
         }
     }
 
