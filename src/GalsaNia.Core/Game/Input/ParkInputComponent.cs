@@ -208,22 +208,25 @@ namespace GalsaNia.Core.Game.Input
         /// <summary>The cell of the ground (height 0) under the screen point, null without a camera.</summary>
         private static Cell CellAt(Vector2 screenPosition)
         {
-            var camera = Camera.main;
-            if (camera == null)
+            Vector3? ground = GroundAt(screenPosition);
+            return ground.HasValue ? ground.Value.FromWorldToCell() : null;
+        }
+
+        /// <summary>The ground point (height 0) under the screen point, null without a camera.</summary>
+        public static Vector3? GroundAt(Vector2 screenPosition)
+        {
+            return Camera.main == null ? null : GroundAt(Camera.main.ScreenPointToRay(new Vector3(screenPosition.x, screenPosition.y, 0f)));
+        }
+
+        /// <summary>Where the ray meets the ground (height 0), null if it does not go down to it.</summary>
+        public static Vector3? GroundAt(Ray ray)
+        {
+            if (ray.direction.y >= 0f)
             {
                 return null;
             }
-            Ray ray = camera.ScreenPointToRay(new Vector3(screenPosition.x, screenPosition.y, 0f));
-            if (ray.direction.y == 0f)
-            {
-                return null;
-            }
-            float distance = -ray.origin.y / ray.direction.y;
-            if (distance < 0f)
-            {
-                return null;
-            }
-            return ray.GetPoint(distance).FromWorldToCell();
+            Vector3 point = ray.GetPoint(-ray.origin.y / ray.direction.y);
+            return new Vector3(point.x, 0f, point.z);
         }
 
         private static GameEntity EntityAt(Vector2 screenPosition)

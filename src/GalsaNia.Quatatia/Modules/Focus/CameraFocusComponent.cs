@@ -81,8 +81,8 @@ namespace GalsaNia.Quatatia.Modules.Focus
             }
             if (_instance._cameraDrag)
             {
-                Vector3? from = GroundAt(_instance._fingerPosition);
-                Vector3? to = GroundAt(finger.position);
+                Vector3? from = ParkInputComponent.GroundAt(_instance._fingerPosition);
+                Vector3? to = ParkInputComponent.GroundAt(finger.position);
                 if (from.HasValue && to.HasValue)
                 {
                     _instance.Move(from.Value - to.Value);
@@ -122,7 +122,7 @@ namespace GalsaNia.Quatatia.Modules.Focus
             Vector3 forward = new Vector3(view.forward.x, 0f, view.forward.z).normalized;
             Move((right * x + forward * y).normalized * ScrollSpeed * Time.deltaTime);
             // the finger stays on the screen: the ground under it moves on
-            Vector3? ground = GroundAt(_fingerPosition);
+            Vector3? ground = ParkInputComponent.GroundAt(_fingerPosition);
             if (ground.HasValue)
             {
                 mode.SetCurrentCell(ground.Value.FromWorldToCell());
@@ -191,23 +191,7 @@ namespace GalsaNia.Quatatia.Modules.Focus
 
         private static Vector3? ViewCentre()
         {
-            return Camera.main == null ? null : GroundAt(Camera.main.ViewportPointToRay(new Vector3(0.5f, 0.5f, 0f)));
-        }
-
-        /// <summary>The ground point (height 0) under the screen point.</summary>
-        private static Vector3? GroundAt(Vector2 screenPosition)
-        {
-            return Camera.main == null ? null : GroundAt(Camera.main.ScreenPointToRay(new Vector3(screenPosition.x, screenPosition.y, 0f)));
-        }
-
-        private static Vector3? GroundAt(Ray ray)
-        {
-            if (ray.direction.y >= 0f)
-            {
-                return null;
-            }
-            Vector3 point = ray.GetPoint(-ray.origin.y / ray.direction.y);
-            return new Vector3(point.x, 0f, point.z);
+            return Camera.main == null ? null : ParkInputComponent.GroundAt(Camera.main.ViewportPointToRay(new Vector3(0.5f, 0.5f, 0f)));
         }
     }
 }
