@@ -71,7 +71,7 @@ namespace Quatatia.Tests.Jobs
             game.RunUntil(() =>
             {
                 INotification active = popups.GetActiveNotification();
-                if (active is StandardNotification && ((StandardNotificationData)active.GetData()).Title == Loca.Get(title))
+                if (active is StandardNotification && ((StandardNotificationData)active.GetData()).Title == GameStart.Shown(title))
                 {
                     return true;
                 }
@@ -357,11 +357,11 @@ namespace Quatatia.Tests.Jobs
             // she is no longer suggested, and her user name typed is refused (deleted): no other invite reaches her
             GameStart.Tap(Slots(window).First(v => v.FriendSlot.State == FriendSlotState.Open).EmptyState.transform, Slots(window).First(v => v.FriendSlot.State == FriendSlotState.Open).OnClick);
             invite = _game.PopupShown<FriendInviteNotification>();
-            _game.RunUntil(() => invite.SuggestionsInfo.text == Loca.Get("popup_no_friend_suggestions_found_content"), 5);
+            _game.RunUntil(() => invite.SuggestionsInfo.text == GameStart.Shown("popup_no_friend_suggestions_found_content"), 5);
             Assert.False(suggested(invite));
             invite.InputField.text = "Cleo";
             GameStart.Tap(invite, invite.InviteUserFriend);
-            Assert.Equal(Loca.Get("friend_invite_state_deleted"), ((StandardNotificationData)Popup(_game, "friend_invite_title").GetData()).Content);
+            Assert.Equal(GameStart.Shown("friend_invite_state_deleted"), ((StandardNotificationData)Popup(_game, "friend_invite_title").GetData()).Content);
             Assert.Single(relations, r => r["Friends"].Any(e => (string)e["user_id"] == cleo));
             Assert.Equal(FriendState.Deleted, friends.Friends.Single(f => f.Name == "Cleo").State);
         }

@@ -158,7 +158,7 @@ namespace Quatatia.Tests.Jobs
             StandardNotification alert = _game.PopupShown<StandardNotification>(5);
             Send(() => true);
 
-            Assert.Equal(Loca.Get("purchase_error_balance_default_title"), ((StandardNotificationData)alert.GetData()).Title);
+            Assert.Equal(GameStart.Shown("purchase_error_balance_default_title"), ((StandardNotificationData)alert.GetData()).Title);
             Assert.Equal(coins, Balance.GetBalance(Currency.Default));
             Assert.Equal(0, Warehouse.Client("statue_gold"));
             Assert.Equal(0, Warehouse.Server("statue_gold"));
@@ -214,7 +214,7 @@ namespace Quatatia.Tests.Jobs
             // the confirmation reads its texts from the localization table: the bench's name and the amount in its text
             var confirmation = (StandardNotificationData)_game.PopupShown<StandardNotification>(5).GetData();
             Assert.Equal((string)_game.Server.State.Loca["sell_item_confirmation_title"], confirmation.Title);
-            Assert.Equal(((string)_game.Server.State.Loca["sell_item_confirmation_text"]).Replace("$item", "2 x " + Loca.Get("product_bench_name")), confirmation.Content);
+            Assert.Equal(((string)_game.Server.State.Loca["sell_item_confirmation_text"]).Replace("$item", "2 x " + GameStart.Shown("product_bench_name")), confirmation.Content);
             TapPopupButton();
             Assert.Equal(coins, Balance.GetBalance(Currency.Default));
             // the coins are credited when their effect has flown to the balance
@@ -277,7 +277,7 @@ namespace Quatatia.Tests.Jobs
             // the three parts missing need more dust (and premium) than the player has: the alert, nothing sent
             GameStart.Tap(Part(window, "fountain_part"), Part(window, "fountain_part").OnClick);
             GameStart.Tap(_game.PopupShown<ConvertibleDetailNotification>(5), _game.PopupShown<ConvertibleDetailNotification>(5).Redeem);
-            Assert.Equal(Loca.Get("purchase_error_balance_dust_title"), ((StandardNotificationData)_game.PopupShown<StandardNotification>(5).GetData()).Title);
+            Assert.Equal(GameStart.Shown("purchase_error_balance_dust_title"), ((StandardNotificationData)_game.PopupShown<StandardNotification>(5).GetData()).Title);
             TapPopupButton();
             Send(() => true);
             Assert.Equal(1, Warehouse.Server("fountain_part"));

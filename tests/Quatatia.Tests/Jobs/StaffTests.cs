@@ -235,7 +235,7 @@ namespace Quatatia.Tests.Jobs
             // the camera focuses on the zookeeper (his cell brought to the view's centre; he may have stepped on since),
             // then the "employee_hired" scrolling text shows
             var hired = manager.GetEmployeeEntity(zookeeperTeam.Employees.Single().Id);
-            _game.RunUntil(() => UnityEngine.Object.FindObjectsOfType<ScrollingTextBehavior>().Any(t => t.GetComponent<Text>().text == Loca.Get("employee_hired")), 5);
+            _game.RunUntil(() => UnityEngine.Object.FindObjectsOfType<ScrollingTextBehavior>().Any(t => t.GetComponent<Text>().text == GameStart.Shown("employee_hired")), 5);
             UnityEngine.Vector2 seen = WorldGUIUtils.WorldToScreenPoint(hired.Spatial.Cell.ToWorldPos() + new UnityEngine.Vector3(0.5f, 0f, 0.5f));
             Assert.InRange(seen.x, UnityEngine.Screen.width / 2f - 40, UnityEngine.Screen.width / 2f + 40);
             Assert.InRange(seen.y, UnityEngine.Screen.height / 2f - 40, UnityEngine.Screen.height / 2f + 40);

@@ -139,6 +139,15 @@ namespace Quatatia.Tests.Start
             return navigator.GetComponentInChildren<T>();
         }
 
+        /// <summary>The text of the key the player reads; the key has a text in the localization table (a key it
+        /// lacks reads as itself).</summary>
+        public static string Shown(string key)
+        {
+            string text = Loca.Get(key);
+            Assert.NotEqual(key, text);
+            return text;
+        }
+
         /// <summary>The player's tap on a button that no view wires: the handler of its script that its prefab's call
         /// reaches, called only while the button (the object its prefab's button is on) is shown and interactable.</summary>
         public static void Tap(Component button, Action handler)
