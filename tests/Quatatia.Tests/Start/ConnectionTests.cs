@@ -1,4 +1,9 @@
+using System;
+using System.Linq;
+using GalsaNia.Core.Game.Entities;
 using GalsaNia.Quatatia.Modules.Error;
+using GalsaNia.Quatatia.Modules.Popularity;
+using GalsaNia.Quatatia.Modules.Visitors.Desires;
 using GalsaNia.Quatatia.Park;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -9,7 +14,8 @@ namespace Quatatia.Tests.Start
     /// <summary>
     /// Job 1's error path, from the start: the game server cannot be reached while the park runs. The client's calls
     /// fail, and the game shows its error popup with the fault; once the server is back, the popup's button (Restart)
-    /// logs in again, the park is loaded anew and its simulation reaches the server.
+    /// logs in again, the park is loaded anew (the visitors its popularity brings walking in it) and its simulation
+    /// reaches the server.
     /// </summary>
     [Collection("Engine loop")]
     public class ConnectionTests : IClassFixture<GameStart>
@@ -33,6 +39,12 @@ namespace Quatatia.Tests.Start
             popup.ButtonGroup.GetComponentInChildren<Button>().OnPointerClick(new PointerEventData(EventSystem.current));
             _game.RunUntil(() => (long)_game.Server.State.Park["last_sim_update"] > simulated, 60);
             Assert.NotNull(_game.Service<IInstanceManager>().Main);
+            int level = _game.Service<IPopularityManager>().PopularityLevel.CurrentLevel;
+            Assert.True(level > 10);
+            Func<GameEntity[]> visitors = () => _game.Park.EntityManager.GetEntities().Where(e => e.HasModule<VisitorDesireModule>() && e.Spatial.Y >= 20).ToArray();
+            _game.RunUntil(() => visitors().Length >= level, 30);
+            var cells = visitors().ToDictionary(v => v, v => v.Spatial.Cell);
+            _game.RunUntil(() => cells.Any(v => !v.Key.Disposed && v.Key.Spatial.Cell != v.Value), 30);
         }
     }
 }

@@ -11,7 +11,9 @@ namespace GalsaNia.Quatatia.Modules.Popularity
     /// The popularity of a park is the sum of what its entities grant (animals, decorations ...);
     /// every POPULARITY_PER_LEVEL points make one level, i.e. one more visitor. A change of the
     /// current park's popularity is told with a <see cref="PopularityChangedMessage"/>, once the park is complete
-    /// (its paths too, where the visitors it brings are placed) and on every change after.
+    /// (its paths too, where the visitors it brings are placed) and on every change after. After a new login (the
+    /// service de-initialized, the park loaded anew into the same instance, whose paths stay initialized) it waits
+    /// for the park to be complete again.
     /// </summary>
     public class PopularityManager : InitializableService, IPopularityManager
     {
@@ -19,6 +21,7 @@ namespace GalsaNia.Quatatia.Modules.Popularity
 
         private readonly IInstanceManager _instanceManager;
         private VOPopularityLevel _level;
+        private bool _parkComplete;
 
         public PopularityManager(IMessageBus messageBus, IInstanceManager instanceManager) : base(messageBus)
         {
@@ -35,13 +38,14 @@ namespace GalsaNia.Quatatia.Modules.Popularity
             AddSubscribtionForCleanup(_bus.Subscribe<EntitiesAddedMessage>(msg => Refresh()));
             AddSubscribtionForCleanup(_bus.Subscribe<EntitiesRemovedMessage>(msg => Refresh()));
             AddSubscribtionForCleanup(_bus.Subscribe<EntityPopularityChangedMessage>(msg => Refresh()));
-            AddSubscribtionForCleanup(_bus.Subscribe<CompleteParkHandledMessage>(msg => Refresh()));
+            AddSubscribtionForCleanup(_bus.Subscribe<CompleteParkHandledMessage>(OnCompleteParkHandled));
             IsInitializedSelf = true;
         }
 
         protected override void DeInitializeSelf()
         {
             _level = null;
+            _parkComplete = false;
         }
 
         public VOPopularityLevel CalcLevel(long popularity)
@@ -66,10 +70,16 @@ namespace GalsaNia.Quatatia.Modules.Popularity
                 .Sum(each => each.Popularity);
         }
 
+        private void OnCompleteParkHandled(CompleteParkHandledMessage msg)
+        {
+            _parkComplete = true;
+            Refresh();
+        }
+
         private void Refresh()
         {
             var current = _instanceManager.Current;
-            if (current == null || !current.PathManager.Initialized)
+            if (current == null || !_parkComplete || !current.PathManager.Initialized)
             {
                 return;
             }
