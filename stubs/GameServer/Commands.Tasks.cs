@@ -164,14 +164,17 @@ namespace GameServer
             return Done();
         }
 
+        /// <summary>
+        /// A task the player has seen is read; a read mark on a task the player no longer holds (declined as its
+        /// popup closed) changes nothing.
+        /// </summary>
         private JObject SetTaskRead(JObject data)
         {
             var task = Task(data, "task_id");
-            if (task == null)
+            if (task != null)
             {
-                return Failed("no task " + data["task_id"]);
+                task["Read"] = true;
             }
-            task["Read"] = true;
             return Done();
         }
 

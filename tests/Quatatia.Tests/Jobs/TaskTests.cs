@@ -239,7 +239,8 @@ namespace Quatatia.Tests.Jobs
             Assert.True(tree.Follow);
             Assert.Contains(tree.Conditions.Single(), previewed());
 
-            // a daily task arrives (the debug view's daily tasks) with its popup, and is accepted
+            // two daily tasks arrive (the debug view's daily tasks) with their popups, the second queued behind the
+            // first (shown in the same popup as it closes); both are accepted and read
             List<ITask> held = _game.Service<ITaskManager>().GetTasks().ToList();
             GUIInput.Click("Debug");
             _game.RunFor(0.2);
@@ -247,12 +248,15 @@ namespace Quatatia.Tests.Jobs
             _game.RunFor(0.2);
             GUIInput.Click("daily_buy_bench");
             GUIInput.Click("Create DailyTask");
-            _game.RunUntil(() => _game.Service<ITaskManager>().GetTasks().Except(held).Any());
+            GUIInput.Click("Create DailyTask");
+            _game.RunUntil(() => _game.Service<ITaskManager>().GetTasks().Except(held).Count() == 2);
             GUIInput.Click("X");
-            ITask daily = _game.Service<ITaskManager>().GetTasks().Except(held).Single();
-            Tap(Popup<AcceptTaskNotification>(p => ((AcceptTaskNotificationData)((INotification)p).GetData()).Task == daily), 0);
-            Assert.Equal("daily_buy_bench", daily.DailyTaskTemplateId.Value);
-            Assert.Equal(TaskState.Started, daily.State);
+            ITask[] dailies = _game.Service<ITaskManager>().GetTasks().Except(held).ToArray();
+            Tap(Popup<AcceptTaskNotification>(p => ((AcceptTaskNotificationData)((INotification)p).GetData()).Task == dailies[0]), 0);
+            Tap(Popup<AcceptTaskNotification>(p => ((AcceptTaskNotificationData)((INotification)p).GetData()).Task == dailies[1]), 0);
+            _game.RunUntil(() => dailies.All(t => t.Read), 5);
+            Assert.All(dailies, t => Assert.Equal("daily_buy_bench", t.DailyTaskTemplateId.Value));
+            Assert.All(dailies, t => Assert.Equal(TaskState.Started, t.State));
 
             // an oak tree is placed: the advisor speaks, the task is redeemed with its reward
             uint money = balance.GetBalance(Currency.Default);
@@ -282,7 +286,7 @@ namespace Quatatia.Tests.Jobs
 
             // the server: the challenge failed, the generated task declined, the advisor's redeemed with its reward
             // and dialogue, the time bought for the running challenge, the tip read, the cutscene finished, the trigger
-            // executed, the daily task handed out and accepted
+            // executed, the daily tasks handed out, accepted and read
             Settle();
             Assert.Null(ServerTask("task_challenge_benches"));
             Assert.Null(ServerTask("task_visitor_bench"));
@@ -295,7 +299,8 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal(new[] { "tip_tasks" }, user["known_tips"].Values<string>());
             Assert.Contains("park_tour", user["cutscenes_finished"].Values<string>());
             Assert.Contains("trigger_task_tree_redeemed", user["executed_triggers"].Values<string>());
-            Assert.Equal("Started", (string)_game.Server.State.User["Tasks"].Single(t => (string)t["_id"] == daily.Id.Value)["State"]);
+            Assert.All(dailies, d => Assert.Equal("Started", (string)_game.Server.State.User["Tasks"].Single(t => (string)t["_id"] == d.Id.Value)["State"]));
+            Assert.All(dailies, d => Assert.True((bool?)_game.Server.State.User["Tasks"].Single(t => (string)t["_id"] == d.Id.Value)["Read"]));
         }
 
         [Fact]

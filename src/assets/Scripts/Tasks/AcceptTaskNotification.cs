@@ -47,8 +47,9 @@ namespace GalsaNia.Quatatia.Modules.Tasks.Scripts
         /// </summary>
         public override void OnClosed()
         {
+            ITask task = _task;
             base.OnClosed();
-            _serviceLocator.GetService<ITaskManager>().SetTaskRead(_task);
+            _serviceLocator.GetService<ITaskManager>().SetTaskRead(task);
         }
     }
 }
