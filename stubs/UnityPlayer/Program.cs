@@ -154,6 +154,10 @@ public static class Program
         new[] { "prefabs/park/employee_gardener", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle" },
         new[] { "prefabs/park/employee_garbageman", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle" },
         new[] { "prefabs/park/store_kiosk", "counter@-1,0,0:StoreActionSpot" },
+        // the other buildings (blank): the staff building, the waste bin, the breeding building
+        new[] { "prefabs/park/employee_building" },
+        new[] { "prefabs/park/waste_bin" },
+        new[] { "prefabs/park/building_breeding" },
         // a lair's spot, in front of it inside its enclosure, where the enclosure's animals go (AnimalPlayBehaviour)
         new[] { "prefabs/park/lair_grass", "spot@-1,0,-1:EnclosureObjectAnimalActionSpot" },
         new[] { "prefabs/park/lair_savanna", "spot@-1,0,-1:EnclosureObjectAnimalActionSpot" },
@@ -245,6 +249,18 @@ public static class Program
         new[] { "Ground", "Ground", "48,-0.5,40", "96,1,80" },
         // the point of a park area to buy, which a click on the park finds (ParkInputComponent: IClickableSceneObject)
         new[] { "ExtensionPointSpawner.ExtensionPointPrefab", "Default", "0,0.5,0", "2,1,2" },
+        // the park's objects a click finds (their GameEntityComponent), each over its cells: an enclosure over its
+        // footprint just above the ground, the objects of 2x2 cells, and every other park prefab that does not walk
+        // (no Animator: buildings, enclosure objects, decorations, the minigame's crows) over its cell; the employees
+        // (walking) as the animals
+        new[] { "prefabs/park/enclosure_savanna", "Default", "3,0.05,2", "6,0.1,4" },
+        new[] { "prefabs/park/enclosure_grass", "Default", "3,0.05,2", "6,0.1,4" },
+        new[] { "prefabs/park/employee_building", "Default", "1,0.5,1", "2,1,2" },
+        new[] { "prefabs/park/fountain", "Default", "1,0.5,1", "2,1,2" },
+        new[] { "prefabs/park/", "Default", "0.5,0.5,0.5", "1,1,1" },
+        new[] { "prefabs/park/employee_zookeeper", "Default", "0,0.5,0", "1,1,1" },
+        new[] { "prefabs/park/employee_gardener", "Default", "0,0.5,0", "1,1,1" },
+        new[] { "prefabs/park/employee_garbageman", "Default", "0,0.5,0", "1,1,1" },
         // the animals a feeding bucket is dragged over
         new[] { "prefabs/park/lion", "Animals", "0,0.5,0", "1,1,1" },
         new[] { "prefabs/park/rabbit", "Animals", "0,0.5,0", "1,1,1" },
@@ -927,18 +943,22 @@ public static class Program
     }
 
     /// <summary>Puts the object (a prefab or a scene object, by its name in the host's tables) on its layer of the
-    /// Colliders table, with its box collider if the table gives one.</summary>
+    /// Colliders table, with its box collider if the table gives one (a row naming a folder stands for the objects
+    /// in it that no row names and that do not walk, carrying no Animator).</summary>
     private static void SetCollider(GameObject go, string name)
     {
-        foreach (string[] entry in Colliders.Where(c => c[0] == name))
+        string[] entry = Colliders.FirstOrDefault(c => c[0] == name)
+            ?? Colliders.FirstOrDefault(c => c[0].EndsWith("/", StringComparison.Ordinal) && name.StartsWith(c[0], StringComparison.Ordinal) && go.GetComponent<Animator>() == null);
+        if (entry == null)
         {
-            go.layer = LayerMask.NameToLayer(entry[1]);
-            if (entry.Length > 2)
-            {
-                BoxCollider box = go.AddComponent<BoxCollider>();
-                box.center = Vector(entry[2]);
-                box.size = Vector(entry[3]);
-            }
+            return;
+        }
+        go.layer = LayerMask.NameToLayer(entry[1]);
+        if (entry.Length > 2)
+        {
+            BoxCollider box = go.AddComponent<BoxCollider>();
+            box.center = Vector(entry[2]);
+            box.size = Vector(entry[3]);
         }
     }
 

@@ -1,12 +1,13 @@
 // Part of the Unity engine stand-in: Input. No device is read: nothing is pressed and there are no
-// touches; the mouse stays where it is.
+// touches; the mouse is where the pointer the event system last handed on is (ExecuteEvents), as Unity's follows
+// the pointer (on a touch screen the touch).
 using System.Linq;
 
 namespace UnityEngine
 {
     public static class Input
     {
-        public static Vector3 mousePosition { get; private set; }
+        public static Vector3 mousePosition { get; internal set; }
 
         public static bool touchSupported
         {

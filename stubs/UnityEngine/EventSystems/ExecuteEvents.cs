@@ -1,4 +1,5 @@
-// Part of the Unity engine stand-in: ExecuteEvents, which hands an event to the handlers on an object.
+// Part of the Unity engine stand-in: ExecuteEvents, which hands an event to the handlers on an object (the mouse
+// following the pointer it hands on).
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -18,9 +19,15 @@ namespace UnityEngine.EventSystems
             return data as T;
         }
 
-        /// <summary>Calls the function on each active and enabled component of the target that handles T; true when there was one.</summary>
+        /// <summary>Calls the function on each active and enabled component of the target that handles T; true when there was one.
+        /// The mouse is where a pointer handed on to a pointer or drag handler is (not a submit's).</summary>
         public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
         {
+            PointerEventData pointer = eventData as PointerEventData;
+            if (pointer != null && typeof(T) != typeof(ISubmitHandler))
+            {
+                Input.mousePosition = pointer.position;
+            }
             if (target == null || !target.activeInHierarchy)
             {
                 return false;

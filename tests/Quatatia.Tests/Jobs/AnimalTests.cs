@@ -339,19 +339,20 @@ namespace Quatatia.Tests.Jobs
             // a lion tapped at once opens its context menu, which hides the pins over the park; meanwhile the lair's
             // pin to accelerate the breeding comes due: made while hidden, it shows once the menu closes (the lion
             // tapped again)
-            var lion = Animals(Enclosure("enclosure_savanna"))[0].Owner.GetModule<EntityInteractionModule>();
+            var lion = Animals(Enclosure("enclosure_savanna"))[0].Owner;
             bool menu = false;
             bool due = false;
             _game.Service<IMessageBus>().Subscribe<ContextMenuOpenedMessage>(m => menu = true);
             _game.Service<IMessageBus>().Subscribe<ContextMenuClosedMessage>(m => menu = false);
             _game.Service<IMessageBus>().Subscribe<ShowPinMessage>(m => due |= m.Config.PinType == "accelerate_breeding_pin");
             Func<Pin> accelerate = () => UnityEngine.Object.FindObjectsOfType<Pin>().FirstOrDefault(p => p.Config != null && p.Config.PinType == "accelerate_breeding_pin");
-            lion.Interact(InteractionType.Click);
+            _game.TapPark(lion);
             Assert.True(menu);
+            Assert.Same(lion, UnityEngine.Object.FindObjectOfType<ContextMenuBase>().Entity);
             _game.RunUntil(() => due, 10);
             _game.RunFor(0.2);
             Assert.Null(accelerate());
-            lion.Interact(InteractionType.Click);
+            _game.TapPark(lion);
             Assert.False(menu);
             Assert.NotNull(accelerate());
 
@@ -557,8 +558,7 @@ namespace Quatatia.Tests.Jobs
             _game.RunFor(0.3);
             _game.ClickPark(x, y);
             var buttons = UnityEngine.Object.FindObjectOfType<PlacementButtonProvider>();
-            Assert.True(buttons.ConfirmButton.Button.interactable);
-            buttons.ConfirmInputMode();
+            GameStart.Tap(buttons.ConfirmButton.Button, buttons.ConfirmInputMode);
             _game.RunFor(0.3);
             return enclosure.GetModule<EnclosureContainerModule>().GetContainedModules<EnclosureObjectDataProvider>().Single(o => o.Template.Id == templateId);
         }

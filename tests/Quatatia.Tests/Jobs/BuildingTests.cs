@@ -359,7 +359,9 @@ namespace Quatatia.Tests.Jobs
             hedge.OnEndDrag(finger);
             _game.RunFor(0.3);
             Assert.Equal(scrolled, rig.position.x - placing.x);
-            _game.Window<ShopWindow>(() => UnityEngine.Object.FindObjectOfType<PlacementButtonProvider>().CancelInputMode()).OnCloseClicked();
+            PlacementButtonProvider placement = UnityEngine.Object.FindObjectOfType<PlacementButtonProvider>();
+            ShopWindow reopened = _game.Window<ShopWindow>(() => GameStart.Tap(placement.CancelButton.Button, placement.CancelInputMode));
+            GameStart.Tap(reopened, reopened.OnCloseClicked);
             _game.RunFor(0.3);
             _game.DragPark(new Vector3(30, 0, 30), new Vector3(30 + scrolled, 0, 30));
             Assert.InRange(Vector3.Distance(start, rig.position), 0f, 0.1f);
@@ -445,10 +447,9 @@ namespace Quatatia.Tests.Jobs
             _game.TapContextMenu(enclosure, "icon_enlargen_enclosure");
             Assert.IsType<EnclosureExtensionInputMode>(_game.Service<IInputManager>().GetCurrentInputMode());
             PlacementButtonProvider buttons = UnityEngine.Object.FindObjectOfType<PlacementButtonProvider>();
-            Assert.True(buttons.ConfirmButton.Button.interactable);
-            buttons.ConfirmInputMode();
+            GameStart.Tap(buttons.ConfirmButton.Button, buttons.ConfirmInputMode);
             _game.RunFor(0.3);
-            buttons.CancelInputMode();
+            GameStart.Tap(buttons.CancelButton.Button, buttons.CancelInputMode);
             _game.RunFor(0.3);
             Assert.Equal(space + 2, data.Data.Space);
             Assert.Equal(1, data.Data.Extensions);
@@ -467,8 +468,7 @@ namespace Quatatia.Tests.Jobs
             GameEntity kiosk = _game.Park.EntityManager.GetEntities().Single(e => e.HasModule<BuildingDataProvider>() && e.GetModule<BuildingDataProvider>().Data.building_id == "store_kiosk");
             _game.TapContextMenu(kiosk, "icon_drehen_verschieben");
             _game.ClickPark(50, 40);
-            Assert.True(buttons.ConfirmButton.Button.interactable);
-            buttons.ConfirmInputMode();
+            GameStart.Tap(buttons.ConfirmButton.Button, buttons.ConfirmInputMode);
             _game.RunUntil(() => !kiosk.GetModule<BuildingDataProvider>().Data.ConnectedToEntrance, 5);
             Func<JToken> serverKiosk = () => _game.Server.State.Park["buildings"].Single(b => (string)b["building_id"] == "store_kiosk");
             _game.RunUntil(() => (bool?)serverKiosk()["connected_to_entrance"] == false, 20);

@@ -166,7 +166,7 @@ namespace Quatatia.Tests.Jobs
                 foreach (GameEntity target in instances.Current.EntityManager.GetEntities()
                     .Where(e => e.GetModules<IEntityClickedModule>().Any(m => m.GetType().Namespace.Contains("Minigames"))).ToArray())
                 {
-                    target.GetModule<EntityInteractionModule>().Interact(InteractionType.Click);
+                    game.TapPark(target);
                 }
                 GameObject[] animals = shown(e => e.HasModule<AnimalCatchModule>());
                 if (animals.Length > 0)

@@ -352,7 +352,8 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal("offer_starter", offer.Id.Value);
 
             // the offers' button: a single offer shows in the popup's own view, its rewards listed; its buy button
-            UnityEngine.Object.FindObjectOfType<SpecialOffersButton>().ShowSpecialOffers();
+            SpecialOffersButton offersButton = UnityEngine.Object.FindObjectOfType<SpecialOffersButton>();
+            GameStart.Tap(offersButton, offersButton.ShowSpecialOffers);
             SpecialOfferViewModel view = _game.PopupShown<SpecialOffersNotification>(5).SingleOffer;
             Assert.Same(offer, view.Data);
             Assert.Equal(2, view.RewardsList.GetComponentsInChildren<ActionViewModel>().Count(a => a.Action != null));

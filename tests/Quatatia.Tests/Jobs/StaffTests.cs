@@ -358,8 +358,7 @@ namespace Quatatia.Tests.Jobs
             GameStart.Tap(feeding.NotCollectedButton, feeding.OnClick);
             _game.RunFor(0.3);
             var buttons = UnityEngine.Object.FindObjectOfType<PlacementButtonProvider>();
-            Assert.True(buttons.ConfirmButton.Button.interactable);
-            buttons.ConfirmInputMode();
+            GameStart.Tap(buttons.ConfirmButton.Button, buttons.ConfirmInputMode);
             _game.RunFor(0.3);
             var trough = lions.GetModule<EnclosureContainerModule>().GetContainedObjectsByModule<EnclosureObjectChargeModule>().Single().GetModule<EnclosureObjectChargeModule>();
             Func<JToken> serverTrough = () => state.Park["enclosure_objects"].FirstOrDefault(o => (string)o["_id"] == trough.Id);

@@ -3,13 +3,13 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using GalsaNia.Core.Application;
+using GalsaNia.Core.Game;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Input.ContextMenu;
 using GalsaNia.Quatatia.Input.Scripts;
-using GalsaNia.Quatatia.Modules.Interaction;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Windows.Messages;
 using GalsaNia.Quatatia.Modules.Windows.Scripts;
@@ -191,29 +191,65 @@ namespace Quatatia.Tests.Start
             TapContextMenu(entity, i => i == icon);
         }
 
-        /// <summary>The player's tap on the object in the park, then on the first button of its context menu whose
-        /// icon the condition takes.</summary>
+        /// <summary>The player's tap on the object in the park (TapPark), then on the first button of its context menu
+        /// whose icon the condition takes. The menu opens for the object, at it, and the view's centre moves there.</summary>
         public void TapContextMenu(GameEntity entity, Func<string, bool> icon)
         {
-            entity.GetModule<EntityInteractionModule>().Interact(InteractionType.Click);
-            RunUntil(() => UnityEngine.Object.FindObjectsOfType<ContextMenuBase>().Any(m => m.Entity == entity), 5);
-            Tap(UnityEngine.Object.FindObjectsOfType<ContextMenuBase>().Single(m => m.Entity == entity).GetComponentsInChildren<ContextMenuButton>()
-                .First(b => icon(b.Config.Icon)));
+            TapPark(entity);
+            Func<ContextMenuBase> menu = () => UnityEngine.Object.FindObjectsOfType<ContextMenuBase>().SingleOrDefault(m => m.Entity == entity);
+            Func<Cell, bool> at = cell => entity.Spatial.OccupiedCells.Contains(cell) || cell == entity.Spatial.Cell;
+            RunUntil(() => menu() != null && at(menu().WorldPosition.FromWorldToCell())
+                && at(GalsaNia.Core.Game.Input.ParkInputComponent.GroundAt(Camera.main.ViewportPointToRay(new Vector3(0.5f, 0.5f, 0f))).Value.FromWorldToCell()), 5);
+            Tap(menu().GetComponentsInChildren<ContextMenuButton>().First(b => icon(b.Config.Icon)));
             RunFor(0.3);
         }
 
-        /// <summary>The player's click on the park's cell (x, y), brought into view first (Show): the finger down and up
-        /// over its middle, on the park's input (ParkInputComponent, which finds the cell and the object under the
-        /// finger).</summary>
+        /// <summary>The player's tap on the object in the park (brought into view): the finger where it shows, a point
+        /// of its model (its collider) that the camera sees (another object may stand before it), where the park's
+        /// input finds the object under it (ClickPark).</summary>
+        public void TapPark(GameEntity entity)
+        {
+            GameObject model = ((MeshRenderModule)entity.Renderer).PrefabInstance;
+            Collider body = model.GetComponent<Collider>();
+            Assert.True(body != null, entity.Renderer.SpriteName + " shows nothing to tap");
+            Show(body.bounds.center);
+            for (int i = 0; i < 64; i++)
+            {
+                Vector3 point = body.bounds.min + Vector3.Scale(body.bounds.size, new Vector3(i % 4, i / 4 % 4, i / 16) * 0.25f + Vector3.one * 0.125f);
+                RaycastHit hit;
+                if (Physics.Raycast(Camera.main.ScreenPointToRay(WorldGUIUtils.WorldToScreenPoint(point)), out hit) && hit.collider.transform.IsChildOf(model.transform))
+                {
+                    ClickPark(point);
+                    return;
+                }
+            }
+            Assert.Fail(entity.Renderer.SpriteName + " does not show");
+        }
+
+        /// <summary>The player's click on the park's cell (x, y), its middle (ClickPark).</summary>
         public void ClickPark(int x, int y)
         {
-            Show(new Vector3(x + 0.5f, 0f, y + 0.5f));
+            ClickPark(new Vector3(x + 0.5f, 0f, y + 0.5f));
+        }
+
+        /// <summary>The player's click where the world position is seen, brought into view first (Show): the finger
+        /// down and up there, handed on to the park's input (ParkInputComponent, which finds the cell and the object
+        /// under the finger) as the event system hands it on.</summary>
+        public void ClickPark(Vector3 world)
+        {
+            Show(world);
             PointerEventData finger = new PointerEventData(EventSystem.current);
-            MoveFinger(finger, new Vector3(x + 0.5f, 0f, y + 0.5f));
-            GalsaNia.Core.Game.Input.ParkInputComponent.Instance.OnPointerDown(finger);
-            GalsaNia.Core.Game.Input.ParkInputComponent.Instance.OnPointerUp(finger);
-            GalsaNia.Core.Game.Input.ParkInputComponent.Instance.OnPointerClick(finger);
+            MoveFinger(finger, world);
+            ToPark<IPointerDownHandler>(finger, (park, f) => park.OnPointerDown(f));
+            ToPark<IPointerUpHandler>(finger, (park, f) => park.OnPointerUp(f));
+            ToPark<IPointerClickHandler>(finger, (park, f) => park.OnPointerClick(f));
             RunFor(0.3);
+        }
+
+        /// <summary>The finger's event handed on to the park's input (ParkInputComponent's object) by the event system.</summary>
+        private static void ToPark<T>(PointerEventData finger, Action<T, PointerEventData> handler) where T : IEventSystemHandler
+        {
+            ExecuteEvents.Execute<T>(GalsaNia.Core.Game.Input.ParkInputComponent.Instance.gameObject, finger, (park, data) => handler(park, (PointerEventData)data));
         }
 
         /// <summary>The player's drag on the park (ParkInputComponent), as the event system hands it on: the finger down
@@ -221,21 +257,20 @@ namespace Quatatia.Tests.Start
         /// and up. What it drags (the camera, or the running input mode's object) is the game's part.</summary>
         public void DragPark(Vector3 from, Vector3 to)
         {
-            GalsaNia.Core.Game.Input.ParkInputComponent park = GalsaNia.Core.Game.Input.ParkInputComponent.Instance;
             PointerEventData finger = new PointerEventData(EventSystem.current);
             MoveFinger(finger, from);
             Vector2 start = finger.position;
             Vector2 end = WorldGUIUtils.WorldToScreenPoint(to);
-            park.OnPointerDown(finger);
-            park.OnBeginDrag(finger);
+            ToPark<IPointerDownHandler>(finger, (park, f) => park.OnPointerDown(f));
+            ToPark<IBeginDragHandler>(finger, (park, f) => park.OnBeginDrag(f));
             for (int step = 1; step <= 10; step++)
             {
                 MoveFinger(finger, Vector2.Lerp(start, end, step / 10f));
-                park.OnDrag(finger);
+                ToPark<IDragHandler>(finger, (park, f) => park.OnDrag(f));
                 RunFor(0.03);
             }
-            park.OnPointerUp(finger);
-            park.OnEndDrag(finger);
+            ToPark<IPointerUpHandler>(finger, (park, f) => park.OnPointerUp(f));
+            ToPark<IEndDragHandler>(finger, (park, f) => park.OnEndDrag(f));
             RunFor(0.3);
         }
 
