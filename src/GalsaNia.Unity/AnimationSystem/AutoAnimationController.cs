@@ -160,7 +160,9 @@ namespace GalsaNia.Unity.AnimationSystem
 
         /// <summary>
         /// Enters the visual state once the animations asked for are done (at once if immediately, aborting
-        /// them); callback is told Success when the state is entered, Abort if another state is asked first.
+        /// them); callback is told Success when the state is entered, Abort if another state is asked first. A state
+        /// waited for (a callback given) of which the object has no animation is played at once, the controller back
+        /// in its default state (an animal's idle, whose end its stroll waits for: its animations are art, not here).
         /// </summary>
         public void SetVisualState(string stateName, AnimationCompleteCallback callback = null, bool immediately = false)
         {
@@ -292,7 +294,7 @@ namespace GalsaNia.Unity.AnimationSystem
 
         private void EnterState(string stateName, AnimationCompleteCallback callback)
         {
-            _currentStateName = stateName;
+            _currentStateName = callback != null && !GetStateAnimations(stateName).Any() ? null : stateName;
             _current = null;
             PlayStateAnimation();
             if (callback != null)

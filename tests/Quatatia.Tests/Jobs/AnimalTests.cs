@@ -74,6 +74,14 @@ namespace Quatatia.Tests.Jobs
             return enclosure.GetModule<EnclosureContainerModule>().GetContainedModules<AnimalDataProvider>().ToArray();
         }
 
+        /// <summary>The animal walks within its enclosure: it leaves its cell for another of the enclosure's.</summary>
+        private void Walks(AnimalDataProvider animal, GameEntity enclosure)
+        {
+            Cell start = animal.Owner.Spatial.Cell;
+            _game.RunUntil(() => animal.Owner.Spatial.Cell != start, 30);
+            Assert.Contains(animal.Owner.Spatial.Cell, enclosure.Spatial.OccupiedCells);
+        }
+
         private JObject ServerAnimal(string id)
         {
             return _game.Server.State.Park["animals"].OfType<JObject>().FirstOrDefault(a => (string)a["_id"] == id);
@@ -244,12 +252,12 @@ namespace Quatatia.Tests.Jobs
             _game.TapContextMenu(young.Owner, icon => icon.EndsWith("_small"));
             Assert.NotEqual(gender, young.Data.Gender);
 
-            // a rabbit bought from the shop into the grass enclosure is freed: its context menu's button, the popup's
-            // "free" (the animal to the warehouse), then "yes"
+            // a rabbit bought from the shop into the grass enclosure walks in it, then is freed: its context menu's
+            // button, the popup's "free" (the animal to the warehouse), then "yes"
             var before = Animals(grass);
             Assert.True(Place("product_rabbit", 42, 23));
             var bought = Animals(grass).Except(before).Single();
-            _game.RunFor(0.3);
+            Walks(bought, grass);
             _game.TapContextMenu(bought.Owner, icon => icon == "icon_free_animal");
             var sellAnimal = Popup<SellAnimalFromContextMenuNotification>();
             GameStart.Tap(sellAnimal, sellAnimal.Free);
@@ -370,9 +378,11 @@ namespace Quatatia.Tests.Jobs
             // the young rabbit is born into the enclosure
             var baby = Animals(grass).Except(before).Single();
             Assert.True(baby.Owner.GetModule<AnimalGrowthModule>().IsBaby);
-            // it stands on a cell of its parents' enclosure, once its body is first placed on the enclosure's stage
+            // it stands on a cell of its parents' enclosure, once its body is first placed on the enclosure's stage,
+            // and walks on in it
             _game.RunUntil(() => baby.Owner.Spatial.Cell != Cell.GetCell(0, 0), 5);
             Assert.Contains(baby.Owner.Spatial.Cell, grass.Spatial.OccupiedCells);
+            Walks(baby, grass);
             Assert.Null(slot.CurrentBreeding);
             _game.RunUntil(() => ServerAnimal(baby.Id) != null && ServerAnimal(baby.Id)["adult_time"] != null, 20);
             var serverSlot = state.User["breeding_slots"].First(s => (string)s["_id"] == slot.Id);

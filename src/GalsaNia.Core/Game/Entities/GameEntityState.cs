@@ -6,7 +6,8 @@ namespace GalsaNia.Core.Game.Entities
     /// The state of an entity. The game names the same state in several ways: a placed entity is "Visible",
     /// "Interactable", "Idle", "Running", "Whole", "Completed", "Initialized" (an agent that StayOnPathBehaviour put
     /// back on the paths walks on), "Default" (a building done: EntityConstructionModule drops its construction look,
-    /// BreedingBuildingModule shows its pins) ...; a new entity is "Created" until its factory places it; one the player is moving is "Non_Interactable", "Placement", "Move",
+    /// BreedingBuildingModule shows its pins), "UnderConstruction" (what CreateEntityCommand makes a new entity:
+    /// a construction it starts is its EntityConstructionModule's, whose listeners tell it apart from the state) ...; a new entity is "Created" until its factory places it; one the player is moving is "Non_Interactable", "Placement", "Move",
     /// "Normal" (the render component follows only its moves). Those names share one value, the other states have
     /// a bit of their own so that they can be combined.
     /// </summary>
@@ -26,6 +27,7 @@ namespace GalsaNia.Core.Game.Entities
         Whole = Visible,
         Completed = Visible,
         Initialized = Visible,
+        UnderConstruction = Visible,
 
         /// <summary>Being placed or moved by the player.</summary>
         Placement = 1 << 1,
@@ -38,7 +40,6 @@ namespace GalsaNia.Core.Game.Entities
         Ready = 1 << 2,
 
         Constructing = 1 << 3,
-        UnderConstruction = Constructing,
         BUILDING = Constructing,
 
         Shape = 1 << 6,
