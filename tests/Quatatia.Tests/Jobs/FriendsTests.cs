@@ -303,12 +303,12 @@ namespace Quatatia.Tests.Jobs
                 && e.GetModule<AgentModule>().Controller != null && e.GetModule<AgentModule>().Controller.AAC != null).ToArray();
             var walked = visitors().ToDictionary(v => v, v => v.GetModule<AgentModule>().Controller.AAC.transform.position);
             _game.RunUntil(() => walked.Any(v => !v.Key.Disposed && Vector3.Distance(v.Value, v.Key.GetModule<AgentModule>().Controller.AAC.transform.position) > 1));
-            _game.RunFor(2);
-            Application.logMessageReceived -= log;
-            Assert.Empty(exceptions);
 
             // Bo, a friend now, had helped in the player's park: the next simulation hands its friend point over, once
+            // (meanwhile the park runs on, home again, and its visitors and animals throw nothing)
             _game.RunUntil(() => balance.GetBalance(Currency.Friend_point) == 2, 70);
+            Application.logMessageReceived -= log;
+            Assert.Empty(exceptions);
             Tap(Popup(_game, "friends_helped_popup_title").ButtonGroup);
             _game.RunUntil(() => state.Balance("friend_point") == 2 && (int)MyEntry(bo.InviteId)["received_points"] == 0);
 

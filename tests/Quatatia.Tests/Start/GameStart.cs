@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -201,12 +202,13 @@ namespace Quatatia.Tests.Start
         }
 
         /// <summary>The player's tap on the object in the park (TapPark), then on the first button of its context menu
-        /// whose icon the condition takes. The menu opens for the object, at it, and the view's centre moves there.</summary>
+        /// whose icon the condition takes. The menu opens for the object, at it (where it stood at the tap: an animal walks
+        /// on), and the view's centre moves there.</summary>
         public void TapContextMenu(GameEntity entity, Func<string, bool> icon)
         {
-            TapPark(entity);
+            HashSet<Cell> tapped = TapPark(entity);
             Func<ContextMenuBase> menu = () => UnityEngine.Object.FindObjectsOfType<ContextMenuBase>().SingleOrDefault(m => m.Entity == entity);
-            Func<Cell, bool> at = cell => entity.Spatial.OccupiedCells.Contains(cell) || cell == entity.Spatial.Cell;
+            Func<Cell, bool> at = cell => tapped.Contains(cell);
             RunUntil(() => menu() != null && at(menu().WorldPosition.FromWorldToCell())
                 && at(GalsaNia.Core.Game.Input.ParkInputComponent.GroundAt(Camera.main.ViewportPointToRay(new Vector3(0.5f, 0.5f, 0f))).Value.FromWorldToCell()), 5);
             Tap(menu().GetComponentsInChildren<ContextMenuButton>().First(b => icon(b.Config.Icon)));
@@ -215,8 +217,8 @@ namespace Quatatia.Tests.Start
 
         /// <summary>The player's tap on the object in the park (brought into view): the finger where it shows, a point
         /// of its model (its collider) that the camera sees (another object may stand before it), where the park's
-        /// input finds the object under it (ClickPark).</summary>
-        public void TapPark(GameEntity entity)
+        /// input finds the object under it (ClickPark). Gives the cells that the object stood on at the tap and after it.</summary>
+        public HashSet<Cell> TapPark(GameEntity entity)
         {
             GameObject model = ((MeshRenderModule)entity.Renderer).PrefabInstance;
             Collider body = model.GetComponent<Collider>();
@@ -228,11 +230,15 @@ namespace Quatatia.Tests.Start
                 RaycastHit hit;
                 if (Physics.Raycast(Camera.main.ScreenPointToRay(WorldGUIUtils.WorldToScreenPoint(point)), out hit) && hit.collider.transform.IsChildOf(model.transform))
                 {
+                    Func<IEnumerable<Cell>> cells = () => entity.Spatial.OccupiedCells.Concat(new[] { entity.Spatial.Cell });
+                    HashSet<Cell> tapped = new HashSet<Cell>(cells());
                     ClickPark(point);
-                    return;
+                    tapped.UnionWith(cells());
+                    return tapped;
                 }
             }
             Assert.Fail(entity.Renderer.SpriteName + " does not show");
+            return null;
         }
 
         /// <summary>The player's click on the park's cell (x, y), its middle (ClickPark).</summary>
