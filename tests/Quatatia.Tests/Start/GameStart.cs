@@ -208,9 +208,8 @@ namespace Quatatia.Tests.Start
         {
             HashSet<Cell> tapped = TapPark(entity);
             Func<ContextMenuBase> menu = () => UnityEngine.Object.FindObjectsOfType<ContextMenuBase>().SingleOrDefault(m => m.Entity == entity);
-            Func<Cell, bool> at = cell => tapped.Contains(cell);
-            RunUntil(() => menu() != null && at(menu().WorldPosition.FromWorldToCell())
-                && at(GalsaNia.Core.Game.Input.ParkInputComponent.GroundAt(Camera.main.ViewportPointToRay(new Vector3(0.5f, 0.5f, 0f))).Value.FromWorldToCell()), 5);
+            RunUntil(() => menu() != null && tapped.Contains(menu().WorldPosition.FromWorldToCell())
+                && tapped.Contains(GalsaNia.Core.Game.Input.ParkInputComponent.GroundAt(Camera.main.ViewportPointToRay(new Vector3(0.5f, 0.5f, 0f))).Value.FromWorldToCell()), 5);
             Tap(menu().GetComponentsInChildren<ContextMenuButton>().First(b => icon(b.Config.Icon)));
             RunFor(0.3);
         }
