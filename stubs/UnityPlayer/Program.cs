@@ -119,7 +119,9 @@ public static class Program
 
     // The prefabs (engine assets) the scene's scripts and the park's resource pack "prefabs_park" name, each with
     // the scripts the game's code reaches on it; a child as "name@x,y,z:script": the ticket office's queue for
-    // the visitors who arrive, in front of it on the lane into the park (manifest_park). A visitor walks by its
+    // the visitors who arrive, on the lane into the park (manifest_park) below y 16, where no visitor strolls
+    // (StrollBehaviour): not on 38,18, where a visitor who has paid walks on (EnterParkJob) and would take a spot of
+    // his cell in passing (VisitorActionBehaviour), dequeuing the visitor waiting first. A visitor walks by its
     // animator's root motion (WalkCycle stands in for the walk clips). The UI objects a prefab's script names are
     // children of it (as the scene's are objects of the scene), and a list of a scene script's is filled with
     // the prefabs named after it ("Script.Field/<enum value>").
@@ -127,7 +129,7 @@ public static class Program
     {
         new[] { "ParkRenderComponent.GameObjectBasePrefab", "GameEntityComponent" },
         new[] { "AgentRenderComponent.GameObjectBasePrefab", "AgentEntityComponent" },
-        new[] { "prefabs/park/ticket_office", "queue@-1,0,0:OrderedQueuedActionSpot" },
+        new[] { "prefabs/park/ticket_office", "queue@-1,0,-3:OrderedQueuedActionSpot" },
         new[] { "prefabs/park/visitor_woman", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle" },
         new[] { "prefabs/park/visitor_man", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle" },
         new[] { "prefabs/park/visitor_boy", "AutoAnimationController", "UnityEngine.Animator", "VisitorAnimatorController", "NPCController", "WalkCycle" },

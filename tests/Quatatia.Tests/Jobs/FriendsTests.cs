@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using GalsaNia.Core.Game;
 using GalsaNia.Core.Game.Entities;
 using GalsaNia.Quatatia.Helper;
 using GalsaNia.Quatatia.Modules.Agents;
@@ -13,8 +14,10 @@ using GalsaNia.Quatatia.Modules.Minigames;
 using GalsaNia.Quatatia.Modules.Minigames.Balloon;
 using GalsaNia.Quatatia.Modules.Minigames.CatchAnimals;
 using GalsaNia.Quatatia.Modules.Notifications;
+using GalsaNia.Quatatia.Modules.PathNetwork;
 using GalsaNia.Quatatia.Modules.Pins;
 using GalsaNia.Quatatia.Modules.Settings;
+using GalsaNia.Quatatia.Modules.TicketOffice;
 using GalsaNia.Quatatia.Modules.Visitors.Desires;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.EntityModules;
@@ -287,6 +290,14 @@ namespace Quatatia.Tests.Jobs
             Assert.True(friends.Friends.Single(f => f.Name == "Ada").Relation.HelpedFriend(ada.Id));
             Assert.Equal(1u, balance.GetBalance(Currency.Friend_point));
             Assert.True(level.Level.Xp > xp);
+            // the ticket office's queue spot is the park's again, where no visitor comes but to queue: on no cell a
+            // visitor strolls to (y 16 and on, StrollBehaviour) or walks on from once he has paid (38,18, EnterParkJob).
+            // One taking it in passing (VisitorActionBehaviour) would dequeue the visitor waiting first, who then waits
+            // for good on an empty queue and throws
+            PathManager paths = instances.Main.PathManager;
+            IActionSpot queue = _game.Service<ITicketOfficeManager>().TicketOffice.GetModule<WorldActionSpotProviderModule>().ActionSpots.OfType<QueuedActionSpot>().Single();
+            Assert.Contains(queue, paths.GetActionSpotsInNavRect(paths.GetNavRectContainingCell(queue.Cell)));
+            Assert.DoesNotContain(queue, paths.GetNavRects().Where(r => r.Position.y >= 16 || r.Area.Contains(Cell.GetCell(38, 18))).SelectMany(paths.GetActionSpotsInNavRect));
 
             // the park goes on: a visitor walks on, and the animals' behaviours (the rabbits' to their lair's spot) throw
             // nothing
