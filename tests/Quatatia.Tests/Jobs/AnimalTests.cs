@@ -74,11 +74,13 @@ namespace Quatatia.Tests.Jobs
             return enclosure.GetModule<EnclosureContainerModule>().GetContainedModules<AnimalDataProvider>().ToArray();
         }
 
-        /// <summary>The animal walks within its enclosure: it leaves its cell for another of the enclosure's.</summary>
+        /// <summary>The animal walks within its enclosure: it leaves its cell for another of the enclosure's (within a
+        /// minute of real time: a loaded machine runs fewer frames in it, and both walks timed out at 30 s in a run
+        /// beside two other game loops).</summary>
         private void Walks(AnimalDataProvider animal, GameEntity enclosure)
         {
             Cell start = animal.Owner.Spatial.Cell;
-            _game.RunUntil(() => animal.Owner.Spatial.Cell != start, 30);
+            _game.RunUntil(() => animal.Owner.Spatial.Cell != start, 60);
             Assert.Contains(animal.Owner.Spatial.Cell, enclosure.Spatial.OccupiedCells);
         }
 
