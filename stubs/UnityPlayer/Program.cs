@@ -54,6 +54,11 @@ public static class Program
         new[] { "LoadingScreenTips", "LoadingScreenTips" },
         // the HUD
         new[] { "MenuButtons", "UnityEngine.Animator", "MenuButtons" },
+        // its buttons (the objects its fields name), hidden with it in a friend's park (FriendVisitUi.OwnParkUi)
+        new[] { "MenuButtons/ButtonContainer" },
+        new[] { "MenuButtons/WarehouseButton" },
+        new[] { "MenuButtons/PartsButton" },
+        new[] { "MenuButtons/MenuToggleButton" },
         new[] { "BalanceWidget", "BalanceWidget" },
         new[] { "EventBalanceWidget", "EventBalanceWidget" },
         new[] { "EventButton", "EventButton" },
@@ -105,6 +110,12 @@ public static class Program
         new[] { "AnimalCatcher", "AnimalCatcher", "DragObject" },
         new[] { "BalloonProvider", "BalloonProvider", "DragObject" },
         new[] { "FriendVisitUi", "FriendVisitUi" },
+        // the bar a friend's park shows (FriendVisitUi.FriendParkUi): the friend's bubble with its text, and the button
+        // that takes the player home (FriendVisitUi.Leave)
+        new[] { "FriendVisitUi/FriendParkBar" },
+        new[] { "FriendVisitUi/FriendParkBar/FriendBubble" },
+        new[] { "FriendVisitUi/FriendParkBar/FriendBubble/FriendText", "UnityEngine.UI.Text" },
+        new[] { "FriendVisitUi/FriendParkBar/LeaveButton", "UnityEngine.UI.Button" },
         new[] { "PhotoShareUi", "PhotoShareUi" },
         new[] { "ScrollingTexts", "ScrollingTextManager" },
         new[] { "TextureLoader", "TextureLoader" },
@@ -115,6 +126,14 @@ public static class Program
         new[] { "ExtensionPoints", "ExtensionPointSpawner" },
         // the pin that offers the video ads (opens the ads window)
         new[] { "VideoAdPin", "VideoAdPinProvider" },
+    };
+
+    // The objects a scene script's array of objects holds, as the scene sets them: "Script.Field", then the objects'
+    // paths. A friend's park shows its bar and hides the home park's HUD buttons (FriendVisitUi.Refresh).
+    private static readonly string[][] SceneArrays =
+    {
+        new[] { "FriendVisitUi.FriendParkUi", "FriendVisitUi/FriendParkBar" },
+        new[] { "FriendVisitUi.OwnParkUi", "MenuButtons" },
     };
 
     // The prefabs (engine assets) the scene's scripts and the park's resource pack "prefabs_park" name, each with
@@ -1069,7 +1088,7 @@ public static class Program
                 GameObject go = create(path.Last());
                 if (path.Length > 1)
                 {
-                    go.transform.SetParent(GameObject.Find(path[0]).transform, false);
+                    go.transform.SetParent(GameObject.Find(string.Join("/", path.Take(path.Length - 1))).transform, false);
                 }
                 foreach (Type script in scripts[i])
                 {
@@ -1116,11 +1135,15 @@ public static class Program
             {
                 foreach (Component script in unset)
                 {
+                    foreach (string[] array in SceneArrays.Where(a => a[0].StartsWith(script.GetType().Name + ".", StringComparison.Ordinal)))
+                    {
+                        script.GetType().GetField(array[0].Split('.')[1]).SetValue(script, array.Skip(1).Select(GameObject.Find).ToArray());
+                    }
                     SetValueFields(script, script);
                     // a component on the script's own object is that one (a transform a script names is another
                     // object's, as EffectManager's OverlayParent, the effects' UI parent), a part of the script's object
-                    // named after the field is that part, no other script's (a feeding widget's buckets, the sound's
-                    // sources, the placement bar's price display), a script the scene lists is the scene's; a prefab
+                    // named after the field (at any depth) is that part, no other script's (a feeding widget's buckets,
+                    // the sound's sources, the placement bar's price display, the friend park bar's bubble), a script the scene lists is the scene's; a prefab
                     // named after the field is that prefab
                     SetObjectFields(script, field =>
                     {
@@ -1128,7 +1151,7 @@ public static class Program
                         {
                             return script.gameObject;
                         }
-                        Transform part = script.transform.Find(field.Name);
+                        Transform part = script.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name == field.Name && t != script.transform);
                         if (part != null)
                         {
                             return part.gameObject;

@@ -36,7 +36,8 @@ namespace Quatatia.Tests.Jobs
     /// <summary>
     /// Job 12 from the start: friends. The friends window asks the new player for a name; from its list Bo's invite
     /// is accepted, Ada's messages read and a closed slot bought; Ada's gift (handed over with the first simulation)
-    /// is taken from her pin in the park; her park is visited from the list, its minigame played, the player goes
+    /// is taken from her pin in the park; her park is visited from the list and left by its bar's leave button, visited
+    /// again, its minigame played, the player goes
     /// home by the star popup and the park goes on; Bo's help arrives with the next simulation. An invite by user
     /// name from an open slot, withdrawn: its slot locked, the user neither suggested nor invited again.
     /// </summary>
@@ -276,7 +277,27 @@ namespace Quatatia.Tests.Jobs
             Assert.NotNull(state.Friends["gifts"][0]["received"]);
             _game.RunUntil(() => ServerCount("flower_bed") == beds);
 
-            // Ada's park visited from her star in the list, its minigame played (first its find-next button)
+            // Ada's park visited from her star in the list and left by its bar's leave button: the bar shows there (her
+            // bubble with the minigame's text) and the home park's buttons hide; home again they show, nothing counted
+            Type ui = typeof(MenuButtons).Assembly.GetType("FriendVisitUi");
+            Component visitUi = UnityEngine.Object.FindObjectOfType(ui) as Component;
+            GameObject bar = ((GameObject[])ui.GetField("FriendParkUi").GetValue(visitUi)).Single();
+            GameObject bubble = (GameObject)ui.GetField("FriendBubble").GetValue(visitUi);
+            Assert.False(bar.activeInHierarchy || bubble.activeInHierarchy);
+            FriendStarViewModel help = Slot(OpenFriends(_game), "Ada").OccupiedState.HelpInfo;
+            GameStart.Tap(help, help.OnClick);
+            Transform leave = bar.transform.Find("LeaveButton");
+            _game.RunUntil(() => instances.Current != instances.Main && leave.gameObject.activeInHierarchy);
+            Assert.False(MenuButtons.Instance.WarehouseButton.gameObject.activeInHierarchy);
+            Assert.True(bubble.activeInHierarchy);
+            Assert.Equal(GameStart.Shown("friend_text_minigame_" + friends.Visits.GetVisitingFriend().ActiveMinigame.Type.ToString().ToLower()), bubble.GetComponentInChildren<Text>().text);
+            GameStart.Tap(leave, () => ui.GetMethod("Leave").Invoke(visitUi, null));
+            _game.RunUntil(() => instances.Current == instances.Main && MenuButtons.Instance.WarehouseButton.gameObject.activeInHierarchy);
+            Assert.False(bar.activeInHierarchy);
+            Assert.Null(MyEntry(ada.InviteId)["job_done_date"]);
+            Assert.Equal(0u, balance.GetBalance(Currency.Friend_point));
+
+            // Ada's park visited again, its minigame played (first its find-next button)
             VisitAndPlay(_game, "Ada", true);
             _game.RunUntil(() => MyEntry(ada.InviteId)["job_done_date"] != null && (int?)MyEntry(ada.InviteId)["collected_points"] == 0);
 
