@@ -253,8 +253,9 @@ public static class Program
         new[] { "ExtensionPointSpawner.ExtensionPointPrefab", "Default", "0,0.5,0", "2,1,2" },
         // the park's objects a click finds (their GameEntityComponent), each over its cells: an enclosure over its
         // footprint just above the ground, the objects of 2x2 cells, and every other park prefab that does not walk
-        // (no Animator: buildings, enclosure objects, decorations, the minigame's crows) over its cell; the employees
-        // (walking) as the animals
+        // (no Animator: buildings, enclosure objects, decorations, the minigame's crows) over its cell; those that
+        // walk as the animals: the employees, the advisor (its menu: system log, FAQ, quests, calendar) and a friend's
+        // figure in the park (its menu: visit, messages)
         new[] { "prefabs/park/enclosure_savanna", "Default", "3,0.05,2", "6,0.1,4" },
         new[] { "prefabs/park/enclosure_grass", "Default", "3,0.05,2", "6,0.1,4" },
         new[] { "prefabs/park/employee_building", "Default", "1,0.5,1", "2,1,2" },
@@ -263,6 +264,9 @@ public static class Program
         new[] { "prefabs/park/employee_zookeeper", "Default", "0,0.5,0", "1,1,1" },
         new[] { "prefabs/park/employee_gardener", "Default", "0,0.5,0", "1,1,1" },
         new[] { "prefabs/park/employee_garbageman", "Default", "0,0.5,0", "1,1,1" },
+        new[] { "prefabs/park/advisor", "Default", "0,0.5,0", "1,1,1" },
+        new[] { "prefabs/park/friend_visitor_female", "Default", "0,0.5,0", "1,1,1" },
+        new[] { "prefabs/park/friend_visitor_male", "Default", "0,0.5,0", "1,1,1" },
         // the animals a feeding bucket is dragged over
         new[] { "prefabs/park/lion", "Animals", "0,0.5,0", "1,1,1" },
         new[] { "prefabs/park/rabbit", "Animals", "0,0.5,0", "1,1,1" },
@@ -946,7 +950,8 @@ public static class Program
 
     /// <summary>Puts the object (a prefab or a scene object, by its name in the host's tables) on its layer of the
     /// Colliders table, with its box collider if the table gives one (a row naming a folder stands for the objects
-    /// in it that no row names and that do not walk, carrying no Animator).</summary>
+    /// in it that no row names and that do not walk, carrying no Animator); a park object that does not walk has the
+    /// box on its model, which turns with it on its cells.</summary>
     private static void SetCollider(GameObject go, string name)
     {
         string[] entry = Colliders.FirstOrDefault(c => c[0] == name)
@@ -958,8 +963,22 @@ public static class Program
         go.layer = LayerMask.NameToLayer(entry[1]);
         if (entry.Length > 2)
         {
-            BoxCollider box = go.AddComponent<BoxCollider>();
-            box.center = Vector(entry[2]);
+            // a park object that does not walk has its box on its model: a child at the box's centre whose
+            // GameObjectOffset RenderComponent keeps over the object's cells as it turns the object about its cell's
+            // corner (the box turning with it)
+            GameObject holder = go;
+            Vector3 center = Vector(entry[2]);
+            if (name.StartsWith("prefabs/park/", StringComparison.Ordinal) && go.GetComponent<Animator>() == null)
+            {
+                holder = SceneLoading.CreatePrefab("model");
+                holder.transform.SetParent(go.transform, false);
+                holder.transform.localPosition = center;
+                holder.layer = go.layer;
+                holder.AddComponent<GalsaNia.Quatatia.Park.Scripts.GameObjectOffset>();
+                center = Vector3.zero;
+            }
+            BoxCollider box = holder.AddComponent<BoxCollider>();
+            box.center = center;
             box.size = Vector(entry[3]);
         }
     }

@@ -294,6 +294,12 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal(1, upgrades.CurrentStage);
             Assert.Equal(premium - 2, Premium);
 
+            // the second path piece, drawn into the ground (no object of its own), tapped by the finger on its cells:
+            // its menu's remove button takes it away (on the server with the next batch)
+            GameEntity piece = Paths().Last();
+            _game.TapContextMenu(piece, "icon_back_to_inventory");
+            Assert.DoesNotContain(piece, Paths());
+
             // the lantern stored, another bought into the warehouse, and both placed from there: each grants its
             // placement xp while the warehouse holds a bought one (WarehouseManager.InternalRemoveProduct)
             _game.TapContextMenu(lantern, "icon_back_to_inventory");
@@ -307,7 +313,7 @@ namespace Quatatia.Tests.Jobs
             _game.RunUntil(() => Xp == xp + 2, 5);
 
             var serverOffice = _game.Server.State.Park["buildings"].First(b => (string)b["building_id"] == "ticket_office");
-            _game.RunUntil(() => ServerDecorations("lantern").Length == 2 && (int?)serverOffice["upgrade_stage"] == 1, 20);
+            _game.RunUntil(() => ServerDecorations("lantern").Length == 2 && (int?)serverOffice["upgrade_stage"] == 1 && ServerPaths().Length == paths + 1, 20);
             Assert.Equal(2000, office.GetModule<BuildingDataProvider>().Data.TicketOfficeInfo.MaxMoney);
             Assert.Equal(2000, (double)serverOffice["ticket_office_info"]["max_money"]);
             Assert.Equal(0, (int)((JArray)User["Warehouse"]).First(p => (string)p["product_id"] == "lantern")["count"]);
@@ -443,6 +449,7 @@ namespace Quatatia.Tests.Jobs
             EnclosureDataProvider data = enclosure.GetModule<EnclosureDataProvider>();
             int space = data.Data.Space;
             int cells = enclosure.Spatial.LocalCells.Count();
+            Cell[] footprint = enclosure.Spatial.OccupiedCells.ToArray();
             coins = Coins;
             _game.TapContextMenu(enclosure, "icon_enlargen_enclosure");
             Assert.IsType<EnclosureExtensionInputMode>(_game.Service<IInputManager>().GetCurrentInputMode());
@@ -455,6 +462,12 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal(1, data.Data.Extensions);
             Assert.Equal(cells + 16, enclosure.Spatial.LocalCells.Count());
             Assert.Equal(coins - 100, Coins);
+            // the finger on a cell the extension added (beyond the base's model) opens its menu there
+            Cell added = enclosure.Spatial.OccupiedCells.First(c => !footprint.Contains(c));
+            _game.ClickPark(added.X, added.Y);
+            _game.ContextMenuAt(enclosure, new[] { added });
+            _game.ClickPark(29, 27);
+            _game.RunUntil(() => UnityEngine.Object.FindObjectOfType<ContextMenuBase>() == null, 5);
 
             // another object's menu opens after it: the flower bed moved
             GameEntity bed = Decorations("flower_bed").Single();
@@ -487,6 +500,14 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal(30, (int)ServerDecorations("flower_bed").Single()["cell_y"]);
             Assert.Equal((int)Premium, _game.Server.State.Balance("premium"));
             Assert.Equal((int)Coins, _game.Server.State.Balance("default"));
+
+            // turned a quarter from its menu, it is found where its model shows, on its own cells
+            _game.TapContextMenu(enclosure, "icon_drehen_verschieben");
+            GameStart.Tap(buttons.RotateButton.Button, buttons.Rotate);
+            GameStart.Tap(buttons.ConfirmButton.Button, buttons.ConfirmInputMode);
+            _game.ContextMenuAt(enclosure, _game.TapPark(enclosure));
+            _game.ClickPark(29, 27);
+            _game.RunUntil(() => UnityEngine.Object.FindObjectOfType<ContextMenuBase>() == null, 5);
         }
 
         [Fact]

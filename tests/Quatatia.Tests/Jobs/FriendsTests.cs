@@ -19,6 +19,7 @@ using GalsaNia.Quatatia.Modules.Pins;
 using GalsaNia.Quatatia.Modules.Settings;
 using GalsaNia.Quatatia.Modules.TicketOffice;
 using GalsaNia.Quatatia.Modules.Visitors.Desires;
+using GalsaNia.Quatatia.Modules.Friends.FriendVisitors;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.EntityModules;
 using GalsaNia.Quatatia.Payment;
@@ -135,17 +136,20 @@ namespace Quatatia.Tests.Jobs
         }
 
         /// <summary>
-        /// The friend's park visited from the friend's star in the friends window's list (OpenFriends), and its
-        /// minigame played, whichever the park holds: the crows tapped, the net dragged over the animals, a balloon
-        /// dragged onto each child, until the friend is helped; first, if findNext, the minigame bar's find-next button
-        /// brings one of those to find to the view's centre. The visit.
+        /// The friend's park visited (unless there already) from the friend's star in the friends window's list
+        /// (OpenFriends), and its minigame played, whichever the park holds: the crows tapped, the net dragged over the
+        /// animals, a balloon dragged onto each child, until the friend is helped; first, if findNext, the minigame
+        /// bar's find-next button brings one of those to find to the view's centre. The visit.
         /// </summary>
         internal static IFriendsUiSubject VisitAndPlay(GameStart game, string friend, bool findNext = false)
         {
             IInstanceManager instances = game.Service<IInstanceManager>();
             var visits = game.Service<IFriendsManager>().Visits;
-            FriendStarViewModel star = Slot(OpenFriends(game), friend).OccupiedState.HelpInfo;
-            GameStart.Tap(star, star.OnClick);
+            if (instances.Current == instances.Main)
+            {
+                FriendStarViewModel star = Slot(OpenFriends(game), friend).OccupiedState.HelpInfo;
+                GameStart.Tap(star, star.OnClick);
+            }
             game.RunUntil(() => instances.Current != instances.Main && visits.GetVisitingFriend().ActiveMinigame != null);
             IFriendsUiSubject visit = visits.GetVisitingFriend();
             if (findNext)
@@ -276,7 +280,10 @@ namespace Quatatia.Tests.Jobs
             Assert.NotNull(state.Friends["gifts"][0]["received"]);
             _game.RunUntil(() => ServerCount("flower_bed") == beds);
 
-            // Ada's park visited from her star in the list, its minigame played (first its find-next button)
+            // Ada's park visited from her figure's menu (the figure tapped by the finger), its minigame played (first
+            // its find-next button)
+            _game.TapContextMenu(instances.Main.EntityManager.GetEntities().Single(e => e.HasModule<FriendVisitorDataProvider>() && e.GetModule<FriendVisitorDataProvider>().Data.Friend.Id == ada.Id), i => i.StartsWith("2_hearts"));
+            _game.RunUntil(() => instances.Current != instances.Main);
             VisitAndPlay(_game, "Ada", true);
             _game.RunUntil(() => MyEntry(ada.InviteId)["job_done_date"] != null && (int?)MyEntry(ada.InviteId)["collected_points"] == 0);
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GalsaNia.Core.Game;
+using GalsaNia.Core.Game.Entities;
 using GalsaNia.Core.Game.Input;
 using GalsaNia.Quatatia.Input.Scripts;
 using GalsaNia.Quatatia.Modules.Achievements;
@@ -127,8 +128,8 @@ namespace Quatatia.Tests.Jobs
             return Popup<AcceptTaskNotification>(p => ((AcceptTaskNotificationData)((INotification)p).GetData()).Task == task);
         }
 
-        /// <summary>The popups showing tapped away, the advisor focused (the HUD's button): a tap on its context menu's
-        /// button with the icon given.</summary>
+        /// <summary>The popups showing tapped away, the advisor in the park tapped by the finger: a tap on its context
+        /// menu's button with the icon given.</summary>
         internal static void TapAdvisorMenu(GameStart game, string icon)
         {
             PopupManager popups = UnityEngine.Object.FindObjectOfType<PopupManager>();
@@ -143,9 +144,7 @@ namespace Quatatia.Tests.Jobs
                 }
                 return active == null && !popups.HasNext();
             });
-            GameStart.Tap(MenuButtons.Instance, MenuButtons.Instance.FocusAdvisor);
-            game.RunUntil(() => UnityEngine.Object.FindObjectOfType<AdvisorContextMenu>() != null);
-            GameStart.Tap(UnityEngine.Object.FindObjectOfType<AdvisorContextMenu>().GetComponentsInChildren<ContextMenuButton>().Single(b => b.Config.Icon == icon));
+            game.TapContextMenu(game.Service<IHintsManager>().Advisor3D, icon);
         }
 
         /// <summary>A product dragged from its view in the shop's list into the park onto the cell, then the
@@ -180,8 +179,13 @@ namespace Quatatia.Tests.Jobs
             Assert.Null(Task("task_visitor_bench"));
             Assert.Equal(TaskState.Started, tree.State);
 
-            // the advisor's menu: its tips button opens the tip window, where the tip on tasks is found under its
-            // category and read
+            // the advisor in the park, tapped by the finger: its menu opens at it, a tap on empty ground beside it
+            // closes the menu; tapped again, its tips button opens the tip window, where the tip on tasks is found
+            // under its category and read
+            GameEntity advisor = _game.Service<IHintsManager>().Advisor3D;
+            _game.ContextMenuAt(advisor, _game.TapPark(advisor));
+            _game.ClickPark(29, 27);
+            _game.RunUntil(() => UnityEngine.Object.FindObjectOfType<AdvisorContextMenu>() == null, 5);
             TapAdvisorMenu(_game, "icon_faq");
             TipWindow tips = _game.Window<TipWindow>(() => { });
             tips.TipCategories.GetComponentsInChildren<TipCategoryViewModel>().Single(v => v.Category == TipCategory.Visitors).ButtonToggle.isOn = true;

@@ -206,21 +206,34 @@ namespace Quatatia.Tests.Start
         /// on), and the view's centre moves there.</summary>
         public void TapContextMenu(GameEntity entity, Func<string, bool> icon)
         {
-            HashSet<Cell> tapped = TapPark(entity);
-            Func<ContextMenuBase> menu = () => UnityEngine.Object.FindObjectsOfType<ContextMenuBase>().SingleOrDefault(m => m.Entity == entity);
-            RunUntil(() => menu() != null && tapped.Contains(menu().WorldPosition.FromWorldToCell())
-                && tapped.Contains(GalsaNia.Core.Game.Input.ParkInputComponent.GroundAt(Camera.main.ViewportPointToRay(new Vector3(0.5f, 0.5f, 0f))).Value.FromWorldToCell()), 5);
-            Tap(menu().GetComponentsInChildren<ContextMenuButton>().First(b => icon(b.Config.Icon)));
+            ContextMenuBase menu = ContextMenuAt(entity, TapPark(entity));
+            Tap(menu.GetComponentsInChildren<ContextMenuButton>().First(b => icon(b.Config.Icon)));
             RunFor(0.3);
+        }
+
+        /// <summary>The object's context menu, once it shows at one of the cells given and the view's centre has moved
+        /// there.</summary>
+        public ContextMenuBase ContextMenuAt(GameEntity entity, ICollection<Cell> cells)
+        {
+            Func<ContextMenuBase> menu = () => UnityEngine.Object.FindObjectsOfType<ContextMenuBase>().SingleOrDefault(m => m.Entity == entity);
+            RunUntil(() => menu() != null && cells.Contains(menu().WorldPosition.FromWorldToCell())
+                && cells.Contains(GalsaNia.Core.Game.Input.ParkInputComponent.GroundAt(Camera.main.ViewportPointToRay(new Vector3(0.5f, 0.5f, 0f))).Value.FromWorldToCell()), 5);
+            return menu();
         }
 
         /// <summary>The player's tap on the object in the park (brought into view): the finger where it shows, a point
         /// of its model (its collider) that the camera sees (another object may stand before it), where the park's
-        /// input finds the object under it (ClickPark). Gives the cells that the object stood on at the tap and after it.</summary>
+        /// input finds the object under it (ClickPark); a path (drawn into the ground) on its middle cell. Gives the
+        /// cells that the object stood on at the tap and after it.</summary>
         public HashSet<Cell> TapPark(GameEntity entity)
         {
             GameObject model = ((MeshRenderModule)entity.Renderer).PrefabInstance;
-            Collider body = model.GetComponent<Collider>();
+            if (model == null && entity.Renderer.Layer == EntityManager.GROUND_LAYER)
+            {
+                ClickPark(entity.Spatial.CenterCell.X, entity.Spatial.CenterCell.Y);
+                return new HashSet<Cell>(entity.Spatial.OccupiedCells);
+            }
+            Collider body = model.GetComponentInChildren<Collider>();
             Assert.True(body != null, entity.Renderer.SpriteName + " shows nothing to tap");
             Show(body.bounds.center);
             for (int i = 0; i < 64; i++)

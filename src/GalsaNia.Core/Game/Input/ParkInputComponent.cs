@@ -1,6 +1,11 @@
+using System.Linq;
 using GalsaNia.Core.Game.Entities;
+using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
+using GalsaNia.Quatatia.Input.ContextMenu;
 using GalsaNia.Quatatia.Modules.Focus;
+using GalsaNia.Quatatia.Modules.Interaction;
+using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.EntityModules;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -10,8 +15,9 @@ namespace GalsaNia.Core.Game.Input
     /// <summary>
     /// The park's own input: the component on the park's scene object that gets the pointer events. It turns them
     /// into cells and entities for the current input mode, and is itself the default input mode: a click on a scene
-    /// object (an entity, an extension point ...) clicks it, holding an entity down gives it to the entity's
-    /// IEntityHeldDownHandler modules.
+    /// object (an entity, an extension point ...) clicks it, a click on an entity that has no object there (a path)
+    /// interacts with it, a click on nothing closes the open context menu; holding an entity down gives it to the
+    /// entity's IEntityHeldDownHandler modules.
     /// </summary>
     public class ParkInputComponent : MonoBehaviour, IInputMode, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler,
         IBeginDragHandler, IDragHandler, IEndDragHandler
@@ -20,6 +26,8 @@ namespace GalsaNia.Core.Game.Input
         public float HeldDownSeconds = 0.6f;
 
         private IInputManager _inputManager;
+        private IInstanceManager _instanceManager;
+        private IMessageBus _bus;
         private bool _down;
         private bool _dragged;
         private bool _heldDown;
@@ -42,6 +50,8 @@ namespace GalsaNia.Core.Game.Input
         {
             Instance = this;
             _inputManager = ServiceLocator.Instance == null ? null : ServiceLocator.Instance.GetService<IInputManager>();
+            _instanceManager = ServiceLocator.Instance == null ? null : ServiceLocator.Instance.GetService<IInstanceManager>();
+            _bus = ServiceLocator.Instance == null ? null : ServiceLocator.Instance.GetService<IMessageBus>();
             var manager = _inputManager as InputManager;
             if (manager != null && manager.DefaultInputMode == null)
             {
@@ -142,6 +152,15 @@ namespace GalsaNia.Core.Game.Input
                 {
                     clickable.OnClicked();
                 }
+                else if (entity != null && entity.HasModule<EntityInteractionModule>())
+                {
+                    entity.GetModule<EntityInteractionModule>().Interact(InteractionType.Click);
+                }
+                else if (_bus != null)
+                {
+                    // a tap beside the open context menu (through its overlay, which only shows) closes it
+                    _bus.Publish(new HideContextMenuMessage(this));
+                }
             }
         }
 
@@ -229,10 +248,26 @@ namespace GalsaNia.Core.Game.Input
             return new Vector3(point.x, 0f, point.z);
         }
 
-        private static GameEntity EntityAt(Vector2 screenPosition)
+        /// <summary>The entity whose object the ray under the screen point meets first, else the one on the cell
+        /// under it (EntityOn).</summary>
+        private GameEntity EntityAt(Vector2 screenPosition)
         {
             var component = ObjectAt<GameEntityComponent>(screenPosition);
-            return component == null ? null : component.GameEntity;
+            return component != null ? component.GameEntity : EntityOn(CellAt(screenPosition));
+        }
+
+        /// <summary>What stands on the cell, as the game finds it (its entity manager): a park object (the smallest,
+        /// as an enclosure's object within it; an enclosure's cells its extensions added), else the ground's piece (a
+        /// path, drawn into the ground's mesh, has no object). The agents walk: only their objects find them.</summary>
+        private GameEntity EntityOn(Cell cell)
+        {
+            if (cell == null || _instanceManager == null || _instanceManager.Current == null)
+            {
+                return null;
+            }
+            var entities = _instanceManager.Current.EntityManager;
+            return entities.GetLayerEntitiesAt(cell, "GameObject").OrderBy(each => each.Spatial.OccupiedCells.Count).FirstOrDefault()
+                ?? entities.GetLayerEntitiesAt(cell, EntityManager.GROUND_LAYER).FirstOrDefault();
         }
 
         private static T ObjectAt<T>(Vector2 screenPosition) where T : class
