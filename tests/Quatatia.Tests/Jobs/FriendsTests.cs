@@ -19,6 +19,7 @@ using GalsaNia.Quatatia.Modules.Pins;
 using GalsaNia.Quatatia.Modules.Settings;
 using GalsaNia.Quatatia.Modules.TicketOffice;
 using GalsaNia.Quatatia.Modules.Visitors.Desires;
+using GalsaNia.Quatatia.Modules.Friends.FriendVisitors;
 using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.EntityModules;
 using GalsaNia.Quatatia.Payment;
@@ -36,9 +37,8 @@ namespace Quatatia.Tests.Jobs
     /// <summary>
     /// Job 12 from the start: friends. The friends window asks the new player for a name; from its list Bo's invite
     /// is accepted, Ada's messages read and a closed slot bought; Ada's gift (handed over with the first simulation)
-    /// is taken from her pin in the park; her park is visited from the list and left by its bar's leave button, visited
-    /// again, its minigame played, the player goes
-    /// home by the star popup and the park goes on; Bo's help arrives with the next simulation. An invite by user
+    /// is taken from her pin in the park; her park is visited from her figure's menu and left by its bar's leave
+    /// button, visited again from the list, its minigame played, the player goes home by the star popup and the park goes on; Bo's help arrives with the next simulation. An invite by user
     /// name from an open slot, withdrawn: its slot locked, the user neither suggested nor invited again.
     /// </summary>
     [Collection("Engine loop")]
@@ -277,15 +277,15 @@ namespace Quatatia.Tests.Jobs
             Assert.NotNull(state.Friends["gifts"][0]["received"]);
             _game.RunUntil(() => ServerCount("flower_bed") == beds);
 
-            // Ada's park visited from her star in the list and left by its bar's leave button: the bar shows there (her
-            // bubble with the minigame's text) and the home park's buttons hide; home again they show, nothing counted
+            // Ada's park visited from her figure's menu (the figure tapped by the finger) and left by its bar's leave
+            // button: the bar shows there (her bubble with the minigame's text) and the home park's buttons hide; home
+            // again they show, nothing counted
             Type ui = typeof(MenuButtons).Assembly.GetType("FriendVisitUi");
             Component visitUi = UnityEngine.Object.FindObjectOfType(ui) as Component;
             GameObject bar = ((GameObject[])ui.GetField("FriendParkUi").GetValue(visitUi)).Single();
             GameObject bubble = (GameObject)ui.GetField("FriendBubble").GetValue(visitUi);
             Assert.False(bar.activeInHierarchy || bubble.activeInHierarchy);
-            FriendStarViewModel help = Slot(OpenFriends(_game), "Ada").OccupiedState.HelpInfo;
-            GameStart.Tap(help, help.OnClick);
+            _game.TapContextMenu(instances.Main.EntityManager.GetEntities().Single(e => e.HasModule<FriendVisitorDataProvider>() && e.GetModule<FriendVisitorDataProvider>().Data.Friend.Id == ada.Id), i => i.StartsWith("2_hearts"));
             Transform leave = bar.transform.Find("LeaveButton");
             _game.RunUntil(() => instances.Current != instances.Main && leave.gameObject.activeInHierarchy);
             Assert.False(MenuButtons.Instance.WarehouseButton.gameObject.activeInHierarchy);
@@ -297,7 +297,7 @@ namespace Quatatia.Tests.Jobs
             Assert.Null(MyEntry(ada.InviteId)["job_done_date"]);
             Assert.Equal(0u, balance.GetBalance(Currency.Friend_point));
 
-            // Ada's park visited again, its minigame played (first its find-next button)
+            // Ada's park visited again from her star in the list, its minigame played (first its find-next button)
             VisitAndPlay(_game, "Ada", true);
             _game.RunUntil(() => MyEntry(ada.InviteId)["job_done_date"] != null && (int?)MyEntry(ada.InviteId)["collected_points"] == 0);
 
