@@ -430,6 +430,10 @@ namespace Quatatia.Tests.Jobs
             Assert.True(cleaning > 0);
             BreedingSlotViewModel resting = slots.SlotListConfig.GetComponentsInChildren<BreedingSlotViewModel>().Single(v => v.Slot == slot);
             GameStart.Tap(resting, resting.OnClick);
+            // the popup's text, as shown, names the coins it charges
+            Text asked = Popup<StandardNotification>().TextLabel;
+            Assert.True(asked.gameObject.activeInHierarchy);
+            Assert.Contains("coins", asked.text);
             Confirm();
             Assert.Equal(coins - cleaning, balance.GetBalance(Currency.Default));
             Assert.True(slot.CleaningTime.GetRemainingSeconds() <= 0);
