@@ -7,9 +7,11 @@
 // have passed. The game's log (Debug.Log*) goes to the console.
 //   dotnet run --project stubs/UnityPlayer -- [seconds]
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -730,7 +732,7 @@ public static class Program
     /// concrete one; a button (camera) prefab's object has a Button (Camera); a button or toggle has its label, a Text child, as
     /// Unity's own have); a "...Prefab" field's object is an asset of its own,
     /// not a child. The game's scripts so placed are filled the same way, down to PlaceholderDepth; a list the Lists
-    /// table names is made by MakeList.</summary>
+    /// table names is made by MakeList; the labels are then put where the code shows or hides them (PlaceLabels).</summary>
     private static void FillFields(Component script, int depth)
     {
         Assembly game = script.GetType().Assembly;
@@ -772,6 +774,71 @@ public static class Program
             }
             return child;
         });
+        PlaceLabels(script);
+    }
+
+    /// <summary>Puts each label (Text field) that the script's object holds directly in what the game's code shows or
+    /// hides it with, as its prefab holds it: the script's field named as the label (less a trailing "Text") and
+    /// "Base" (ShopItemViewModel's Count in its CountBase), or for a button's label a word before its "Button"
+    /// (BuyItemNotification's BuyButtonText on its BuyLockedButton: the BuyButton has its own); else beside a label so
+    /// placed whose name is its own less a word (a LimitRed beside its Limit); else, where the game's code reaches
+    /// the label's parent (ParentReached: HireEmployeeButtonViewModel's DiscountText, its badge shown or hidden), a
+    /// badge of its own, named as the label and "Base".</summary>
+    private static void PlaceLabels(Component script)
+    {
+        FieldInfo[] fields = script.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance);
+        // the object of a field that the script's object holds directly (made for the field)
+        Func<FieldInfo, Transform> direct = f =>
+        {
+            object value = f.GetValue(script);
+            Transform held = value is GameObject ? ((GameObject)value).transform : value is Component ? ((Component)value).transform : null;
+            return held != null && held.parent == script.transform ? held : null;
+        };
+        Dictionary<string, Transform> placed = new Dictionary<string, Transform>();
+        foreach (FieldInfo label in fields.Where(f => f.FieldType == typeof(UnityEngine.UI.Text) && direct(f) != null).OrderBy(f => f.Name.Length).ToArray())
+        {
+            string stem = Regex.Replace(label.Name, "(.)Text$", "$1");
+            string named = "^(" + label.Name + "|" + stem + ")Base$" + (Regex.IsMatch(stem, ".Button$") ? "|^" + stem.Substring(0, stem.Length - 6) + "[A-Z][a-z0-9]*Button$" : "");
+            FieldInfo[] holders = fields.Where(f => f.FieldType != typeof(UnityEngine.UI.Text) && direct(f) != null && Regex.IsMatch(f.Name, named)).ToArray();
+            string beside = placed.Keys.FirstOrDefault(p => Regex.IsMatch(label.Name, "^" + p + "[A-Z][a-z0-9]*$"));
+            Transform holder = holders.Length == 1 ? direct(holders[0]) : beside != null ? placed[beside] : null;
+            if (holder == null && ParentReached(script.GetType(), label))
+            {
+                GameObject badge = SceneLoading.CreatePrefab(label.Name + "Base");
+                badge.AddComponent<RectTransform>();
+                badge.transform.SetParent(script.transform, false);
+                holder = badge.transform;
+            }
+            if (holder != null)
+            {
+                direct(label).SetParent(holder, false);
+                placed[label.Name] = holder;
+            }
+        }
+    }
+
+    /// <summary>Whether the game's code of the type (or of a game type it derives from) reaches the field's parent
+    /// (field.transform.parent): in a method's IL, the field loaded (ldfld), then its transform and that one's parent
+    /// got (callvirt).</summary>
+    private static bool ParentReached(Type type, FieldInfo field)
+    {
+        for (; type != null && type.Module == field.Module; type = type.BaseType)
+        {
+            foreach (MethodInfo method in type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.DeclaredOnly))
+            {
+                byte[] il = method.GetMethodBody()?.GetILAsByteArray() ?? new byte[0];
+                for (int i = 0; i + 15 <= il.Length; i++)
+                {
+                    if (il[i] == 0x7B && BitConverter.ToInt32(il, i + 1) == field.MetadataToken && il[i + 5] == 0x6F && il[i + 10] == 0x6F
+                        && type.Module.ResolveMethod(BitConverter.ToInt32(il, i + 6)).Name == "get_transform"
+                        && type.Module.ResolveMethod(BitConverter.ToInt32(il, i + 11)).Name == "get_parent")
+                    {
+                        return true;
+                    }
+                }
+            }
+        }
+        return false;
     }
 
     /// <summary>The list of a field the Lists table names, on the holder, or null: its item prefab (Prefab) is an

@@ -146,6 +146,14 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal(fountains + 1, Warehouse.Client("fountain"));
             Assert.Equal(fountains + 1, Warehouse.Server("fountain"));
             Assert.Equal(palms + 1, Warehouse.Client("tree_palm"));
+
+            // the rabbit's view in the animals' list (one of the list's views that showed the decorations' counts),
+            // the rabbit held 0 times in the warehouse: its count not shown
+            ShopItemViewModel rabbit = BuildingTests.ShopItem(_game, "product_rabbit");
+            Assert.Equal(0, Warehouse.Client("product_rabbit"));
+            Assert.False(rabbit.Count.gameObject.activeInHierarchy, rabbit.Count.text);
+            ShopWindow shop = rabbit.GetComponentInParent<ShopWindow>();
+            GameStart.Tap(shop, shop.OnCloseClicked);
         }
 
         [Fact]
@@ -159,6 +167,20 @@ namespace Quatatia.Tests.Jobs
             Send(() => true);
 
             Assert.Equal(GameStart.Shown("purchase_error_balance_default_title"), ((StandardNotificationData)alert.GetData()).Title);
+            GameStart.Tap(alert, alert.Close);
+            // the bench's buy popup then (the same popup; the coins there are buy a bench) shows its buy button and none
+            // of the statue's "Not enough money" (the locked button's label); closed unanswered
+            ShopItemViewModel bench = BuildingTests.ShopItem(_game, "bench");
+            ShopWindow shop = bench.GetComponentInParent<ShopWindow>();
+            GameStart.Tap(bench.BuyButton, bench.ItemSelected);
+            BuyItemNotification popup = _game.PopupShown<BuyItemNotification>(5);
+            Assert.True(popup.BuyButton.gameObject.activeInHierarchy);
+            Assert.False(popup.BuyButtonText.gameObject.activeInHierarchy, popup.BuyButtonText.text);
+            GameStart.Tap(popup, popup.Close);
+            if (shop.gameObject.activeInHierarchy)
+            {
+                GameStart.Tap(shop, shop.OnCloseClicked);
+            }
             Assert.Equal(coins, Balance.GetBalance(Currency.Default));
             Assert.Equal(0, Warehouse.Client("statue_gold"));
             Assert.Equal(0, Warehouse.Server("statue_gold"));

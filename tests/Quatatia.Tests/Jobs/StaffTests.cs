@@ -124,11 +124,20 @@ namespace Quatatia.Tests.Jobs
             return _game.PopupShown<ChooseContractNotification>().ContractButtonList.GetComponentsInChildren<HireEmployeeButtonViewModel>().Single(b => b.Contract.HireDays == days);
         }
 
-        /// <summary>A team hired into a free slot for 7 days: the slot's view, the team's, the contract's button, confirmed.</summary>
+        /// <summary>A paid contract's view (which may have shown a free contract before: the popup's views are reused)
+        /// shows no "Free": its discount's label is not shown, or shows another text.</summary>
+        private static void AssertNotFree(HireEmployeeButtonViewModel view)
+        {
+            Assert.False(view.DiscountText.gameObject.activeInHierarchy && view.DiscountText.text == GameStart.Shown("lbl_for_free"));
+        }
+
+        /// <summary>A team hired into a free slot for 7 days: the slot's view, the team's, the contract's button (paid:
+        /// no "Free" shown), confirmed.</summary>
         private void Hire(VOEmployeeSlot slot, string team)
         {
             GameStart.Tap(SlotView(slot), SlotView(slot).OnClick);
             GameStart.Tap(TeamView(team), TeamView(team).OnClick);
+            AssertNotFree(ContractButton(7));
             GameStart.Tap(ContractButton(7).StandardButton, ContractButton(7).OnClick);
             TapPopupButton();
         }
@@ -270,6 +279,7 @@ namespace Quatatia.Tests.Jobs
             // a week more for the zookeeper (his slot's view: the contract's button), confirmed
             long contract = zookeeperTeam.ContractTime.ToLong();
             GameStart.Tap(SlotView(free), SlotView(free).OnClick);
+            AssertNotFree(ContractButton(7));
             GameStart.Tap(ContractButton(7).StandardButton, ContractButton(7).OnClick);
             TapPopupButton();
             Assert.Equal(contract + 7 * 86400, zookeeperTeam.ContractTime.ToLong());
