@@ -1221,7 +1221,7 @@ public static class Program
             {
                 foreach (Component script in unset)
                 {
-                    foreach (string[] array in SceneArrays.Where(a => a[0].StartsWith(script.GetType().Name + ".", StringComparison.Ordinal)))
+                    foreach (string[] array in SceneArrays.Where(a => a[0].StartsWith(Key(script.GetType()) + ".", StringComparison.Ordinal)))
                     {
                         script.GetType().GetField(array[0].Split('.')[1]).SetValue(script, array.Skip(1).Select(GameObject.Find).ToArray());
                     }
@@ -1229,8 +1229,8 @@ public static class Program
                     // a component on the script's own object is that one (a transform a script names is another
                     // object's, as EffectManager's OverlayParent, the effects' UI parent), a part of the script's object
                     // named after the field (at any depth) is that part, no other script's (a feeding widget's buckets,
-                    // the sound's sources, the placement bar's price display, the friend park bar's bubble), a script the scene lists is the scene's; a prefab
-                    // named after the field is that prefab
+                    // the sound's sources, the placement bar's price display, the friend park bar's bubble), a script
+                    // the scene lists is the scene's; a prefab named after the field is that prefab
                     SetObjectFields(script, field =>
                     {
                         if (field.FieldType != typeof(GameObject) && field.FieldType != typeof(Transform) && script.GetComponent(field.FieldType) != null)
