@@ -16,7 +16,16 @@ namespace UnityEngine
 
         public Transform transform
         {
-            get { return _gameObject?.transform; }
+            get
+            {
+                // as in Unity, a destroyed component is no way to its object (a handler the bus still holds, as the
+                // scene is torn down, throws here instead of instantiating under a parent that is gone)
+                if (_destroyed)
+                {
+                    throw new InvalidOperationException("The object of type '" + GetType().Name + "' has been destroyed but you are still trying to access it.");
+                }
+                return _gameObject?.transform;
+            }
         }
 
         public string tag

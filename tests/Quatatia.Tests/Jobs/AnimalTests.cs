@@ -487,7 +487,7 @@ namespace Quatatia.Tests.Jobs
             _game.RunFor(0.3);
             Assert.False(window.gameObject.activeInHierarchy);
             var buttons = UnityEngine.Object.FindObjectOfType<PlacementButtonProvider>();
-            Assert.True(buttons.ConfirmButton.Button.interactable);
+            _game.RunUntil(() => buttons.ConfirmButton.Button.interactable, 5);
             GameStart.Tap(buttons.ConfirmButton.Button, buttons.ConfirmInputMode);
             _game.RunFor(0.3);
             var placed = grass.GetModule<EnclosureContainerModule>().GetContainedModules<EnclosureObjectDataProvider>().Single(o => o.Template.Id == "drinking_grass");

@@ -368,6 +368,8 @@ namespace Quatatia.Tests.Jobs
             GameStart.Tap(feeding.NotCollectedButton, feeding.OnClick);
             _game.RunFor(0.3);
             var buttons = UnityEngine.Object.FindObjectOfType<PlacementButtonProvider>();
+            // the confirm button takes taps once the placement's price has been highlighted (HighlightPrice)
+            _game.RunUntil(() => buttons.ConfirmButton.Button.interactable, 5);
             GameStart.Tap(buttons.ConfirmButton.Button, buttons.ConfirmInputMode);
             _game.RunFor(0.3);
             var trough = lions.GetModule<EnclosureContainerModule>().GetContainedObjectsByModule<EnclosureObjectChargeModule>().Single().GetModule<EnclosureObjectChargeModule>();
