@@ -38,7 +38,8 @@ namespace Quatatia.Tests.Jobs
     /// Job 12 from the start: friends. The friends window asks the new player for a name; from its list Bo's invite
     /// is accepted, Ada's messages read and a closed slot bought; Ada's gift (handed over with the first simulation)
     /// is taken from her pin in the park; her park is visited from her figure's menu and left by its bar's leave
-    /// button, visited again from the list, its minigame played, the player goes home by the star popup and the park goes on; Bo's help arrives with the next simulation. An invite by user
+    /// button, visited again from the list, its minigame played, the player goes on to Bo's park by the star popup, plays
+    /// there and goes home by his, and the park goes on (its kiosk still connected); Bo's help arrives with the next simulation. An invite by user
     /// name from an open slot, withdrawn: its slot locked, the user neither suggested nor invited again.
     /// </summary>
     [Collection("Engine loop")]
@@ -135,20 +136,41 @@ namespace Quatatia.Tests.Jobs
             return Slots(window).Single(v => v.FriendSlot.Friend != null && v.FriendSlot.Friend.Name == name);
         }
 
-        /// <summary>
-        /// The friend's park visited from the friend's star in the friends window's list (OpenFriends), and its
-        /// minigame played, whichever the park holds: the crows tapped, the net dragged over the animals, a balloon
-        /// dragged onto each child, until the friend is helped; first, if findNext, the minigame bar's find-next button
-        /// brings one of those to find to the view's centre. The visit.
-        /// </summary>
-        internal static IFriendsUiSubject VisitAndPlay(GameStart game, string friend, bool findNext = false)
+        /// <summary>The friend's star tapped in the friends window's list (OpenFriends): the visit of the friend's park
+        /// starts.</summary>
+        internal static void TapStar(GameStart game, string friend)
+        {
+            FriendStarViewModel star = Slot(OpenFriends(game), friend).OccupiedState.HelpInfo;
+            GameStart.Tap(star, star.OnClick);
+        }
+
+        /// <summary>The visit of the friend, once in the friend's park with its minigame started.</summary>
+        private static IFriendsUiSubject InPark(GameStart game, string friend)
         {
             IInstanceManager instances = game.Service<IInstanceManager>();
             var visits = game.Service<IFriendsManager>().Visits;
-            FriendStarViewModel star = Slot(OpenFriends(game), friend).OccupiedState.HelpInfo;
-            GameStart.Tap(star, star.OnClick);
-            game.RunUntil(() => instances.Current != instances.Main && visits.GetVisitingFriend().ActiveMinigame != null);
-            IFriendsUiSubject visit = visits.GetVisitingFriend();
+            game.RunUntil(() => instances.Current != instances.Main && visits.GetVisitingFriend() != null && visits.GetVisitingFriend().Friend.Name == friend
+                && visits.GetVisitingFriend().ActiveMinigame != null);
+            return visits.GetVisitingFriend();
+        }
+
+        /// <summary>
+        /// The friend's park visited from the friend's star (TapStar), and its minigame played (Play). The visit.
+        /// </summary>
+        internal static IFriendsUiSubject VisitAndPlay(GameStart game, string friend, bool findNext = false)
+        {
+            TapStar(game, friend);
+            return Play(game, InPark(game, friend), findNext);
+        }
+
+        /// <summary>
+        /// The minigame of the friend's park visited played, whichever the park holds: the crows tapped, the net dragged
+        /// over the animals, a balloon dragged onto each child, until the friend is helped; first, if findNext, the
+        /// minigame bar's find-next button brings one of those to find to the view's centre. The visit.
+        /// </summary>
+        private static IFriendsUiSubject Play(GameStart game, IFriendsUiSubject visit, bool findNext)
+        {
+            IInstanceManager instances = game.Service<IInstanceManager>();
             if (findNext)
             {
                 Func<Vector3[]> toFind = () => instances.Current.EntityManager.GetEntities()
@@ -301,15 +323,20 @@ namespace Quatatia.Tests.Jobs
             VisitAndPlay(_game, "Ada", true);
             _game.RunUntil(() => MyEntry(ada.InviteId)["job_done_date"] != null && (int?)MyEntry(ada.InviteId)["collected_points"] == 0);
 
-            // the star received: the popup's last button takes the player home (not on to Bo)
+            // the star received: the popup's first button takes the player on to the next friend, Bo, whose park loads
+            // and his minigame is played; his star popup, the last friend's, has the one button that takes the player home
             var star = _game.PopupShown<MinigameFinishedNotification>();
-            star.ButtonGroup.GetComponentsInChildren<Button>().Last().OnPointerClick(new PointerEventData(EventSystem.current));
+            star.ButtonGroup.GetComponentsInChildren<Button>().First().OnPointerClick(new PointerEventData(EventSystem.current));
+            Play(_game, InPark(_game, "Bo"), false);
+            _game.RunUntil(() => MyEntry(bo.InviteId)["job_done_date"] != null && (int?)MyEntry(bo.InviteId)["collected_points"] == 0);
+            star = _game.PopupShown<MinigameFinishedNotification>();
+            star.ButtonGroup.GetComponentsInChildren<Button>().Single().OnPointerClick(new PointerEventData(EventSystem.current));
             _game.RunUntil(() => instances.Current == instances.Main);
             // home again, the friends window is back; the player closes it
             _game.RunUntil(() => navigator.CurrentNavigate != null && navigator.CurrentNavigate.ScreenType == typeof(FriendsWindow));
             Close((FriendsWindow)navigator.CurrentNavigate.WindowInstance);
             Assert.True(friends.Friends.Single(f => f.Name == "Ada").Relation.HelpedFriend(ada.Id));
-            Assert.Equal(1u, balance.GetBalance(Currency.Friend_point));
+            Assert.Equal(2u, balance.GetBalance(Currency.Friend_point));
             Assert.True(level.Level.Xp > xp);
             // the ticket office's queue spot is the park's again, where no visitor comes but to queue: on no cell a
             // visitor strolls to (y 16 and on, StrollBehaviour) or walks on from once he has paid (38,18, EnterParkJob).
@@ -338,11 +365,16 @@ namespace Quatatia.Tests.Jobs
 
             // Bo, a friend now, had helped in the player's park: the next simulation hands its friend point over, once
             // (meanwhile the park runs on, home again, and its visitors and animals throw nothing)
-            _game.RunUntil(() => balance.GetBalance(Currency.Friend_point) == 2, 70);
+            _game.RunUntil(() => balance.GetBalance(Currency.Friend_point) == 3, 70);
             Application.logMessageReceived -= log;
             Assert.Empty(exceptions);
             Tap(Popup(_game, "friends_helped_popup_title").ButtonGroup);
-            _game.RunUntil(() => state.Balance("friend_point") == 2 && (int)MyEntry(bo.InviteId)["received_points"] == 0);
+            _game.RunUntil(() => state.Balance("friend_point") == 3 && (int)MyEntry(bo.InviteId)["received_points"] == 0);
+
+            // the home kiosk, which no visit moved, is still connected to the entrance on both sides
+            GameEntity kiosk = instances.Main.EntityManager.GetEntities().Single(e => e.HasModule<BuildingDataProvider>() && e.GetModule<BuildingDataProvider>().Data.building_id == "store_kiosk");
+            Assert.True(kiosk.GetModule<BuildingDataProvider>().Data.ConnectedToEntrance);
+            Assert.True((bool)state.Park["buildings"].Single(b => (string)b["building_id"] == "store_kiosk")["connected_to_entrance"]);
 
             // both sides count the same XP, coins and diamonds
             _game.RunUntil(() => (long)state.User["current_xp"] == level.Level.Xp && state.Balance("default") == balance.GetBalance(Currency.Default)

@@ -34,6 +34,10 @@ namespace GalsaNia.Quatatia.Modules.PathNetwork
 
         private void OnCompleteParkHandled(CompleteParkHandledMessage msg)
         {
+            if (ServiceLocator.Instance.GetService<GalsaNia.Quatatia.Park.IInstanceManager>().Current.PathManager != this)
+            {
+                return;
+            }
             _parkInitialized = true;
             ParkEntrance = GetNavRectContainingCell(ServiceLocator.Instance.GetService<GalsaNia.Quatatia.Modules.TicketOffice.ITicketOfficeManager>().TicketOffice.GetModule<WorldActionSpotProviderModule>().ActionSpots.First().Cell);
             NotifyOfPathNetworkChange();
