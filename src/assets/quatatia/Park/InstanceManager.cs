@@ -228,6 +228,7 @@ namespace GalsaNia.Quatatia.Park
 			}
 
 			_current = _own;
+			_switching = false;
 		}
 	}
 }

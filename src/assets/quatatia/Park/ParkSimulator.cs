@@ -90,6 +90,7 @@ namespace GalsaNia.Quatatia.Park
 
             _simTickDelta = 0;
             _gameTickDelta = 0;
+            _switching = false;
         }
 
 		private void OnAllInitialized(AllInitializedMessage message)
