@@ -443,7 +443,8 @@ namespace GameServer
         }
 
         /// <summary>
-        /// A card of an opened booster is turned; past the free ones a booster key is used up.
+        /// A card of an opened booster is turned; past the free ones a booster key is used up, and no longer counts as
+        /// bought (its buy count lowered as the client lowers it, never below 0: keys may have been sold).
         /// </summary>
         private JObject RevealBoosterItem(JObject data)
         {
@@ -461,6 +462,7 @@ namespace GameServer
                     return Failed("no booster key");
                 }
                 AddProduct("product_booster_key", -1, null);
+                key["buy_count"] = Math.Max(((int?)key["buy_count"] ?? 0) - 1, 0);
             }
             item["Opened"] = true;
             return Done();

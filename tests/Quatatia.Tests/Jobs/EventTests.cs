@@ -299,6 +299,8 @@ namespace Quatatia.Tests.Jobs
                 Assert.Equal(warehouse.GetProducts().Where(p => p.ProductId == item).Sum(p => p.XpCount), (int?)state.User["Warehouse"].FirstOrDefault(p => (string)p["product_id"] == item)?["xp_count"] ?? 0);
             }
             Assert.Equal(1, ServerCount("product_booster_key"));
+            // the key used (one of the two bought) counts as bought no more, alike on both sides
+            Assert.Equal(new[] { 1, 1 }, new[] { warehouse.GetBuyCount("product_booster_key"), (int)state.User["Warehouse"].Single(p => (string)p["product_id"] == "product_booster_key")["buy_count"] });
             Assert.Equal(balance.GetBalance(Currency.Default), (uint)state.Balance("default"));
         }
 
