@@ -804,9 +804,12 @@ public static class Program
     /// hides it with, as its prefab holds it: the script's field named as the label (less a trailing "Text") and
     /// "Base" (ShopItemViewModel's Count in its CountBase), or for a button's label a word before its "Button"
     /// (BuyItemNotification's BuyButtonText on its BuyLockedButton: the BuyButton has its own); else beside a label so
-    /// placed whose name is its own less a word (a LimitRed beside its Limit); else, where the game's code reaches
+    /// placed whose name is its own less a word (a LimitRed beside its Limit); else in the part (a GameObject field)
+    /// that its name begins with and goes on from (ContextMenuButton's NewIndicatorText in its NewIndicator,
+    /// EmployeeSlotViewModel's LockedLevelLabel in its Locked); else, where the game's code reaches
     /// the label's parent (ParentReached: HireEmployeeButtonViewModel's DiscountText, its badge shown or hidden), a
-    /// badge of its own, named as the label and "Base".</summary>
+    /// badge of its own, named as the label and "Base". A view shown filled or empty (ShopItemViewModel, a list's
+    /// spare item) then holds its other parts in its FilledState, which it hides when empty.</summary>
     private static void PlaceLabels(Component script)
     {
         FieldInfo[] fields = script.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance);
@@ -824,7 +827,8 @@ public static class Program
             string named = "^(" + label.Name + "|" + stem + ")Base$" + (Regex.IsMatch(stem, ".Button$") ? "|^" + stem.Substring(0, stem.Length - 6) + "[A-Z][a-z0-9]*Button$" : "");
             FieldInfo[] holders = fields.Where(f => f.FieldType != typeof(UnityEngine.UI.Text) && direct(f) != null && Regex.IsMatch(f.Name, named)).ToArray();
             string beside = placed.Keys.FirstOrDefault(p => Regex.IsMatch(label.Name, "^" + p + "[A-Z][a-z0-9]*$"));
-            Transform holder = holders.Length == 1 ? direct(holders[0]) : beside != null ? placed[beside] : null;
+            FieldInfo part = fields.FirstOrDefault(f => f.FieldType == typeof(GameObject) && direct(f) != null && Regex.IsMatch(label.Name, "^" + f.Name + "[A-Z]"));
+            Transform holder = holders.Length == 1 ? direct(holders[0]) : beside != null ? placed[beside] : part != null ? direct(part) : null;
             if (holder == null && ParentReached(script.GetType(), label))
             {
                 GameObject badge = SceneLoading.CreatePrefab(label.Name + "Base");
@@ -837,6 +841,11 @@ public static class Program
                 direct(label).SetParent(holder, false);
                 placed[label.Name] = holder;
             }
+        }
+        GameObject filled = script.GetType().GetField("FilledState")?.GetValue(script) as GameObject;
+        foreach (Transform other in filled == null ? new Transform[0] : script.transform.Cast<Transform>().Where(t => t != filled.transform && t.name != "EmptyState").ToArray())
+        {
+            other.SetParent(filled.transform, false);
         }
     }
 

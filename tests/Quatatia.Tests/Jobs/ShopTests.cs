@@ -153,6 +153,10 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal(0, Warehouse.Client("product_rabbit"));
             Assert.False(rabbit.Count.gameObject.activeInHierarchy, rabbit.Count.text);
             ShopWindow shop = rabbit.GetComponentInParent<ShopWindow>();
+            // the list's spare views (the trees' tab listed more) show none of their last item's name or buy button
+            ShopItemViewModel[] spare = shop.ItemListConfig.GetComponentsInChildren<ShopItemViewModel>().Where(v => v.Item == null).ToArray();
+            Assert.NotEmpty(spare);
+            Assert.All(spare, v => Assert.False(v.Name.gameObject.activeInHierarchy || v.BuyButton.gameObject.activeInHierarchy, v.Name.text));
             GameStart.Tap(shop, shop.OnCloseClicked);
         }
 

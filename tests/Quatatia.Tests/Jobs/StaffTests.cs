@@ -272,6 +272,8 @@ namespace Quatatia.Tests.Jobs
             GameStart.Tap(SlotView(locked), SlotView(locked).OnClick);
             TapPopupButton();
             Assert.True(locked.Unlocked);
+            // its view shows the level it was locked to no more
+            Assert.False(SlotView(locked).LockedLevelLabel.gameObject.activeInHierarchy, SlotView(locked).LockedLevelLabel.text);
             Hire(locked, "team_gardener");
             var gardenerTeam = manager.EmployeeTeams.Single(t => t.EmployeesTeamId == "team_gardener" && t.Id == locked.EmployeeTeamId);
             Assert.Equal(money - 420 - 105, balance.GetBalance(Currency.Default));
