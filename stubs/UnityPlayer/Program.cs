@@ -118,6 +118,10 @@ public static class Program
         new[] { "FriendVisitUi/FriendParkBar/FriendBubble" },
         new[] { "FriendVisitUi/FriendParkBar/FriendBubble/FriendText", "UnityEngine.UI.Text" },
         new[] { "FriendVisitUi/FriendParkBar/LeaveButton", "UnityEngine.UI.Button" },
+        // and the friend's zoo: its title, the friend's avatar and level bar (FriendVisitUi's)
+        new[] { "FriendVisitUi/FriendParkBar/ZooTitle" },
+        new[] { "FriendVisitUi/FriendParkBar/AvatarView" },
+        new[] { "FriendVisitUi/FriendParkBar/FriendLevelBar" },
         new[] { "PhotoShareUi", "PhotoShareUi" },
         new[] { "ScrollingTexts", "ScrollingTextManager" },
         new[] { "TextureLoader", "TextureLoader" },

@@ -278,22 +278,23 @@ namespace Quatatia.Tests.Jobs
             _game.RunUntil(() => ServerCount("flower_bed") == beds);
 
             // Ada's park visited from her figure's menu (the figure tapped by the finger) and left by its bar's leave
-            // button: the bar shows there (her bubble with the minigame's text) and the home park's buttons hide; home
-            // again they show, nothing counted
+            // button: the bar shows there (her bubble with the minigame's text, her zoo's title) and the home park's
+            // buttons hide; home again they show and the bar with its title hides, nothing counted
             Type ui = typeof(MenuButtons).Assembly.GetType("FriendVisitUi");
             Component visitUi = UnityEngine.Object.FindObjectOfType(ui) as Component;
             GameObject bar = ((GameObject[])ui.GetField("FriendParkUi").GetValue(visitUi)).Single();
             GameObject bubble = (GameObject)ui.GetField("FriendBubble").GetValue(visitUi);
-            Assert.False(bar.activeInHierarchy || bubble.activeInHierarchy);
+            Text title = (Text)ui.GetField("ZooTitle").GetValue(visitUi);
+            Assert.False(bar.activeInHierarchy || bubble.activeInHierarchy || title.gameObject.activeInHierarchy);
             _game.TapContextMenu(instances.Main.EntityManager.GetEntities().Single(e => e.HasModule<FriendVisitorDataProvider>() && e.GetModule<FriendVisitorDataProvider>().Data.Friend.Id == ada.Id), i => i.StartsWith("2_hearts"));
             Transform leave = bar.transform.Find("LeaveButton");
             _game.RunUntil(() => instances.Current != instances.Main && leave.gameObject.activeInHierarchy);
             Assert.False(MenuButtons.Instance.WarehouseButton.gameObject.activeInHierarchy);
-            Assert.True(bubble.activeInHierarchy);
+            Assert.True(bubble.activeInHierarchy && title.gameObject.activeInHierarchy);
             Assert.Equal(GameStart.Shown("friend_text_minigame_" + friends.Visits.GetVisitingFriend().ActiveMinigame.Type.ToString().ToLower()), bubble.GetComponentInChildren<Text>().text);
             GameStart.Tap(leave, () => ui.GetMethod("Leave").Invoke(visitUi, null));
             _game.RunUntil(() => instances.Current == instances.Main && MenuButtons.Instance.WarehouseButton.gameObject.activeInHierarchy);
-            Assert.False(bar.activeInHierarchy);
+            Assert.False(bar.activeInHierarchy || title.gameObject.activeInHierarchy, title.text);
             Assert.Null(MyEntry(ada.InviteId)["job_done_date"]);
             Assert.Equal(0u, balance.GetBalance(Currency.Friend_point));
 
