@@ -9,8 +9,8 @@ using UnityEngine;
 /// message bus) and calls <see cref="OnAwake"/>; each time it is enabled it is initialized (<see cref="Init"/>), and
 /// on Start (on a later enabling, the next frame) <see cref="LateInit"/> follows (a cached window shown again with a
 /// new window action takes it there); each time it is disabled it is de-initialized (<see cref="DeInit"/>:
-/// the timer stops and the subscriptions registered with <see cref="AddSubscribtionForCleanup"/> are dropped);
-/// when destroyed, <see cref="Dipose"/>. <see cref="StartTimer"/> calls <see cref="OnTimerTick"/> at once and then
+/// the timer stops), and the subscriptions registered with <see cref="AddSubscribtionForCleanup"/> are dropped (they
+/// last while it is enabled: a view's own call of DeInit leaves them); when destroyed, <see cref="Dipose"/>. <see cref="StartTimer"/> calls <see cref="OnTimerTick"/> at once and then
 /// every interval while the view is enabled.
 /// </summary>
 public abstract class ViewModelBehavior : MonoBehaviour
@@ -55,6 +55,11 @@ public abstract class ViewModelBehavior : MonoBehaviour
     private void OnDisable()
     {
         DeInit();
+        foreach (MessageSubscriptionToken token in _cleanupTokens)
+        {
+            _bus.Unsubscribe(token);
+        }
+        _cleanupTokens.Clear();
     }
 
     private void OnDestroy()
@@ -83,11 +88,6 @@ public abstract class ViewModelBehavior : MonoBehaviour
     protected virtual void DeInit()
     {
         StopTimer();
-        foreach (MessageSubscriptionToken token in _cleanupTokens)
-        {
-            _bus.Unsubscribe(token);
-        }
-        _cleanupTokens.Clear();
     }
 
     protected virtual void Dipose()
@@ -95,7 +95,7 @@ public abstract class ViewModelBehavior : MonoBehaviour
     }
 
     /// <summary>
-    /// Keeps a subscription to be dropped when the view is de-initialized.
+    /// Keeps a subscription to be dropped when the view is disabled.
     /// </summary>
     protected void AddSubscribtionForCleanup(MessageSubscriptionToken token)
     {

@@ -140,6 +140,10 @@ public static class Program
     {
         new[] { "FriendVisitUi.FriendParkUi", "FriendVisitUi/FriendParkBar" },
         new[] { "FriendVisitUi.OwnParkUi", "MenuButtons" },
+        // the HUD that the photo mode hides (PhotoShareUi.HideUi) and shows again: all but the event's button and balance,
+        // which show only while an event runs (shown again, they would show without one)
+        new[] { "PhotoShareUi.ToDeactivateUi", "MenuButtons", "BalanceWidget", "LevelBar", "PopularityWidget", "TaskPreviewWidget", "PopupPreviewWidget",
+            "ChallengeButtons", "SpecialOffersButton", "PaymentPackagePreviewWidget", "SettingsButton" },
     };
 
     // The prefabs (engine assets) the scene's scripts and the park's resource pack "prefabs_park" name, each with

@@ -218,14 +218,23 @@ namespace Quatatia.Tests.Jobs
             Assert.True((bool)_game.Server.State.User["Settings"]["notification_building_finished_enabled"]);
             Assert.False((bool)_game.Server.State.User["Settings"]["notification_breeding_complete_enabled"]);
 
-            // a photo from the advisor's context menu (its photo button), taken and shared
-            GameStart.Tap(menu, menu.FocusAdvisor);
-            _game.RunUntil(() => Object.FindObjectOfType<AdvisorContextMenu>() != null);
-            GameStart.Tap(Object.FindObjectOfType<AdvisorContextMenu>().GetComponentsInChildren<ContextMenuButton>()
-                .Single(b => b.Config.Icon == "icon_take_screenshot"));
+            // the photo mode from the advisor's context menu (its photo button), which hides the HUD, cancelled (the HUD
+            // shows again); then again, a photo taken and shared
+            System.Action photoMode = () =>
+            {
+                GameStart.Tap(menu, menu.FocusAdvisor);
+                _game.RunUntil(() => Object.FindObjectOfType<AdvisorContextMenu>() != null);
+                GameStart.Tap(Object.FindObjectOfType<AdvisorContextMenu>().GetComponentsInChildren<ContextMenuButton>()
+                    .Single(b => b.Config.Icon == "icon_take_screenshot"));
+            };
             var photoUi = Object.FindObjectsOfType<MonoBehaviour>().First(b => b.GetType().Name == "PhotoShareUi");
-            GameStart.Tap(((GameObject)photoUi.GetType().GetField("PhotoUi").GetValue(photoUi)).transform,
-                () => photoUi.GetType().GetMethod("OnPhotoButtonClicked").Invoke(photoUi, null));
+            Transform photoButtons = ((GameObject)photoUi.GetType().GetField("PhotoUi").GetValue(photoUi)).transform;
+            photoMode();
+            Assert.False(menu.gameObject.activeInHierarchy || BalanceWidget.Instance.gameObject.activeInHierarchy);
+            GameStart.Tap(photoButtons, () => photoUi.GetType().GetMethod("OnCancel").Invoke(photoUi, null));
+            Assert.True(menu.gameObject.activeInHierarchy && BalanceWidget.Instance.gameObject.activeInHierarchy);
+            photoMode();
+            GameStart.Tap(photoButtons, () => photoUi.GetType().GetMethod("OnPhotoButtonClicked").Invoke(photoUi, null));
             PhotoShareNotification photo = _game.PopupShown<PhotoShareNotification>();
             photo.GetComponentsInChildren<Button>().Last().OnPointerClick(new PointerEventData(EventSystem.current));
             Sent(() => (int?)_game.Server.State.User["Statistics"]["photos_shared"] == 1);
