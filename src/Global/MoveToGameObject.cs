@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using GalsaNia.Quatatia.Helper;
 using UnityEngine;
 
@@ -26,6 +27,9 @@ public abstract class MoveToGameObject : MonoBehaviour
     private Vector2 _lastScreenPosition;
 
     private bool _placed;
+
+    // the children it hid itself while its point was off screen, the ones it shows again
+    private readonly List<GameObject> _hidden = new List<GameObject>();
 
     public RectTransform RootCanvasRectTransform { get; set; }
 
@@ -117,13 +121,25 @@ public abstract class MoveToGameObject : MonoBehaviour
 
         if (_disableIfInvisble)
         {
+            bool visible = IsOnScreen || DoKeepInBounds;
             foreach (Transform child in transform)
             {
-                bool visible = IsOnScreen || DoKeepInBounds;
-                if (child.gameObject.activeSelf != visible)
+                if (!visible && child.gameObject.activeSelf)
                 {
-                    child.gameObject.SetActive(visible);
+                    child.gameObject.SetActive(false);
+                    _hidden.Add(child.gameObject);
                 }
+            }
+            if (visible)
+            {
+                foreach (GameObject child in _hidden)
+                {
+                    if (child != null)
+                    {
+                        child.SetActive(true);
+                    }
+                }
+                _hidden.Clear();
             }
         }
     }

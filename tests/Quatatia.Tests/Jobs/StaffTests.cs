@@ -10,6 +10,7 @@ using GalsaNia.Quatatia.Input;
 using GalsaNia.Quatatia.Modules.Animals.Park;
 using GalsaNia.Quatatia.Input.Scripts;
 using GalsaNia.Quatatia.Modules.Decoration;
+using GalsaNia.Quatatia.Modules.Decoration.Plants;
 using GalsaNia.Quatatia.Modules.EnclosureObjects;
 using GalsaNia.Quatatia.Modules.Employees;
 using GalsaNia.Quatatia.Modules.Employees.Notifications;
@@ -186,7 +187,22 @@ namespace Quatatia.Tests.Jobs
             string wasteId = waste.GetModule<WasteDataProvider>().Data.Id;
             GameStart.Tap(pin, pin.OnClick);
             Assert.Equal(0, (int)store.StoreData.Money);
+            // the kiosk's menu (its buttons showing no count of new items) open again while the flower bed comes due and
+            // the gardener waters it: the bed's water pin, shown and hidden under the menu (the pins' layer off), does
+            // not show again once the menu has closed (a tap on empty ground) and the view moved, the bed not due
+            bool watered = false;
+            _game.Service<IMessageBus>().Subscribe<WaterNeedChangedMessage>(m => watered |= m.Decoration == plant && !m.NeedActive);
+            Assert.True(plant.Data.WaterTime.GetRemainingSeconds() < 60);
+            ContextMenuBase menu = _game.ContextMenuAt(store.Owner, _game.TapPark(store.Owner));
+            Assert.DoesNotContain(menu.GetComponentsInChildren<ContextMenuButton>(), b => b.NewIndicatorText.gameObject.activeInHierarchy);
             _game.RunUntil(() => (int)(double)serverStore()["Money"] == 0, 20);
+            _game.RunUntil(() => watered, 60);
+            _game.ClickPark(29, 27);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<ContextMenuBase>());
+            UnityEngine.Vector3 bed = plant.Owner.Spatial.Cell.ToWorldPos();
+            _game.Show(bed);
+            _game.DragPark(bed, bed + new UnityEngine.Vector3(2f, 0f, 0f));
+            Assert.False(UnityEngine.Object.FindObjectsOfType<WaterPlantPin>().Any(p => p.Config != null && ((PinModule)p.Config.PinProvider).Owner == plant.Owner));
             Assert.True(waste.Disposed || !park.GetEntities().Contains(waste));
             _game.RunUntil(() => level.Xp >= xp + 1 && balance.GetBalance(Currency.Default) >= coins + earned);
             _game.RunUntil(() => (long)state.User["current_xp"] >= serverXp + 1 && state.Balance("default") >= serverCoins + earned
