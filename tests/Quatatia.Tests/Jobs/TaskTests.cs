@@ -11,6 +11,7 @@ using GalsaNia.Quatatia.Modules.Achievements.Scripts;
 using GalsaNia.Quatatia.Modules.Achievements.ViewModels;
 using GalsaNia.Quatatia.Modules.Cutscenes;
 using GalsaNia.Quatatia.Modules.Dialogues.Scripts;
+using GalsaNia.Quatatia.Modules.Employees;
 using GalsaNia.Quatatia.Modules.Hints;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Preview;
@@ -180,11 +181,14 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal(TaskState.Started, tree.State);
 
             // the advisor in the park, tapped by the finger: its menu opens at it, a tap on empty ground beside it
-            // closes the menu; tapped again, its tips button opens the tip window, where the tip on tasks is found
-            // under its category and read
+            // closes the menu, as one on a walking employee (which opens nothing) does; tapped again, its tips button
+            // opens the tip window, where the tip on tasks is found under its category and read
             GameEntity advisor = _game.Service<IHintsManager>().Advisor3D;
             _game.ContextMenuAt(advisor, _game.TapPark(advisor));
             _game.ClickPark(29, 27);
+            _game.RunUntil(() => UnityEngine.Object.FindObjectOfType<AdvisorContextMenu>() == null, 5);
+            _game.ContextMenuAt(advisor, _game.TapPark(advisor));
+            _game.TapPark(_game.Park.EntityManager.GetEntities().First(e => e.HasModule<EmployeeDataProvider>()));
             _game.RunUntil(() => UnityEngine.Object.FindObjectOfType<AdvisorContextMenu>() == null, 5);
             TapAdvisorMenu(_game, "icon_faq");
             TipWindow tips = _game.Window<TipWindow>(() => { });

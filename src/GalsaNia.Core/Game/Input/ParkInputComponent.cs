@@ -15,9 +15,9 @@ namespace GalsaNia.Core.Game.Input
     /// <summary>
     /// The park's own input: the component on the park's scene object that gets the pointer events. It turns them
     /// into cells and entities for the current input mode, and is itself the default input mode: a click on a scene
-    /// object (an entity, an extension point ...) clicks it, a click on an entity that has no object there (a path)
-    /// interacts with it, a click on nothing closes the open context menu; holding an entity down gives it to the
-    /// entity's IEntityHeldDownHandler modules.
+    /// object (an extension point ...) clicks it, a click on an entity (its object, else what stands on the cell: a
+    /// path) interacts with it, a click that opens nothing closes the open context menu; holding an entity down
+    /// gives it to the entity's IEntityHeldDownHandler modules.
     /// </summary>
     public class ParkInputComponent : MonoBehaviour, IInputMode, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler,
         IBeginDragHandler, IDragHandler, IEndDragHandler
@@ -147,8 +147,9 @@ namespace GalsaNia.Core.Game.Input
             }
             if (mode == (IInputMode)this)
             {
+                // an entity's object is clicked through its interaction module; one without opens nothing
                 var clickable = ObjectAt<IClickableSceneObject>(eventData.position);
-                if (clickable != null)
+                if (clickable != null && !(clickable is GameEntityComponent))
                 {
                     clickable.OnClicked();
                 }
@@ -158,7 +159,8 @@ namespace GalsaNia.Core.Game.Input
                 }
                 else if (_bus != null)
                 {
-                    // a tap beside the open context menu (through its overlay, which only shows) closes it
+                    // a tap that opens nothing (beside the open context menu, through its overlay, which only
+                    // shows) closes it
                     _bus.Publish(new HideContextMenuMessage(this));
                 }
             }
