@@ -444,16 +444,20 @@ namespace Quatatia.Tests.Jobs
             Assert.False(construction.UnderConstruction);
             Assert.True(Premium < premium);
 
-            // built, it is extended from its menu: a piece beside it (where the extension mode offers one) confirmed
-            // adds to its space and its cells for its extension price; the next piece offered is cancelled
+            // built, it is turned a quarter from its menu, then extended from its menu: a piece beside it (where the
+            // extension mode offers one) confirmed adds its cells to the enclosure's and to its space for its extension
+            // price; the next piece offered is cancelled
             EnclosureDataProvider data = enclosure.GetModule<EnclosureDataProvider>();
             int space = data.Data.Space;
             int cells = enclosure.Spatial.LocalCells.Count();
+            _game.TapContextMenu(enclosure, "icon_drehen_verschieben");
+            PlacementButtonProvider buttons = UnityEngine.Object.FindObjectOfType<PlacementButtonProvider>();
+            GameStart.Tap(buttons.RotateButton.Button, buttons.Rotate);
+            GameStart.Tap(buttons.ConfirmButton.Button, buttons.ConfirmInputMode);
             Cell[] footprint = enclosure.Spatial.OccupiedCells.ToArray();
             coins = Coins;
             _game.TapContextMenu(enclosure, "icon_enlargen_enclosure");
-            Assert.IsType<EnclosureExtensionInputMode>(_game.Service<IInputManager>().GetCurrentInputMode());
-            PlacementButtonProvider buttons = UnityEngine.Object.FindObjectOfType<PlacementButtonProvider>();
+            Cell[] piece = ((EnclosureExtensionInputMode)_game.Service<IInputManager>().GetCurrentInputMode()).OccupiedCells.ToArray();
             GameStart.Tap(buttons.ConfirmButton.Button, buttons.ConfirmInputMode);
             _game.RunFor(0.3);
             GameStart.Tap(buttons.CancelButton.Button, buttons.CancelInputMode);
@@ -461,6 +465,7 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal(space + 2, data.Data.Space);
             Assert.Equal(1, data.Data.Extensions);
             Assert.Equal(cells + 16, enclosure.Spatial.LocalCells.Count());
+            Assert.Equal(footprint.Concat(piece).OrderBy(c => c), enclosure.Spatial.OccupiedCells.OrderBy(c => c));
             Assert.Equal(coins - 100, Coins);
             // the finger on a cell the extension added (beyond the base's model) opens its menu there
             Cell added = enclosure.Spatial.OccupiedCells.First(c => !footprint.Contains(c));
@@ -501,7 +506,7 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal((int)Premium, _game.Server.State.Balance("premium"));
             Assert.Equal((int)Coins, _game.Server.State.Balance("default"));
 
-            // turned a quarter from its menu, it is found where its model shows, on its own cells
+            // turned a quarter more from its menu, it is found where its model shows, on its own cells
             _game.TapContextMenu(enclosure, "icon_drehen_verschieben");
             GameStart.Tap(buttons.RotateButton.Button, buttons.Rotate);
             GameStart.Tap(buttons.ConfirmButton.Button, buttons.ConfirmInputMode);

@@ -194,6 +194,10 @@ namespace GalsaNia.Core.Game.Entities.Modules
                 localCells.Add(local);
             }
             _localCells = localCells;
+            // a turned shape's top left stands on the anchor: the anchor goes where the grown shape's top left is
+            Cell grownTopLeft = _rotation != 0f ? _localCells.RotatedAround(0, 0, -radians).GetTopLeftCell() : topLeft;
+            _x += grownTopLeft.X - topLeft.X;
+            _y += grownTopLeft.Y - topLeft.Y;
             UpdateOccupiedCells();
             foreach (var listener in Listeners())
             {
