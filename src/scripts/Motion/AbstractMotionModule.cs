@@ -335,7 +335,13 @@ namespace Assets.Scripts.Motion
         }
 
         public void OnSpatialRotated(System.Collections.Generic.IEnumerable<GalsaNia.Core.Game.Cell> oldOccupiedCells, float rotation)
-        { }
+        {
+            if (Owner.CurrentState == GameEntityState.Placement && Animator != null)
+            {
+                var rectXZ = Owner.Spatial.OccupiedCells.Bounds;
+                Animator.transform.position = new Vector3(rectXZ.X + rectXZ.Width / 2, 0, rectXZ.Y + rectXZ.Height / 2);
+            }
+        }
 
         public void OnDeformed(System.Collections.Generic.IEnumerable<GalsaNia.Core.Game.Cell> oldOccupiedCells)
         { }

@@ -260,6 +260,13 @@ namespace Quatatia.Tests.Jobs
             Assert.True(Place("product_rabbit", 42, 23));
             var bought = Animals(grass).Except(before).Single();
             Walks(bought, grass);
+            // the enclosure turned in its turn mode and the turn cancelled: every animal's model (the bred young
+            // one's too) stands on its cell, in the enclosure
+            _game.TapContextMenu(grass, "icon_drehen_verschieben");
+            var buttons = UnityEngine.Object.FindObjectOfType<PlacementButtonProvider>();
+            GameStart.Tap(buttons.RotateButton.Button, buttons.Rotate);
+            GameStart.Tap(buttons.CancelButton.Button, buttons.CancelInputMode);
+            Assert.All(Animals(grass), a => Assert.Contains(((MeshRenderModule)a.Owner.Renderer).PrefabInstance.transform.position.FromWorldToCell(), grass.Spatial.OccupiedCells));
             _game.TapContextMenu(bought.Owner, icon => icon == "icon_free_animal");
             var sellAnimal = Popup<SellAnimalFromContextMenuNotification>();
             GameStart.Tap(sellAnimal, sellAnimal.Free);
@@ -381,13 +388,12 @@ namespace Quatatia.Tests.Jobs
             // the young rabbit is born into the enclosure
             var baby = Animals(grass).Except(before).Single();
             Assert.True(baby.Owner.GetModule<AnimalGrowthModule>().IsBaby);
-            // it stands on a cell of its parents' enclosure, once its body is first placed on the enclosure's stage,
-            // and walks on in it
-            _game.RunUntil(() => baby.Owner.Spatial.Cell != Cell.GetCell(0, 0), 5);
+            // it stands on a cell of its parents' enclosure (created there on both sides) and walks on in it
             Assert.Contains(baby.Owner.Spatial.Cell, grass.Spatial.OccupiedCells);
             Walks(baby, grass);
             Assert.Null(slot.CurrentBreeding);
             _game.RunUntil(() => ServerAnimal(baby.Id) != null && ServerAnimal(baby.Id)["adult_time"] != null, 20);
+            Assert.Contains(Cell.GetCell((int)ServerAnimal(baby.Id)["cell_x"], (int)ServerAnimal(baby.Id)["cell_y"]), grass.Spatial.OccupiedCells);
             var serverSlot = state.User["breeding_slots"].First(s => (string)s["_id"] == slot.Id);
             Assert.Equal(JTokenType.Null, serverSlot["current_breeding"].Type);
             Assert.Equal(2, state.User["breeding_slots"].Count());

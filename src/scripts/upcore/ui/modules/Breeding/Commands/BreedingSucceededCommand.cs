@@ -82,6 +82,7 @@ namespace GalsaNia.Quatatia.Modules.Breeding.Commands
 					Content = Loca.Get ("active_needs_block_baby_text", "animal", translation)
 				};
 			} else {
+				_animal.Owner.Spatial.MoveTo(female.Owner.Spatial.Cell);
 				_animal.UpdatePosition();
 				var aC = new CreateAnimalInEnclosureCommand (
 					_product,
