@@ -10,8 +10,8 @@ using UnityEngine;
 /// on Start (on a later enabling, the next frame) <see cref="LateInit"/> follows (a cached window shown again with a
 /// new window action takes it there); each time it is disabled it is de-initialized (<see cref="DeInit"/>:
 /// the timer stops), and the subscriptions registered with <see cref="AddSubscribtionForCleanup"/> are dropped (they
-/// last while it is enabled: a view's own call of DeInit leaves them); when destroyed, <see cref="Dipose"/>. <see cref="StartTimer"/> calls <see cref="OnTimerTick"/> at once and then
-/// every interval while the view is enabled.
+/// last while it is enabled: a view's own call of DeInit leaves them); when destroyed, <see cref="Dipose"/>.
+/// <see cref="StartTimer"/> calls <see cref="OnTimerTick"/> at once and then every interval while the view is enabled.
 /// </summary>
 public abstract class ViewModelBehavior : MonoBehaviour
 {

@@ -851,9 +851,12 @@ public static class Program
             }
         }
         GameObject filled = script.GetType().GetField("FilledState")?.GetValue(script) as GameObject;
-        foreach (Transform other in filled == null ? new Transform[0] : script.transform.Cast<Transform>().Where(t => t != filled.transform && t.name != "EmptyState").ToArray())
+        if (filled != null)
         {
-            other.SetParent(filled.transform, false);
+            foreach (Transform other in script.transform.Cast<Transform>().Where(t => t != filled.transform && t.name != "EmptyState").ToArray())
+            {
+                other.SetParent(filled.transform, false);
+            }
         }
     }
 
