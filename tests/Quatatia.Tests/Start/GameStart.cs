@@ -222,7 +222,8 @@ namespace Quatatia.Tests.Start
         }
 
         /// <summary>The player's tap on the object in the park (brought into view): the finger where it shows, a point
-        /// of its model (its collider) that the camera sees (another object may stand before it), where the park's
+        /// of its model (its collider) that the camera sees (another object may stand before it: a walking one, packed
+        /// with others in its enclosure, is tapped once it comes out, within 10 s), where the park's
         /// input finds the object under it (ClickPark); a path (drawn into the ground) on its middle cell. Gives the
         /// cells that the object stood on at the tap and after it.</summary>
         public HashSet<Cell> TapPark(GameEntity entity)
@@ -235,18 +236,21 @@ namespace Quatatia.Tests.Start
             }
             Collider body = model.GetComponentInChildren<Collider>();
             Assert.True(body != null, entity.Renderer.SpriteName + " shows nothing to tap");
-            Show(body.bounds.center);
-            for (int i = 0; i < 64; i++)
+            for (int attempt = 0; attempt < 20; attempt++, RunFor(0.5))
             {
-                Vector3 point = body.bounds.min + Vector3.Scale(body.bounds.size, new Vector3(i % 4, i / 4 % 4, i / 16) * 0.25f + Vector3.one * 0.125f);
-                RaycastHit hit;
-                if (Physics.Raycast(Camera.main.ScreenPointToRay(WorldGUIUtils.WorldToScreenPoint(point)), out hit) && hit.collider.transform.IsChildOf(model.transform))
+                Show(body.bounds.center);
+                for (int i = 0; i < 64; i++)
                 {
-                    Func<IEnumerable<Cell>> cells = () => entity.Spatial.OccupiedCells.Concat(new[] { entity.Spatial.Cell });
-                    HashSet<Cell> tapped = new HashSet<Cell>(cells());
-                    ClickPark(point);
-                    tapped.UnionWith(cells());
-                    return tapped;
+                    Vector3 point = body.bounds.min + Vector3.Scale(body.bounds.size, new Vector3(i % 4, i / 4 % 4, i / 16) * 0.25f + Vector3.one * 0.125f);
+                    RaycastHit hit;
+                    if (Physics.Raycast(Camera.main.ScreenPointToRay(WorldGUIUtils.WorldToScreenPoint(point)), out hit) && hit.collider.transform.IsChildOf(model.transform))
+                    {
+                        Func<IEnumerable<Cell>> cells = () => entity.Spatial.OccupiedCells.Concat(new[] { entity.Spatial.Cell });
+                        HashSet<Cell> tapped = new HashSet<Cell>(cells());
+                        ClickPark(point);
+                        tapped.UnionWith(cells());
+                        return tapped;
+                    }
                 }
             }
             Assert.Fail(entity.Renderer.SpriteName + " does not show");
