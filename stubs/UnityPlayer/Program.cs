@@ -211,6 +211,7 @@ public static class Program
         new[] { "prefabs/park/bench" },
         new[] { "prefabs/park/birdbath" },
         new[] { "prefabs/park/bush_round" },
+        new[] { "prefabs/park/fence" },
         new[] { "prefabs/park/flower_bed" },
         new[] { "prefabs/park/fountain" },
         new[] { "prefabs/park/hedge" },

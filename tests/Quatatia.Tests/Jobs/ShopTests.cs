@@ -192,6 +192,21 @@ namespace Quatatia.Tests.Jobs
         }
 
         [Fact]
+        public void OnlyAnItemAboveThePlayersLevelShowsTheLevelLock()
+        {
+            Assert.Equal(3, _game.Service<GalsaNia.Quatatia.User.Level.IUserLevelProvider>().Level.Level);
+            // the hedge (level 3) can be bought: no lock; the fence beside it (level 5) shows its lock with its level
+            ShopItemViewModel hedge = BuildingTests.ShopItem(_game, "hedge");
+            ShopItemViewModel fence = BuildingTests.ShopItem(_game, "fence");
+            Assert.False(hedge.LevelLock.LockedState.gameObject.activeInHierarchy, hedge.LevelLock.Level.text);
+            Assert.Equal(string.Empty, hedge.LevelLock.Level.text);
+            Assert.True(fence.LevelLock.LockedState.gameObject.activeInHierarchy);
+            Assert.Equal("5", fence.LevelLock.Level.text);
+            ShopWindow shop = fence.GetComponentInParent<ShopWindow>();
+            GameStart.Tap(shop, shop.OnCloseClicked);
+        }
+
+        [Fact]
         public void TwoBenchesSoldFromTheWarehouseCreditTheTotalItsPopupShows()
         {
             uint coins = Balance.GetBalance(Currency.Default);

@@ -585,7 +585,7 @@ namespace GalsaNia.Quatatia.Modules.Shop.Scripts
         {
             vm.Item = data;
             var state = GetLockedState(data);
-            if (state == ShopItemLockedReason.Unlocked)
+            if (state == ShopItemLockedReason.MinLevel)
                 vm.Lock(state, data.MinLevel <= _levelProvider.Level.Level + Const.Get("unlock_product_level_range"));
             else if (state == ShopItemLockedReason.UnlockRequired)
                 vm.Lock(state, false);            
