@@ -813,12 +813,15 @@ public static class Program
     /// hides it with, as its prefab holds it: the script's field named as the label (less a trailing "Text") and
     /// "Base" (ShopItemViewModel's Count in its CountBase), or for a button's label a word before its "Button"
     /// (BuyItemNotification's BuyButtonText on its BuyLockedButton: the BuyButton has its own); else beside a label so
-    /// placed whose name is its own less a word (a LimitRed beside its Limit); else in the part (a GameObject field)
-    /// that its name begins with and goes on from (ContextMenuButton's NewIndicatorText in its NewIndicator,
-    /// EmployeeSlotViewModel's LockedLevelLabel in its Locked); else, where the game's code reaches
+    /// placed whose name is its own less a word (a LimitRed beside its Limit); else in the part (a GameObject or
+    /// Transform field, IsPart) that its name begins with and goes on from (ContextMenuButton's NewIndicatorText in its
+    /// NewIndicator, EmployeeSlotViewModel's LockedLevelLabel in its Locked, ZooLevelViewModel's CurrentLevel in its
+    /// Current); else, where the game's code reaches
     /// the label's parent (ParentReached: HireEmployeeButtonViewModel's DiscountText, its badge shown or hidden), a
-    /// badge of its own, named as the label and "Base". A view shown filled or empty (ShopItemViewModel, a list's
-    /// spare item) then holds its other parts in its FilledState, which it hides when empty.</summary>
+    /// badge of its own, named as the label and "Base". A [Header] group of fields whose first field is a part holds
+    /// the group's other fields (BoosterGameWindow's KeysView its KeysAmount, its ItemOverview its OverviewList), as
+    /// the inspector shows them under the part. A view shown filled or empty (ShopItemViewModel, a list's spare item)
+    /// then holds its other parts in its FilledState, which it hides when empty.</summary>
     private static void PlaceLabels(Component script)
     {
         FieldInfo[] fields = script.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance);
@@ -836,7 +839,7 @@ public static class Program
             string named = "^(" + label.Name + "|" + stem + ")Base$" + (Regex.IsMatch(stem, ".Button$") ? "|^" + stem.Substring(0, stem.Length - 6) + "[A-Z][a-z0-9]*Button$" : "");
             FieldInfo[] holders = fields.Where(f => f.FieldType != typeof(UnityEngine.UI.Text) && direct(f) != null && Regex.IsMatch(f.Name, named)).ToArray();
             string beside = placed.Keys.FirstOrDefault(p => Regex.IsMatch(label.Name, "^" + p + "[A-Z][a-z0-9]*$"));
-            FieldInfo part = fields.FirstOrDefault(f => f.FieldType == typeof(GameObject) && direct(f) != null && Regex.IsMatch(label.Name, "^" + f.Name + "[A-Z]"));
+            FieldInfo part = fields.FirstOrDefault(f => IsPart(f) && direct(f) != null && Regex.IsMatch(label.Name, "^" + f.Name + "[A-Z]"));
             Transform holder = holders.Length == 1 ? direct(holders[0]) : beside != null ? placed[beside] : part != null ? direct(part) : null;
             if (holder == null && ParentReached(script.GetType(), label))
             {
@@ -851,6 +854,22 @@ public static class Program
                 placed[label.Name] = holder;
             }
         }
+        // a [Header] group of the script's fields whose first field is a part holds the group's other fields
+        foreach (IGrouping<Type, FieldInfo> declared in script.GetType().GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).GroupBy(f => f.DeclaringType))
+        {
+            Transform group = null;
+            foreach (FieldInfo field in declared.OrderBy(f => f.MetadataToken))
+            {
+                if (field.IsDefined(typeof(HeaderAttribute), false))
+                {
+                    group = IsPart(field) ? direct(field) : null;
+                }
+                else if (group != null && direct(field) != null)
+                {
+                    direct(field).SetParent(group, false);
+                }
+            }
+        }
         GameObject filled = script.GetType().GetField("FilledState")?.GetValue(script) as GameObject;
         if (filled != null)
         {
@@ -859,6 +878,13 @@ public static class Program
                 other.SetParent(filled.transform, false);
             }
         }
+    }
+
+    /// <summary>Whether the field is a part of its script's object, one that the code shows or hides: a GameObject
+    /// or a Transform.</summary>
+    private static bool IsPart(FieldInfo field)
+    {
+        return field.FieldType == typeof(GameObject) || typeof(Transform).IsAssignableFrom(field.FieldType);
     }
 
     /// <summary>Whether the game's code of the type (or of a game type it derives from) reaches the field's parent

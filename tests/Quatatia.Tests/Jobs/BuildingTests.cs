@@ -421,6 +421,9 @@ namespace Quatatia.Tests.Jobs
             Assert.Equal(levels.Select(l => (int)l).OrderBy(l => l).Select(l => l.ToString()), views.Select(v => v.Level.text));
             Assert.Equal(User["zoo_level"].ToString(), views.Single(v => v.Current.gameObject.activeSelf).Level.text);
             Assert.All(views.Where(v => int.Parse(v.Level.text) > zooLevel.ZooLevel), v => Assert.True(v.Locked.gameObject.activeSelf));
+            // a locked level's view shows its level once (its current level's label not beside it)
+            Assert.All(views.Where(v => v.Locked.gameObject.activeSelf), v => Assert.Equal(new[] { v.Level.text },
+                v.GetComponentsInChildren<Text>(true).Where(t => t.gameObject.activeInHierarchy && t.text.Length > 0).Select(t => t.text)));
             GameStart.Tap(window, window.OnCloseClicked);
         }
 

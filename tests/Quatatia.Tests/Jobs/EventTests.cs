@@ -315,6 +315,9 @@ namespace Quatatia.Tests.Jobs
             // the window shows the chest, its cards hidden; the player opens it
             var chest = EventTests.Open<BoosterGameWindow>(_game, navigator);
             _game.RunUntil(() => chest.ChestView.gameObject.activeSelf && !chest.ItemList.gameObject.activeSelf);
+            // beside the chest no overview of cards (the booster's before) nor key count shows
+            Assert.Empty(chest.OverviewList.GetComponentsInChildren<BoosterItemViewModel>().Where(v => v.gameObject.activeInHierarchy).Select(v => v.name));
+            Assert.False(chest.KeysAmount.gameObject.activeInHierarchy, chest.KeysAmount.text);
             GameStart.Tap(chest.ChestView, chest.OpenChest);
             // the cards fly out; once the server has answered the opening, they wait for the player's taps
             _game.RunUntil(() => booster != null && chest.ItemOverview.gameObject.activeSelf);
