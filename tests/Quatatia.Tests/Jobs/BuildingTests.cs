@@ -286,6 +286,8 @@ namespace Quatatia.Tests.Jobs
             GameEntity office = _game.Service<ITicketOfficeManager>().TicketOffice;
             UpgradeModule upgrades = office.GetModule<UpgradeModule>();
             TapPin(office, "availableUpgrade");
+            // its popup tells by how much the office's money grows (1000 more, to the 2000 it then holds)
+            Assert.Equal("Upgrade the ticket office? It then holds 1000 coins more.", Popup<StandardNotification>().TextLabel.text);
             TapPopup<StandardNotification>();
             Assert.True(upgrades.IsUpgrading());
             TapPin(office, "accelerateUpgrade");
