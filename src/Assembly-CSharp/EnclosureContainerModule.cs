@@ -181,8 +181,8 @@ public class EnclosureContainerModule : IDisposable, ISpatialStateListener, IGam
 	        var leftCell = Owner.Spatial.LocalCells.GetTopLeftCell();
 	        x += leftCell.X;
 	        y += leftCell.Y;
-	        _rotationOffsetRequired = false;
 	    }
+	    _rotationOffsetRequired = false;
 
 	    foreach (SpatialModule container in _containedObjects.Select(each => each.Spatial))
 	    {

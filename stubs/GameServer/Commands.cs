@@ -356,6 +356,23 @@ namespace GameServer
                     found[key] = data[key];
                 }
             }
+            // an enclosure's update (UpdateEnclosureCommand) sends the cells of what stands in it, kind by kind, in
+            // the order the client holds them in it: the order of the park's lists as loaded, each one placed or
+            // bred since added at the end, as this stand-in adds it to its list
+            foreach (var contents in new[] { new[] { "animal_positions", "Animal" }, new[] { "enclosure_object_positions", "EnclosureObject" }, new[] { "enclosure_deco_positions", "EnclosureDeco" } })
+            {
+                var cells = data[contents[0]] as JArray;
+                if (cells == null)
+                {
+                    continue;
+                }
+                var held = List(Kinds[contents[1]]).OfType<JObject>().Where(o => (string)o["enclosure_instance_id"] == (string)found["_id"]).ToList();
+                for (int i = 0; i < Math.Min(cells.Count, held.Count); i++)
+                {
+                    held[i]["cell_x"] = cells[i]["X"];
+                    held[i]["cell_y"] = cells[i]["Y"];
+                }
+            }
             return Done();
         }
 

@@ -84,6 +84,21 @@ namespace Quatatia.Tests.Jobs
             Assert.Contains(animal.Owner.Spatial.Cell, enclosure.Spatial.OccupiedCells);
         }
 
+        /// <summary>What stands in the enclosure (its objects, its animals) stands on its cells: on the client at once,
+        /// on the server once the enclosure's update has come (its cell and turn as the client's).</summary>
+        private void Inside(GameEntity enclosure)
+        {
+            var contents = enclosure.GetModule<EnclosureContainerModule>().GetContainedObjects().ToList();
+            Assert.All(contents, c => Assert.Subset(new HashSet<Cell>(enclosure.Spatial.OccupiedCells), new HashSet<Cell>(c.Spatial.OccupiedCells)));
+            string id = enclosure.GetModule<EnclosureDataProvider>().Id;
+            var park = _game.Server.State.Park;
+            Func<JToken[]> held = () => park["animals"].Concat(park["enclosure_objects"]).Where(o => (string)o["enclosure_instance_id"] == id).ToArray();
+            JToken server = park["enclosures"].First(e => (string)e["_id"] == id);
+            _game.RunUntil(() => (int)server["cell_x"] == enclosure.Spatial.Cell.X && (int)server["cell_y"] == enclosure.Spatial.Cell.Y
+                && (float)server["rotation"] == enclosure.Spatial.Rotation && held().Length == contents.Count
+                && held().All(o => enclosure.Spatial.OccupiedCells.Contains(Cell.GetCell((int)o["cell_x"], (int)o["cell_y"]))), 20);
+        }
+
         private JObject ServerAnimal(string id)
         {
             return _game.Server.State.Park["animals"].OfType<JObject>().FirstOrDefault(a => (string)a["_id"] == id);
@@ -267,6 +282,29 @@ namespace Quatatia.Tests.Jobs
             GameStart.Tap(buttons.RotateButton.Button, buttons.Rotate);
             GameStart.Tap(buttons.CancelButton.Button, buttons.CancelInputMode);
             Assert.All(Animals(grass), a => Assert.Contains(((MeshRenderModule)a.Owner.Renderer).PrefabInstance.transform.position.FromWorldToCell(), grass.Spatial.OccupiedCells));
+            // extended (the piece offered confirmed, the next cancelled), then moved and turned a quarter in its turn
+            // mode and confirmed: what stands in it (the lair, the animals) moves and turns with it, on both sides;
+            // moved home and turned back, the lair stands on its cell again
+            var lair = grass.GetModule<EnclosureContainerModule>().GetContainedObjectsByModule<LairModule>().Single();
+            Cell home = lair.Spatial.Cell;
+            _game.TapContextMenu(grass, "icon_enlargen_enclosure");
+            GameStart.Tap(buttons.ConfirmButton.Button, buttons.ConfirmInputMode);
+            _game.RunFor(0.3);
+            GameStart.Tap(buttons.CancelButton.Button, buttons.CancelInputMode);
+            _game.RunFor(0.3);
+            _game.TapContextMenu(grass, "icon_drehen_verschieben");
+            _game.ClickPark(12, 28);
+            GameStart.Tap(buttons.RotateButton.Button, buttons.Rotate);
+            GameStart.Tap(buttons.ConfirmButton.Button, buttons.ConfirmInputMode);
+            Inside(grass);
+            _game.TapContextMenu(grass, "icon_drehen_verschieben");
+            _game.ClickPark(40, 21);
+            for (int i = 0; i < 3; i++)
+            {
+                GameStart.Tap(buttons.RotateButton.Button, buttons.Rotate);
+            }
+            GameStart.Tap(buttons.ConfirmButton.Button, buttons.ConfirmInputMode);
+            Assert.Same(home, lair.Spatial.Cell);
             _game.TapContextMenu(bought.Owner, icon => icon == "icon_free_animal");
             var sellAnimal = Popup<SellAnimalFromContextMenuNotification>();
             GameStart.Tap(sellAnimal, sellAnimal.Free);

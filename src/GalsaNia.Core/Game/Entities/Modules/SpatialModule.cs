@@ -169,9 +169,15 @@ namespace GalsaNia.Core.Game.Entities.Modules
             UpdateOccupiedCells();
         }
 
-        /// <summary>Turns the entity by the given degrees (the occupied cells keep their top left corner).</summary>
+        /// <summary>
+        /// Turns the entity by the given degrees about the point (x, y): its occupied cells turn about it, and its cell
+        /// is the turned cells' top left corner (a caller moves it back where it wants it, and what moves with it).
+        /// </summary>
         public void RotateAround(float x, float y, float degrees)
         {
+            var topLeft = _occupiedCells.RotatedAround(x, y, degrees * Math.PI / 180.0).GetTopLeftCell();
+            _x = topLeft.X;
+            _y = topLeft.Y;
             Rotation = _rotation + degrees;
         }
 
