@@ -1,6 +1,8 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using GalsaNia.Core.Game.Entities;
+using GalsaNia.Quatatia.Modules.Agents;
 using Horde;
 using Horde.Game;
 using Horde.Game.Influence.External;
@@ -87,20 +89,56 @@ namespace Assets.Scripts.Motion
 
         /// <summary>
         /// Positions from which the navigation grid is flooded to mark which nodes are reachable
-        /// (each seed gets a bit of NavNode.ReachableSeeds / ReachedBySeeds).
+        /// (each seed gets a bit of NavNode.ReachableSeeds / ReachedBySeeds). They are kept in the owner's
+        /// own frame, so that they move and turn with the enclosure as its cells do.
         /// </summary>
         public IEnumerable<Vector2D> NavSeeds
         {
-            get { return _navSeeds; }
+            get { return _navSeeds.Select(seed => Origin + Turned(seed, Rotation)).ToList(); }
             set
             {
-                _navSeeds = new List<Vector2D>(value ?? Enumerable.Empty<Vector2D>());
+                _navSeeds = (value ?? Enumerable.Empty<Vector2D>()).Select(seed => Turned(seed - Origin, -Rotation)).ToList();
                 _navGridDirty = true;
             }
         }
 
+        private float Rotation { get { return Owner == null ? 0f : Owner.Spatial.Rotation; } }
+
+        // Where the owner's local cell (0, 0) has its corner in the park (SpatialModule: the local cells turned,
+        // their top left on the owner's cell).
+        private Vector2D Origin
+        {
+            get
+            {
+                if (Owner == null)
+                    return new Vector2D(0f, 0f);
+                var spatial = Owner.Spatial;
+                if (spatial.Rotation == 0f)
+                    return new Vector2D(spatial.Cell.X, spatial.Cell.Y);
+                var topLeft = spatial.LocalCells.RotatedAround(0, 0, spatial.Rotation * Math.PI / 180.0).GetTopLeftCell();
+                return new Vector2D(spatial.Cell.X - topLeft.X, spatial.Cell.Y - topLeft.Y);
+            }
+        }
+
+        // The position turned about the origin as CellSet.RotateAround turns a cell's centre.
+        private static Vector2D Turned(Vector2D position, float degrees)
+        {
+            double cos = Math.Round(Math.Cos(degrees * Math.PI / 180.0), 10);
+            double sin = Math.Round(Math.Sin(degrees * Math.PI / 180.0), 10);
+            return new Vector2D((float)(position.X * cos - position.Y * sin), (float)(position.X * sin + position.Y * cos));
+        }
+
+        /// <summary>
+        /// The enclosure was moved, turned or extended (EnclosureStageModule.Reset): the grid covers its region
+        /// now, and what its animals were walking to (in the old region) is given up.
+        /// </summary>
         public void UpdateNavRegion(Rectangle2D region)
         {
+            if (Owner != null)
+            {
+                foreach (var agent in Owner.GetModule<EnclosureContainerModule>().GetContainedModules<AgentModule>())
+                    agent.CancelCurrentJob();
+            }
             if (region == _region)
                 return;
             _region = region;
@@ -360,7 +398,7 @@ namespace Assets.Scripts.Motion
             {
                 _navGrid.Wipe(0);
                 short bit = 1;
-                foreach (var seed in _navSeeds)
+                foreach (var seed in NavSeeds)
                 {
                     _navGrid.Seed(seed);
                     _navGrid.Flood(NavGrid.LinkRequirement.Normal);

@@ -292,11 +292,16 @@ namespace Quatatia.Tests.Jobs
             _game.RunFor(0.3);
             GameStart.Tap(buttons.CancelButton.Button, buttons.CancelInputMode);
             _game.RunFor(0.3);
+            Walks(bought, grass);
             _game.TapContextMenu(grass, "icon_drehen_verschieben");
             _game.ClickPark(12, 28);
             GameStart.Tap(buttons.RotateButton.Button, buttons.Rotate);
             GameStart.Tap(buttons.ConfirmButton.Button, buttons.ConfirmInputMode);
             Inside(grass);
+            // its animals walk in it there, on its cells (before: the bought rabbit, walking as it was moved, walked on
+            // to where it was going in the old place, and its nav grid, seeded there, took none of its cells for theirs)
+            _game.RunFor(10);
+            Assert.All(Animals(grass), a => Assert.Contains(a.Owner.Spatial.Cell, grass.Spatial.OccupiedCells));
             _game.TapContextMenu(grass, "icon_drehen_verschieben");
             _game.ClickPark(40, 21);
             for (int i = 0; i < 3; i++)
