@@ -139,7 +139,9 @@ namespace GalsaNia.Core.Game
         }
 
         /// <summary>
-        /// Turns every cell around the point (x, y) by the angle in radians (the centre of each cell is turned).
+        /// Turns every cell around the point (x, y) by the angle in radians (the centre of each cell is turned), the
+        /// way an entity's model turns by Quaternion.Euler(0, degrees, 0), a cell's X and Y the world's x and z
+        /// (CellExtensions.ToWorldPos): a quarter takes (1, 0) to (0, -1).
         /// </summary>
         public void RotateAround(double x, double y, double radians)
         {
@@ -161,8 +163,8 @@ namespace GalsaNia.Core.Game
             double sin = Math.Round(Math.Sin(radians), 10);
             double cx = cell.X + 0.5 - x;
             double cy = cell.Y + 0.5 - y;
-            double rx = cx * cos - cy * sin + x;
-            double ry = cx * sin + cy * cos + y;
+            double rx = cx * cos + cy * sin + x;
+            double ry = -cx * sin + cy * cos + y;
             return Cell.GetCell((int)Math.Floor(rx + 1e-6), (int)Math.Floor(ry + 1e-6), cell.Z);
         }
 

@@ -125,7 +125,7 @@ namespace Assets.Scripts.Motion
         {
             double cos = Math.Round(Math.Cos(degrees * Math.PI / 180.0), 10);
             double sin = Math.Round(Math.Sin(degrees * Math.PI / 180.0), 10);
-            return new Vector2D((float)(position.X * cos - position.Y * sin), (float)(position.X * sin + position.Y * cos));
+            return new Vector2D((float)(position.X * cos + position.Y * sin), (float)(-position.X * sin + position.Y * cos));
         }
 
         /// <summary>

@@ -98,10 +98,11 @@ namespace Quatatia.Tests.Game
             entity.Spatial.MoveTo(Cell.GetCell(12, 20));
             entity.Spatial.RotateAround(0, 0, 90f);
 
-            // turned about the point (0, 0): the row stands as a column there, its top left the entity's cell
+            // turned about the point (0, 0) as its model turns (Quaternion.Euler(0, 90, 0): x to -z): the row stands
+            // as a column there, its top left the entity's cell
             Assert.Equal(new[] { "moved 10,20 -> 12,20", "rotated 90" }, recorder.Events);
-            Assert.Equal(new CellSet(-21, 12, 1, 3).OrderBy(c => c), entity.Spatial.OccupiedCells.OrderBy(c => c));
-            Assert.Equal(Cell.GetCell(-21, 12), entity.Spatial.Cell);
+            Assert.Equal(new CellSet(20, -15, 1, 3).OrderBy(c => c), entity.Spatial.OccupiedCells.OrderBy(c => c));
+            Assert.Equal(Cell.GetCell(20, -15), entity.Spatial.Cell);
             // moved back to its cell, as the turn mode does
             entity.Spatial.MoveTo(Cell.GetCell(12, 20));
             Assert.Equal(new CellSet(12, 20, 1, 3).OrderBy(c => c), entity.Spatial.OccupiedCells.OrderBy(c => c));

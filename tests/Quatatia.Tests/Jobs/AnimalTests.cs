@@ -28,6 +28,7 @@ using GalsaNia.Quatatia.Modules.Items.Products;
 using GalsaNia.Quatatia.Modules.Items.Warehouse.Scripts;
 using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
+using GalsaNia.Quatatia.Modules.PathNetwork;
 using GalsaNia.Quatatia.Modules.Pins;
 using GalsaNia.Quatatia.Park.EntityModules;
 using GalsaNia.Quatatia.Payment;
@@ -298,6 +299,9 @@ namespace Quatatia.Tests.Jobs
             GameStart.Tap(buttons.RotateButton.Button, buttons.Rotate);
             GameStart.Tap(buttons.ConfirmButton.Button, buttons.ConfirmInputMode);
             Inside(grass);
+            // the lair's spot, where its animals go, in it too (before: the lair turned the other way than the cells,
+            // facing the fence, its spot beyond it)
+            Assert.Contains(lair.GetModule<IActionSpotProviderModule>().ActionSpots.Single().Cell, grass.Spatial.OccupiedCells);
             // its animals walk in it there, on its cells (before: the bought rabbit, walking as it was moved, walked on
             // to where it was going in the old place, and its nav grid, seeded there, took none of its cells for theirs)
             _game.RunFor(10);
