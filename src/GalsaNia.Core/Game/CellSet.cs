@@ -159,13 +159,18 @@ namespace GalsaNia.Core.Game
 
         private static Cell RotateCell(Cell cell, double x, double y, double radians)
         {
+            double rx, ry;
+            RotatePoint(cell.X + 0.5, cell.Y + 0.5, x, y, radians, out rx, out ry);
+            return Cell.GetCell((int)Math.Floor(rx + 1e-6), (int)Math.Floor(ry + 1e-6), cell.Z);
+        }
+
+        /// <summary>The point (px, py) turned around the point (x, y) by the angle in radians, as the cells turn.</summary>
+        public static void RotatePoint(double px, double py, double x, double y, double radians, out double rx, out double ry)
+        {
             double cos = Math.Round(Math.Cos(radians), 10);
             double sin = Math.Round(Math.Sin(radians), 10);
-            double cx = cell.X + 0.5 - x;
-            double cy = cell.Y + 0.5 - y;
-            double rx = cx * cos + cy * sin + x;
-            double ry = -cx * sin + cy * cos + y;
-            return Cell.GetCell((int)Math.Floor(rx + 1e-6), (int)Math.Floor(ry + 1e-6), cell.Z);
+            rx = (px - x) * cos + (py - y) * sin + x;
+            ry = -(px - x) * sin + (py - y) * cos + y;
         }
 
         /// <summary>The corner cell with the lowest X and Y of the bounds.</summary>

@@ -123,9 +123,9 @@ namespace Assets.Scripts.Motion
         // The position turned about the origin as CellSet.RotateAround turns a cell's centre.
         private static Vector2D Turned(Vector2D position, float degrees)
         {
-            double cos = Math.Round(Math.Cos(degrees * Math.PI / 180.0), 10);
-            double sin = Math.Round(Math.Sin(degrees * Math.PI / 180.0), 10);
-            return new Vector2D((float)(position.X * cos + position.Y * sin), (float)(-position.X * sin + position.Y * cos));
+            double x, y;
+            GalsaNia.Core.Game.CellSet.RotatePoint(position.X, position.Y, 0, 0, degrees * Math.PI / 180.0, out x, out y);
+            return new Vector2D((float)x, (float)y);
         }
 
         /// <summary>
