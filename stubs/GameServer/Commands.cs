@@ -349,6 +349,8 @@ namespace GameServer
             {
                 return Failed("no object " + data["instance_id"]);
             }
+            // the contents turn with the enclosure by the same change, as EnclosureContainerModule turns them
+            float turn = data["rotation"] == null ? 0f : (float)data["rotation"] - (float)(found["rotation"] ?? 0);
             foreach (var key in new[] { "cell_x", "cell_y", "rotation", "scale" })
             {
                 if (data[key] != null)
@@ -371,6 +373,7 @@ namespace GameServer
                 {
                     held[i]["cell_x"] = cells[i]["X"];
                     held[i]["cell_y"] = cells[i]["Y"];
+                    held[i]["rotation"] = (((float)(held[i]["rotation"] ?? 0) + turn) % 360f + 360f) % 360f;
                 }
             }
             return Done();

@@ -30,6 +30,7 @@ using GalsaNia.Quatatia.Modules.Notifications;
 using GalsaNia.Quatatia.Modules.Notifications.Messages;
 using GalsaNia.Quatatia.Modules.PathNetwork;
 using GalsaNia.Quatatia.Modules.Pins;
+using GalsaNia.Quatatia.Park;
 using GalsaNia.Quatatia.Park.EntityModules;
 using GalsaNia.Quatatia.Payment;
 using GalsaNia.Quatatia.Services;
@@ -86,18 +87,20 @@ namespace Quatatia.Tests.Jobs
         }
 
         /// <summary>What stands in the enclosure (its objects, its animals) stands on its cells: on the client at once,
-        /// on the server once the enclosure's update has come (its cell and turn as the client's).</summary>
+        /// on the server once the enclosure's update has come (its cell and turn as the client's, each content's turn
+        /// too).</summary>
         private void Inside(GameEntity enclosure)
         {
             var contents = enclosure.GetModule<EnclosureContainerModule>().GetContainedObjects().ToList();
             Assert.All(contents, c => Assert.Subset(new HashSet<Cell>(enclosure.Spatial.OccupiedCells), new HashSet<Cell>(c.Spatial.OccupiedCells)));
             string id = enclosure.GetModule<EnclosureDataProvider>().Id;
             var park = _game.Server.State.Park;
-            Func<JToken[]> held = () => park["animals"].Concat(park["enclosure_objects"]).Where(o => (string)o["enclosure_instance_id"] == id).ToArray();
+            Func<JToken[]> held = () => park["animals"].Concat(park["enclosure_objects"]).Concat(park["enclosure_decos"]).Where(o => (string)o["enclosure_instance_id"] == id).ToArray();
             JToken server = park["enclosures"].First(e => (string)e["_id"] == id);
             _game.RunUntil(() => (int)server["cell_x"] == enclosure.Spatial.Cell.X && (int)server["cell_y"] == enclosure.Spatial.Cell.Y
                 && (float)server["rotation"] == enclosure.Spatial.Rotation && held().Length == contents.Count
                 && held().All(o => enclosure.Spatial.OccupiedCells.Contains(Cell.GetCell((int)o["cell_x"], (int)o["cell_y"]))), 20);
+            Assert.All(contents, c => Assert.Equal(c.Spatial.Rotation, (float)held().Single(o => (string)o["_id"] == c.GetModule<IGameEntityDataProvider>().Id)["rotation"]));
         }
 
         private JObject ServerAnimal(string id)
