@@ -398,8 +398,13 @@ namespace Assets.Scripts.Motion
             {
                 _navGrid.Wipe(0);
                 short bit = 1;
-                foreach (var seed in NavSeeds)
+                foreach (var animal in NavSeeds)
                 {
+                    // the flood starts at the open node nearest the seed (an animal's cell): the barricades cut the
+                    // links towards them, so a seed by the fence, or under an object placed since, was reached from
+                    // a strip of nodes only, and the animals elsewhere found no target and stood still for good
+                    var open = _navGrid.SampleNearest(animal, node => node.Links.All(link => link.Enabled));
+                    var seed = open == null ? animal : open.Center;
                     _navGrid.Seed(seed);
                     _navGrid.Flood(NavGrid.LinkRequirement.Normal);
                     GridOps.FlagFloodedNodesReachable(_navGrid, bit);

@@ -25,6 +25,18 @@ namespace Quatatia.Tests.Horde
         }
 
         [Fact]
+        public void ANavSeedByTheFenceReachesTheEnclosuresInside()
+        {
+            // the grass enclosure's stage, fenced round, its animal on a cell by the east fence (a random cell at load)
+            var region = new Rectangle2D(40, 21, 6, 4);
+            var stage = new Stage(region);
+            stage.CreateBarricadesAround(region);
+            stage.NavSeeds = new[] { new Vector2D(45.5f, 22.5f) };
+
+            Assert.NotEqual(0, stage.NavGrid.Sample(new Vector2D(42.25f, 22.75f)).ReachedBySeeds & 1);
+        }
+
+        [Fact]
         public void AStageStepStopsABodyAtAFence()
         {
             var stage = new Stage(new Rectangle2D(0, 0, 10, 10));
