@@ -93,7 +93,7 @@ namespace GalsaNia.Quatatia.Modules.Animals
                 (((each as GalsaNia.Quatatia.Modules.Items.Products.Shop.ProductShopInfo).ProductTemplate).
                 GetExtensionData<IConstructionPlan>().ObjectId == _template.Id)));
             
-            if(item.MinLevel > _levelProvider.Level.Level)
+            if(item == null || item.MinLevel > _levelProvider.Level.Level)
             {
                 return null;
             }
