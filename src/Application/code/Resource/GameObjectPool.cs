@@ -54,7 +54,11 @@ namespace GalsaNia.Quatatia.Resource
             GameObject prefab = _prefabRepo.GetEntry(prefabName);
             if (prefab != null)
             {
-                //let gc destroy all object
+                //destroy all pooled objects
+                HashSet<GameObject> instances;
+                if (_pool.TryGetValue(prefabName, out instances) && instances != null)
+                    foreach (GameObject instance in instances)
+                        if (instance != null) GameObject.Destroy(instance);
                 _pool[prefabName] = null;
 
                 _pool.Remove(prefabName);
