@@ -61,8 +61,9 @@ namespace GalsaNia.Quatatia.Modules.Tasks.Scripts
 				// condition has fulfilled! play effect!
 				var conditionViewModel =
 					_conditionProvider.Components.Where((c) => c.Condition == msg.ChangedCondition).FirstOrDefault();
-				StartCoroutine(PlayConditionFullfilledEffect(msg.Task, conditionViewModel.gameObject.transform.position,
-					conditionViewModel.ProgressButton.ProgressBar.AnimationParams.Duration));
+				if (conditionViewModel != null)
+					StartCoroutine(PlayConditionFullfilledEffect(msg.Task, conditionViewModel.gameObject.transform.position,
+						conditionViewModel.ProgressButton.ProgressBar.AnimationParams.Duration));
 			}
 		}
 
