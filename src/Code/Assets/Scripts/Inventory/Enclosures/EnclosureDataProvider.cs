@@ -279,9 +279,9 @@ namespace GalsaNia.Quatatia.Modules.Enclosures
 					return (e.Categories.Contains(ShopCategory.Enclosure) && 
 						e is ProductShopInfo &&
 						((e as ProductShopInfo).ProductTemplate as IExtensionDataProvider).GetExtensionData<IConstructionPlan>().ObjectId != Owner.GetModule<EnclosureDataProvider>().template.Id) ||
-						(containedAnimal != null && ((e as ProductShopInfo).ProductTemplate as IExtensionDataProvider).GetExtensionData<IConstructionPlan>().Category == ConstructionCategory.EnclosureObject && 
+						(containedAnimal != null && e is ProductShopInfo && ((e as ProductShopInfo).ProductTemplate as IExtensionDataProvider).GetExtensionData<IConstructionPlan>().Category == ConstructionCategory.EnclosureObject && 
 						(factoryManager.GetTemplateByPlan(((e as ProductShopInfo).ProductTemplate as IExtensionDataProvider).GetExtensionData<IConstructionPlan>()) as VOEnclosureObjectTemplate).Type == EnclosureObjectType.Toy &&
-						(containedAnimal.GetModule<AnimalDataProvider>().Template.Needs.FirstOrDefault(each => each.NeedType == GalsaNia.Quatatia.Modules.Animals.Needs.NeedType.Play).ToyIdentifier == ((e as ProductShopInfo).ProductTemplate as IExtensionDataProvider).GetExtensionData<IConstructionPlan>().ObjectId)) ||
+						(containedAnimal.GetModule<AnimalDataProvider>().Template.Needs.Where(each => each.NeedType == GalsaNia.Quatatia.Modules.Animals.Needs.NeedType.Play).Select(each => each.ToyIdentifier).FirstOrDefault() == ((e as ProductShopInfo).ProductTemplate as IExtensionDataProvider).GetExtensionData<IConstructionPlan>().ObjectId)) ||
 						(containedAnimal == null && e.Categories.Contains(ShopCategory.Animal)) || 
 						(e is ProductShopInfo && containedAnimal != null && ((MongoId)((e as ProductShopInfo).ProductTemplate as IExtensionDataProvider).GetExtensionData<IConstructionPlan>().ObjectId == containedAnimal.GetModule<AnimalDataProvider>().Template.Id));
 				}
