@@ -61,7 +61,7 @@ namespace GalsaNia.Quatatia.Modules.Attachment
 				if (target.IsGameObjectAttached(assetId))
 				{
 					var trx = target.Detach(assetId);
-					var animController = target.GetComponent<AutoAnimationController>();
+					var animController = trx != null ? trx.root.GetComponent<AutoAnimationController>() : null;
 					if (animController != null)
 					{
 						animController.StopListenForMasterAnimations();
