@@ -45,6 +45,7 @@ namespace GalsaNia.Scripts.UI
         IEnumerator HoldDown(PointerEventData eventData)
         {
             yield return new WaitForSeconds(0.3f);
+            _holdRoutine = null;
             OnBeginDrag(eventData);
         }
 
@@ -52,6 +53,11 @@ namespace GalsaNia.Scripts.UI
 
         public virtual void OnBeginDrag(PointerEventData eventData)
         {
+            if (_holdRoutine != null)
+            {
+                StopCoroutine(_holdRoutine);
+                _holdRoutine = null;
+            }
             if (_data.MayDrag)
             {
                 _manager.DoDragDrop(_data);
@@ -111,7 +117,7 @@ namespace GalsaNia.Scripts.UI
 
                 _lastDragEvent.pointerDrag = ParkInputComponent.Instance.gameObject;
                 _lastDragEvent.pointerPress = ParkInputComponent.Instance.gameObject;
-                ExecuteEvents.Execute<IBeginDragHandler>(gameObject, _lastDragEvent, ExecuteEvents.beginDragHandler);
+                ExecuteEvents.Execute<IBeginDragHandler>(_lastDragEvent.pointerDrag, _lastDragEvent, ExecuteEvents.beginDragHandler);
 
                 _lastDragEvent = null;
             }
