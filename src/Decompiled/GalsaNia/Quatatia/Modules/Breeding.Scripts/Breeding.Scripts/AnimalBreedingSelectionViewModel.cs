@@ -135,7 +135,7 @@ namespace GalsaNia.Quatatia.Modules.Breeding.Scripts
     protected override void OnTimerTick()
     {
       base.OnTimerTick();
-      if (this.Animal.Data.BreedingCooldown.GetRemainingSeconds() > 0L)
+      if (this.Animal.Data.BreedingCooldown != null && this.Animal.Data.BreedingCooldown.GetRemainingSeconds() > 0L)
         this.BreedingCooldown.text = GalsaNia.Quatatia.Helper.DateUtils.timeSpanString(this.Animal.Data.BreedingCooldown.GetRemainingSeconds(), false);
       else
         this.StopTimer();
