@@ -152,7 +152,7 @@ namespace GalsaNia.Core.Service
                 }
             }
             object instance = Create(type);
-            Activate(instance);
+            RaiseActivated(instance);
             return instance;
         }
 
@@ -197,7 +197,7 @@ namespace GalsaNia.Core.Service
                     return GetService(registration.AliasTarget, null);
                 case Lifetime.PerRequest:
                     object instance = Create(registration.ImplementationType);
-                    Activate(instance);
+                    RaiseActivated(instance);
                     return instance;
                 default:
                     if (!registration.HasInstance)
@@ -218,6 +218,15 @@ namespace GalsaNia.Core.Service
             }
             Action<object> activated = Activated;
             if (activated != null)
+            {
+                activated(instance);
+            }
+        }
+
+        private void RaiseActivated(object instance)
+        {
+            Action<object> activated = Activated;
+            if (instance != null && activated != null)
             {
                 activated(instance);
             }
