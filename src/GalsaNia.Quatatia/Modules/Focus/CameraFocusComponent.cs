@@ -37,18 +37,33 @@ namespace GalsaNia.Quatatia.Modules.Focus
         private Vector2 _fingerPosition;
         private bool _modeDrag;
         private bool _focusing;
+        private IMessageBus _bus;
+        private MessageSubscriptionToken _focusToken;
+        private MessageSubscriptionToken _unfocusToken;
 
         private void Awake()
         {
             _instance = this;
             _inputManager = ServiceLocator.Instance.GetService<IInputManager>();
             IMessageBus bus = ServiceLocator.Instance.GetService<IMessageBus>();
-            bus.Subscribe<FocusMessage>(OnFocus);
-            bus.Subscribe<UnfocusMessage>(m => _locked = false);
+            _bus = bus;
+            _focusToken = bus.Subscribe<FocusMessage>(OnFocus);
+            _unfocusToken = bus.Subscribe<UnfocusMessage>(OnUnfocus);
+        }
+
+        private void OnUnfocus(UnfocusMessage message)
+        {
+            _locked = false;
         }
 
         private void OnDestroy()
         {
+            if (_bus != null)
+            {
+                _bus.Unsubscribe(_focusToken);
+                _bus.Unsubscribe(_unfocusToken);
+                _bus = null;
+            }
             if (_instance == this)
             {
                 _instance = null;
