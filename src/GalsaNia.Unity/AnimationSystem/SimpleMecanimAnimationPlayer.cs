@@ -52,7 +52,11 @@ namespace GalsaNia.Unity.AnimationSystem
             {
                 return;
             }
-            _animator = GetComponent<Animator>() ?? GetComponentInChildren<Animator>();
+            _animator = GetComponent<Animator>();
+            if (_animator == null)
+            {
+                _animator = GetComponentInChildren<Animator>();
+            }
             if (_animator == null)
             {
                 _animator = gameObject.AddComponent<Animator>();
