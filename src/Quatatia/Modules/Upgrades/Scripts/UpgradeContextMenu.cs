@@ -28,7 +28,7 @@ namespace GalsaNia.Quatatia.Modules.Upgrades.Scripts
 
         private void UpdateTime()
         {
-            long seconds = _upgrade.CompletionTime.GetRemainingSeconds();
+            long seconds = _upgrade.CompletionTime == null ? _upgrade.Template.UpgradeDuration : _upgrade.CompletionTime.GetRemainingSeconds();
             Time.text = DateUtils.timeSpanString(seconds);
             if (seconds <= 0)
             {

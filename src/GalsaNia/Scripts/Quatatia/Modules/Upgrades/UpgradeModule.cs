@@ -144,7 +144,7 @@ namespace GalsaNia.Quatatia.Modules.Upgrades {
         
         public void AccelerateUpgrade() {
             IPrice basePrice = _paymentManager.GetBuyOption("finish_upgrade_base");
-            uint hours = CompletionTime == null ? (uint) Math.Ceiling((double) GetCurrentUpgrade().Template.UpgradeDuration / 60 / 60) :(uint) Math.Ceiling(CompletionTime.GetRemainingSeconds() / 60.0/ 60);
+            uint hours = CompletionTime == null ? (uint) Math.Ceiling((double) GetCurrentUpgrade().Template.UpgradeDuration / 60 / 60) :(uint) Math.Ceiling(Math.Max(0, CompletionTime.GetRemainingSeconds()) / 60.0/ 60);
 
             if (hours <= 0) {
                 return;
@@ -230,7 +230,7 @@ namespace GalsaNia.Quatatia.Modules.Upgrades {
         public bool AvoidContextMenuWhenHandled {
             get {
                 VOUpgrade currentUpgrade = GetCurrentUpgrade();
-                return currentUpgrade == null || currentUpgrade.CompletionTime.GetRemainingSeconds() <= 0;
+                return currentUpgrade == null || (currentUpgrade.CompletionTime != null && currentUpgrade.CompletionTime.GetRemainingSeconds() <= 0);
             }
         }
 
@@ -305,7 +305,7 @@ namespace GalsaNia.Quatatia.Modules.Upgrades {
                         CloseOnClick = true,
                         ClickDelegate = ContextMenuButtonClicked,
                         MaxAmount = GetCurrentUpgrade().Template.UpgradeDuration,
-                        RemainingSeconds = CompletionTime.GetRemainingSeconds()
+                        RemainingSeconds = CompletionTime == null ? GetCurrentUpgrade().Template.UpgradeDuration : CompletionTime.GetRemainingSeconds()
                     };
                 } else {
                     int maxUpgrades = MaxPossibleUpgradeStage();
