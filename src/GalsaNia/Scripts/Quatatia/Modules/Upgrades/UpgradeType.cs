@@ -95,7 +95,7 @@ namespace GalsaNia.Quatatia.Modules.Upgrades {
         {
 
             if ((object)a == null || (object)b == null) {
-                return false;
+                return (object)a == (object)b;
             }
 
             return a.Equals(b);
