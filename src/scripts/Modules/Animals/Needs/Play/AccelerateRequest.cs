@@ -30,8 +30,10 @@ namespace GalsaNia.Quatatia.Modules.Animals.Needs.Play
             base.ExecuteCommand();
             var enclosureDataProvider = _module.Owner.GetModule<EnclosureDataProvider>();
             var containedAnimals = enclosureDataProvider.Owner.GetModule<EnclosureContainerModule>().GetContainedObjectsByModule<AnimalDataProvider>();
-            var animal = containedAnimals.FirstOrDefault().GetModule<AnimalDataProvider>();
-            var xp = containedAnimals.Count() * animal.Template.Needs.FirstOrDefault(n => n.NeedType == _module.NeedType).Xp;
+            var firstAnimal = containedAnimals.FirstOrDefault();
+            var animal = firstAnimal != null ? firstAnimal.GetModule<AnimalDataProvider>() : null;
+            var need = animal != null ? animal.Template.Needs.FirstOrDefault(n => n.NeedType == _module.NeedType) : null;
+            var xp = need != null ? containedAnimals.Count() * need.Xp : 0;
             ServiceLocator.Instance.GetService<IUserLevelProvider>().GrantXp(xp, enclosureDataProvider.Owner.Spatial.Cell.ToWorldPos());
             _module.Accelerate();
         }

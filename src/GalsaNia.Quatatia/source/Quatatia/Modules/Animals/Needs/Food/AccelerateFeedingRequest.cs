@@ -31,8 +31,10 @@ namespace GalsaNia.Quatatia.Modules.Animals.Needs.Food
             base.ExecuteCommand();
             EnclosureDataProvider enclosure = _module.Owner.GetModule<EnclosureDataProvider>();
             var animals = enclosure.Owner.GetModule<EnclosureContainerModule>().GetContainedObjectsByModule<AnimalDataProvider>();
-            AnimalDataProvider animal = animals.FirstOrDefault().GetModule<AnimalDataProvider>();
-            int xp = animals.Count() * animal.Template.Needs.FirstOrDefault(n => n.NeedType == NeedType.Food).GetXpGain(FoodType.Premium);
+            var firstAnimal = animals.FirstOrDefault();
+            AnimalDataProvider animal = firstAnimal != null ? firstAnimal.GetModule<AnimalDataProvider>() : null;
+            var need = animal != null ? animal.Template.Needs.FirstOrDefault(n => n.NeedType == NeedType.Food) : null;
+            int xp = need != null ? animals.Count() * need.GetXpGain(FoodType.Premium) : 0;
             ServiceLocator.Instance.GetService<IUserLevelProvider>().GrantXp(xp, enclosure.Owner.Spatial.Cell.ToWorldPos());
             _module.Accelerate();
         }

@@ -32,10 +32,12 @@ namespace GalsaNia.Quatatia.Modules.Animals.Needs.Care
             EnclosureDataProvider provider = _module.Owner.GetModule<EnclosureDataProvider>();
 
             var animals = provider.Owner.GetModule<EnclosureContainerModule>().GetContainedObjectsByModule<AnimalDataProvider>();
-            AnimalDataProvider animalData = animals.FirstOrDefault().GetModule<AnimalDataProvider>();
+            var firstAnimal = animals.FirstOrDefault();
+            AnimalDataProvider animalData = firstAnimal != null ? firstAnimal.GetModule<AnimalDataProvider>() : null;
             EnclosureNeedCareModule needModule = provider.Owner.GetModule<EnclosureNeedCareModule>();
 
-            int xp = animals.Count() * animalData.Template.Needs.FirstOrDefault(n => n.NeedType == needModule.NeedType).Xp;
+            var need = animalData != null ? animalData.Template.Needs.FirstOrDefault(n => n.NeedType == needModule.NeedType) : null;
+            int xp = need != null ? animals.Count() * need.Xp : 0;
 
             ServiceLocator.Instance.GetService<IUserLevelProvider>().GrantXp(xp, provider.Owner.Spatial.Cell.ToWorldPos());
 
