@@ -97,7 +97,7 @@ namespace GalsaNia.Quatatia.Modules.EnclosureObjects
             {
                 _entity.GetModule<AgentModule>().AddBehaviourJob(new LerpToPositionJob(interactionPosition, onMoved, this));
             }
-            else if (_onDoneAction != null)
+            else
             {
                 _onDone();
             }
