@@ -67,7 +67,7 @@ namespace GalsaNia.Quatatia.Payment
         public void RemoveBalance(Currency currency, uint amount)
         {
             var bal = GetBalance(currency);
-            UpdateBalance(currency, bal - amount);
+            UpdateBalance(currency, bal >= amount ? bal - amount : 0);
         }
 
         private void UpdateBalance(Currency currency, uint newAmount)
