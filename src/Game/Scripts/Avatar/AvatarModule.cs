@@ -10,8 +10,6 @@ namespace GalsaNia.Quatatia.Modules.Avatar
 		{
 			_avatar = avatar;
 			_manager = manager;
-			_texture = new Texture2D(1024, 1024, TextureFormat.RGBA32, false);
-			_texture.name = "avatar_texture";
 		}
 
 		public VOAvatar Avatar
@@ -35,6 +33,11 @@ namespace GalsaNia.Quatatia.Modules.Avatar
 
 		private Texture2D GetCustomTexture()
 		{
+			if (_texture == null)
+			{
+				_texture = new Texture2D(1024, 1024, TextureFormat.RGBA32, false);
+				_texture.name = "avatar_texture";
+			}
 			WriteEquipmentTexture(_manager.GetEquipment(_avatar.HairId), _texture);
 			WriteEquipmentTexture(_manager.GetEquipment(_avatar.SkinId), _texture);
 			WriteEquipmentTexture(_manager.GetEquipment(_avatar.UpperClothId), _texture);
