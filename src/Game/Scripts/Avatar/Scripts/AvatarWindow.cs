@@ -56,7 +56,7 @@ namespace GalsaNia.Quatatia.Modules.Avatar.Scripts
 
 		public void OnGenderToggleValueChange()
 		{
-			_avatar.Gender = (Gender)(_avatar.Gender == Gender.Male ? Gender.Female : Gender.Male);
+			_avatar.Gender = (Gender)(GenderToggle.isOn ? Gender.Male : Gender.Female);
 			UpdateAvatar();
 		}
 
