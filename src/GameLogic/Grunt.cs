@@ -376,7 +376,7 @@ namespace Horde.Game
 
 		public void ApplyImpulse(Vector2D pos, Vector2D impulse)
 		{
-			_body.ApplyLinearImpulse(_body.Center, impulse);
+			_body.ApplyLinearImpulse(pos, impulse);
 		}
 
 		public void ApplyExternalImpulse(Vector2D pos, Vector2D impulse)
