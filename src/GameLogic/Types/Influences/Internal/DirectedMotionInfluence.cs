@@ -36,7 +36,7 @@ namespace Horde.Game.Influence.Internal
 
 			float localSpeed = ((this.MotionSpeed > 0) ? MotionSpeed : desc.DefaultMotionSpeed);
 
-			float directionFactor = (float)CgMath.Saturate(1 - Math.Pow(velocity / localSpeed, 4));
+			float directionFactor = (float)CgMath.Saturate(1 - Math.Pow(Math.Max(velocity, 0f) / localSpeed, 4));
 
 			this.Force = directionFactor * alignement * targetDirection * desc.MotionForce;
 
