@@ -305,6 +305,7 @@ namespace Horde.Game
     {
       // Release thread
       _keepThreadAlive = false;
+      _navGridPrepared.Set ();
       _dynNavGridWorker = null;
     }
 
@@ -346,7 +347,7 @@ namespace Horde.Game
       // Stage 3: Update tracker so they don't lag behind.
       SimPipeline.Stages.Add ((tgt, dt) => 
       {
-        if(_settings.AsyncDynamicNavGrid && _settings.AsyncTrackers)
+        if(_settings.DynamicNavGrid && _settings.AsyncDynamicNavGrid && _settings.AsyncTrackers)
         {
           Profiler.Push ("UpdateTracker [Async]");
           PrepareTrackerAsync ();
@@ -520,6 +521,8 @@ namespace Horde.Game
             _asyncTrackers.Clear ();
 
           } catch (Exception) {
+            _seeds.Clear ();
+            _asyncTrackers.Clear ();
             continue;
           } 
           finally 
@@ -533,6 +536,11 @@ namespace Horde.Game
     public void DynamicNavGrid ()
     {
       Profiler.Push ("DynamicNavGrid");
+      if (_navGrid == null)
+      {
+        Profiler.Pop ();
+        return;
+      }
       // Reset existing dynamic costs
       Profiler.Push ("ResetDynCost");
       if (_dynamiCostRegion.HasValue)
