@@ -15,11 +15,12 @@ namespace GalsaNia.Quatatia.Modules.Booster.Scripts
 
         private IBoosterManager _boosterManager;
         private int _amount;
+        private MessageSubscriptionToken _amountChangedToken;
 
         private void Awake()
         {
             _boosterManager = ServiceLocator.Instance.GetService<IBoosterManager>();
-            ServiceLocator.Instance.GetService<IMessageBus>().Subscribe<BoosterAmountChangedMessage>(OnBoosterAmountChanged);
+            _amountChangedToken = ServiceLocator.Instance.GetService<IMessageBus>().Subscribe<BoosterAmountChangedMessage>(OnBoosterAmountChanged);
 
             if (UnlockableButton)
             {
@@ -29,6 +30,8 @@ namespace GalsaNia.Quatatia.Modules.Booster.Scripts
 
         private void OnDestroy()
         {
+            ServiceLocator.Instance.GetService<IMessageBus>().Unsubscribe(_amountChangedToken);
+
             if (UnlockableButton)
             {
                 UnlockableButton.OnLockedStateChanged -= OnLockedStateChanged;
