@@ -22,6 +22,7 @@ namespace GalsaNia.Quatatia.Modules.Employees.Scripts
             set
             {
                 _employee = value;
+                _employeeTeam = null;
                 Refresh();
             }
         }
