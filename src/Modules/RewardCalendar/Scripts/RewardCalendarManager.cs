@@ -48,6 +48,9 @@ namespace GalsaNia.Quatatia.Modules.RewardCalendar
 				return;
 			}
 			Triggers.Actions.IAction reward = GetReward(_rewardData.LoginDays);
+			if (reward == null) {
+				return;
+			}
 			var command = new CollectCalendarRewardCommand(_rewardData, reward);
 			command.Execute();
 		}
@@ -74,6 +77,9 @@ namespace GalsaNia.Quatatia.Modules.RewardCalendar
 
 		private VORewardCalendarTemplate GetTemplate(int month)
 		{
+			if (_templates == null) {
+				return null;
+			}
 			return _templates.FirstOrDefault(t => t.Month == month);
 		}
 
