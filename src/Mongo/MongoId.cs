@@ -38,7 +38,7 @@ namespace GalsaNia.Quatatia.Modules.Mongo
         {
             if (id == null)
             {
-                throw new ArgumentNullException("id");
+                return null;
             }
 
             return id.Value;
