@@ -102,7 +102,7 @@ namespace GalsaNia.Quatatia.Modules.Notifications
                 {
                     _knownIDs.Add(backendNotification.Id);
 
-                    if (_handlers.Keys.Contains(backendNotification.Type))
+                    if (_handlers != null && _handlers.Keys.Contains(backendNotification.Type))
                     {
                      var popupConfig = _handlers[backendNotification.Type](backendNotification);
                         if (popupConfig != null)
