@@ -84,7 +84,7 @@ namespace GalsaNia.Quatatia.Modules.Decoration {
 		}
 
 		private void WaterPlant() {
-			if (_dataProvider.Data.WaterTime.GetRemainingSeconds() > 0)
+			if (_dataProvider.Data.WaterTime == null || _dataProvider.Data.WaterTime.GetRemainingSeconds() > 0)
 				return;
 			
 			WaterPlantCommand waterCommand = new WaterPlantCommand(_dataProvider);
