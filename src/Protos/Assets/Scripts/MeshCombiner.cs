@@ -117,6 +117,7 @@ public class MeshCombiner : MonoBehaviour
 			{
 				verticesArray[vertexCount++] = verticesInfo[i];
 			}
+			vertexOffset += verticesInfo.Count;
             
 			smr.sharedMesh.GetNormals(normalsInfo);
 			for (int i = 0; i < normalsInfo.Count; i++)
