@@ -46,6 +46,8 @@ namespace GalsaNia.Quatatia.Modules.Tasks
 
 		private ICoroutineStarter _coroutineStarter;
 
+		private IEnumerator _expirationRoutine;
+
 		private List<ITask> _toDelete;
 
 		private IPopupPreviewManager _previewManager;
@@ -105,13 +107,18 @@ namespace GalsaNia.Quatatia.Modules.Tasks
 
 		private void OnAllInitialized(AllInitializedMessage obj)
 		{
-			_coroutineStarter.StartCoroutine(CheckTaskExpiration());
+			_expirationRoutine = CheckTaskExpiration();
+			_coroutineStarter.StartCoroutine(_expirationRoutine);
 		}
 
 		protected override void DeInitializeSelf()
 		{
 			_activated = false;
-			_coroutineStarter.StopCoroutine(CheckTaskExpiration());
+			if (_expirationRoutine != null)
+			{
+				_coroutineStarter.StopCoroutine(_expirationRoutine);
+				_expirationRoutine = null;
+			}
 			_tasks.ToList().ForEach(delegate(Task t)
 			{
 				RemoveTask(t);
