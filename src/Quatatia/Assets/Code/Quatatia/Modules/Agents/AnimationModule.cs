@@ -105,6 +105,10 @@ namespace GalsaNia.Quatatia.Modules.Agents
 			}
 			else
 			{
+                var meshRend = Owner.Renderer as MeshRenderModule;
+                var stateInfo = meshRend.GetStateInfo(Owner.Renderer.State);
+                stateInfo.NextState = animationCompleteState;
+
                 _controller.SetVisualState(visualStateName, OnAnimationComplete, !playTransition);
 			}
         }
