@@ -17,7 +17,7 @@ namespace GalsaNia.Quatatia.Modules.Friends.Points {
 
         protected override void ExecuteCommand() {
             var balanceUpdate = new BalanceChange();
-            balanceUpdate.UpdateBalanceChange(Currency.Friend_point, 1);
+            balanceUpdate.UpdateBalanceChange(Currency.Friend_point, _amount);
             ServiceLocator.Instance.GetService<IBalanceProvider>().UpdateBalance(balanceUpdate);
         }
 
