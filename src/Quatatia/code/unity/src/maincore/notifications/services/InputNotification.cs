@@ -11,7 +11,8 @@ namespace GalsaNia.Assets.Quatatia.Modules.Notifications.Scripts
         protected override void Init()
         {
             base.Init();
-            Input = gameObject.AddComponent<InputField>();
+            if (Input == null)
+                Input = gameObject.AddComponent<InputField>();
         }
     }
 }
