@@ -158,6 +158,8 @@ namespace GalsaNia.Quatatia.Modules.Achievements
 			if (nextLevel != null)
 			{
 				NextAchievementLevel++;
+				if (MayFulfill (NextAchievementLevel) && OnProgressed != null)
+					OnProgressed.Invoke (this, _conditionsByLevel [NextAchievementLevel].FirstOrDefault ());
 				return true;
 			}
 			else
