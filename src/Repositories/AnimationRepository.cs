@@ -118,7 +118,7 @@ public class AnimationRepository : Definitions<string, AnimationResourceProvider
     public bool TimedUpdate(float dtime) {
         if (_resourcesToLoad.Count > 0) {
             foreach(var aName in _resourcesToLoad.ToArray()) {
-                if (_requestedBundlesAndAnimations.ContainsKey(aName)) {
+                if (_requestedBundlesAndAnimations.ContainsKey(aName) || !_animationDefs.Any(e => e.Bundle == aName)) {
                     if (_resources.LoadResource(aName)) {
                         _resourcesToLoad.Remove(aName);
                     }
