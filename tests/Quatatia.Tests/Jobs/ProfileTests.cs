@@ -175,6 +175,8 @@ namespace Quatatia.Tests.Jobs
             Assert.False((bool)_game.Server.State.User["Settings"]["music_enabled"]);
             Assert.Equal(AutoZoomStrength.Medium, _game.Service<ISettingsManager>().Settings.PlacementZoomStrength);
             Assert.Equal(2, (int)_game.Server.State.User["Settings"]["placement_zoom_strength"]);
+            // the popups' filter, not touched, stays as it was (no filter)
+            Assert.Equal(0, (int)_game.Server.State.User["Settings"]["popup_notification_filter"]);
             mixer.GetFloat("SFXVolume", out sound);
             mixer.GetFloat("MusicVolume", out music);
             Assert.Equal(new[] { -80f, -80f }, new[] { sound, music });

@@ -135,6 +135,7 @@ namespace GalsaNia.Quatatia.Modules.Settings.Scripts
             SoundSlider.value = (float)-Math.Log10(Math.Abs(_settingsManager.SFXVolume));
             MusicSlider.value = (float)-Math.Log10(Math.Abs(_settingsManager.MusicVolume));
             LowMemoryActive.isOn = _settings.LowMemoryActive;
+            NewVisitorActive.isOn = _settings.PopupNotificationFilterLevel == NotificationFilter.None;
             PlacementZoomSlider.value = (int)_settings.PlacementZoomStrength;
 
             RefreshMusicText();
@@ -163,6 +164,7 @@ namespace GalsaNia.Quatatia.Modules.Settings.Scripts
 
             _settings.AnimationsDisabled = !notification.Animations.isOn;
             _settings.PopupNotificationFilterLevel = notification.BlockMiniquests.isOn ? NotificationFilter.NewVisitor : NotificationFilter.None;
+            NewVisitorActive.isOn = _settings.PopupNotificationFilterLevel == NotificationFilter.None;
             _settings.AllowFriendRequests = !notification.BlockInvites.isOn;
         }
 
