@@ -48,29 +48,29 @@ namespace GalsaNia.Quatatia.Modules.Credits.Scripts
                     CreditsText.text = Page.Text;
                 }
 
-                if (CreditsImage.sprite != null)
+                if (CreditsImage != null && CreditsImage.sprite != null)
                 {
                     CreditsImage.enabled = true;
                 }
-                else
+                else if (CreditsImage != null)
                 {
                     CreditsImage.enabled = false;
                 }
 
-                if (CreditsTitle.text != null)
+                if (CreditsTitle != null && CreditsTitle.text != null)
                 {
                     CreditsTitle.enabled = true;
                 }
-                else
+                else if (CreditsTitle != null)
                 {
                     CreditsTitle.enabled = false;
                 }
 
-                if (CreditsText.text != null)
+                if (CreditsText != null && CreditsText.text != null)
                 {
                     CreditsText.enabled = true;
                 }
-                else
+                else if (CreditsText != null)
                 {
                     CreditsText.enabled = false;
                 }
