@@ -34,7 +34,7 @@ namespace GalsaNia.Quatatia.Modules.Waste.Entities
             if (_employee == null)
             {
                 _employee = entity.GetModule<EmployeeDataProvider>().Data;
-                entity.GetModule<AgentModule>().AddBehaviourJob(new SpecialAnimationJob("default_collectTrash", CollectWaste), false);
+                entity.GetModule<AgentModule>().AddBehaviourJob(new SpecialAnimationJob("default_collectTrash", () => { CollectWaste(); if (onDone != null) onDone(); }), false);
             }
         }
 

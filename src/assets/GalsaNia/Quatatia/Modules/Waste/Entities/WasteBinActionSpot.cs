@@ -50,7 +50,7 @@ namespace GalsaNia.Quatatia.Modules.Waste.Entities
             if (_employee == null && entity.HasModule<EmployeeDataProvider>() && _wasteBin.CurrentWaste > 0)
             {
                 _employee = entity.GetModule<EmployeeDataProvider>().Data;
-                entity.GetModule<AgentModule>().AddBehaviourJob(new SpecialAnimationJob("default_binTrash", () => { CollectWaste(); }), false);
+                entity.GetModule<AgentModule>().AddBehaviourJob(new SpecialAnimationJob("default_binTrash", () => { CollectWaste(); if (onDone != null) onDone(); }), false);
             }
         }
 

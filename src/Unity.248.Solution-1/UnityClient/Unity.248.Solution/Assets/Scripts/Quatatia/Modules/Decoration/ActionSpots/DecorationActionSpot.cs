@@ -53,6 +53,8 @@ namespace GalsaNia.Quatatia.Modules.Decoration.ActionSpots
                 agentMod.AddBehaviourJob(new WaitForSecondsJob(2.5f, () =>
                 {
                     WaterPlants();
+                    if (onDone != null)
+                        onDone();
                 }));
 
                 agentMod.AddBehaviourJob(new ChangeVisualStateJob("default"));
