@@ -10,6 +10,7 @@ namespace GalsaNia.Quatatia.Modules.Pins
     public class Pin : MonoBehaviour, IPointerClickHandler, IPointerDownHandler, IPointerUpHandler
     {
         private PinConfig _config;
+        private bool _clickedOnPress;
         public Image IconImage;
         public System.Func<Pin, bool> Clicked;
 
@@ -80,12 +81,18 @@ namespace GalsaNia.Quatatia.Modules.Pins
         {
             if (Config.ClickOnPress)
             {
+                _clickedOnPress = true;
                 OnClick();
             }
         }
 
         public void OnPointerClick(PointerEventData eventData)
         {
+            if (Config.ClickOnPress && _clickedOnPress)
+            {
+                _clickedOnPress = false;
+                return;
+            }
             OnClick();
         }
 
