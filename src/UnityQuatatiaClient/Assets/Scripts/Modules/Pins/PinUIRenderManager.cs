@@ -62,7 +62,7 @@ namespace GalsaNia.Quatatia.Modules.Pins
             {
                 foreach (var provider in _toDelete)
                 {
-                    if (_providers.ContainsKey(provider) && _providers[provider].Count > 0)
+                    if (_providers.ContainsKey(provider))
                     {
                         foreach (var pin in _providers[provider])
                         {
