@@ -20,7 +20,7 @@ namespace Vectrics.Utils
         }
 
         private static readonly object _lock = new object();
-        private static readonly Stack<KeyValuePair<string, long>> _sections = new Stack<KeyValuePair<string, long>>();
+        private static readonly ThreadLocal<Stack<KeyValuePair<string, long>>> _sections = new ThreadLocal<Stack<KeyValuePair<string, long>>>(() => new Stack<KeyValuePair<string, long>>(), true);
         private static readonly Dictionary<string, Sample> _samples = new Dictionary<string, Sample>();
         private static readonly Dictionary<string, long> _uses = new Dictionary<string, long>();
         private static readonly HashSet<string> _watched = new HashSet<string>();
@@ -50,8 +50,8 @@ namespace Vectrics.Utils
                 return;
             lock (_lock)
             {
-                string path = _sections.Count > 0 ? _sections.Peek().Key + "/" + name : name;
-                _sections.Push(new KeyValuePair<string, long>(path, _clock.ElapsedTicks));
+                string path = _sections.Value.Count > 0 ? _sections.Value.Peek().Key + "/" + name : name;
+                _sections.Value.Push(new KeyValuePair<string, long>(path, _clock.ElapsedTicks));
             }
         }
 
@@ -61,9 +61,9 @@ namespace Vectrics.Utils
                 return;
             lock (_lock)
             {
-                if (_sections.Count == 0)
+                if (_sections.Value.Count == 0)
                     return;
-                var section = _sections.Pop();
+                var section = _sections.Value.Pop();
                 Add(section.Key, _clock.ElapsedTicks - section.Value);
             }
         }
@@ -114,7 +114,8 @@ namespace Vectrics.Utils
         {
             lock (_lock)
             {
-                _sections.Clear();
+                foreach (var sections in _sections.Values)
+                    sections.Clear();
                 _samples.Clear();
                 _uses.Clear();
                 _watched.Clear();
