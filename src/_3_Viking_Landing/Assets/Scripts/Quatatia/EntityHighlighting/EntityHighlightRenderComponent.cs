@@ -26,12 +26,18 @@ public class EntityHighlightRenderComponent : MonoBehaviour
 
     private float _yOffset;
     private float _yVelocity = YStartVelocity;
+    private MessageSubscriptionToken _showToken;
 
     List<EntityHighlightArrow> _visibleArrows = new List<EntityHighlightArrow>();
 
     public void Awake()
     {
-        ServiceLocator.Instance.GetService<IMessageBus>().Subscribe<ShowEntityHighlightArrowsMessage>(OnShowMessage);
+        _showToken = ServiceLocator.Instance.GetService<IMessageBus>().Subscribe<ShowEntityHighlightArrowsMessage>(OnShowMessage);
+    }
+
+    private void OnDestroy()
+    {
+        ServiceLocator.Instance.GetService<IMessageBus>().Unsubscribe(_showToken);
     }
 
     private void OnShowMessage(ShowEntityHighlightArrowsMessage m)
