@@ -58,6 +58,7 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Conditions
             {
                 condition.DeRegister();
                 condition.Register();
+                condition.OnFullfilled -= OnConditionFulfilled;
                 condition.OnFullfilled += OnConditionFulfilled;
             }
 
