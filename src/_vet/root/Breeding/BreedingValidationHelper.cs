@@ -234,6 +234,11 @@ namespace GalsaNia.Quatatia.Modules.Breeding
             {
                 var animals = targetEnclosure.Owner.GetModule<EnclosureContainerModule>().GetContainedObjectsByModule<AnimalDataProvider>().Select(e => e.GetModule<AnimalDataProvider>());
                 var animal = animals.FirstOrDefault();
+                if (animal == null)
+                {
+                    OldShowReasonPopup(reason, null);
+                    return;
+                }
                 var animalProduct = this._constructions.GetPlanForObject((string) animal.Template.Id).ProductTemplate;
 
                 reasonData.Content = Loca.Get("popup_breeding_impossible_content", new[] {"animal", animalProduct.Translation});
