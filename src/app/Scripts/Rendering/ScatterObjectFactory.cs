@@ -95,9 +95,9 @@ namespace GalsaNia.Scripts.Rendering
                 int closestRate = int.MaxValue;
                 foreach (int rate in allDef.Keys)
                 {
-                    if (Mathf.Abs(rate - rand) > Mathf.Abs(closestRate - rand))
+                    if (rand < rate)
                     {
-                        returnValue.Add(allDef[closestRate]); break;
+                        returnValue.Add(allDef[rate]); break;
                     }
                     else if (rate == maxRate)
                     {
