@@ -44,7 +44,7 @@ namespace Quatatia.Alvario.Modules.Ads {
 		}
 
 		private void UpdatePin() {
-			if (_unlockManager.IsFeatureUnlocked(UnlockableFeature.VideoAds) && _adInfo.AdAvailable) {
+			if (_unlockManager.IsFeatureUnlocked(UnlockableFeature.VideoAds) && _adInfo != null && _adInfo.AdAvailable) {
 				ShowPin(_adPin);
 			} else {
 				HidePin(_adPin);
