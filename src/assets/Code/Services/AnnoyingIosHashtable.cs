@@ -26,10 +26,7 @@ namespace GalsaNia.Quatatia.Services
         {
             if (reader.TokenType != JsonToken.StartObject)
             {
-                var depth = reader.Depth;
-                while (reader.Read() && reader.Depth == depth)
-                {
-                }
+                reader.Skip();
                 return new AnnoyingIosHashtable();
             }
 
