@@ -59,8 +59,8 @@ public class ScrollingTextManager : MonoBehaviour
 
     private void OnParkSwitched(ParkSwitchedMessage m)
     {
-        SetAlpha(m.IsOwn ? 1 : 0);
-        _hideSpawnedTexts = !m.IsOwn;
+        SetAlpha(m.New.IsOwn ? 1 : 0);
+        _hideSpawnedTexts = !m.New.IsOwn;
     }
 
     private void OnShowScrollingMessage(ShowScrollingMessageMessage obj)
@@ -94,6 +94,12 @@ public class ScrollingTextManager : MonoBehaviour
 
     private void SetAlpha(float alpha)
     {
+        CanvasGroup group = GetComponent<CanvasGroup>();
+        if (group == null)
+        {
+            group = gameObject.AddComponent<CanvasGroup>();
+        }
+        group.alpha = alpha;
         var texts = GetComponentsInChildren<UnityEngine.UI.Text>();
         foreach (var text in texts)
         {
