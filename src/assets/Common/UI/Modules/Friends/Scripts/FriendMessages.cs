@@ -45,6 +45,7 @@ namespace GalsaNia.Quatatia.Modules.Friends.Scripts
                         this._messagesListProvider.UpdateData(new IFriendMessage[0]);
                     }
                     this.RefreshMessages();
+                    this.Name.text = value.Name;
                 }
             }
         }
