@@ -52,7 +52,7 @@ namespace GalsaNia.Quatatia.Modules.Waste
                     return;
                 }
 
-                for (int i = 100; i < _wasteAmount; i += 100)
+                for (int i = 100; i <= _wasteAmount; i += 100)
                 {
                     Core.Game.Entities.GameEntity visitor = visitors[_random.Next(0, visitors.Count())];
 
