@@ -295,7 +295,6 @@ namespace GalsaNia.Quatatia.Modules.PathNetwork
                 if (spot != null)
                 {
                     _pathEnd = current;
-                    ClearUsedData();
 
                     result.Add(spot);
                 }
