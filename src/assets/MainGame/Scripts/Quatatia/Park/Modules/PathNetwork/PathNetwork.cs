@@ -141,15 +141,17 @@ namespace GalsaNia.Quatatia.Modules.PathNetwork
 
             float insideDistance = System.Math.Max(rect.Area.Width / 4f, 0.5f);
             float pos = UnityEngine.Random.Range(insideDistance, rect.Area.Width - insideDistance);
+            float insideDistanceY = System.Math.Max(rect.Area.Height / 4f, 0.5f);
+            float posY = UnityEngine.Random.Range(insideDistanceY, rect.Area.Height - insideDistanceY);
 
             if (Area.X == rect.Area.X2)
             {
-                return new Vector3(rect.Area.X2 - insideDistance, 0, rect.Area.Y + pos);
+                return new Vector3(rect.Area.X2 - insideDistance, 0, rect.Area.Y + posY);
             }
 
             if (Area.X2 == rect.Area.X)
             {
-                return new Vector3(rect.Area.X + insideDistance, 0, rect.Area.Y + pos);
+                return new Vector3(rect.Area.X + insideDistance, 0, rect.Area.Y + posY);
             }
 
             if (Area.Y == rect.Area.Y2)
@@ -170,7 +172,7 @@ namespace GalsaNia.Quatatia.Modules.PathNetwork
                 {
 
                     //better filter, to improve performance
-                    if (Math.Abs(r.Area.X - Area.X) < 5 && Math.Abs(r.Area.Y - Area.Y) < 5)
+                    if (r.Area.X <= Area.X2 && r.Area.X2 >= Area.X && r.Area.Y <= Area.Y2 && r.Area.Y2 >= Area.Y)
                     {
 
                         if (Area.HasContact(r.Area))
