@@ -70,7 +70,7 @@ namespace GalsaNia.Quatatia.Modules.PathNetwork
             foreach (var o in actionSpots)
             {
                 targetRect = _pathManager.GetNavRectContainingCell(o.Cell);
-                if (targetRect != null)
+                if (targetRect != null && new PathFinder().FindPath(_pathManager.ParkEntrance, targetRect))
                 {
                     pathPossible = true;
                     break;
