@@ -72,7 +72,7 @@ public class WWWResourceLoader : MonoBehaviour, IResourceLoader, IGraphLoader
             _url = BuildUrl(_resourceDefinition);
         }
 
-        public float Progress { get { return _request.downloadProgress * 100; } }
+        public float Progress { get { return _request != null ? _request.downloadProgress * 100 : 0f; } }
         public string Display {
             get {
                 return _resourceDefinition.name + " " + ((_retryCount >= 0) ? Progress.ToString("F2") : "ERROR");
