@@ -144,6 +144,15 @@ internal class ExtendedDebugInfo : MonoBehaviour
 
         var batch = GalsaNia.Core.Service.ServiceLocator.Instance.GetService<GalsaNia.Quatatia.WebServices.Batches.IBatchManager>();
         batch.LazyBatch.ExecutionDelegate += OnBatchExecuted;
+        _batchManager = batch;
+    }
+
+    private GalsaNia.Quatatia.WebServices.Batches.IBatchManager _batchManager;
+
+    private void OnDestroy()
+    {
+        if (_batchManager != null)
+            _batchManager.LazyBatch.ExecutionDelegate -= OnBatchExecuted;
     }
 
     public void Update()
