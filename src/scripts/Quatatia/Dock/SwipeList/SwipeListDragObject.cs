@@ -36,10 +36,10 @@ namespace GalsaNia.Quatatia.Helper
             if (_startedDragging == false)
             {
                 if (Math.Abs(eventData.position.x - eventData.pressPosition.x) >
-                    ThresholdX*(int) Screen.dpi/baseDpi)
+                    ThresholdX*(Screen.dpi > 0 ? (int) Screen.dpi : baseDpi)/baseDpi)
                 {
                     if (Math.Abs(eventData.position.y - eventData.pressPosition.y) >
-                        ThresholdY*(int) Screen.dpi/baseDpi)
+                        ThresholdY*(Screen.dpi > 0 ? (int) Screen.dpi : baseDpi)/baseDpi)
                     {
                         _startedDragging = true;
                         base.OnBeginDrag(eventData);

@@ -9,6 +9,6 @@ public class EventSystemDpiConverter : MonoBehaviour
     private void Awake()
     {
         EventSystem eventSystem = GetComponent<EventSystem>();
-        eventSystem.pixelDragThreshold = eventSystem.pixelDragThreshold * (int)Screen.dpi / baseDpi;  
+        eventSystem.pixelDragThreshold = Screen.dpi > 0 ? eventSystem.pixelDragThreshold * (int)Screen.dpi / baseDpi : eventSystem.pixelDragThreshold;  
     }
 }
