@@ -165,7 +165,7 @@ namespace Horde.Game.Behavior
         {
             base.Update(dt);
 
-            if (_pathing != null && _pathing.Path != null)
+            if (_pathing != null && _pathing.Path != null && _pathing.Path.Nodes.Count > 0)
             {
                 var path = _pathing.Path;
                 var lastNode = path.Nodes.Count - 1;

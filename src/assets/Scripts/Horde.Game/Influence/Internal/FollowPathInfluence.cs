@@ -47,7 +47,7 @@ namespace Horde.Game.Influence.Internal
         {
             base.Evaluate(grunt);
 
-            if (Path == null)
+            if (Path == null || Path.Nodes.Count == 0)
             {
                 return;
             }
