@@ -275,8 +275,19 @@ public class GroundRenderComponent : MonoBehaviour, IUpdatable
 
     void OnEntityDeformed(EntityDeformedMessage obj)
     {
-        if (_groundEntities.Contains(obj.Entity))
+        if (_groundEntities.Contains(obj.Entity) || obj.Entity.Renderer.Layer == "Ground")
         {
+            foreach (var cell in obj.OldOccupiedCells)
+            {
+                GetChunkFor(cell.X, cell.Y, true).entities.Remove(obj.Entity);
+            }
+            if (obj.Entity.Renderer.Layer == "Ground")
+            {
+                foreach (var cell in obj.Entity.Spatial.OccupiedCells)
+                {
+                    GetChunkFor(cell.X, cell.Y, true).entities.Add(obj.Entity);
+                }
+            }
             SetDirty(obj.OldOccupiedCells.Concat(obj.Entity.Spatial.OccupiedCells));
         }
     }
