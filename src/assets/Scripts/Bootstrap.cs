@@ -172,6 +172,7 @@ public class Bootstrap : UnityEngine.MonoBehaviour, ICoroutineStarter
 
 	private void getLastRecacheDate_OnError(WebError error)
 	{
+		this._serviceLocator.GetService<ILoginManager>().ValidateVersion(Bootstrap.GameVersion);
 	}
 
 	private void OnGameVersionValidated(GameVersionValidatedMessage msg)
