@@ -152,12 +152,14 @@ namespace GalsaNia.Quatatia.Modules.Sound
 			
 			while (_playQueue.Count > 0)
 			{
-				var req = _playQueue.Dequeue();
+				var req = _playQueue.Peek();
 
 				if (!_soundRepository.Contains(req.Name))
 				{
 					return true;
 				} 
+
+				_playQueue.Dequeue();
 
 				var source = req.Source ?? _defaultSources.FirstOrDefault(e => !e.IsPlaying);
 
