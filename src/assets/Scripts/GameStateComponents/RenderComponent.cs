@@ -387,6 +387,11 @@ internal class EntityRenderComponent : MonoBehaviour, IUpdatable
 
             foreach (GameObject each in _gameObjectsWaitingForPrefab[resourceName])
             {
+                if (each == null)
+                {
+                    continue;
+                }
+
                 ApplyPrefab(each, prefab, each.GetComponentInParent<GameEntityComponent>().GameEntity);
             }
 
