@@ -9,16 +9,18 @@ using UnityEngine.UI;
 public class LocalizedLabel : MonoBehaviour {
     private ILocalization _loca;
     private Text _label;
+    private string _locaKey;
     public List<LocaParameter> Parameters;
 
     private void Awake() {
         this._loca = GalsaNia.Core.Service.ServiceLocator.Instance.GetService<ILocalization>();
         this._label = this.GetComponent<Text>();
+        this._locaKey = this._label.text;
         RefreshTranslation();
     }
 
     public void RefreshTranslation() {
-        this._loca.GetStringLazyInit(this._label, label => label.text, this._label.text, convertParamsToDict());
+        this._loca.GetStringLazyInit(this._label, label => label.text, this._locaKey, convertParamsToDict());
     }
 
     private Dictionary<string, string> convertParamsToDict() {
