@@ -84,7 +84,7 @@ namespace Horde.Game.Influence.Internal.Structural
             bool forceSet = ForceSelection == SelectionMethod.None;
             bool focusSet = FocusSelection == SelectionMethod.None;
 
-            float maxTorque = 0;
+            float maxTorque = -1;
 
             for (int i = 0; i < _influences.Count; i++)
             {
@@ -131,10 +131,10 @@ namespace Horde.Game.Influence.Internal.Structural
                     }
                     else if (FocusSelection == SelectionMethod.Maximum)
                     {
-                        if (influence.Torque > maxTorque)
+                        if (Math.Abs(influence.Torque) > maxTorque)
                         {
                             FocusPosition = influence.FocusPosition;
-                            maxTorque = influence.Torque;
+                            maxTorque = Math.Abs(influence.Torque);
                         }
                     }
                 }
