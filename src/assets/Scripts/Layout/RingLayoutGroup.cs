@@ -123,10 +123,10 @@ namespace GalsaNia.Scripts.Layout
         {
             base.Start();
             AnimateChildren = transform.childCount > 1;
+            _maxFillValue = Fill;
 
             if (AnimateChildren)
             {
-                _maxFillValue = Fill;
                 Fill = 0f;
             }
         }
@@ -151,6 +151,8 @@ namespace GalsaNia.Scripts.Layout
             {
                 AnimateChildren = false;
                 _time = 0;
+                Fill = _maxFillValue;
+                SetLayoutVertical();
             }
         }
     }
