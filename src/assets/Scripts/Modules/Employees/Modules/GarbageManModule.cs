@@ -31,7 +31,7 @@ namespace GalsaNia.Quatatia.Modules.Employees.Modules
             var xpPerCollectedWaste = (int)Const.Get("xp_per_collected_waste");
             employeeManager.UpdateWorkLog(employeeDataProvider.Data, EmployeeWorkType.Waste, xpPerCollectedWaste * maxCollectedWasteItemCountForPeriod, maxCollectedWasteItemCountForPeriod);
 
-            wasteToSpawn -= maxCollectedWasteItemCountForPeriod;
+            wasteToSpawn -= maxCollectedWasteItemCountForPeriod * 100f;
             return wasteToSpawn;
         }
     }
