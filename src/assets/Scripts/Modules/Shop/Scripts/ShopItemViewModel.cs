@@ -196,7 +196,7 @@ namespace GalsaNia.Quatatia.Modules.Shop.Scripts
           Limit.text = buyCount + "/" + buyLimit;
         }
 
-        if (ExtendBuyLimitButton != null && Limit.transform.parent.gameObject.activeSelf && LimitRed.gameObject.activeSelf)
+        if (ExtendBuyLimitButton != null && Item is ProductShopInfo && Limit.transform.parent.gameObject.activeSelf && LimitRed.gameObject.activeSelf)
         {
           var category = ((IExtensionDataProvider)(Item as ProductShopInfo).ProductTemplate).GetExtensionData<IConstructionPlan>().Category;
           if (category == ConstructionCategory.Decoration || category == ConstructionCategory.EnclosureDeco)
