@@ -31,6 +31,10 @@ namespace GalsaNia.Quatatia.Modules.Visitors.Movement
                 return;
             }
 
+            if (_passedTime < _nextIdle) {
+                return;
+            }
+
             var navRect = _pathManager.GetNavRectContainingCell(Owner.Spatial.Cell);
             if (navRect != null) {
                 foreach (var spot in _pathManager.GetActionSpotsInNavRect(navRect)) {
@@ -47,6 +51,7 @@ namespace GalsaNia.Quatatia.Modules.Visitors.Movement
             }
 
             _passedTime = 0;
+            _nextIdle = Random.Range(MIN_ACTION_DELAY, MAX_ACTION_DELAY);
         }
 
         public void ResetTime()
