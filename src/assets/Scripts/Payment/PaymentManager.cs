@@ -175,7 +175,12 @@ namespace GalsaNia.Quatatia.Payment
 				VOCompositePrice compositePrice = (VOCompositePrice) price;
 				List<object> result = new List<object>();
 				foreach (IBasePrice subprice in compositePrice.Prices) {
-					result.Add(_validators[subprice.Type].Pay(subprice, amount));
+					if (subprice is PriceAmount) {
+						var subPriceAmount = (PriceAmount) subprice;
+						result.Add(_validators[subprice.Type].Pay(subPriceAmount.Price, subPriceAmount.Count * amount));
+					} else {
+						result.Add(_validators[subprice.Type].Pay(subprice, amount));
+					}
 				}
 				return result;
 			}
@@ -206,9 +211,16 @@ namespace GalsaNia.Quatatia.Payment
 				VOCompositePrice compositePrice = (VOCompositePrice) price;
 				PaymentFailure result = PaymentFailure.None;
 				foreach (IBasePrice subprice in compositePrice.Prices) {
-					result = _validators[subprice.Type].HasSufficientBalance(subprice, amount);
+					IBasePrice checkedPrice = subprice;
+					uint checkedAmount = amount;
+					if (subprice is PriceAmount) {
+						var subPriceAmount = (PriceAmount) subprice;
+						checkedPrice = subPriceAmount.Price;
+						checkedAmount = subPriceAmount.Count * amount;
+					}
+					result = _validators[subprice.Type].HasSufficientBalance(checkedPrice, checkedAmount);
 					if (result != PaymentFailure.None) {
-						return _validators[subprice.Type].ShowInsufficientAlert(subprice, amount, result);
+						return _validators[subprice.Type].ShowInsufficientAlert(checkedPrice, checkedAmount, result);
 					}
 				}
 			}
