@@ -110,7 +110,7 @@ namespace GalsaNia.Quatatia.Modules.Minigames.Balloon {
             if (Physics.Raycast(mouseRay, out rayHit, Mathf.Infinity, num))
             {
                 var sceneDropHandler = rayHit.collider.gameObject.GetComponentUpwards<ISceneDropHandler>();
-                return sceneDropHandler != null && sceneDropHandler.MayDrop(_draggedEventData);
+                return sceneDropHandler != null && sceneDropHandler.MayDrop(eventData);
             }
             return false;
         }

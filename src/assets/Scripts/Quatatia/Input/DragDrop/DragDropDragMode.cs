@@ -62,15 +62,15 @@ namespace GalsaNia.Quatatia.Input.DragDrop
 
                 if (_currentSceneDropHandler != null && _currentSceneDropHandler != sceneDropHandler)
                 {
-                    _currentSceneDropHandler.OnDragOut(_draggedEventData);
+                    _currentSceneDropHandler.OnDragOut(eventData);
                     _currentSceneDropHandler = null;
                 }
 
                 if (sceneDropHandler != null)
                 {
-                    sceneDropHandler.OnDragOver(_draggedEventData);
+                    sceneDropHandler.OnDragOver(eventData);
                     _currentSceneDropHandler = sceneDropHandler;
-                    _manager.Cursor.ToggleHighlight(sceneDropHandler.MayDrop(_draggedEventData));
+                    _manager.Cursor.ToggleHighlight(sceneDropHandler.MayDrop(eventData));
                 }
                 else
                 {
