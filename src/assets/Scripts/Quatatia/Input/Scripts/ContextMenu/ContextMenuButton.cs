@@ -203,6 +203,10 @@ namespace GalsaNia.Quatatia.Input.Scripts
 		void UpdateTime()
 		{
 			Config.RemainingSeconds--;
+			if(Config.RemainingSeconds <= 0)
+			{
+				CancelInvoke("UpdateTime");
+			}
 			ProgressBar.CurrentAmount = Config.MaxAmount - Config.RemainingSeconds;
 			InfoText.text = GalsaNia.Quatatia.Helper.DateUtils.timeSpanString(Config.RemainingSeconds, false);
 		}
