@@ -137,6 +137,8 @@ namespace GalsaNia.Quatatia.Modules.Events
             foreach (var activeEvent in _currentEvents)
             {
                 var eTempl = GetEventTemplate(activeEvent.EventId);
+                if (eTempl == null)
+                    continue;
                 if (eTempl.EndDate <= now && activeEvent.Active)
                     DeactivateEvent(activeEvent, eTempl);
                 if (eTempl.RemoveDate <= now) 
