@@ -122,6 +122,7 @@ namespace GalsaNia.Quatatia.Modules.Hints
         public Animator ShrinkAnimator;
         public LayoutGroup Layout;
         private bool _moved = false;
+        private Coroutine _hideRoutine;
         public HintConfig Config
         {
             get;
@@ -167,8 +168,12 @@ namespace GalsaNia.Quatatia.Modules.Hints
                 }
             }
             //start timer
+            if (_hideRoutine != null) {
+                StopCoroutine(_hideRoutine);
+                _hideRoutine = null;
+            }
             if (Config.LifeTime > 0 && gameObject.activeInHierarchy) {
-                StartCoroutine(WaitForSecondsAndHide(Config.LifeTime));
+                _hideRoutine = StartCoroutine(WaitForSecondsAndHide(Config.LifeTime));
             }
         }
 
