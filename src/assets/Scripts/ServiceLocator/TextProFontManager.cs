@@ -114,7 +114,7 @@ namespace GalsaNia.Quatatia.TextPro
 				return _current.SecondaryFont;
 			}
 
-			return null;
+			return current;
 		}
 
 		private Fonts DetermineCurrentFonts(SystemLanguage language)
