@@ -60,7 +60,7 @@ public class CameraComponent : MonoBehaviour
         transform.parent.localPosition = _initialParentLocalPosition;
         transform.parent.localRotation = _initialParentLocalRotation;
         transform.localPosition = Vector3.zero;
-        transform.localRotation = new Quaternion(0,0,0,0);
+        transform.localRotation = Quaternion.identity;
     }
 
     private void OnZoomCamera(ZoomCameraMessage obj)
