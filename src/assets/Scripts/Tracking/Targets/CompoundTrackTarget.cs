@@ -54,6 +54,9 @@ namespace Horde.Game.Tracking.Targets
             Vector2D min_v = Vector2D.Zero;
 
             foreach (ITrackable tt in _trackables) {
+                if (!tt.IsTrackable()) {
+                    continue;
+                }
                 Vector2D snapped = tt.Snap(pos);
                 float d = snapped.Distance(pos);
 
