@@ -28,6 +28,10 @@ namespace GalsaNia.Scripts.UI
                     DisposeOld();
 
                     _gameEntity = value;
+                    if (_gameEntity == null)
+                    {
+                        return;
+                    }
                     _gameObject = ((_gameEntity.Renderer as MeshRenderModule).PrefabInstance as GameObject);
 
                     _gameObject.SetLayerOnAll(LayerMask.NameToLayer("UI3D"));
