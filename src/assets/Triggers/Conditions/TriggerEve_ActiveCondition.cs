@@ -56,7 +56,10 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Conditions
 
         private void OnEventActivated(EventActivatedMessage msg)
         {
-            Progress = msg.EventId == EventId ? 1 : 0;
+            if (msg.EventId == EventId)
+            {
+                Progress = 1;
+            }
         }
 
         public override string GetTaskText()
