@@ -47,7 +47,7 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Conditions
 
         private void OnEventFinished(EventFinishedMessage msg)
         {
-            Progress = msg.EventId == EventId ? 1 : 0;
+            if (msg.EventId == EventId) Progress = 1;
         }
 
         public override string GetTaskText()
