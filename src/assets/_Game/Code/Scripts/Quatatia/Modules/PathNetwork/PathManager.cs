@@ -190,6 +190,15 @@ namespace GalsaNia.Quatatia.Modules.PathNetwork
                 int endX = cell.X + rad;
                 int endY = cell.Y + rad;
 
+                if (rad == 0)
+                {
+                    var centreSpot = GetActionSpot<T>(entity, cell.X, cell.Y);
+                    if (centreSpot != null)
+                    {
+                        return centreSpot;
+                    }
+                }
+
                 for (int i = startX; i < endX; i++)
                 {
                     var actionSpot = GetActionSpot<T>(entity, i, startY);
