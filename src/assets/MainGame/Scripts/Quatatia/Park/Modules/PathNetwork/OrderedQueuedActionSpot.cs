@@ -25,11 +25,11 @@ namespace GalsaNia.Quatatia.Modules.PathNetwork
         /// <param name="visitor">Visitor.</param>
         public override bool CanExecuteAction(GameEntity visitor)
         {
-            if (_visitorQueue.Peek().Disposed)
+            if (_visitorQueue.Count > 0 && _visitorQueue.Peek().Disposed)
             {
                 _visitorQueue.Dequeue();
             }
-            return _visitorQueue.Peek().Equals(visitor);
+            return _visitorQueue.Count > 0 && _visitorQueue.Peek().Equals(visitor);
         }
 
         /// <summary>

@@ -22,11 +22,11 @@ namespace GalsaNia.Quatatia.Modules.PathNetwork
 		{
 			// If the visitor at the head of the queue has been disposed, it is removed here,
 			// so the queue does not keep gathering dead visitors.
-			if(_visitorQueue.Peek().Disposed)
+			if(_visitorQueue.Count > 0 && _visitorQueue.Peek().Disposed)
 			{
 				_visitorQueue.Dequeue();
 			}
-			return _visitorQueue.Peek().Equals(visitor);
+			return _visitorQueue.Count > 0 && _visitorQueue.Peek().Equals(visitor);
 		}
 
 		public override UnityEngine.Vector3 NewPosInQueue(GalsaNia.Core.Game.Entities.GameEntity visitor)
