@@ -466,6 +466,10 @@ namespace GalsaNia.Quatatia.Modules.Booster
             int width = Convert.ToInt32(Math.Round(Screen.width * 0.5));
             int height = Convert.ToInt32(Math.Round(Screen.height * 0.5));
 
+            if (_texture != null)
+            {
+                Destroy(_texture);
+            }
             _texture = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
             _texture.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
             _texture.Apply();

@@ -113,6 +113,8 @@ namespace GalsaNia.Quatatia.Modules.PhotoShare
 			int width = Convert.ToInt32(Math.Round(Screen.width * 0.5));
 			int height = Convert.ToInt32(Math.Round(Screen.height * 0.5));
 			
+			if (_img != null) Destroy(_img);
+			if (_texture != null) Destroy(_texture);
 			_texture = new Texture2D(Screen.width,Screen.height, TextureFormat.RGB24, false);
             _texture.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0, false);
 			_texture.Apply();
