@@ -65,7 +65,7 @@ namespace GalsaNia.Quatatia.Modules.Booster
             }
 
             if (PuzzleIcon != null)
-                PuzzleIcon.gameObject.SetActive(Product.Template.HasExtensionData<ConvertibleProductExtension>());
+                PuzzleIcon.gameObject.SetActive(_item.Product.HasExtensionData<ConvertibleProductExtension>());
 
             if (HiddenView != null)
                 HiddenView.gameObject.SetActive(!_item.Opened);
@@ -188,6 +188,9 @@ namespace GalsaNia.Quatatia.Modules.Booster
             {
                 color = new Color(255/255f, 230/255f, 70/255f);
             }
+
+            if (RevealEffect == null)
+                return;
 
             var child = RevealEffect.GetComponentsInChildren<ParticleSystem>();
             foreach (var system in child)
