@@ -24,7 +24,7 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Actions
         [NonSerialized]
         IBoosterTemplate _booster;
 
-        int _amount;
+        int _amount = 1;
 
         [NonSerialized]
         List<string> _addedBoosters = new List<string>();
