@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using GalsaNia.Core.Game;
 using GalsaNia.Core.Game.Entities;
@@ -181,10 +182,10 @@ namespace GalsaNia.Quatatia.Park
             var barricades = new List<LineSegment2D>();
             foreach (var barricade in graphSerializer.GetChildNodes("barricade"))
             {
-                var startx = float.Parse(barricade.GetAttribute("startx", string.Empty));
-                var starty = float.Parse(barricade.GetAttribute("starty", string.Empty));
-                var endx = float.Parse(barricade.GetAttribute("endx", string.Empty));
-                var endy = float.Parse(barricade.GetAttribute("endy", string.Empty));
+                var startx = float.Parse(barricade.GetAttribute("startx", string.Empty), CultureInfo.InvariantCulture);
+                var starty = float.Parse(barricade.GetAttribute("starty", string.Empty), CultureInfo.InvariantCulture);
+                var endx = float.Parse(barricade.GetAttribute("endx", string.Empty), CultureInfo.InvariantCulture);
+                var endy = float.Parse(barricade.GetAttribute("endy", string.Empty), CultureInfo.InvariantCulture);
                 var vStart = new Vector2D(startx, starty);
                 var vEnd = new Vector2D(endx, endy);
                 barricades.Add(new LineSegment2D(vStart, vEnd));
