@@ -64,7 +64,7 @@ namespace GalsaNia.Quatatia.Park
         {
             if ((object) a == null || (object) b == null)
             {
-                return false;
+                return (object) a == (object) b;
             }
             return a.Equals(b);
         }
