@@ -52,8 +52,16 @@ namespace GalsaNia.Quatatia.Modules.Employees.Commands
             {
                 VOEmployeeTeam employeeTeam = _employeeManager.GetEmployeeTeamForSlot(_employeeSlot);
                 // Employees team there?? extend!
+                bool wasExpired = employeeTeam.Expired;
                 employeeTeam.Expired = false;
                 employeeTeam.ContractTime = Helper.EpochTime.FromDelta(_contractInfo.HireDuration * 86400);
+                if (wasExpired)
+                {
+                    foreach (VOEmployee employee in employeeTeam.Employees)
+                    {
+                        _employeeManager.SpawnEmployee(employee);
+                    }
+                }
             }
             else
             {
