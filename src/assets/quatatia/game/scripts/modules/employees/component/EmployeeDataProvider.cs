@@ -107,7 +107,12 @@ namespace GalsaNia.Quatatia.Modules.Employees
 
             if (!_popupOpen && !EmployeeTeam.Expired && EmployeeTeam.ContractTime.isPast())
             {
+                _popupOpen = true;
                 _bus.Publish<Navigate>(new Navigate(this, typeof(EmployeeExpiredWindow), NavigateAction.Show, WindowMode.ShowOverlay, null, true, true, true));
+            }
+            else if (!EmployeeTeam.ContractTime.isPast())
+            {
+                _popupOpen = false;
             }
 
             if (Data.WorkLog.Any(each => each.XPCollected >= 10))
