@@ -65,6 +65,10 @@ namespace GalsaNia.Quatatia.Modules.Decoration
                 {
                     deco.WaterTime = item.Value.ToObject<EpochTime>();
                 }
+                else if (item.Name == "event_currency_drop_time")
+                {
+                    deco.EventCurrencyDropTime = item.Value.ToObject<EpochTime>();
+                }
             }
 
 			return deco;
