@@ -79,7 +79,7 @@ namespace GalsaNia.Quatatia.WebServices
             {
                 var resultObj = GalsaNia.Core.WebServices.RemoteServices.Converter.DeserializeObject<JsonRpcResponse<JToken>>(resultText);
 
-                if (resultObj.result["exception"] != null)
+                if (resultObj.result is JObject && resultObj.result["exception"] != null)
                 {
                     if (resultObj.result["exception"]["forceRestart"] != null && resultObj.result["exception"]["forceRestart"].Value<bool>())
                     {
