@@ -37,6 +37,8 @@ public class SellAnimalFromContextMenuNotification : AbstractNotification<SellAn
 
     private RemoveType _removeType;
 
+    private bool _removalCommitted;
+
     private MessageSubscriptionToken _messageToken;
 
     protected override void LateInit()
@@ -109,16 +111,25 @@ public class SellAnimalFromContextMenuNotification : AbstractNotification<SellAn
     public void Sell()
     {
         _removeType = RemoveType.Sell;
+        _removalCommitted = true;
         _animal.CommitEntityRemoval();
+        _removalCommitted = false;
     }
     public void Free()
     {
         _removeType = RemoveType.Free;
+        _removalCommitted = true;
         _animal.CommitEntityRemoval();
+        _removalCommitted = false;
     }
 
     private void OnEntityRemoved(GameEntityRemovedMessage msg)
     {
+        if (!_removalCommitted)
+        {
+            return;
+        }
+        _removalCommitted = false;
         if (_removeType == RemoveType.Free)
         {
             var cmd = new FreeAnimalCommand(_shopInfo, msg.UserProduct.ProductTemplate.GetExtensionData<IConstructionPlan>(), 1, msg.UserProduct);
