@@ -66,6 +66,7 @@ namespace GalsaNia.Code.Scripts.DebugView
         {
             base.Show();
             UpdateList();
+            _filtered = null;
         }
 
         protected virtual bool Filter(T filterObj)
