@@ -23,7 +23,7 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Conditions
         protected override int CalcProgress()
         {
             bool checkCondition = _products.GetWarehouse().GetProducts().Any(e => e.Count > 0 && e.ProductTemplate.HasExtensionData<ConvertibleProductExtension>() && e.ProductTemplate.GetExtensionData<ConvertibleProductExtension>().RequiredAmount - e.Count <= MissingPartsThreshold);
-            return checkCondition ? 0 : 1;
+            return checkCondition ? 1 : 0;
         }
 
         public override string GetTaskText()
