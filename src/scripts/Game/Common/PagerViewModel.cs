@@ -45,7 +45,7 @@ public class PagerViewModel : MonoBehaviour {
 		_data.SelectedPageIndex = page;
 		refresh();
 		if (keepPage) {
-		    SelectedIndex = currentSelected >= _data.PageItemCount ? _data.PageItemCount : currentSelected;
+		    SelectedIndex = currentSelected >= _data.PageItemCount ? _data.PageItemCount - 1 : currentSelected;
 		}
     }
 
