@@ -732,9 +732,9 @@ namespace Horde.Game
 		                continue;
                     var neighbor = current.Links[i].Target;
                     var heur = neighbor.Center.Distance(goalPos) + neighbor.Center.Distance(hBase);
-                    var totalCost = current.TotalCost + linkCost + current.Links[i].DynamicCost + heur;
+                    var totalCost = current.TotalCost + linkCost + current.Links[i].DynamicCost;
 	                
-                    if (solutionCost < totalCost || neighbor.TotalCost < totalCost || totalCost > maxTotalCost)
+                    if (solutionCost < totalCost || neighbor.TotalCost < totalCost || totalCost + heur > maxTotalCost)
 	                    continue;
                     neighbor.TotalCost = totalCost;
                     neighbor.Previous = current;
