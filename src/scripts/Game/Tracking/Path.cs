@@ -79,12 +79,12 @@ namespace Horde.Game
 		{
 			var res = this.SnapToPath(pos);
 			if (res.DistanceToGoal < aheadDistance) {
-				res.AheadPosition = Nodes.Last();
+				res.AheadPosition = Nodes.Count > 0 ? Nodes.Last() : res.Position;
 				return res;
 			}
 			var guard = 0;
 			res.AheadPosition = res.Position;
-			while (aheadDistance > 0f && res.NodeIndex < Nodes.Count && guard++ < 1000000)
+			while (aheadDistance > 0f && res.NodeIndex < Nodes.Count - 1 && guard++ < 1000000)
 			{
 				var next = Nodes[res.NodeIndex + 1];
 				var leftToGoNode = res.AheadPosition.Distance(next);
