@@ -87,7 +87,8 @@ namespace GalsaNia.Code.Scripts.DebugView {
         /// This is the place where you update your list of _things
         /// </summary>
         protected virtual void UpdateList() {
-			SetSelected(_myList.FirstOrDefault());
+			_filtered = null;
+			SetSelected(filtered.FirstOrDefault());
 		}
 
 		//----------- STATIC Things -----//
