@@ -25,10 +25,20 @@ namespace GalsaNia.Quatatia.Modules.Minigames
         public IMinigame StartRandomMinigame(IMinigameHost host)
         {
             var valid = false;
+            var tried = new HashSet<int>();
+            if (_lastRandomIndex >= 0)
+                tried.Add(_lastRandomIndex);
             while (!valid)
             {
+                if (tried.Count >= Minigames.Count)
+                {
+                    if (_lastRandomIndex < 0)
+                        _lastRandomIndex = 0;
+                    break;
+                }
+
                 var index = Random.Range(0, Minigames.Count);
-                if (index == _lastRandomIndex)
+                if (!tried.Add(index))
                     continue;
 
                 var game = Minigames.ElementAt(index).Invoke();
