@@ -15,11 +15,21 @@ namespace GalsaNia.Quatatia.Modules.Minigames
 
         void Awake()
         {
-            ServiceLocator.Instance.GetService<IMessageBus>().Subscribe<ToggleMinigameUIMessage>(OnToggleUI);
+            _toggleToken = ServiceLocator.Instance.GetService<IMessageBus>().Subscribe<ToggleMinigameUIMessage>(OnToggleUI);
             gameObject.SetActive(false);
         }
 
+        void OnDestroy()
+        {
+            ServiceLocator.Instance.GetService<IMessageBus>().Unsubscribe(_toggleToken);
+            if (_currentGame != null)
+            {
+                _currentGame.OnProgressChanged -= OnProgressChanged;
+            }
+        }
+
         private IMinigame _currentGame;
+        private MessageSubscriptionToken _toggleToken;
 
         private void OnToggleUI(ToggleMinigameUIMessage obj)
         {
