@@ -128,7 +128,8 @@ namespace Assets.Scripts.Motion
                 Aim = Towards(from.Aim, target.Aim, agility, dt),
                 Velocity = Towards(from.Velocity, target.Velocity, acceleration, dt),
                 Force = Towards(from.Force, target.Force, agility, dt),
-                Direction = Towards(from.Direction, target.Direction, agility, dt)
+                Direction = Towards(from.Direction, target.Direction, agility, dt),
+                State = target.State
             };
 
             return state;
