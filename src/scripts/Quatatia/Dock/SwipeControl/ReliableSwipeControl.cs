@@ -83,7 +83,7 @@ namespace GalsaNia.Quatatia.Helper
                                 if (activeTouches.ContainsKey(t.fingerId))
                                 {
                                     onEndDrag();
-                                    Vector2 deltaEnd = t.position - deltaTouches[t.fingerId];
+                                    Vector2 deltaEnd = t.position - activeTouches[t.fingerId].position;
                                     if (deltaEnd.magnitude > SwipeThreshold)
                                     {
                                         onSwipe(GetSwipeTrigger(deltaEnd));
@@ -151,7 +151,7 @@ namespace GalsaNia.Quatatia.Helper
                     touchesToRemove = new Dictionary<int, Touch>();
                     foreach (Touch t in activeTouches.Values)
                     {
-                        if (!Input.touches.Contains(t))
+                        if (!Input.touches.Any(x => x.fingerId == t.fingerId))
                         {
                             onEndDrag();
                             Vector2 deltaEnd = t.position - deltaTouches[t.fingerId];
