@@ -75,7 +75,7 @@ namespace GalsaNia.Quatatia.Modules.Agents.Jobs
 			{
 				NavRect current = _path.Pop();
 
-				if (_path.Count > 1)
+				if (_path.Count > 0)
 				{
 					NavRect next = _path.Peek();
 					return current.GetMoveTargetForRect(next);
