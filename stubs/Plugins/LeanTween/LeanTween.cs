@@ -104,12 +104,25 @@ public static class LeanTween
 
     public static void cancel(GameObject gameObject)
     {
-        foreach (var tween in Tweens.FindAll(each => each.Target == gameObject))
+        cancel(gameObject, false);
+    }
+
+    public static void cancel(GameObject gameObject, bool callOnComplete)
+    {
+        var cancelled = Tweens.FindAll(each => each.Target == gameObject);
+        foreach (var tween in cancelled)
         {
             tween.Done = true;
         }
 
         Tweens.RemoveAll(each => each.Done);
+        foreach (var tween in cancelled)
+        {
+            if (callOnComplete && tween.onComplete != null)
+            {
+                tween.onComplete();
+            }
+        }
     }
 
     public static void cancelAll(bool callComplete)

@@ -163,7 +163,11 @@ namespace GalsaNia.Quatatia.Modules.Animals.Needs.Play
 
         private void CancelTweens(bool callComplete)
         {
-            LeanTween.cancelAll(callComplete);
+            if (_moveObject != null)
+            {
+                LeanTween.cancel(_moveObject, callComplete);
+                LeanTween.cancel(_moveObject.transform.GetChild(0).gameObject, callComplete);
+            }
             Moving = false;
         }
 
