@@ -51,7 +51,7 @@ namespace GalsaNia.Quatatia.User.Level
 		{
 			base.Close();
 
-			if (!_levelupData.Preview)
+			if (!_levelupData.Preview && _newLevel.Actions != null)
 			{
 				foreach (var action in _newLevel.Actions.Where(a => a is IVisualizableAction))
 				{
