@@ -59,6 +59,7 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Conditions
 
 		private void OnLevelUp(LevelUp msg)
 		{
+			Progress = CalcProgress();
 			if (_levelProvider.Level.Level == Level)
 			{
 				Subscribe(_bus.Subscribe<XpChanged>(OnXpChanged));
@@ -67,7 +68,7 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Conditions
 
 		private void OnXpChanged(XpChanged obj)
 		{
-			Progress = CalcLevelPercentProgress();
+			Progress = CalcProgress();
 		}
 
 		private int CalcLevelPercentProgress()
