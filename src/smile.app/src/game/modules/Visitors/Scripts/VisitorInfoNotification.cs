@@ -124,7 +124,9 @@ namespace GalsaNia.Quatatia.Modules.Visitors.Scripts
             }
 
             PopularityInfoText.text = Loca.Get("popup_visitor_info_popularity_info", "popularityLeft",
-                (VisitorPopularityBar.MaxAmount - VisitorPopularityBar.CurrentAmount).ToString());
+                VisitorPopularityBar != null
+                    ? (VisitorPopularityBar.MaxAmount - VisitorPopularityBar.CurrentAmount).ToString()
+                    : (level.NextLevelPopularity - level.Popularity).ToString());
         }
 
         public void DesireClicked(VOVisitorDesire desire)
