@@ -85,6 +85,7 @@ namespace GalsaNia.Quatatia.Modules.Enclosures
             var insideCells = border.InnerCells.Where(each => Owner.EntityManager.GetEntitiesAt(each).All(e => e == Owner));
 
             insideCells = Randomize(insideCells);
+            SpawnedDirt = Math.Min(SpawnedDirt, insideCells.Count());
 
             var dirtyCells = new List<Cell>();
             var heavyDirtyCells = new List<Cell>();
