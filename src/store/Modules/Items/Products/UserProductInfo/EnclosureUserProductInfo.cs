@@ -1,3 +1,4 @@
+using System.Linq;
 using Newtonsoft.Json;
 
 namespace GalsaNia.Quatatia.Modules.Items.Products.UserProductInfo
@@ -24,7 +25,7 @@ namespace GalsaNia.Quatatia.Modules.Items.Products.UserProductInfo
             var o = other as EnclosureUserProductInfo;
 
             return o.Completed == Completed &&
-                o.Cells == Cells;
+                (o.Cells == Cells || (o.Cells != null && Cells != null && o.Cells.SequenceEqual(Cells)));
         }
 
         public override uint GetModifiedSellPrice(uint price)
