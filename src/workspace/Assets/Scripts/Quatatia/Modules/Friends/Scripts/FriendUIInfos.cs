@@ -69,7 +69,7 @@ namespace GalsaNia.Quatatia.Modules.Friends.Scripts
             {
                 MessagesAndInvitesDisplay.SetActive(false);
             }
-            else if (_boosterAmount > 0)
+            else
             {
                 MessagesAndInvitesDisplay.SetActive(true);
                 MessagesAndInvitesAndBoosterCount.text = (_oldMessagesCount + _oldInvitecount + _boosterAmount).ToString();
