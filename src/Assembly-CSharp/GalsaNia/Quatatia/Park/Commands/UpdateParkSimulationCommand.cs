@@ -173,20 +173,20 @@ namespace GalsaNia.Quatatia.Park.Commands
             if (plantEntities.Any() && gardenerEntities.Any())
             { 
                 var wrkHoursPerMinute = ((float)totalWorkSeconds) / 60;
-                var totalGradwoX = Const.Get("simulation_water_plants_per_minute");
-                var totalGardowHours = Mathf.Floor(wrkHoursPerMinute * totalGradwoX);
-                totalActivePlantSeconds = (int)totalGardowHours;
+                var waterPlantsPerMinute = Const.Get("simulation_water_plants_per_minute");
+                var plantsToWater = Mathf.Floor(wrkHoursPerMinute * waterPlantsPerMinute);
+                totalActivePlantSeconds = (int)plantsToWater;
 
                 Stack<int> waterXpCollectedBeforeSplit = new Stack<int>();
 
                 // no synced variant
                 bool foundSomethingToWater = true;
-                while (totalGardowHours > 0 && foundSomethingToWater != false)
+                while (plantsToWater > 0 && foundSomethingToWater != false)
                 {
                     foundSomethingToWater = false;
                     foreach (var entity in plantEntities)
                     {
-                        if (totalGardowHours <= 0) break;     // stop looking, an assign xp
+                        if (plantsToWater <= 0) break;     // stop looking, an assign xp
 
                         var decorationModule = entity.GetModule<DecorationDataProvider>();
                         if (decorationModule.Data.WaterTime.isPast() ) 
@@ -195,7 +195,7 @@ namespace GalsaNia.Quatatia.Park.Commands
                             waterXpCollectedBeforeSplit.Push(decorationModule.Template.WaterXp);
 
                             foundSomethingToWater = true;  // signal the outer loop to keep going
-                            totalGardowHours--;
+                            plantsToWater--;
                         }
                     }
                 }
