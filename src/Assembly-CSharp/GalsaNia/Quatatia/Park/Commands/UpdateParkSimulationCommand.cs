@@ -172,9 +172,9 @@ namespace GalsaNia.Quatatia.Park.Commands
             var plantEntities = ServiceLocator.Instance.GetService<IInstanceManager>().Current.EntityManager.GetEntitiesOfType(GameEntityTypeZoo.DECORATIONS).Where(each => each.GetModule<DecorationDataProvider>().DecorationType == DecorationType.PLANT);
             if (plantEntities.Any() && gardenerEntities.Any())
             { 
-                var wrkHoursPerMinute = ((float)totalWorkSeconds) / 60;
+                var totalWorkMinutes = ((float)totalWorkSeconds) / 60;
                 var waterPlantsPerMinute = Const.Get("simulation_water_plants_per_minute");
-                var plantsToWater = Mathf.Floor(wrkHoursPerMinute * waterPlantsPerMinute);
+                var plantsToWater = Mathf.Floor(totalWorkMinutes * waterPlantsPerMinute);
                 totalActivePlantSeconds = (int)plantsToWater;
 
                 Stack<int> waterXpCollectedBeforeSplit = new Stack<int>();
