@@ -21,8 +21,8 @@ public class SellShopProductCommand : SellItemCommand {
         // since its not serialized its null after comming from the backend, to get the correct user item we have to do it by its id
         IUserProduct userProduct = _userProductId == null ? _productManager.GetWarehouse().GetProduct(_product.Id, null, false) : _productManager.GetWarehouse().GetProductById(_userProductId);
         _userProductId = userProduct.Id; // copy the id so that the next user products gets removed
-        IUserProduct imStoductProduct = _productManager.GetWarehouse().GetProduct(_product.Id, null, false);
-        imStoductProduct.BuyCount = System.Math.Max(imStoductProduct.BuyCount-(int)_amount, 0);
+        IUserProduct warehouseProduct = _productManager.GetWarehouse().GetProduct(_product.Id, null, false);
+        warehouseProduct.BuyCount = System.Math.Max(warehouseProduct.BuyCount-(int)_amount, 0);
 
         _productManager.GetWarehouse().RemoveProductById(_userProductId, (int)_amount, false);
     }
