@@ -381,10 +381,10 @@ namespace GalsaNia.Quatatia.Modules.Upgrades {
             }
             
             if (nextUpgrade.UpgradeBoni != null) {
-                foreach (VOUpgradeBonusTemplate upgradeBontTemplate in nextUpgrade.UpgradeBoni) {
+                foreach (VOUpgradeBonusTemplate upgradeBonusTemplate in nextUpgrade.UpgradeBoni) {
                     
-                    if (upgradeBontTemplate.Type == UpgradeType.MONEY_CAP) {
-                        upgradesLimitFormat = upgradesLimitFormat + ((int) upgradeBontTemplate.Amount);
+                    if (upgradeBonusTemplate.Type == UpgradeType.MONEY_CAP) {
+                        upgradesLimitFormat = upgradesLimitFormat + ((int) upgradeBonusTemplate.Amount);
                     }
                 }
             }
