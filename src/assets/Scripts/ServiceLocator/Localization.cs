@@ -355,14 +355,14 @@ namespace GalsaNia.Quatatia.Services
 		{
 			var body = (System.Linq.Expressions.MemberExpression) outExpr.Body;
 			var prop = (PropertyInfo) body.Member;
-			var eiffel = new TranslationPropertyReference<T>(outObj, prop, key, tokens);
+			var reference = new TranslationPropertyReference<T>(outObj, prop, key, tokens);
 			if (IsInitialized)
 			{
-				eiffel.translateProperty(GetString(key, tokens));
+				reference.translateProperty(GetString(key, tokens));
 			}
 			else
 			{
-				translationStack.Add(eiffel);
+				translationStack.Add(reference);
 			}
 		}
 	}
