@@ -21,7 +21,7 @@ public abstract class AbstractNotification<T> : ViewModelBehavior, GalsaNia.Quat
 	protected List<GalsaNia.Quatatia.Modules.Notifications.NotificationButton> _buttons;
 	public int NotificationId { get; set; }
 	public MongoId Id { get; set; }
-	protected GalsaNia.Quatatia.Modules.Notifications.INotificationData bnn;
+	protected GalsaNia.Quatatia.Modules.Notifications.INotificationData _notificationData;
 	protected T _data;
 	protected T Data { get { return _data; } }
 	private Animator _animator;
@@ -61,7 +61,7 @@ public abstract class AbstractNotification<T> : ViewModelBehavior, GalsaNia.Quat
 		_buttons = new List<GalsaNia.Quatatia.Modules.Notifications.NotificationButton>();
         if (ButtonGroup != null)
             ButtonGroup.transform.DestroyChildren();
-		bnn = null;
+		_notificationData = null;
         Manager.CloseCurrentPopup(false);
     }
 
@@ -104,14 +104,14 @@ public abstract class AbstractNotification<T> : ViewModelBehavior, GalsaNia.Quat
 
 	public void SetData(GalsaNia.Quatatia.Modules.Notifications.INotificationData data)
 	{
-		bnn = data;
+		_notificationData = data;
 		_data = (T) data;
 		this.ProcessData((T) data);
 	}
 
 	public GalsaNia.Quatatia.Modules.Notifications.INotificationData GetData()
 	{
-		return bnn;
+		return _notificationData;
 	}
 
 	protected abstract void ProcessData(T data);
@@ -123,7 +123,7 @@ public abstract class AbstractNotification<T> : ViewModelBehavior, GalsaNia.Quat
         _buttons = new List<GalsaNia.Quatatia.Modules.Notifications.NotificationButton>();
         if (ButtonGroup != null)
             ButtonGroup.transform.DestroyChildren();
-		bnn = null;
+		_notificationData = null;
 		Manager.CloseCurrentPopup(msg.ClearQueue);
 	}
 	
