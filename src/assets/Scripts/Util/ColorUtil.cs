@@ -8,44 +8,44 @@ public class ColorUtil
 		{
 			return new Color(v, v, v, a);
 		}
-		float num = h / 60f;
-		int num2 = (int)num;
-		float num3 = num - (float)num2;
-		float num4 = v * (1f - s);
-		float num5 = v * (1f - s * num3);
-		float num6 = v * (1f - s * (1f - num3));
+		float sector = h / 60f;
+		int sectorIndex = (int)sector;
+		float fraction = sector - (float)sectorIndex;
+		float low = v * (1f - s);
+		float falling = v * (1f - s * fraction);
+		float rising = v * (1f - s * (1f - fraction));
 		Color result = new Color(0f, 0f, 0f, a);
-		switch (num2)
+		switch (sectorIndex)
 		{
 		case 0:
 			result.r = v;
-			result.g = num6;
-			result.b = num4;
+			result.g = rising;
+			result.b = low;
 			break;
 		case 1:
-			result.r = num5;
+			result.r = falling;
 			result.g = v;
-			result.b = num4;
+			result.b = low;
 			break;
 		case 2:
-			result.r = num4;
+			result.r = low;
 			result.g = v;
-			result.b = num6;
+			result.b = rising;
 			break;
 		case 3:
-			result.r = num4;
-			result.g = num5;
+			result.r = low;
+			result.g = falling;
 			result.b = v;
 			break;
 		case 4:
-			result.r = num6;
-			result.g = num4;
+			result.r = rising;
+			result.g = low;
 			result.b = v;
 			break;
 		default:
 			result.r = v;
-			result.g = num4;
-			result.b = num5;
+			result.g = low;
+			result.b = falling;
 			break;
 		}
 		return result;
@@ -53,13 +53,13 @@ public class ColorUtil
 
 	public static void ColorToHSV(Color color, out float h, out float s, out float v)
 	{
-		float num = Mathf.Min(Mathf.Min(color.r, color.g), color.b);
-		float num2 = Mathf.Max(Mathf.Max(color.r, color.g), color.b);
-		float num3 = num2 - num;
-		v = num2;
-		if (!Mathf.Approximately(num2, 0f))
+		float min = Mathf.Min(Mathf.Min(color.r, color.g), color.b);
+		float max = Mathf.Max(Mathf.Max(color.r, color.g), color.b);
+		float delta = max - min;
+		v = max;
+		if (!Mathf.Approximately(max, 0f))
 		{
-			s = num3 / num2;
+			s = delta / max;
 		}
 		else
 		{
@@ -67,25 +67,25 @@ public class ColorUtil
 			h = -1f;
 			return;
 		}
-		if (Mathf.Approximately(num, num2))
+		if (Mathf.Approximately(min, max))
 		{
-			v = num2;
+			v = max;
 			s = 0f;
 			h = -1f;
 		}
 		else
 		{
-			if (color.r == num2)
+			if (color.r == max)
 			{
-				h = (color.g - color.b) / num3;
+				h = (color.g - color.b) / delta;
 			}
-			else if (color.g == num2)
+			else if (color.g == max)
 			{
-				h = 2f + (color.b - color.r) / num3;
+				h = 2f + (color.b - color.r) / delta;
 			}
 			else
 			{
-				h = 4f + (color.r - color.g) / num3;
+				h = 4f + (color.r - color.g) / delta;
 			}
 			h *= 60f;
 			if (h < 0f)
@@ -97,11 +97,11 @@ public class ColorUtil
 
 	public static Color ChangeColorBrightness(Color color, float correctionFactor)
 	{
-		float num;
-		float num2;
-		float num3;
-		Color.RGBToHSV(color, out num, out num2, out num3);
-		num3 += correctionFactor;
-		return Color.HSVToRGB(num, num2, num3);
+		float hue;
+		float saturation;
+		float value;
+		Color.RGBToHSV(color, out hue, out saturation, out value);
+		value += correctionFactor;
+		return Color.HSVToRGB(hue, saturation, value);
 	}
 }
