@@ -252,9 +252,9 @@ namespace GalsaNia.Quatatia.Modules.Validation.Validators
             return true;
         }
 
-        private void OnWriteError(Exception arg1, string arg2)
+        private void OnWriteError(Exception exception, string entryPath)
         {
-            _failedReads.Add(arg2, " could not be written");
+            _failedReads.Add(entryPath, " could not be written");
         }
     }
 }
