@@ -6,8 +6,8 @@ namespace Horde
     {
         public static bool HasFlags( this Collidable obj, StaticHordeFlags flags )
         {
-            int igf = (int)flags;
-            return ( obj.Flags & igf ) == igf;
+            int mask = (int)flags;
+            return ( obj.Flags & mask ) == mask;
         }
 
         public static bool HasFlags( this Collidable obj, int flags )
@@ -28,8 +28,8 @@ namespace Horde
 
         public static bool HasAnyFlags( this Collidable obj, StaticHordeFlags flags )
         {
-            int igf = (int)flags;
-            return ( obj.Flags & igf ) != 0;
+            int mask = (int)flags;
+            return ( obj.Flags & mask ) != 0;
         }
 
         public static bool HasAnyFlags( this Collidable obj, params string[] flagNames )
