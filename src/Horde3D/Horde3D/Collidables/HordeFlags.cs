@@ -14,10 +14,10 @@ namespace Horde
 
         private static int AllFlags( Type type )
         {
-            int temp = 0;
-            foreach( string formerFlag in Enum.GetNames( type ) )
-                temp |= (int)Enum.Parse( type, formerFlag );
-            return temp;
+            int flags = 0;
+            foreach( string name in Enum.GetNames( type ) )
+                flags |= (int)Enum.Parse( type, name );
+            return flags;
         }
 
         public static int Parse( params string[] flagNames )
