@@ -43,8 +43,8 @@ namespace GalsaNia.Quatatia.Modules.Tasks.Scripts
 
         protected void RefreshCounter()
         {
-            int num = _taskManager.GetTasks().Count(t => (t.State == TaskState.Started && t.TaskType == TaskType.Task) && t.MayFulfill());
-            bool tasksFinished = num > 0;
+            int finishableTasks = _taskManager.GetTasks().Count(t => (t.State == TaskState.Started && t.TaskType == TaskType.Task) && t.MayFulfill());
+            bool tasksFinished = finishableTasks > 0;
 
             if (Effect != null)
             {
@@ -54,7 +54,7 @@ namespace GalsaNia.Quatatia.Modules.Tasks.Scripts
             if (FinishedQuestIndicator != null)
             {
                 FinishedQuestIndicator.SetActive(tasksFinished);
-                FinishedQuestIndicator.Count = num;
+                FinishedQuestIndicator.Count = finishableTasks;
             }
         }
     }

@@ -114,8 +114,8 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Conditions {
 				return true;
 			}
 			Fulfilled = false;
-			int num = (int)(Target * 0.9);
-			bool progress = (num <= 0 ? false : Progress >= num);
+			int almostTarget = (int)(Target * 0.9);
+			bool progress = (almostTarget <= 0 ? false : Progress >= almostTarget);
 			if (AlmostFulfilled && !progress) {
 				AlmostFulfilled = false;
 				if (OnAlmostFulfilledChanged != null) {

@@ -83,9 +83,9 @@ namespace GalsaNia.Quatatia.Modules.Breeding.Scripts
 
     private void RefreshBreedingState()
     {
-      bool flag = this.Slot.CurrentBreeding != null;
-      this.BreedingState.SetActive(flag);
-      if (!flag)
+      bool breeding = this.Slot.CurrentBreeding != null;
+      this.BreedingState.SetActive(breeding);
+      if (!breeding)
         return;
       this._animalTemplate = this._instanceManager.Main.EntityManager.GetEntitiesOfType(GameEntityTypeZoo.ANIMALS).First<GalsaNia.Core.Game.Entities.GameEntity>((System.Func<GalsaNia.Core.Game.Entities.GameEntity, bool>) (e => e.GetModule<AnimalDataProvider>().Id == (string) this.Slot.CurrentBreeding.MaleId)).GetModule<AnimalDataProvider>().Template;
       this.AnimalImage.sprite = ProductUtils.GetProductImageSprite(this._constructions.GetPlanForObject((string) this._animalTemplate.Id).ProductTemplate);
@@ -102,9 +102,9 @@ namespace GalsaNia.Quatatia.Modules.Breeding.Scripts
 
     private void RefreshCleaningState()
     {
-      bool flag = this.Slot.CleaningTime != null && this.Slot.CleaningTime.GetRemainingSeconds() > 0L;
-      this.CleaningState.SetActive(flag);
-      if (!flag)
+      bool cleaning = this.Slot.CleaningTime != null && this.Slot.CleaningTime.GetRemainingSeconds() > 0L;
+      this.CleaningState.SetActive(cleaning);
+      if (!cleaning)
         return;
       this.StartTimer(1f);
     }

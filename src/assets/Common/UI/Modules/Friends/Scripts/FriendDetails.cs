@@ -60,13 +60,13 @@ namespace GalsaNia.Quatatia.Modules.Friends.Scripts
             }
             set
             {
-                bool flag = true;
+                bool friendChanged = true;
                 if (this._friend != null && value != null)
                 {
-                    flag = this._friend.Id != value.Id;
+                    friendChanged = this._friend.Id != value.Id;
                 }
                 this._friend = value;
-                if (flag)
+                if (friendChanged)
                 {
                     this.ShowInfos();
                 }

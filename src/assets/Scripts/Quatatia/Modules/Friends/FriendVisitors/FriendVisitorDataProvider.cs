@@ -185,10 +185,10 @@ namespace GalsaNia.Quatatia.Modules.Friends.FriendVisitors
 
 		public void OnRendererInit()
 		{
-			Text componentInChildren = (Owner.Renderer as MeshRenderModule).PrefabInstance.GetComponentInChildren<Text>();
-			if (componentInChildren != null)
+			Text nameText = (Owner.Renderer as MeshRenderModule).PrefabInstance.GetComponentInChildren<Text>();
+			if (nameText != null)
 			{
-				componentInChildren.text = Data.Friend.Name;
+				nameText.text = Data.Friend.Name;
 			}
 		}
 

@@ -74,10 +74,10 @@ namespace GalsaNia.Quatatia.Modules.Friends.FriendVisitors
 			base.ModifyEntity(entity, data);
 			entity.CurrentState = GameEntityState.Visible;
 			System.Collections.Generic.IEnumerable<NavRect> navRectsInPark = _instanceManager.Current.PathManager.GetNavRectsInPark(true);
-			int num = navRectsInPark.Count();
-			if (num != 0)
+			int navRectCount = navRectsInPark.Count();
+			if (navRectCount != 0)
 			{
-				NavRect navRect = navRectsInPark.ElementAt(Random.Range(0, num));
+				NavRect navRect = navRectsInPark.ElementAt(Random.Range(0, navRectCount));
 				entity.Spatial.MoveTo(Random.Range(navRect.Area.X + 1, navRect.Area.X2 - 1), Random.Range(navRect.Area.Y + 1, navRect.Area.Y2 - 1), 0f);
 			}
 		}
