@@ -171,13 +171,13 @@ namespace GalsaNia.Quatatia.Modules.Tasks
 
 		public void RemoveTask(ITask task)
 		{
-			Task task2 = _tasks.FirstOrDefault((Task ta) => ta.Id == task.Id);
-			if (task2 != null)
+			Task managedTask = _tasks.FirstOrDefault((Task ta) => ta.Id == task.Id);
+			if (managedTask != null)
 			{
-				task2.OnProgressed -= OnTaskProgressed;
-				task2.OnConditionFulfilled -= OnConditionFulfilled;
-				task2.OnFinishable -= OnTaskCompleted;
-				_tasks.Remove(task2);
+				managedTask.OnProgressed -= OnTaskProgressed;
+				managedTask.OnConditionFulfilled -= OnConditionFulfilled;
+				managedTask.OnFinishable -= OnTaskCompleted;
+				_tasks.Remove(managedTask);
 			}
 		}
 
@@ -378,11 +378,11 @@ namespace GalsaNia.Quatatia.Modules.Tasks
 				}
 				return;
 			}
-			foreach (Task task2 in _tasks)
+			foreach (Task task in _tasks)
 			{
-				if (task2.State == TaskState.Started)
+				if (task.State == TaskState.Started)
 				{
-					task2.Follow = true;
+					task.Follow = true;
 				}
 			}
 			SaveFollowedTasks();
