@@ -25,17 +25,17 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Actions
 
 		public override void Execute(Dictionary<GlobalActionParam, object> globalActionParams)
 		{
-			ITaskManager service = ServiceLocator.Instance.GetService<ITaskManager>();
-			_createdTask = service.AddNewTask((MongoId)task_template_id);
+			ITaskManager taskManager = ServiceLocator.Instance.GetService<ITaskManager>();
+			_createdTask = taskManager.AddNewTask((MongoId)task_template_id);
 			if (_createdTask.AcceptInfo.DialogueId != null)
 			{
-				IDialogueManager service2 = ServiceLocator.Instance.GetService<IDialogueManager>();
-				IDialogueTemplate dialogueById = service2.GetDialogueById(_createdTask.AcceptInfo.DialogueId);
-				service2.StartDialogue(dialogueById.text);
+				IDialogueManager dialogueManager = ServiceLocator.Instance.GetService<IDialogueManager>();
+				IDialogueTemplate dialogueById = dialogueManager.GetDialogueById(_createdTask.AcceptInfo.DialogueId);
+				dialogueManager.StartDialogue(dialogueById.text);
 			}
 			ShowPopup();
-			service.AcceptTask(_createdTask);
-			service.SetTaskRead(_createdTask);
+			taskManager.AcceptTask(_createdTask);
+			taskManager.SetTaskRead(_createdTask);
 		}
 
 		private void ShowPopup()

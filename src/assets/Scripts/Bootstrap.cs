@@ -206,10 +206,10 @@ public class Bootstrap : UnityEngine.MonoBehaviour, ICoroutineStarter
 	protected virtual void Create()
 	{
 		this.RegisterForErrors();
-		TextAsset textAsset = Resources.Load<TextAsset>("config.local");
-		TextAsset textAsset2 = (!Application.isEditor || !(textAsset != null)) ? Resources.Load<TextAsset>("config") : textAsset;
+		TextAsset localConfigAsset = Resources.Load<TextAsset>("config.local");
+		TextAsset configAsset = (!Application.isEditor || !(localConfigAsset != null)) ? Resources.Load<TextAsset>("config") : localConfigAsset;
 		this._config = this.CreateServiceConfig();
-		this._config.LoadConfig(textAsset2.text);
+		this._config.LoadConfig(configAsset.text);
 		Bootstrap.ServerIp = this._config.Config.Cdn.BaseURL;
 		if (UnityEngine.Debug.isDebugBuild)
 		{

@@ -78,9 +78,9 @@ namespace GalsaNia.Quatatia.Modules.Friends.FriendVisitors
 				Mood = 100,
 				Friend = friend
 			};
-			GameEntity gameEntity2 = _factory.CreateEntity("friend_visitor_" + friend.Avatar.Gender.ToString().ToLower(), data);
-			_friendVisitors.Add(gameEntity2);
-			_instanceManager.Main.EntityManager.AddEntity(gameEntity2);
+			GameEntity newVisitor = _factory.CreateEntity("friend_visitor_" + friend.Avatar.Gender.ToString().ToLower(), data);
+			_friendVisitors.Add(newVisitor);
+			_instanceManager.Main.EntityManager.AddEntity(newVisitor);
 		}
 
 		public void DeInitialize()
