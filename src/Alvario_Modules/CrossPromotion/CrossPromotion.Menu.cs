@@ -56,7 +56,7 @@ public abstract class CrossPromotionMenu : MonoBehaviour
 
 			while (!www.isDone) 
 			{
-                PopUp.UpdateLoadingCircle(www.progress, (int)www.bytesDownloaded);
+                PopUp.UpdateLoadingCircle(www.progress, www.bytesDownloaded);
 				yield return null;
 			}
 
@@ -65,7 +65,7 @@ public abstract class CrossPromotionMenu : MonoBehaviour
 				menu.ProcessJSONData(list, www.text);
 			}
 	
-			PopUp.UpdateLoadingCircle(1, (int)www.bytesDownloaded);
+			PopUp.UpdateLoadingCircle(1, www.bytesDownloaded);
 			SecondsUntilRefresh = PopUp.CrossPromotionModule.RefreshCooldownSeconds;
 		}
 		else if (MenuChangedWhileRefreshing)

@@ -109,10 +109,10 @@ public class Bootstrap : UnityEngine.MonoBehaviour, ICoroutineStarter
 		Screen.sleepTimeout = -1;
 		Input.simulateMouseWithTouches = false;
 		this.MouseInput.forceModuleActive = false;
-		((Behaviour)this.TouchInput).enabled = true;
+		this.TouchInput.enabled = true;
 		this.TouchInput.forceModuleActive = true;
 		this.TouchInput.ActivateModule();
-		((Behaviour)this.MouseInput).enabled = false;
+		this.MouseInput.enabled = false;
 		if (SystemInfo.systemMemorySize <= 1024)
 		{
 			Application.lowMemory += new Application.LowMemoryCallback(this.OnLowMemory);

@@ -231,7 +231,7 @@ namespace GalsaNia.Quatatia.Modules.Animals
             if (staffedEnclosures.Any(e =>
                 {
                     var animalSlot = e.GetModule<EnclosureObjectDataProvider>();
-                    return !string.IsNullOrEmpty(animalSlot.Data.ChargedAnimal) && (MongoId)animalSlot.Data.ChargedAnimal != (MongoId)_entity.GetModule<AnimalDataProvider>().Template.Id;
+                    return !string.IsNullOrEmpty(animalSlot.Data.ChargedAnimal) && (MongoId)animalSlot.Data.ChargedAnimal != _entity.GetModule<AnimalDataProvider>().Template.Id;
                 }))
             {
                 _messageBus.Publish(new ShowTextMessage(this, Loca.Get("enclosure_object_animal_changes_content"), Loca.Get("enclosure_object_animal_changes_title"), string.Empty,

@@ -103,7 +103,7 @@ namespace GalsaNia.Quatatia.Park
 
         public void UpdatePosition()
         {
-            if ((object)Owner == null)
+            if (Owner == null)
                 return;
 
             _data.cell_x = Owner.Spatial.Cell.X;

@@ -56,7 +56,7 @@ namespace GalsaNia.Quatatia.Modules.Avatar.Scripts
 
 		public void OnGenderToggleValueChange()
 		{
-			_avatar.Gender = (Gender)(GenderToggle.isOn ? Gender.Male : Gender.Female);
+			_avatar.Gender = GenderToggle.isOn ? Gender.Male : Gender.Female;
 			UpdateAvatar();
 		}
 

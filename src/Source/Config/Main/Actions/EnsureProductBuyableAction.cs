@@ -30,7 +30,7 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Actions
 
             IUserLevelProvider levelProvider = ServiceLocator.Instance.GetService<IUserLevelProvider>();
             int level = levelProvider.Level.Level;
-            int productMaxBuyCount = ((IExtensionDataProvider) product.ProductTemplate).GetExtensionData<ProductShopInfo>().GetCurrentBuyLimit(level);
+            int productMaxBuyCount = product.ProductTemplate.GetExtensionData<ProductShopInfo>().GetCurrentBuyLimit(level);
 
             int checkBuyCount = productMaxBuyCount - product.BuyCount - (int) amount;
             if (checkBuyCount < 0)

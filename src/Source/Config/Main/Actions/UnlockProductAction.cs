@@ -31,7 +31,7 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Actions
             _addedProduct = ServiceLocator.Instance.GetService<IProductManager>().GetWarehouse().UnlockProduct(product_id);
 
             var shopManager = ServiceLocator.Instance.GetService<IShopManager>();
-            shopManager.ToggleNew(((IExtensionDataProvider)_addedProduct.ProductTemplate).GetExtensionData<ProductShopInfo>(), true);
+            shopManager.ToggleNew(_addedProduct.ProductTemplate.GetExtensionData<ProductShopInfo>(), true);
         }
 
         protected override void AddParams(Dictionary<string, object> backendParams)

@@ -59,7 +59,7 @@ namespace GalsaNia.Quatatia.Helper
                 string text = (string)reader.Value;
                 if (long.TryParse(text, out output))
                 {
-                    return ((long)output).FromUnixTime();
+                    return output.FromUnixTime();
                 }
             }
             else if (reader.TokenType == Newtonsoft.Json.JsonToken.Integer)

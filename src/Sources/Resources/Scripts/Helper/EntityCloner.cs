@@ -12,7 +12,7 @@ namespace GalsaNia.Quatatia.Helper
             Vector3 pos,
             Quaternion rot)
         {
-            var camClone = UnityEngine.Object.Instantiate(org, pos, rot) as Camera;
+            var camClone = UnityEngine.Object.Instantiate(org, pos, rot);
             if (org.targetTexture != null)
             {
                 var renderTexture = new RenderTexture(
@@ -38,7 +38,7 @@ namespace GalsaNia.Quatatia.Helper
             Vector3 pos,
             Quaternion rot)
         {
-            var goClone = UnityEngine.Object.Instantiate(org, pos, rot) as GameObject;
+            var goClone = UnityEngine.Object.Instantiate(org, pos, rot);
 
             return goClone;
         }

@@ -82,7 +82,7 @@ namespace GalsaNia.Quatatia.Input
             var zoomStrength = serviceLocator.GetService< ISettingsManager >().Settings.PlacementZoomStrength; 
 
             _zoomEnabled = ( zoomStrength != AutoZoomStrength.Disabled ); 
-            _zoomFactor  = (float)( _zoomEnabled ? ( (int)zoomStrength ) / 3f : 0 );
+            _zoomFactor  = _zoomEnabled ? ( (int)zoomStrength ) / 3f : 0;
 
             _shouldZoom &= _zoomEnabled; 
             _shouldRevert &= _zoomEnabled; 

@@ -23,7 +23,7 @@ namespace GalsaNia.Quatatia.Modules.Enclosures
             var containedObjects = _enclosure.Owner.GetModule<EnclosureContainerModule>().GetContainedObjects();
             foreach (var obj in containedObjects)
             {
-                var dataProvider = (obj as GameEntity).GetModule<ParkObjectDataProvider>();
+                var dataProvider = obj.GetModule<ParkObjectDataProvider>();
                 var product = _constructions.GetPlanForObject(dataProvider.Template.Id).ProductTemplate;
                 
                 _productManager
@@ -31,9 +31,9 @@ namespace GalsaNia.Quatatia.Modules.Enclosures
                     .AddProduct(product.Id, 1, false, null, null);
 
 
-                _messageBus.Publish(new EntityRemovingMessage(this, (GameEntity) obj));
-                (obj as GameEntity).EntityManager.RemoveEntity((GameEntity) obj);
-                _messageBus.Publish(new GameEntityRemovedMessage(this, (GameEntity) obj, dataProvider.Template, null));                
+                _messageBus.Publish(new EntityRemovingMessage(this, obj));
+                obj.EntityManager.RemoveEntity(obj);
+                _messageBus.Publish(new GameEntityRemovedMessage(this, obj, dataProvider.Template, null));                
             }
 
             base.ExecuteCommand();

@@ -32,7 +32,7 @@ namespace GalsaNia.Scripts.UI
                     {
                         return;
                     }
-                    _gameObject = ((_gameEntity.Renderer as MeshRenderModule).PrefabInstance as GameObject);
+                    _gameObject = (_gameEntity.Renderer as MeshRenderModule).PrefabInstance;
 
                     _gameObject.SetLayerOnAll(LayerMask.NameToLayer("UI3D"));
 
@@ -66,7 +66,7 @@ namespace GalsaNia.Scripts.UI
         {
             if (_camera != null)
             {
-                GetComponent<RawImage>().texture = (Texture)_camera.targetTexture;
+                GetComponent<RawImage>().texture = _camera.targetTexture;
             }
         }
 

@@ -33,7 +33,7 @@ namespace GalsaNia.Scripts.UI
                 throw new Exception(msg);
             }
 
-	        GameObject go = (GameObject)Instantiate(
+	        GameObject go = Instantiate(
                                     prefab,
                                     layer == FadingTextSortLayer.Ingame ? Container : OverlayContainer,
                                     false);

@@ -155,11 +155,11 @@ public class PopupManager : MonoBehaviour, IUIProvider
     {
         if (msg.EnableFlag)
         {
-            _showFlags = _showFlags | (PopupFlag)msg.Flag;
+            _showFlags = _showFlags | msg.Flag;
         }
         else
         {
-            _showFlags = _showFlags & ~((PopupFlag)msg.Flag);
+            _showFlags = _showFlags & ~msg.Flag;
         }
 
         _uiManager.ShowNext();

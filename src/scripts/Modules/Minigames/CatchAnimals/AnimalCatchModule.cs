@@ -53,7 +53,7 @@ namespace GalsaNia.Quatatia.Modules.Minigames.CatchAnimals
 			// There is no "active"-state per entity right now.
 			// Instead simply remove the animal till we have a better way to control interaction.
 			_bus.Publish( new EntitiesRemovedMessage(this, Enumerable.Repeat<GameEntity>(Owner, 1)));
-			((GameEntity)Owner).EntityManager.RemoveEntity(Owner);
+			Owner.EntityManager.RemoveEntity(Owner);
 		}
 	}
 }

@@ -70,7 +70,7 @@ namespace GalsaNia.Quatatia.Helper
             }
             else if (activePopups.Count() > 0)
             {
-                BaseWindow popup = (BaseWindow) activePopups.LastOrDefault();
+                BaseWindow popup = activePopups.LastOrDefault();
                 if (popup != null)
                 {
                     var swipeListControlsPopup = popup.GetComponentsInChildren<WrappedScrollView>();

@@ -220,7 +220,7 @@ namespace GalsaNia.Quatatia.Helper
                     else
                     {
                         //Create a new one if none was found
-                        gameObject = GameObject.Instantiate(_config.Prefab, go.transform, false) as GameObject;
+                        gameObject = GameObject.Instantiate(_config.Prefab, go.transform, false);
                     }
 
                     //Get component

@@ -166,12 +166,12 @@ namespace GalsaNia.Quatatia.Park.Factories
 
     public VOParkObjectTemplate GetTemplate(string templateId)
     {
-      return Templates.GetTemplate(templateId.ToString()) as VOParkObjectTemplate;
+      return Templates.GetTemplate(templateId.ToString());
     }
 
     public VOParkObjectTemplate GetTemplateByType(string gameObjectType)
     {
-      return Templates.GetTemplateByType(gameObjectType) as VOParkObjectTemplate;
+      return Templates.GetTemplateByType(gameObjectType);
     }
 
     public GameEntity CreateEntity(VOParkObject data)
@@ -197,7 +197,7 @@ namespace GalsaNia.Quatatia.Park.Factories
 
         if (string.Equals(template.Id.Value, id))
         {
-          return template as TTemplate;
+          return template;
         }
       }
 

@@ -269,7 +269,7 @@ namespace GalsaNia.Quatatia.Modules.Enclosures
 
 			var plan = constructionManager.GetPlanForObject((string)template.Id);
 			var productTemplate = plan.ProductTemplate;
-			var itmself = (productTemplate as IExtensionDataProvider).GetExtensionData<IShopItem>();
+			var itmself = productTemplate.GetExtensionData<IShopItem>();
 			var baseCat = itmself.Categories.First(e => e != ShopCategory.Enclosure);
 			var containedAnimal = Owner.GetModule<EnclosureContainerModule>().GetContainedObjectsByModule<AnimalDataProvider>().FirstOrDefault();
 			return items.Where(e =>
@@ -278,12 +278,12 @@ namespace GalsaNia.Quatatia.Modules.Enclosures
 				{
 					return (e.Categories.Contains(ShopCategory.Enclosure) && 
 						e is ProductShopInfo &&
-						((e as ProductShopInfo).ProductTemplate as IExtensionDataProvider).GetExtensionData<IConstructionPlan>().ObjectId != Owner.GetModule<EnclosureDataProvider>().template.Id) ||
-						(containedAnimal != null && e is ProductShopInfo && ((e as ProductShopInfo).ProductTemplate as IExtensionDataProvider).GetExtensionData<IConstructionPlan>().Category == ConstructionCategory.EnclosureObject && 
-						(factoryManager.GetTemplateByPlan(((e as ProductShopInfo).ProductTemplate as IExtensionDataProvider).GetExtensionData<IConstructionPlan>()) as VOEnclosureObjectTemplate).Type == EnclosureObjectType.Toy &&
-						(containedAnimal.GetModule<AnimalDataProvider>().Template.Needs.Where(each => each.NeedType == GalsaNia.Quatatia.Modules.Animals.Needs.NeedType.Play).Select(each => each.ToyIdentifier).FirstOrDefault() == ((e as ProductShopInfo).ProductTemplate as IExtensionDataProvider).GetExtensionData<IConstructionPlan>().ObjectId)) ||
+						(e as ProductShopInfo).ProductTemplate.GetExtensionData<IConstructionPlan>().ObjectId != Owner.GetModule<EnclosureDataProvider>().template.Id) ||
+						(containedAnimal != null && e is ProductShopInfo && (e as ProductShopInfo).ProductTemplate.GetExtensionData<IConstructionPlan>().Category == ConstructionCategory.EnclosureObject && 
+						(factoryManager.GetTemplateByPlan((e as ProductShopInfo).ProductTemplate.GetExtensionData<IConstructionPlan>()) as VOEnclosureObjectTemplate).Type == EnclosureObjectType.Toy &&
+						(containedAnimal.GetModule<AnimalDataProvider>().Template.Needs.Where(each => each.NeedType == GalsaNia.Quatatia.Modules.Animals.Needs.NeedType.Play).Select(each => each.ToyIdentifier).FirstOrDefault() == (e as ProductShopInfo).ProductTemplate.GetExtensionData<IConstructionPlan>().ObjectId)) ||
 						(containedAnimal == null && e.Categories.Contains(ShopCategory.Animal)) || 
-						(e is ProductShopInfo && containedAnimal != null && ((MongoId)((e as ProductShopInfo).ProductTemplate as IExtensionDataProvider).GetExtensionData<IConstructionPlan>().ObjectId == containedAnimal.GetModule<AnimalDataProvider>().Template.Id));
+						(e is ProductShopInfo && containedAnimal != null && ((MongoId)(e as ProductShopInfo).ProductTemplate.GetExtensionData<IConstructionPlan>().ObjectId == containedAnimal.GetModule<AnimalDataProvider>().Template.Id));
 				}
 				else
 				{

@@ -30,11 +30,11 @@ namespace GalsaNia.Quatatia.Modules.Breeding
         this.Content.text = data.Content;
       if (!string.IsNullOrEmpty(data.Icon))
       {
-        ((Component) this.Image).gameObject.SetActive(true);
+        this.Image.gameObject.SetActive(true);
         this.Image.sprite = IconUtils.GetIcon(data.Icon);
       }
       else
-        ((Component) this.Image).gameObject.SetActive(false);
+        this.Image.gameObject.SetActive(false);
       if (!string.IsNullOrEmpty(data.Condition01Text))
         this.Condition01Text.text = data.Condition01Text;
       if (!string.IsNullOrEmpty(data.Condition02Text))
@@ -46,12 +46,12 @@ namespace GalsaNia.Quatatia.Modules.Breeding
         if (!string.IsNullOrEmpty(data.Condition03Text))
           this.Condition03Text.text = data.Condition03Text;
         this.Condition03.Refresh(data.Condition03MinLevel, data.Condition03);
-        if ((Object) this.RequiredLevel != (Object) null)
+        if (this.RequiredLevel != null)
           this.RequiredLevel.text = data.RequiredUpgrade.ToString();
-        ((Component) this.Condition03).gameObject.SetActive(true);
+        this.Condition03.gameObject.SetActive(true);
       }
       else
-        ((Component) this.Condition03).gameObject.SetActive(false);
+        this.Condition03.gameObject.SetActive(false);
     }
 
     protected override void registerServices()

@@ -16,8 +16,8 @@ namespace GalsaNia.Quatatia.Modules.EnclosureObjects
         public override void ExecuteAction(GameEntity entity, Action onDone = null)
         {
             IAgentController aagController = entity.GetModule<AgentModule>().Controller;
-            ((Component)aagController.AAC).transform.position = CalcInteractionPos(aagController, entity);
-            ((Component)aagController.AAC).transform.LookAt(transform.position + transform.forward);
+            aagController.AAC.transform.position = CalcInteractionPos(aagController, entity);
+            aagController.AAC.transform.LookAt(transform.position + transform.forward);
             base.ExecuteAction(entity, onDone);
         }
 

@@ -99,7 +99,7 @@ namespace GalsaNia.Quatatia.Modules.Unlocking.Scripts {
       ServiceLocator.Instance.GetService<IUIManager>().UIElementRemoved();
 
       if (_tutorialHand == null && TutorialHandPrefab != null) {
-        _tutorialHand = Instantiate(TutorialHandPrefab, this.transform, false) as GameObject;
+        _tutorialHand = Instantiate(TutorialHandPrefab, this.transform, false);
       }
     }
 

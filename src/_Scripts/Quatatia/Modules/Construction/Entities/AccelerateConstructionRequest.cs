@@ -17,7 +17,7 @@ namespace GalsaNia.Quatatia.Modules.Construction.Entities {
             IPrice basePrice = manager.GetBuyOption("finish_"+module.CommandBaseName.ToLower()+"_base");
             var timeLeft = (float)module.CompletionTime.GetRemainingSeconds();
             var timeFactor = (uint)Math.Ceiling(timeLeft / 60 / 60);
-            return new VOPrice((uint)(basePrice.Amount * timeFactor), basePrice.Currency);
+            return new VOPrice(basePrice.Amount * timeFactor, basePrice.Currency);
         }
 
         protected override void ExecuteCommand() {

@@ -106,7 +106,7 @@ namespace GalsaNia.Quatatia.Modules.Minigames.Balloon {
         {
             var mouseRay = Camera.main.ScreenPointToRay(eventData.position);
             RaycastHit rayHit;
-            int num = (int)_layerMask;
+            int num = _layerMask;
             if (Physics.Raycast(mouseRay, out rayHit, Mathf.Infinity, num))
             {
                 var sceneDropHandler = rayHit.collider.gameObject.GetComponentUpwards<ISceneDropHandler>();

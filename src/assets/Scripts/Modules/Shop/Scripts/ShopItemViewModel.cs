@@ -198,7 +198,7 @@ namespace GalsaNia.Quatatia.Modules.Shop.Scripts
 
         if (ExtendBuyLimitButton != null && Item is ProductShopInfo && Limit.transform.parent.gameObject.activeSelf && LimitRed.gameObject.activeSelf)
         {
-          var category = ((IExtensionDataProvider)(Item as ProductShopInfo).ProductTemplate).GetExtensionData<IConstructionPlan>().Category;
+          var category = (Item as ProductShopInfo).ProductTemplate.GetExtensionData<IConstructionPlan>().Category;
           if (category == ConstructionCategory.Decoration || category == ConstructionCategory.EnclosureDeco)
           {
             ExtendBuyLimitButton.gameObject.SetActive(true);

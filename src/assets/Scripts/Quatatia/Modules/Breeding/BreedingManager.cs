@@ -231,7 +231,7 @@ namespace GalsaNia.Quatatia.Modules.Breeding
         public void FinishBreeding(VOBreedingSlot slot)
         {
             int random = GetBreedingRandom(slot.CurrentBreeding);
-            var animal1 = _instanceManager.Current.EntityManager.GetEntitiesOfType(GameEntityTypeZoo.ANIMALS).First(e => e.GetModule<AnimalDataProvider>().Id == (MongoId) slot.CurrentBreeding.MaleId);
+            var animal1 = _instanceManager.Current.EntityManager.GetEntitiesOfType(GameEntityTypeZoo.ANIMALS).First(e => e.GetModule<AnimalDataProvider>().Id == slot.CurrentBreeding.MaleId);
             int breedingBonus = Math.Max(0, (int) _statistics.GetStatValue(animal1.GetModule<AnimalDataProvider>().Template.Id + "_breeding_bonus") - 100);
             if (random <= GetBreedingChance(slot.CurrentBreeding) + breedingBonus)
             {
@@ -259,8 +259,8 @@ namespace GalsaNia.Quatatia.Modules.Breeding
         public void CleanUpBreeding(VOBreedingSlot slot)
         {
             var animals = _instanceManager.Main.EntityManager.GetEntitiesOfType(GameEntityTypeZoo.ANIMALS);
-            var animal1 = animals.First(e => e.GetModule<AnimalDataProvider>().Id == (MongoId) slot.CurrentBreeding.MaleId);
-            var animal2 = animals.First(e => e.GetModule<AnimalDataProvider>().Id == (MongoId) slot.CurrentBreeding.FemaleId);
+            var animal1 = animals.First(e => e.GetModule<AnimalDataProvider>().Id == slot.CurrentBreeding.MaleId);
+            var animal2 = animals.First(e => e.GetModule<AnimalDataProvider>().Id == slot.CurrentBreeding.FemaleId);
             VOAnimalTemplate template = animal1.GetModule<AnimalDataProvider>().Template;
             animal1.GetModule<AnimalDataProvider>().Data.BreedingCooldown = EpochTime.FromDelta(template.BreedingCooldown);
             animal2.GetModule<AnimalDataProvider>().Data.BreedingCooldown = EpochTime.FromDelta(template.BreedingCooldown);
@@ -282,7 +282,7 @@ namespace GalsaNia.Quatatia.Modules.Breeding
 
         public int GetBaseBreedingChance(VOBreedingProcess breeding)
         {
-            var male = _instanceManager.Current.EntityManager.GetEntitiesOfType(GameEntityTypeZoo.ANIMALS).First(e => e.GetModule<AnimalDataProvider>().Id == (MongoId) breeding.MaleId);
+            var male = _instanceManager.Current.EntityManager.GetEntitiesOfType(GameEntityTypeZoo.ANIMALS).First(e => e.GetModule<AnimalDataProvider>().Id == breeding.MaleId);
             return male.GetModule<AnimalDataProvider>().Template.BreedingChance;
         }
 

@@ -131,7 +131,7 @@ namespace GalsaNia.Quatatia.Modules.Items.Products.Shop {
                 ProductShopInfo info;
                 if(handler.HasExtensionData(out info))
                 {
-                    yield return (IShopItem) info; 
+                    yield return info; 
                 }
             }
         }

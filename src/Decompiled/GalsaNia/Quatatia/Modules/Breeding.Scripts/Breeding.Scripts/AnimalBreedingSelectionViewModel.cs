@@ -51,7 +51,7 @@ namespace GalsaNia.Quatatia.Modules.Breeding.Scripts
     {
       get
       {
-        return (object) this.Animal;
+        return this.Animal;
       }
     }
 
@@ -67,7 +67,7 @@ namespace GalsaNia.Quatatia.Modules.Breeding.Scripts
     {
       get
       {
-        return (DragDropControle) null;
+        return null;
       }
     }
 
@@ -91,7 +91,7 @@ namespace GalsaNia.Quatatia.Modules.Breeding.Scripts
     {
       set
       {
-        ((Behaviour) this.Highlight).enabled = this.Animal != null && this.Animal.Id == value;
+        this.Highlight.enabled = this.Animal != null && this.Animal.Id == value;
       }
     }
 
@@ -118,18 +118,18 @@ namespace GalsaNia.Quatatia.Modules.Breeding.Scripts
           this.StartTimer(1f);
           this.OnTimerTick();
         }
-        else if ((UnityEngine.Object) this.BreedingCooldown != (UnityEngine.Object) null)
+        else if (this.BreedingCooldown != null)
           this.BreedingCooldown.text = string.Empty;
         IConstructionPlan planForObject = this._constructionManager.GetPlanForObject((string) this.Animal.Template.Id);
         this.ProductImage.Product = planForObject.ProductTemplate;
-        ((Component) this.IconMale).gameObject.SetActive(this.Animal.Data.Gender == Gender.Male);
-        ((Component) this.IconFemale).gameObject.SetActive(this.Animal.Data.Gender == Gender.Female);
+        this.IconMale.gameObject.SetActive(this.Animal.Data.Gender == Gender.Male);
+        this.IconFemale.gameObject.SetActive(this.Animal.Data.Gender == Gender.Female);
       }
     }
 
     public void OnClick()
     {
-      this.SendMessageUpwards("AnimalSelected", (object) this.Animal);
+      this.SendMessageUpwards("AnimalSelected", this.Animal);
     }
 
     protected override void OnTimerTick()

@@ -59,7 +59,7 @@ namespace GalsaNia.Quatatia.Modules.Breeding.Scripts
     {
       base.Init();
       this._validEnclosures = new List<EnclosureContainerModule>();
-      foreach (GalsaNia.Core.Game.Entities.GameEntity enclosure in (IEnumerable<GalsaNia.Core.Game.Entities.GameEntity>) this._instanceManager.Main.EntityManager.GetEntitiesOfType(GameEntityTypeZoo.ENCLOSURES))
+      foreach (GalsaNia.Core.Game.Entities.GameEntity enclosure in this._instanceManager.Main.EntityManager.GetEntitiesOfType(GameEntityTypeZoo.ENCLOSURES))
       {
         EnclosureContainerModule module = enclosure.GetModule<EnclosureContainerModule>();
         IEnumerable<AnimalDataProvider> animalDataProviders = module.GetContainedObjectsByModule<AnimalDataProvider>().Select<GalsaNia.Core.Game.Entities.GameEntity, AnimalDataProvider>((Func<GalsaNia.Core.Game.Entities.GameEntity, AnimalDataProvider>) (e => e.GetModule<AnimalDataProvider>()));
@@ -68,7 +68,7 @@ namespace GalsaNia.Quatatia.Modules.Breeding.Scripts
           if (e.CurrentBreeding == null)
             return false;
           return e.CurrentBreeding.EnclosureId == enclosure.GetModule<EnclosureDataProvider>().Id;
-        })) && ((IEnumerable<GalsaNia.Core.Game.Entities.GameEntity>) module.GetContainedObjectsByModule<AnimalDataProvider>()).Any<GalsaNia.Core.Game.Entities.GameEntity>())
+        })) && module.GetContainedObjectsByModule<AnimalDataProvider>().Any<GalsaNia.Core.Game.Entities.GameEntity>())
           this._validEnclosures.Add(module);
       }
       if (this._enclosureListContentProvider == null)
@@ -84,13 +84,13 @@ namespace GalsaNia.Quatatia.Modules.Breeding.Scripts
     {
       if (this._filteredEnclosureType.HasValue)
       {
-        this._enclosureListContentProvider.UpdateData((IEnumerable<EnclosureContainerModule>) this._validEnclosures.Where<EnclosureContainerModule>((Func<EnclosureContainerModule, bool>) (e => e.Owner.GetModule<EnclosureDataProvider>().Template.Type == this._filteredEnclosureType.Value && e.GetContainedObjectsByModule<AnimalDataProvider>().Any<GalsaNia.Core.Game.Entities.GameEntity>())));
-        this.EnclosureListConfig.UpdateDataProvider((ISwipeListContentProvider) this._enclosureListContentProvider);
+        this._enclosureListContentProvider.UpdateData(this._validEnclosures.Where<EnclosureContainerModule>((Func<EnclosureContainerModule, bool>) (e => e.Owner.GetModule<EnclosureDataProvider>().Template.Type == this._filteredEnclosureType.Value && e.GetContainedObjectsByModule<AnimalDataProvider>().Any<GalsaNia.Core.Game.Entities.GameEntity>())));
+        this.EnclosureListConfig.UpdateDataProvider(this._enclosureListContentProvider);
       }
       else
       {
-        this._enclosureListContentProvider.UpdateData((IEnumerable<EnclosureContainerModule>) this._validEnclosures);
-        this.EnclosureListConfig.UpdateDataProvider((ISwipeListContentProvider) this._enclosureListContentProvider);
+        this._enclosureListContentProvider.UpdateData(this._validEnclosures);
+        this.EnclosureListConfig.UpdateDataProvider(this._enclosureListContentProvider);
       }
     }
 
@@ -101,7 +101,7 @@ namespace GalsaNia.Quatatia.Modules.Breeding.Scripts
 
     private void ResetEnclosure(EnclosureBreedingSelectionViewModel comp, int index)
     {
-      comp.Enclosure = (EnclosureContainerModule) null;
+      comp.Enclosure = null;
     }
   }
 }

@@ -95,11 +95,11 @@ namespace GalsaNia.Quatatia.Modules.Breeding.Scripts
       long remainingSeconds = this.Slot.CurrentBreeding.BreedingTime.GetRemainingSeconds();
       this.RemainingTime.text = remainingSeconds <= 0L ? string.Empty : GalsaNia.Quatatia.Helper.DateUtils.timeSpanString(remainingSeconds, false);
       int breedingChance = this._breedingManager.GetBreedingChance(this.Slot.CurrentBreeding);
-      ((Selectable) this.DefaultFodderButton).interactable = breedingChance < 100 && !this.Slot.CurrentBreeding.DefaultFodderUsed && remainingSeconds > 0L;
-      ((Selectable) this.PremiumFodderButton).interactable = breedingChance < 100 && remainingSeconds > 0L;
-      if ((Object) this.FinishButton != (Object) null)
-        ((Component) this.FinishButton).gameObject.SetActive(remainingSeconds > 0L);
-      if (!((Object) this.DescriptionText != (Object) null))
+      this.DefaultFodderButton.interactable = breedingChance < 100 && !this.Slot.CurrentBreeding.DefaultFodderUsed && remainingSeconds > 0L;
+      this.PremiumFodderButton.interactable = breedingChance < 100 && remainingSeconds > 0L;
+      if (this.FinishButton != null)
+        this.FinishButton.gameObject.SetActive(remainingSeconds > 0L);
+      if (!(this.DescriptionText != null))
         return;
       this.DescriptionText.text = remainingSeconds <= 0L ? Loca.Get("breeding_finished_text") : Loca.Get("breeding_running_text");
     }

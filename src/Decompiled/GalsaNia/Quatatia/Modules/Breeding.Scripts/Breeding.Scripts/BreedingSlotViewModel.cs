@@ -46,12 +46,12 @@ namespace GalsaNia.Quatatia.Modules.Breeding.Scripts
 
     public void OnClick()
     {
-      this.SendMessageUpwards("BreedingSlotSelected", (object) this.Slot);
+      this.SendMessageUpwards("BreedingSlotSelected", this.Slot);
     }
 
     public void OnCollect()
     {
-      this.SendMessageUpwards("OnCollectBreeding", (object) this.Slot);
+      this.SendMessageUpwards("OnCollectBreeding", this.Slot);
     }
 
     protected override void registerServices()
@@ -112,7 +112,7 @@ namespace GalsaNia.Quatatia.Modules.Breeding.Scripts
     private void RefreshLockedState()
     {
       bool flag = this.Slot.Locked;
-      ((Component) this.LockedState).gameObject.SetActive(flag);
+      this.LockedState.gameObject.SetActive(flag);
       VOBreedingSlotTemplate template = this._breedingManager.GetTemplate(this.Slot.TemplateId);
       LevelLockState state = LevelLockState.Locked;
       if (this._userLevel.Level.Level >= template.MinLevel)
@@ -120,7 +120,7 @@ namespace GalsaNia.Quatatia.Modules.Breeding.Scripts
       else if (this._userLevel.Level.Level >= template.MinLevel - Const.Get("breeding_slot_unlock_level_range"))
         state = LevelLockState.Unlockable;
       this.Lock.Refresh(template.MinLevel, state, this._breedingManager.GetSlotPrice(this.Slot));
-      ((Selectable) this.LockedState).interactable = state != LevelLockState.Locked;
+      this.LockedState.interactable = state != LevelLockState.Locked;
     }
 
     protected override void OnTimerTick()
@@ -137,9 +137,9 @@ namespace GalsaNia.Quatatia.Modules.Breeding.Scripts
         return;
       this.BreedingProgress.CurrentAmount = (float) this._animalTemplate.BreedingDuration - (float) this.Slot.CurrentBreeding.BreedingTime.GetRemainingSeconds();
       this.BreedingProgress.FillText.text = DateUtils.timeSpanString(this.Slot.CurrentBreeding.BreedingTime.GetRemainingSeconds(), false);
-      if (!((Object) this.CollectBreeding != (Object) null))
+      if (!(this.CollectBreeding != null))
         return;
-      ((Component) this.CollectBreeding).gameObject.SetActive(this.Slot.CurrentBreeding.BreedingTime.GetRemainingSeconds() <= 0L);
+      this.CollectBreeding.gameObject.SetActive(this.Slot.CurrentBreeding.BreedingTime.GetRemainingSeconds() <= 0L);
     }
   }
 }

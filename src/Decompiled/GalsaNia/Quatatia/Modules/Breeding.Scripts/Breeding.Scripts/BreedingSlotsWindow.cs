@@ -41,7 +41,7 @@ namespace GalsaNia.Quatatia.Modules.Breeding.Scripts
     private void RefreshSlots()
     {
       this._slotListDataProvider.UpdateData(this._breedingManager.BreedingSlots);
-      this.SlotListConfig.UpdateDataProvider((ISwipeListContentProvider) this._slotListDataProvider);
+      this.SlotListConfig.UpdateDataProvider(this._slotListDataProvider);
       bool flag = this._breedingManager.BreedingSlots.Any<VOBreedingSlot>((Func<VOBreedingSlot, bool>) (e => e.CurrentBreeding != null));
       this.Hint.Config = new HintConfig("breeding_slots_window_hint", Loca.Get(!flag ? "breeding_slots_window_no_breeding_hint" : "breeding_slots_window_active_breeding_hint"), null, false, HintPriority.Normal, 0.0f);
       this.Hint.Refresh();
@@ -55,7 +55,7 @@ namespace GalsaNia.Quatatia.Modules.Breeding.Scripts
 
     private void ResetBreedingSlot(BreedingSlotViewModel comp, int index)
     {
-      comp.Slot = (VOBreedingSlot) null;
+      comp.Slot = null;
     }
 
     public void BreedingSlotSelected(VOBreedingSlot slot)
@@ -65,7 +65,7 @@ namespace GalsaNia.Quatatia.Modules.Breeding.Scripts
       else if (slot.CurrentBreeding == null && (slot.CleaningTime == null || slot.CleaningTime.GetRemainingSeconds() <= 0L))
       {
         BreedingEnclosureSelectionWindowAction action = new BreedingEnclosureSelectionWindowAction(slot);
-        this._bus.Publish<Navigate>(new Navigate((object) this, typeof (BreedingEnclosureSelectionWindow), NavigateAction.Show, WindowMode.ShowOverlay, action, true, true, true, (string) null, (string) null));
+        this._bus.Publish<Navigate>(new Navigate(this, typeof (BreedingEnclosureSelectionWindow), NavigateAction.Show, WindowMode.ShowOverlay, action, true, true, true, (string) null, (string) null));
       }
       else if (slot.CurrentBreeding == null && slot.CleaningTime != null)
         this._breedingManager.AccelerateCleaning(slot);

@@ -73,7 +73,7 @@ namespace GalsaNia.Quatatia.Modules.Events.Scripts
 
         private void UpdateText(string update, int from, int to)
         {
-            iTween.ValueTo(this.gameObject, iTween.Hash("from", (int)from, "to", (int)to, "onupdate", update, "easetype", iTween.EaseType.easeInOutSine));
+            iTween.ValueTo(this.gameObject, iTween.Hash("from", from, "to", to, "onupdate", update, "easetype", iTween.EaseType.easeInOutSine));
 
         }
 

@@ -313,11 +313,11 @@ namespace GalsaNia.Quatatia.Games.Zoo2
             manifestLoader.AddLoader("resources", (IGraphLoader)locator.GetService<IResourceManager>()); // Simple loader for different resources (like textures, sounds, etc.)
             manifestLoader.AddLoader("gameobjects", (IGraphLoader)locator.GetService<IInstanceManager>().Main.ParkManager); // This is the standalone loader for the initial gameobjects
             manifestLoader.AddLoader("animations",
-                                     (IGraphLoader)locator.GetService<AnimationRepository>());
+                                     locator.GetService<AnimationRepository>());
             manifestLoader.AddLoader("fenceparts",
-                                     (IGraphLoader)locator.GetService<FenceDefinitionsRepository>());
+                                     locator.GetService<FenceDefinitionsRepository>());
             manifestLoader.AddLoader("scatterobjects",
-                                     (IGraphLoader)locator.GetService<ScatterObjectDefinitionsRepository>());
+                                     locator.GetService<ScatterObjectDefinitionsRepository>());
             manifestLoader.AddLoader("avatars", (IGraphLoader)locator.GetService<IAvatarManager>());
         }
 

@@ -39,7 +39,7 @@ namespace GalsaNia.Quatatia.Modules.PathNetwork
 
         private IEnumerable<Cell> GetWalkableCells()
         {
-            CellSet walkableCells = _def.WalkableCells.Clone() as CellSet;
+            CellSet walkableCells = _def.WalkableCells.Clone();
             if (_owner.Spatial.Rotation != 0)
             {
                 walkableCells.RotateAround(0, 0, ((_owner.Spatial.Rotation * System.Math.PI) / 180));

@@ -80,7 +80,7 @@ namespace GalsaNia.Quatatia.Modules.Employees.Commands
                     VOEmployee employee = new VOEmployee
                     {
                         Id = MongoId.CreateNew(),
-                        employee_id = (MongoId)employeeId,
+                        employee_id = employeeId,
                         WorkLog = new List<VOEmployeeWork>()
                     };
                     employeeTeam.Employees.Add(employee);
