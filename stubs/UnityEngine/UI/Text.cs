@@ -115,14 +115,12 @@ namespace UnityEngine
 
         internal TextGenerator(string text)
         {
-            int start = 0;
             _lines.Add(new UILineInfo { startCharIdx = 0 });
             for (int i = 0; i < text.Length; i++)
             {
                 if (text[i] == '\n')
                 {
-                    start = i + 1;
-                    _lines.Add(new UILineInfo { startCharIdx = start });
+                    _lines.Add(new UILineInfo { startCharIdx = i + 1 });
                 }
             }
         }
