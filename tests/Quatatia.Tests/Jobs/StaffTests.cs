@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using GalsaNia.Core.Game;
 using GalsaNia.Core.Game.Entities;
+using GalsaNia.Core.Game.Entities.Modules;
 using GalsaNia.Core.Game.Input;
 using GalsaNia.Core.Messages;
 using GalsaNia.Quatatia;
@@ -385,6 +387,11 @@ namespace Quatatia.Tests.Jobs
                 .Single(v => v.Data != null && v.Data.Product.Id.Value == "product_feeding_savanna");
             GameStart.Tap(feeding.NotCollectedButton, feeding.OnClick);
             _game.RunFor(0.3);
+            // it comes up in the enclosure's middle, where the zookeeper may stand (he is among its contents, which
+            // refuse it their cells): the player moves it to an inner cell that no one stands on
+            var taken = lions.GetModule<EnclosureContainerModule>().GetContainedObjects().SelectMany(e => e.Spatial.OccupiedCells).ToList();
+            Cell free = lions.GetModule<BorderModule>().InnerCells.First(c => !taken.Contains(c));
+            _game.ClickPark(free.X, free.Y);
             var buttons = UnityEngine.Object.FindObjectOfType<PlacementButtonProvider>();
             // the confirm button takes taps once the placement's price has been highlighted (HighlightPrice)
             _game.RunUntil(() => buttons.ConfirmButton.Button.interactable, 5);
