@@ -11,6 +11,7 @@ using GalsaNia.Quatatia;
 using GalsaNia.Quatatia.Input.ContextMenu;
 using GalsaNia.Quatatia.Input.Scripts;
 using GalsaNia.Quatatia.Helper;
+using GalsaNia.Quatatia.Modules.Agents;
 using GalsaNia.Quatatia.Modules.Animals.Modules;
 using GalsaNia.Quatatia.Modules.Animals.Needs;
 using GalsaNia.Quatatia.Modules.Animals.Needs.Care;
@@ -263,6 +264,9 @@ namespace Quatatia.Tests.Jobs
                 _game.RunFor(0.3);
             }
             _game.RunUntil(() => _game.Service<IInputManager>().IsDefaultInputMode() && !lions.Any(l => l.Data.AnyNeedActive()), 10);
+            // tended, the lions leave their sad state (the happy animation that they lack holds no mood back)
+            _game.RunUntil(() => lions.All(l => l.AnimalMood == AnimalDataProvider.MoodState.Default
+                && l.Owner.GetModule<AnimationModule>().Controller.CurrentStateName != "sad"), 5);
             // the XP of each need for each lion (care, normal food twice, play), once its effect has flown to the
             // level bar (the employees' work in the park may add to it meanwhile)
             int needXp = lions[0].Template.Needs.Sum(n => n.NeedType == NeedType.Food ? n.GetXpGain(FoodType.Normal) : n.Xp);

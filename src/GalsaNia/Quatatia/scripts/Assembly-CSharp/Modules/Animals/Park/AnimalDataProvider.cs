@@ -182,10 +182,10 @@ namespace GalsaNia.Quatatia.Modules.Animals.Park
 
         public void PlayAnimation(string animationName)
         {
-            this._waitingForAnimationFinish = true;
             AnimationModule module = base.Owner.GetModule<AnimationModule>();
             if ((module.Controller != null) && module.Controller.HasAnimation(animationName))
             {
+                this._waitingForAnimationFinish = true;
                 module.PlayAnimationWithCallback(animationName, new AnimationCompleteCallback(this.OnAnimationCompleted), true);
             }
         }
