@@ -71,6 +71,7 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Conditions {
 				return _progress - Math.Max(StartCount, 0);
 			}
 			set {
+				value += Math.Max(StartCount, 0);
 				bool flag = (value == _progress ? false : _progress < Target + StartCount || value < Target + StartCount);
 				_progress = value;
 				if (flag && OnProgressChanged != null) {
@@ -144,7 +145,7 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Conditions {
 
         protected void RefreshProgress()
         {
-            Progress = CalcProgress();
+            Progress = CalcProgress() - Math.Max(StartCount, 0);
         }
 
 		protected abstract void Init();

@@ -59,7 +59,7 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Conditions
 
 		private void OnLevelUp(LevelUp msg)
 		{
-			Progress = CalcProgress();
+			RefreshProgress();
 			if (_levelProvider.Level.Level == Level)
 			{
 				Subscribe(_bus.Subscribe<XpChanged>(OnXpChanged));
@@ -68,7 +68,7 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Conditions
 
 		private void OnXpChanged(XpChanged obj)
 		{
-			Progress = CalcProgress();
+			RefreshProgress();
 		}
 
 		private int CalcLevelPercentProgress()

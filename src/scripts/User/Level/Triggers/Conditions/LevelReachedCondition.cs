@@ -29,7 +29,7 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Conditions
 
 		private void OnLevelUp(LevelUp msg)
 		{
-			Progress = msg.NewLevel.Level;
+			RefreshProgress();
 		}
 
 		public override string GetProgressText()
