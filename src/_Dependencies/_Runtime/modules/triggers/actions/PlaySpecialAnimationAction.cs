@@ -34,7 +34,7 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Actions {
         public string RotationTargetId { get; set; }
 
         public override void Execute(Dictionary<GlobalActionParam, object> globalActionParams) {
-            GameEntity agent = null;
+            GameEntity agent = ServiceLocator.Instance.GetService<IInstanceManager>().Current.EntityManager.GetEntities().FirstOrDefault(each => each.HasModule<AgentModule>() && each.HasModule<ITemplateNameProviderModule>() && each.GetModule<ITemplateNameProviderModule>().TemplateName == AgentId);
             
             if (!string.IsNullOrEmpty(RotationTargetId)) {
                 var target = ServiceLocator.Instance.GetService<IInstanceManager>().Current.EntityManager.GetEntities().FirstOrDefault(each => each.HasModule<ParkObjectDataProvider>() && each.GetModule<ParkObjectDataProvider>().Template.Id == RotationTargetId);
