@@ -70,12 +70,12 @@ namespace GalsaNia.Quatatia.Modules.ToolTips
         {
             if (!_dragging)
             {
-                _eventData = null;
-
                 if (!HideOnMouseExit && _displayed)
                 {
                     return;
                 }
+
+                _eventData = null;
 
                 if (!_displayed)
                 {
