@@ -25,8 +25,8 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Conditions
 
 		protected override void Init()
 		{
-			_bus.Subscribe<DialogueFinishedMessage>(OnDialogueFinished);
-			_bus.Subscribe<DialoguePlayerStartedMessage>(OnDialogueBegan);
+			Subscribe(_bus.Subscribe<DialogueFinishedMessage>(OnDialogueFinished));
+			Subscribe(_bus.Subscribe<DialoguePlayerStartedMessage>(OnDialogueBegan));
             Progress = 1;
 		}
 

@@ -37,7 +37,7 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Conditions
 
         protected override void Init()
         {
-            _bus.Subscribe<UpgradeFinishedMessage>(OnUpgradeFinished);
+            Subscribe(_bus.Subscribe<UpgradeFinishedMessage>(OnUpgradeFinished));
         }
 
         private void OnUpgradeFinished(UpgradeFinishedMessage msg)

@@ -16,8 +16,8 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Conditions
 
         protected override void Init()
         {
-            _bus.Subscribe<SpecialOffersChangedMessage>(OnSpecialOffersChanged);
-            _bus.Subscribe<AllInitializedMessage>(OnAllInitialized);
+            Subscribe(_bus.Subscribe<SpecialOffersChangedMessage>(OnSpecialOffersChanged));
+            Subscribe(_bus.Subscribe<AllInitializedMessage>(OnAllInitialized));
         }
 
         private void OnAllInitialized(AllInitializedMessage obj)

@@ -24,7 +24,7 @@ namespace GalsaNia.Quatatia.Modules.Triggers.Conditions
 
         protected override void Init()
         {
-            _bus.Subscribe<NotPlacableReasonsShownMessage>(OnReasonsShown);
+            Subscribe(_bus.Subscribe<NotPlacableReasonsShownMessage>(OnReasonsShown));
         }
 
         void OnReasonsShown(NotPlacableReasonsShownMessage obj)
