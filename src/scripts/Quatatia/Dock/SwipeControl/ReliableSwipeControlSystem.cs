@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using GalsaNia.Core.Messages;
 using GalsaNia.Core.Service;
@@ -13,15 +14,21 @@ namespace GalsaNia.Quatatia.Helper
     public class ReliableSwipeControlSystem : MonoBehaviour
     {
         private IMessageBus _bus;
+        private List<MessageSubscriptionToken> _tokens = new List<MessageSubscriptionToken>();
 
         public void Awake()
         {
             _bus = ServiceLocator.Instance.GetService<IMessageBus>();
-            _bus.Subscribe<WindowOpenedMessage>(OnSwipeListOrderMayhaveChanged);
-            _bus.Subscribe<WindowClosedMessage>(OnSwipeListOrderMayhaveChanged);
-            _bus.Subscribe<PopupOpenedMessage>(OnSwipeListOrderMayhaveChanged);
-            _bus.Subscribe<PopupClosedMessage>(OnSwipeListOrderMayhaveChanged);
-            _bus.Subscribe<SwipeControlMessage>(OnSwipeControlMessage);
+            _tokens.Add(_bus.Subscribe<WindowOpenedMessage>(OnSwipeListOrderMayhaveChanged));
+            _tokens.Add(_bus.Subscribe<WindowClosedMessage>(OnSwipeListOrderMayhaveChanged));
+            _tokens.Add(_bus.Subscribe<PopupOpenedMessage>(OnSwipeListOrderMayhaveChanged));
+            _tokens.Add(_bus.Subscribe<PopupClosedMessage>(OnSwipeListOrderMayhaveChanged));
+            _tokens.Add(_bus.Subscribe<SwipeControlMessage>(OnSwipeControlMessage));
+        }
+
+        public void OnDestroy()
+        {
+            _tokens.ForEach(_bus.Unsubscribe);
         }
 
         private void OnSwipeListOrderMayhaveChanged(MessageBase msg)
